@@ -1,0 +1,65 @@
+using System;
+using System.Windows;
+
+
+namespace GALRENIA
+{
+    /// <summary>
+    /// Holds the view that Unity injects, so the bootstrapper can reach and show the window through
+    /// IShellView.
+    /// </summary>
+    public class ShellPresenter
+    {
+        public IShellView View { get; private set; }
+
+        public ShellPresenter(IShellView view)
+        {
+            View = view;
+        }
+    }
+
+    /// <summary>
+    /// Interaction logic for shell.xaml
+    /// </summary>
+    public partial class Shell : IShellView
+    {
+        private Uri m_image;
+          
+        
+        public Shell()
+        {
+            InitializeComponent();
+            Title = "RFIDDiscoverLite";
+            m_image = new Uri("/U4.Resources;component/Images/nxp_lite.ico", UriKind.Relative);
+
+            // The window binds to itself, so XAML bindings such as Image resolve against the
+            // properties of Shell.
+            this.DataContext = this; 
+        }
+
+        public void ShowView()
+        {
+            Show();
+        }
+
+        public Uri Image
+        { 
+            get { return m_image; }
+            set { m_image = value; }
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+              
+        }
+    }
+        
+      
+    /// <summary>
+    /// Lets the bootstrapper show the main window without depending on the concrete Shell type.
+    /// </summary>
+    public interface IShellView
+    {
+        void ShowView();
+    }
+}

@@ -1,0 +1,23 @@
+using Microsoft.Practices.Composite.Events;
+using Microsoft.Practices.Unity;
+using GALRENIA.Resources;
+using Microsoft.Practices.Composite.Presentation.Commands;
+using Fasterflect;
+using ActionService;
+using GALRENIA.Log;
+using System.Windows;
+using GALRENIA.Modules.ModuleICode.Core;
+using GALRENIA.Resources.Types;
+using GALRENIA.Resources.Logging;
+
+namespace GALRENIA.Modules.ModuleICode
+{
+	/// <summary>
+	/// This contract exposes only the name; the name is expected to match one of the
+	/// ICodeCommandNames keys.
+	/// </summary>
+	public interface IICodeCommand
+	{
+		string CommandName { get; }
+	}
+}

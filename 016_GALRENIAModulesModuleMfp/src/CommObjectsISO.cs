@@ -1,0 +1,31 @@
+namespace GALRENIA.Modules.ModuleMfp
+{
+    public sealed class CommObjectsISO
+    {
+        /// <summary>
+        /// Starts undefined until a card identifier has been read; check it before using any UID
+        /// array.
+        /// </summary>
+        public UID_SIZE uid_size = UID_SIZE.undefined;
+
+        public byte[] m_uidFourByte;
+
+        public byte[] m_uidSevenByte;
+
+        public byte[] m_uidTenByte;
+
+
+        private CommObjectsISO() {}
+
+        /// <summary>
+        /// Static readonly field is initialized once by the CLR before first use, so every caller
+        /// gets this same instance.
+        /// </summary>
+        private static readonly CommObjectsISO s_instance = new CommObjectsISO();
+
+        public static CommObjectsISO Instance
+        {
+            get { return s_instance; }
+        }
+    }
+}

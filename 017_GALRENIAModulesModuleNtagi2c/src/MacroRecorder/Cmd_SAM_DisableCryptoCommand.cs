@@ -1,0 +1,18 @@
+using ActionService;
+using GALRENIA.Modules.ModuleNtagi2c.Command;
+using GALRENIA.Resources.LongOperations;
+
+
+namespace GALRENIA.Modules.ModuleNtagi2c.MacroRecorder
+{
+    /// <summary>
+    /// Command that runs the given model's Execute. It adds no behaviour of its own.
+    /// </summary>
+    public class Cmd_SAM_DisableCryptoCommand : ICommand
+    {
+        public void Execute(BaseModel Ntagi2cControl)
+        {
+            Ntagi2cControl.Execute();
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Windows.Controls;
+using Microsoft.Practices.Unity;
+using GALRENIA.Modules.EventInterfaces.SamCommand;
+using GALRENIA.Modules.Navigator;
+using AvalonDock;
+
+namespace GALRENIA.Modules.ModuleSam
+{
+  /// <summary>
+  /// Interaction logic for DumpSessionKey.xaml
+  /// </summary>
+  public partial class DumpSessionKey : DocumentContent, ISamCommand
+  {
+    public DumpSessionKey(IUnityContainer container)
+    {
+      InitializeComponent();
+
+      this.Content = null;
+      // The controls built by InitializeComponent are replaced here, so this document shows only a
+      // text block made from its Title.
+      this.Content = NavigatorModule.CreateTxtBlockWithMsg(this.Title);
+    }
+    #region ISamCommand implementation
+
+    public string CommandName
+    {
+      get
+      {
+        return "DumpKeys";
+      }
+    }
+
+    public DateTime LastActivationTime { get; set; }
+    #endregion
+  }
+
+
+
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using GALRENIA.Modules.ControlsAndUtilities.Controls;
+using GALRENIA.Log;
+using GALRENIA.Resources;
+using U4.Testcase.Interface;
+using GALRENIA.Modules.Menu.Interface;
+using GALRENIA.Modules.Navigator;
+using GALRENIA.Modules.StatusBar.Interface;
+using GALRENIA.History.Interface;
+using Microsoft.Practices.Unity;
+using AvalonDock;
+using GALRENIA.Modules.ProjectSpecific.Interface;
+using GALRENIA.Modules.ProfileManager.Interface;
+
+namespace GALRENIA.Modules.ModuleSam
+{
+    public partial class Signature : DocumentContent, ISamCommand
+    {
+        private readonly IUnityContainer m_container;
+        /// <summary>
+        /// Placeholder document for PKI signatures; the XAML content is replaced by a text block
+        /// showing the title.
+        /// </summary>
+        public Signature(IUnityContainer container)
+        {
+            InitializeComponent();
+            this.m_container = container;
+            // Clearing Content first drops the XAML-built grid before the message block replaces
+            // it.
+            Content = null;
+            Content = NavigatorModule.CreateTxtBlockWithMsg(Title);
+        }
+
+        #region Properties
+
+        public String CommandName
+        {
+            get { return "PKI-Signatures"; }
+        }
+
+        public DateTime LastActivationTime { get; set; }
+
+        #endregion
+    }
+}
