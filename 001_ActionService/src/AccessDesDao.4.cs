@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using NxpRdLib;
 
 namespace ActionService {
     public partial class AccessDesDao : IDesDao {

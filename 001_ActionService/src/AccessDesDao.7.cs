@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using U4.ControlsAndUtilities;
 
 
 namespace ActionService

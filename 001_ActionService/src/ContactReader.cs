@@ -1,4 +1,3 @@
-using NxpRdLib;
 using BraviNor;
 using BraviNor.Bal;
 using BraviNor.CryptoRng;

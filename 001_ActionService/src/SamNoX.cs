@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Log;
 using BraviNor;
 using BraviNor.CryptoRng;
 using BraviNor.CryptoSym;

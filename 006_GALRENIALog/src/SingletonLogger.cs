@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 using System.Windows;
 using System.Windows.Input;
-using Microsoft.Practices.ServiceLocation;
 using Microsoft.Practices.Unity;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Win32;

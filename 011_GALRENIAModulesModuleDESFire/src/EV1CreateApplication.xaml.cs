@@ -8,7 +8,6 @@ using Microsoft.Win32;
 using BraviNor;
 using AvalonDock;
 using GALRENIA.Modules.Navigator;
-using ExtendedProperty;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using Microsoft.Practices.Unity;
 using GALRENIA.Resources;

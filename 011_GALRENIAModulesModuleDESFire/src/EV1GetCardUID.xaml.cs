@@ -7,7 +7,6 @@ using Microsoft.Win32;
 using BraviNor;
 using AvalonDock;
 using GALRENIA.Modules.Navigator;
-using ExtendedProperty;
 using Microsoft.Practices.Unity;
 using GALRENIA.Resources;
 using GALRENIA.History.Uno.Interfaces;

@@ -9,7 +9,6 @@ using BraviNor;
 using AvalonDock;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.Navigator;
-using ExtendedProperty;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using Microsoft.Practices.Unity;
 using GALRENIA.History.Uno.Interfaces;

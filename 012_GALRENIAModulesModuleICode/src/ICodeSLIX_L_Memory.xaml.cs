@@ -5,11 +5,8 @@ namespace GALRENIA.Modules.ModuleICode
 
     using Microsoft.Practices.Unity;
 
-    using Abstract.Implementation.SLIX;
 
-    using Message.Interface;
 
-    using PcscService;
 
     using GALRENIA.Resources;
 

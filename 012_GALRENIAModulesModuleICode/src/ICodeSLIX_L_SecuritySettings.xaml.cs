@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Schema;
 using AvalonDock;
-using Microsoft.Practices.ObjectBuilder2;
 using GALRENIA.ReaderLib;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.Utilities;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using System.Xml.Schema;
 using AvalonDock;
-using Microsoft.Practices.ObjectBuilder2;
 using GALRENIA.ReaderLib;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.Utilities;

@@ -20,7 +20,6 @@ using Microsoft.Practices.Unity;
 
 using Fasterflect;
 
-using Resources.Properties;
 using GALRENIA.Modules.ModuleRwd;
 using System.Collections.ObjectModel;
 using ActionService;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Microsoft.Practices.Unity;
-using NxpRdLib.NTag5;
 
 namespace GALRENIA.Modules.ModuleNtagi2c
 {

@@ -11,7 +11,6 @@ using GALRENIA.Modules.ModuleNtagi2c.Core;
 using GALRENIA.Modules.ModuleDESFire;
 using System.Windows.Controls.Primitives;
 using GALRENIA.Modules.ProfileManager.Core;
-using NxpRdLib;
 
 namespace GALRENIA.Modules.ModuleNtagi2c
 {

@@ -4,11 +4,6 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using Microsoft.Practices.Unity;
 using AvalonDock;
-using U4.Common.Icode;
-using U4.Common;
-using U4.Common.Rwd;
-using U4.Common.ISO15693;
-using U4.Common.ISO14443;
 using System.Security.Cryptography; // md5,sha*
 using Microsoft.Win32;
 namespace GALRENIA.Modules.ModuleNtagi2c {

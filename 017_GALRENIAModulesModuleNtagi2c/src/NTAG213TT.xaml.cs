@@ -3,7 +3,6 @@ using System.ComponentModel;
 using AvalonDock;
 using Fasterflect;
 using Microsoft.Practices.Unity;
-using NxpRdLib;
 using GALRENIA.Common.Navigation;
 using GALRENIA.Log.ViewModel;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
@@ -21,13 +20,10 @@ using GALRENIA.Modules.StatusBar.Core;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
-using NdefMime;
 using NdefLibrary.Ndef;
 using GALRENIA.Modules.ModuleNtagi2c.Properties;
 using GALRENIA.NxpNfcLib.Isolayers;
 using System.Security.Cryptography.X509Certificates;
-using HconfigCalcMod;
-using AdvanceCalcLib;
 
 namespace GALRENIA.Modules.ModuleNtagi2c
 {

@@ -4,17 +4,14 @@ using System.Windows.Interop;
 using AvalonDock;
 using Microsoft.Practices.Unity;
 using GALRENIA.Log.ViewModel;
-using NxpRdLib;
 using GALRENIA.Common.Navigation;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
 using NdefLibrary.Ndef;
 using GALRENIA.Modules.PageManager.Core;
 using GALRENIA.Modules.StatusBar;
-using AdvanceCalcLib;
 using GALRENIA.Modules.ModuleNtagi2c.CommonFiles;
 using Fasterflect;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
-using Infralution.Localization.Wpf;
 using System.Windows.Controls;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.MenuInterface;
@@ -25,7 +22,6 @@ using GALRENIA.Modules.ModuleNtagi2c.Properties;
 using GALRENIA.Modules.ModuleICode.Core.ViewModel;
 using GALRENIA.Modules.KeyStore.CommonFiles;
 using GALRENIA.Modules.ReaderConfiguration.ViewModel;
-using NdefMime;
 using System.Windows.Markup;
 namespace GALRENIA.Modules.ModuleNtagi2c
 {

@@ -2,7 +2,6 @@ using System;
 using AvalonDock;
 using Fasterflect;
 using Microsoft.Practices.Unity;
-using NxpRdLib;
 using GALRENIA.Common.Navigation;
 using GALRENIA.Log.ViewModel;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
@@ -22,7 +21,6 @@ using System.Windows.Controls;
 using GALRENIA.NxpNfcLib.Isolayers;
 using System.Windows.Input;
 using System.Windows.Interop;
-using NdefMime;
 using NdefLibrary.Ndef;
 using GALRENIA.Modules.ModuleNtagi2c.Properties;
 

@@ -7,7 +7,6 @@ using AvalonDock;
 using GALRENIA.Modules.ControlsAndUtilities;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
-using EditProfile;
 using GALRENIA.Resources.DESFire;
 using GALRENIA.Resources;
 using System.IO.Ports;

@@ -9,7 +9,6 @@ using GALRENIA.DeviceProtocol;
 using GALRENIA.Modules.ControlsAndUtilities;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
-using EditProfile;
 using GALRENIA.Resources.DESFire;
 using GALRENIA.Resources;
 using System.IO.Ports;

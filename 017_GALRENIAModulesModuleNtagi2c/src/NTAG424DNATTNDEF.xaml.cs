@@ -9,7 +9,6 @@ using AvalonDock;
 using GALRENIA.Modules.ControlsAndUtilities;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
-using ndeflib;
 using GALRENIA.Resources.DESFire;
 using GALRENIA.Resources;
 using System.IO.Ports;

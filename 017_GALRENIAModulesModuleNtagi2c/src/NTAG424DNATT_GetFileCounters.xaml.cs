@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Controls;
 using Microsoft.Practices.Unity;
-using NxpRdLib.NTag5;
 using BraviNor;
 using System.Windows;
 using GALRENIA.Modules.ModuleNtagi2c.Core;

@@ -13,7 +13,6 @@ using System.ComponentModel;
 using GALRENIA.Log;
 using System.Xml.Serialization;
 using Fasterflect;
-using ndef;
 
 
 namespace GALRENIA.Modules.ModuleNtagi2c

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Controls;
 using System.Windows;
 using System.Collections.Generic;
-using U4.Trace;
 using ActionService;
 using GALRENIA.Modules.ModuleNtagi2c;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;

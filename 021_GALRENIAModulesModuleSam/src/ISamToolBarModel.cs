@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using GALRENIA.Resources;
-using BraviNorDotNet4;
 
 namespace GALRENIA.Modules.ModuleSam
 {

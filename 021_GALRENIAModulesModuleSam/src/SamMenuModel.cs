@@ -14,10 +14,7 @@ namespace GALRENIA.Modules.ModuleSam
     using ActionService;
     using ActionService.PostProcessing;
     using GALRENIA.History;
-    using ModuleManager.Logging;
     using GALRENIA.Modules.ProfileManager.Core;
-    using Nxp.Nfc.RC663.Sam;
-    using U4.ErrorServices;
 
     /// <summary>
     /// Menu state for the access module views. Pane flags start enabled, while the key store, key

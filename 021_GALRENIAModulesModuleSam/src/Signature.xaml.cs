@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
 using GALRENIA.Log;
 using GALRENIA.Resources;
-using U4.Testcase.Interface;
 using GALRENIA.Modules.Menu.Interface;
 using GALRENIA.Modules.Navigator;
 using GALRENIA.Modules.StatusBar.Interface;

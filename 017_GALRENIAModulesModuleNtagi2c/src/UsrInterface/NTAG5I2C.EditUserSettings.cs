@@ -5,10 +5,7 @@ using System.Windows.Input;
 using GALRENIA.Resources;
 using GALRENIA.Modules.ControlsAndUtilities.Properties;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
-using U4.Events;
 using GALRENIA.History;
-using U4.Helper;
-using InterfaceModel;
 using BraviNor;
 
 
