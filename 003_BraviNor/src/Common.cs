@@ -1,6 +1,6 @@
 namespace BraviNor
 {
-    class Common
+    public class Common
     {
         /// <summary>
         /// Every DllImport in these wrappers loads this library. It must be findable on the DLL

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace BraviNor
 {
-    namespace VirtualCard
+    namespace alVca
     {
         public abstract class Generic
         {
@@ -22,7 +22,7 @@ namespace BraviNor
             }
 
             /* Application layer level commands */
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_VcSupport")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_VcSupport")]
             static extern UInt16 phalVca_VcSupport(
                 IntPtr pDataParams,
                 Byte[] pIid,
@@ -56,7 +56,7 @@ namespace BraviNor
                 );
             }
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_VcSupportLast")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_VcSupportLast")]
             static extern UInt16 phalVca_VcSupportLast(
                 IntPtr pDataParams,
                 Byte[] pIid,
@@ -95,7 +95,7 @@ namespace BraviNor
                 );
             }
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_StartCardSelection")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_StartCardSelection")]
             static extern UInt16 phalVca_StartCardSelection(
                 IntPtr pDataParams
             );
@@ -106,7 +106,7 @@ namespace BraviNor
                 );
             }
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_FinalizeCardSelection")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_FinalizeCardSelection")]
             static extern UInt16 phalVca_FinalizeCardSelection(
                 IntPtr pDataParams, 
                 ref  UInt16 pNumValidIids
@@ -129,7 +129,7 @@ namespace BraviNor
 				return Ret;
 			}
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_GetIidInfo")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_GetIidInfo")]
             static extern UInt16 phalVca_GetIidInfo(
                 IntPtr pDataParams,
                 UInt16 wValidIidIndex,
@@ -184,7 +184,7 @@ namespace BraviNor
 				return Ret;
 			}
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_SelectVc")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_SelectVc")]
             static extern UInt16 phalVca_SelectVc(
                 IntPtr pDataParams,
                 UInt16 wValidIidIndex,
@@ -200,7 +200,7 @@ namespace BraviNor
 				return (Status_t) phalVca_SelectVc(m_pDataParams, (UInt16) wValidIidIndex, (UInt16) wKeyNumber, (UInt16) wKeyVersion);
 			}
 	
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_IsoSelect")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_IsoSelect")]
             static extern UInt16 phalVca_IsoSelect(
                 IntPtr pDataParams,
                 byte bSelectionControl,
@@ -260,7 +260,7 @@ namespace BraviNor
                 return Ret;
             }
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_IsoExternalAuthenticate")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_IsoExternalAuthenticate")]
             static extern UInt16 phalVca_IsoExternalAuthenticate(
                 IntPtr pDataParams,
                 Byte[] pInData,
@@ -281,7 +281,7 @@ namespace BraviNor
                 );
             }
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_DeselectVc")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_DeselectVc")]
             static extern UInt16 phalVca_DeselectVc(
                 IntPtr pDataParams
             );
@@ -290,12 +290,12 @@ namespace BraviNor
 				return (Status_t)phalVca_DeselectVc(m_pDataParams);
 			}
 	
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_PrepareProximityCheck")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_PrepareProximityCheck")]
             static extern UInt16 phalVca_PrepareProximityCheck(
                 IntPtr pDataParams
             );
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_ProximityCheck")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_ProximityCheck")]
             static extern UInt16 phalVca_ProximityCheck(
                 IntPtr pDataParams,
                 Byte bGenerateRndC,
@@ -334,7 +334,7 @@ namespace BraviNor
                );
             }
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_ExecuteProximityCheck")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_ExecuteProximityCheck")]
             static extern UInt16 phalVca_ExecuteProximityCheck(
                 IntPtr pDataParams,
                 Byte bGenerateRndC,
@@ -343,7 +343,7 @@ namespace BraviNor
                 [Out] Byte[] pUsedRndRC
             );
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_PrepareProximityCheckNew")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_PrepareProximityCheckNew")]
             static extern UInt16 phalVca_PrepareProximityCheckNew(
                 IntPtr pDataParams, 
                 ref byte pOption,
@@ -352,7 +352,7 @@ namespace BraviNor
             );
 
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_ProximityCheckNew")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_ProximityCheckNew")]
             static extern UInt16 phalVca_ProximityCheckNew(
                 IntPtr pDataParams,
                 Byte bOption,
@@ -430,7 +430,7 @@ namespace BraviNor
                 );
             }
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_ExecuteProximityCheckNew")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_ExecuteProximityCheckNew")]
             static extern UInt16 phalVca_ExecuteProximityCheckNew(
                 IntPtr pDataParams,
                 Byte bGenerateRndC,
@@ -461,7 +461,7 @@ namespace BraviNor
                 );
             }
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_VerifyProximityCheckNew")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_VerifyProximityCheckNew")]
             static extern UInt16 phalVca_VerifyProximityCheckNew(
                 IntPtr pDataParams,
                 Byte bOption, 
@@ -512,7 +512,7 @@ namespace BraviNor
                 );
             }
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_VerifyProximityCheckUtility")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_VerifyProximityCheckUtility")]
             static extern UInt16 phalVca_VerifyProximityCheckUtility(
                 IntPtr pDataParams,
                 Byte[] pCmdMac,
@@ -531,14 +531,14 @@ namespace BraviNor
                 return (Status_t)phalVca_VerifyProximityCheckUtility(m_pDataParams, pCmdMac, pCmdResp);
             }
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint= "phalVca_SetConfig")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint= "phalVca_SetConfig")]
             static extern UInt16 phalVca_SetConfig(
                 IntPtr pDataParams,
                 UInt16 wConfig,
                 UInt16 wValue
             );
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_GetConfig")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_GetConfig")]
             static extern UInt16 phalVca_GetConfig(
                 IntPtr pDataParams,
                 UInt16 wConfig,
@@ -563,7 +563,7 @@ namespace BraviNor
                 return (Status_t)phalVca_GetConfig(m_pDataParams, (UInt16)wConfig, ref pValue);
             }
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_DecryptResponse")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_DecryptResponse")]
             static extern UInt16 phalVca_DecryptResponse(
                 IntPtr pDataParams,
                 UInt16 wKeyNo,
@@ -596,7 +596,7 @@ namespace BraviNor
                 );
             }
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_SetApplicationType")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_SetApplicationType")]
             static extern UInt16 phalVca_SetApplicationType(
                 IntPtr pDataParams,
                 IntPtr pAlDataParams);

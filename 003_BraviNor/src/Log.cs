@@ -136,47 +136,47 @@ namespace BraviNor
         /// All imports bind to the native reader library with Ansi marshalling, so char[] arguments
         /// reach native code as single-byte characters.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi)]
         private static extern UInt16 phLog_Init([In]IntPtr pLogCallback, [In]IntPtr pRegisterEntries, [In]UInt16 wNumRegisterEntries);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi)]
         private static extern UInt16 phLog_Register([In]IntPtr pDataParams, [In]IntPtr pLogEntries, [In]UInt16 wNumEntries);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi)]
         private static extern void phLog_AddString([In]IntPtr pDataParams, [In]byte bLogType, [In]char[] pString);
 
         /// <summary>
         /// Same native entry point as above. Callers must pass a byte array that already ends in a
         /// zero byte, because no terminator is added here.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, EntryPoint = "phLog_AddString")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, EntryPoint = "phLog_AddString")]
         private static extern void phLog_AddString([In]IntPtr pDataParams, [In]byte bLogType, [In]byte[] pString);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Uint8")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Uint8")]
         private static extern void phLog_AddParam_Uint8([In]IntPtr pDataParams, [In]byte bLogType, [In]char[] pName, [In]ref byte pParam);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Uint8")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Uint8")]
         private static extern void phLog_AddParam_Uint8([In]IntPtr pDataParams, [In]byte bLogType, [In]byte[] pName, [In]ref byte pParam);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Uint16")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Uint16")]
         private static extern void phLog_AddParam_Uint16([In]IntPtr pDataParams, [In]byte bLogType, [In]char[] pName, [In]ref byte pParam);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Uint16")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Uint16")]
         private static extern void phLog_AddParam_Uint16([In]IntPtr pDataParams, [In]byte bLogType, [In]byte[] pName, [In]ref byte pParam);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Uint32")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Uint32")]
         private static extern void phLog_AddParam_Uint32([In]IntPtr pDataParams, [In]byte bLogType, [In]char[] pName, [In]ref byte pParam);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Uint32")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Uint32")]
         private static extern void phLog_AddParam_Uint32([In]IntPtr pDataParams, [In]byte bLogType, [In]byte[] pName, [In]ref byte pParam);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Buffer")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Buffer")]
         private static extern void phLog_AddParam_Buffer([In]IntPtr pDataParams, [In]byte bLogType, [In]char[] pName, [In]ref byte pParam, [In]ushort wLength);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Buffer")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, EntryPoint = "phLog_AddParam_Buffer")]
         private static extern void phLog_AddParam_Buffer([In]IntPtr pDataParams, [In]byte bLogType, [In]byte[] pName, [In]ref byte pParam, [In]ushort wLength);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi)]
         private static extern void phLog_Execute([In]IntPtr pDataParams, [In]byte bOption);
 
         /** Internal callback function that serve the external one.
@@ -598,9 +598,9 @@ namespace BraviNor
             {
                 DataParamsPtr = ((BraviNor.alMfpEv1.Generic)Component).m_pDataParams;
             }
-            else if (Component.GetType().BaseType == typeof(BraviNor.MifareDesfire.Generic))
+            else if (Component.GetType().BaseType == typeof(BraviNor.alMfdf.Generic))
             {
-                DataParamsPtr = ((BraviNor.MifareDesfire.Generic)Component).m_pDataParams;
+                DataParamsPtr = ((BraviNor.alMfdf.Generic)Component).m_pDataParams;
             }
             else if (Component.GetType().BaseType == typeof(BraviNor.alMfdfEv2.Generic))
             {
@@ -622,9 +622,9 @@ namespace BraviNor
             {
                 DataParamsPtr = ((BraviNor.alICode.Generic)Component).m_pDataParams;
             }
-            else if (Component.GetType().BaseType == typeof(BraviNor.VirtualCard.Generic))
+            else if (Component.GetType().BaseType == typeof(BraviNor.alVca.Generic))
             {
-                DataParamsPtr = ((BraviNor.VirtualCard.Generic)Component).m_pDataParams;
+                DataParamsPtr = ((BraviNor.alVca.Generic)Component).m_pDataParams;
             }
             else if (Component.GetType().BaseType == typeof(BraviNor.alFelica.Generic))
             {

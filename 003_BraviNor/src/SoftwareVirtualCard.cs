@@ -3,9 +3,9 @@ using System.Runtime.InteropServices;
 
 namespace BraviNor
 {
-	namespace VirtualCard
+	namespace alVca
 	{
-		public class SoftwareVirtualCard : Generic
+		public class Sw : Generic
 		{
 		    
 			/// <summary>
@@ -114,7 +114,7 @@ namespace BraviNor
 			}
 			
 
-			[DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_Sw_Init")]
+			[DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_Sw_Init")]
 			static extern UInt16 phalVca_Sw_Init(
 				ref DataParams_t m_pDataParams,
 				UInt16 wSizeOfDataParams,
@@ -184,12 +184,12 @@ namespace BraviNor
 			CardTableEntry_t[] m_CardTable;
 			GCHandle m_pCardTable;
 
-			[DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_Sw_Cmd_PrepareProximityCheck")]
+			[DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_Sw_Cmd_PrepareProximityCheck")]
 			static extern UInt16 phalVca_Sw_Cmd_PrepareProximityCheck(
 				IntPtr pDataParams
 			);
 
-			[DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_Sw_Cmd_ProximityCheck")]
+			[DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_Sw_Cmd_ProximityCheck")]
 			static extern UInt16 phalVca_Sw_Cmd_ProximityCheck(
 				IntPtr pDataParams,
 				Byte bGenerateRndC,
@@ -198,7 +198,7 @@ namespace BraviNor
 				[Out] Byte[] pUsedRndRC
 			);
 
-			[DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_Sw_Cmd_VerifyProximityCheck")]
+			[DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_Sw_Cmd_VerifyProximityCheck")]
 			static extern UInt16 phalVca_Sw_Cmd_VerifyProximityCheck(
 				IntPtr pDataParams,
 				Byte[] pRndRC,
@@ -207,7 +207,7 @@ namespace BraviNor
 				UInt16 wKeyVersion
 			);
 
-            [DllImport("ObsariaRdLib.dll", EntryPoint = "phalVca_Sw_SetApplicationType")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalVca_Sw_SetApplicationType")]
             static extern UInt16 phalVca_Sw_SetApplicationType(
 				ref DataParams_t m_pDataParams,
 				IntPtr pAlDataParams);
@@ -244,7 +244,7 @@ namespace BraviNor
 			/// </summary>
 			public DataParams_t DataParams { get { return m_DataParamsInt[0]; } set { m_DataParamsInt[0] = value; } }
 
-			public SoftwareVirtualCard() // initializes and pin memory eagerly
+			public Sw() // initializes and pin memory eagerly
 			{
 				// The single-element array is pinned here so that m_pDataParams is valid from
 				// construction onward, before Init runs.
@@ -256,7 +256,7 @@ namespace BraviNor
 			/// All pins are released only in the finalizer; until it runs, the arrays stay fixed in
 			/// memory.
 			/// </summary>
-			~SoftwareVirtualCard()
+			~Sw()
 			{
 				if (m_pIidTable.IsAllocated)
 					m_pIidTable.Free();

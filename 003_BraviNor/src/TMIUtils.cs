@@ -79,27 +79,27 @@ namespace BraviNor
         /// Every import takes the pinned structure's address as its first argument. The library
         /// keeps its state there between calls.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phTMIUtils_Init(
              IntPtr pDataParams,
              byte[] pTMIBuffer,
              UInt32 dwBufLen
             );
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phTMIUtils_ActivateTMICollection(
              IntPtr pDataParams,
              byte bOption
             );
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phTMIUtils_GetTMI(
              IntPtr pDataParams,
             ref IntPtr  ppTMIBuffer,
             ref UInt32 dwTMILen
             );
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phTMIUtils_CollectTMI(
             IntPtr pDataParams,
             byte bOption,
@@ -110,14 +110,14 @@ namespace BraviNor
             UInt16 wBlockSize
          );
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phTMIUtils_SetConfig(
             IntPtr pDataParams,
             UInt16 wConfig,
             UInt32 dwValue
         );
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phTMIUtils_GetConfig(
             IntPtr pDataParams,
             UInt16 wConfig,

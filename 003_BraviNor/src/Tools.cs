@@ -45,7 +45,7 @@ namespace BraviNor
             ODD  = 0x01
         };
 
-        [DllImport("ObsariaRdLib.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
         static extern ushort phTools_EncodeParity(byte bOption, byte[] pInBuffer, Word wInBufferLength, byte bInBufferBits, Word wOutBufferSize, byte[] pOutBuffer, ref Word pOutBufferLength, ref byte pOutBufferBits);
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace BraviNor
             return status;
         }
 
-        [DllImport("ObsariaRdLib.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
         static extern ushort phTools_DecodeParity(byte bOption, byte[] pInBuffer, Word wInBufferLength, byte bInBufferBits, Word wOutBufferSize, byte[] pOutBuffer, ref Word pOutBufferLength, ref byte pOutBufferBits);
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace BraviNor
             return status;
         }
 
-        [DllImport("ObsariaRdLib.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
         static extern ushort phTools_CalculateCrc5(byte bOption, byte bPreset, byte bPolynom, byte[] pData, Word wDataLength, ref byte pCrc);
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace BraviNor
             return (Status_t)phTools_CalculateCrc5(bOption, bPreset, bPolynom, pData, wDataLength, ref pCrc);
         }
 
-        [DllImport("ObsariaRdLib.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
         static extern ushort phTools_CalculateCrc8(byte bOption, byte bPreset, byte bPolynom, byte[] pData, Word wDataLength, ref byte pCrc);
        
         public Status_t CalculateCrc8(byte bOption, byte bPreset, byte bPolynom, byte[] pData, Word wDataLength, out byte pCrc)
@@ -117,7 +117,7 @@ namespace BraviNor
             return (Status_t)phTools_CalculateCrc8(bOption, bPreset, bPolynom, pData, wDataLength, ref pCrc);
         }
 
-		[DllImport("ObsariaRdLib.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+		[DllImport(Common.IMPORT_LIBRARY_NAME, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
 		static extern ushort phTools_CalculateCrc16(byte bOption, Word wPreset, Word wPolynom, byte[] pData, Word wDataLength, ref Word pCrc);
         
         /// <summary>
@@ -131,7 +131,7 @@ namespace BraviNor
             return (Status_t)phTools_CalculateCrc16(bOption, wPreset, wPolynom, pData, wDataLength, ref pCrc);
         }
 
-		[DllImport("ObsariaRdLib.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+		[DllImport(Common.IMPORT_LIBRARY_NAME, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
 		static extern ushort phTools_CalculateCrc32(byte bOption, DWord dwPreset, DWord dwPolynom, byte[] pData, Word wDataLength, ref DWord pCrc);
        
         /// <summary>
@@ -145,7 +145,7 @@ namespace BraviNor
            return (Status_t)phTools_CalculateCrc32(bOption, dwPreset, dwPolynom, pData, wDataLength, ref pCrc);
         }
 
-		[DllImport("ObsariaRdLib.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+		[DllImport(Common.IMPORT_LIBRARY_NAME, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
 		static extern ushort phTools_CalculateLrc(byte[] pData, Word wDataLength, ref byte pLrc);
        
         /// <summary>

@@ -17,16 +17,16 @@ namespace BraviNor
             /// <summary>
             /// All pointer and array arguments go to the same native library used by Log.
             /// </summary>
-            [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi)]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi)]
             private static extern UInt16 phpalFelica_ReqC([In]IntPtr pDataParams, [In]byte[] pSystemCode, [In]byte bTimeSlot, [Out][In]byte[] pRxBuffer);
 
-            [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi)]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi)]
             private static extern UInt16 phpalFelica_ActivateCard([In]IntPtr pDataParams, [In]byte[] pIDmPMm, [In]byte bIDmPMmLen, [In]byte[] pSystemCode, [In]byte bTimeSlot, [Out]byte[] pRxBuffer, [In][Out]ref byte pRxLength, [In][Out]ref byte pMoreCardsAvailable);
 
-            [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi)]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi)]
             private static extern UInt16 phpalFelica_Exchange([In]IntPtr pDataParams, [In]UInt16 wOption, [In]UInt16 wN, [In]byte[] pTxBuffer, [In]UInt16 wTxLength, [In][Out]ref IntPtr ppRxBuffer, [In][Out]ref UInt16 pRxLength);
 
-            [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi)]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi)]
             private static extern UInt16 phpalFelica_GetSerialNo([In]IntPtr pDataParams, [Out]byte[] pIDmPMmOut, [In][Out]ref byte pLenIDmPMmOut);
 
             /** Transmits a REQC command and receives a response packet subsequently.
@@ -192,7 +192,7 @@ namespace BraviNor
             /// Takes the first element of the pinned array by reference, so the native side
             /// initialises the same memory that m_pDataParams points to.
             /// </summary>
-            [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, EntryPoint = "phpalFelica_Sw_Init")]
+            [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, EntryPoint = "phpalFelica_Sw_Init")]
             private static extern UInt16 phpalFelica_Sw_Init([In]ref DataParams_t m_pDataParams, [In]UInt16 wSizeOfDataParams, [In]IntPtr pHalDataParams);
 
             /** Initializes the internal _DataParams_t structure.

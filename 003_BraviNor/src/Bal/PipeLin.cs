@@ -149,7 +149,7 @@ namespace BraviNor.Bal
 
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phbalReg_PipeLin_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, byte bMode, UInt16 wTxBufSize, IntPtr pTxBuffer);
 
 

@@ -111,7 +111,7 @@ namespace BraviNor.Bal
             public IntPtr pfPs6000Usb_PingUnit;
 		}
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phbalReg_Ps6000Usb_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams);
 
 

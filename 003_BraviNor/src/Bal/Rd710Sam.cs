@@ -41,7 +41,7 @@ namespace BraviNor.Bal
         }
 
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern UInt16 phbalReg_Rd710Sam_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pBalDataParams, IntPtr pAtrBuffer, UInt16 wAtrBufSize, IntPtr pTxBuffer, UInt16 wTxBufSize, IntPtr pRxBuffer, UInt16 wRxBufSize);
 
 		public Status_t Init(Generic pBal, int wTxBufferSize, int wRxBufferSize, out byte[] AtrBuffer)

@@ -104,7 +104,7 @@ namespace BraviNor.Bal
             public IntPtr pfRdFpga_ActivateTypeBMode;
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phbalReg_RdFpgaV6_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams);
 
         

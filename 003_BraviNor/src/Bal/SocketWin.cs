@@ -158,7 +158,7 @@ namespace BraviNor.Bal
             public byte bI2cSlaveAddr;
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phbalReg_SocketWin_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, byte bMode, UInt16 wTxBufSize, IntPtr pTxBuffer, UInt16 wWsaBufferSize, IntPtr pWsaBuffer);
 
         /// <summary>

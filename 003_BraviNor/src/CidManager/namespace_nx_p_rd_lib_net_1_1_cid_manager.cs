@@ -11,10 +11,10 @@ namespace BraviNor.CidManager
     {
         protected GCHandle m_pDataParamsInt = new GCHandle();
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phCidManager_GetFreeCid")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phCidManager_GetFreeCid")]
         static extern UInt16 phCidManager_GetFreeCid(IntPtr pDataParams, ref byte pCid);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phCidManager_FreeCid")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phCidManager_FreeCid")]
         static extern UInt16 phCidManager_FreeCid(IntPtr pDataParams, byte bCid);
 
         public Status_t GetFreeCid(out byte pCid)
@@ -52,7 +52,7 @@ namespace BraviNor.CidManager
 
         private DataParams_t[] m_DataParamsInt;
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phCidManager_Rd710_Init")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phCidManager_Rd710_Init")]
         static extern UInt16 phCidManager_Rd710_Init(ref DataParams_t pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
 
         /// <summary>

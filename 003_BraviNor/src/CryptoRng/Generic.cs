@@ -17,7 +17,7 @@ namespace BraviNor.CryptoRng
         ///
         /// \retval         #PH_ERR_SUCCESS             Operation successful.
         /// \retval         Other                       Depending on implementation and underlying component.
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phCryptoRng_Seed(IntPtr pDataParams, Byte[] bSeed, Byte bSeedLength);
 
         /// \brief Generates (Pseudo) Random Numbers.
@@ -28,7 +28,7 @@ namespace BraviNor.CryptoRng
         ///
         /// \retval         #PH_ERR_SUCCESS             Operation successful.
         /// \retval         Other                       Depending on implementation and underlying component.
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phCryptoRng_Rnd(IntPtr pDataParams, UInt16 wNoOfRndBytes, Byte[] pRnd);
 
         /// \brief Feeds the specified seed value to the random number generator.

@@ -18,7 +18,7 @@ namespace BraviNor.CryptoRng
         /// \brief Dynamically Allocated Data Structure (For Internal Class Usage)
         DataParams_t[] m_DataParamsInt = null;
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phCryptoRng_Stub_Init(ref DataParams_t pDataParams, UInt16 wSizeOfDataParams);
 
         /// \brief Initializes a Stub Random Number Generator Component.

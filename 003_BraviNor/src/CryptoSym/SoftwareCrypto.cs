@@ -4,7 +4,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-public class SoftwareCrypto : Generic
+public class Sw : Generic
 {
     public const byte DES_KEY_SIZE = 8;
 
@@ -16,7 +16,7 @@ public class SoftwareCrypto : Generic
 
     public const ushort PH_CRYPTOSYM_SW_KEY_BUFFER_SIZE = 32;
 
-    private SoftwareCrypto.DataParams_t[] m_DataParamsInt;
+    private Sw.DataParams_t[] m_DataParamsInt;
 
     public Status_t Init(BraviNor.KeyStore.Generic pKeyStore)
     {
@@ -31,21 +31,21 @@ public class SoftwareCrypto : Generic
         }
         // The size lets the native side reject a struct layout that does not match its own. A null
         // key store is passed as IntPtr.Zero.
-        return (Status_t)SoftwareCrypto.phCryptoSym_Sw_Init(ref this.m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(SoftwareCrypto.DataParams_t)), ptrIntPtr);
+        return (Status_t)Sw.phCryptoSym_Sw_Init(ref this.m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(Sw.DataParams_t)), ptrIntPtr);
     }
 
-    [DllImport("ObsariaRdLib.dll", EntryPoint = "phCryptoSym_Sw_Init")]
-    private static extern ushort phCryptoSym_Sw_Init(ref SoftwareCrypto.DataParams_t pDataParams, ushort wSizeOfDataParams, IntPtr pKeyStoreDataParams);
+    [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phCryptoSym_Sw_Init")]
+    private static extern ushort phCryptoSym_Sw_Init(ref Sw.DataParams_t pDataParams, ushort wSizeOfDataParams, IntPtr pKeyStoreDataParams);
 
-    public SoftwareCrypto()
+    public Sw()
     {
-        this.m_DataParamsInt = new SoftwareCrypto.DataParams_t[0x1];
+        this.m_DataParamsInt = new Sw.DataParams_t[0x1];
         // Pinning the one-element array keeps the struct at a fixed address, so native code can
         // keep using the pointer after Init returns.
         this.m_pDataParamsInt = GCHandle.Alloc(this.m_DataParamsInt, GCHandleType.Pinned);
     }
 
-    ~SoftwareCrypto()
+    ~Sw()
     {
         if (this.m_pDataParamsInt.IsAllocated)
         {
@@ -83,16 +83,16 @@ public class SoftwareCrypto : Generic
         
         public IntPtr pKeyStoreDataParams;
         
-        public SoftwareCrypto.DataParams_t.KeyBuffer pKey;
+        public Sw.DataParams_t.KeyBuffer pKey;
         
-        public SoftwareCrypto.DataParams_t.IvBuffer IV;
+        public Sw.DataParams_t.IvBuffer IV;
         
         public ushort wKeyType;
         
         public ushort wKeepIV;
     }
 
-    private SoftwareCrypto.DataParams_t DataParams
+    private Sw.DataParams_t DataParams
     {
         // Returns a copy. Changes take effect only through the setter.
         get

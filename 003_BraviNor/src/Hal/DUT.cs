@@ -78,7 +78,7 @@ namespace BraviNor.Hal
         #region functions
 
         #region DUT_Init
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         protected static extern UInt16 phhalHw_DUT_Init(IntPtr pDataParams);
         public Status_t DUT_Init()
         {
@@ -106,7 +106,7 @@ namespace BraviNor.Hal
         /// \retval #PH_ERR_SUCCESS                     Operation successful.
         /// \retval #PH_ERR_INVALID_DATA_PARAMS         Initialized with invalid parameters.
         /// \retval #phStatus_t                         HAL error codes as defined in the respective header file.
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         protected static extern UInt16 phhalHw_DUT_Init(IntPtr pDataParams, UInt16 wSizeOfDataParams, IntPtr pBalDataParams, byte bSlotNumber, IntPtr pTxBuffer, UInt16 wTxBufSize, IntPtr pRxBuffer, UInt16 wRxBufSize);
         #endregion
 
@@ -119,7 +119,7 @@ namespace BraviNor.Hal
         /// \param[out] VersionString      Version string.
         /// 
         /// \retval Status_t
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         protected static extern UInt16 phhalHw_DUT_GetVersion(IntPtr pDataParams, ref byte pProductVersion, ref UInt16 pMajor, ref byte pMinor, ref UInt16 pPatch_Dev, IntPtr pVersionString, ref UInt16 pVersionStringLen);
         public Status_t DUT_GetVersion(out byte ProductVersion, out UInt16 Major, out byte Minor, out UInt16 Patch_Dev, out byte[] VersionString)
         {
@@ -178,7 +178,7 @@ namespace BraviNor.Hal
         /// <summary>
         /// Sends a single init command. DUT_CC_InitReader chains several of these calls.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         protected static extern UInt16 phhalHw_DUT_InitReader(IntPtr pDataParams, UInt16 Cmd);
         public Status_t DUT_InitReader(Init_Reader Cmd)
         {
@@ -309,7 +309,7 @@ namespace BraviNor.Hal
          * 
          * \retval Status_t 
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_CC_Activate(IntPtr pDataParams, IntPtr pAtr, ref UInt16 usAtrLen);
         public Status_t DUT_CC_Activate(out byte[] pAtr, out UInt16 wAtrLen)
         {
@@ -343,7 +343,7 @@ namespace BraviNor.Hal
          * 
          * \retval Status_t 
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_CC_ColdReset(IntPtr pDataParams, IntPtr pAtr, ref UInt16 usAtrLen);
         public Status_t DUT_CC_ColdReset(out byte[] pAtr, out UInt16 wAtrLen)
         {
@@ -373,7 +373,7 @@ namespace BraviNor.Hal
          * 
          * \retval Status_t 
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_CC_WarmReset(IntPtr pDataParams, IntPtr pAtr, ref UInt16 usAtrLen);
         public Status_t DUT_CC_WarmReset(out byte[] pAtr, out UInt16 wAtrLen)
         {
@@ -399,7 +399,7 @@ namespace BraviNor.Hal
          * \param[in] pDataParams         Pointer to initialized data container.
          * \retval Status_t 
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_CC_StopClock(IntPtr pDataParams);
         public Status_t DUT_CC_StopClock()
         {
@@ -414,7 +414,7 @@ namespace BraviNor.Hal
          * \param[in] pDataParams         Pointer to initialized data container.
          * \retval Status_t 
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_CC_StartClock(IntPtr pDataParams);
         public Status_t DUT_CC_StartClock()
         {
@@ -432,7 +432,7 @@ namespace BraviNor.Hal
          * \param[in] pDataParams         Pointer to initialized data container.
          * \retval Status_t 
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_CC_Deactivate(IntPtr pDataParams);
         public Status_t DUT_CC_Deactivate()
         {
@@ -449,7 +449,7 @@ namespace BraviNor.Hal
         * \param[out] pCardInserted      Pointer to the status flag of card insertion.
         * \retval Status_t 
         */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_CC_PresenceCheck(IntPtr pDataParams, ref byte pCardInserted);
         public Status_t DUT_CC_PresenceCheck(out byte CardInserted)
         {
@@ -468,7 +468,7 @@ namespace BraviNor.Hal
         * \param[out] pRxBuffer             Pointer to the response/tReply to the APDU Command..
         * \retval Status_t 
         */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_CC_TransmitData(IntPtr pDataParams, byte[] pTxBuffer, UInt16 wTxLength, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
         /// <summary>
         /// wRxBufferSize is not used. The response size comes from the native call.
@@ -513,7 +513,7 @@ namespace BraviNor.Hal
          * 
          * \return status code
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_CC_SendPPS(IntPtr pDataParams, byte bOption, byte[] pPPS, IntPtr pRxBuffer);
         public Status_t DUT_CC_SendPPS(byte Option, byte[] pPPS, out byte[] pRxBuffer)
         {
@@ -528,7 +528,7 @@ namespace BraviNor.Hal
         #endregion phhalHw_DUT_CC_SendPPS
 
         #region  phhalHw_DUT_KS_FormatKeyEntry
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_KS_FormatKeyEntry(IntPtr pDataParams, UInt16 wKeyNo, UInt16 wNewKeyType);
         public Status_t DUT_KS_FormatKeyEntry(UInt16 wKeyNo, UInt16 wNewKeyType)
         {
@@ -548,7 +548,7 @@ namespace BraviNor.Hal
         /// \param[in] pNewKey Buffer having the new key to be stored..
         /// Returns Status_t.
         ///
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_KS_SetKey(IntPtr pDataParams, UInt16 wKeyType, UInt16 wKeyNo, UInt16 wKeyVersion, UInt16 wNewKeyVersion, UInt16 wNewKeyLen, byte[] pNewKey);
         /// <summary>
         /// The key length is taken from pNewKey.Length and cast to 16 bits, so pNewKey must not be
@@ -574,7 +574,7 @@ namespace BraviNor.Hal
          *  \param[in] pNewKey The buffer holding the new key.  wNewKeyLen Length of the new key to be stored.
         * Return Status_t.
         */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_KS_SetKeyAtPos(IntPtr pDataParams, UInt16 wKeyType, UInt16 wKeyNo, UInt16 wNewKeyVersion, UInt16 wPos, UInt16 wNewKeyLen, byte[] pNewKey);
         /// <summary>
         /// The key length is taken from pNewKey.Length, as in DUT_KS_SetKey.
@@ -595,7 +595,7 @@ namespace BraviNor.Hal
         * \return status code
         */
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_KS_SetKUC(IntPtr pDataParams, UInt16 wKeyNr, UInt16 wRefNrKUC);
         public Status_t DUT_KS_SetKUC(UInt16 wKeyNr, UInt16 wRefNrKUC)
         {
@@ -618,7 +618,7 @@ namespace BraviNor.Hal
          *  
          * \return status code
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_KS_SetFullKeyEntry(IntPtr pDataParams, UInt16 wNewKeyType, UInt16 wNrOfKeys, UInt16 wKeyNr, UInt16 wNewRefNoKUC, UInt16 wSingleKeyLen, byte[] pNewKeys, UInt16[] pNewKeyVersionList);
         public Status_t DUT_KS_SetFullKeyEntry(UInt16 wNrOfKeys, UInt16 wNewKeyType, UInt16 wKeyNr, UInt16 wNewRefNrKUC, UInt16 wSingleKeyLen, byte[] pNewKeys, UInt16[] pNewKeyVersionList)
         {
@@ -644,7 +644,7 @@ namespace BraviNor.Hal
         *
         * \return status code
         *********************************************/
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_KS_GetKeyEntry(IntPtr pDataParams, UInt16 wKeyNr, UInt16 wKeyVersionBufSize, IntPtr wKeyVersion, ref UInt16 wKeyVersionLength, ref UInt16 pKeyType);
         /// <summary>
         /// The returned array always has wKeyVersionBufSize elements. Only the first wKeyVersionLen
@@ -687,7 +687,7 @@ namespace BraviNor.Hal
          *
          * \return status code
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_KS_GetKey(IntPtr pDataParams, UInt16 wKeyNr, UInt16 wKeyVersion, byte bKeyBufSize, IntPtr pKey, ref UInt16 pKeyType);
         public Status_t DUT_KS_GetKey(UInt16 wKeyNo, UInt16 wKeyVersion, byte bKeyBufSize, out byte[] pKey, out UInt16 wKeyType)
         {
@@ -712,7 +712,7 @@ namespace BraviNor.Hal
          * \brief
          * \  Sets the configuration of the keystore.
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_KS_SetConfig(IntPtr pDataParams, UInt16 wConfig, UInt16 wValue);
         public Status_t DUT_KS_SetConfig(UInt16 wConfig, UInt16 wValue)
         {
@@ -726,7 +726,7 @@ namespace BraviNor.Hal
          * \  Sets the configuration of the keystore.
          * 
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_KS_SetConfigStr(IntPtr pDataParams, UInt16 wConfig, byte[] pBuffer, UInt16 wBufferLength);
         /// <summary>
         /// wBufferLength is passed as given and is not checked against pBuffer.Length.
@@ -742,7 +742,7 @@ namespace BraviNor.Hal
          * \  Gets the configuration of the keystore.
          * 
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_KS_GetConfig(IntPtr pDataParams, UInt16 wConfig, ref UInt16 pValue);
         public Status_t DUT_KS_GetConfig(UInt16 wConfig, out UInt16 pValue)
         {
@@ -757,7 +757,7 @@ namespace BraviNor.Hal
          * \  Gets the configuration of the keystore.
          *
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_KS_GetConfigStr(IntPtr pDataParams, UInt16 wConfig, ref IntPtr ppBuffer, ref UInt16 pBufferLength);
         public Status_t DUT_KS_GetConfigStr(UInt16 wConfig, out byte[] pRxBuffer, out UInt16 wRxLength)
         {
@@ -800,7 +800,7 @@ namespace BraviNor.Hal
          *
          * \return status code
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_KS_ChangeKUC(IntPtr pDataParams, UInt16 wRefNoKUC, UInt32 dwLimit);
         public Status_t DUT_KS_ChangeKUC(UInt16 wRefNoKUC, UInt32 dwLimit)
         {
@@ -826,7 +826,7 @@ namespace BraviNor.Hal
          *
          * \return status code
           */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_KS_GetKUC(IntPtr pDataParams, UInt16 wRefNoKUC, ref UInt32 pdwLimit, ref UInt32 pdwCurVal);
         public Status_t DUT_KS_GetKUC(UInt16 wRefNoKUC, out UInt32 pdwLimit, out UInt32 pdwCurVal)
         {
@@ -852,7 +852,7 @@ namespace BraviNor.Hal
          *
          * \return status code
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_MIFARE_ExchangeRaw(IntPtr pDataParams, UInt16 wOption, byte[] pTxBuffer, UInt16 wTxLength, byte bTxLastBits, ref IntPtr ppRxBuffer, ref UInt16 pRxLength, ref byte pRxLastBits);
         public Status_t DUT_MIFARE_ExchangeRaw(int wOption, byte[] pTxBuffer, byte bTxLastBits, out byte[] pRxBuffer, out byte pRxLastBits)
         {
@@ -890,7 +890,7 @@ namespace BraviNor.Hal
          *  \param[out] pRxBuffer Command dependent: might return a pointer to Rx data.
          *  \param[out] wRxLength Command dependent: might return length of Rx data.
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_FMTM(IntPtr pDataParams, byte bCmd, UInt32 dwTestID, byte[] pTxBuffer, UInt16 wTxLength, ref IntPtr pRxBuffer, ref UInt16 wRxLength);
         /// <summary>
         /// Command codes in the low bits of bCmd. DUT_FMTM adds bit 0x40 on top of these.
@@ -950,7 +950,7 @@ namespace BraviNor.Hal
         /*  
          * \brief Resets the CRC of the reader.
          */
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phhalHw_DUT_PN5180_CRC_RESET(IntPtr pDataParams);
         public Status_t DUT_PN5180_CRC_RESET()
         {

@@ -75,11 +75,11 @@ namespace BraviNor.Hal
     private byte[] m_bRxBuffer;
     private GCHandle m_pRxBuffer;
 
-        [DllImport("ObsariaRdLib.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
         static extern ushort phhalHw_LicenseeWrapper_Init(ref DataParams_t pDataParams, ushort wSizeOfDataParams, IntPtr pTxBuffer, Word wTxBufSize, IntPtr pRxBuffer, Word wRxBufSize, char[] cLicenseeHalDll);
 
 
-    [DllImport("ObsariaRdLib.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
+    [DllImport(Common.IMPORT_LIBRARY_NAME, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     static extern ushort phhalHw_LicenseeWrapper_Term(ref DataParams_t pDataParams);
     
 

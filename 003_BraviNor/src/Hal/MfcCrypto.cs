@@ -64,82 +64,82 @@ namespace BraviNor.Hal
 		    private unsafe byte bRxBits;
 	    }
 
-	    [DllImport( "ObsariaRdLib.dll" )]
+	    [DllImport( Common.IMPORT_LIBRARY_NAME )]
 	    private static extern ushort phhalHw_MfcCrypto_Init(ref DataParams_t pDataParams, ushort wSizeOfDataParams, IntPtr pHalDataParams, IntPtr pTxBuffer, ushort wTxBufSize );
 
-	    [DllImport( "ObsariaRdLib.dll" )]
+	    [DllImport( Common.IMPORT_LIBRARY_NAME )]
 	    private static extern ushort phhalHw_MfcCrypto_Cmd_EncodeAuth1(ref DataParams_t pDataParams, byte bAuthType, byte bBlockAddr, byte[] pAuth1Msg  );
 
-	    [DllImport( "ObsariaRdLib.dll" )]
+	    [DllImport( Common.IMPORT_LIBRARY_NAME )]
 	    private static extern ushort phhalHw_MfcCrypto_Cmd_DecodeAuth1(ref DataParams_t pDataParams, byte[] pAuth1Reply, ushort wAuth1ReplyLength, byte bAuth1ReplyBits, byte[] pUid, byte[] pKey, byte[] pRndA, byte[] pRndB  );
 	
-        [DllImport( "ObsariaRdLib.dll" )]
+        [DllImport( Common.IMPORT_LIBRARY_NAME )]
 	    private static extern ushort phhalHw_MfcCrypto_Cmd_EncodeAuth2(ref DataParams_t pDataParams, byte[] pAuth2Msg  );
 
-	    [DllImport( "ObsariaRdLib.dll" )]
+	    [DllImport( Common.IMPORT_LIBRARY_NAME )]
 	    private static extern ushort phhalHw_MfcCrypto_Cmd_DecodeAuth2(ref DataParams_t pDataParams, byte[] pAuth2Reply, ushort wAuth2ReplyLength, byte bAuth2ReplyBits, byte[] pRndB2  );
 
-	    [DllImport( "ObsariaRdLib.dll" )]
+	    [DllImport( Common.IMPORT_LIBRARY_NAME )]
 	    private static extern ushort phhalHw_MfcCrypto_Cmd_CodeData(ref DataParams_t pDataParams, byte[] pDataIn, uint dwDataBitLen, byte[] pDataOut  );
 
 	    DataParams_t[] m_DataParamsInt;
     	byte[] m_bTxBuffer;
 	    GCHandle  m_pTxBuffer;
 
-	    public BraviNor.Hal.Generic.Status_t Cmd_EncodeAuth1(byte bAuthType, byte bBlockAddr, out byte[] pAuth1Msg)
+	    public BraviNor.Status_t Cmd_EncodeAuth1(byte bAuthType, byte bBlockAddr, out byte[] pAuth1Msg)
 	    {
 		    pAuth1Msg = new byte[5];
-		    BraviNor.Hal.Generic.Status_t t = (BraviNor.Hal.Generic.Status_t)phhalHw_MfcCrypto_Cmd_EncodeAuth1(ref m_DataParamsInt[0],  bAuthType, bBlockAddr, pAuth1Msg  );
+		    BraviNor.Status_t t = (BraviNor.Status_t)phhalHw_MfcCrypto_Cmd_EncodeAuth1(ref m_DataParamsInt[0],  bAuthType, bBlockAddr, pAuth1Msg  );
 		    // A default Status_t means success; any other status replaces the output with null so
 		    // callers never see a partly written buffer.
-		    if( !t.Equals( new BraviNor.Hal.Generic.Status_t() ) )
+		    if( !t.Equals( new BraviNor.Status_t() ) )
 		    {
 			    pAuth1Msg = null;
 		    }
 		    return t;
 	    }
 
-	    public BraviNor.Hal.Generic.Status_t Cmd_DecodeAuth1(byte[] pAuth1Reply, int wAuth1ReplyLength, byte bAuth1ReplyBits, byte[] pUid, byte[] pKey, byte[] pRndA, out byte[] pRndB)
+	    public BraviNor.Status_t Cmd_DecodeAuth1(byte[] pAuth1Reply, int wAuth1ReplyLength, byte bAuth1ReplyBits, byte[] pUid, byte[] pKey, byte[] pRndA, out byte[] pRndB)
 	    {
 		    pRndB = new byte[4];
-		    BraviNor.Hal.Generic.Status_t t = (BraviNor.Hal.Generic.Status_t)phhalHw_MfcCrypto_Cmd_DecodeAuth1(ref m_DataParamsInt[0],  pAuth1Reply, (ushort)wAuth1ReplyLength, bAuth1ReplyBits, pUid, pKey, pRndA, pRndB  );
-		    if( !t.Equals( new BraviNor.Hal.Generic.Status_t() ) )
+		    BraviNor.Status_t t = (BraviNor.Status_t)phhalHw_MfcCrypto_Cmd_DecodeAuth1(ref m_DataParamsInt[0],  pAuth1Reply, (ushort)wAuth1ReplyLength, bAuth1ReplyBits, pUid, pKey, pRndA, pRndB  );
+		    if( !t.Equals( new BraviNor.Status_t() ) )
 		    {
 			    pRndB = null;
 		    }
 		    return t;
 	    }
 
-	    public BraviNor.Hal.Generic.Status_t Cmd_EncodeAuth2(out byte[] pAuth2Msg)
+	    public BraviNor.Status_t Cmd_EncodeAuth2(out byte[] pAuth2Msg)
 	    {
 		    pAuth2Msg = new byte[9];
-		    BraviNor.Hal.Generic.Status_t t = (BraviNor.Hal.Generic.Status_t)phhalHw_MfcCrypto_Cmd_EncodeAuth2(ref m_DataParamsInt[0],  pAuth2Msg  );
-		    if( !t.Equals( new BraviNor.Hal.Generic.Status_t() ) )
+		    BraviNor.Status_t t = (BraviNor.Status_t)phhalHw_MfcCrypto_Cmd_EncodeAuth2(ref m_DataParamsInt[0],  pAuth2Msg  );
+		    if( !t.Equals( new BraviNor.Status_t() ) )
 		    {
 			    pAuth2Msg = null;
 		    }
 		    return t;
 	    }
 
-	    public BraviNor.Hal.Generic.Status_t Cmd_DecodeAuth2(byte[] pAuth2Reply, int wAuth2ReplyLength, byte bAuth2ReplyBits, out byte[] pRndB2)
+	    public BraviNor.Status_t Cmd_DecodeAuth2(byte[] pAuth2Reply, int wAuth2ReplyLength, byte bAuth2ReplyBits, out byte[] pRndB2)
 	    {
 		    pRndB2 = new byte[4];
-		    BraviNor.Hal.Generic.Status_t t = (BraviNor.Hal.Generic.Status_t)phhalHw_MfcCrypto_Cmd_DecodeAuth2(ref m_DataParamsInt[0],  pAuth2Reply, (ushort)wAuth2ReplyLength, bAuth2ReplyBits, pRndB2  );
-		    if( !t.Equals( new BraviNor.Hal.Generic.Status_t() ) )
+		    BraviNor.Status_t t = (BraviNor.Status_t)phhalHw_MfcCrypto_Cmd_DecodeAuth2(ref m_DataParamsInt[0],  pAuth2Reply, (ushort)wAuth2ReplyLength, bAuth2ReplyBits, pRndB2  );
+		    if( !t.Equals( new BraviNor.Status_t() ) )
 		    {
 			    pRndB2 = null;
 		    }
 		    return t;
 	    }
 
-	    public BraviNor.Hal.Generic.Status_t Cmd_CodeData(byte[] pDataIn, long dwDataBitLen, out byte[] pDataOut)
+	    public BraviNor.Status_t Cmd_CodeData(byte[] pDataIn, long dwDataBitLen, out byte[] pDataOut)
 	    {
 		    // Rounds the bit length up to whole bytes for the output, e.g. 12 bits gives 1 + 1 = 2
 		    // bytes and 16 bits gives 2.
 		    int i = (int)(dwDataBitLen % 8 == 0 ? (dwDataBitLen >> 3) : ((dwDataBitLen >> 3) + 1));
 		    pDataOut = new byte[i];
-		    BraviNor.Hal.Generic.Status_t t = (BraviNor.Hal.Generic.Status_t)phhalHw_MfcCrypto_Cmd_CodeData(ref m_DataParamsInt[0],  pDataIn, (uint)dwDataBitLen, pDataOut  );
-		    if( !t.Equals( new BraviNor.Hal.Generic.Status_t() ) )
+		    BraviNor.Status_t t = (BraviNor.Status_t)phhalHw_MfcCrypto_Cmd_CodeData(ref m_DataParamsInt[0],  pDataIn, (uint)dwDataBitLen, pDataOut  );
+		    if( !t.Equals( new BraviNor.Status_t() ) )
 		    {
 			    pDataOut = null;
 		    }
@@ -147,7 +147,7 @@ namespace BraviNor.Hal
 
 	    }	
 
-	    public BraviNor.Hal.Generic.Status_t Init(BraviNor.Hal.Generic /* pHal */ pHal, int /* uint16_t */ wTxBufferSize)
+	    public BraviNor.Status_t Init(BraviNor.Hal.Generic /* pHal */ pHal, int /* uint16_t */ wTxBufferSize)
 	    {
 		    // A repeated Init releases the pin on the previous transmit buffer before a new one is
 		    // pinned and handed to the native state.
@@ -163,7 +163,7 @@ namespace BraviNor.Hal
 
 		    // The managed struct size is passed along, so DataParams_t must match the native
 		    // struct field for field under Pack = 1.
-		    return (BraviNor.Hal.Generic.Status_t)phhalHw_MfcCrypto_Init( ref m_DataParamsInt[0], (ushort)(Marshal.SizeOf(typeof(DataParams_t))), pHal.m_pDataParams, m_pTxBuffer.AddrOfPinnedObject(), (ushort)wTxBufferSize );
+		    return (BraviNor.Status_t)phhalHw_MfcCrypto_Init( ref m_DataParamsInt[0], (ushort)(Marshal.SizeOf(typeof(DataParams_t))), pHal.m_pDataParams, m_pTxBuffer.AddrOfPinnedObject(), (ushort)wTxBufferSize );
 	    }
 
 

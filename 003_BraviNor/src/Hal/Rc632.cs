@@ -5,27 +5,27 @@ namespace BraviNor.Hal;
 [ClassInterface(ClassInterfaceType.AutoDual)]
 public class Rc632 : Generic
 {
-    [DllImport("ObsariaRdLib.dll")]
+    [DllImport(Common.IMPORT_LIBRARY_NAME)]
     private static extern ushort phhalHw_Rc632_Init(ref DataParams_t pDataParams, ushort wSizeOfDataParams,
         IntPtr pBalDataParams, IntPtr pTxBuffer, ushort wTxBufSize, IntPtr pRxBuffer, ushort wRxBufSize);
-    [DllImport("ObsariaRdLib.dll")]
+    [DllImport(Common.IMPORT_LIBRARY_NAME)]
     private static extern ushort phhalHw_Rc632_Cmd_LoadKey(IntPtr pDataParams, byte[] pKey);
-    [DllImport("ObsariaRdLib.dll")]
+    [DllImport(Common.IMPORT_LIBRARY_NAME)]
     private static extern ushort phhalHw_Rc632_Cmd_Receive(IntPtr pDataParams, ushort wOption, ref IntPtr ppRxBuffer,
         ref ushort pRxLength);
-    [DllImport("ObsariaRdLib.dll")]
+    [DllImport(Common.IMPORT_LIBRARY_NAME)]
     private static extern ushort phhalHw_Rc632_Cmd_Transmit(IntPtr pDataParams, ushort wOption, byte[] pTxBuffer,
         ushort wTxLength);
-    [DllImport("ObsariaRdLib.dll")]
+    [DllImport(Common.IMPORT_LIBRARY_NAME)]
     private static extern ushort phhalHw_Rc632_Cmd_WriteE2(IntPtr pDataParams, ushort wAddress, byte[] pData, byte bLength);
-    [DllImport("ObsariaRdLib.dll")]
+    [DllImport(Common.IMPORT_LIBRARY_NAME)]
     private static extern ushort phhalHw_Rc632_Cmd_ReadE2(IntPtr pDataParams, ushort wAddress, ushort wNumBytes, 
         byte[] pData);
-    [DllImport("ObsariaRdLib.dll")]
+    [DllImport(Common.IMPORT_LIBRARY_NAME)]
     private static extern ushort phhalHw_Rc632_Cmd_LoadConfig(IntPtr pDataParams, ushort wEEAddress);
-    [DllImport("ObsariaRdLib.dll")]
+    [DllImport(Common.IMPORT_LIBRARY_NAME)]
     private static extern ushort phhalHw_Rc632_Cmd_LoadKeyE2(IntPtr pDataParams, byte bKeyNo);
-    [DllImport("ObsariaRdLib.dll")]
+    [DllImport(Common.IMPORT_LIBRARY_NAME)]
     private static extern ushort phhalHw_Rc632_Cmd_CalcCrc(IntPtr pDataParams, byte[] pData, ushort wDataLength, ref ushort pCrcResult);
 
     public enum Config

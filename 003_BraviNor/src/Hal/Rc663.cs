@@ -217,77 +217,77 @@ namespace BraviNor.Hal
 		#region Imports
 
 #region phhalHw_Rc663_Init
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Init(ref DataParams_t pDataParams, ushort wSizeOfDataParams, IntPtr pBalDataParams, ref LoadRegConfig_t pLoadRegConfig, IntPtr pTxBuffer, ushort wTxBufSize, IntPtr pRxBuffer, ushort wRxBufSize);
 #endregion
 
 #region phhalHw_Rc663_Cmd_Lpcd
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_Lpcd(IntPtr pDataParams, byte bMode, byte bI, byte bQ, ushort wPowerDownTimeMs, ushort wDetectionTimeUs);
 #endregion
 
 #region phhalHw_Rc663_Cmd_LpcdConfig
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_LpcdConfig(IntPtr pDataParams, ref byte pI, ref byte pQ);
 #endregion
 
 #region phhalHw_Rc663_Cmd_LoadKey
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_LoadKey(IntPtr pDataParams, byte[] pKey);
 #endregion
 
 #region phhalHw_Rc663_Cmd_Receive
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_Receive(IntPtr pDataParams, ushort wOption, ref IntPtr ppRxBuffer, ref ushort pRxLength);
 #endregion
 
 #region phhalHw_Rc663_Cmd_Transmit
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_Transmit(IntPtr pDataParams, ushort wOption, byte[] pTxBuffer, ushort wTxLength);
 #endregion
 
 #region phhalHw_Rc663_Cmd_WriteE2
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_WriteE2(IntPtr pDataParams, ushort wAddress, byte bData);
 #endregion
 
 #region phhalHw_Rc663_Cmd_WriteE2Page
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_WriteE2Page(IntPtr pDataParams, ushort wAddress, byte[] pData, byte bDataLen);
 #endregion
 
 #region phhalHw_Rc663_Cmd_ReadE2
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_ReadE2(IntPtr pDataParams, ushort wAddress, ushort wNumBytes, byte[] pData);
 #endregion
 
 #region phhalHw_Rc663_Cmd_LoadReg
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_LoadReg(IntPtr pDataParams, ushort wEEAddress, byte bRegAddress, byte bNumBytes);
 #endregion
 
 #region phhalHw_Rc663_Cmd_LoadProtocol
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_LoadProtocol(IntPtr pDataParams, byte bTxProtocol, byte bRxProtocol);
 #endregion
 
 #region phhalHw_Rc663_Cmd_LoadKeyE2
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_LoadKeyE2(IntPtr pDataParams, byte bKeyNo);
 #endregion
 
 #region phhalHw_Rc663_Cmd_StoreKeyE2
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_StoreKeyE2(IntPtr pDataParams, byte bKeyNo, byte[] pKeys, byte bNumberOfKeys);
 #endregion
 
 #region phhalHw_Rc663_Cmd_SoftReset
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_SoftReset(IntPtr pDataParams);
 #endregion
 
 #region phhalHw_Rc663_Cmd_AckReq
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phhalHw_Rc663_Cmd_AckReq(IntPtr pDataParams, byte[] pRxBuffer, ref ushort wRxBufferLen);
 #endregion
 		#endregion
@@ -311,7 +311,7 @@ namespace BraviNor.Hal
 		/// [in] Size of Tx buffer
 		/// [in] Size of Rx buffer
 		/// A status message is returned. NXPRDLIB_STATUS is our API Wrapper to OBSARIA_STATUS.
-		public BraviNor.Hal.Rc663.Status_t Init(BraviNor.Bal.Generic pBal, int wTxBufferSize, int wRxBufferSize)
+		public BraviNor.Status_t Init(BraviNor.Bal.Generic pBal, int wTxBufferSize, int wRxBufferSize)
 		{
 			// One byte is added to each size, matching the "+1byte" noted in DataParams_t, so 255
 			// becomes 256. 65535 is left as is and still fits the ushort casts below.
@@ -360,14 +360,14 @@ namespace BraviNor.Hal
 		#endregion
 
 		#region SetConfig
-		private BraviNor.Hal.Rc663.Status_t SetConfig(BraviNor.Hal.Rc663.Config wConfig, int wValue)
+		private BraviNor.Status_t SetConfig(BraviNor.Hal.Rc663.Config wConfig, int wValue)
 		{
 			return base.SetConfig((BraviNor.Hal.Config) wConfig, wValue);
 		}
 		#endregion
 
 		#region GetConfig
-		private BraviNor.Hal.Rc663.Status_t GetConfig(BraviNor.Hal.Rc663.Config wConfig, out int pValue)
+		private BraviNor.Status_t GetConfig(BraviNor.Hal.Rc663.Config wConfig, out int pValue)
 		{
 			return base.GetConfig((BraviNor.Hal.Config) wConfig, out pValue);
 		}
@@ -377,7 +377,7 @@ namespace BraviNor.Hal
 		/// <summary>
 		/// Both times are sent as 16-bit values, so only 0 to 65535 passes through intact.
 		/// </summary>
-		public BraviNor.Hal.Rc663.Status_t Cmd_Lpcd(LpcdMode bMode, LpcdOption bOption, byte bI, byte bQ, int wPowerDownTimeMs, int wDetectionTimeUs)
+		public BraviNor.Status_t Cmd_Lpcd(LpcdMode bMode, LpcdOption bOption, byte bI, byte bQ, int wPowerDownTimeMs, int wDetectionTimeUs)
 		{
 			// Mode goes in the low nibble and option flags in the high nibble. For example,
 			// POWERDOWN_GUARDED (0x02) with TRIMM_LPO (0x80) gives 0x82, and TRIMM_LPO | IGNORE_IQ
@@ -386,38 +386,38 @@ namespace BraviNor.Hal
 
 			bModifiedMode = (byte)(bModifiedMode | ((byte)bOption & 0xF0));
 
-			return (Rc663.Status_t)phhalHw_Rc663_Cmd_Lpcd(m_pDataParams, bModifiedMode, bI, bQ, (ushort) wPowerDownTimeMs, (ushort) wDetectionTimeUs);
+			return (Status_t)phhalHw_Rc663_Cmd_Lpcd(m_pDataParams, bModifiedMode, bI, bQ, (ushort) wPowerDownTimeMs, (ushort) wDetectionTimeUs);
 		}
 		#endregion
 
 		#region Cmd_LpcdConfig
-		public BraviNor.Hal.Rc663.Status_t Cmd_LpcdConfig(out byte pI, out byte pQ)
+		public BraviNor.Status_t Cmd_LpcdConfig(out byte pI, out byte pQ)
 		{
 			// Ref arguments need definite assignment, so both outputs start at 0 and stay 0 if the
 			// native call does not write them.
 			pI = 0;
 			pQ = 0;
 
-			return (Rc663.Status_t)phhalHw_Rc663_Cmd_LpcdConfig(m_pDataParams, ref pI, ref pQ);
+			return (Status_t)phhalHw_Rc663_Cmd_LpcdConfig(m_pDataParams, ref pI, ref pQ);
 		}
 		#endregion
 
 		#region Cmd_LoadKey
-		public BraviNor.Hal.Rc663.Status_t Cmd_LoadKey(byte[] pKey)
+		public BraviNor.Status_t Cmd_LoadKey(byte[] pKey)
 		{
-			return (Rc663.Status_t)phhalHw_Rc663_Cmd_LoadKey(m_pDataParams, pKey);
+			return (Status_t)phhalHw_Rc663_Cmd_LoadKey(m_pDataParams, pKey);
 		}
 		#endregion
 
 		#region Cmd_Receive
-		public BraviNor.Hal.Rc663.Status_t Cmd_Receive(int wOption, out byte[] pRxBuffer)
+		public BraviNor.Status_t Cmd_Receive(int wOption, out byte[] pRxBuffer)
 		{
-			BraviNor.Hal.Rc663.Status_t Status;
+			BraviNor.Status_t Status;
 
 			System.UInt16 wRxBufferLen = 0;
 			System.IntPtr pRxBufferIntPtr= System.IntPtr.Zero;
 
-			Status = (BraviNor.Hal.Rc663.Status_t)phhalHw_Rc663_Cmd_Receive(m_pDataParams, (ushort) wOption, ref pRxBufferIntPtr, ref wRxBufferLen);
+			Status = (BraviNor.Status_t)phhalHw_Rc663_Cmd_Receive(m_pDataParams, (ushort) wOption, ref pRxBufferIntPtr, ref wRxBufferLen);
 
 			// The returned pointer refers to memory outside any managed array, so the bytes are
 			// copied out. A zero pointer or zero length yields null, whatever the status.
@@ -437,7 +437,7 @@ namespace BraviNor.Hal
 		#endregion
 
 		#region Cmd_Transmit
-		public BraviNor.Hal.Rc663.Status_t Cmd_Transmit(int wOption, byte[] pTxBuffer)
+		public BraviNor.Status_t Cmd_Transmit(int wOption, byte[] pTxBuffer)
 		{
 			ushort wTxLength = 0;
 
@@ -447,19 +447,19 @@ namespace BraviNor.Hal
 				wTxLength = (ushort)pTxBuffer.Length;
 			}
 
-			return (Rc663.Status_t)phhalHw_Rc663_Cmd_Transmit(m_pDataParams, (ushort) wOption, pTxBuffer, wTxLength);
+			return (Status_t)phhalHw_Rc663_Cmd_Transmit(m_pDataParams, (ushort) wOption, pTxBuffer, wTxLength);
 		}
 		#endregion
 
 		#region Cmd_WriteE2
-		public BraviNor.Hal.Rc663.Status_t Cmd_WriteE2(int wAddress, byte bData)
+		public BraviNor.Status_t Cmd_WriteE2(int wAddress, byte bData)
 		{
-			return (Rc663.Status_t)phhalHw_Rc663_Cmd_WriteE2(m_pDataParams, (ushort) wAddress, bData);
+			return (Status_t)phhalHw_Rc663_Cmd_WriteE2(m_pDataParams, (ushort) wAddress, bData);
 		}
 		#endregion
 
 		#region Cmd_WriteE2Page
-		public BraviNor.Hal.Rc663.Status_t Cmd_WriteE2Page(int wAddress, byte[] pData)
+		public BraviNor.Status_t Cmd_WriteE2Page(int wAddress, byte[] pData)
 		{
 			byte bDataLen = 0;
 
@@ -469,12 +469,12 @@ namespace BraviNor.Hal
 				bDataLen = (byte)pData.Length;
 			}
 
-			return (Rc663.Status_t)phhalHw_Rc663_Cmd_WriteE2Page(m_pDataParams, (ushort) wAddress, pData, bDataLen);
+			return (Status_t)phhalHw_Rc663_Cmd_WriteE2Page(m_pDataParams, (ushort) wAddress, pData, bDataLen);
 		}
 		#endregion
 
 		#region Cmd_ReadE2
-		public BraviNor.Hal.Rc663.Status_t Cmd_ReadE2(int wAddress, int wNumBytes, out byte[] pData)
+		public BraviNor.Status_t Cmd_ReadE2(int wAddress, int wNumBytes, out byte[] pData)
 		{
 			if(wNumBytes == 0)
 			{
@@ -487,33 +487,33 @@ namespace BraviNor.Hal
 				pData = new byte[wNumBytes];
 			}
 
-			return (Rc663.Status_t)phhalHw_Rc663_Cmd_ReadE2(m_pDataParams, (ushort) wAddress, (ushort) wNumBytes, pData);
+			return (Status_t)phhalHw_Rc663_Cmd_ReadE2(m_pDataParams, (ushort) wAddress, (ushort) wNumBytes, pData);
 		}
 		#endregion
 
 		#region Cmd_LoadReg
-		public BraviNor.Hal.Rc663.Status_t Cmd_LoadReg(int wEEAddress, byte bRegAddress, byte bNumBytes)
+		public BraviNor.Status_t Cmd_LoadReg(int wEEAddress, byte bRegAddress, byte bNumBytes)
 		{
-			return (Rc663.Status_t)phhalHw_Rc663_Cmd_LoadReg(m_pDataParams, (ushort) wEEAddress, bRegAddress, bNumBytes);
+			return (Status_t)phhalHw_Rc663_Cmd_LoadReg(m_pDataParams, (ushort) wEEAddress, bRegAddress, bNumBytes);
 		}
 		#endregion
 
 		#region Cmd_LoadProtocol
-		public BraviNor.Hal.Rc663.Status_t Cmd_LoadProtocol(byte bTxProtocol, byte bRxProtocol)
+		public BraviNor.Status_t Cmd_LoadProtocol(byte bTxProtocol, byte bRxProtocol)
 		{
-			return (Rc663.Status_t)phhalHw_Rc663_Cmd_LoadProtocol(m_pDataParams, bTxProtocol, bRxProtocol);
+			return (Status_t)phhalHw_Rc663_Cmd_LoadProtocol(m_pDataParams, bTxProtocol, bRxProtocol);
 		}
 		#endregion
 
 		#region Cmd_LoadKeyE2
-		public BraviNor.Hal.Rc663.Status_t Cmd_LoadKeyE2(byte bKeyNo)
+		public BraviNor.Status_t Cmd_LoadKeyE2(byte bKeyNo)
 		{
-			return (Rc663.Status_t)phhalHw_Rc663_Cmd_LoadKeyE2(m_pDataParams, bKeyNo);
+			return (Status_t)phhalHw_Rc663_Cmd_LoadKeyE2(m_pDataParams, bKeyNo);
 		}
 		#endregion
 
 		#region Cmd_StoreKeyE2
-		public BraviNor.Hal.Rc663.Status_t Cmd_StoreKeyE2(byte bKeyNo, byte[] pKeys)
+		public BraviNor.Status_t Cmd_StoreKeyE2(byte bKeyNo, byte[] pKeys)
 		{
 			byte bNumberOfkeys = 0;
 
@@ -523,26 +523,26 @@ namespace BraviNor.Hal
 				// not a multiple of 6 is rejected before the native call. Null stores zero keys.
 				if((pKeys.Length % 6) != 0)
 				{
-					return new BraviNor.Hal.Rc663.Status_t(Error_CompCode.Error, Error_Param.INVALID_PARAMETER);
+					return new BraviNor.Status_t(Error_CompCode.Error, Error_Param.INVALID_PARAMETER);
 				}
 				bNumberOfkeys = (byte)(pKeys.Length/6);
 			}
 
-			return (Rc663.Status_t)phhalHw_Rc663_Cmd_StoreKeyE2(m_pDataParams, bKeyNo, pKeys, bNumberOfkeys);
+			return (Status_t)phhalHw_Rc663_Cmd_StoreKeyE2(m_pDataParams, bKeyNo, pKeys, bNumberOfkeys);
 		}
 		#endregion
 
 		#region Cmd_SoftReset
-		public BraviNor.Hal.Rc663.Status_t Cmd_SoftReset()
+		public BraviNor.Status_t Cmd_SoftReset()
 		{
-			return (Rc663.Status_t)phhalHw_Rc663_Cmd_SoftReset(m_pDataParams);
+			return (Status_t)phhalHw_Rc663_Cmd_SoftReset(m_pDataParams);
 		}
 		#endregion
 
 		#region Cmd_AckReq
-		public BraviNor.Hal.Rc663.Status_t Cmd_AckReq(out byte[] pRxBuffer)
+		public BraviNor.Status_t Cmd_AckReq(out byte[] pRxBuffer)
 		{
-			BraviNor.Hal.Rc663.Status_t Status;
+			BraviNor.Status_t Status;
 
 			System.UInt16 wRxBufferLen = 0;
 
@@ -551,7 +551,7 @@ namespace BraviNor.Hal
 			// null.
 			pRxBuffer = new byte[15];
 
-			Status = (BraviNor.Hal.Rc663.Status_t)phhalHw_Rc663_Cmd_AckReq(m_pDataParams, pRxBuffer, ref wRxBufferLen);
+			Status = (BraviNor.Status_t)phhalHw_Rc663_Cmd_AckReq(m_pDataParams, pRxBuffer, ref wRxBufferLen);
 
 			Array.Resize(ref pRxBuffer, wRxBufferLen);
 

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;						// For DllImport attribute
-using BraviNor.Types;
 
 namespace BraviNor.Hal
 {
@@ -143,200 +142,200 @@ namespace BraviNor.Hal
         /// <summary>
         /// Initialize Data Params
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern /*StatusType*/ ushort phhalHw_Rd710_Init(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wSizeOfDataParams, IntPtr pBalDataParams, byte bSlotNumber, IntPtr pTxBuffer, [MarshalAs(UnmanagedType.U2)]UInt16 wTxBufSize, IntPtr pRxBuffer, [MarshalAs(UnmanagedType.U2)]UInt16 wRxBufSize);
 
         /// <summary>
         /// Initialize Reader
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern /*StatusType*/ ushort phhalHw_Rd710_Cmd_InitReader(IntPtr pDataParams);
 
         /// <summary>
         /// Switch off Reader LEDs
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern /*StatusType*/ ushort phhalHw_Rd710_Cmd_RD_LedOff(IntPtr pDataParams, byte bLeds);
 
         /// <summary>
         /// Switch on Reader LEDs
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern /*StatusType*/ ushort phhalHw_Rd710_Cmd_RD_LedOn(IntPtr pDataParams, byte bLeds);
 
        /// <summary>
         /// Reset Reader 
         /// </summary>
-       [DllImport("ObsariaRdLib.dll")]
+       [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern /*StatusType*/ ushort phhalHw_Rd710_Cmd_RD_ResetReader(IntPtr pDataParams);
 
         /// <summary>
         /// Reset factory default parameters
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern /*StatusType*/ ushort phhalHw_Rd710_Cmd_RD_ResetFactoryDefaults(IntPtr pDataParams);
 
         /// <summary>
         /// Set configuration options
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_RD_SetConfigOption(IntPtr pDataParams, byte[] pConfig, byte[] pData, ushort wDataLength);
 
         /// <summary>
         /// Get configuration options
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_RD_GetConfigOption(IntPtr pDataParams, byte[] pConfig, IntPtr pData, ref ushort wDataLength);
 
         /// <summary>
         /// Get reader status
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern /*StatusType*/ ushort phhalHw_Rd710_Cmd_RD_GetReaderStatus(IntPtr pDataParams, IntPtr pReaderStatus);
 
         /// <summary>
         /// Switch mode for PC/SC HMI
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_RD_SetPcscMode(IntPtr pDataParams, PcscMode bMode);
 
         /// <summary>
         /// Activate card
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_CC_Activate(IntPtr pDataParams, IntPtr pAtr, ref ushort usAtrLen);
 
         /// <summary>
         /// Cold reset card
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_CC_ColdReset(IntPtr pDataParams, IntPtr pAtr, ref ushort usAtrLen);
 
         /// <summary>
         /// Warm reset card
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_CC_WarmReset(IntPtr pDataParams, IntPtr pAtr, ref ushort usAtrLen);
 
         /// <summary>
         /// Stop clock
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_CC_StopClock(IntPtr pDataParams);
 
         /// <summary>
         /// Start clock
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_CC_StartClock(IntPtr pDataParams);
 
         /// <summary>
         /// Deactivate card
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_CC_Deactivate(IntPtr pDataParams);
 
         /// <summary>
         /// Presence check
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_CC_PresenceCheck(IntPtr pDataParams, ref byte pCardInserted);
 
         /// <summary>
         /// Card transparent message exchange
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_CC_TransmitData(IntPtr pDataParams, byte[] pTxBuffer, ushort wTxLength, [In, Out] ref IntPtr ppRxBuffer, ref ushort pRxLength);			
 	
         /// <summary>
         /// Exchange PPS
         /// </summary>
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_CC_SendPPS(IntPtr pDataParams, byte bOption, byte[] pPPS, IntPtr pRxBuffer);	
 
         /// <summary>
         /// Clears the internal key registry on the PN71xx Module
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_KS_FormatKeyEntry(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wKeyNo, [MarshalAs(UnmanagedType.U2)]UInt16 wNewKeyType);
 
         /// <summary>
         /// Changes (writes) one of the keys in the PN71xx Module
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_KS_SetKey(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wKeyType, [MarshalAs(UnmanagedType.U2)]UInt16 wKeyNo, [MarshalAs(UnmanagedType.U2)]UInt16 wKeyVersion, [MarshalAs(UnmanagedType.U2)]UInt16 wNewKeyVersion, [MarshalAs(UnmanagedType.U2)]UInt16 wNewKeyLen, byte[] pNewKey);	
 
         /// <summary>
         /// Stores a key at position “wPos” in the PN71xx Module. This allows to store several keys in one key entry (e.g.: three TDES keys).
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_KS_SetKeyAtPos(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wKeyType, [MarshalAs(UnmanagedType.U2)]UInt16 wKeyNo, [MarshalAs(UnmanagedType.U2)]UInt16 wNewKeyVersion, [MarshalAs(UnmanagedType.U2)]UInt16 wPos, [MarshalAs(UnmanagedType.U2)]UInt16 wNewKeyLen, byte[] pNewKey);		
 
         /// <summary>
         /// Changes the reference to a Key Usage Counter.
         /// KUC reference change is possible only with authorization of the PN71xx Module. To do this, authenticating access conditions for this key entry must be fulfilled. Otherwise you will receive the permission denied error.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_KS_SetKUC(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wKeyNr, [MarshalAs(UnmanagedType.U2)]UInt16 wRefNrKUC);	
 
         /// <summary>
         /// Provides an API for writing more than one key with a single command.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_KS_SetFullKeyEntry(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wNewKeyType, [MarshalAs(UnmanagedType.U2)]UInt16 wNrOfKeys, [MarshalAs(UnmanagedType.U2)]UInt16 wKeyNr, [MarshalAs(UnmanagedType.U2)]UInt16 wNewRefNoKUC, [MarshalAs(UnmanagedType.U2)]UInt16 wSingleKeyLen, byte[] pNewKeys, ushort[] pNewKeyVersionList);	
 
         /// <summary>
         /// Reads versions of keys stored in selected key entry.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_KS_GetKeyEntry(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wKeyNr, [MarshalAs(UnmanagedType.U2)]UInt16 wKeyVersionBufSize, IntPtr wKeyVersion, ref UInt16 wKeyVersionLength, ref ushort pKeyType);		
 
         /// <summary>
         /// Reads a key from the PN71xx Module.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_KS_GetKey(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wKeyNr, [MarshalAs(UnmanagedType.U2)]UInt16 wKeyVersion, byte bKeyBufSize, IntPtr pKey, ref ushort pKeyType);			
 
         /// <summary>
         /// Writes desired value of the configurable security option to volatile memory of the PN71xx Module.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_KS_SetConfig(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wConfig, [MarshalAs(UnmanagedType.U2)]UInt16 wValue);	
 
         /// <summary>
         /// Writes desired extended value of the configurable security option to the PN71xx Module.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_KS_SetConfigStr(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wConfig, byte[] pBuffer, [MarshalAs(UnmanagedType.U2)]UInt16 wBufferLength);
 
         /// <summary>
         /// Reads value of the configurable security option from the PN71xx Module.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_KS_GetConfig(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wConfig, ref ushort pValue);	
 
         /// <summary>
         /// Reads extended value of the configurable security option from the PN71xx Module.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_KS_GetConfigStr(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wConfig, [In, Out] ref IntPtr ppBuffer, ref UInt16 pBufferLength);
 
         /// <summary>
         /// Changes the upper control value of the key usage counter.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_KS_ChangeKUC(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wRefNoKUC, uint dwLimit);	
 
         /// <summary>
         /// Reads the currently set upper limit and the key usage counter value from a key usage counter.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_KS_GetKUC(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wRefNoKUC, ref UInt32 pdwLimit, ref UInt32 pdwCurVal);	
 
         /// <summary>
         /// Sends raw data using the MIFARE Classic protocol and receives the result. Input and output length can be 7 Bits.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern ushort phhalHw_Rd710_Cmd_MIFARE_ExchangeRaw(IntPtr pDataParams, [MarshalAs(UnmanagedType.U2)]UInt16 wOption, byte[] pTxBuffer, [MarshalAs(UnmanagedType.U2)]UInt16 wTxLength, byte bTxLastBits, ref IntPtr ppRxBuffer, ref UInt16 pRxLength, ref byte pRxLastBits);			
 		    
         /// <summary>

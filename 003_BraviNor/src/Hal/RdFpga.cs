@@ -77,7 +77,7 @@ namespace BraviNor.Hal
 
         private DataParams_t[] m_DataParamsInt;
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phhalHw_RdFpgaV6_Init")]	
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phhalHw_RdFpgaV6_Init")]	
         static extern UInt16 phhalHw_RdFpgaV6_Init(ref DataParams_t pDataParams, UInt16 wSizeOfDataParams, IntPtr pBalDataParams, IntPtr pTxBuffer, UInt16 wTxBufSize, IntPtr pRxBuffer, UInt16 wRxBufSize);
 
         /// <summary>

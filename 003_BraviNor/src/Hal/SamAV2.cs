@@ -22,7 +22,7 @@ namespace BraviNor.Hal
 
 		DataParams_t[] m_DataParamsInt;
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Init(ref DataParams_t pDataParams, UInt16 wSizeOfDataParams,
 			IntPtr pBalDataParams,
 			IntPtr pReaderHalDataParams,
@@ -34,142 +34,142 @@ namespace BraviNor.Hal
 			IntPtr pTxBuffer, UInt16 wTxBufSize,
 			IntPtr pRxBuffer, UInt16 wRxBufSize);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_DetectMode(ref DataParams_t m_pDataParams);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_DisableCrypto(ref DataParams_t pDataParams, UInt16 wProMas);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_LockUnlock(ref DataParams_t pDataParams, byte bMode,
 				UInt16 wRdKeyNo, UInt16 wRdKeyV,
 				byte bSamKeyNo, byte bSamKeyV, byte bUnlockKeyNo, byte bUnlockKeyV, UInt32 bMaxChainBlocks);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_AuthenticateHost(ref DataParams_t pDataParams, byte bAuthType_HostMode,
 				UInt16 wRdKeyNo, UInt16 wRdKeyV, byte bSamKeyNo, byte bSamKeyV,
 				byte[] pDivInput, byte bDivInputLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_ActivateOfflineKey(ref DataParams_t pDataParams, byte bKeyNo, byte bKeyV,
 				byte[] pDivInput, byte bDivInputLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_SelectApplication(ref DataParams_t pDataParams, byte[] pDF_Aid);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_LoadInitVector(ref DataParams_t pDataParams, byte[] pInitVector, byte bInitVectorLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_KillAuthentication(ref DataParams_t pDataParams, byte bOption);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_GetChallenge(ref DataParams_t pDataParams, byte bExpL, byte[] pRnd);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_IsoExternalAuthenticate(ref DataParams_t pDataParams, byte bKeyNo, byte bKeyV,
 				byte[] pEncRnd, byte bEncRndLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_IsoInternalAuthenticate(ref DataParams_t pDataParams, byte[] pRPcd2, byte bRPcd2Length,
 				ref IntPtr pEncResp, ref UInt16 pEncRespLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_GetVersion(ref DataParams_t pDataParams, byte[] pVersion, ref byte pVersionLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_Sleep(ref DataParams_t m_pDataParams);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_ChangeKeyEntry(ref DataParams_t pDataParams, byte bOption, byte bKeyNo, byte bProMas, byte[] bKeyData, byte bKeyDataLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_GetKeyEntry(ref DataParams_t pDataParams, byte bKeyNo, byte[] bKeyEntry, ref byte bKeyEntryLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_ChangeKUCEntry(ref DataParams_t pDataParams, byte bOption,
 				byte bKucNo, byte bProMas, byte[] pKucData, byte KucDataLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_GetKUCEntry(ref DataParams_t pDataParams, byte bKucNo, byte[] pKucEntry);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_DumpSecretKey(ref DataParams_t pDataParams, byte bCrypto, byte bKeyNo, byte bKeyV,
 				byte[] pDivInput, byte bDivInputLength,
 				byte[] pSecretKey, ref byte pSecretKeyLength);
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_DumpSessionKey(ref DataParams_t pDataParams, ref DataParams_t pDataParamsEnc, byte bCrypto,
 				byte[] pSessionKey, ref byte pSessionKeyLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_DisableKeyEntry(ref DataParams_t pDataParams, byte bKeyNo,
 				byte[] pOfflineCryptogram, byte bCryptogramLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_VerifyMAC(ref DataParams_t pDataParams, UInt16 wOption, byte bNum,
 				byte[] pTxBuffer, byte bTxLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_GenerateMAC(ref DataParams_t pDataParams, UInt16 wOption, byte bNum,
 				byte[] pTxBuffer, byte bTxLength, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_DecipherData(ref DataParams_t pDataParams, UInt16 wOption,
 				byte[] pTxBuffer, UInt16 bTxLength, byte[] pLenEncInputData,
 				ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_EncipherData(ref DataParams_t pDataParams, UInt16 wOption,
 				byte[] pTxBuffer, byte bTxLength, byte bOffset,
 				ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_DecipherOfflineData(ref DataParams_t pDataParams, UInt16 wOption,
 				byte[] pTxBuffer, byte bTxLength,
 				ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_EncipherOfflineData(ref DataParams_t pDataParams, UInt16 wOption,
 				byte[] pTxBuffer, byte bTxLength,
 				ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_PKI_GenerateKeyPair(ref DataParams_t pDataParams, byte bOption,
 				byte bPKI_KeyNo, UInt16 wPKI_Set,
 				byte bPKI_KeyNoCEK, byte bPKI_KeyVCEK,
 				byte bPKI_RefNoKUC, UInt16 wPKI_NLen, UInt16 wPKI_eLen, byte[] pPKI_e);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_PKI_ExportPrivateKey(ref DataParams_t pDataParams, UInt16 wOption, byte bPKI_KeyNo, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_PKI_ExportPublicKey(ref DataParams_t pDataParams, UInt16 wOption, byte bPKI_KeyNo, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_PKI_SendSignature(ref DataParams_t pDataParams, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_PKI_UpdateKeyEntries(ref DataParams_t pDataParams,
 				byte bNumberOfKeyEntries, byte bHashingAlg,
 				byte bPKI_KeyNo_Enc, byte bPKI_KeyNo_Sign,
 				byte[] pKeyFrame, UInt16 wKeyFrameLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_PKI_GenerateSignature(ref DataParams_t pDataParams,
 				byte bHashingAlg, byte bPKI_KeyNo,
 				byte[] pHashMsgData, byte bHashMsgLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_PKI_GenerateHash(ref DataParams_t pDataParams, UInt16 wOption,
 				byte bHashingAlg, UInt32 dwMsgLength,
 				byte[] pTxBuffer, UInt16 wTxLength, byte[] pHash, ref byte pHashLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_PKI_VerifySignature(ref DataParams_t pDataParams, byte bPKI_KeyNo, byte bHashingAlg,
 				byte[] pHashData, byte bHashDataLength,
 				byte[] pSignature, UInt16 wSignatureLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_PKI_ImportKey(ref DataParams_t pDataParams,
 				byte bOption, byte bPKI_KeyNo, UInt16 wPKI_Set,
 				byte bPKI_KeyNoCEK, byte bPKI_KeyVCEK,
@@ -178,59 +178,59 @@ namespace BraviNor.Hal
 				byte[] pPKI_N, byte[] pPKI_e, byte[] pPKI_P, byte[] pPKI_Q,
 				byte[] pPKI_dP, byte[] pPKI_dQ, byte[] pPKI_iPQ);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_AuthenticateMfp_Part1(ref DataParams_t pDataParams, byte bOption,
 				byte bKeyNo, byte bKeyV,
 				byte[] pRndB, byte[] pDivInput, byte bDivInputLength,
 				byte[] pRndARndB, ref byte pRndARndBLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_AuthenticateMfp_Part2(ref DataParams_t pDataParams,
 				byte[] pEncData, byte bEncDataLength,
 				byte[] pPdCap, byte[] pPcdCap);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_CombinedReadMfp(ref DataParams_t pDataParams, UInt16 wOption,
 				byte[] pData, byte bDataLength,
 				ref IntPtr ppOutput, ref UInt16 pOutputLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_CombinedWriteMfp(ref DataParams_t pDataParams, UInt16 wOption,
 				byte[] pData, byte bDataLength,
 				ref IntPtr ppOutput, ref UInt16 pOutputLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_ChangeKeyMfp_Part1(ref DataParams_t pDataParams, byte bCmd,
 				UInt16 wBlockNo, byte bKeyNo, byte bKeyV,
 				byte[] pDivInput, byte bDivInputLength,
 				ref IntPtr ppOutput, ref UInt16 pOutputLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_ChangeKeyMfp_Part2(ref DataParams_t pDataParams,
 				byte[] pDataIn, byte bDataInLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_VirtualCardSupportMfp(ref DataParams_t pDataParams, UInt16 wOption,
 				byte[] pData, byte bDataLength,
 				byte[] pPcdCapabilities, byte bPcdCapabilitiesLength,
 				ref IntPtr pSupportedCardInfo, ref UInt16 pSupportedCardInfoLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_SelectVirtualCardMfp(ref DataParams_t pDataParams, byte bKeyNo, byte bKeyV,
 				byte[] pRndQ, byte[] pDivInput, byte bDivInputLength,
 				byte[] pMac);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_ProximityCheckMfp_Part1(ref DataParams_t pDataParams, byte bKeyNo, byte bKeyV,
 				byte bPpse, byte[] pRndQ,
 				byte[] pDivInput, byte bDivInputLength,
 				byte[] pMac);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_ProximityCheckMfp_Part2(ref DataParams_t pDataParams,
 				byte[] pMac);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_AuthenticateMifare_Part1(ref DataParams_t pDataParams, byte bOption,
 				byte[] pUid, byte bKeyNoM, byte bKeyVM,
 				byte bKeyType, byte bBlockNo,
@@ -238,38 +238,38 @@ namespace BraviNor.Hal
 				byte bDivBlockNo,
 				byte[] pTokenAB);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_AuthenticateMifare_Part2(ref DataParams_t pDataParams,
 				byte[] pTokenAB);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_ChangeKeyMifare(ref DataParams_t pDataParams, byte bOption,
 				byte bKeyNoM, byte bKeyVM_KeyVMA, byte bKeyAorB_KeyVMB,
 				byte[] pAccessConditions, byte[] pUid,
 				byte bDivBlockNo, byte[] pKeyData, ref byte pKeyDataLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_AuthenticatePICC_Part1(ref DataParams_t pDataParams,
 				byte bAuthMode, byte bKeyNo, byte bKeyV,
 				byte[] pEncRndB, byte bEncRndBLength,
 				byte[] pDivInput, byte bDivInpLength,
 				byte[] pEncRndAB, ref byte pEncRndABLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_AuthenticatePICC_Part2(ref DataParams_t pDataParams,
 				byte[] pEncRndA, byte bEncRndALength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_IsoAuthenticatePICC_Part1(ref DataParams_t pDataParams, byte bAuthMode,
 				byte bKeyNo, byte bKeyV,
 				byte[] pRndCard, byte bRndCardLength,
 				byte[] pDivInput, byte bDivInputLength,
 				byte[] pEncData, ref byte pEncDataLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_IsoAuthenticatePICC_Part2(ref DataParams_t pDataParams, byte[] pRnd, byte bRndLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_SAM_ChangeKeyPICC(ref DataParams_t pDataParams,
 				byte bKeyCompMeth, byte bCfg,
 				byte bKeyNoCurrent, byte bKeyVCurrent,
@@ -277,96 +277,96 @@ namespace BraviNor.Hal
 				byte[] pDivInput, byte bDivInputLength,
 				byte[] pEncStream, ref byte pEncStreamLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_RC_ReadRegister(ref DataParams_t pDataParams, byte[] RegAddress,
 				byte RegAddressLength, byte[] Value);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_RC_WriteRegister(ref DataParams_t pDataParams, byte[] pData, byte bDataLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_RC_RFControl(ref DataParams_t pDataParams, UInt16 wTime);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_RC_Init(ref DataParams_t pDataParams, byte bLoadReg);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_RC_LoadRegisterValueSet(ref DataParams_t pDataParams, byte bStoreReg,
 				byte[] pData, byte bDataLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_X_ISO14443_3_RequestA_Wakeup(ref DataParams_t pDataParams, byte bReqaWakeupCode, byte[] pAtqa);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_X_ISO14443_3_AnticollisionSelect(ref DataParams_t pDataParams, byte[] pSelCodes,
 				byte bSelCodesLength, ref byte pSak, byte[] pUid, ref byte pUidLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_X_ISO14443_3_ActivateIdle(ref DataParams_t pDataParams, byte bOption,
 				byte bNumCards, UInt16 wTime,
 				byte[] pAtqaIn, byte[] pSakIn,
 				ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_X_ISO14443_3_ActivateWakeUp(ref DataParams_t pDataParams,
 				byte[] pUid, byte bUidLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_X_ISO14443_3_HaltA(ref DataParams_t m_pDataParams);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_X_ISO14443_3_TransparentExchange(ref DataParams_t pDataParams,
 				byte[] pTxBuffer, byte bTxLength,byte bTxBitLength,
 				ref IntPtr ppRxBuffer,
 				ref UInt16 pRxLength, ref byte pRxBitLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_X_ISO14443_4_RATS_PPS(ref DataParams_t pDataParams, byte bCidIn, byte bDsiIn, byte bDriIn,
 				ref byte pCidOut, ref byte pDsiOut, ref byte pDriOut, byte[] pAts);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_X_ISO14443_4_Init(ref DataParams_t pDataParams, byte bCid, byte bDri, byte bDsi,
 				byte bFwi, byte bFsci);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_X_ISO14443_4_Exchange(ref DataParams_t pDataParams, UInt16 wOption,
 				byte[] pAppDataIn, byte bLenAppData,
 				ref IntPtr ppAppDataOut, ref UInt16 pAppDataOutLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_X_ISO14443_4_PresenceCheck(ref DataParams_t m_pDataParams);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_X_ISO14443_4_Deselect(ref DataParams_t pDataParams, byte bFreeCID);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_X_ISO14443_4_FreeCid(ref DataParams_t pDataParams, byte[] pCid, byte bCidLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfAuthenticate(ref DataParams_t pDataParams, byte bOption,
 				byte[] pUid, byte bKeyNoM, byte bKeyVM, byte bKeyType,
 				byte bAuthBlockNo, byte bDivBlockNo);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfRead(ref DataParams_t pDataParams, byte bOption, byte[] pBlocks, byte bBlocksLength,
 				ref IntPtr ppData, ref UInt16 pDataLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfWrite(ref DataParams_t pDataParams, UInt16 wOption, byte[] pData, byte bDataLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfValueWrite(ref DataParams_t pDataParams, byte[] pBlocks, byte bBlockLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfIncrement(ref DataParams_t pDataParams, byte[] pBlocks, byte bBlockLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfDecrement(ref DataParams_t pDataParams, byte[] pBlocks, byte bBlockLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfRestore(ref DataParams_t pDataParams, byte[] pBlocks, byte bBlockLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfAuthenticateRead(ref DataParams_t pDataParams, UInt16 wOption,
 				byte[] pUid, byte bCmdSettings,
 				byte bKeyNoM, byte bKeyVM, byte bKeyType,
@@ -374,53 +374,53 @@ namespace BraviNor.Hal
 				byte[] pBlocks, byte bBlocksLength,
 				ref IntPtr ppData, ref UInt16 pDataLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfAuthenticateWrite(ref DataParams_t pDataParams, UInt16 wOption,
 				byte[] pUid, byte bCmdSettings,
 				byte bKeyNoM, byte bKeyVM, byte bKeyType,
 				byte bAuthBlockNo, byte bDivBlockNo,
 				byte[] pBlocks, byte bBlocksLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfChangeKey(ref DataParams_t pDataParams, byte bKeyCompMeth,
 				byte bKeyNoM, byte bKeyVMA, byte bKeyVMB,
 				byte bBlockNo, byte[] pAccessConditions,
 				byte[] pUid, byte bDivBlockNo);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfpWritePerso(ref DataParams_t pDataParams,
 				byte[] pValues, byte bValuesLength,
 				ref byte pPiccReturnCode);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfpAuthenticate(ref DataParams_t pDataParams, byte bOption, byte bKeyNo, byte bKeyV, UInt16 wBlockNo,
 				byte[] pPcdCapsIn, byte bPcdCapsInLength,
 				byte[] pDivInput, byte bDivInputLength,
 				byte[] pPcdCapsOut, byte[] pPdCaps,
 				ref byte pPiccReturnCode);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfpCombinedRead(ref DataParams_t pDataParams, UInt16 wOption,
 				byte[] pPlainCommand, byte bPlainCommandLength,
 				ref IntPtr pData, ref UInt16 pDataLength,
 				ref byte pPiccReturnCode);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfpCombinedWrite(ref DataParams_t pDataParams, UInt16 wOption,
 				byte[] pData, byte bDataLength,
 				ref byte pPiccReturnCode);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfpChangeKey(ref DataParams_t pDataParams, byte bCmd, UInt16 wBlockNo, byte bKeyNo, byte bKeyV,
 				byte[] pDivInput, byte bDivInputLength,
 				ref byte pPiccReturnCode);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfpProximityCheck(ref DataParams_t pDataParams, byte bOption, byte bKeyNo, byte bKeyV,
 				byte bBlCnt, byte[] pDivInput, byte bDivInputLength,
 				ref byte pPiccReturnCode);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfpVirtualCardSupport(ref DataParams_t pDataParams, UInt16 wOption,
 				byte[] pData, byte bDataLength,
 				byte[] pPcdCapabilities,
@@ -428,36 +428,36 @@ namespace BraviNor.Hal
 				ref IntPtr pSupportedCardInfo, ref UInt16 pSupportedCardInfoLength,
 				ref byte pPiccReturnCode);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_MfpSelectVirtualCard(ref DataParams_t pDataParams, byte bKeyNo, byte bKeyV,
 				byte[] pIid, byte[] pDivInput, byte bDivInputLength,
 				ref byte pPiccReturnCode);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_DESFireAuthenticatePICC(ref DataParams_t pDataParams, byte bAuthMode,
 				byte bISOMode,
 				byte bDFKeyNo, byte bKeyNo, byte bKeyV,
 				byte[] pDivInput, byte bDivInputLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_DESFireChangeKeyPICC(ref DataParams_t pDataParams, byte bKeyCompMeth,
 				byte bCfg, byte bKeyNoCurrent,
 				byte bKeyVCurrent, byte bKeyNoNew, byte bKeyVNew,
 				byte[] pDivInput, byte bDivInputLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_DESFireWriteX(ref DataParams_t pDataParams, UInt16 wOption, byte bCrypto,
 				byte[] pData, byte bDataLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_DESFireReadX(ref DataParams_t pDataParams, UInt16 wOption, byte bCrypto,
 				byte[] pData, byte bDataLength, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_ULCAuthenticatePICC(ref DataParams_t pDataParams, byte bKeyNo, byte bKeyV,
 				byte[] pDivInput, byte bDivInputLength);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phhalHw_SamAV2_Cmd_7816Exchange(IntPtr pDataParams, UInt16 wOption, byte[] pTxBuffer, UInt16 wTxLength,
 				ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 

@@ -1,18 +1,18 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace BraviNor.Iso14443Part4A
+namespace BraviNor.palI14443p4a
 {
     public abstract class Generic
     {
         protected GCHandle m_pDataParamsInt;
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4a_Rats(IntPtr pDataParams, Byte bFsdi, Byte bCid, Byte[] pAts);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4a_Pps(IntPtr pDataParams, Byte bDri, Byte bDsi);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4a_ActivateCard(IntPtr pDataParams, Byte bFsdi, Byte bCid, Byte bDri, Byte bDsi, Byte[] pAts);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4a_GetProtocolParams(IntPtr pDataParams, ref Byte pCidEnabled, ref Byte pCid, ref Byte pNadSupported, ref Byte pFwi, ref Byte pFsdi, ref Byte pFsci);
         public Status_t Rats(Byte bFsdi, Byte bCid, out Byte[] pAts)
         {

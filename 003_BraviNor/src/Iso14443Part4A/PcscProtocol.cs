@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace BraviNor.Iso14443Part4A
+namespace BraviNor.palI14443p4a
 {
-    public class PcscProtocol : Generic
+    public class PCSC : Generic
     {
         private DataParams_t[] m_DataParamsInt;
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4a_Pcsc_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
         
         /// <summary>
@@ -35,14 +35,14 @@ namespace BraviNor.Iso14443Part4A
             // variant.
             return (Status_t)phpalI14443p4a_Pcsc_Init(ref m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(DataParams_t)), pHal.m_pDataParams);
         }
-        public PcscProtocol()
+        public PCSC()
         {
             m_DataParamsInt = new DataParams_t[1];
             // The array is pinned for the lifetime of the object so native code can keep the
             // address.
             m_pDataParamsInt = GCHandle.Alloc(m_DataParamsInt, GCHandleType.Pinned);
         }
-        ~PcscProtocol()
+        ~PCSC()
         {
             // This is only freed when allocated. The pinned array is released when the object is
             // finalised.

@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace BraviNor.Iso14443Part4A
+namespace BraviNor.palI14443p4a
 {
-    public class Rd710Protocol : Generic
+    public class Rd710 : Generic
     {
         private DataParams_t[] m_DataParamsInt;
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4a_Rd710_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
         
         /// <summary>
@@ -27,13 +27,13 @@ namespace BraviNor.Iso14443Part4A
         {
             return (Status_t)phpalI14443p4a_Rd710_Init(ref m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(DataParams_t)), pHal.m_pDataParams);
         }
-        public Rd710Protocol()
+        public Rd710()
         {
             m_DataParamsInt = new DataParams_t[1];
             // The array is pinned so m_pDataParams returns a stable address.
             m_pDataParamsInt = GCHandle.Alloc(m_DataParamsInt, GCHandleType.Pinned);
         }
-        ~Rd710Protocol()
+        ~Rd710()
         {
             if (m_pDataParamsInt.IsAllocated)
             {

@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace BraviNor.Iso14443Part4A
+namespace BraviNor.palI14443p4a
 {
-    public class SamAv2Protocol : Generic
+    public class SamAV2_X : Generic
     {
         private DataParams_t[] m_DataParamsInt;
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4a_SamAV2_X_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
         
         /// <summary>
@@ -45,13 +45,13 @@ namespace BraviNor.Iso14443Part4A
         {
             return (Status_t)phpalI14443p4a_SamAV2_X_Init(ref m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(DataParams_t)), pHal.m_pDataParams);
         }
-        public SamAv2Protocol()
+        public SamAV2_X()
         {
             m_DataParamsInt = new DataParams_t[1];
             // The array is pinned so the address given to native code in Init does not move.
             m_pDataParamsInt = GCHandle.Alloc(m_DataParamsInt, GCHandleType.Pinned);
         }
-        ~SamAv2Protocol()
+        ~SamAV2_X()
         {
             // Frees the pinned handle only if it is allocated, which releases the parameter array
             // for collection.

@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace BraviNor.Iso14443Part4A
+namespace BraviNor.palI14443p4a
 {
-    public class SoftwareIso14443Part4A : Generic
+    public class Sw : Generic
     {
         private DataParams_t[] m_DataParamsInt;
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4a_Sw_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
         
         /// <summary>
@@ -35,14 +35,14 @@ namespace BraviNor.Iso14443Part4A
             // data afterwards.
             return (Status_t)phpalI14443p4a_Sw_Init(ref m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(DataParams_t)), pHal.m_pDataParams);
         }
-        public SoftwareIso14443Part4A()
+        public Sw()
         {
             m_DataParamsInt = new DataParams_t[1];
             // The array is pinned for the object's lifetime so the address passed to native code
             // stays fixed.
             m_pDataParamsInt = GCHandle.Alloc(m_DataParamsInt, GCHandleType.Pinned);
         }
-        ~SoftwareIso14443Part4A()
+        ~Sw()
         {
             // The handle is freed only if it was allocated, so this is skipped if the constructor
             // failed first.

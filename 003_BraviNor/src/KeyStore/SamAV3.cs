@@ -186,7 +186,7 @@ namespace BraviNor.KeyStore
 
         #region Imports
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static private extern UInt16 phKeyStore_SamAV3_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
 
         #endregion

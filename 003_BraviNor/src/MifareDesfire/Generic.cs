@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace BraviNor.MifareDesfire
+namespace BraviNor.alMfdf
 {
     /// <summary>
     /// Each public method forwards to the native library with the pinned parameter structure and
@@ -26,105 +26,105 @@ namespace BraviNor.MifareDesfire
 
         #region DLLImports
         /* DLL Imports */      
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_Authenticate(IntPtr pDataParams, ushort wOption, ushort wKeyNo, ushort wKeyVer, byte bKeyNoCard, byte[] pDivInput, byte bDivLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_AuthenticateISO(IntPtr pDataParams, ushort wOption, ushort wKeyNo, ushort wKeyVer, byte bKeyNoCard, byte[] pDivInput, byte bDivLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_AuthenticateAES(IntPtr pDataParams, ushort wOption, ushort wKeyNo, ushort wKeyVer, byte bKeyNoCard, byte[] pDivInput, byte bDivLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_ChangeKeySettings(IntPtr pDataParams, byte bKeySettings);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_GetKeySettings(IntPtr pDataParams, byte[] pResponse);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_ChangeKey(IntPtr pDataParams, ushort wOption, ushort wKeyNo, ushort wKeyVer, ushort wNewKeyNo, ushort bNewKeyVer, byte bKeyNoCard, byte[] pDivInput, byte bDivLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_GetKeyVersion(IntPtr pDataParams, byte bKeyNo, byte[] pResponse);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_CreateApplication(IntPtr pDataParams, byte bOption, byte[] pAid, byte bKeySettings1, byte bKeySettings2, byte[] pISOFileId, byte[] pISODFName, byte bISODFNameLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_DeleteApplication(IntPtr pDataParams, byte[] pAid);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_GetApplicationIDs(IntPtr pDataParams, byte[] pAidBuff, ref byte pNumAIDs);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_GetDFNames(IntPtr pDataParams, byte bOption, byte[] pDFBuffer, ref byte bSize);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_SelectApplication(IntPtr pDataParams, byte[] pAppId);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_FormatPICC(IntPtr pDataParams);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_GetVersion(IntPtr pDataParams, byte[] pVerInfo);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_FreeMem(IntPtr pDataParams, byte[] pMemInfo);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_SetConfiguration(IntPtr pDataParams, byte bOption, byte[] pData, byte bDataSize);
-		[DllImport("NxpRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phalMfdf_GetCardUID(IntPtr pDataParams, byte[] pUid);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_GetFileIDs(IntPtr pDataParams, byte[] pFid, ref byte bNumFIDs);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_GetISOFileIDs(IntPtr pDataParams, byte[] pFidBuffer, ref byte bNumFIDs);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_GetFileSettings(IntPtr pDataParams, byte bFileNo, byte[] pFSBuffer, ref byte bBufferLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_ChangeFileSettings(IntPtr pDataParams, byte bOption, byte bFileNo, byte bCommSett, byte[] pAccessRights);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_CreateStdDataFile(IntPtr pDataParams, byte bOption, byte bFileNo, byte[] pISOFileId, byte bCommSett, byte[] pAccessRights, byte[] pFileSize);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_CreateBackupDataFile(IntPtr pDataParams, byte bOption, byte bFileNo, byte[] pISOFileId, byte bCommSett, byte[] pAccessRights, byte[] pFileSize);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_CreateValueFile(IntPtr pDataParams, byte bFileNo, byte bCommSett, byte[] bAccessRights, byte[] bLowerLmit, byte[] bUpperLmit, byte[] bValue, byte bLimitedCredit);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_CreateLinearRecordFile(IntPtr pDataParams, byte bOption, byte bFileNo, byte[] pIsoFileId, byte bCommSett, byte[] pAccessRights, byte[] pRecordSize, byte[] pMaxNoOfRec);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_CreateCyclicRecordFile(IntPtr pDataParams, byte bOption, byte bFileNo, byte[] pIsoFileId, byte bCommSett, byte[] pAccessRights, byte[] pRecordSize, byte[] pMaxNoOfRec);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_DeleteFile(IntPtr pDataParams, byte bFileNo);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_ReadData(IntPtr pDataParams, byte bOption, byte bFileNo, byte[] pOffset, byte[] pLength, ref IntPtr ppRxdata, ref ushort pRxdataLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_WriteData(IntPtr pDataParams, byte bOption, byte bFileNo, byte[] pOffset, byte[] pTxData, byte[] pTxDataLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_GetValue(IntPtr pDataParams, byte bCommOption, byte bFileNo, byte[] pValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_Credit(IntPtr pDataParams, byte bCommOption, byte bFileNo, byte[] pValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_Debit(IntPtr pDataParams, byte bCommOption, byte bFileNo, byte[] pValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_LimitedCredit(IntPtr pDataParams, byte bCommOption, byte bFileNo, byte[] pValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_WriteRecord(IntPtr pDataParams, byte bCommOption, byte bFileNo, byte[] pOffset, byte[] pData, byte[] pDataLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_ReadRecords(IntPtr pDataParams, byte bOption, byte bFileNo, byte[] pOffset, byte[] pNumRec, byte[] pRecSize, ref IntPtr ppRxdata, ref ushort pRxdataLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_ClearRecordFile(IntPtr pDataParams, byte bFileNo);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_CommitTransaction(IntPtr pDataParams);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_AbortTransaction(IntPtr pDataParams);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_IsoSelectFile(IntPtr pDataParams, byte bOption, byte bSelector, byte[] pFid, byte[] pDFname, byte DFnameLen, ref IntPtr ppFCI, ref ushort pwFCILen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_IsoReadBinary(IntPtr pDataParams, ushort wOption, byte bOffset, byte bSfid, byte bBytesToRead, ref IntPtr pRxBuffer, ref ushort bBytesRead);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_IsoUpdateBinary(IntPtr pDataParams, byte bOffset, byte bSfid, byte[] pData, byte bDataLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_IsoReadRecords(IntPtr pDataParams, ushort wOption, byte bRecNo, byte bReadAllFromP1, byte bSfid, byte bBytesToRead, ref IntPtr pRxBuffer, ref ushort bBytesRead);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_IsoAppendRecord(IntPtr pDataParams, byte bSfid, byte[] pData, byte bDataLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_IsoGetChallenge(IntPtr pDataParams, ushort wKeyNo, ushort wKeyVer, byte bLe, byte[] pRPICC1);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_IsoExternalAuthenticate(IntPtr pDataParams, byte[] pInput, byte bInputLen, byte[] pDataOut, ref byte pOutLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_IsoInternalAuthenticate(IntPtr pDataParams, byte[] pInput, byte bInputLen, byte[] pDataOut, ref byte pOutLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_IsoAuthenticate(IntPtr pDataParams, ushort wKeyNo, ushort wKeyVer, byte bKeyNoCard, byte isPICCkey);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_GetConfig(IntPtr pDataParams, ushort wConfig, ref ushort pValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_SetConfig(IntPtr pDataParams, ushort wConfig, ushort wValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdf_ResetAuthStatus(IntPtr pDataParams);
         #endregion DLLImports
 

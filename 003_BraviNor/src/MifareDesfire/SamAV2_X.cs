@@ -1,4 +1,4 @@
-namespace BraviNor.MifareDesfire
+namespace BraviNor.alMfdf
 {
     using System;
     using System.Runtime.CompilerServices;
@@ -8,23 +8,23 @@ namespace BraviNor.MifareDesfire
     /// Variant that takes only the secure-module layer, so its parameter block holds a single
     /// component pointer.
     /// </summary>
-    public class SamAV2_X : BraviNor.MifareDesfire.Generic
+    public class SamAV2_X : BraviNor.alMfdf.Generic
     {
-        private BraviNor.MifareDesfire.SamAV2_X.DataParams_t[] m_DataParamsInt;
+        private BraviNor.alMfdf.SamAV2_X.DataParams_t[] m_DataParamsInt;
 
-        [DllImport("ObsariaRdLib.dll")]
-        private static extern ushort phalMfdf_SamAV2_X_Init([In, Out] ref BraviNor.MifareDesfire.SamAV2_X.DataParams_t m_pDataParams, ushort wSizeOfDataParams, IntPtr pHalSamDataParams);
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
+        private static extern ushort phalMfdf_SamAV2_X_Init([In, Out] ref BraviNor.alMfdf.SamAV2_X.DataParams_t m_pDataParams, ushort wSizeOfDataParams, IntPtr pHalSamDataParams);
         public Status_t Init(BraviNor.Hal.SamAV2 pHalSam)
         {
             // A null secure-module object is passed as a zero pointer; the status value is
             // returned unchanged.
-            ushort num = phalMfdf_SamAV2_X_Init(ref this.m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(BraviNor.MifareDesfire.SamAV2_X.DataParams_t)), (pHalSam == null) ? IntPtr.Zero : pHalSam.m_pDataParams);
+            ushort num = phalMfdf_SamAV2_X_Init(ref this.m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(BraviNor.alMfdf.SamAV2_X.DataParams_t)), (pHalSam == null) ? IntPtr.Zero : pHalSam.m_pDataParams);
             return (Status_t) num;
         }
 
         public SamAV2_X()
         {
-            this.m_DataParamsInt = new BraviNor.MifareDesfire.SamAV2_X.DataParams_t[1];
+            this.m_DataParamsInt = new BraviNor.alMfdf.SamAV2_X.DataParams_t[1];
             // Pinned because the native side keeps this address after Init.
             this.m_pDataParamsInt = GCHandle.Alloc(this.m_DataParamsInt, GCHandleType.Pinned);
         }
@@ -37,7 +37,7 @@ namespace BraviNor.MifareDesfire
             }
         }
 
-        public BraviNor.MifareDesfire.SamAV2_X.DataParams_t DataParams
+        public BraviNor.alMfdf.SamAV2_X.DataParams_t DataParams
         {
             get
             {
@@ -61,7 +61,7 @@ namespace BraviNor.MifareDesfire
             public byte bAuthMode;
             public byte bKeyNo;
             public byte bWrappedMode;
-            public BraviNor.MifareDesfire.SamAV2_X.DataParams_t.AidBuffer pAid;
+            public BraviNor.alMfdf.SamAV2_X.DataParams_t.AidBuffer pAid;
             public ushort wAdditionalInfo;
             [StructLayout(LayoutKind.Sequential, Size=3)]
             [UnsafeValueType]

@@ -1,4 +1,4 @@
-namespace BraviNor.MifareDesfire
+namespace BraviNor.alMfdf
 {
     using System;
     using System.Runtime.CompilerServices;
@@ -9,7 +9,7 @@ namespace BraviNor.MifareDesfire
     /// pinned parameter block, so this object must outlive any native use of it.
     /// </summary>
     [ClassInterface(ClassInterfaceType.AutoDual)]
-    public class Sw : BraviNor.MifareDesfire.Generic
+    public class Sw : BraviNor.alMfdf.Generic
     {
         private const byte AID_LENGTH = 3;
         private const byte IV_LENGTH = 16;
@@ -18,20 +18,20 @@ namespace BraviNor.MifareDesfire
         /// Always one element, allocated and pinned in the constructor so its address stays fixed
         /// for the native code.
         /// </summary>
-        private BraviNor.MifareDesfire.Sw.DataParams_t[] m_DataParamsInt;
+        private BraviNor.alMfdf.Sw.DataParams_t[] m_DataParamsInt;
 
-        [DllImport("ObsariaRdLib.dll")]
-        private static extern ushort phalMfdf_Sw_Init([In, Out] ref BraviNor.MifareDesfire.Sw.DataParams_t m_pDataParams, ushort wSizeOfDataParams, IntPtr pPalMifareDataParams, IntPtr pKeyStoreDataParams, IntPtr pCryptoDataParamsEnc, IntPtr pCryptoRngDataParams, IntPtr pHalDataParams);
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
+        private static extern ushort phalMfdf_Sw_Init([In, Out] ref BraviNor.alMfdf.Sw.DataParams_t m_pDataParams, ushort wSizeOfDataParams, IntPtr pPalMifareDataParams, IntPtr pKeyStoreDataParams, IntPtr pCryptoDataParamsEnc, IntPtr pCryptoRngDataParams, IntPtr pHalDataParams);
         public Status_t Init(BraviNor.palMifare.Generic pPalMifare, BraviNor.KeyStore.Generic pKeyStore, BraviNor.CryptoSym.Generic pCryptoEnc, BraviNor.CryptoRng.Generic pCryptoRng, BraviNor.Hal.Generic pHalparams)
         {
             // Passes the struct size so the native side can check its layout matches; a null
             // component is passed as a zero pointer instead of throwing.
-            return (Status_t)phalMfdf_Sw_Init(ref this.m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(BraviNor.MifareDesfire.Sw.DataParams_t)), (pPalMifare == null) ? IntPtr.Zero : pPalMifare.m_pDataParams, (pKeyStore == null) ? IntPtr.Zero : pKeyStore.m_pDataParams, (pCryptoEnc == null) ? IntPtr.Zero : pCryptoEnc.m_pDataParams, (pCryptoRng == null) ? IntPtr.Zero : pCryptoRng.m_pDataParams, (pHalparams == null) ? IntPtr.Zero : pHalparams.m_pDataParams);
+            return (Status_t)phalMfdf_Sw_Init(ref this.m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(BraviNor.alMfdf.Sw.DataParams_t)), (pPalMifare == null) ? IntPtr.Zero : pPalMifare.m_pDataParams, (pKeyStore == null) ? IntPtr.Zero : pKeyStore.m_pDataParams, (pCryptoEnc == null) ? IntPtr.Zero : pCryptoEnc.m_pDataParams, (pCryptoRng == null) ? IntPtr.Zero : pCryptoRng.m_pDataParams, (pHalparams == null) ? IntPtr.Zero : pHalparams.m_pDataParams);
         }
 
         public Sw()
         {
-            this.m_DataParamsInt = new BraviNor.MifareDesfire.Sw.DataParams_t[1];
+            this.m_DataParamsInt = new BraviNor.alMfdf.Sw.DataParams_t[1];
             // Pinning stops the garbage collector from moving the array after its address has been
             // handed to the native initialisation routine.
             this.m_pDataParamsInt = GCHandle.Alloc(this.m_DataParamsInt, GCHandleType.Pinned);
@@ -51,7 +51,7 @@ namespace BraviNor.MifareDesfire
         /// Returns and replaces a copy of the whole struct; the setter overwrites the pinned block,
         /// including pointers the native side set.
         /// </summary>
-        public BraviNor.MifareDesfire.Sw.DataParams_t DataParams
+        public BraviNor.alMfdf.Sw.DataParams_t DataParams
         {
             get
             {
@@ -104,18 +104,18 @@ namespace BraviNor.MifareDesfire
             /// Sized as 24 bytes to match SESSION_KEY_LENGTH; the one declared byte only fixes the
             /// start of the buffer.
             /// </summary>
-            public BraviNor.MifareDesfire.Sw.DataParams_t.SessionKeyBuffer bSessionKey;
+            public BraviNor.alMfdf.Sw.DataParams_t.SessionKeyBuffer bSessionKey;
             public byte bKeyNo;
-            public BraviNor.MifareDesfire.Sw.DataParams_t.IvBuffer bIv;
+            public BraviNor.alMfdf.Sw.DataParams_t.IvBuffer bIv;
             public byte bAuthMode;
-            public BraviNor.MifareDesfire.Sw.DataParams_t.AidBuffer pAid;
+            public BraviNor.alMfdf.Sw.DataParams_t.AidBuffer pAid;
             public byte bCryptoMethod;
             public byte bWrappedMode;
             public ushort wCrc;
             public uint dwCrc;
             public ushort wAdditionalInfo;
             public ushort wPayLoadLen;
-            public BraviNor.MifareDesfire.Sw.DataParams_t.LastBlockBuffer bLastBlockBuffer;
+            public BraviNor.alMfdf.Sw.DataParams_t.LastBlockBuffer bLastBlockBuffer;
             public byte bLastBlockIndex;
             /// <summary>
             /// Size=0x10 is 16 bytes, matching IV_LENGTH; LastBlockBuffer uses the same size.

@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace BraviNor.VirtualCard
+namespace BraviNor.alVca
 {
 	/// 
 	///  Various AV2 features. 
 	/// 
-	public class SamAV2_X : BraviNor.VirtualCard.Generic
+	public class SamAV2_X : BraviNor.alVca.Generic
 	{
 		#region Enums
 		#endregion
@@ -109,7 +109,7 @@ namespace BraviNor.VirtualCard
 		#region Imports
 
 #region phalVca_SamAV2_X_Init
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern ushort phalVca_SamAV2_X_Init(ref DataParams_t m_pDataParams, ushort wSizeOfDataParams, IntPtr pSamHal, IntPtr pIMifareDataParams, IntPtr pIidTable, IntPtr pKeysTable, ushort wNumIidKeysTableEntries, IntPtr pCardTableStorage, ushort wNumCardTableStorageEntries);
 #endregion
 		#endregion
@@ -134,7 +134,7 @@ namespace BraviNor.VirtualCard
 		/// [in] Number of IIDs and keys to be stored
 		/// [in] Number of Cards to be stored
 		/// A status message is returned.  NXPRDLIB_STATUS is the API Wrapper to OBSARIA_STATUS.
-		public BraviNor.VirtualCard.SamAV2_X.Status_t Init(BraviNor.Hal.SamAV2 pSamHal, BraviNor.palMifare.SamAV2_X pMifare, ushort wNumIidKeysTableEntries, ushort wNumCardTableEntries)
+		public BraviNor.Status_t Init(BraviNor.Hal.SamAV2 pSamHal, BraviNor.palMifare.SamAV2_X pMifare, ushort wNumIidKeysTableEntries, ushort wNumCardTableEntries)
 		{
 			// Free table memory if already allocated
 			if(m_pCardTable.IsAllocated == true)

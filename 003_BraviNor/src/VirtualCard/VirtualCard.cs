@@ -1,6 +1,6 @@
 using System;
 
-namespace BraviNor.VirtualCard
+namespace BraviNor.alVca
 {
     public enum Config : UInt16
     {
@@ -13,13 +13,13 @@ namespace BraviNor.VirtualCard
 
     public enum Error : byte
     {
-        CMD_INVALID = 0x80U,
-        FORMAT      = 0x81U,
-        AUTH        = 0x82U,
-        GEN         = 0x83U,
-        OVERFLOW    = 0x84U,
-        CMD_ABORT   = 0x85U,
-		ISO7816_GEN_ERROR = 0x86U,
+        CMD_INVALID = 0x80,
+        FORMAT      = 0x81,
+        AUTH        = 0x82,
+        GEN         = 0x83,
+        OVERFLOW    = 0x84,
+        CMD_ABORT   = 0x85,
+		ISO7816_GEN_ERROR = 0x86,
     }
 
     /// <summary>

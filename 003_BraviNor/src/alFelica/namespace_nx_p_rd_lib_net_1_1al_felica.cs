@@ -4,25 +4,32 @@ using System.Runtime.InteropServices;
 namespace BraviNor.alFelica
 {
     /// <summary>
+    /// Configuration identifiers of GetConfig; the values pass to the library unchanged.
+    /// </summary>
+    public enum Config
+    {
+    }
+
+    /// <summary>
     /// Base for the second card family; all calls go through the subclass's pinned parameter block.
     /// </summary>
     public abstract class Generic
     {
         protected GCHandle m_pDataParamsInt = new GCHandle();
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalFelica_RequestResponse")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalFelica_RequestResponse")]
         static extern UInt16 phalFelica_RequestResponse(IntPtr pDataParams, ref byte pMode);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalFelica_RequestService")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalFelica_RequestService")]
         static extern UInt16 phalFelica_RequestService(IntPtr pDataParams, byte bTxNumServices, byte[] pTxServiceList, ref byte pRxNumServices, byte[] pRxServiceList);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalFelica_Read")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalFelica_Read")]
         static extern UInt16 phalFelica_Read(IntPtr pDataParams, byte bNumServices, byte[] pServiceList, byte bTxNumBlocks, byte[] pBlockList, byte bBlockListLength, ref byte pRxNumBlocks, byte[] pBlockData);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalFelica_Write")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalFelica_Write")]
         static extern UInt16 phalFelica_Write(IntPtr pDataParams, byte bNumServices, byte[] pServiceList, byte bNumBlocks, byte[] pBlockList, byte bBlockListLength, byte[] pBlockData);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalFelica_GetConfig")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalFelica_GetConfig")]
         static extern UInt16 phalFelica_GetConfig(IntPtr pDataParams, UInt16 wConfig, ref UInt16 pValue);
 
         public Status_t RequestResponse(out byte bMode)
@@ -91,7 +98,7 @@ namespace BraviNor.alFelica
 
         private DataParams_t[] m_DataParamsInt;
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalFelica_Sw_Init")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalFelica_Sw_Init")]
         static extern UInt16 phalFelica_Sw_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
 
         public Status_t Init(BraviNor.palFelica.Generic pPalFelicaDataParams)

@@ -1,4 +1,3 @@
-using BraviNor.dlSystem;
 using System;
 using System.Runtime.InteropServices;
 namespace BraviNor.alI15693
@@ -25,7 +24,7 @@ namespace BraviNor.alI15693
 			ON = 0x01
 		}
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern UInt16 phalI15693_ReadSingleBlock(IntPtr pDataParams, byte bOption, byte bBlockNo, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 		public Status_t ReadSingleBlock(Option bOption, byte bBlockNo, out byte[] pRxBuffer)
 		{
@@ -49,7 +48,7 @@ namespace BraviNor.alI15693
 			return status;
 		}
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern UInt16 phalI15693_ReadMultipleBlocks(IntPtr pDataParams, byte bOption, byte bBlockNo, UInt16 wNumBlocks, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 		public Status_t ReadMultipleBlocks(Option bOption, byte bBlockNo, UInt16 wNumBlocks, out byte[] pRxBuffer)
 		{
@@ -69,7 +68,7 @@ namespace BraviNor.alI15693
 			return status;
 		}
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern UInt16 phalI15693_WriteSingleBlock(IntPtr pDataParams, byte bOption, byte bBlockNo, [In] [MarshalAs(UnmanagedType.LPArray, SizeConst = 4)] byte[] pTxBuffer, UInt16 wTxLength);
 		public Status_t WriteSingleBlock(Option bOption, byte bBlockNo, byte[] pTxBuffer)
 		{
@@ -78,7 +77,7 @@ namespace BraviNor.alI15693
 			return (Status_t)phalI15693_WriteSingleBlock(m_pDataParams, (byte)bOption, bBlockNo, pTxBuffer, (UInt16)pTxBuffer.Length);
 		}
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern UInt16 phalI15693_WriteMultipleBlocks(IntPtr pDataParams, byte bOption, byte bBlockNo, UInt16 wNumBlocks, [In] [MarshalAs(UnmanagedType.LPArray, SizeConst = 4)] byte[] pTxBuffer, UInt16 wTxLength);
 		public Status_t WriteMultipleBlocks(Option bOption, byte bBlockNo, UInt16 wNumBlocks, byte[] pTxBuffer)
 		{
@@ -87,35 +86,35 @@ namespace BraviNor.alI15693
 			return (Status_t)phalI15693_WriteMultipleBlocks(m_pDataParams, (byte)bOption, bBlockNo, wNumBlocks, pTxBuffer, (UInt16)pTxBuffer.Length);
 		}
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern UInt16 phalI15693_LockBlock(IntPtr pDataParams, byte bOption, byte bBlockNo);
 		public Status_t LockBlock(Option bOption, byte bBlockNo)
 		{
 			return (Status_t)phalI15693_LockBlock(m_pDataParams, (byte)bOption, bBlockNo);
 		}
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern UInt16 phalI15693_WriteAFI(IntPtr pDataParams, byte bOption, byte bAfi);
 		public Status_t WriteAFI(Option bOption, byte bAfi)
 		{
 			return (Status_t)phalI15693_WriteAFI(m_pDataParams, (byte)bOption, bAfi);
 		}
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern UInt16 phalI15693_LockAFI(IntPtr pDataParams, byte bOption);
 		public Status_t LockAFI(Option bOption)
 		{
 			return (Status_t)phalI15693_LockAFI(m_pDataParams, (byte)bOption);
 		}
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern UInt16 phalI15693_WriteDSFID(IntPtr pDataParams, byte bOption, byte bDsfid);
 		public Status_t WriteDSFID(Option bOption, byte bDsfid)
 		{
 			return (Status_t)phalI15693_WriteDSFID(m_pDataParams, (byte)bOption, bDsfid);
 		}
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern UInt16 phalI15693_LockDSFID(IntPtr pDataParams, byte bOption);
 		/// <summary>
 		/// Takes a plain byte rather than Option, so any option value passes through unchecked.
@@ -125,7 +124,7 @@ namespace BraviNor.alI15693
 			return (Status_t)phalI15693_LockDSFID(m_pDataParams, bOption);
 		}
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern UInt16 phalI15693_GetSystemInformation(IntPtr pDataParams, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 		public Status_t GetSystemInformation(out byte[] pRxBuffer)
 		{
@@ -145,7 +144,7 @@ namespace BraviNor.alI15693
 			return status;
 		}
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		private static extern UInt16 phalI15693_GetMultipleBlockSecurityStatus(IntPtr pDataParams, byte bBlockNo, UInt16 wNumBlocks, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 		public Status_t GetMultipleBlockSecurityStatus(byte bBlockNo, UInt16 wNumBlocks, out byte[] pRxBuffer)
 		{

@@ -20,213 +20,213 @@ namespace BraviNor.alICode
         /// Default marshalling throughout: byte[] arguments go across as pointers to the array
         /// contents, and ref arguments as pointers the native side writes into.
         /// </summary>
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_Inventory(IntPtr pDataParams, byte bFlags, byte bAfi, byte[] pMask, byte bMaskBitLen, ref byte pDsfid, byte[] pUid);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_StayQuiet(IntPtr pDataParams);
 
         /// <summary>
         /// Here the native side returns a pointer to the output; the wrapper only copies from it
         /// and never frees it.
         /// </summary>
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ReadSingleBlock(IntPtr pDataParams, byte bOption, byte bBlockNo, ref IntPtr ppData, ref UInt16 pDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_WriteSingleBlock(IntPtr pDataParams, byte bOption, byte bBlockNo, byte[] pData, byte bDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_LockBlock(IntPtr pDataParams, byte bOption, byte bBlockNo);
 
         /// <summary>
         /// Here the caller supplies the output buffer (plain IntPtr, not ref IntPtr), so the
         /// wrapper allocates it before the call and frees it afterwards.
         /// </summary>
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ReadMultipleBlocks(IntPtr pDataParams, byte bOption, byte bBlockNo, byte bNumBlocks, IntPtr pData, ref UInt16 pDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_Select(IntPtr pDataParams);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ResetToReady(IntPtr pDataParams);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_WriteAFI(IntPtr pDataParams, byte bOption, byte bAfi);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_LockAFI(IntPtr pDataParams, byte bOption);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_WriteDSFID(IntPtr pDataParams, byte bOption, byte bDsfid);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_LockDSFID(IntPtr pDataParams, byte bOption);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_GetSystemInformation(IntPtr pDataParams, ref IntPtr ppSystemInfo, ref UInt16 pSystemInfoLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_GetMultipleBlockSecurityStatus(IntPtr pDataParams, byte bBlockNo, byte bNoOfBlocks, IntPtr pStatus, ref UInt16 pStatusLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_FastReadMultipleBlocks(IntPtr pDataParams, byte bOption, byte bBlockNo, byte bNumBlocks, IntPtr pData, ref UInt16 pDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ExtendedReadSingleBlock(IntPtr pDataParams, byte bOption, UInt16 wBlockNo, ref IntPtr ppData, ref UInt16 pDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ExtendedWriteSingleBlock(IntPtr pDataParams, byte bOption, UInt16 wBlockNo, byte[] pData, byte bDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ExtendedLockBlock(IntPtr pDataParams, byte bOption, UInt16 wBlockNo);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ExtendedReadMultipleBlocks(IntPtr pDataParams, byte bOption, UInt16 wBlockNo, UInt16 wNumBlocks, IntPtr ppData, ref UInt16 pDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_AuthenticateTAM1(IntPtr pDataParams, byte bOption, byte bKeyNo, byte bKeyVer, byte bKeyNoCard, byte[] pDivInput, byte bDivLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_AuthenticateTAM2(IntPtr pDataParams, byte bOption, byte bKeyNo, byte bKeyVer, byte bKeyNoCard, byte[] pDivInput, byte bDivLen, byte bBlockSize, byte bBlockCount, byte bProfile, byte bProtMode, UInt16 wOffset, byte[] pCustomData, ref UInt16 pCustomDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_AuthenticateMAM(IntPtr pDataParams, byte bOption, byte bKeyNo, byte bKeyVer, byte bKeyNoCard, byte bPurposeMAM2, byte[] pDivInput, byte bDivLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_Challenge(IntPtr pDataParams, byte bKeyNoCard);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ReadBuffer(IntPtr pDataParams, byte bVerify, byte bKeyNo, byte bKeyVer, ref IntPtr ppResponse, ref UInt16 pRespLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ExtendedGetSystemInformation(IntPtr pDataParams, Byte bInfoParams, ref IntPtr ppSystemInfo, ref UInt16 pSystemInfoLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ExtendedGetMultipleBlockSecurityStatus(IntPtr pDataParams, UInt16 wBlockNo, UInt16 wNoOfBlocks, IntPtr pStatus, ref UInt16 pStatusLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ExtendedFastReadMultipleBlocks(IntPtr pDataParams, byte bOption, UInt16 wBlockNo, UInt16 wNumBlocks, IntPtr pData, ref UInt16 pDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_InventoryRead(IntPtr pDataParams, byte bFlags, byte bAfi, byte[] pMask, byte bMaskBitLen, byte bBlockNo, byte bNoOfBlocks, byte[] pUid, ref byte pUidLen, byte[] pData, ref UInt16 pDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_InventoryReadExtended(IntPtr pDataParams, byte bFlags, byte bAfi, byte[] pMask, byte bMaskBitLen, byte bExtendedOptions, byte[] pCID, byte bBlockNo, byte bNoOfBlocks, byte[] pCDIDOut, byte[] pUid, ref byte pUidLen, byte[] pData, ref UInt16 pDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_FastInventoryRead(IntPtr pDataParams, byte bFlags, byte bAfi, byte[] pMask, byte bMaskBitLen, byte bBlockNo, byte bNoOfBlocks, byte[] pUid, ref byte pUidLen, byte[] pData, ref UInt16 pDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_SetEAS(IntPtr pDataParams, byte bOption);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ResetEAS(IntPtr pDataParams, byte bOption);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_LockEAS(IntPtr pDataParams, byte bOption);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_EASAlarm(IntPtr pDataParams, byte bOption, byte[] pEasIdValue, byte bEasIdMaskLen, ref IntPtr ppEas, ref UInt16 pEasLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_PasswordProtectEAS(IntPtr pDataParams);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_PasswordProtectAFI(IntPtr pDataParams);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_WriteEASID(IntPtr pDataParams, byte[] pEasIdValue);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ReadEPC(IntPtr pDataParams, ref IntPtr ppEpc, ref UInt16 pEpcLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_GetNXPSystemInformation(IntPtr pDataParams, ref IntPtr ppSystemInfo, ref UInt16 pSystemInfoLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_InventoryPageRead(IntPtr pDataParams, byte bFlags, byte bAfi, byte[] pMask, byte bMaskBitLen, byte bPageNo, byte bNoOfPages, ref IntPtr ppUid, ref byte pUidLen, ref IntPtr ppData, ref UInt16 pDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_FastInventoryPageRead(IntPtr pDataParams, byte bFlags, byte bAfi, byte[] pMask, byte bMaskBitLen, byte bPageNo, byte bNoOfPages, ref IntPtr ppUid, ref byte pUidLen, ref IntPtr ppData, ref UInt16 pDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_GetRandomNumber(IntPtr pDataParams, ref IntPtr ppRnd, ref UInt16 pRndLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_SetPassword(IntPtr pDataParams, byte bPwdIdentifier, byte[] pXorPwd);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_WritePassword(IntPtr pDataParams, byte bPwdIdentifier, byte[] pPwd);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_LockPassword(IntPtr pDataParams, byte bPwdIdentifier);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ProtectPage(IntPtr pDataParams, byte bPPAdd_PageNo, byte bProtectionStatus);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_LockPageProtectionCondition(IntPtr pDataParams, byte bPageNo);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_GetMultipleBlockProtectionStatus(IntPtr pDataParams, byte bBlockNo, byte bNoOfBlocks, IntPtr pProtectionStates, ref UInt16 pNumReceivedStates);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_Destroy(IntPtr pDataParams, byte[] pXorPwd);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_EnablePrivacy(IntPtr pDataParams, byte[] pXorPwd);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_64BitPasswordProtection(IntPtr pDataParams);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_StayQuietPersistent(IntPtr pDataParams);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ReadSignature(IntPtr pDataParams, ref IntPtr ppSign, ref UInt16 pSignLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ReadConfig(IntPtr pDataParams, byte bBlockAddr, byte bNoOfBlocks, ref IntPtr ppData, ref UInt16 pDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_WriteConfig(IntPtr pDataParams, byte bOption, byte bBlockAddr, byte[] pData);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_PickRandomID(IntPtr pDataParams);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ParameterRequest(IntPtr pDataParams, ref byte pBitRate, ref byte pTiming);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ParameterSelect(IntPtr pDataParams, byte bBitRate, byte bTiming);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_ReadSRAM(IntPtr pDataParams, byte bOption, byte bBlockNo, byte bNumBlocks, IntPtr pData, ref UInt16 pDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_WriteSRAM(IntPtr pDataParams, byte bOption, byte bBlockNo, byte bNumBlocks, byte[] pData, UInt16 wDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_I2CMRead(IntPtr pDataParams, byte bAddr_Config, byte bDataLen, IntPtr pData);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_I2CMWrite(IntPtr pDataParams, byte bAddr_Config, byte[] pData, byte bDataLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_GetSerialNo(IntPtr pDataParams, ref IntPtr ppUid, ref UInt16 pUidLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_SetSerialNo(IntPtr pDataParams, byte[] pUid, byte bUidLen);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_GetConfig(IntPtr pDataParams, UInt16 wConfig, ref UInt16 pValue);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_SetConfig(IntPtr pDataParams, UInt16 wConfig, UInt16 wValue);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalICode_GetTagType(IntPtr pDataParams, ref UInt16 pTagType);
 
         public Status_t Inventory (

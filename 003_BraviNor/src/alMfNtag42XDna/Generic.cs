@@ -11,7 +11,7 @@ namespace BraviNor.alMfNtag42XDna
     public abstract class Generic
     {
         /* P/Invoke Methods */
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_AuthenticateEv2")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_AuthenticateEv2")]
         private static extern UInt16 phalMfNtag42XDna_AuthenticateEv2(
             IntPtr pDataParams,
             byte bFirstAuth,
@@ -26,24 +26,24 @@ namespace BraviNor.alMfNtag42XDna
             byte[] bPcdCapsOut,
             byte[] bPdCapsOut);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_SetConfiguration")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_SetConfiguration")]
         private static extern UInt16 phalMfNtag42XDna_SetConfiguration(
             IntPtr pDataParams,
             byte bOption,
             byte[] pData,
             byte bDataLen);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_GetVersion")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_GetVersion")]
         private static extern UInt16 phalMfNtag42XDna_GetVersion(
             IntPtr pDataParams,
             byte[] pVerInfo);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_GetCardUID")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_GetCardUID")]
         private static extern UInt16 phalMfNtag42XDna_GetCardUID(
             IntPtr pDataParams,
             byte[] pUid);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_ChangeKey")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_ChangeKey")]
         private static extern UInt16 phalMfNtag42XDna_ChangeKey(
             IntPtr pDataParams,
             UInt16 wOption,
@@ -55,7 +55,7 @@ namespace BraviNor.alMfNtag42XDna
             byte[] pDivInput,
             byte bDivLen);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_GetKeyVersion")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_GetKeyVersion")]
         private static extern UInt16 phalMfNtag42XDna_GetKeyVersion(
             IntPtr pDataParams,
             byte bKeyNo,
@@ -63,14 +63,14 @@ namespace BraviNor.alMfNtag42XDna
             byte[] pKeyVersion,
             ref byte bRxLen);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_GetFileSettings")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_GetFileSettings")]
         private static extern UInt16 phalMfNtag42XDna_GetFileSettings(
             IntPtr pDataParams,
             byte bFileNo,
             byte[] pFSBuffer,
             ref byte bBufferLen);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_GetFileCounters")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_GetFileCounters")]
         private static extern UInt16 phalMfNtag42XDna_GetFileCounters(
             IntPtr pDataParams,
             byte bOption,
@@ -78,7 +78,7 @@ namespace BraviNor.alMfNtag42XDna
             byte[] pFileCounters,
             ref byte pRxLen);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_ChangeFileSettings")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_ChangeFileSettings")]
         private static extern UInt16 phalMfNtag42XDna_ChangeFileSettings(
             IntPtr pDataParams,
             byte bCommMode,
@@ -88,7 +88,7 @@ namespace BraviNor.alMfNtag42XDna
             byte bAdditionalInfoLen,
             byte[] bAdditionalInfo);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_ChangeFileSettingsSDM")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_ChangeFileSettingsSDM")]
         private static extern UInt16 phalMfNtag42XDna_ChangeFileSettingsSDM(
             IntPtr pDataParams,
             byte bOption,
@@ -107,7 +107,7 @@ namespace BraviNor.alMfNtag42XDna
             byte[] pSDMMACOffset,
             byte[] pSDMReadCtrLimit);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_ReadData")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_ReadData")]
         private static extern UInt16 phalMfNtag42XDna_ReadData(
             IntPtr pDataParams,
             byte bOption,
@@ -118,7 +118,7 @@ namespace BraviNor.alMfNtag42XDna
             ref IntPtr ppRxdata,
             ref UInt16 pRxdataLen);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_WriteData")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_WriteData")]
         private static extern UInt16 phalMfNtag42XDna_WriteData(
             IntPtr pDataParams,
             byte bOption,
@@ -128,7 +128,7 @@ namespace BraviNor.alMfNtag42XDna
             byte[] pTxData,
             byte[] pTxDataLen);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_IsoSelectFile")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_IsoSelectFile")]
         private static extern UInt16 phalMfNtag42XDna_IsoSelectFile(
             IntPtr pDataParams,
             byte bOption, 
@@ -140,7 +140,7 @@ namespace BraviNor.alMfNtag42XDna
             ref IntPtr ppFCI, 
             ref UInt16 pwFCILen);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_IsoReadBinary")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_IsoReadBinary")]
         private static extern UInt16 phalMfNtag42XDna_IsoReadBinary(
             IntPtr pDataParams,
             UInt16 wOption, 
@@ -151,7 +151,7 @@ namespace BraviNor.alMfNtag42XDna
             ref IntPtr pRxBuffer, 
             ref UInt32 pBytesRead);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_IsoUpdateBinary")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_IsoUpdateBinary")]
         private static extern UInt16 phalMfNtag42XDna_IsoUpdateBinary(
             IntPtr pDataParams,
             byte bOffset,
@@ -160,36 +160,36 @@ namespace BraviNor.alMfNtag42XDna
             byte[] pData,
             UInt32 dwDataLen);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_ReadSign")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_ReadSign")]
         private static extern UInt16 phalMfNtag42XDna_ReadSign(
                     IntPtr pDataParams,
                     byte bAddr,
                     ref IntPtr pSignature);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_GetTagTamperStatus")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_GetTagTamperStatus")]
         private static extern UInt16 phalMfNtag42XDna_GetTagTamperStatus(
             IntPtr pDataParams,
             byte[] pRxBuffer,
             ref byte pRxLen);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_GetConfig")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_GetConfig")]
         private static extern UInt16 phalMfNtag42XDna_GetConfig(
             IntPtr pDataParams,
             UInt16 wConfig,
             ref UInt16 pValue);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_SetConfig")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_SetConfig")]
         private static extern UInt16 phalMfNtag42XDna_SetConfig(
             IntPtr pDataParams,
             UInt16 wConfig,
             UInt16 wValue);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_ResetAuthentication")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_ResetAuthentication")]
         private static extern UInt16 phalMfNtag42XDna_ResetAuthentication(
             IntPtr pDataParams);
 
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_CalculateMACSDM")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_CalculateMACSDM")]
         private static extern UInt16 phalMfNtag42XDna_CalculateMACSDM(
             IntPtr pDataParams,
             byte bSdmOption,
@@ -204,7 +204,7 @@ namespace BraviNor.alMfNtag42XDna
             UInt16 wInDataLen,
             byte[] pRespMac);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_DecryptSDMENCFileData")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_DecryptSDMENCFileData")]
         private static extern UInt16 phalMfNtag42XDna_DecryptSDMENCFileData(
             IntPtr pDataParams,
             UInt16 bSdmOption,
@@ -219,7 +219,7 @@ namespace BraviNor.alMfNtag42XDna
             UInt16 wInDataLen,
             byte[] pPlainData);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfNtag42XDna_DecryptSDMPICCData")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfNtag42XDna_DecryptSDMPICCData")]
         private static extern UInt16 phalMfNtag42XDna_DecryptSDMPICCData(
             IntPtr pDataParams,
             UInt16 wEncKeyNo,

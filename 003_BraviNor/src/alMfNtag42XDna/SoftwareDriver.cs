@@ -10,7 +10,7 @@ using BraviNor.Hal;
 namespace BraviNor.alMfNtag42XDna
 {
   [ClassInterface(ClassInterfaceType.AutoDual)]
-  public class SoftwareDriver
+  public class Sw
   : Generic
   {
     /// <summary>
@@ -27,7 +27,7 @@ namespace BraviNor.alMfNtag42XDna
     /// </summary>
     private DataParams_t[] m_DataParamsInt;
 
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfNtag42XDna_Sw_Init")]
     private static extern ushort phalMfNtag42XDna_Sw_Init(
       ref DataParams_t m_pDataParams,
@@ -89,7 +89,7 @@ namespace BraviNor.alMfNtag42XDna
     /// The driver must be built through this constructor before Init. The pinned handle it creates
     /// is what the native layer writes session state into.
     /// </summary>
-    public SoftwareDriver()
+    public Sw()
     {
       m_DataParamsInt = new DataParams_t[1];
       // Pinned so the garbage collector never moves the struct while native code holds its
@@ -101,7 +101,7 @@ namespace BraviNor.alMfNtag42XDna
     /// The IsAllocated check keeps a second or partial cleanup from calling Free on an unallocated
     /// handle.
     /// </summary>
-    ~SoftwareDriver()
+    ~Sw()
     {
       if(m_pDataParamsInt.IsAllocated)
       {

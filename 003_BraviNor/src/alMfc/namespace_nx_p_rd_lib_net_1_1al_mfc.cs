@@ -4,6 +4,22 @@ using System.Runtime.InteropServices;
 namespace BraviNor.alMfc
 {
     /// <summary>
+    /// Key of the sector trailer that Authenticate uses.
+    /// </summary>
+    public enum KeyType : byte
+    {
+        KEY_A = 0x0A,
+        KEY_B = 0x0B
+    }
+
+    /// <summary>
+    /// UID type that PersonalizeUid selects; the bytes pass to the card unchanged.
+    /// </summary>
+    public enum PersonalizeUID : byte
+    {
+    }
+
+    /// <summary>
     /// Base for the memory-card wrapper; every call passes the pinned parameter block of the
     /// concrete subclass.
     /// </summary>
@@ -11,46 +27,46 @@ namespace BraviNor.alMfc
     {
         protected GCHandle m_pDataParamsInt = new GCHandle();
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_Authenticate")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_Authenticate")]
         private static extern UInt16 phalMfc_Authenticate(IntPtr pDataParams, byte bBlockNo, byte bKeyType, UInt16 wKeyNumber, UInt16 wKeyVersion, byte[] pUid, byte bUidLength);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_Read")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_Read")]
         static extern UInt16 phalMfc_Read(IntPtr pDataParams, byte bBlockNo, byte[] pBlockData);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_ReadValue")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_ReadValue")]
         static extern UInt16 phalMfc_ReadValue(IntPtr pDataParams, byte bBlockNo, byte[] pValue, ref byte bAddrData);
         
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_Write")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_Write")]
         static extern UInt16 phalMfc_Write(IntPtr pDataParams, byte bBlockNo, byte[] pBlockData);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_WriteValue")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_WriteValue")]
         static extern UInt16 phalMfc_WriteValue(IntPtr pDataParams, byte bBlockNo, byte[] pValue, byte bAddrData);
         
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_Increment")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_Increment")]
         static extern UInt16 phalMfc_Increment(IntPtr pDataParams, byte bBlockNo, byte[] pValue);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_Decrement")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_Decrement")]
         static extern UInt16 phalMfc_Decrement(IntPtr pDataParams, byte bBlockNo, byte[] pValue);
         
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_Transfer")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_Transfer")]
         static extern UInt16 phalMfc_Transfer(IntPtr pDataParams, byte bBlockNo);
         
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_Restore")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_Restore")]
         static extern UInt16 phalMfc_Restore(IntPtr pDataParams, byte bBlockNo);
         
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_IncrementTransfer")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_IncrementTransfer")]
         static extern UInt16 phalMfc_IncrementTransfer(IntPtr pDataParams, byte bSrcBlockNo, byte bDstBlockNo, byte[] pValue);
         
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_DecrementTransfer")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_DecrementTransfer")]
         static extern UInt16 phalMfc_DecrementTransfer(IntPtr pDataParams, byte bSrcBlockNo, byte bDstBlockNo, byte[] pValue);
        
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_RestoreTransfer")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_RestoreTransfer")]
         static extern UInt16 phalMfc_RestoreTransfer(IntPtr pDataParams, byte bSrcBlockNo, byte bDstBlockNo);
         
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_PersonalizeUid")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_PersonalizeUid")]
         static extern UInt16 phalMfc_PersonalizeUid(IntPtr pDataParams, byte bUidType);
         
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_GetVersion")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_GetVersion")]
         static extern UInt16 phalMfc_GetVersion(IntPtr pDataParams, byte[] pVersion);
 
         public Status_t Authenticate(byte bBlockNo, byte bKeyType, UInt16 wKeyNumber, UInt16 wKeyVersion, byte[] pUid)
@@ -277,7 +293,7 @@ namespace BraviNor.alMfc
 
         private DataParams_t[] m_DataParamsInt;
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_Sw_Init")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_Sw_Init")]
         static extern UInt16 phalMfc_Sw_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pIMifareDataParams, IntPtr pKeyStoreDataParams);
 
         public Status_t Init(BraviNor.palMifare.Generic pMifare, BraviNor.KeyStore.Generic pKeyStore)
@@ -322,7 +338,7 @@ namespace BraviNor.alMfc
 
         private DataParams_t[] m_DataParamsInt;
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfc_SamAV2_X_Init")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfc_SamAV2_X_Init")]
         static extern UInt16 phalMfc_SamAV2_X_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams, IntPtr pIMifareDataParams);
 
         public Status_t Init(BraviNor.Hal.SamAV2 pHal, BraviNor.palMifare.SamAV2_X pMifare)

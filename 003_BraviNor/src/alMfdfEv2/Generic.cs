@@ -10,157 +10,157 @@ namespace BraviNor.alMfdfEv2
     /// </summary>
     public abstract class Generic
     {
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_Authenticate(IntPtr pDataParams, UInt16 wOption, UInt16 wKeyNo, UInt16 wKeyVer,
             Byte bKeyNoCard, byte[] pDivInput, Byte bDivLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_AuthenticateISO(IntPtr pDataParams, UInt16 wOption, UInt16 wKeyNo, UInt16 wKeyVer, 
             Byte bKeyNoCard, byte[] pDivInput, Byte bDivLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_AuthenticateAES(IntPtr pDataParams, UInt16 wOption, UInt16 wKeyNo, UInt16 wKeyVer,
             Byte bKeyNoCard, byte[] pDivInput, Byte bDivLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_AuthenticateEv2(IntPtr pDataParams, Byte bFirstAuth, UInt16 wOption, UInt16 wKeyNo,
             UInt16 wKeyVer, Byte bKeyNoCard, byte[] pDivInput, Byte bDivLen, Byte bLenPcdCapsIn, byte[] bPcdCapsIn,
             byte[] bPcdCapsOut, byte[] bPdCapsOut);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_ChangeKeySettings(IntPtr pDataParams, Byte bKeySettings);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GetKeySettings(IntPtr pDataParams, byte[] pResponse, ref byte pRespLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_ChangeKey(IntPtr pDataParams, UInt16 wOption, UInt16 wKeyNo, UInt16 wKeyVer,
             UInt16 wNewKeyNo, UInt16 wNewKeyVer, Byte bKeyNoCard, byte[] pDivInput, Byte bDivLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_ChangeKeyEv2(IntPtr pDataParams, UInt16 wOption, UInt16 wOldKeyNo, UInt16 wOldKeyVer,
             UInt16 wNewKeyNo, UInt16 wNewKeyVer, Byte bKeySetNo, Byte bKeyNoCard, byte[] pDivInput, Byte bDivLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GetKeyVersion(IntPtr pDataParams, Byte bKeyNo, Byte bKeySetNo, byte[] pResponse, ref Byte bRxLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_InitializeKeySet(IntPtr pDataParams, byte bKeySetNo, byte bKeyType);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_FinalizeKeySet(IntPtr pDataParams, byte bKeySetNo, byte bKeySetVersion);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_RollKeySet(IntPtr pDataParams, byte bKeySetNumber);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_CreateApplication(IntPtr pDataParams, Byte bOption, byte[] pAid, Byte bKeySettings1, Byte bKeySettings2, Byte bKeySettings3,
         byte[] pKeySetValues, byte[] pISOFileId, byte[] pISODFName, Byte bISODFNameLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_CreateDelegatedApplication(IntPtr pDataParams, byte bOption, byte[] pAid, byte[] pDamParams, Byte bKeySettings1, Byte bKeySettings2, Byte bKeySettings3,
             byte[] bKeySetValues, byte[] pISOFileId, byte[] pISODFName, Byte bISODFNameLen, byte[] pEncK, byte[] pDAMMAC);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_DeleteApplication(IntPtr pDataParams, byte[] pAid);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GetApplicationIDs(IntPtr pDataParams, Byte bOption, ref IntPtr ppAidBuff, ref Byte pNumAIDs);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GetDFNames(IntPtr pDataParams, byte bOption, byte[] pDFBuffer, ref Byte bSize);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GetDelegatedInfo(IntPtr pDataParams, byte[] pDAMSlot, byte[] bDamSlotVer, byte[] pQuotaLimit, byte[] pFreeBlocks, byte[] pAid);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_SelectApplication(IntPtr pDataParams, Byte bOption, byte[] pAid, byte[] pAid2);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_Format(IntPtr pDataParams);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GetVersion(IntPtr pDataParams, byte[] pVerInfo);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_FreeMem(IntPtr pDataParams, byte[] pMemInfo);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_SetConfiguration(IntPtr pDataParams, byte bOption, byte[] pData, byte bDataSize);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GetCardUID(IntPtr pDataParams, byte[] pUid);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GetFileIDs(IntPtr pDataParams, byte[] pFid, ref Byte bNumFIDs);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GetISOFileIDs(IntPtr pDataParams, byte[] pFidBuffer, ref Byte bNumFIDs);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GetFileSettings(IntPtr pDataParams, Byte bFileNo, byte[] pFSBuffer, ref Byte bBufferLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_ChangeFileSettings(IntPtr pDataParams, Byte bOption, Byte bFileNo, Byte bFileOption, byte[] pAccessRights, Byte bAddInfoLen, byte[] pAddInfo);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_CreateStdDataFile(IntPtr pDataParams, Byte bOption, Byte bFileNo, byte[] pISOFileId,
             Byte bFileOption, byte[] pAccessRights, byte[] pFileSize);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_CreateBackupDataFile(IntPtr pDataParams, Byte bOption, Byte bFileNo, byte[] pISOFileId,
             Byte bFileOption, byte[] pAccessRights, byte[] pFileSize);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_CreateValueFile(IntPtr pDataParams, Byte bFileNo, Byte bCommSett, byte[] bAccessRights,
             byte[] bLowerLmit, byte[] bUpperLmit, byte[] bValue, Byte bLimitedCredit);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_CreateLinearRecordFile(IntPtr pDataParams, Byte bOption, Byte bFileNo, byte[] pIsoFileId, Byte bCommSett,
             byte[] pAccessRights, byte[] pRecordSize, byte[] pMaxNoOfRec);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_CreateCyclicRecordFile(IntPtr pDataParams, Byte bOption, Byte bFileNo, byte[] pIsoFileId, Byte bCommSett,
             byte[] pAccessRights, byte[] pRecordSize, byte[] pMaxNoOfRec);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_CreateTransactionMacFile(IntPtr pDataParams, UInt16 wOption, Byte bFileNo, Byte bCommSett,
             byte[] pAccessRights, UInt16 wKeyNo, Byte bKeyType, byte[] bTMKey, Byte bTMKeyVer, byte[] pDivInput, Byte bDivInputLength);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_DeleteFile(IntPtr pDataParams, Byte bFileNo);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_ReadData(IntPtr pDataParams, byte bOption, byte bIns, byte bFileNo,
             byte[] pOffset, byte[] pLength, ref IntPtr ppRxdata, ref UInt16 pRxdataLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_WriteData(IntPtr pDataParams, byte bOption, byte bIns, byte bFileNo,
             byte[] pOffset, byte[] pTxData, byte[] pTxDataLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GetValue(IntPtr pDataParams, byte bCommOption, byte bFileNo, byte[] pValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_Credit(IntPtr pDataParams, byte bCommOption, byte bFileNo, byte[] pValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_Debit(IntPtr pDataParams, byte bCommOption, byte bFileNo, byte[] pValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_LimitedCredit(IntPtr pDataParams, byte bCommOption, byte bFileNo, byte[] pValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_WriteRecord(IntPtr pDataParams, byte bCommOption, byte bIns, byte bFileNo,
             byte[] pOffset, byte[] pData, byte[] pDataLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_ReadRecords(IntPtr pDataParams, byte bCommOption, byte bIns, byte bFileId,
             byte[] pRecNo, byte[] pRecCount, byte[] pRecSize, ref IntPtr ppRxdata, ref UInt16 pRxdataLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_UpdateRecord(IntPtr pDataParams, byte bCommOption, byte bIns, byte bFileNo, byte[] pRecNo,
             byte[] pOffset, byte[] pData, byte[] pDataLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_ClearRecordFile(IntPtr pDataParams, byte bFileNo);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_CommitReaderID(IntPtr pDataParams, byte[] bTMRI, byte[] bEncTMRI);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_CommitTransaction(IntPtr pDataParams, Byte bOption, byte[] bTMC, byte[] bTMV);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_AbortTransaction(IntPtr pDataParams);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_IsoSelectFile(IntPtr pDataParams, byte bOption, byte bSelector, byte[] pFid, byte[] pDFname,
             byte bDFnameLen, byte bExtendedLenApdu, ref IntPtr ppFCI, ref UInt16 pwFCILen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_IsoReadBinary(IntPtr pDataParams, UInt16 wOption, byte bOffset, byte bSfid,
             uint dwBytesToRead, byte bExtendedLenApdu, ref IntPtr pRxBuffer, ref uint pBytesRead);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_IsoUpdateBinary(IntPtr pDataParams, byte bOffset, byte bSfid, byte bExtendedLenApdu, byte[] pData,
             uint dwDataLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_IsoReadRecords(IntPtr pDataParams, UInt16 wOption, byte bRecNo, byte bReadAllFromP1,
             byte bSfid, uint dwBytesToRead, byte bExtendedLenApdu, ref IntPtr ppRxBuffer, ref uint pBytesRead);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_IsoAppendRecord(IntPtr pDataParams, byte bSfid, byte[] pData, uint dwDataLen, byte bExtendedLenApdu);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_IsoUpdateRecord(IntPtr pDataParams, byte bIns, byte bRecNo, byte bSfid,
             byte bRefCtrl, byte[] pData, byte bDataLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_IsoGetChallenge(IntPtr pDataParams, UInt16 wKeyNo, UInt16 wKeyVer, byte bExtendedLenApdu,
             uint bLe, byte[] pRPICC1);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_IsoExternalAuthenticate(IntPtr pDataParams, byte[] pInput, byte bInputLen,
             byte bExtendedLenApdu, byte[] pDataOut, ref byte pOutLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_IsoInternalAuthenticate(IntPtr pDataParams, byte[] pInput, byte bInputLen,
             byte bExtendedLenApdu, byte[] pDataOut, ref byte pOutLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_IsoAuthenticate(IntPtr pDataParams, UInt16 wKeyNo, UInt16 wKeyVer, byte bKeyNoCard, byte bIsPICCkey);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GetConfig(IntPtr pDataParams, UInt16 wConfig, ref UInt16 pValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_SetConfig(IntPtr pDataParams, UInt16 wConfig, UInt16 wValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_ResetAuthentication(IntPtr pDataParams);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GenerateDAMEncKey(
             IntPtr pDataParams,
             UInt16 wKeyNoDAMEnc,
@@ -169,7 +169,7 @@ namespace BraviNor.alMfdfEv2
             UInt16 wKeyVerAppDAMDefault,
             Byte bAppDAMDefaultKeyVer,
             byte[] pDAMEncKey);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GenerateDAMMAC(
             IntPtr pDataParams,
             byte bOption,
@@ -186,7 +186,7 @@ namespace BraviNor.alMfdfEv2
             Byte bISODFNameLen,
             byte[] pEncK,
             byte[] pDAMMAC);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GenerateDAMMACSetConfig(
             IntPtr pDataParams,
             UInt16 wKeyNoDAMMAC,
@@ -196,23 +196,23 @@ namespace BraviNor.alMfdfEv2
             UInt16 wNewDFNameLen,
             byte[] pNewISODFName,
             byte[] pDAMMAC);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_CalculateTMV(IntPtr pDataParams, UInt16 wOption, UInt16 wKeyNoTMACKey,
             UInt16 wKeyVerTMACKey, UInt16 wRamKeyNo, UInt16 wRamKeyVer, byte[] pDivInput, Byte bDivInputLen,
             byte[] pTMC, byte[] pUid, Byte bUidLen, byte[] pTMI, UInt32 dwTMILen, byte[] pTMV);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_DecryptReaderID(IntPtr pDataParams, UInt16 wOption, UInt16 wKeyNoTMACKey,
             UInt16 wKeyVerTMACKey, UInt16 wRamKeyNo, UInt16 wRamKeyVer, byte[] pDivInput, Byte bDivInputLen,
             byte[] pTMC, byte[] pUid, Byte bUidLen, byte[] pEncTMRI, byte[] pTMRIPrev);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_ActivateTMICollection(IntPtr pDataParams, Byte bOption, byte[] pTMIBuffer, UInt16 wBufLen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_GetTMI(IntPtr pDataParams, ref IntPtr ppTMIBuffer, ref UInt16 wTMILen);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_ProximityCheck(IntPtr pDataParams, Byte bGenerateRndC, byte[] pRndC, Byte bPps1, Byte bNumSteps, byte[] pUsedRndC);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_ReadSign(IntPtr pDataParams, byte bAddr,ref IntPtr pSignature);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfdfEv2_SetVCAParams(IntPtr pDataParams, IntPtr pAlVCADataParams);
         /// <summary>
         /// Handle to the native parameter block. It is kept pinned so the garbage collector cannot

@@ -34,7 +34,7 @@ namespace BraviNor.alMfdfEv2
         /// Note the argument order: SAM HAL, then the generic HAL, then the MIFARE layer, which is
         /// not the order the fields appear in the struct.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static private extern UInt16 phalMfdfEv2_SamAV3_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalSamDataParams, IntPtr pHalDataParams, IntPtr pPalMifareDataParams);
         #endregion
 

@@ -3,7 +3,7 @@ using System;
 namespace BraviNor.alMfdfEv2 {
     #region Typedef
     [ClassInterface(ClassInterfaceType.AutoDual)]
-    public class SoftwareDesfireEv2 : Generic {
+    public class Sw : Generic {
 
         #region Structs
         /// <summary>
@@ -78,7 +78,7 @@ namespace BraviNor.alMfdfEv2 {
         private DataParams_t[] m_DataParamsInt;
 
         #region Imports Basic
-        [DllImport("ObsariaRdLib.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Winapi)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CallingConvention = System.Runtime.InteropServices.CallingConvention.Winapi)]
         private static extern UInt16 phalMfdfEv2_Sw_Init(ref DataParams_t m_pDataParams,
             UInt16 wSizeOfDataParams,
             IntPtr pPalMifareDataParams,
@@ -99,7 +99,7 @@ namespace BraviNor.alMfdfEv2 {
             BraviNor.CryptoSym.Generic pCryptoMAC,
             BraviNor.CryptoRng.Generic pCryptoRng,
             TMIUtils pTMIUtils,
-            BraviNor.VirtualCard.Generic pAlVcaParams,
+            BraviNor.alVca.Generic pAlVcaParams,
             BraviNor.Hal.Generic pHalparams)
         {
             // Use the pinned element by reference, not a copy, so the native side initialises the
@@ -122,13 +122,13 @@ namespace BraviNor.alMfdfEv2 {
 
         #region Constructors
 
-        public SoftwareDesfireEv2() {
+        public Sw() {
             m_DataParamsInt = new DataParams_t[1];
             // Pinned so the garbage collector never moves the array while native code may hold its
             // address.
             m_pDataParamsInt = System.Runtime.InteropServices.GCHandle.Alloc(m_DataParamsInt, System.Runtime.InteropServices.GCHandleType.Pinned);
         }
-        ~SoftwareDesfireEv2() {
+        ~Sw() {
             // The handle is freed only if it is still allocated.
             if (m_pDataParamsInt.IsAllocated)
             {
@@ -138,7 +138,7 @@ namespace BraviNor.alMfdfEv2 {
         #endregion
 
         #region Properties
-        public SoftwareDesfireEv2.DataParams_t DataParams
+        public Sw.DataParams_t DataParams
         {
             // Returns a copy. Edits to it reach the native state only through the setter.
             get { return m_DataParamsInt[0]; }

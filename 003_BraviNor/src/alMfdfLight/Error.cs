@@ -7,20 +7,20 @@ namespace BraviNor.alMfdfLight
     /// </summary>
     public enum Error : byte
     {
-    	PHAL_MFDFLIGHT_ERR_FORMAT            = 0x80U,  /**< Response format error. */
-    	PHAL_MFDFLIGHT_ERR_OUT_OF_EEPROM_ERROR = 0x81U,  /**< Out of memory error. */
-    	PHAL_MFDFLIGHT_ERR_NO_SUCH_KEY       = 0x82U,  /**< No such key. */
-    	PHAL_MFDFLIGHT_ERR_PERMISSION_DENIED = 0x83U,  /**< Permission denied. */
-    	PHAL_MFDFLIGHT_ERR_APPLICATION_NOT_FOUND = 0x84U,  /**< Application not found. */
-    	PHAL_MFDFLIGHT_ERR_BOUNDARY_ERROR    = 0x85U,  /**< Out of bounds. */
-    	PHAL_MFDFLIGHT_ERR_COMMAND_ABORTED   = 0x86U,  /**< Command aborted. */
-    	PHAL_MFDFLIGHT_ERR_COUNT             = 0x87U,  /**< Number of Applications limited to 65535. */
-    	PHAL_MFDFLIGHT_ERR_DUPLICATE         = 0x88U,  /**< File with same ID already present. */
-    	PHAL_MFDFLIGHT_ERR_FILE_NOT_FOUND    = 0x89U,  /**< File not found. */
-    	PHAL_MFDFLIGHT_ERR_PICC_CRYPTO       = 0x8AU,  /**< PICC crypto Error. */
-    	PHAL_MFDFLIGHT_ERR_PARAMETER_ERROR   = 0x8BU,  /**< Parameter Error. */
-    	PHAL_MFDFLIGHT_ERR_DF_GEN_ERROR      = 0x8CU,  /**< DF Generation Error. */
-    	PHAL_MFDFLIGHT_ERR_DF_7816_GEN_ERROR = 0x8DU,  /**< DF 7816 Generation Error. */
-    	PHAL_MFDFLIGHT_ERR_CMD_INVALID       = 0x8EU,  /**< Command Invalid. */
+    	PHAL_MFDFLIGHT_ERR_FORMAT            = 0x80,  /**< Response format error. */
+    	PHAL_MFDFLIGHT_ERR_OUT_OF_EEPROM_ERROR = 0x81,  /**< Out of memory error. */
+    	PHAL_MFDFLIGHT_ERR_NO_SUCH_KEY       = 0x82,  /**< No such key. */
+    	PHAL_MFDFLIGHT_ERR_PERMISSION_DENIED = 0x83,  /**< Permission denied. */
+    	PHAL_MFDFLIGHT_ERR_APPLICATION_NOT_FOUND = 0x84,  /**< Application not found. */
+    	PHAL_MFDFLIGHT_ERR_BOUNDARY_ERROR    = 0x85,  /**< Out of bounds. */
+    	PHAL_MFDFLIGHT_ERR_COMMAND_ABORTED   = 0x86,  /**< Command aborted. */
+    	PHAL_MFDFLIGHT_ERR_COUNT             = 0x87,  /**< Number of Applications limited to 65535. */
+    	PHAL_MFDFLIGHT_ERR_DUPLICATE         = 0x88,  /**< File with same ID already present. */
+    	PHAL_MFDFLIGHT_ERR_FILE_NOT_FOUND    = 0x89,  /**< File not found. */
+    	PHAL_MFDFLIGHT_ERR_PICC_CRYPTO       = 0x8A,  /**< PICC crypto Error. */
+    	PHAL_MFDFLIGHT_ERR_PARAMETER_ERROR   = 0x8B,  /**< Parameter Error. */
+    	PHAL_MFDFLIGHT_ERR_DF_GEN_ERROR      = 0x8C,  /**< DF Generation Error. */
+    	PHAL_MFDFLIGHT_ERR_DF_7816_GEN_ERROR = 0x8D,  /**< DF 7816 Generation Error. */
+    	PHAL_MFDFLIGHT_ERR_CMD_INVALID       = 0x8E,  /**< Command Invalid. */
     }
 }

@@ -25,73 +25,73 @@ namespace BraviNor.alMfdfLight
         public const byte SIG_LENGTH = 0x38;
         public const byte WRITE_BLOCK_LENGTH = 4;
 
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_AbortTransaction(IntPtr pDataParams);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_AuthenticateEv2(IntPtr pDataParams, byte bFirstAuth, ushort wOption, ushort wKeyNo, ushort wKeyVer, byte bKeyNoCard, byte[] pDivInput, byte bDivLen, byte bLenPcdCapsIn, byte[] bPcdCapsIn, byte[] bPcdCapsOut, byte[] bPdCapsOut);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_CalculateTMV(IntPtr pDataParams, ushort wOption, ushort wKeyNoTMACKey, ushort wKeyVerTMACKey, ushort wRamKeyNo, ushort wRamKeyVer, byte[] pDivInput, byte bDivInputLen, byte[] pTMC, byte[] pUid, byte bUidLen, byte[] pTMI, uint dwTMILen, byte[] pTMV);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_ChangeFileSettings(IntPtr pDataParams, byte bCommMode, byte bFileNo, byte bFileOption, byte[] pAccessRights, byte bAdditionalInfoLen, byte[] bAdditionalInfo);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_ChangeKey(IntPtr pDataParams, ushort wOption, ushort wKeyNo, ushort wKeyVer, ushort wNewKeyNo, ushort wNewKeyVer, byte bKeyNoCard, byte[] pDivInput, byte bDivLen);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_ClearRecordFile(IntPtr pDataParams, byte bFileNo);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_CommitReaderID(IntPtr pDataParams, byte[] bTMRI, byte[] bEncTMRI);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_CommitTransaction(IntPtr pDataParams, byte bOption, byte[] bTMC, byte[] bTMV);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_CreateTransactionMacFile(IntPtr pDataParams, byte bFileNo, byte bCommMode, byte[] pAccessRights, byte bKeyType, byte[] bTMKey, ushort wKeyNo, byte bTMKeyVer, byte[] pDivInput, byte bDivInputLen);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_Credit(IntPtr pDataParams, byte bCommOption, byte bFileNo, byte[] pValue);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_Debit(IntPtr pDataParams, byte bCommOption, byte bFileNo, byte[] pValue);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_DecryptReaderID(IntPtr pDataParams, ushort wOption, ushort wKeyNoTMACKey, ushort wKeyVerTMACKey, ushort wRamKeyNo, ushort wRamKeyVer, byte[] pDivInput, byte bDivInputLen, byte[] pTMC, byte[] pUid, byte bUidLen, byte[] pEncTMRI, byte[] pTMRIPrev);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_DeleteFile(IntPtr pDataParams, byte bFileNo);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_GetCardUID(IntPtr pDataParams, byte[] pUid);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_GetConfig(IntPtr pDataParams, ushort wConfig, ref ushort pValue);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_GetFileIDs(IntPtr pDataParams, byte[] pFid, ref byte bNumFIDs);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_GetFileSettings(IntPtr pDataParams, byte bFileNo, byte[] pFSBuffer, ref byte bBufferLen);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_GetISOFileIDs(IntPtr pDataParams, byte[] pFidBuffer, ref byte bNumFIDs);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_GetKeyVersion(IntPtr pDataParams, byte bKeyNo, byte bKeySetNo, byte[] pResponse, ref byte bRxLen);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_GetValue(IntPtr pDataParams, byte bCommOption, byte bFileNo, byte[] pValue);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_GetVersion(IntPtr pDataParams, byte[] pVerInfo);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_IsoReadBinary(IntPtr pDataParams, ushort wOption, byte bOffset, byte bSfid, uint dwBytesToRead, byte bExtendedLenApdu, ref IntPtr pRxBuffer, ref uint pBytesRead);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_IsoSelectFile(IntPtr pDataParams, byte bOption, byte bSelector, byte[] pFid, byte[] pDFname, byte bDFnameLen, byte bExtendedLenApdu, ref IntPtr ppFCI, ref ushort pwFCILen);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_IsoUpdateBinary(IntPtr pDataParams, byte bOffset, byte bSfid, byte bExtendedLenApdu, byte[] pData, uint dwDataLen);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_LimitedCredit(IntPtr pDataParams, byte bCommOption, byte bFileNo, byte[] pValue);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_ReadData(IntPtr pDataParams, byte bOption, byte bIns, byte bFileNo, byte[] pOffset, byte[] pLength, ref IntPtr ppRxdata, ref ushort pRxdataLen);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_ReadRecords(IntPtr pDataParams, byte bCommOption, byte bIns, byte bFileId, byte[] pRecNo, byte[] pRecCount, byte[] pRecSize, ref IntPtr ppRxdata, ref ushort pRxdataLen);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_ReadSign(IntPtr pDataParams, byte bAddr, ref IntPtr pSignature);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_ResetAuthentication(IntPtr pDataParams);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_SetConfig(IntPtr pDataParams, ushort wConfig, ushort wValue);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_SetConfiguration(IntPtr pDataParams, byte bOption, byte[] pData, byte bDataSize);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_UpdateRecord(IntPtr pDataParams, byte bCommOption, byte bIns, byte bFileNo, byte[] pRecNo, byte[] pOffset, byte[] pData, byte[] pDataLen);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_WriteData(IntPtr pDataParams, byte bOption, byte bIns, byte bFileNo, byte[] pOffset, byte[] pTxData, byte[] pTxDataLen);
-        [DllImport(@"ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phalMfdfLight_WriteRecord(IntPtr pDataParams, byte bCommOption, byte bIns, byte bFileNo, byte[] pOffset, byte[] pData, byte[] pDataLen);
 
         public Status_t AbortTransaction()

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 namespace BraviNor.alMfdfLight
 {
 	[ClassInterface(ClassInterfaceType.AutoDual)]
-	public class SoftwareDesfireLight : Generic
+	public class Sw : Generic
 	{
 		/// <summary>
 		/// Lengths that mirror the inline buffer sizes in DataParams_t.
@@ -106,7 +106,7 @@ namespace BraviNor.alMfdfLight
 		/// fixed address across native calls.
 		/// </summary>
 		private DataParams_t[] m_DataParamsInt;
-		[DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfdfLight_Sw_Init")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfdfLight_Sw_Init")]
 		private static extern UInt16 phalMfdfLight_Sw_Init(
 				ref DataParams_t m_pDataParams,
 				UInt16 wSizeOfDataParams,
@@ -125,15 +125,15 @@ namespace BraviNor.alMfdfLight
 			// TMI before HAL) follows the native signature, not the field order of DataParams_t,
 			// so keep the two apart when editing. The struct size is sent so the native side can
 			// check the layout matches.
-			return (Status_t)SoftwareDesfireLight.phalMfdfLight_Sw_Init(ref this.m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(DataParams_t)), (pPalMifare == null) ? IntPtr.Zero : pPalMifare.m_pDataParams,(pKeyStore == null) ? IntPtr.Zero : pKeyStore.m_pDataParams,(pCryptoEnc == null) ? IntPtr.Zero : pCryptoEnc.m_pDataParams,(pCryptoMAC == null) ? IntPtr.Zero : pCryptoMAC.m_pDataParams,(pCryptoRng == null) ? IntPtr.Zero : pCryptoRng.m_pDataParams,(pTMIUtils == null) ? IntPtr.Zero : pTMIUtils.m_pDataParams,(pHalparams == null) ? IntPtr.Zero : pHalparams.m_pDataParams);
+			return (Status_t)Sw.phalMfdfLight_Sw_Init(ref this.m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(DataParams_t)), (pPalMifare == null) ? IntPtr.Zero : pPalMifare.m_pDataParams,(pKeyStore == null) ? IntPtr.Zero : pKeyStore.m_pDataParams,(pCryptoEnc == null) ? IntPtr.Zero : pCryptoEnc.m_pDataParams,(pCryptoMAC == null) ? IntPtr.Zero : pCryptoMAC.m_pDataParams,(pCryptoRng == null) ? IntPtr.Zero : pCryptoRng.m_pDataParams,(pTMIUtils == null) ? IntPtr.Zero : pTMIUtils.m_pDataParams,(pHalparams == null) ? IntPtr.Zero : pHalparams.m_pDataParams);
 		}
-		public SoftwareDesfireLight(){
+		public Sw(){
 			this.m_DataParamsInt = new DataParams_t[]{new DataParams_t()};
 			// Pinning stops the collector from moving the array while the native library holds a
 			// pointer into it.
 			this.m_pDataParamsInt = GCHandle.Alloc(this.m_DataParamsInt, GCHandleType.Pinned);
 		}
-		~SoftwareDesfireLight(){
+		~Sw(){
 			// The pinned handle is released only once, and only if it was ever allocated.
 			if (this.m_pDataParamsInt.IsAllocated) this.m_pDataParamsInt.Free();
 		}

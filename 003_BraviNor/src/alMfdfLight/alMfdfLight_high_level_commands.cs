@@ -6,8 +6,8 @@ namespace BraviNor.alMfdfLight
     /// </summary>
     public enum FCI : byte
     {
-    	RETURNED                  = 0x00U,
-    	NOT_RETURNED              = 0x0CU,
+    	RETURNED                  = 0x00,
+    	NOT_RETURNED              = 0x0C,
     }
 
     /// <summary>
@@ -16,11 +16,11 @@ namespace BraviNor.alMfdfLight
     /// </summary>
     public enum Selector : byte
     {
-    	SELECT_MF_DF_EF_FILE_IDENTIFIER = 0x00U,
-    	SELECT_CHILD_DF                 = 0x01U,
-    	SELECT_EF_CURRENT_DF            = 0x02U,
-    	SELECT_PARENT_DF_CURRENT_DF     = 0x03U,
-    	SELECT_BY_DF_NAME               = 0x04U,
+    	SELECT_MF_DF_EF_FILE_IDENTIFIER = 0x00,
+    	SELECT_CHILD_DF                 = 0x01,
+    	SELECT_EF_CURRENT_DF            = 0x02,
+    	SELECT_PARENT_DF_CURRENT_DF     = 0x03,
+    	SELECT_BY_DF_NAME               = 0x04,
     }
 
     /// <summary>
@@ -28,16 +28,16 @@ namespace BraviNor.alMfdfLight
     /// </summary>
     public enum SetConfig : byte
     {
-        OPTION_0 = 0x00U,
-	    OPTION_1 = 0x01U,
-	    OPTION_2 = 0x02U,
-	    OPTION_3 = 0x03U,
-	    OPTION_4 = 0x04U,
-	    OPTION_5 = 0x05U,
-    	OPTION_6 = 0x06U,
-    	OPTION_8 = 0x08U,
-    	OPTION_9 = 0x09U,
-    	OPTION_10 = 0x0AU,
-    	OPTION_11 = 0x0BU,
+        OPTION_0 = 0x00,
+	    OPTION_1 = 0x01,
+	    OPTION_2 = 0x02,
+	    OPTION_3 = 0x03,
+	    OPTION_4 = 0x04,
+	    OPTION_5 = 0x05,
+    	OPTION_6 = 0x06,
+    	OPTION_8 = 0x08,
+    	OPTION_9 = 0x09,
+    	OPTION_10 = 0x0A,
+    	OPTION_11 = 0x0B,
     }
 }

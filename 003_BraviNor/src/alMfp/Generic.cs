@@ -11,7 +11,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_WritePerso")]
     private static extern ushort phalMfp_WritePerso(
       nint pDataParams,
@@ -22,7 +22,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_CommitPerso")]
     private static extern ushort phalMfp_CommitPerso(
       nint pDataParams,
@@ -31,7 +31,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_AuthenticateClassicSL2")]
     private static extern ushort phalMfp_AuthenticateClassicSL2(
       nint pDataParams,
@@ -45,7 +45,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_AuthenticateSL0")]
     private static extern ushort phalMfp_AuthenticateSL0(
       nint pDataParams,
@@ -64,7 +64,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_AuthenticateSL1")]
     private static extern ushort phalMfp_AuthenticateSL1(
       nint pDataParams,
@@ -83,7 +83,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_AuthenticateSL2")]
     private static extern ushort phalMfp_AuthenticateSL2(
       nint pDataParams,
@@ -103,7 +103,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_AuthenticateSL3")]
     private static extern ushort phalMfp_AuthenticateSL3(
       nint pDataParams,
@@ -121,7 +121,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_MultiBlockWrite")]
     private static extern ushort phalMfp_MultiBlockWrite(
       nint pDataParams,
@@ -132,7 +132,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_MultiBlockRead")]
     private static extern ushort phalMfp_MultiBlockRead(
       nint pDataParams,
@@ -143,7 +143,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_Write")]
     private static extern ushort phalMfp_Write(
       nint pDataParams,
@@ -156,7 +156,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_Read")]
     private static extern ushort phalMfp_Read(
       nint pDataParams,
@@ -170,7 +170,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_WriteValue")]
     private static extern ushort phalMfp_WriteValue(
       nint pDataParams,
@@ -183,7 +183,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_ReadValue")]
     private static extern ushort phalMfp_ReadValue(
       nint pDataParams,
@@ -197,7 +197,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_Increment")]
     private static extern ushort phalMfp_Increment(
       nint pDataParams,
@@ -208,7 +208,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_Decrement")]
     private static extern ushort phalMfp_Decrement(
       nint pDataParams,
@@ -219,7 +219,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_IncrementTransfer")]
     private static extern ushort phalMfp_IncrementTransfer(
       nint pDataParams,
@@ -231,7 +231,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_DecrementTransfer")]
     private static extern ushort phalMfp_DecrementTransfer(
       nint pDataParams,
@@ -243,7 +243,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_Transfer")]
     private static extern ushort phalMfp_Transfer(
       nint pDataParams,
@@ -253,7 +253,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_Restore")]
     private static extern ushort phalMfp_Restore(
       nint pDataParams,
@@ -263,7 +263,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_ResetAuth")]
     private static extern ushort phalMfp_ResetAuth(
       nint pDataParams
@@ -271,7 +271,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_ResetSecMsgState")]
     private static extern ushort phalMfp_ResetSecMsgState(
       nint pDataParams
@@ -279,7 +279,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_ProximityCheck")]
     private static extern ushort phalMfp_ProximityCheck(
       nint pDataParams,
@@ -292,7 +292,7 @@ namespace BraviNor.alMfp {
 
     /// namespace="BraviNor::alMfp" id="API_CPP_CLI_GENERAL_FUNCTION"
     /// <summary>See Native API documentation for details.</summary>
-    [DllImport("ObsariaRdLib.dll",
+    [DllImport(Common.IMPORT_LIBRARY_NAME,
     EntryPoint="phalMfp_ChangeKey")]
     private static extern ushort phalMfp_ChangeKey(
       nint pDataParams,

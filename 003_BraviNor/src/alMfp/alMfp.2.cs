@@ -8,14 +8,14 @@ namespace BraviNor.alMfp
     /// </summary>
     public enum Error : byte
     {
-        AUTH         = 0x80U,   /**< Authentication Error. */
-        CMD_OVERFLOW = 0x81U,   /**< Command Overflow. */
-        MAC_PCD      = 0x82U,   /**< MAC_PCD field is wrong */
-        BNR          = 0x83U,   /**< Block number invalid */
-        EXT          = 0x84U,   /**< Extension character not supplied */
-        CMD_INVALID  = 0x85U,   /**< Error code doesnt correspond to MFP command */
-        FORMAT       = 0x86U,   /**< Response is too short */
-        GEN_FAILURE  = 0x87U,   /**< A sucessful MFP command had failed due to unknown reasons */
+        AUTH         = 0x80,   /**< Authentication Error. */
+        CMD_OVERFLOW = 0x81,   /**< Command Overflow. */
+        MAC_PCD      = 0x82,   /**< MAC_PCD field is wrong */
+        BNR          = 0x83,   /**< Block number invalid */
+        EXT          = 0x84,   /**< Extension character not supplied */
+        CMD_INVALID  = 0x85,   /**< Error code doesnt correspond to MFP command */
+        FORMAT       = 0x86,   /**< Response is too short */
+        GEN_FAILURE  = 0x87,   /**< A sucessful MFP command had failed due to unknown reasons */
     }
 
     /// <summary>

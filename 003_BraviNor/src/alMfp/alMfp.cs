@@ -17,7 +17,7 @@ namespace BraviNor.alMfp
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfp_Sw_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pPalMifare, IntPtr pKeyStore, IntPtr pCryptoEnc, IntPtr pCryptoMac, IntPtr pCryptoRngDataParams, IntPtr pCryptoDiversifyDataParams);
 
 
@@ -30,7 +30,7 @@ namespace BraviNor.alMfp
         {
             return (Status_t)phalMfp_Sw_Cmd_PrepareProximityCheck(m_pDataParams);
         }
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfp_Sw_Cmd_PrepareProximityCheck(IntPtr pDataParams);
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace BraviNor.alMfp
 
             return (Status_t)phalMfp_Sw_Cmd_ProximityCheck(m_pDataParams, bGenerateRndC, pRndC, bNumSteps, pUsedRndRC);
         }
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfp_Sw_Cmd_ProximityCheck(IntPtr pDataParams, byte bGenerateRndC, byte[] pRndC, byte bNumSteps, byte[] pUsedRndRC);
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace BraviNor.alMfp
         {
             return (Status_t)phalMfp_Sw_Cmd_VerifyProximityCheck(m_pDataParams, pRndRC, bPps1);
         }
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfp_Sw_Cmd_VerifyProximityCheck(IntPtr pDataParams, byte[] pRndRC, byte bPps1);
         
         /// <summary>
@@ -147,7 +147,7 @@ namespace BraviNor.alMfp
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfp_SamAV2_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalSamDataParams, IntPtr pPalMifareDataParams);
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace BraviNor.alMfp
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phalMfp_SamAV2_X_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams, IntPtr pPalMifareDataParams);
 
         /// <summary>

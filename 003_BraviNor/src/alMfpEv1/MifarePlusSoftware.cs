@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace BraviNor.alMfpEv1
 {
-    public class MifarePlusSoftware : BraviNor.alMfpEv1.Generic
+    public class Sw : BraviNor.alMfpEv1.Generic
     {
         /// <summary>
         /// Field order, types and one-byte packing must match the native session block exactly. The
@@ -37,7 +37,7 @@ namespace BraviNor.alMfpEv1
             public Byte bAuthMode;
             public Byte bSMMode;
         }
-        public MifarePlusSoftware()
+        public Sw()
         {
             // A one-element array gives the struct a heap home that can be pinned, so its address
             // stays fixed while native code holds it.
@@ -48,7 +48,7 @@ namespace BraviNor.alMfpEv1
         /// Unpins the block only if it is still allocated. Native code must not touch the block
         /// once this object is collected.
         /// </summary>
-        ~MifarePlusSoftware()
+        ~Sw()
         {
             if(m_pDataParamsInt.IsAllocated)
             {
@@ -66,7 +66,7 @@ namespace BraviNor.alMfpEv1
 
         private DataParams_t[] m_DataParamsInt;
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalMfpEv1_Sw_Init")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalMfpEv1_Sw_Init")]
 private static extern  UInt16 phalMfpEv1_Sw_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams,
                 IntPtr pPalMifare, IntPtr pKeyStore, IntPtr pCryptoEnc, IntPtr pCryptoMac, IntPtr pCryptoRngDataParams,
                 IntPtr pCryptoDiversifyDataParams, IntPtr pTMIDataParams,IntPtr pVCADataParams);
@@ -74,7 +74,7 @@ private static extern  UInt16 phalMfpEv1_Sw_Init(ref DataParams_t m_pDataParams,
         public Status_t Init(BraviNor.palMifare.Generic pPalMifare,BraviNor.KeyStore.Generic pKeyStore,
                 BraviNor.CryptoSym.Generic pCryptoEnc,BraviNor.CryptoSym.Generic pCryptoMac,
                 BraviNor.CryptoRng.Generic pCryptoRng,BraviNor.CryptoSym.Generic pCryptoDiversify,
-                BraviNor.alMfpEv1.TMIUtils pTMIUtils, BraviNor.VirtualCard.Generic pAlVcaParams)
+                BraviNor.TMIUtils pTMIUtils, BraviNor.alVca.Generic pAlVcaParams)
         {
             // Binds to the array element itself, not a copy, so the native init writes into the
             // pinned block.

@@ -36,7 +36,7 @@ namespace BraviNor.alMfpEv1
 
 		#region Imports
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
         static private extern UInt16 phalMfpEv1_SamAV2_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalSamDataParams, IntPtr pPalMifareDataParams);
 
         #endregion

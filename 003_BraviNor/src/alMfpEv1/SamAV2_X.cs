@@ -34,7 +34,7 @@ namespace BraviNor.alMfpEv1
 
         #region Imports
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static private extern UInt16 phalMfpEv1_SamAV2_X_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams, IntPtr pPalMifareDataParams);
 
         #endregion

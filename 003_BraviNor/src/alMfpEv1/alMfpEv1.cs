@@ -9,26 +9,26 @@ namespace BraviNor.alMfpEv1
     public enum Error : byte
     {
     /* Error codes same as earlier Implementation. */
-        AUTH         = 0x80U,   /**< Authentication Error.        */
-        CMD_OVERFLOW = 0x81U,   /**< Command Overflow.            */
-        MAC_PCD      = 0x82U,   /**< MAC_PCD field is wrong       */
-        BNR          = 0x83U,   /**< Block number invalid         */
-        EXT          = 0x84U,   /**< Extension character not supplied*/
-        CMD_INVALID  = 0x85U,   /**< Error code doesnt correspond to MFP command*/
-        FORMAT       = 0x86U,   /**< Response is too short        */
-        GEN_FAILURE  = 0x87U,   /**< A sucessful MFP command had failed due to unknown reasons */
+        AUTH         = 0x80,   /**< Authentication Error.        */
+        CMD_OVERFLOW = 0x81,   /**< Command Overflow.            */
+        MAC_PCD      = 0x82,   /**< MAC_PCD field is wrong       */
+        BNR          = 0x83,   /**< Block number invalid         */
+        EXT          = 0x84,   /**< Extension character not supplied*/
+        CMD_INVALID  = 0x85,   /**< Error code doesnt correspond to MFP command*/
+        FORMAT       = 0x86,   /**< Response is too short        */
+        GEN_FAILURE  = 0x87,   /**< A sucessful MFP command had failed due to unknown reasons */
 
     /* New Error Codes Starts from here. */
-        TM          = 0x88U,     /**< Tranaction Mac not supplied by PICC */
-        NOT_SUP     = 0x89U,     /**< Not supported */
+        TM          = 0x88,     /**< Tranaction Mac not supplied by PICC */
+        NOT_SUP     = 0x89,     /**< Not supported */
 
     /** ISO-7816 Errors. */
 
-        ISO7816_WRONG_LENGTH = 0x8AU,
-        ISO7816_WRONG_PARAMS = 0x8BU,
-        ISO7816_WRONG_LC     = 0x8CU,
-        ISO7816_WRONG_LE     = 0x8DU,
-        ISO7816_WRONG_CLA    = 0x8EU,
+        ISO7816_WRONG_LENGTH = 0x8A,
+        ISO7816_WRONG_PARAMS = 0x8B,
+        ISO7816_WRONG_LC     = 0x8C,
+        ISO7816_WRONG_LE     = 0x8D,
+        ISO7816_WRONG_CLA    = 0x8E,
     }
 
     public enum KeyType : byte
@@ -90,10 +90,10 @@ namespace BraviNor.alMfpEv1
     /// </summary>
     public enum PersonalizeUID : byte
     {
-        UIDF0       = 0x00U,    /**< UIDF0 version of UID */
-        UIDF1       = 0x40U,    /**< UIDF1 version of UID */
-        UIDF2       = 0x20U,    /**< UIDF2 version of UID */
-        UIDF3       = 0x60U,    /**< UIDF3 version of UID */
+        UIDF0       = 0x00,    /**< UIDF0 version of UID */
+        UIDF1       = 0x40,    /**< UIDF1 version of UID */
+        UIDF2       = 0x20,    /**< UIDF2 version of UID */
+        UIDF3       = 0x60,    /**< UIDF3 version of UID */
     }
 
     /// <summary>

@@ -68,43 +68,43 @@ namespace BraviNor.alMful
         // Native functions
         #region Native
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_UlcAuthenticate(IntPtr pDataParams, byte bOption, UInt16 wKeyNo, UInt16 wKeyVer, byte[] pDivInput, byte bDivInputLen);
         /// <summary>
         /// The native routines write into managed arrays passed in, so each out-buffer must be
         /// allocated at least as long as the native side expects before the call.
         /// </summary>
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_Read(IntPtr pDataParams, byte bAddress, byte[] pData);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_Write(IntPtr pDataParams, byte bAddress, byte[] pData);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_FastWrite(IntPtr pDataParams, byte[] pData);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_CompatibilityWrite(IntPtr pDataParams, byte bAddress, byte[] pData);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_IncrCnt(IntPtr pDataParams, byte bCntNum, byte[] pCnt);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_ReadCnt(IntPtr pDataParams, byte bCntNum, byte[] pCntValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_PwdAuth(IntPtr pDataParams, byte bOption, byte bKeyNo, byte bKeyVer, byte[] pDivInput, byte bDivInputLen, byte[] pPwd, byte[] pPack);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_GetVersion(IntPtr pDataParams, byte[] pPwd);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_FastRead(IntPtr pDataParams, byte bStartAddr, byte bEndAddr, ref IntPtr pData, ref UInt16 wNumBytes);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_SectorSelect(IntPtr pDataParams, byte bSecNo);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_ReadSign(IntPtr pDataParams, byte bAddr, ref IntPtr pSignature);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_ChkTearingEvent(IntPtr pDataParams, byte bCntNum, byte[] pValidFlag);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_WriteSign(IntPtr pDataParams, byte bAddress, byte[] pSignature);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_LockSign(IntPtr pDataParams, byte bLockMode);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_VirtualCardSelect(IntPtr pDataParams, byte[] pVCIID, byte bVCIIDLen, ref byte pVCTID);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_ReadTTStatus(IntPtr pDataParams, byte bAddr, byte[] pData);
 
         #endregion

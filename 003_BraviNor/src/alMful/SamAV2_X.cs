@@ -28,7 +28,7 @@ namespace BraviNor.alMful
         // Native Functions
         #region Native
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_SamAV2_X_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalSamDataParams, IntPtr pPalMifareDataParams);
 
         #endregion

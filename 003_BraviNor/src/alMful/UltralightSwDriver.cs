@@ -7,7 +7,7 @@ namespace BraviNor.alMful
     /// Software variant of the Ultralight application layer: it works through a PAL MIFARE layer
     /// and an optional key store, symmetric crypto and random-number source.
     /// </summary>
-    public class UltralightSwDriver : Generic
+    public class Sw : Generic
     {
         /// <summary>
         /// Sequential layout with Pack = 1 fixes the field order and padding; the size passed to
@@ -33,7 +33,7 @@ namespace BraviNor.alMful
         // Native Functions
         #region Native
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phalMful_Sw_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, 
                                               IntPtr pPalMifareDataParams, IntPtr pKeyStoreDataParams, IntPtr pCryptoDataParams,
                                               IntPtr pCryptoRngDataParams);
@@ -66,7 +66,7 @@ namespace BraviNor.alMful
         /// A one-element array is used so the struct lives on the heap and can be pinned; the
         /// native layer keeps the pinned address between calls.
         /// </summary>
-        public UltralightSwDriver() : base()
+        public Sw() : base()
         {
             m_DataParamsInt = new DataParams_t[1];
             // The handle stays pinned for the object's lifetime, so the address given to native
@@ -74,7 +74,7 @@ namespace BraviNor.alMful
             m_pDataParamsInt = GCHandle.Alloc(m_DataParamsInt, GCHandleType.Pinned);
         }
 
-        ~UltralightSwDriver()
+        ~Sw()
         {
             // The check avoids freeing a handle that was never allocated when construction failed
             // partway.

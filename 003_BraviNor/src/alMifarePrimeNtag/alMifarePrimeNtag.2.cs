@@ -31,21 +31,21 @@ namespace BraviNor.alMifarePrimeNtag
 
     public enum Error : byte
     {
-        PHAL_MFPRIMENTAG_ERR_FORMAT            = 0x80U,  /**< Response format error. */
-        PHAL_MFPRIMENTAG_ERR_OUT_OF_EEPROM_ERROR = 0x81U,  /**< Out of memory error. */
-        PHAL_MFPRIMENTAG_ERR_NO_SUCH_KEY       = 0x82U,  /**< No such key. */
-        PHAL_MFPRIMENTAG_ERR_PERMISSION_DENIED = 0x83U,  /**< Permission denied. */
-        PHAL_MFPRIMENTAG_ERR_APPLICATION_NOT_FOUND = 0x84U,  /**< Application not found. */
-        PHAL_MFPRIMENTAG_ERR_BOUNDARY_ERROR    = 0x85U,  /**< Out of bounds. */
-        PHAL_MFPRIMENTAG_ERR_COMMAND_ABORTED   = 0x86U,  /**< Command aborted. */
-        PHAL_MFPRIMENTAG_ERR_COUNT             = 0x87U,  /**< Number of Applications limited to 65535. */
-        PHAL_MFPRIMENTAG_ERR_DUPLICATE         = 0x88U,  /**< File with same ID already present. */
-        PHAL_MFPRIMENTAG_ERR_FILE_NOT_FOUND    = 0x89U,  /**< File not found. */
-        PHAL_MFPRIMENTAG_ERR_PICC_CRYPTO       = 0x8AU,  /**< PICC crypto Error. */
-        PHAL_MFPRIMENTAG_ERR_PARAMETER_ERROR   = 0x8BU,  /**< Parameter Error. */
-        PHAL_MFPRIMENTAG_ERR_DF_GEN_ERROR      = 0x8CU,  /**< DF Generation Error. */
-        PHAL_MFPRIMENTAG_ERR_DF_7816_GEN_ERROR = 0x8DU,  /**< DF 7816 Generation Error. */
-        PHAL_MFPRIMENTAG_ERR_CMD_INVALID       = 0x8EU,  /**< Command Invalid. */
+        PHAL_MFPRIMENTAG_ERR_FORMAT            = 0x80,  /**< Response format error. */
+        PHAL_MFPRIMENTAG_ERR_OUT_OF_EEPROM_ERROR = 0x81,  /**< Out of memory error. */
+        PHAL_MFPRIMENTAG_ERR_NO_SUCH_KEY       = 0x82,  /**< No such key. */
+        PHAL_MFPRIMENTAG_ERR_PERMISSION_DENIED = 0x83,  /**< Permission denied. */
+        PHAL_MFPRIMENTAG_ERR_APPLICATION_NOT_FOUND = 0x84,  /**< Application not found. */
+        PHAL_MFPRIMENTAG_ERR_BOUNDARY_ERROR    = 0x85,  /**< Out of bounds. */
+        PHAL_MFPRIMENTAG_ERR_COMMAND_ABORTED   = 0x86,  /**< Command aborted. */
+        PHAL_MFPRIMENTAG_ERR_COUNT             = 0x87,  /**< Number of Applications limited to 65535. */
+        PHAL_MFPRIMENTAG_ERR_DUPLICATE         = 0x88,  /**< File with same ID already present. */
+        PHAL_MFPRIMENTAG_ERR_FILE_NOT_FOUND    = 0x89,  /**< File not found. */
+        PHAL_MFPRIMENTAG_ERR_PICC_CRYPTO       = 0x8A,  /**< PICC crypto Error. */
+        PHAL_MFPRIMENTAG_ERR_PARAMETER_ERROR   = 0x8B,  /**< Parameter Error. */
+        PHAL_MFPRIMENTAG_ERR_DF_GEN_ERROR      = 0x8C,  /**< DF Generation Error. */
+        PHAL_MFPRIMENTAG_ERR_DF_7816_GEN_ERROR = 0x8D,  /**< DF 7816 Generation Error. */
+        PHAL_MFPRIMENTAG_ERR_CMD_INVALID       = 0x8E,  /**< Command Invalid. */
     };
 
     /// <summary>
@@ -64,11 +64,11 @@ namespace BraviNor.alMifarePrimeNtag
         /// Bits 0 and 1 hold the communication mode: 0x00 and 0x02 are both plain, 0x01 is MAC and
         /// 0x03 is full. SDM_ENABLED is bit 6, so full mode with SDM is 0x03 | 0x40 = 0x43.
         /// </summary>
-        PLAIN           = 0x00u,    /**< Plain Communication mode. */
-        PLAIN_1         = 0x02u,    /**< Plain Communication mode. */
-        MAC             = 0x01u,    /**< MAC'd Communication mode. */
-        FULL            = 0x03u,    /**< Full Communication mode. */
-        SDM_ENABLED     = 0x40u,    /**< SDM Communication mode. */
+        PLAIN           = 0x00,    /**< Plain Communication mode. */
+        PLAIN_1         = 0x02,    /**< Plain Communication mode. */
+        MAC             = 0x01,    /**< MAC'd Communication mode. */
+        FULL            = 0x03,    /**< Full Communication mode. */
+        SDM_ENABLED     = 0x40,    /**< SDM Communication mode. */
     };
 
     /* SDM File Option */
@@ -77,9 +77,9 @@ namespace BraviNor.alMifarePrimeNtag
         /// <summary>
         /// Each option is a separate bit, so all three together give 0x01 | 0x40 | 0x80 = 0xC1.
         /// </summary>
-        ENCODING_ASCII  = 0x01u,    /**< ASCII encoding. */
-        RDCTR_PRESENT   = 0x40u,    /**< Read counter present. */
-        VCUID_PRESENT   = 0x80u,    /**< VCUID present. */
+        ENCODING_ASCII  = 0x01,    /**< ASCII encoding. */
+        RDCTR_PRESENT   = 0x40,    /**< Read counter present. */
+        VCUID_PRESENT   = 0x80,    /**< VCUID present. */
     };
 
     /* Authentication Option */
@@ -89,10 +89,10 @@ namespace BraviNor.alMifarePrimeNtag
         /// Bit 0 chooses first over non-first authentication, and bit 1 chooses LRP over EV2. For
         /// example, LRP first authentication is 0x02 | 0x01 = 0x03.
         /// </summary>
-        EV2_NON_FIRST_AUTH      = 0x00u,    /**< EV2 Non First Authentication */
-        EV2_FIRST_AUTH          = 0x01u,    /**< EV2 First Authentication */
-        LRP_NON_FIRST_AUTH      = 0x02u,    /**< LRP Non First Authentication */
-        LRP_FIRST_AUTH          = 0x03u,    /**< LRP First Authentication */
+        EV2_NON_FIRST_AUTH      = 0x00,    /**< EV2 Non First Authentication */
+        EV2_FIRST_AUTH          = 0x01,    /**< EV2 First Authentication */
+        LRP_NON_FIRST_AUTH      = 0x02,    /**< LRP Non First Authentication */
+        LRP_FIRST_AUTH          = 0x03,    /**< LRP First Authentication */
     };
 
     /* Communication Mode */
@@ -102,24 +102,24 @@ namespace BraviNor.alMifarePrimeNtag
         /// These values sit in bits 4 and 5, not bits 0 and 1 as in FileOption. FULL 0x30 is
         /// FileOption.FULL 0x03 shifted left by four.
         /// </summary>
-        PLAIN   = 0x00u,   /**< Plain communication */
-        MAC     = 0x10u,   /**< MAC'd communication */
-        FULL    = 0x30u,   /**< Full  communication */
+        PLAIN   = 0x00,   /**< Plain communication */
+        MAC     = 0x10,   /**< MAC'd communication */
+        FULL    = 0x30,   /**< Full  communication */
     };
 
     public enum Selector : byte
     {
-        SELECT_MF_DF_EF_FILE_IDENTIFIER = 0x00U,
-        SELECT_CHILD_DF                 = 0x01U,
-        SELECT_EF_CURRENT_DF            = 0x02U,
-        SELECT_PARENT_DF_CURRENT_DF     = 0x03U,
-        SELECT_BY_DF_NAME               = 0x04U,
+        SELECT_MF_DF_EF_FILE_IDENTIFIER = 0x00,
+        SELECT_CHILD_DF                 = 0x01,
+        SELECT_EF_CURRENT_DF            = 0x02,
+        SELECT_PARENT_DF_CURRENT_DF     = 0x03,
+        SELECT_BY_DF_NAME               = 0x04,
     };
 
     public enum FCI : byte
     {
-        RETURNED                  = 0x00U,
-        NOT_RETURNED              = 0x0CU,
+        RETURNED                  = 0x00,
+        NOT_RETURNED              = 0x0C,
     };
 
     /// <summary>
@@ -127,18 +127,18 @@ namespace BraviNor.alMifarePrimeNtag
     /// </summary>
     public enum SetConfig : byte
     {
-        OPTION_0 = 0x00U,
-	    OPTION_1 = 0x01U,
-	    OPTION_2 = 0x02U,
-	    OPTION_3 = 0x03U,
-	    OPTION_4 = 0x04U,
-	    OPTION_5 = 0x05U,
-    	OPTION_6 = 0x06U,
-    	OPTION_7 = 0x07U,
-    	OPTION_8 = 0x08U,
-    	OPTION_9 = 0x09U,
-    	OPTION_10 = 0x0AU,
-    	OPTION_11 = 0x0BU,
+        OPTION_0 = 0x00,
+	    OPTION_1 = 0x01,
+	    OPTION_2 = 0x02,
+	    OPTION_3 = 0x03,
+	    OPTION_4 = 0x04,
+	    OPTION_5 = 0x05,
+    	OPTION_6 = 0x06,
+    	OPTION_7 = 0x07,
+    	OPTION_8 = 0x08,
+    	OPTION_9 = 0x09,
+    	OPTION_10 = 0x0A,
+    	OPTION_11 = 0x0B,
     };
 
     public enum CONFIG : UInt32 {
@@ -154,13 +154,13 @@ namespace BraviNor.alMifarePrimeNtag
         /// 0xFFFF. AUTH_DIV_METHOD_ENCR is 0, which is what remains when no method bit is set. The
         /// other members each use their own bit, from bit 0 to bit 5.
         /// </summary>
-        NO_DIVERSIFICATION                  = 0xFFFFu,  /**< No Key Diversification required. */
-        AUTH_DIV_METHOD_ENCR                = 0x0000u,  /**< AuthKeyA Diversification method ENCR. */
-        AUTH_DIV_METHOD_CMAC                = 0x0001u,  /**< AuthKeyA Diversification method CMAC. */
-        CHANGE_KEY_DIV_NEW_KEY              = 0x0002u,  /**< ChangeKey NewKey Diversification. */
-        CHANGE_KEY_DIV_OLD_KEY              = 0x0004u,  /**< ChangeKey OldKey Diversification. */
-        CHANGE_KEY_DIV_NEW_KEY_ONERND       = 0x0008u,  /**< ChangeKey NewKey Diversification with one encryption.recommended for AES Authentications */
-        CHANGE_KEY_DIV_OLD_KEY_ONERND       = 0x0010u,  /**< ChangeKey OldKey Diversification with one encryption.recommended for AES Authentications */
-        CHANGE_KEY_DIV_METHOD_CMAC          = 0x0020u,  /**< ChangeKey DivMethod CMAC*/
+        NO_DIVERSIFICATION                  = 0xFFFF,  /**< No Key Diversification required. */
+        AUTH_DIV_METHOD_ENCR                = 0x0000,  /**< AuthKeyA Diversification method ENCR. */
+        AUTH_DIV_METHOD_CMAC                = 0x0001,  /**< AuthKeyA Diversification method CMAC. */
+        CHANGE_KEY_DIV_NEW_KEY              = 0x0002,  /**< ChangeKey NewKey Diversification. */
+        CHANGE_KEY_DIV_OLD_KEY              = 0x0004,  /**< ChangeKey OldKey Diversification. */
+        CHANGE_KEY_DIV_NEW_KEY_ONERND       = 0x0008,  /**< ChangeKey NewKey Diversification with one encryption.recommended for AES Authentications */
+        CHANGE_KEY_DIV_OLD_KEY_ONERND       = 0x0010,  /**< ChangeKey OldKey Diversification with one encryption.recommended for AES Authentications */
+        CHANGE_KEY_DIV_METHOD_CMAC          = 0x0020,  /**< ChangeKey DivMethod CMAC*/
     }
 }

@@ -41,47 +41,47 @@ namespace BraviNor.alMifarePrimeNtag
         /// </summary>
         protected GCHandle m_pDataParamsInt;
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_AuthenticateEv2(System.IntPtr pDataParams, byte bFirstAuth, ushort wOption, ushort wKeyNo, ushort wKeyVer, byte bKeyNoCard, 
                     [In] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 7)] byte[] pDivInput, byte bDivLen, byte bLenPcdCapsIn, 
                     [In] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 10)] byte[] bPcdCapsIn, 
                     [Out] [MarshalAs(UnmanagedType.LPArray, SizeConst = 6)] byte[] bPcdCapsOut, 
                     [Out] [MarshalAs(UnmanagedType.LPArray, SizeConst = 6)] byte[] bPdCapsOut);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_SetConfiguration(System.IntPtr pDataParams, byte bOption,
             [In] [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I1, SizeParamIndex = 3)] byte[] pData,
             byte bDataLen);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_GetVersion(System.IntPtr pDataParams,
             [Out] [MarshalAs(UnmanagedType.LPArray, SizeConst = 28)] byte[] pVerInfo);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_ChangeKey(System.IntPtr pDataParams, ushort wOption, ushort wOldKeyNo, ushort wOldKeyVer, ushort wNewKeyNo, ushort wNewKeyVer, byte bKeyNoCard, 
                     [In] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 8)] byte[] pDivInput, byte bDivLen);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_GetKeyVersion(System.IntPtr pDataParams, byte bKeyNo, byte bKeySetNo,
             [Out] [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I1, SizeConst = 16)] byte[] pKeyVersion,
             ref byte bRxLen);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_GetFileSettings(System.IntPtr pDataParams, byte bFileNo,
             [Out] [MarshalAs(UnmanagedType.LPArray, SizeConst = 35)] byte[] pFSBuffer,
             ref byte bBufferLen);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_GetFileCountersSDM(System.IntPtr pDataParams, byte bOption, byte bFileNo,
             [Out] [MarshalAs(UnmanagedType.LPArray, SizeConst = 3)] byte[] pFSBuffer,
             ref byte bBufferLen);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_ChangeFileSettings(System.IntPtr pDataParams, byte bCommMode, byte bFileNo, byte bFileOption, 
                     [In] [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I1, SizeConst = 4)] byte[] pAccessRights, byte bNumAddARs,
             [In] [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I1, SizeParamIndex = 5)] byte[] pAddARs);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_ChangeFileSettingsSDM(System.IntPtr pDataParams, byte bOption, byte bFileNo, byte bFileOption, 
                     [In] [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I1, SizeConst = 4)] byte[] pAccessRights, byte bSdmOptions, 
                     [In] [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I1, SizeConst = 3)] byte[] pSdmAccessRights, 
@@ -90,46 +90,46 @@ namespace BraviNor.alMifarePrimeNtag
                     [In] [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I1, SizeConst = 3)] byte[] pSDMMACInputOffset, 
                     [In] [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I1, SizeConst = 3)] byte[] pSDMMACOffset);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_ReadData(System.IntPtr pDataParams, byte bOption, byte bIns, byte bFileNo, 
                     [In] [MarshalAs(UnmanagedType.LPArray, SizeConst = 3)] byte[] pOffset,
                     [In] [MarshalAs(UnmanagedType.LPArray, SizeConst = 3)] byte[] pLength,
             ref System.IntPtr ppRxdata,
             ref ushort pRxdataLen);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_WriteData(System.IntPtr pDataParams, byte bOption, byte bIns, byte bFileNo, 
                     [In] [MarshalAs(UnmanagedType.LPArray, SizeConst = 3)] byte[] pOffset, 
             [In] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 5)] byte[] pTxData, 
                     [In] [MarshalAs(UnmanagedType.LPArray, SizeConst = 3)] byte[] pTxDataLen);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_IsoSelectFile(System.IntPtr pDataParams, byte bOption, byte bSelector,
             [In] [MarshalAs(UnmanagedType.LPArray, SizeConst = 7)] byte[] pFid, 
             [In] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 5)] byte[] pDFname,
                     byte bDFnameLen, byte bExtendedLenApdu, ref System.IntPtr ppFCI,
             ref ushort pwFCILen);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_IsoReadBinary(System.IntPtr pDataParams, ushort wOption, byte bOffset, byte bSfid, uint dwBytesToRead, byte bExtendedLenApdu, ref System.IntPtr pRxBuffer, ref uint pBytesRead);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_IsoUpdateBinary(System.IntPtr pDataParams, byte bOffset, byte bSfid, byte bExtendedLenApdu, 
                     [In] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 5)] byte[] pData, uint dwDataLen);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_ReadSign(System.IntPtr pDataParams, byte bAddr, ref System.IntPtr pSignature);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_GetConfig(System.IntPtr pDataParams, ushort wConfig, ref ushort pValue);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_SetConfig(System.IntPtr pDataParams, ushort wConfig, ushort wValue);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_ResetAuthentication(System.IntPtr pDataParams);
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         extern private static ushort phalMfprimeNtag_CalculateMACSDM(System.IntPtr pDataParams, ushort wOption, byte bSdmOption, ushort wSDMFileReadKeyNo, ushort wSDMFileReadKeyVer, ushort wRamKeyNo, ushort wRamKeyVer, 
                     [In] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 9)] byte[] pDivInput, byte bDivInputLen, 
                     [In] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 10)] byte[] pUid, byte bUidLen, 
@@ -672,7 +672,7 @@ namespace BraviNor.alMifarePrimeNtag
     /// Software implementation object
     /// </summary>
     [System.Runtime.InteropServices.ClassInterface(ClassInterfaceType.AutoDual)]
-    public class SoftwarePrimeNtag : Generic
+    public class Sw : Generic
     {
         /// <summary>
         /// Length of the AID.
@@ -819,7 +819,7 @@ namespace BraviNor.alMifarePrimeNtag
         /// </summary>
         private DataParams_t[] m_DataParamsInt;
 
-        [DllImport("ObsariaRdLib.dll", CharSet = CharSet.Ansi)]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, CharSet = CharSet.Ansi)]
         private extern static System.UInt16 phalMfprimeNtag_Sw_Init(ref DataParams_t m_pDataParams, System.UInt16 wSizeOfDataParams, System.IntPtr pPalMifareDataParams, System.IntPtr pKeyStoreDataParams, System.IntPtr pCryptoDataParamsEnc, System.IntPtr pCryptoDataParamsMac, System.IntPtr pCryptoRngDataParams, System.IntPtr pTMIDataParams, System.IntPtr pHalDataParams);
 
         /// <summary>
@@ -854,9 +854,9 @@ namespace BraviNor.alMifarePrimeNtag
                                                                             pHalparams!=null?pHalparams.m_pDataParams:IntPtr.Zero);
         }
         /// <summary>
-		/// Initializes a new instance of the <see cref="SoftwarePrimeNtag"/> class.
+		/// Initializes a new instance of the <see cref="Sw"/> class.
 		/// </summary>
-		public SoftwarePrimeNtag()
+		public Sw()
         {
             //Allocate memory for object instance to be passed to the native dll
             m_DataParamsInt = new DataParams_t[1];
@@ -865,9 +865,9 @@ namespace BraviNor.alMifarePrimeNtag
         }
 
         /// <summary>
-        /// Finalizes an instance of the <see cref="SoftwarePrimeNtag"/> class.
+        /// Finalizes an instance of the <see cref="Sw"/> class.
         /// </summary>
-        ~SoftwarePrimeNtag()
+        ~Sw()
         {
             // The finalizer may run on a handle that was never allocated, so check first. Freeing
             // unpins the array, and after that the native library must no longer use the old

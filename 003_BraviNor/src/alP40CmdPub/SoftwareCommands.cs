@@ -16,7 +16,7 @@ namespace BraviNor.alP40CmdPub
         private DataParams_t[] m_DataParamsInt;               /**< To make sure the class and object memory layouts match for interop passing of the object */
 
         /* P/Invoke Methods */
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phalP40CmdPub_Sw_Init")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phalP40CmdPub_Sw_Init")]
         private static extern UInt16 phalP40CmdPub_Sw_Init(
             ref DataParams_t m_pDataParams,
             UInt16 wDataParamSize,

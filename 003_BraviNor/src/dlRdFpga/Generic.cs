@@ -1,5 +1,4 @@
 using BraviNor.dlRdFpga;
-using BraviNor.dlSystem;
 using System;
 using System.Runtime.InteropServices;
 
@@ -17,21 +16,21 @@ namespace BraviNor.dlRdFpga
         /// </summary>
         protected GCHandle m_pDataParamsInt = new GCHandle();
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_SetPotiPos(IntPtr pDataParams, UInt16 wPos);
         public Status_t SetPotiPos(UInt16 wPos)
         {
             return (Status_t)phdlRdFpga_SetPotiPos(m_pDataParams, wPos);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_SetDefaultPotiPos(IntPtr pDataParams, UInt16 wPos);
         public Status_t SetDefaultPotiPos(UInt16 wPos)
         {
             return (Status_t)phdlRdFpga_SetDefaultPotiPos(m_pDataParams, wPos);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_GetPotiPos(IntPtr pDataParams, ref UInt16 pwPos);
         public Status_t GetPotiPos(out UInt16 pwPos)
         {
@@ -44,28 +43,28 @@ namespace BraviNor.dlRdFpga
             return nStatus;
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_IncPotiPos(IntPtr pDataParams);
         public Status_t IncPotiPos()
         {
             return (Status_t)phdlRdFpga_IncPotiPos(m_pDataParams);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_DecPotiPos(IntPtr pDataParams);
         public Status_t DecPotiPos()
         {
             return (Status_t)phdlRdFpga_DecPotiPos(m_pDataParams);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_SetTimeOutVal(IntPtr pDataParams, UInt32 dwTimeOutVal);
         public Status_t SetTimeOutVal(UInt32 dwTimeOutVal)
         {
             return (Status_t)phdlRdFpga_SetTimeOutVal(m_pDataParams, dwTimeOutVal);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_GetTimeOutVal(IntPtr pDataParams, ref UInt32 pdwTimeOutVal);
         public Status_t GetTimeOutVal(out UInt32 pdwTimeOutVal)
         {
@@ -76,7 +75,7 @@ namespace BraviNor.dlRdFpga
             return nStatus;
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_LoadJoinerIniFile(IntPtr pDataParams, ref byte pFilename);
         /// <summary>
         /// Passed by ref as a single byte, so the native side gets the address of that byte;
@@ -87,7 +86,7 @@ namespace BraviNor.dlRdFpga
             return (Status_t)phdlRdFpga_LoadJoinerIniFile(m_pDataParams, ref pFilename);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_LoadPattern(IntPtr pDataParams, ref byte pFilename, byte bId);
         /// <summary>
         /// Same pointer rule as LoadJoinerIniFile; bId is the slot that PlayPattern plays later.
@@ -97,7 +96,7 @@ namespace BraviNor.dlRdFpga
             return (Status_t)phdlRdFpga_LoadPattern(m_pDataParams, ref pFilename, bId);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_PlayPattern(IntPtr pDataParams, byte bId);
         /// <summary>
         /// Plays a pattern loaded before under the same bId.
@@ -107,35 +106,35 @@ namespace BraviNor.dlRdFpga
             return (Status_t)phdlRdFpga_PlayPattern(m_pDataParams, bId);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_PlaySeqA(IntPtr pDataParams);
         public Status_t PlaySeqA()
         {
             return (Status_t)phdlRdFpga_PlaySeqA(m_pDataParams);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_PlaySeqB(IntPtr pDataParams);
         public Status_t PlaySeqB()
         {
             return (Status_t)phdlRdFpga_PlaySeqB(m_pDataParams);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_PlaySinus(IntPtr pDataParams);
         public Status_t PlaySinus()
         {
             return (Status_t)phdlRdFpga_PlaySinus(m_pDataParams);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_SelectTrigger(IntPtr pDataParams, byte bTriggerSource);
         public Status_t SelectTrigger(byte bTriggerSource)
         {
             return (Status_t)phdlRdFpga_SelectTrigger(m_pDataParams, bTriggerSource);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_LabelReset(IntPtr pDataParams, UInt16 wRisingEdgeCnt, UInt32 dwSinus, UInt32 dwHfPause);
         /// <summary>
         /// The four LabelReset variants share one argument layout, but each one calls its own
@@ -146,42 +145,42 @@ namespace BraviNor.dlRdFpga
             return (Status_t)phdlRdFpga_LabelReset(m_pDataParams, wRisingEdgeCnt, dwSinus, dwHfPause);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_LabelResetCounterReset(IntPtr pDataParams, UInt16 wRisingEdgeCnt, UInt32 dwSinus, UInt32 dwHfPause);
         public Status_t LabelResetCounterReset(UInt16 wRisingEdgeCnt, UInt32 dwSinus, UInt32 dwHfPause)
         {
             return (Status_t)phdlRdFpga_LabelResetCounterReset(m_pDataParams, wRisingEdgeCnt, dwSinus, dwHfPause);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_LabelResetCounterResetSingleShot(IntPtr pDataParams, UInt16 wRisingEdgeCnt, UInt32 dwSinus, UInt32 dwHfPause);
         public Status_t LabelResetCounterResetSingleShot(UInt16 wRisingEdgeCnt, UInt32 dwSinus, UInt32 dwHfPause)
         {
             return (Status_t)phdlRdFpga_LabelResetCounterResetSingleShot(m_pDataParams, wRisingEdgeCnt, dwSinus, dwHfPause);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_LabelResetSingleShot(IntPtr pDataParams, UInt16 wRisingEdgeCnt, UInt32 dwSinus, UInt32 dwHfPause);
         public Status_t LabelResetSingleShot(UInt16 wRisingEdgeCnt, UInt32 dwSinus, UInt32 dwHfPause)
         {
             return (Status_t)phdlRdFpga_LabelResetSingleShot(m_pDataParams, wRisingEdgeCnt, dwSinus, dwHfPause);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_LabelResetWithCommand(IntPtr pDataParams, UInt32 dwSinus);
         public Status_t LabelResetWithCommand(UInt32 dwSinus)
         {
             return (Status_t)phdlRdFpga_LabelResetWithCommand(m_pDataParams, dwSinus);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_ActivateFDTMeasurement(IntPtr pDataParams);
         public Status_t ActivateFDTMeasurement()
         {
             return (Status_t)phdlRdFpga_ActivateFDTMeasurement(m_pDataParams);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_GetFDT(IntPtr pDataParams, ref UInt32 pdwFdt);
         public Status_t GetFDT(out UInt32 pdwFdt)
         {
@@ -192,14 +191,14 @@ namespace BraviNor.dlRdFpga
             return nStatus;
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_ActivateAntiTearingMode(IntPtr pDataParams, UInt32 dwSinus, UInt32 dwHfPause);
         public Status_t ActivateAntiTearingMode(UInt32 dwSinus, UInt32 dwHfPause)
         {
             return (Status_t)phdlRdFpga_ActivateAntiTearingMode(m_pDataParams, dwSinus, dwHfPause);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_ResFreqTest(IntPtr pDataParams, UInt32 dwHfPause, byte bRepeatFreqId);
         /// <summary>
         /// The managed dwSinus value goes into the native parameter named dwHfPause.
@@ -209,7 +208,7 @@ namespace BraviNor.dlRdFpga
             return (Status_t)phdlRdFpga_ResFreqTest(m_pDataParams, dwSinus, bRepeatFreqId);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_ActivateFDTMeasurementPICCtoPCD(IntPtr pDataParams, UInt32 dwTime, byte bCheckResp, UInt16 wRxByteCnt, byte bRxBitCnt, ref byte pRxExpected);
         /// <summary>
         /// pRxExpected is the first byte of the caller's expected response; pass it by ref from an
@@ -220,21 +219,21 @@ namespace BraviNor.dlRdFpga
             return (Status_t)phdlRdFpga_ActivateFDTMeasurementPICCtoPCD(m_pDataParams, dwTime, bCheckResp, wRxByteCnt, bRxBitCnt, ref pRxExpected);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_ActivateLMAMeasurement(IntPtr pDataParams);
         public Status_t ActivateLMAMeasurement()
         {
             return (Status_t)phdlRdFpga_ActivateLMAMeasurement(m_pDataParams);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_ActivateSequencerMode(IntPtr pDataParams);
         public Status_t ActivateSequencerMode()
         {
             return (Status_t)phdlRdFpga_ActivateSequencerMode(m_pDataParams);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_DeactivateModes(IntPtr pDataParams);
         /// <summary>
         /// Call this to leave a mode started by one of the Activate methods.
@@ -244,14 +243,14 @@ namespace BraviNor.dlRdFpga
             return (Status_t)phdlRdFpga_DeactivateModes(m_pDataParams);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_SetJoinerRxGain(IntPtr pDataParams, byte bValue);
         public Status_t SetJoinerRxGain(byte bValue)
         {
             return (Status_t)phdlRdFpga_SetJoinerRxGain(m_pDataParams, bValue);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_GetJoinerRxGain(IntPtr pDataParams, ref byte bValue);
         public Status_t GetJoinerRxGain(out byte bValue)
         {
@@ -262,21 +261,21 @@ namespace BraviNor.dlRdFpga
             return nStatus;
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_SetFDTPCDforActiveDS(IntPtr pDataParams, UInt32 dwValue);
         public Status_t SetFDTPCDforActiveDS(UInt32 dwValue)
         {
             return (Status_t)phdlRdFpga_SetFDTPCDforActiveDS(m_pDataParams, dwValue);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_SetFDTPCDforDS(IntPtr pDataParams, UInt32 dwValue, byte bId);
         public Status_t SetFDTPCDforDS(UInt32 dwValue, byte bId)
         {
             return (Status_t)phdlRdFpga_SetFDTPCDforDS(m_pDataParams, dwValue, bId);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_GetConfig(IntPtr pDataParams, UInt16 wIdentifier, ref UInt16 pwValue);
         public Status_t GetConfig(UInt16 wIdentifier, out UInt16 pwValue)
         {
@@ -287,7 +286,7 @@ namespace BraviNor.dlRdFpga
             return nStatus;
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_GetVersion(IntPtr pDataParams, ref byte pwValue);
         public Status_t GetVersion(out byte bValue)
         {
@@ -298,7 +297,7 @@ namespace BraviNor.dlRdFpga
             return nStatus;
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_GetRevision(IntPtr pDataParams, ref byte pwValue);
         public Status_t GetRevision(out byte bValue)
         {
@@ -309,7 +308,7 @@ namespace BraviNor.dlRdFpga
             return nStatus;
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_GetErrorCodes(IntPtr pDataParams, ref byte pbErrors, byte bMaxErrorCnt, ref byte pbErrorCnt);
         /// <summary>
         /// pbErrors is the first element of a caller array of at least bMaxErrorCnt bytes; the
@@ -320,7 +319,7 @@ namespace BraviNor.dlRdFpga
             return (Status_t)phdlRdFpga_GetErrorCodes(m_pDataParams, ref pbErrors, bMaxErrorCnt, ref pbErrorCnt);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_SetClockSource(IntPtr pDataParams, UInt16 wValue);
         /// <summary>
         /// The byte widens to the 16-bit native argument, so only values up to 255 can be sent from
@@ -331,7 +330,7 @@ namespace BraviNor.dlRdFpga
             return (Status_t)phdlRdFpga_SetClockSource(m_pDataParams, bValue);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_GetFirstResponse(IntPtr pDataParams, ref byte pbRxBuffer, UInt16 wRxBufferSize, ref UInt16 pwRxBytes, ref byte pbNumValidRxBits, ref UInt16 pwError);
         /// <summary>
         /// pbRxBuffer is the first element of a caller array at least wRxBufferSize bytes long,
@@ -343,7 +342,7 @@ namespace BraviNor.dlRdFpga
             return (Status_t)phdlRdFpga_GetFirstResponse(m_pDataParams, ref pbRxBuffer, wRxBufferSize, ref pwRxBytes, ref pbNumValidRxBits, ref pwError);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_GetResponse(IntPtr pDataParams, ref byte pbRxBuffer, UInt16 wRxBufferSize, ref UInt16 pwRxBytes, ref byte pbNumValidRxBits, ref UInt16 pwError);
         /// <summary>
         /// Same buffer rules as GetFirstResponse.
@@ -353,7 +352,7 @@ namespace BraviNor.dlRdFpga
             return (Status_t)phdlRdFpga_GetResponse(m_pDataParams, ref pbRxBuffer, wRxBufferSize, ref pwRxBytes, ref pbNumValidRxBits, ref pwError);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_SetIQTimeoutValue(IntPtr pDataParams, UInt32 pdwValue);
         /// <summary>
         /// Passed by value even though the native parameter name suggests a pointer.
@@ -363,7 +362,7 @@ namespace BraviNor.dlRdFpga
             return (Status_t)phdlRdFpga_SetIQTimeoutValue(m_pDataParams, dwValue);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_GetIQTimeoutValue(IntPtr pDataParams, ref UInt32 pdwValue);
         public Status_t GetIQTimeoutValue(out UInt32 bValue)
         {
@@ -375,7 +374,7 @@ namespace BraviNor.dlRdFpga
             return nStatus;
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_GetTerminalId(IntPtr pDataParams, ref byte pbValue);
         public Status_t GetTerminalId(out byte bValue)
         {
@@ -386,7 +385,7 @@ namespace BraviNor.dlRdFpga
             return nStatus;
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlRdFpga_ResetJoiner(IntPtr pDataParams);
         public Status_t ResetJoiner()
         {

@@ -1,5 +1,4 @@
 using BraviNor.dlStepper;
-using BraviNor.dlSystem;
 using System;
 using System.Runtime.InteropServices;
 
@@ -12,7 +11,7 @@ namespace BraviNor.dlStepper
     [ClassInterface(ClassInterfaceType.AutoDual)]
     public abstract class Generic
     {
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlStepper_SetConfig(IntPtr pDataParams, UInt16 wConfig, UInt16 wValue);
         /// <summary>
         /// Sets a 16-bit setting; use SetConfig32 for values above 65535.
@@ -22,14 +21,14 @@ namespace BraviNor.dlStepper
             return (Status_t)phdlStepper_SetConfig(m_pDataParams, wConfig, wValue);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlStepper_SetConfig32(IntPtr pDataParams, UInt16 wConfig, UInt32 dwValue);
         public Status_t SetConfig32(UInt16 wConfig, UInt32 dwValue)
         {
             return (Status_t)phdlStepper_SetConfig32(m_pDataParams, wConfig, dwValue);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlStepper_GetConfig(IntPtr pDataParams, UInt16 wConfig, ref UInt16 pValue);
         public Status_t GetConfig(UInt16 wConfig, out UInt16 pValue)
         {
@@ -39,7 +38,7 @@ namespace BraviNor.dlStepper
             return (Status_t)phdlStepper_GetConfig(m_pDataParams, wConfig, ref pValue);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlStepper_GetConfig32(IntPtr pDataParams, UInt16 wConfig, ref UInt32 pValue);
         public Status_t GetConfig32(UInt16 wConfig, out UInt32 pValue)
         {
@@ -49,7 +48,7 @@ namespace BraviNor.dlStepper
             return (Status_t)phdlStepper_GetConfig32(m_pDataParams, wConfig, ref pValue);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlStepper_MoveSteps(IntPtr pDataParams, UInt16 wSpeed, byte bDirection, UInt32 wSteps, byte bBlocking);
         /// <summary>
         /// bBlocking is passed through as a raw byte; its meaning is left to the native side.
@@ -59,21 +58,21 @@ namespace BraviNor.dlStepper
             return (Status_t)phdlStepper_MoveSteps(m_pDataParams, wSpeed, bDirection, wSteps, bBlocking);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlStepper_MoveDistance(IntPtr pDataParams, UInt16 wSpeed, byte bDirection, UInt32 wDistance, byte bBlocking);
         public Status_t MoveDistance(UInt16 wSpeed, byte bDirection, UInt32 wDistance, byte bBlocking)
         {
             return (Status_t)phdlStepper_MoveDistance(m_pDataParams, wSpeed, bDirection, wDistance, bBlocking);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlStepper_GoToPosition(IntPtr pDataParams, UInt16 wSpeed, UInt32 wPosition, byte bBlocking);
         public Status_t GoToPosition(UInt16 wSpeed, UInt32 wPosition, byte bBlocking)
         {
             return (Status_t)phdlStepper_GoToPosition(m_pDataParams, wSpeed, wPosition, bBlocking);
         }
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phdlStepper_Initialize(IntPtr pDataParams);
         public Status_t Initialize()
         {

@@ -237,25 +237,25 @@ namespace BraviNor.palEpcUid
         /// Each entry point returns a 16-bit status that the wrappers cast to Status_t. The DLL
         /// must be loadable at run time, or the first call throws DllNotFoundException.
         /// </summary>
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalEpcUid_ActivateCard")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phpalEpcUid_ActivateCard")]
         private static extern /*PH_COMP_EPC_UID*/ UInt16 phpalEpcUid_ActivateCard(IntPtr pDataParams, byte bTagType, byte bNumSlots, [MarshalAs(UnmanagedType.LPArray)] byte[] pMask, byte bMaskBitLength, byte bHash, [MarshalAs(UnmanagedType.LPArray)] byte[] pRxBuffer, ref byte pRxLength, ref byte pMoreCardsAvailable);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalEpcUid_BeginRound")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phpalEpcUid_BeginRound")]
         private static extern /*PH_COMP_EPC_UID*/ UInt16 phpalEpcUid_BeginRound(IntPtr pDataParams, byte bTagType, byte bNumSlots, [MarshalAs(UnmanagedType.LPArray)] byte[] pMask, byte bMaskBitLength, byte bHash, [MarshalAs(UnmanagedType.LPArray)] byte[] pRxBuffer, ref byte pRxLength);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalEpcUid_CloseSlot")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phpalEpcUid_CloseSlot")]
         private static extern /*PH_COMP_EPC_UID*/ UInt16 phpalEpcUid_CloseSlot(IntPtr pDataParams, byte bOption, [MarshalAs(UnmanagedType.LPArray)] byte[] pRxBuffer, ref byte pRxLength);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalEpcUid_FixSlot")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phpalEpcUid_FixSlot")]
         private static extern /*PH_COMP_EPC_UID*/ UInt16 phpalEpcUid_FixSlot(IntPtr pDataParams, byte bTagType, [MarshalAs(UnmanagedType.LPArray)] byte[] pMask, byte bMaskBitLength);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalEpcUid_Write")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phpalEpcUid_Write")]
         private static extern /*PH_COMP_EPC_UID*/ UInt16 phpalEpcUid_Write(IntPtr pDataParams, byte bTagType, byte bBlockNo, byte bData);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalEpcUid_Destroy")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phpalEpcUid_Destroy")]
         private static extern /*PH_COMP_EPC_UID*/ UInt16 phpalEpcUid_Destroy(IntPtr pDataParams, byte bTagType, [MarshalAs(UnmanagedType.LPArray)] byte[] pData, byte bDataLength, [MarshalAs(UnmanagedType.LPArray)] byte[] pDestroyCode);
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalEpcUid_GetSerialNo")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phpalEpcUid_GetSerialNo")]
         private static extern /*PH_COMP_EPC_UID*/ UInt16 phpalEpcUid_GetSerialNo(IntPtr pDataParams, [MarshalAs(UnmanagedType.LPArray)] byte[] pRxBuffer, ref byte pRxLength);
     }
 }

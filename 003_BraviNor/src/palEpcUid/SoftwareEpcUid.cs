@@ -5,7 +5,7 @@ namespace BraviNor.palEpcUid {
     /// <summary>
     /// Class containing all available Functions.
     /// </summary>
-    public class SoftwareEpcUid : palEpcUid.Generic {
+    public class Sw : palEpcUid.Generic {
         /// <summary>
         /// C# representation of the DataParams_t structure.
         /// </summary>
@@ -34,12 +34,12 @@ namespace BraviNor.palEpcUid {
         /// <summary>
         /// .NET DataParams representation. Each SW instance has a member of this type.
         /// </summary>
-        private palEpcUid.SoftwareEpcUid.DataParams_t[] m_DataParamsInt;
+        private palEpcUid.Sw.DataParams_t[] m_DataParamsInt;
 
         /// <summary>
         /// Get or set the .NET DataParams representation of this instances DataParams.
         /// </summary>
-        public palEpcUid.SoftwareEpcUid.DataParams_t DataParams {
+        public palEpcUid.Sw.DataParams_t DataParams {
             // Returns a copy of the struct. Changing a field needs the whole value to be assigned
             // back through the setter, which writes into the pinned array the native side sees.
             get { return this.m_DataParamsInt[0];  }
@@ -47,21 +47,21 @@ namespace BraviNor.palEpcUid {
         }
 
         /// <summary>
-        /// Construct a new <see cref="SoftwareEpcUid"/> instance.
+        /// Construct a new <see cref="Sw"/> instance.
         /// </summary>
-        public SoftwareEpcUid() {
+        public Sw() {
             // A one-element array is used so that the struct has a heap location that can be
             // pinned and handed to native code.
-            this.m_DataParamsInt = new palEpcUid.SoftwareEpcUid.DataParams_t[1];
+            this.m_DataParamsInt = new palEpcUid.Sw.DataParams_t[1];
             // The pin keeps the address fixed for the instance's lifetime, so the native side can
             // hold on to it across calls.
             this.m_pDataParamsInt = GCHandle.Alloc(this.m_DataParamsInt, GCHandleType.Pinned);
         }
 
         /// <summary>
-        /// Destruct an instance of <see cref="SoftwareEpcUid"/>.
+        /// Destruct an instance of <see cref="Sw"/>.
         /// </summary>
-        ~SoftwareEpcUid() {
+        ~Sw() {
             // Free on an unallocated handle throws, so check before releasing the pin.
             if (this.m_pDataParamsInt.IsAllocated)
                 this.m_pDataParamsInt.Free();
@@ -80,10 +80,10 @@ namespace BraviNor.palEpcUid {
         public Status_t Init(Hal.Generic pHal) {
             // The managed struct size is passed so the native side can compare it with its own
             // layout. A null pHal throws before the call is made.
-            return (Status_t)phpalEpcUid_Sw_Init(ref this.m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(palEpcUid.SoftwareEpcUid.DataParams_t)), pHal.m_pDataParams);
+            return (Status_t)phpalEpcUid_Sw_Init(ref this.m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(palEpcUid.Sw.DataParams_t)), pHal.m_pDataParams);
         }
 
-        [DllImport("ObsariaRdLib.dll", EntryPoint = "phpalEpcUid_Sw_Init")]
-        private static extern /*PH_COMP_EPC_UID*/ UInt16 phpalEpcUid_Sw_Init(ref palEpcUid.SoftwareEpcUid.DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
+        [DllImport(Common.IMPORT_LIBRARY_NAME, EntryPoint = "phpalEpcUid_Sw_Init")]
+        private static extern /*PH_COMP_EPC_UID*/ UInt16 phpalEpcUid_Sw_Init(ref palEpcUid.Sw.DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
     }
 }

@@ -22,22 +22,22 @@ namespace BraviNor.palI14443p3a
 		/// The byte[] arguments are passed as pointers into the managed arrays. Each wrapper method
 		/// therefore allocates its output array at the size that native code writes.
 		/// </summary>
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p3a_RequestA( IntPtr pDataParams, [MarshalAs(UnmanagedType.LPArray, SizeConst = 2), Out] byte[] pAtqA );
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p3a_WakeUpA( IntPtr pDataParams, [MarshalAs(UnmanagedType.LPArray, SizeConst = 2), Out] byte[] pAtqA );
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p3a_HaltA(IntPtr pDataParams );
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p3a_Anticollision(IntPtr pDataParams, UI8 bCascadeLevel, [MarshalAs(UnmanagedType.LPArray, SizeConst = 4), In] byte[] pUidIn, byte bNvbUidIn, [MarshalAs(UnmanagedType.LPArray, SizeConst = 4), Out] byte[] pUidOut, ref UI8 pNvbUidOut);
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p3a_Select(IntPtr pDataParams, UI8 bCascadeLevel, [MarshalAs(UnmanagedType.LPArray, SizeConst = 4), In] byte[] pUidIn, ref UI8 pSak);
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p3a_ActivateCard( IntPtr pDataParams, byte[] pUidIn, UI8 bLenUidIn, [MarshalAs(UnmanagedType.LPArray, SizeConst=10), Out] byte[] pUidOut, ref UI8 pLenUidOut, ref UI8 pSak, ref UI8 pMoreCardsAvailable);
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p3a_Exchange(IntPtr pDataParams, UInt16 wOption, byte[] pTxBuffer, UInt16 wTxLength, ref IntPtr ppRxBuffer, ref UInt16 pRxLength );
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p3a_GetSerialNo(IntPtr pDataParams, [MarshalAs(UnmanagedType.LPArray, SizeConst=10), Out] byte[] pRxBuffer, ref UI8 pRxLength );
 
 		public Status_t RequestA( out byte[] pAtqA )
@@ -163,7 +163,7 @@ namespace BraviNor.palI14443p3a
 	public class Sw : palI14443p3a.Generic
 	{
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p3a_Sw_Init( ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams );
 
 		Sw.DataParams_t[] m_DataParamsInt;
@@ -217,7 +217,7 @@ namespace BraviNor.palI14443p3a
 	public class SamAV2_X : palI14443p3a.Generic
 	{
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p3a_SamAV2_X_Init( ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams );
 
 		SamAV2_X.DataParams_t[] m_DataParamsInt;
@@ -270,7 +270,7 @@ namespace BraviNor.palI14443p3a
 	public class Rd70x : palI14443p3a.Generic
 	{
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p3a_Rd70x_Init( ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams );
 
 		Rd70x.DataParams_t[] m_DataParamsInt;
@@ -323,7 +323,7 @@ namespace BraviNor.palI14443p3a
 	public class Rd710 : palI14443p3a.Generic
 	{
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p3a_Rd710_Init( ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams );
 
 		Rd710.DataParams_t[] m_DataParamsInt;
@@ -363,7 +363,7 @@ namespace BraviNor.palI14443p3a
 	public class PCSC : palI14443p3a.Generic
 	{
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p3a_Pcsc_Init( ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams );
 
 		PCSC.DataParams_t[] m_DataParamsInt;

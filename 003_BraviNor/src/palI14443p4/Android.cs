@@ -7,7 +7,7 @@ namespace BraviNor.palI14443p4
 	public class Android : palI14443p4.Generic
 	{
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p4_Android_Init( ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pBalDataParams, IntPtr pExchangeBuffer, UInt16 wExchangeBufSize);
 
 		Android.DataParams_t[] m_DataParamsInt;

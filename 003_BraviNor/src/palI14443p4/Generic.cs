@@ -25,7 +25,7 @@ namespace BraviNor.palI14443p4
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4_SetProtocol(IntPtr pDataParams, byte bCidEnable, byte bCid, byte bNadEnable, byte bNad, byte bFwi, byte bFsdi, byte bFsci);
 
         /** @brief Sets the protocol parameters. */
@@ -37,7 +37,7 @@ namespace BraviNor.palI14443p4
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4_ResetProtocol(IntPtr pDataParams);
 
         /** @brief Resets the protocol parameters stored in the data parameter structure to default values. */
@@ -48,7 +48,7 @@ namespace BraviNor.palI14443p4
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4_Deselect(IntPtr pDataParams);
 
         /** @brief Deselects the card. */
@@ -59,7 +59,7 @@ namespace BraviNor.palI14443p4
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4_PresCheck(IntPtr pDataParams);
 
         /** @brief Checks the card presence. */
@@ -70,7 +70,7 @@ namespace BraviNor.palI14443p4
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4_Exchange(IntPtr pDataParams, UInt16 wOption, byte[] pTxBuffer, UInt16 wTxLength, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 
         /** @brief Sends data to the card and receives card's answer. */
@@ -101,7 +101,7 @@ namespace BraviNor.palI14443p4
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4_SetConfig(IntPtr pDataParams, UInt16 wConfig, UInt16 wValue);
 
         public Status_t SetConfig(Config wConfig, Int32 wValue)
@@ -112,7 +112,7 @@ namespace BraviNor.palI14443p4
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4_GetConfig(IntPtr pDataParams, UInt16 wConfig, ref UInt16 pValue);
 
         /// <summary>
@@ -156,7 +156,7 @@ namespace BraviNor.palI14443p4
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4_SParamFrameFormat(IntPtr pDataParams, byte bMode, IntPtr pbFramePcd2Picc, IntPtr pbFramePicc2Pcd, IntPtr pbFramingOptionsPcd2Picc, IntPtr pbFramingOptionsPicc2Pcd);
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace BraviNor.palI14443p4
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI14443p4_SParamBitRates(IntPtr pDataParams, byte bMode, IntPtr pwBitRatePcd2Picc, IntPtr pwBitRatePicc2Pcd, IntPtr pbFramingOptions);
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace BraviNor.palI14443p4
 	public class Rd710 : palI14443p4.Generic
 	{
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p4_Rd710_Init( ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams );
 
 		Rd710.DataParams_t[] m_DataParamsInt;

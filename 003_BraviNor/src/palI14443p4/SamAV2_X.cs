@@ -6,7 +6,7 @@ namespace BraviNor.palI14443p4
 	public class SamAV2_X : palI14443p4.Generic
 	{
 
-		[DllImport("ObsariaRdLib.dll")]
+		[DllImport(Common.IMPORT_LIBRARY_NAME)]
 		static extern UInt16 phpalI14443p4_SamAV2_X_Init( ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams );
 
 		SamAV2_X.DataParams_t[] m_DataParamsInt;

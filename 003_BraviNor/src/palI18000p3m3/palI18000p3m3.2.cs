@@ -5,8 +5,8 @@ namespace BraviNor.palI18000p3m3
 	    /// <summary>
 	    /// The identifiers are not consecutive: TXLASTBITS is 0x03 and TIMEOUT_VALUE_MS is 0x0E.
 	    /// </summary>
-	    TIMEOUT_VALUE_MS    = 0x0EU,    /*!< To set timeout value in ms */
-	    TXLASTBITS          = 0x03U,    /*!< To set txlastbits for partial byte transmission. */
+	    TIMEOUT_VALUE_MS    = 0x0E,    /*!< To set timeout value in ms */
+	    TXLASTBITS          = 0x03,    /*!< To set txlastbits for partial byte transmission. */
     }
 
     public enum MemBanks : byte

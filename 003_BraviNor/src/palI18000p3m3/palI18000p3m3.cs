@@ -25,7 +25,7 @@ namespace BraviNor.palI18000p3m3
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18000p3m3_Exchange(IntPtr pDataParams, UInt16 wOption, byte[] pTxBuffer, UInt16 wTxLength, byte bTxLastBits, ref IntPtr ppRxBuffer, ref UInt16 pRxLength, ref byte pRxLastBits);
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace BraviNor.palI18000p3m3
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18000p3m3_Ack(IntPtr pDataParams, byte bOption, byte[] pHandle, ref IntPtr ppRxBuffer, ref UInt16 pRxBitLength);
 
         /** Ack() method */
@@ -103,7 +103,7 @@ namespace BraviNor.palI18000p3m3
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18000p3m3_Nak(IntPtr pDataParams);
 
         /** Nak() method */
@@ -115,7 +115,7 @@ namespace BraviNor.palI18000p3m3
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18000p3m3_ActivateCard(IntPtr pDataParams, byte[] pSelCmd, byte bSelCmdLen, byte bNumValidBitsinLastByte, byte[] pBeginRndCmd, byte bTSprocessing, ref IntPtr ppRxBuffer, ref UInt16 wRxBufferLen, byte[] pMoreCardsAvailable);
 
         /** ActivateCard() method */
@@ -154,7 +154,7 @@ namespace BraviNor.palI18000p3m3
             return status;
         }
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18000p3m3_CreateSelectCmd(IntPtr pDataParams, byte bTarget, byte bAction, byte bMemBank, byte[] pPointer, byte bPointerLength, byte[] pMask, byte bMaskBitLength, byte bTruncate, byte[] pSelectCmd, ref UInt16 wLen, byte[] bValidBits);
 
         public Status_t CreateSelectCmd(byte bTarget, byte bAction, byte bMemBank, byte[] pPointer, byte[] pMask, byte bMaskBitLength, byte bTruncate, out byte[] pSelectCmd, out UInt16 pLen, out byte[] bValidBits)
@@ -185,7 +185,7 @@ namespace BraviNor.palI18000p3m3
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18000p3m3_CreateBeginRoundCmd(IntPtr pDataParams, byte bDr, byte bM, byte bTRext, byte bSel, byte bSession, byte bRfu, byte bQ, byte[] pBeginRnd);
 
         public Status_t CreateBeginRoundCmd(byte bDr, byte bM, byte bTRext, byte bSel, byte bSession, byte bRfu, byte bQ, out byte[] pBeginRnd)
@@ -205,7 +205,7 @@ namespace BraviNor.palI18000p3m3
             return status;
         }
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18000p3m3_SetConfig(IntPtr pDataParams, ushort wConfig, ushort wValue);
 
         public Status_t SetConfig(ushort wConfig, ushort wValue)
@@ -235,7 +235,7 @@ namespace BraviNor.palI18000p3m3
 
         private DataParams_t[] m_DataParamsInt;
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18000p3m3_Sw_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
 
         /// <summary>

@@ -10,25 +10,25 @@ namespace BraviNor.palI18092mPI
     public abstract class Generic
     {
         protected GCHandle m_pDataParamsInt;
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18092mPI_Atr(IntPtr pDataParams, Byte[] pNfcid3i, Byte bDid, Byte bLri, Byte bNadEnable, Byte bNad, Byte[] pGi, Byte bGiLength, Byte[] pAtrRes, ref Byte pAtrResLength);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18092mPI_Psl(IntPtr pDataParams, Byte bDsi, Byte bDri, Byte bFsl);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18092mPI_ActivateCard(IntPtr pDataParams, Byte[] pNfcid3i, Byte bDid, Byte bNadEnable, Byte bNad, Byte bDsi, Byte bDri, Byte bFsl, Byte[] pGi, Byte bGiLength, Byte[] pAtrRes, ref Byte pAtrResLength);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18092mPI_ResetProtocol(IntPtr pDataParams);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18092mPI_Deselect(IntPtr pDataParams, Byte bDeselectCommand);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18092mPI_PresCheck(IntPtr pDataParams);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18092mPI_Exchange(IntPtr pDataParams, UInt16 wOption, Byte[] pTxBuffer, UInt16 wTxLength, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18092mPI_SetConfig(IntPtr pDataParams, UInt16 wConfig, UInt16 wValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18092mPI_GetConfig(IntPtr pDataParams, UInt16 wConfig, ref UInt16 wValue);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18092mPI_GetSerialNo(IntPtr pDataParams, Byte[] pNfcId3Out);
         public Status_t Atr(Byte[] pNfcid3i, Byte bDid, Byte bLri, Byte bNadEnable, Byte bNad, Byte[] pGi, out Byte[] pAtrRes)
         {

@@ -7,7 +7,7 @@ namespace BraviNor.palI18092mPI
     {
         public const Byte NFCID3_LENGTH = 10;           
         private DataParams_t[] m_DataParamsInt;
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phpalI18092mPI_Sw_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
         
         /// <summary>

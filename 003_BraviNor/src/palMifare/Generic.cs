@@ -36,19 +36,19 @@ namespace BraviNor.palMifare
         /// Each exchange returns a pointer into the native layer's own response buffer together
         /// with a length.
         /// </summary>
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalMifare_ExchangeL3(IntPtr pDataParams, UInt16 wOption, byte[] pTxBuffer, UInt16 wTxLength, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalMifare_ExchangeL4(IntPtr pDataParams, UInt16 wOption, byte[] pTxBuffer, UInt16 wTxLength, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalMifare_ExchangePc(IntPtr pDataParams, UInt16 wOption, byte[] pTxBuffer, UInt16 wTxLength, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalMifare_ExchangeRaw(IntPtr pDataParams, UInt16 wOption, byte[] pTxBuffer, UInt16 wTxLength, byte bTxLastBits, ref IntPtr ppRxBuffer, ref UInt16 pRxLength, ref byte pRxLastBits);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalMifare_MfcAuthenticateKeyNo(IntPtr pDataParams, byte bBlockNo, byte bKeyType, UInt16 wKeyNo, UInt16 wKeyVersion, byte[] pUid);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalMifare_MfcAuthenticate(IntPtr pDataParams, byte bBlockNo, byte bKeyType, byte[] pKey, byte[] pUid);
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalMifare_SetConfig(IntPtr pDataParams, UInt16 wConfig, UInt16 wValue);
 
         #endregion

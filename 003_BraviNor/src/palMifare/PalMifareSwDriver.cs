@@ -7,7 +7,7 @@ namespace BraviNor.palMifare
     /// <summary>
     ///  SW-implementation of palMifare (without using SAM).
     /// </summary>
-    public class PalMifareSwDriver : Generic
+    public class Sw : Generic
     {
         /// <summary>
         /// Pack = 1 and sequential order match the native struct whose size is passed to init.
@@ -30,7 +30,7 @@ namespace BraviNor.palMifare
         // Native Functions
         #region Native
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalMifare_Sw_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, 
                                                  IntPtr pHalDataParams, IntPtr pI14443p4DataParams);
 
@@ -68,13 +68,13 @@ namespace BraviNor.palMifare
 
         #region Constructor + Destructor
 
-        public PalMifareSwDriver() : base()
+        public Sw() : base()
         {
             // The one-element array is pinned so the native layer can keep using its address.
             m_DataParamsInt = new DataParams_t[1];
             m_pDataParamsInt = GCHandle.Alloc(m_DataParamsInt, GCHandleType.Pinned);
         }
-        ~PalMifareSwDriver()
+        ~Sw()
         {
             // Freeing only an allocated handle keeps the finalizer from throwing.
             if (m_pDataParamsInt.IsAllocated)

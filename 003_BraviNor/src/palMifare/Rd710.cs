@@ -28,7 +28,7 @@ namespace BraviNor.palMifare
         // Native Functions
         #region Native
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalMifare_Rd710_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams, IntPtr pHalDataParams);
 
         #endregion

@@ -33,7 +33,7 @@ namespace BraviNor.palMifare
 
 
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalMifare_SamAV2_X_Init(ref DataParams_t m_pDataParams, UInt16 wSizeOfDataParams,
                                                  IntPtr pHalDataParams, IntPtr pI14443p4DataParams);
 

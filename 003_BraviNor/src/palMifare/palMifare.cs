@@ -41,11 +41,11 @@ namespace BraviNor.palMifare
     /* PCSC Exchange Type */
     public enum PCSCExchangeType : byte
     {
-        PCSC_TRANSPARENT    = 0x00u,
-        PCSC_NORMAL         = 0x01u,
+        PCSC_TRANSPARENT    = 0x00,
+        PCSC_NORMAL         = 0x01,
         /// <summary>
         /// 0xFF lies outside the two real modes 0x00 and 0x01.
         /// </summary>
-        UNKNOWN             = 0xFFu,
+        UNKNOWN             = 0xFF,
     }
 }

@@ -55,64 +55,64 @@ namespace BraviNor.palSli15693
         /// Every entry point returns a 16-bit status that each wrapper casts to Status_t unchanged
         /// and returns to the caller.
         /// </summary>
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_Inventory(IntPtr pDataParams, Byte bFlags, Byte bAfi, Byte[] pMask, Byte bMaskBitLength, ref Byte pDsfid, Byte[] pUid);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_SendEof(IntPtr pDataParams, Byte bOption, ref Byte pDsfid, Byte[] pUid, ref Byte pUidLength, Byte[] pData, ref UInt16 pDataLength);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_StayQuiet(IntPtr pDataParams);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_StayQuietPersistent(IntPtr pDataParams);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_Select(IntPtr pDataParams);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_ResetToReady(IntPtr pDataParams);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_Exchange(IntPtr pDataParams, UInt16 wOption, Byte[] pTxBuffer, UInt16 wTxLength, ref IntPtr ppRxBuffer, ref UInt16 pRxLength);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_ActivateCard(IntPtr pDataParams, Byte bOptions, Byte bFlags, Byte bAfi, Byte[] pMask, Byte bMaskBitLength, ref Byte pDsfid, Byte[] pUid, ref Byte pMoreCardsAvailable);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_GetSerialNo(IntPtr pDataParams, Byte[] pUid, ref Byte bUidLength);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_SetSerialNo(IntPtr pDataParams, Byte[] pUid, Byte bUidLength);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_SetConfig(IntPtr pDataParams, UInt16 wConfig, UInt16 wValue);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_GetConfig(IntPtr pDataParams, UInt16 wConfig, ref UInt16 wValue);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_InventoryRead(IntPtr pDataParams, Byte bFlags, Byte bAfi, Byte[] pMask, Byte bMaskBitLength, Byte bBlockNo, UInt16 wNoOfBlocks, Byte[] pUid, ref Byte bUidLength, Byte[] pData, ref UInt16 pDataLength);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_FastInventoryRead(IntPtr pDataParams, Byte bFlags, Byte bAfi, Byte[] pMask, Byte bMaskBitLength, Byte bBlockNo, UInt16 wNoOfBlocks, Byte[] pUid, ref Byte bUidLength, Byte[] pData, ref UInt16 pDataLength);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_InventoryReadExtended(IntPtr pDataParams, Byte bFlags, Byte bAfi, Byte[] pMask, Byte bMaskBitLength, Byte bExtendedOptions, Byte[] pCID, Byte bBlockNo, UInt16 wNumOfBlocks, Byte[] pCDIDOut, Byte[] pUid, ref Byte pUidLength, Byte[] pData, ref UInt16 pDataLength);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_FastInventoryReadExtended(IntPtr pDataParams, Byte bFlags, Byte bAfi, Byte[] pMask, Byte bMaskBitLength, Byte bExtendedOptions, Byte[] pCID, Byte bBlockNo, UInt16 wNumOfBlocks, Byte[] pCDIDOut, Byte[] pUid, ref Byte pUidLength, Byte[] pData, ref UInt16 pDataLength);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_InventoryPageRead(IntPtr pDataParams, Byte bFlags, Byte bAfi, Byte[] pMask, Byte bMaskBitLength, Byte bPageNo, UInt16 wNoOfPages, Byte[] pUid, ref Byte bUidLength, Byte[] pData, ref UInt16 pDataLength);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_FastInventoryPageRead(IntPtr pDataParams, Byte bFlags, Byte bAfi, Byte[] pMask, Byte bMaskBitLength, Byte bPageNo, UInt16 wNoOfPages, Byte[] pUid, ref Byte bUidLength, Byte[] pData, ref UInt16 pDataLength);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_SetUID(IntPtr pDataParams, Byte[] pValue);
 
-        [DllImport("NxpRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         static extern UInt16 phpalSli15693_GetUID(IntPtr pDataParams, Byte[] pValue);
 
         #endregion

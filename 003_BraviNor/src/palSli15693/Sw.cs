@@ -11,7 +11,7 @@ namespace BraviNor.palSli15693
     {
         private BraviNor.palSli15693.Sw.DataParams_t[] m_DataParamsInt;
 
-        [DllImport("ObsariaRdLib.dll")]
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern ushort phpalSli15693_Sw_Init([In, Out] ref BraviNor.palSli15693.Sw.DataParams_t m_pDataParams, ushort wSizeOfDataParams, IntPtr pHalDataParams);
         public Status_t Init(BraviNor.Hal.Generic pHal)
         {

@@ -36,14 +36,14 @@ namespace BraviNor.palSli15693
         /// Each member is one bit, so members combine by OR: UID_MODE | SKIP_DATA gives 0x12. The
         /// type has no [Flags], so a combined value prints as a number.
         /// </summary>
-        EAS_MODE             = 0x01u,   //  Indicates in which mode the inventory command shall be performed
-        UID_MODE             = 0x02u,   //  use in protocol for addresssed transfer
-        CID_COMPARE          = 0x04u,   //  Indicates whether CID shall be compared
-        CID_RESPONSE         = 0x08u,   //  Indicates whether CID shall respond
-        SKIP_DATA            = 0x10u,   //  Indicates to skip data
-        GOTO_QUIET           = 0x20u,   //  Indicates to go to quiet state
-        GOTO_PERSISTENT_QUIET= 0x40u,   //  Indicates to go to perisstent quiet state
-        RFU3                 = 0x80u,   //  RFU
+        EAS_MODE             = 0x01,   //  Indicates in which mode the inventory command shall be performed
+        UID_MODE             = 0x02,   //  use in protocol for addresssed transfer
+        CID_COMPARE          = 0x04,   //  Indicates whether CID shall be compared
+        CID_RESPONSE         = 0x08,   //  Indicates whether CID shall respond
+        SKIP_DATA            = 0x10,   //  Indicates to skip data
+        GOTO_QUIET           = 0x20,   //  Indicates to go to quiet state
+        GOTO_PERSISTENT_QUIET= 0x40,   //  Indicates to go to perisstent quiet state
+        RFU3                 = 0x80,   //  RFU
     }
 
     /**
@@ -106,10 +106,10 @@ namespace BraviNor.palSli15693
         /// bit: ReqFlagsNoInv applies when it is clear, ReqFlagsInv when it is set. For example,
         /// INVENTORY | NBSLOTS gives 0x24.
         /// </summary>
-        TWO_SUB_CARRIERS        = 0x01u,    /**< Use both the subbcarriers for Communication. */
-        DATA_RATE               = 0x02u,    /**< Use fast data rate which supports 512 bytes data in one packet. */
-        INVENTORY               = 0x04u,    /**< For Inventory related transactions. */
-        PROTOCOL_EXTENSION      = 0x08u,    /**< Protocol extension flag to be used for further features. */
+        TWO_SUB_CARRIERS        = 0x01,    /**< Use both the subbcarriers for Communication. */
+        DATA_RATE               = 0x02,    /**< Use fast data rate which supports 512 bytes data in one packet. */
+        INVENTORY               = 0x04,    /**< For Inventory related transactions. */
+        PROTOCOL_EXTENSION      = 0x08,    /**< Protocol extension flag to be used for further features. */
     }
 
     /* Flag to be used when transactions are addressed/selected. */
@@ -119,19 +119,19 @@ namespace BraviNor.palSli15693
         /// 0x10 and 0x20 here share values with AFI and NBSLOTS in ReqFlagsInv, so the INVENTORY
         /// bit decides which meaning applies.
         /// </summary>
-        SELECTED                = 0x10u,    /**< The transaction is going to be for a selected PICC. */
-        ADDRESSED               = 0x20u,    /**< The transcation is going to be an addressed command. */
-        OPTION                  = 0x40u,    /**< Indicates the support for option bit command. */
-        FAST_DATA_RATE          = 0x80u,    /**< Fast data rate supporting biger than 256 used for bigger packet sizes. */
+        SELECTED                = 0x10,    /**< The transaction is going to be for a selected PICC. */
+        ADDRESSED               = 0x20,    /**< The transcation is going to be an addressed command. */
+        OPTION                  = 0x40,    /**< Indicates the support for option bit command. */
+        FAST_DATA_RATE          = 0x80,    /**< Fast data rate supporting biger than 256 used for bigger packet sizes. */
     }
 
     /* For Inventory Commands. */
     public enum ReqFlagsInv : byte
     {
-        AFI                     = 0x10u,    /**< Identifier Application from 0 - 255. */
-        NBSLOTS                 = 0x20u,    /**< Indicates to use slotnumber as 1 or 16 for the transaction */
-        OPTION                  = 0x40u,    /**< Indicates support of option for upcomming transactions incalcuding inventory. */
-        FAST_DATA_RATE          = 0x80u,    /**< Fast data rate suppported by the PCD to be used.  */
+        AFI                     = 0x10,    /**< Identifier Application from 0 - 255. */
+        NBSLOTS                 = 0x20,    /**< Indicates to use slotnumber as 1 or 16 for the transaction */
+        OPTION                  = 0x40,    /**< Indicates support of option for upcomming transactions incalcuding inventory. */
+        FAST_DATA_RATE          = 0x80,    /**< Fast data rate suppported by the PCD to be used.  */
     }
 
     /* Response flags received from the PICC. */
@@ -140,8 +140,8 @@ namespace BraviNor.palSli15693
         /// <summary>
         /// ERROR is bit 0 and EXTENSION is bit 3. The other bits have no member.
         /// </summary>
-        ERROR              = 0x01u,        /**< Error bit if set indicates for a collsion or a malfunctionality. */
-        EXTENSION          = 0x08u,        /**< Extenstion flag which if set indicates for future functionality. */
+        ERROR              = 0x01,        /**< Error bit if set indicates for a collsion or a malfunctionality. */
+        EXTENSION          = 0x08,        /**< Extenstion flag which if set indicates for future functionality. */
     }
 
     /* Data Rate Setting options. */

@@ -1,0 +1,79 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace BraviNor.Hal
+{
+    /// <summary>
+    /// HAL of the card simulator reader: the BAL connects to the simulator.
+    /// </summary>
+    public class RdCardSim : Generic
+    {
+        [StructLayout(LayoutKind.Sequential, Pack = 1)]
+        public struct DataParams_t
+        {
+            public ushort wId;
+            public IntPtr pBalDataParams;
+            public IntPtr pKeyStoreDataParams;
+            public IntPtr pTxBuffer;
+            public ushort wTxBufSize;
+            public IntPtr pRxBuffer;
+            public ushort wRxBufSize;
+            public IntPtr pIntBuffer;
+            public ushort wIntBufSize;
+        }
+
+        private byte[] m_bTxBuffer;
+        private GCHandle m_pTxBuffer;
+        private byte[] m_bRxBuffer;
+        private GCHandle m_pRxBuffer;
+        private byte[] m_bIntBuffer;
+        private GCHandle m_pIntBuffer;
+        private DataParams_t[] m_DataParamsInt;
+
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
+        private static extern ushort phhalHw_RdCardSim_Init(ref DataParams_t pDataParams, ushort wSizeOfDataParams, IntPtr pBalDataParams, IntPtr pKeyStoreDataParams,
+                                                            IntPtr pTxBuffer, ushort wTxBufSize, IntPtr pRxBuffer, ushort wRxBufSize, IntPtr pIntBuffer, ushort wIntBufSize);
+
+        /// <summary>
+        /// The three buffers stay pinned until the next Init or finalization.
+        /// </summary>
+        public Status_t Init(BraviNor.Bal.Generic pBal, BraviNor.KeyStore.Generic pKeyStore, int wTxBufferSize, int wRxBufferSize, int wIntBufferSize)
+        {
+            if (m_pTxBuffer.IsAllocated) m_pTxBuffer.Free();
+            if (m_pRxBuffer.IsAllocated) m_pRxBuffer.Free();
+            if (m_pIntBuffer.IsAllocated) m_pIntBuffer.Free();
+
+            m_bTxBuffer = new byte[wTxBufferSize];
+            m_bRxBuffer = new byte[wRxBufferSize];
+            m_bIntBuffer = new byte[wIntBufferSize];
+            m_pTxBuffer = GCHandle.Alloc(m_bTxBuffer, GCHandleType.Pinned);
+            m_pRxBuffer = GCHandle.Alloc(m_bRxBuffer, GCHandleType.Pinned);
+            m_pIntBuffer = GCHandle.Alloc(m_bIntBuffer, GCHandleType.Pinned);
+
+            return (Status_t)phhalHw_RdCardSim_Init(ref m_DataParamsInt[0], (ushort)Marshal.SizeOf(typeof(DataParams_t)),
+                (pBal == null) ? IntPtr.Zero : pBal.m_pDataParams, (pKeyStore == null) ? IntPtr.Zero : pKeyStore.m_pDataParams,
+                m_pTxBuffer.AddrOfPinnedObject(), (ushort)wTxBufferSize, m_pRxBuffer.AddrOfPinnedObject(), (ushort)wRxBufferSize,
+                m_pIntBuffer.AddrOfPinnedObject(), (ushort)wIntBufferSize);
+        }
+
+        public RdCardSim() : base()
+        {
+            m_DataParamsInt = new DataParams_t[1];
+            m_pDataParamsInt = GCHandle.Alloc(m_DataParamsInt, GCHandleType.Pinned);
+        }
+
+        ~RdCardSim()
+        {
+            if (m_pDataParamsInt.IsAllocated) m_pDataParamsInt.Free();
+            if (m_pTxBuffer.IsAllocated) m_pTxBuffer.Free();
+            if (m_pRxBuffer.IsAllocated) m_pRxBuffer.Free();
+            if (m_pIntBuffer.IsAllocated) m_pIntBuffer.Free();
+        }
+
+        public DataParams_t DataParams
+        {
+            get { return m_DataParamsInt[0]; }
+            set { m_DataParamsInt[0] = value; }
+        }
+    }
+}
