@@ -43,6 +43,9 @@ namespace BraviNor.Bal
         private static extern UInt16 phbalReg_ClosePort(IntPtr pDataParams);
 
         [DllImport(Common.IMPORT_LIBRARY_NAME)]
+        private static extern UInt16 phbalReg_SetConfig(IntPtr pDataParams, UInt16 wConfig, UInt16 wValue);
+
+        [DllImport(Common.IMPORT_LIBRARY_NAME)]
         private static extern UInt16 phbalReg_Exchange(IntPtr pDataParams, UInt16 wOption, byte[] pTxBuffer, UInt16 wTxLength, UInt16 wRxBufSize, byte[] pRxBuffer, ref UInt16 pRxLength);
 
         #endregion
@@ -100,6 +103,14 @@ namespace BraviNor.Bal
             Status_t status = (Status_t)phbalReg_Exchange(m_pDataParams, (UInt16)wOption, pTxBuffer, (UInt16)((pTxBuffer == null) ? 0 : pTxBuffer.Length), (UInt16)wRxBufSize, pRxBuffer, ref wRxLength);
             Array.Resize(ref pRxBuffer, Math.Min((int)wRxLength, wRxBufSize));
             return status;
+        }
+
+        /// <summary>
+        /// Sets a configuration value; the bus specific classes pass their own Config here.
+        /// </summary>
+        protected Status_t SetConfig(int wConfig, int wValue)
+        {
+            return (Status_t)phbalReg_SetConfig(m_pDataParams, (UInt16)wConfig, (UInt16)wValue);
         }
 
         #endregion

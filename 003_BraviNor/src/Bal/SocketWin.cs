@@ -17,7 +17,8 @@ namespace BraviNor.Bal
             I2C = 0x02,
             SPI = 0x03,
             HEX = 0x04,
-            TELNET = 0x05
+            TELNET = 0x05,
+            SmtpSimulator = 0x06
 
         }
 

@@ -569,7 +569,10 @@ namespace BraviNor.Hal
 		{
 			NON_X       = 0x00,
 			X_RC523     = 0x01,
-			X_RC663     = 0x02
+			X_RC663     = 0x02,
+			eOpStd      = NON_X,
+			eOpPU       = X_RC523,
+			eOpPUSwp    = X_RC663
 		}
 
 		public enum LogicalChannel : byte
@@ -577,7 +580,11 @@ namespace BraviNor.Hal
 			LC0 = 0x00,
 			LC1 = 0x01,
 			LC2 = 0x02,
-			LC3 = 0x03
+			LC3 = 0x03,
+			eLC0 = LC0,
+			eLC1 = LC1,
+			eLC2 = LC2,
+			eLC3 = LC3
 		}
 
 		public enum Error : byte
@@ -617,13 +624,17 @@ namespace BraviNor.Hal
 			MIFARE_NAK5                                    = 0xA0,
 			MIFARE_NAK2                                    = 0xA1,
 			MIFARE_NAK3                                    = 0xA2,
-			OK_CHAINING_ACTIVE                             = 0xA3
+			OK_CHAINING_ACTIVE                             = 0xA3,
+			AdditionalFrame                                = OK_CHAINING_ACTIVE,
+			AuthenticationPending                          = 0xA4,
+			IllegalStatus                                  = 0xA5
 		}
 
 		public enum Config
 		{
 			HOSTMODE                     = 0xE000,
-			DISABLE_NONX_CFG_MAPPING     = 0xE001
+			DISABLE_NONX_CFG_MAPPING     = 0xE001,
+			AvxAV1CompatibilityMode      = 0xE002
 		}
 
 		public enum CustomExchangeBit
@@ -636,7 +647,9 @@ namespace BraviNor.Hal
 		{
 			plain                    = 0x00,
 			MAC                      = 0x01,
-			full                     = 0x02
+			full                     = 0x02,
+			PLAIN                    = plain,
+			FULL                     = full
 		}
 
 		public enum DesOption : byte
@@ -650,7 +663,10 @@ namespace BraviNor.Hal
 		{
 			useNativeCommand             = 0x00,
 			useISO7816_4_APDU            = 0x40,
-			useISOCompliantAuth          = 0x80
+			useISOCompliantAuth          = 0x80,
+			PICC_MF3_MODE_NATIVE         = useNativeCommand,
+			PICC_MF3_MODE_ISO7816_APDU   = useISO7816_4_APDU,
+			PICC_MF3_MODE_ISO_COMPLIANT  = useISOCompliantAuth
 		}
 
 		public enum LockUnlock_Mode : byte
@@ -658,13 +674,19 @@ namespace BraviNor.Hal
 			unlock                   = 0x00,
 			lockWithoutUnlockKey     = 0x01,
 			lockWithUnlockKey        = 0x02,
-			activateAV2Mode          = 0x03
+			activateAV2Mode          = 0x03,
+			Unlock                   = unlock,
+			LockWithoutUnlockKey     = lockWithoutUnlockKey,
+			LockWithUnlockKey        = lockWithUnlockKey,
+			Activate_AV2             = activateAV2Mode
 		}
 
 		public enum ChangeKeyMfp_Cmd : byte
 		{
 			writeEnc                 = 0xA0,
-			writeEncWithRespMAC      = 0xA1
+			writeEncWithRespMAC      = 0xA1,
+			Part1                    = writeEnc,
+			Part1_CMACRespOfNewKey   = writeEncWithRespMAC
 		}
 
 		public enum PKI_HashAlgorithm : byte
@@ -1167,7 +1189,10 @@ namespace BraviNor.Hal
 				HOST            = 0x00,
 				PICC            = 0x01,
 				OFFLINECHANGE   = 0x02,
-				OFFLINECRYPTO   = 0x04
+				OFFLINECRYPTO   = 0x04,
+				Host            = HOST,
+				OfflineChange   = OFFLINECHANGE,
+				OfflineCrypto   = OFFLINECRYPTO
 			}
 
 			public class KeyExtSet
@@ -1243,7 +1268,18 @@ namespace BraviNor.Hal
 				AES_128              = 0x20,
 				THREE_KEY_TRIPLE_DES = 0x18,
 				AES_192              = 0x28,
-				DES_ISO_CRC32        = 0x30
+				DES_ISO_CRC32        = 0x30,
+				DESFire                 = DESFIRE,
+				DES_DESFire4            = DESFIRE,
+				TDEAISO                 = ISO_10116,
+				DES_ISO10116            = ISO_10116,
+				Mifare                  = MIFARE,
+				TDEAISO16116            = THREE_KEY_TRIPLE_DES,
+				Three_Key_3DES_ISO10116 = THREE_KEY_TRIPLE_DES,
+				AES128                  = AES_128,
+				AES192                  = AES_192,
+				TDEACRC32               = DES_ISO_CRC32,
+				DES_ISO_10116_CRC32     = DES_ISO_CRC32
 			}
 
 			public byte[] KeyA;
@@ -2817,7 +2853,10 @@ namespace BraviNor.Hal
 			{
 				NO_KDF                   = 0x00,
 				SL2_KDF                  = 0x01,
-				SL3_KDF                  = 0x03
+				SL3_KDF                  = 0x03,
+				None                     = NO_KDF,
+				SL2                      = SL2_KDF,
+				SL3                      = SL3_KDF
 			}
 
 			/// <summary>
@@ -2910,7 +2949,10 @@ namespace BraviNor.Hal
 			{
 				command              = 0x00,
 				response             = 0x04,
-				command_response     = 0x08
+				command_response     = 0x08,
+				MFPCommand           = command,
+				MFPResponse          = response,
+				CommandAndResponse   = command_response
 			}
 
 			/// <summary>
@@ -4852,7 +4894,9 @@ namespace BraviNor.Hal
 			{
 				plain            = 0x00,
 				MACed            = 0x01,
-				encrypted        = 0x03
+				encrypted        = 0x03,
+				DESFIRE_READWRITEX_WRITE_MAC = MACed,
+				DESFIRE_READWRITEX_WRITE_ENC = encrypted
 			}
 
 			/// <summary>

@@ -8,25 +8,39 @@ namespace BraviNor.KeyStore
     /// </summary>
     public enum KeyType
     {
+        /// <summary>No key type.</summary>
+        INVALID = 0x0000,
         /// <summary>MIFARE key: key A (6 bytes) or keys A and B (12 bytes).</summary>
         MIFARE = 0x0001,
         KEY_A = 0x0001,
         KEY_MIFARE_AB = 0x0001,
+        MIFare = 0x0001,
+        MIFARECRYPTO1 = 0x0001,
         /// <summary>Two key TDEA (16 bytes).</summary>
         DES2K3 = 0x0002,
         KT_DES = 0x0002,
         KT_3DES = 0x0002,
         KT_TDEA_DESFIRE = 0x0002,
+        KEY_TDEA_DESFIRE = 0x0002,
+        DES = 0x0002,
+        TDEA = 0x0002,
         /// <summary>Three key TDEA (24 bytes).</summary>
         DES3K3 = 0x0003,
         KT_TKTDEA_ISO10116 = 0x0003,
+        KEY_TDEA_ISO10116_3KEY = 0x0003,
+        TDES = 0x0003,
+        Key3TDEA = 0x0003,
         /// <summary>AES-128 (16 bytes).</summary>
         AES128 = 0x0004,
         KT_AES128 = 0x0004,
         KT_AES_ISO10116 = 0x0004,
+        KEY_AES128 = 0x0004,
+        KeyAES128 = 0x0004,
         /// <summary>AES-192 (24 bytes).</summary>
         AES192 = 0x0005,
-        KT_AES192 = 0x0005
+        KT_AES192 = 0x0005,
+        KEY_AES192 = 0x0005,
+        KeyAES192 = 0x0005
     }
 
     /// <summary>
@@ -87,9 +101,12 @@ namespace BraviNor.KeyStore
         #endregion
 
         /// <summary>
-        /// Number of key version pairs of each key entry.
+        /// Number of key version pairs of each key entry: one, unless the storage holds more.
         /// </summary>
-        public abstract Int32 m_wNumKeyVersionPairs { get; }
+        public virtual Int32 m_wNumKeyVersionPairs
+        {
+            get { return 1; }
+        }
 
         /// <summary>
         /// Component data parameters.

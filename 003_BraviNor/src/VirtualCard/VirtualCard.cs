@@ -9,6 +9,7 @@ namespace BraviNor.alVca
         TIMING_MODE      = 0x03,
         LOWER_THRESHOLD  = 0x04,
         EXTENDED_APDU    = 0x05,
+        _Capability      = 0x06,
     }
 
     public enum Error : byte

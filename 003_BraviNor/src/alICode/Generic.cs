@@ -3,6 +3,23 @@ using System.Runtime.InteropServices;
 namespace BraviNor.alICode
 {
     /// <summary>
+    /// Option byte of the block commands: no option flag set.
+    /// </summary>
+    public enum Option : byte
+    {
+        NO_OPTION = 0x00,
+        NONE = 0x00
+    }
+
+    /// <summary>
+    /// Information flags of ExtendedGetSystemInformation.
+    /// </summary>
+    public enum InfoParams : byte
+    {
+        INFO_EXTRA_FIELD = 0x80
+    }
+
+    /// <summary>
     /// Base for the tag commands. Each public method forwards to the matching phalICode_ entry
     /// point with the pinned parameter address, casts the UInt16 result to Status_t and copies any
     /// returned bytes into new managed arrays.

@@ -22,5 +22,7 @@ namespace BraviNor.alMfdfLight
     	PHAL_MFDFLIGHT_ERR_DF_GEN_ERROR      = 0x8C,  /**< DF Generation Error. */
     	PHAL_MFDFLIGHT_ERR_DF_7816_GEN_ERROR = 0x8D,  /**< DF 7816 Generation Error. */
     	PHAL_MFDFLIGHT_ERR_CMD_INVALID       = 0x8E,  /**< Command Invalid. */
+    	PHAL_MFDFLIGHT_ERR_SPECIFIC          = PHAL_MFDFLIGHT_ERR_DF_GEN_ERROR,  /**< Card error: its code is read with GetConfig(0xA1). */
+    	PHAL_MFDFLIGHT_ERR_APP_SPECIFIC      = PHAL_MFDFLIGHT_ERR_DF_7816_GEN_ERROR,  /**< ISO 7816 error: its status word is read with GetConfig(0xA1). */
     }
 }

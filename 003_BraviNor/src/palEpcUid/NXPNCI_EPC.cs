@@ -21,6 +21,7 @@ namespace BraviNor.palEpcUid
     {
         NON_LAST = 0x00,
         LAST     = 0x01,
+        SLOT_IRQ = NON_LAST,
     }
 
     public enum LabelType : byte

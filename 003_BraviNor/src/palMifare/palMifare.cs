@@ -21,6 +21,8 @@ namespace BraviNor.palMifare
         FSI = 0x04,                 /**< See \ref phalI14443p4_SetConfig. */
         RETRYCOUNT = 0x05,          /**< See \ref phalI14443p4_SetConfig. */
         ExchangeMode = 0xE000,      /**<  Exchange mode - Transparent(0) or Normal. */
+        DEBUG_LEVEL = 0xE001,
+        DIRECT_MIF_CMD = 0xE002,
     }
 
     public enum Error : byte
@@ -36,6 +38,20 @@ namespace BraviNor.palMifare
         NAK6   = 0x84,       /**< PCD_MW_Auth and PICC_MR_Auth Error. */
         NAK7   = 0x85,       /**< Invalid Rfu area Write access. */
         NAK9   = 0x86,       /**< Invalid Card Key. */
+        INVALID_ARG = NAK0,
+        PARITY_OR_CRC_ERR = NAK1,
+        CNTR_OVERFLOW = NAK4,
+        SENSOR_TRIG = NAK5,
+        NO_VALID_PAGE = NAK6,
+        HV_ERR = NAK7,
+        MUTE_MODE = NAK9,
+        NERR_INVALIDARG = NAK0,
+        NERR_PARITY = NAK1,
+        NERR_COUNTER = NAK4,
+        NERR_CUSTOM = NAK5,
+        NERR_CUSTOM1 = NAK6,
+        NERR_CUSTOM2 = NAK7,
+        NERR_CUSTOM3 = NAK9,
     }
 
     /* PCSC Exchange Type */

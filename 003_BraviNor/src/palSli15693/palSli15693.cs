@@ -85,6 +85,9 @@ namespace BraviNor.palSli15693
         DEFAULT            = 0x00, /**< Default Option ADDRESSED Mode to be used for additional commands.*/
         ADDRESSED          = 0x00, /**< ADDRESSED Mode to be used for additional commands.*/
         SELECTED           = 0x01, /**< SELECTED Mode to be used for additional commands.*/
+        NO_OPTION          = DEFAULT,
+        OPT_NONE           = DEFAULT,
+        SLI15693_RESET_TAGS = 0x02, /**< Tags are reset to ready before the activation. */
     }
 
     public enum Timeout : UInt16
