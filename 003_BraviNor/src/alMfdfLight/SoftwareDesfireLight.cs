@@ -21,7 +21,7 @@ namespace BraviNor.alMfdfLight
 		/// state.
 		/// </summary>
 		[StructLayout(LayoutKind.Sequential, Pack = 1)]
-		public struct DataParams_t
+		public unsafe struct DataParams_t
 		{
 			public UInt16 wId;                                                  /**< Component ID to validate correct usage. */
 			public IntPtr pPalMifareDataParams;                                 /**< PAL (Mifare) data params for Low Level Commands access.  */
@@ -60,13 +60,7 @@ namespace BraviNor.alMfdfLight
 			public UInt16 wAdditionalInfo;                                      /**< Additional information */
 			public UInt32 dwPayLoadLen;                                         /**< Expected length of the command */
 			public UInt16 wCmdCtr;																				/**< Crypto command counter. */
-			[UnsafeValueType]
-			[StructLayout(LayoutKind.Sequential, Size = 4)]
-			public struct TransactionIdentifier
-			{
-				public byte FixedElementField;
-			}
-			public TransactionIdentifier bTI;
+			public fixed byte bTI[4];
 			[UnsafeValueType]
 			[StructLayout(LayoutKind.Sequential, Size = 16)]
 			public struct SesAuthMacKeyBuffer
