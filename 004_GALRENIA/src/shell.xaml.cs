@@ -30,7 +30,7 @@ namespace GALRENIA
         {
             InitializeComponent();
             Title = "RFIDDiscoverLite";
-            m_image = new Uri("/U4.Resources;component/Images/nxp_lite.ico", UriKind.Relative);
+            m_image = new Uri("/GALRENIA.Resources;component/Images/nxp_lite.ico", UriKind.Relative);
 
             // The window binds to itself, so XAML bindings such as Image resolve against the
             // properties of Shell.

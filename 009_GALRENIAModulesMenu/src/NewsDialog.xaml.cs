@@ -70,7 +70,7 @@ namespace GALRENIA.Modules.Menu
             
             
             // Set after the try so the icon is applied even when the feed check fails.
-            m_image = new Uri(@"pack://application:,,,/U4.Resources;component/Images/obsaria_lite.ico", UriKind.RelativeOrAbsolute);
+            m_image = new Uri(@"pack://application:,,,/GALRENIA.Resources;component/Images/obsaria_lite.ico", UriKind.RelativeOrAbsolute);
             this.Icon = BitmapFrame.Create(m_image);
 		}
 

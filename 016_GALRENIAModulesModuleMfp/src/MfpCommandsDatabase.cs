@@ -15,7 +15,7 @@ namespace GALRENIA.Modules.ModuleMfp
             return new MfpCommand
                        {
                            Name = MfpCommandNames.Mfp_Header,
-                           Image = new Uri(@"/U4.Resources;component/Images/sam-root.png", UriKind.Relative),
+                           Image = new Uri(@"/GALRENIA.Resources;component/Images/sam-root.png", UriKind.Relative),
                            Children =
                                {
                                    new MfpCommand
@@ -24,7 +24,7 @@ namespace GALRENIA.Modules.ModuleMfp
                                            // so Children must already be non-null after the
                                            // MfpCommand constructor runs.
                                            Name = MfpCommandNames.Mfp_Header_OldMFPTree,
-                                           Image = new Uri(@"/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                           Image = new Uri(@"/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                            Children =
                                                {
                                                    new MfpCommand()
@@ -58,7 +58,7 @@ namespace GALRENIA.Modules.ModuleMfp
                                    new MfpCommand
                                        {
                                            Name = MfpCommandNames.Mfp_Header_MFPEV1Tree,
-                                           Image = new Uri(@"/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                           Image = new Uri(@"/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                            Children =
                                                {
                                                    new MfpCommand()
@@ -109,7 +109,7 @@ namespace GALRENIA.Modules.ModuleMfp
                                                     new MfpCommand()
                                                        {
                                                            Name = MfpCommandNames.MfpEV1_Header_Utilities,
-                                                           Image = new Uri(@"/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                                           Image = new Uri(@"/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                                            Children =
                                                             {
                                                                 new MfpCommand()

@@ -44,7 +44,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             buttonRead.IsEnabled = false;
             buttonWrite.IsEnabled = false;
 
-            m_image = new Uri("pack://application:,,,/U4.Resources;component/Images/nxp_lite.ico", UriKind.RelativeOrAbsolute);
+            m_image = new Uri("pack://application:,,,/GALRENIA.Resources;component/Images/nxp_lite.ico", UriKind.RelativeOrAbsolute);
             this.Icon = BitmapFrame.Create(m_image);
 
         }

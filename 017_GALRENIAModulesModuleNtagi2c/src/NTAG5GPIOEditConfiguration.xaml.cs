@@ -23,9 +23,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // after InitializeComponent, so the named controls already exist.
             DataContext = new NTAG5GPIOEditUserSettings(m_container, this);
 
-            // Absolute pack URI into the U4.Resources assembly, so the icon needs that assembly at
+            // Absolute pack URI into the GALRENIA.Resources assembly, so the icon needs that assembly at
             // run time.
-            m_image = new Uri(@"pack://application:,,,/U4.Resources;component/Images/nxp_lite.ico", UriKind.RelativeOrAbsolute);
+            m_image = new Uri(@"pack://application:,,,/GALRENIA.Resources;component/Images/nxp_lite.ico", UriKind.RelativeOrAbsolute);
             Icon = System.Windows.Media.Imaging.BitmapFrame.Create(m_image);
         }
 

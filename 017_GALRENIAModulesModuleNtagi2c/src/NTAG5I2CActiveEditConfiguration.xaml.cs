@@ -25,7 +25,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c {
             this.DataContext = new NTAG5I2CActiveEditUserSettings(m_container, this);
 
             //Set an icon for the editor window
-            m_image = new Uri("pack://application:,,,/U4.Resources;component/Images/nxp_lite.ico", UriKind.RelativeOrAbsolute);
+            m_image = new Uri("pack://application:,,,/GALRENIA.Resources;component/Images/nxp_lite.ico", UriKind.RelativeOrAbsolute);
             this.Icon = System.Windows.Media.Imaging.BitmapFrame.Create(m_image);
         }
         public void ShowNTAG5EditConfiguration() {

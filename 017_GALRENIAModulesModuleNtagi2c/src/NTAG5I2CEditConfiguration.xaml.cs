@@ -17,9 +17,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             InitializeComponent();
             DataContext = new NTAG5I2CEditUserSettings(m_container, this);
 
-            // Pack URI into the U4.Resources assembly; BitmapFrame.Create throws if that assembly
+            // Pack URI into the GALRENIA.Resources assembly; BitmapFrame.Create throws if that assembly
             // or image cannot be found at runtime.
-            m_image = new Uri("pack://application:,,,/U4.Resources;component/Images/nxp_lite.ico");
+            m_image = new Uri("pack://application:,,,/GALRENIA.Resources;component/Images/nxp_lite.ico");
             Icon = BitmapFrame.Create(m_image);
         }
 

@@ -73,7 +73,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             // The icon is loaded as a pack URI from the resources assembly, so that assembly must
             // be referenced at run time.
-            m_image = new Uri("pack://application:,,,/U4.Resources;component/Images/nxp_lite.ico", UriKind.RelativeOrAbsolute);
+            m_image = new Uri("pack://application:,,,/GALRENIA.Resources;component/Images/nxp_lite.ico", UriKind.RelativeOrAbsolute);
             this.Icon = BitmapFrame.Create(m_image);
         }
 

@@ -29,9 +29,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             //To disable Read and Write Button,Since EE updates are ongoing
             buttonRead.IsEnabled = false;
             buttonWrite.IsEnabled = false;
-            // Pack URI into the U4.Resources assembly; the icon is loaded once per window
+            // Pack URI into the GALRENIA.Resources assembly; the icon is loaded once per window
             // instance.
-            m_image = new Uri("pack://application:,,,/U4.Resources;component/Images/nxp_lite.ico", UriKind.RelativeOrAbsolute);
+            m_image = new Uri("pack://application:,,,/GALRENIA.Resources;component/Images/nxp_lite.ico", UriKind.RelativeOrAbsolute);
             this.Icon = BitmapFrame.Create(m_image);
         }
 

@@ -21,7 +21,7 @@ namespace GALRENIA.Modules.ModuleSam
         /// Every node starts with the shared command icon from the resources assembly until Image
         /// is set.
         /// </summary>
-        private Uri m_image = new Uri("/U4.Resources;component/Images/sam-cmd.png", UriKind.Relative);
+        private Uri m_image = new Uri("/GALRENIA.Resources;component/Images/sam-cmd.png", UriKind.Relative);
 
         /// <summary>
         /// The commands below this command.

@@ -25,7 +25,7 @@ namespace GALRENIA.Modules.ModuleSam
             return new SamCommand
                 {
                     Name = "MIFARE SAM",
-                    Image = new Uri("/U4.Resources;component/Images/sam-root.png", UriKind.Relative),
+                    Image = new Uri("/GALRENIA.Resources;component/Images/sam-root.png", UriKind.Relative),
                     Children =
                         {
                             new SamCommand
@@ -35,7 +35,7 @@ namespace GALRENIA.Modules.ModuleSam
                                     // reach the groups or operations must step through this extra
                                     // level.
                                     Name = "SAM AV1/AV2",
-                                    Image = new Uri("/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                    Image = new Uri("/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                     Children =
                                         {
                                             new SamCommand
@@ -56,14 +56,14 @@ namespace GALRENIA.Modules.ModuleSam
                                                     // these characters. The image URIs are relative WPF
                                                     // resource references in the
                                                     // "/Assembly;component/path" form. They point into
-                                                    // the U4.Resources assembly, which must be
+                                                    // the GALRENIA.Resources assembly, which must be
                                                     // referenced and must contain sam-root.png and
                                                     // sam-node.png under Images. A wrong path is not
                                                     // caught here, because creating a Uri does not load
                                                     // the resource. The error only shows up when WPF
                                                     // tries to load the image.
                                                     Name = "Authentication",
-                                                    Image = new Uri("/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                                    Image = new Uri("/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                                     Children =
                                                         {
                                                             new SamCommand
@@ -77,7 +77,7 @@ namespace GALRENIA.Modules.ModuleSam
                                             new SamCommand
                                                 {
                                                     Name = "SAM Configuration",
-                                                     Image = new Uri("/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                                     Image = new Uri("/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                                     Children =
                                                         {
                                                             new SamCommand
@@ -95,7 +95,7 @@ namespace GALRENIA.Modules.ModuleSam
                                             new SamCommand
                                                 {
                                                     Name = "SAM Key Management",
-                                                     Image = new Uri("/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                                     Image = new Uri("/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                                     Children =
                                                         {
                                                             new SamCommand
@@ -111,7 +111,7 @@ namespace GALRENIA.Modules.ModuleSam
                                             new SamCommand
                                                 {
                                                     Name = "PKI Key Management",
-                                                     Image = new Uri("/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                                     Image = new Uri("/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                                     Children =
                                                         {
                                                             new SamCommand
@@ -129,7 +129,7 @@ namespace GALRENIA.Modules.ModuleSam
                                             new SamCommand
                                                 {
                                                     Name = "Offline Crypto",
-                                                     Image = new Uri("/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                                     Image = new Uri("/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                                     Children =
                                                         {
                                                             new SamCommand
@@ -145,7 +145,7 @@ namespace GALRENIA.Modules.ModuleSam
                                             new SamCommand
                                                 {
                                                     Name = "X-Card Activation",
-                                                     Image = new Uri("/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                                     Image = new Uri("/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                                     Children =
                                                         {
                                                             new SamCommand
@@ -159,7 +159,7 @@ namespace GALRENIA.Modules.ModuleSam
                                             new SamCommand
                                                 {
                                                     Name = "MIFARE Classic",
-                                                     Image = new Uri("/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                                     Image = new Uri("/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                                     Children =
                                                         {
                                                             new SamCommand
@@ -175,7 +175,7 @@ namespace GALRENIA.Modules.ModuleSam
                                             new SamCommand
                                                 {
                                                     Name = "MIFARE Ultralight",
-                                                     Image = new Uri("/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                                     Image = new Uri("/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                                     Children =
                                                         {
                                                             new SamCommand
@@ -185,7 +185,7 @@ namespace GALRENIA.Modules.ModuleSam
                                             new SamCommand
                                                 {
                                                     Name = "MIFARE DESFire",
-                                                     Image = new Uri("/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                                     Image = new Uri("/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                                     Children =
                                                         {
                                                             new SamCommand
@@ -203,7 +203,7 @@ namespace GALRENIA.Modules.ModuleSam
                                             new SamCommand
                                                 {
                                                     Name = "MIFARE Plus",
-                                                     Image = new Uri("/U4.Resources;component/Images/sam-node.png", UriKind.Relative),
+                                                     Image = new Uri("/GALRENIA.Resources;component/Images/sam-node.png", UriKind.Relative),
                                                     Children =
                                                         {
                                                             new SamCommand

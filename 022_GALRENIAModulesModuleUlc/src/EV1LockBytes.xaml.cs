@@ -58,7 +58,7 @@ namespace GALRENIA.Modules.ModuleUlc
 
         private WindowName m_Parent;
         private Uri m_image = new Uri(
-            "pack://application:,,,/U4.Resources;component/Images/obsaria_lite.ico",
+            "pack://application:,,,/GALRENIA.Resources;component/Images/obsaria_lite.ico",
             UriKind.RelativeOrAbsolute);
         #endregion
         

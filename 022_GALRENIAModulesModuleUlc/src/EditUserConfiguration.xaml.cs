@@ -37,7 +37,7 @@ namespace GALRENIA.Modules.ModuleUlc
       this.memImage.Visibility = Visibility.Hidden;
       this.buttonRead.IsEnabled = false;
       this.buttonWrite.IsEnabled = false;
-      m_image = new Uri(@"pack://application:,,,/U4.Resources;component/Images/obsaria_lite.ico", UriKind.RelativeOrAbsolute);
+      m_image = new Uri(@"pack://application:,,,/GALRENIA.Resources;component/Images/obsaria_lite.ico", UriKind.RelativeOrAbsolute);
       this.Icon = BitmapFrame.Create(m_image);
     }
 

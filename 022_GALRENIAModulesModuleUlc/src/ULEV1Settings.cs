@@ -599,7 +599,7 @@ namespace GALRENIA.Modules.ModuleUlc
                             m_parent.buttonRead.IsEnabled = true;
                             m_parent.buttonWrite.IsEnabled = true;
                             m_parent.labelPwdProtect.IsEnabled = false;
-                            Uri imageUri7= new Uri("/U4.Resources;component/Images/mem-seg-uc0.jpg", UriKind.Relative);
+                            Uri imageUri7= new Uri("/GALRENIA.Resources;component/Images/mem-seg-uc0.jpg", UriKind.Relative);
                             m_parent.memImage.Source = new BitmapImage(imageUri7);
                         break;
 
@@ -614,7 +614,7 @@ namespace GALRENIA.Modules.ModuleUlc
                             m_parent.buttonRead.IsEnabled = true;
                             m_parent.buttonWrite.IsEnabled = true;
 
-                            Uri imageUri = new Uri("/U4.Resources;component/Images/mem-seg-uc1.jpg", UriKind.Relative);
+                            Uri imageUri = new Uri("/GALRENIA.Resources;component/Images/mem-seg-uc1.jpg", UriKind.Relative);
                             m_parent.memImage.Source = new BitmapImage(imageUri);
                             Hide_UnHide_SegmentProtection(m_parent, false);
                             Hide_UnHide_FirstPageProtSeg(m_parent, false);
@@ -640,7 +640,7 @@ namespace GALRENIA.Modules.ModuleUlc
                             m_parent.buttonRead.IsEnabled = true;
                             m_parent.buttonWrite.IsEnabled = true;
 
-                            Uri imageUri1 = new Uri("/U4.Resources;component/Images/mem-seg-uc3.jpg", UriKind.Relative);
+                            Uri imageUri1 = new Uri("/GALRENIA.Resources;component/Images/mem-seg-uc3.jpg", UriKind.Relative);
                             m_parent.memImage.Source = new BitmapImage(imageUri1);
                             m_parent.memImage.Visibility = Visibility.Visible;
                             Hide_UnHide_SegmentProtection(m_parent, false);
@@ -667,7 +667,7 @@ namespace GALRENIA.Modules.ModuleUlc
                             m_parent.buttonRead.IsEnabled = true;
                             m_parent.buttonWrite.IsEnabled = true;
 
-                            Uri imageUri2 = new Uri("/U4.Resources;component/Images/mem-seg-uc5.jpg", UriKind.Relative);
+                            Uri imageUri2 = new Uri("/GALRENIA.Resources;component/Images/mem-seg-uc5.jpg", UriKind.Relative);
                             m_parent.memImage.Source = new BitmapImage(imageUri2);
                             m_parent.memImage.Visibility = Visibility.Visible;
                             Hide_UnHide_SegmentProtection(m_parent, false);
@@ -693,7 +693,7 @@ namespace GALRENIA.Modules.ModuleUlc
                             m_parent.buttonRead.IsEnabled = true;
                             m_parent.buttonWrite.IsEnabled = true;
 
-                            Uri imageUri3 = new Uri("/U4.Resources;component/Images/mem-seg-uc5.jpg", UriKind.Relative);
+                            Uri imageUri3 = new Uri("/GALRENIA.Resources;component/Images/mem-seg-uc5.jpg", UriKind.Relative);
                             m_parent.memImage.Source = new BitmapImage(imageUri3);
                             m_parent.memImage.Visibility = Visibility.Visible;
                             Hide_UnHide_SegmentProtection(m_parent, false);
@@ -720,7 +720,7 @@ namespace GALRENIA.Modules.ModuleUlc
                             m_parent.buttonRead.IsEnabled = true;
                             m_parent.buttonWrite.IsEnabled = true;
 
-                            Uri imageUri4 = new Uri("/U4.Resources;component/Images/mem-seg-uc1.jpg", UriKind.Relative);
+                            Uri imageUri4 = new Uri("/GALRENIA.Resources;component/Images/mem-seg-uc1.jpg", UriKind.Relative);
                             m_parent.memImage.Source = new BitmapImage(imageUri4);
                             m_parent.memImage.Visibility = Visibility.Visible;
                             Hide_UnHide_SegmentProtection(m_parent, false);

@@ -15,7 +15,7 @@ namespace GALRENIA.Modules.ModuleUlc
             UlcCommand root = new UlcCommand
             {
                 Name = "MIFARE Ultralight",
-                Image = new Uri("/U4.Resources;component/Images/sam-root.png", UriKind.Relative),
+                Image = new Uri("/GALRENIA.Resources;component/Images/sam-root.png", UriKind.Relative),
 
                 Children =
             {
