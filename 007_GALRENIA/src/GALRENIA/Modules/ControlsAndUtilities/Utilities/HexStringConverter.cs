@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using BraviNor.KeyStore;
 
 using GALRENIA.Resources;
@@ -107,7 +107,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 		 * @param maskType: mask of the returned string (Decimal or hex number)
 		 * @return Converted string.
 		 */
-		public static String ByteToString(Byte Byte, MaskType maskType)
+		public static String ByteToString(Byte Byte, MaskType maskType = MaskType.Hex)
 		{
 			switch (maskType)
 			{
@@ -127,7 +127,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 		 * @param maskType: mask of the returned string (Decimal or hex number)
 		 * @return Converted string.
 		 */
-		public static String ByteToString2(Byte Byte, MaskType maskType)
+		public static String ByteToString2(Byte Byte, MaskType maskType = MaskType.Hex)
 		{
 			switch (maskType)
 			{
@@ -146,7 +146,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 		 * @param maskType: mask of the returned string (Decimal or hex number)
 		 * @return Converted string.
 		 */
-		public static String ByteArrayToString(Byte[] Bytes, MaskType maskType)
+		public static String ByteArrayToString(Byte[] Bytes, MaskType maskType = MaskType.Hex)
 		{
 			if (Bytes == null)
 			{
@@ -190,7 +190,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 		 * @param maskType: mask of the returned string (Decimal or hex number)
 		 * @return Converted string.
 		 */
-		public static String ByteArrayToString2(Byte[] Bytes, MaskType maskType)
+		public static String ByteArrayToString2(Byte[] Bytes, MaskType maskType = MaskType.Hex)
 		{
 			if (Bytes == null)
 			{
@@ -424,7 +424,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 		 * @param maskType: mask of the input string (number, decimal or hex number)
 		 * @return Converted byte.
 		 */
-		public static Byte StringToByte(String str, MaskType maskType)
+		public static Byte StringToByte(String str, MaskType maskType = MaskType.Hex)
 		{
 			Byte ret = 0;
 
@@ -612,7 +612,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 		 * @param maskType: mask of the input string (number, decimal or hex number)
 		 * @return Converted byte array.
 		 */
-		public static Byte[] StringToByteArray(String str, MaskType maskType)
+		public static Byte[] StringToByteArray(String str, MaskType maskType = MaskType.Hex)
 		{
 			Byte[] ret = null;
 
@@ -638,7 +638,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 					//"0123456789ABCDEF" two letters memory correctly as one byte into the retBytes
 					String hexAlp;
 					
-					hexAlp = "";
+					hexAlp = "\u0000\u0001\u0002\u0003\u0004\u0005\u0006\u0007\u0008\u0009\u0000\u0000\u0000\u0000\u0000\u0000\u0000\u000A\u000B\u000C\u000D\u000E\u000F";
 					
 					str = str.Replace("0x", ""); //Remove "0x"
 					str = System.Text.RegularExpressions.Regex.Replace(str, @"\s", ""); //Remove whitespaces

@@ -31,7 +31,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 																		{typeof (DispatcherPriority), typeof (Delegate)});
 
 				AssemblyBuilder an =
-					AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("WorkerThreadProxyAssembly"),
+					AssemblyBuilder.DefineDynamicAssembly(new AssemblyName("WorkerThreadProxyAssembly"),
 																  AssemblyBuilderAccess.Run);
 				ModuleBuilder mb = an.DefineDynamicModule("WorkerThreadProxyAssembly.DispatcherThreadProxyModule");
 
@@ -228,7 +228,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 				// Each call defines a new dynamic assembly, so every proxy made adds new types to
 				// the domain.
 				AssemblyBuilder an =
-					AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("WorkerThreadProxyAssembly"),
+					AssemblyBuilder.DefineDynamicAssembly(new AssemblyName("WorkerThreadProxyAssembly"),
 																  AssemblyBuilderAccess.Run);
 				ModuleBuilder mb = an.DefineDynamicModule("WorkerThreadProxyAssembly.WorkerThreadProxyModule");
 
