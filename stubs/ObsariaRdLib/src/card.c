@@ -1,0 +1,117 @@
+/*
+ * Stand-in for the native reader library and for the reader and cards behind it (a device: a
+ * plain stand-in, not a rebuild).
+ *
+ * The table of simulated card types (the names the User field of "Simulate ..." accepts) and the
+ * cards made from it.
+ */
+#include <stdlib.h>
+#include <string.h>
+#include <strings.h>
+
+#include "card.h"
+
+#define ATS_DESFIRE   { 0x06, 0x75, 0x77, 0x81, 0x02, 0x80 }
+#define ATS_TAG4      { 0x06, 0x77, 0x77, 0x71, 0x02, 0x80 }
+
+static const sim_profile_t s_aProfiles[] =
+{
+    /* name            tech             len  UID                                                      ATQA          SAK   ATS */
+    { "Ultralight",    SIM_TECH_14443A, 7, { 0x53, 0x7A, 0x1C, 0x4E, 0x92, 0x61, 0x80 },            { 0x44, 0x00 }, 0x00, { 0 } },
+    { "UltralightC",   SIM_TECH_14443A, 7, { 0x53, 0x3B, 0x6D, 0x21, 0xA7, 0x58, 0x81 },            { 0x44, 0x00 }, 0x00, { 0 } },
+    { "UltralightEV1", SIM_TECH_14443A, 7, { 0x53, 0x8E, 0x40, 0x12, 0x3C, 0x77, 0x82 },            { 0x44, 0x00 }, 0x00, { 0 } },
+    { "NTAG213",       SIM_TECH_14443A, 7, { 0x53, 0x19, 0xD2, 0x6A, 0x0F, 0x33, 0x83 },            { 0x44, 0x00 }, 0x00, { 0 } },
+    { "NTAG215",       SIM_TECH_14443A, 7, { 0x53, 0x2C, 0x84, 0x5B, 0x71, 0x0E, 0x84 },            { 0x44, 0x00 }, 0x00, { 0 } },
+    { "NTAG216",       SIM_TECH_14443A, 7, { 0x53, 0x46, 0xB9, 0x0D, 0x28, 0x9C, 0x85 },            { 0x44, 0x00 }, 0x00, { 0 } },
+    { "NTAGI2C",       SIM_TECH_14443A, 7, { 0x53, 0x61, 0x3E, 0xC4, 0x55, 0x1A, 0x86 },            { 0x44, 0x00 }, 0x00, { 0 } },
+    { "Classic1K",     SIM_TECH_14443A, 4, { 0x3A, 0x5C, 0x7E, 0x91 },                              { 0x04, 0x00 }, 0x08, { 0 } },
+    { "Classic4K",     SIM_TECH_14443A, 4, { 0x3B, 0x6D, 0x8F, 0xA2 },                              { 0x02, 0x00 }, 0x18, { 0 } },
+    { "DESFire",       SIM_TECH_14443A, 7, { 0x53, 0x72, 0x05, 0xE8, 0x4B, 0x36, 0x90 },            { 0x44, 0x03 }, 0x20, ATS_DESFIRE },
+    { "DESFireEV2",    SIM_TECH_14443A, 7, { 0x53, 0x0A, 0x97, 0x3F, 0x6C, 0x21, 0x91 },            { 0x44, 0x03 }, 0x20, ATS_DESFIRE },
+    { "DESFireLight",  SIM_TECH_14443A, 7, { 0x53, 0x25, 0xC8, 0x71, 0x1E, 0x4A, 0x92 },            { 0x44, 0x03 }, 0x20, { 0x06, 0x78, 0x77, 0x71, 0x02, 0x80 } },
+    { "NTAG424DNA",    SIM_TECH_14443A, 7, { 0x53, 0x4F, 0x13, 0xB6, 0x8D, 0x07, 0x93 },            { 0x44, 0x03 }, 0x20, ATS_TAG4 },
+    { "NTAG413DNA",    SIM_TECH_14443A, 7, { 0x53, 0x68, 0xA4, 0x2E, 0x59, 0xF0, 0x94 },            { 0x44, 0x03 }, 0x20, ATS_TAG4 },
+    { "Plus",          SIM_TECH_14443A, 7, { 0x53, 0x31, 0x7C, 0x09, 0xE2, 0x45, 0x95 },            { 0x44, 0x00 }, 0x20,
+                       { 0x0C, 0x75, 0x77, 0x80, 0x02, 0xC1, 0x05, 0x2F, 0x2F, 0x01, 0xBC, 0xD6 } },
+    { "ICODE",         SIM_TECH_15693,  8, { 0xE0, 0x53, 0x01, 0x4C, 0x2A, 0x9B, 0x17, 0x60 },      { 0 }, 0, { 0 }, 0x00, 0x00 },
+    { "EPC",           SIM_TECH_EPCUID, 12, { 0x30, 0x08, 0x33, 0xB2, 0xDD, 0xD9, 0x01, 0x40, 0x00, 0x00, 0x00, 0x2A }, { 0 }, 0, { 0 } },
+};
+
+static sim_card_t *s_pCards;
+
+sim_card_t *sim_card_get(const char *pName)
+{
+    sim_card_t *pCard;
+    size_t i;
+
+    for (pCard = s_pCards; pCard != NULL; pCard = pCard->pNext)
+    {
+        if (strcasecmp(pCard->pProfile->pName, pName) == 0)
+        {
+            return pCard;
+        }
+    }
+    for (i = 0; i < sizeof(s_aProfiles) / sizeof(s_aProfiles[0]); i++)
+    {
+        if (strcasecmp(s_aProfiles[i].pName, pName) == 0)
+        {
+            pCard = (sim_card_t *)calloc(1, sizeof(sim_card_t));
+            if (pCard == NULL)
+            {
+                return NULL;
+            }
+            pCard->pProfile = &s_aProfiles[i];
+            pCard->bEpcSlot = 0xFF;
+            if (pCard->pProfile->pOps != NULL && pCard->pProfile->pOps->pfnCreate != NULL)
+            {
+                pCard->pProfile->pOps->pfnCreate(pCard);
+            }
+            pCard->pNext = s_pCards;
+            s_pCards = pCard;
+            return pCard;
+        }
+    }
+    return NULL;
+}
+
+void sim_card_power_on(sim_card_t *pCard)
+{
+    pCard->eState = CARD_IDLE;
+    pCard->bLevel = 0;
+    pCard->bFromHalt = 0;
+    pCard->bLayer4 = 0;
+    pCard->bPpsDone = 0;
+    pCard->eSliState = pCard->bQuietPersistent ? SLI_QUIET : SLI_READY;
+    pCard->bEpcSlot = 0xFF;
+    if (pCard->pProfile->pOps != NULL && pCard->pProfile->pOps->pfnPowerOn != NULL)
+    {
+        pCard->pProfile->pOps->pfnPowerOn(pCard);
+    }
+}
+
+void sim_card_unexpected(sim_card_t *pCard)
+{
+    if (pCard->eState == CARD_READY || pCard->eState == CARD_ACTIVE)
+    {
+        pCard->eState = pCard->bFromHalt ? CARD_HALT : CARD_IDLE;
+        pCard->bLevel = 0;
+        pCard->bLayer4 = 0;
+        pCard->bPpsDone = 0;
+    }
+}
+
+int sim_card_cln(const sim_card_t *pCard, uint8_t bLevel, uint8_t *pCln)
+{
+    const uint8_t *pUid = pCard->pProfile->aUid;
+    uint8_t bLen = pCard->pProfile->bUidLen;
+
+    /* 4 bytes: one level. 7 bytes: CT + 3, then 4. 10 bytes: CT + 3, CT + 3, then 4. */
+    if ((bLen == 4 && bLevel == 0) || (bLen == 7 && bLevel == 1) || (bLen == 10 && bLevel == 2))
+    {
+        memcpy(pCln, &pUid[bLevel * 3], 4);
+        return 1;
+    }
+    pCln[0] = 0x88;
+    memcpy(&pCln[1], &pUid[bLevel * 3], 3);
+    return 0;
+}

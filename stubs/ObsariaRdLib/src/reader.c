@@ -1,0 +1,433 @@
+/*
+ * Stand-in for the native reader library and for the reader and cards behind it (a device: a
+ * plain stand-in, not a rebuild).
+ *
+ * The core: the object registry, the simulated reader behind the socket BAL (port, open/close,
+ * the reader lists), the HAL (configuration, timing, RF field, protocol settings) and the log
+ * registration.
+ */
+#include <stdlib.h>
+#include <string.h>
+
+#include "card.h"
+
+sim_reader_t g_sim;
+
+/* BAL variants, the low byte of the id written into the BAL's DataParams. */
+#define BAL_SOCKETWIN   1
+#define BAL_PCSCWIN     2
+#define BAL_SERIALWIN   3
+#define BAL_RD70XUSBWIN 4
+
+/* ------------------------------------------------------------------------------------------ */
+/* Registry                                                                                    */
+/* ------------------------------------------------------------------------------------------ */
+
+static sim_obj_t *s_pObjs;
+static size_t     s_nObjs;
+static size_t     s_nObjsMax;
+
+sim_obj_t *sim_obj_find(const void *pDataParams)
+{
+    size_t i;
+
+    for (i = 0; i < s_nObjs; i++)
+    {
+        if (s_pObjs[i].pDataParams == pDataParams)
+        {
+            return &s_pObjs[i];
+        }
+    }
+    return NULL;
+}
+
+sim_obj_t *sim_obj_init(void *pDataParams, uint16_t wSizeOfDataParams, uint16_t wComp)
+{
+    sim_obj_t *pObj;
+
+    if (pDataParams == NULL || wSizeOfDataParams == 1)
+    {
+        return NULL;
+    }
+    pObj = sim_obj_find(pDataParams);
+    if (pObj == NULL)
+    {
+        if (s_nObjs == s_nObjsMax)
+        {
+            size_t nMax = s_nObjsMax ? s_nObjsMax * 2 : 256;
+            sim_obj_t *pNew = (sim_obj_t *)realloc(s_pObjs, nMax * sizeof(sim_obj_t));
+            if (pNew == NULL)
+            {
+                return NULL;
+            }
+            s_pObjs = pNew;
+            s_nObjsMax = nMax;
+        }
+        pObj = &s_pObjs[s_nObjs++];
+    }
+    else
+    {
+        free(pObj->pState);
+    }
+    memset(pObj, 0, sizeof(*pObj));
+    pObj->pDataParams = pDataParams;
+    pObj->wComp = wComp;
+    if (wSizeOfDataParams != 0)
+    {
+        memcpy(pDataParams, &wComp, sizeof(wComp));
+    }
+    return pObj;
+}
+
+uint16_t sim_cfg_set(sim_cfg_t *pCfg, uint16_t wId, uint16_t wValue)
+{
+    uint8_t i;
+
+    for (i = 0; i < pCfg->bCount; i++)
+    {
+        if (pCfg->awId[i] == wId)
+        {
+            pCfg->awValue[i] = wValue;
+            return ERR_SUCCESS;
+        }
+    }
+    if (pCfg->bCount == SIM_MAX_CFG)
+    {
+        return ERR_BUFFER_OVERFLOW;
+    }
+    pCfg->awId[pCfg->bCount] = wId;
+    pCfg->awValue[pCfg->bCount++] = wValue;
+    return ERR_SUCCESS;
+}
+
+int sim_cfg_get(const sim_cfg_t *pCfg, uint16_t wId, uint16_t *pwValue)
+{
+    uint8_t i;
+
+    for (i = 0; i < pCfg->bCount; i++)
+    {
+        if (pCfg->awId[i] == wId)
+        {
+            *pwValue = pCfg->awValue[i];
+            return 1;
+        }
+    }
+    return 0;
+}
+
+/* ------------------------------------------------------------------------------------------ */
+/* Helpers of the exchange functions                                                           */
+/* ------------------------------------------------------------------------------------------ */
+
+struct sim_card *sim_field_card(uint8_t bTech)
+{
+    if (!g_sim.bOpen || !g_sim.bField || g_sim.pCard == NULL || g_sim.pCard->pProfile->bTech != bTech)
+    {
+        return NULL;
+    }
+    return g_sim.pCard;
+}
+
+void sim_clock(uint8_t bTech, uint16_t wTxBytes, uint16_t wRxBytes)
+{
+    /* Bit time in ns: 106 kbit/s for ISO14443A, 26.48 kbit/s for ISO15693 and EPC/UID; a byte
+     * is 9 bits with parity (ISO14443A) or 8 (the others). */
+    uint32_t dwBitNs = (bTech == SIM_TECH_14443A) ? 9440 : 37760;
+    uint32_t dwBits = (uint32_t)(wTxBytes + wRxBytes) * ((bTech == SIM_TECH_14443A) ? 9 : 8);
+    uint32_t dwResponseUs = (bTech == SIM_TECH_14443A) ? 86 : 320;
+
+    g_sim.dwLastUs = (uint32_t)(((uint64_t)dwBits * dwBitNs) / 1000) + (wRxBytes ? dwResponseUs : 0);
+}
+
+int sim_buffer_tx(uint16_t wOption, const uint8_t *pTx, uint16_t wTxLen, uint16_t wComp, uint16_t *pwStatus)
+{
+    *pwStatus = ERR_SUCCESS;
+    if (!(wOption & EXCHANGE_LEAVE_BUFFER_BIT))
+    {
+        g_sim.wTxBufLen = 0;
+    }
+    if ((uint32_t)g_sim.wTxBufLen + wTxLen > sizeof(g_sim.aTxBuf))
+    {
+        g_sim.wTxBufLen = 0;
+        *pwStatus = SIM_STATUS(wComp, ERR_BUFFER_OVERFLOW);
+        return 0;
+    }
+    if (wTxLen > 0 && pTx != NULL)
+    {
+        memcpy(&g_sim.aTxBuf[g_sim.wTxBufLen], pTx, wTxLen);
+        g_sim.wTxBufLen = (uint16_t)(g_sim.wTxBufLen + wTxLen);
+    }
+    return (wOption & EXCHANGE_BUFFERED_BIT) ? 0 : 1;
+}
+
+uint16_t sim_crc_a(const uint8_t *pData, uint16_t wLen)
+{
+    uint16_t wCrc = 0x6363;
+    uint16_t i;
+
+    for (i = 0; i < wLen; i++)
+    {
+        uint8_t b = (uint8_t)(pData[i] ^ (uint8_t)(wCrc & 0xFF));
+        b = (uint8_t)(b ^ (b << 4));
+        wCrc = (uint16_t)((wCrc >> 8) ^ ((uint16_t)b << 8) ^ ((uint16_t)b << 3) ^ (b >> 4));
+    }
+    return wCrc;
+}
+
+/* ------------------------------------------------------------------------------------------ */
+/* BAL: the socket the simulator is reached by, and the lists of the other readers            */
+/* ------------------------------------------------------------------------------------------ */
+
+static uint16_t bal_init(void *pDataParams, uint16_t wSizeOfDataParams, uint8_t bVariant)
+{
+    if (sim_obj_init(pDataParams, wSizeOfDataParams, (uint16_t)((COMP_BAL << 8) | bVariant)) == NULL)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INVALID_DATA_PARAMS);
+    }
+    return ERR_SUCCESS;
+}
+
+static int bal_is_socket(const void *pDataParams)
+{
+    const sim_obj_t *pObj = sim_obj_find(pDataParams);
+
+    return pObj != NULL && pObj->wComp == ((COMP_BAL << 8) | BAL_SOCKETWIN);
+}
+
+SIM_EXPORT uint16_t phbalReg_SocketWin_Init(void *pDataParams, uint16_t wSizeOfDataParams, uint8_t bMode,
+    uint16_t wTxBufSize, uint8_t *pTxBuffer, uint16_t wWsaBufferSize, uint8_t *pWsaBuffer)
+{
+    (void)bMode; (void)wTxBufSize; (void)pTxBuffer; (void)wWsaBufferSize; (void)pWsaBuffer;
+    return bal_init(pDataParams, wSizeOfDataParams, BAL_SOCKETWIN);
+}
+
+SIM_EXPORT uint16_t phbalReg_PcscWin_Init(void *pDataParams, uint16_t wSizeOfDataParams)
+{
+    return bal_init(pDataParams, wSizeOfDataParams, BAL_PCSCWIN);
+}
+
+SIM_EXPORT uint16_t phbalReg_SerialWin_Init(void *pDataParams, uint16_t wSizeOfDataParams)
+{
+    return bal_init(pDataParams, wSizeOfDataParams, BAL_SERIALWIN);
+}
+
+SIM_EXPORT uint16_t phbalReg_Rd70xUsbWin_Init(void *pDataParams, uint16_t wSizeOfDataParams)
+{
+    return bal_init(pDataParams, wSizeOfDataParams, BAL_RD70XUSBWIN);
+}
+
+/* No USB, serial or PC/SC reader is attached to this machine: every list is empty. */
+SIM_EXPORT uint16_t phbalReg_GetPortList(void *pDataParams, uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts)
+{
+    (void)wPortBufSize;
+    if (sim_obj_find(pDataParams) == NULL)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INVALID_DATA_PARAMS);
+    }
+    if (pPortNames != NULL && wPortBufSize > 0)
+    {
+        pPortNames[0] = 0;
+    }
+    *pwNumOfPorts = 0;
+    return ERR_SUCCESS;
+}
+
+static void copy_field(char *pDst, const char *pSrc)
+{
+    strncpy(pDst, pSrc, SIM_PORT_FIELD - 1);
+    pDst[SIM_PORT_FIELD - 1] = 0;
+}
+
+/* The socket port is "host\0port\0card": the simulator's address and the card in its field. */
+SIM_EXPORT uint16_t phbalReg_SetPort(void *pDataParams, const char *pPortName)
+{
+    const char *pPort;
+    const char *pUser;
+
+    if (!bal_is_socket(pDataParams))
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
+    }
+    if (pPortName == NULL || pPortName[0] == 0)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INVALID_PARAMETER);
+    }
+    pPort = pPortName + strlen(pPortName) + 1;
+    pUser = pPort + strlen(pPort) + 1;
+    if (pUser[0] != 0 && sim_card_get(pUser) == NULL)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INVALID_PARAMETER);
+    }
+    copy_field(g_sim.aHost, pPortName);
+    copy_field(g_sim.aPort, pPort);
+    copy_field(g_sim.aUser, pUser);
+    g_sim.bPortSet = 1;
+    return ERR_SUCCESS;
+}
+
+SIM_EXPORT uint16_t phbalReg_OpenPort(void *pDataParams)
+{
+    if (!bal_is_socket(pDataParams) || !g_sim.bPortSet)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
+    }
+    g_sim.bOpen = 1;
+    g_sim.bField = 1;
+    g_sim.pCard = (g_sim.aUser[0] != 0) ? sim_card_get(g_sim.aUser) : NULL;
+    if (g_sim.pCard != NULL)
+    {
+        sim_card_power_on(g_sim.pCard);
+    }
+    g_sim.bSliUidValid = 0;
+    return ERR_SUCCESS;
+}
+
+SIM_EXPORT uint16_t phbalReg_ClosePort(void *pDataParams)
+{
+    if (!bal_is_socket(pDataParams))
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
+    }
+    g_sim.bOpen = 0;
+    g_sim.bField = 0;
+    g_sim.pCard = NULL;
+    return ERR_SUCCESS;
+}
+
+/* ------------------------------------------------------------------------------------------ */
+/* HAL                                                                                         */
+/* ------------------------------------------------------------------------------------------ */
+
+static void hal_protocol_defaults(void)
+{
+    sim_cfg_set(&g_sim.sHalCfg, HAL_CFG_TXCRC, 1);
+    sim_cfg_set(&g_sim.sHalCfg, HAL_CFG_RXCRC, 1);
+    sim_cfg_set(&g_sim.sHalCfg, HAL_CFG_TXLASTBITS, 0);
+    sim_cfg_set(&g_sim.sHalCfg, HAL_CFG_PARITY, 1);
+}
+
+static uint16_t hal_init(void *pDataParams, uint16_t wSizeOfDataParams, void *pLower0, void *pLower1)
+{
+    sim_obj_t *pObj = sim_obj_init(pDataParams, wSizeOfDataParams, COMP_HAL << 8);
+
+    if (pObj == NULL)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_INVALID_DATA_PARAMS);
+    }
+    pObj->apLower[0] = pLower0;
+    pObj->apLower[1] = pLower1;
+    hal_protocol_defaults();
+    return ERR_SUCCESS;
+}
+
+SIM_EXPORT uint16_t phhalHw_RdCardSim_Init(void *pDataParams, uint16_t wSizeOfDataParams, void *pBalDataParams,
+    void *pKeyStoreDataParams)
+{
+    return hal_init(pDataParams, wSizeOfDataParams, pBalDataParams, pKeyStoreDataParams);
+}
+
+SIM_EXPORT uint16_t phhalHw_MfcCrypto_Init(void *pDataParams, uint16_t wSizeOfDataParams, void *pHalDataParams,
+    uint8_t *pTxBuffer, uint16_t wTxBufSize)
+{
+    (void)pTxBuffer; (void)wTxBufSize;
+    return hal_init(pDataParams, wSizeOfDataParams, pHalDataParams, NULL);
+}
+
+SIM_EXPORT uint16_t phhalHw_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+{
+    (void)pDataParams;
+    if (wConfig == HAL_CFG_TIMING_MODE)
+    {
+        g_sim.dwLastUs = 0;
+    }
+    if (sim_cfg_set(&g_sim.sHalCfg, wConfig, wValue) != ERR_SUCCESS)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
+    }
+    return ERR_SUCCESS;
+}
+
+SIM_EXPORT uint16_t phhalHw_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pwValue)
+{
+    (void)pDataParams;
+    switch (wConfig)
+    {
+    case HAL_CFG_TIMING_US:
+        if (g_sim.dwLastUs > 0xFFFF)
+        {
+            return SIM_STATUS(COMP_HAL, ERR_PARAMETER_OVERFLOW);
+        }
+        *pwValue = (uint16_t)g_sim.dwLastUs;
+        return ERR_SUCCESS;
+    case HAL_CFG_TIMING_MS:
+        *pwValue = (uint16_t)((g_sim.dwLastUs + 999) / 1000);
+        return ERR_SUCCESS;
+    default:
+        if (!sim_cfg_get(&g_sim.sHalCfg, wConfig, pwValue))
+        {
+            *pwValue = 0;
+        }
+        return ERR_SUCCESS;
+    }
+}
+
+SIM_EXPORT uint16_t phhalHw_ApplyProtocolSettings(void *pDataParams, uint8_t bCardType)
+{
+    (void)pDataParams;
+    if (!g_sim.bOpen)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
+    }
+    g_sim.bCardType = bCardType;
+    hal_protocol_defaults();
+    return ERR_SUCCESS;
+}
+
+SIM_EXPORT uint16_t phhalHw_FieldOn(void *pDataParams)
+{
+    (void)pDataParams;
+    if (!g_sim.bOpen)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
+    }
+    if (!g_sim.bField && g_sim.pCard != NULL)
+    {
+        sim_card_power_on(g_sim.pCard);
+    }
+    g_sim.bField = 1;
+    return ERR_SUCCESS;
+}
+
+SIM_EXPORT uint16_t phhalHw_FieldOff(void *pDataParams)
+{
+    (void)pDataParams;
+    if (!g_sim.bOpen)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
+    }
+    g_sim.bField = 0;
+    return ERR_SUCCESS;
+}
+
+SIM_EXPORT uint16_t phhalHw_FieldReset(void *pDataParams)
+{
+    uint16_t wStatus = phhalHw_FieldOff(pDataParams);
+
+    return (wStatus != ERR_SUCCESS) ? wStatus : phhalHw_FieldOn(pDataParams);
+}
+
+/* ------------------------------------------------------------------------------------------ */
+/* Log: the program registers its components; the stand-in writes no log entries.             */
+/* ------------------------------------------------------------------------------------------ */
+
+SIM_EXPORT uint16_t phLog_Init(void *pLogCallback, void *pRegisterEntries, uint16_t wNumRegisterEntries)
+{
+    (void)pLogCallback; (void)pRegisterEntries; (void)wNumRegisterEntries;
+    return ERR_SUCCESS;
+}
+
+SIM_EXPORT uint16_t phLog_Register(void *pDataParams, void *pLogEntries, uint16_t wNumEntries)
+{
+    (void)pDataParams; (void)pLogEntries; (void)wNumEntries;
+    return ERR_SUCCESS;
+}

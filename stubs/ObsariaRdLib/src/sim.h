@@ -1,0 +1,183 @@
+/*
+ * Stand-in for the native reader library and for the reader and cards behind it (a device: a
+ * plain stand-in, not a rebuild). One simulated reader, opened as "Simulate IP:..., Port:...,
+ * User:<card>", holds one RF field with the named simulated card in it. The functions answer
+ * from that in-memory state; there is no radio, no socket and no cryptography (authentication
+ * compares keys).
+ *
+ * This header holds what every part shares: the status words, the component and configuration
+ * numbers (the same numbers as BraviNor's C# enums), the reader, the object registry and the
+ * helpers of the exchange functions.
+ */
+#ifndef SIM_H
+#define SIM_H
+
+#include <stdint.h>
+#include <stddef.h>
+
+/* Only the functions marked so are exported (the library is built with -fvisibility=hidden). */
+#define SIM_EXPORT __attribute__((visibility("default")))
+
+/* ------------------------------------------------------------------------------------------ */
+/* Status words: component in the high byte, error in the low byte, 0 is success.            */
+/* ------------------------------------------------------------------------------------------ */
+
+#define SIM_STATUS(comp, err) ((uint16_t)(((comp) << 8) | (err)))
+
+/* Error byte (Error_Gen / Error_Param). */
+#define ERR_SUCCESS                 0x00
+#define ERR_IO_TIMEOUT              0x01    /* no card answered */
+#define ERR_CRC_ERROR               0x02
+#define ERR_COLLISION_ERROR         0x03
+#define ERR_BUFFER_OVERFLOW         0x04
+#define ERR_FRAMING_ERROR           0x05
+#define ERR_PROTOCOL_ERROR          0x06
+#define ERR_AUTH_ERROR              0x07
+#define ERR_READ_WRITE_ERROR        0x08
+#define ERR_KEY                     0x0B
+#define ERR_INTERFACE_ERROR         0x10
+#define ERR_USE_CONDITION           0x12
+#define ERR_INVALID_DATA_PARAMS     0x20
+#define ERR_INVALID_PARAMETER       0x21
+#define ERR_PARAMETER_OVERFLOW      0x22
+#define ERR_UNSUPPORTED_PARAMETER   0x23
+#define ERR_UNSUPPORTED_COMMAND     0x24
+#define ERR_INTERNAL_ERROR          0x7F
+#define ERR_SUCCESS_CHAINING        0x71
+
+/* Component byte (Error_CompCode). */
+#define COMP_BAL                    0x01
+#define COMP_HAL                    0x02
+#define COMP_PAL_ISO14443P3A        0x10
+#define COMP_PAL_ISO14443P4A        0x12
+#define COMP_PAL_ISO14443P4         0x13
+#define COMP_PAL_MIFARE             0x14
+#define COMP_PAL_SLI15693           0x15
+#define COMP_PAL_EPCUID             0x16
+#define COMP_AL                     0x20    /* application layers (Init and SetConfig only here) */
+#define COMP_KEYSTORE               0x30
+#define COMP_CRYPTOSYM              0x31
+#define COMP_CRYPTORNG              0x32
+#define COMP_TMIUTILS               0x33
+#define COMP_LOG                    0x34
+
+/* ------------------------------------------------------------------------------------------ */
+/* HAL configuration identifiers (Hal.Config) the stand-in acts on; others are only stored.   */
+/* ------------------------------------------------------------------------------------------ */
+
+#define HAL_CFG_TXCRC               0x0001  /* TxCrcEnable / ConfigTxCRC */
+#define HAL_CFG_RXCRC               0x0002  /* RxCrcEnable / ConfigRxCRC */
+#define HAL_CFG_TXLASTBITS          0x0003  /* AnticollisionFrameNumberOfValidBitsTX */
+#define HAL_CFG_PARITY              0x0005  /* ReceiveAllBytesWithParity */
+#define HAL_CFG_TIMING_MODE         0x0020  /* TimingMode / TIMING_MODE */
+#define HAL_CFG_TIMING_US           0x0021  /* TIMING_US and its aliases */
+#define HAL_CFG_TIMING_MS           0x0022  /* TIMING_MS and its aliases */
+
+/* Hal.CardType of ApplyProtocolSettings. */
+#define HAL_CARDTYPE_ISO14443A      0x01
+
+/* ------------------------------------------------------------------------------------------ */
+/* Exchange options (wOption): the low nibble is the mode, two bits steer the buffer.         */
+/* ------------------------------------------------------------------------------------------ */
+
+#define EXCHANGE_MODE_MASK          0x000F
+#define EXCHANGE_DEFAULT            0x0000
+#define EXCHANGE_TXCHAINING         0x0001
+#define EXCHANGE_RXCHAINING         0x0002
+#define EXCHANGE_RXCHAINING_BUFSIZE 0x0003
+#define EXCHANGE_BUFFERED_BIT       0x8000  /* keep the bytes in the buffer, send nothing yet */
+#define EXCHANGE_LEAVE_BUFFER_BIT   0x4000  /* append to what is buffered instead of replacing */
+
+/* ------------------------------------------------------------------------------------------ */
+/* Objects: every DataParams block an Init saw, with the lower layers it was given.           */
+/* ------------------------------------------------------------------------------------------ */
+
+#define SIM_MAX_LOWER               8
+#define SIM_MAX_CFG                 48
+
+typedef struct
+{
+    uint8_t  bCount;
+    uint16_t awId[SIM_MAX_CFG];
+    uint16_t awValue[SIM_MAX_CFG];
+} sim_cfg_t;
+
+typedef struct
+{
+    void     *pDataParams;              /* the caller's pinned block */
+    uint16_t  wComp;                    /* COMP_* of the component */
+    void     *apLower[SIM_MAX_LOWER];   /* lower-layer blocks, in the order Init got them */
+    void     *pState;                   /* state the stand-in owns (e.g. key store entries) */
+    sim_cfg_t sCfg;                     /* values given to the component's SetConfig */
+} sim_obj_t;
+
+/* Registers pDataParams (again, if Init runs twice), writes the component id into its first
+ * two bytes and returns the entry; NULL when the block is too small to hold the id. A size of 0
+ * registers a block that has no id field. */
+sim_obj_t *sim_obj_init(void *pDataParams, uint16_t wSizeOfDataParams, uint16_t wComp);
+sim_obj_t *sim_obj_find(const void *pDataParams);
+
+uint16_t sim_cfg_set(sim_cfg_t *pCfg, uint16_t wId, uint16_t wValue);
+int      sim_cfg_get(const sim_cfg_t *pCfg, uint16_t wId, uint16_t *pwValue);
+
+/* ------------------------------------------------------------------------------------------ */
+/* The reader.                                                                                */
+/* ------------------------------------------------------------------------------------------ */
+
+struct sim_card;
+typedef struct sim_sam sim_sam_t;       /* SAM in the reader's slot: defined by the SAM issue */
+
+#define SIM_PORT_FIELD              64
+#define SIM_RX_SIZE                 4096
+
+typedef struct
+{
+    uint8_t   bPortSet;                 /* SetPort took a "host\0port\0card" string */
+    uint8_t   bOpen;                    /* OpenPort ran; ClosePort ends it */
+    uint8_t   bField;                   /* RF field on */
+    uint8_t   bCardType;                /* last ApplyProtocolSettings card type */
+    char      aHost[SIM_PORT_FIELD];
+    char      aPort[SIM_PORT_FIELD];
+    char      aUser[SIM_PORT_FIELD];    /* card placed in the field at OpenPort */
+    struct sim_card *pCard;             /* card in the field, NULL for an empty field */
+    sim_sam_t *pSam;
+    sim_cfg_t sHalCfg;                  /* HAL SetConfig values */
+    uint32_t  dwLastUs;                 /* duration of the last card command, in us */
+
+    /* ISO14443-4 protocol parameters (RATS/PPS or SetProtocol). */
+    uint8_t   bCidEnabled, bCid, bNadSupported, bNadEnabled, bNad, bFwi, bFsdi, bFsci, bDri, bDsi;
+    uint8_t   bTxChaining;              /* the last ISO14443-4 exchange said more is to come */
+
+    /* ISO15693 card the pal addresses (UID as sent on the air, LSB first). */
+    uint8_t   aSliUid[8];
+    uint8_t   bSliUidValid;
+    sim_cfg_t sSliCfg;
+
+    uint8_t   aTxBuf[SIM_RX_SIZE];      /* bytes buffered by BUFFERED_BIT exchanges */
+    uint16_t  wTxBufLen;
+    uint8_t   aRx[SIM_RX_SIZE];         /* the answer that ref IntPtr outputs point to */
+} sim_reader_t;
+
+extern sim_reader_t g_sim;
+
+/* The card in the field that speaks the given technology, or NULL (closed port, field off,
+ * empty field, or a card of another technology). */
+struct sim_card *sim_field_card(uint8_t bTech);
+
+/* Duration of one command: bits sent and received at the technology's bit rate plus the
+ * card's response time. GetConfig(TIMING_US/MS) reports it. */
+void sim_clock(uint8_t bTech, uint16_t wTxBytes, uint16_t wRxBytes);
+
+/* wOption buffering shared by the exchange functions. Returns 1 when a frame is to be sent
+ * (its bytes are in g_sim.aTxBuf / g_sim.wTxBufLen), 0 when the bytes were only buffered, and
+ * sets *pwStatus on a buffer overflow. */
+int sim_buffer_tx(uint16_t wOption, const uint8_t *pTx, uint16_t wTxLen, uint16_t wComp, uint16_t *pwStatus);
+
+/* ISO14443-3 CRC_A of a frame. */
+uint16_t sim_crc_a(const uint8_t *pData, uint16_t wLen);
+
+/* Key store lookup for the card families: copies the key of (wKeyNo, wKeyVersion) from the key
+ * store block pKeyStore into pKey (room for 32 bytes) and gives its length and type. */
+uint16_t sim_keystore_get(void *pKeyStore, uint16_t wKeyNo, uint16_t wKeyVersion, uint8_t *pKey, uint8_t *pbKeyLen, uint16_t *pwKeyType);
+
+#endif /* SIM_H */
