@@ -10,7 +10,7 @@
 
 #include "card.h"
 
-#define EPC_TIMEOUT     SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT)
+#define EPC_TIMEOUT     SIM_STATUS(COMP_PAL_EPCUID, ERR_IO_TIMEOUT)   /* no tag found */
 #define EPC_INVALID     SIM_STATUS(COMP_PAL_EPCUID, ERR_INVALID_PARAMETER)
 
 #define LABEL_EPC       0x00

@@ -13,64 +13,47 @@
 #include "sim.h"
 
 /* KeyStore.KeyType */
-#define KEY_TYPE_AES128         0x00
-#define KEY_TYPE_AES192         0x01
-#define KEY_TYPE_AES256         0x02
-#define KEY_TYPE_DES            0x03
-#define KEY_TYPE_2K3DES         0x04
-#define KEY_TYPE_3K3DES         0x05
-#define KEY_TYPE_MIFARE         0x06    /* key A followed by key B */
-#define KEY_TYPE_KEY_A          0x07
-#define KEY_TYPE_INVALID        0xFF
+#define KEY_TYPE_INVALID        0x0000
+#define KEY_TYPE_MIFARE         0x0001  /* key A (6 bytes) or keys A and B (12 bytes) */
+#define KEY_TYPE_2K3DES         0x0002  /* also single DES (8 bytes) */
+#define KEY_TYPE_3K3DES         0x0003
+#define KEY_TYPE_AES128         0x0004
+#define KEY_TYPE_AES192         0x0005
 
-#define KEY_MAX_LEN             32
+#define KEY_MAX_LEN             24
 
 typedef struct
 {
-    uint16_t wKeyType;
-    uint16_t awVersion[1];              /* wNumVersions entries, then the keys */
-} ks_entry_t;
+    uint16_t wVersion;
+    uint8_t  bLen;
+    uint8_t  aKey[KEY_MAX_LEN];
+} ks_pos_t;
 
 typedef struct
 {
     uint16_t wNumEntries;
     uint16_t wNumVersions;
     uint16_t wNumKucEntries;
-    size_t   nEntrySize;
-    uint8_t  aEntries[];
+    uint16_t *pwKeyType;                /* per entry */
+    ks_pos_t *pPos;                     /* wNumVersions per entry */
 } ks_t;
 
-static uint8_t key_len(uint16_t wKeyType)
+static int key_len_ok(uint16_t wKeyType, uint16_t wLen)
 {
     switch (wKeyType)
     {
-    case KEY_TYPE_AES128:
-    case KEY_TYPE_2K3DES:
-        return 16;
-    case KEY_TYPE_AES192:
-    case KEY_TYPE_3K3DES:
-        return 24;
-    case KEY_TYPE_AES256:
-        return 32;
-    case KEY_TYPE_DES:
-        return 8;
     case KEY_TYPE_MIFARE:
-        return 12;
-    case KEY_TYPE_KEY_A:
-        return 6;
+        return wLen == 6 || wLen == 12;
+    case KEY_TYPE_2K3DES:
+        return wLen == 8 || wLen == 16;
+    case KEY_TYPE_3K3DES:
+    case KEY_TYPE_AES192:
+        return wLen == 24;
+    case KEY_TYPE_AES128:
+        return wLen == 16;
     default:
         return 0;
     }
-}
-
-static ks_entry_t *ks_entry(ks_t *pKs, uint16_t wKeyNo)
-{
-    return (ks_entry_t *)&pKs->aEntries[pKs->nEntrySize * wKeyNo];
-}
-
-static uint8_t *ks_key(ks_t *pKs, ks_entry_t *pEntry, uint16_t wPos)
-{
-    return (uint8_t *)&pEntry->awVersion[pKs->wNumVersions] + (size_t)wPos * KEY_MAX_LEN;
 }
 
 static ks_t *ks_find(void *pDataParams)
@@ -80,23 +63,32 @@ static ks_t *ks_find(void *pDataParams)
     return (pObj != NULL && (pObj->wComp >> 8) == COMP_KEYSTORE) ? (ks_t *)pObj->pState : NULL;
 }
 
-static void ks_format(ks_t *pKs, uint16_t wKeyNo, uint16_t wKeyType)
+static ks_pos_t *ks_pos(ks_t *pKs, uint16_t wKeyNo, uint16_t wPos)
 {
-    ks_entry_t *pEntry = ks_entry(pKs, wKeyNo);
-
-    memset(pEntry, 0, pKs->nEntrySize);
-    pEntry->wKeyType = wKeyType;
+    return &pKs->pPos[(size_t)wKeyNo * pKs->wNumVersions + wPos];
 }
 
-SIM_EXPORT uint16_t phKeyStore_Sw_Init(void *pDataParams, uint16_t wSizeOfDataParams, uint16_t wNumKeyEntries,
-    uint16_t wNumKeyVersionPairs, uint16_t wNumKucEntries)
+static int ks_find_version(ks_t *pKs, uint16_t wKeyNo, uint16_t wKeyVersion)
+{
+    uint16_t i;
+
+    for (i = 0; i < pKs->wNumVersions; i++)
+    {
+        if (ks_pos(pKs, wKeyNo, i)->wVersion == wKeyVersion)
+        {
+            return (int)i;
+        }
+    }
+    return -1;
+}
+
+SIM_EXPORT uint16_t phKeyStore_Sw_Init(void *pDataParams, uint16_t wSizeOfDataParams, uint16_t wNoOfKeyEntries,
+    uint16_t wNoOfKeyVersionPairs, uint16_t wNoOfKUCEntries)
 {
     sim_obj_t *pObj;
     ks_t *pKs;
-    size_t nEntrySize;
-    uint16_t i;
 
-    if (wNumKeyEntries == 0 || wNumKeyVersionPairs == 0)
+    if (wNoOfKeyEntries == 0 || wNoOfKeyVersionPairs == 0)
     {
         return SIM_STATUS(COMP_KEYSTORE, ERR_INVALID_PARAMETER);
     }
@@ -105,21 +97,18 @@ SIM_EXPORT uint16_t phKeyStore_Sw_Init(void *pDataParams, uint16_t wSizeOfDataPa
     {
         return SIM_STATUS(COMP_KEYSTORE, ERR_INVALID_DATA_PARAMS);
     }
-    nEntrySize = sizeof(uint16_t) * (1 + wNumKeyVersionPairs) + (size_t)wNumKeyVersionPairs * KEY_MAX_LEN;
-    nEntrySize = (nEntrySize + 1) & ~(size_t)1;
-    pKs = (ks_t *)calloc(1, sizeof(ks_t) + nEntrySize * wNumKeyEntries);
+    /* One allocation, so that freeing pState frees all of it (ks_pos_t needs 2-byte alignment). */
+    pKs = (ks_t *)calloc(1, sizeof(ks_t) + sizeof(uint16_t) * wNoOfKeyEntries
+        + sizeof(ks_pos_t) * wNoOfKeyEntries * wNoOfKeyVersionPairs);
     if (pKs == NULL)
     {
         return SIM_STATUS(COMP_KEYSTORE, ERR_INTERNAL_ERROR);
     }
-    pKs->wNumEntries = wNumKeyEntries;
-    pKs->wNumVersions = wNumKeyVersionPairs;
-    pKs->wNumKucEntries = wNumKucEntries;
-    pKs->nEntrySize = nEntrySize;
-    for (i = 0; i < wNumKeyEntries; i++)
-    {
-        ks_format(pKs, i, KEY_TYPE_INVALID);
-    }
+    pKs->wNumEntries = wNoOfKeyEntries;
+    pKs->wNumVersions = wNoOfKeyVersionPairs;
+    pKs->wNumKucEntries = wNoOfKUCEntries;
+    pKs->pwKeyType = (uint16_t *)(pKs + 1);
+    pKs->pPos = (ks_pos_t *)(pKs->pwKeyType + wNoOfKeyEntries);
     pObj->pState = pKs;
     return ERR_SUCCESS;
 }
@@ -132,82 +121,72 @@ SIM_EXPORT uint16_t phKeyStore_FormatKeyEntry(void *pDataParams, uint16_t wKeyNo
     {
         return SIM_STATUS(COMP_KEYSTORE, ERR_INVALID_DATA_PARAMS);
     }
-    if (wKeyNo >= pKs->wNumEntries || key_len(wNewKeyType) == 0)
+    if (wKeyNo >= pKs->wNumEntries || wNewKeyType < KEY_TYPE_MIFARE || wNewKeyType > KEY_TYPE_AES192)
     {
         return SIM_STATUS(COMP_KEYSTORE, ERR_INVALID_PARAMETER);
     }
-    ks_format(pKs, wKeyNo, wNewKeyType);
+    pKs->pwKeyType[wKeyNo] = wNewKeyType;
+    memset(ks_pos(pKs, wKeyNo, 0), 0, sizeof(ks_pos_t) * pKs->wNumVersions);
+    return ERR_SUCCESS;
+}
+
+static uint16_t ks_store(ks_t *pKs, uint16_t wKeyNo, int iPos, uint16_t wKeyType, const uint8_t *pNewKey,
+    uint16_t wNewKeyLength, uint16_t wNewKeyVersion)
+{
+    ks_pos_t *pPos;
+
+    if (pKs->pwKeyType[wKeyNo] != wKeyType || iPos < 0)
+    {
+        return SIM_STATUS(COMP_KEYSTORE, ERR_KEY);
+    }
+    if (pNewKey == NULL || !key_len_ok(wKeyType, wNewKeyLength))
+    {
+        return SIM_STATUS(COMP_KEYSTORE, ERR_INVALID_PARAMETER);
+    }
+    pPos = ks_pos(pKs, wKeyNo, (uint16_t)iPos);
+    memcpy(pPos->aKey, pNewKey, wNewKeyLength);
+    pPos->bLen = (uint8_t)wNewKeyLength;
+    pPos->wVersion = wNewKeyVersion;
     return ERR_SUCCESS;
 }
 
 SIM_EXPORT uint16_t phKeyStore_SetKeyAtPos(void *pDataParams, uint16_t wKeyNo, uint16_t wPos, uint16_t wKeyType,
-    const uint8_t *pNewKey, uint16_t wNewKeyVersion)
+    const uint8_t *pNewKey, uint16_t wNewKeyLength, uint16_t wNewKeyVersion)
 {
     ks_t *pKs = ks_find(pDataParams);
-    ks_entry_t *pEntry;
 
     if (pKs == NULL)
     {
         return SIM_STATUS(COMP_KEYSTORE, ERR_INVALID_DATA_PARAMS);
     }
-    if (wKeyNo >= pKs->wNumEntries || wPos >= pKs->wNumVersions || pNewKey == NULL)
+    if (wKeyNo >= pKs->wNumEntries || wPos >= pKs->wNumVersions)
     {
         return SIM_STATUS(COMP_KEYSTORE, ERR_INVALID_PARAMETER);
     }
-    pEntry = ks_entry(pKs, wKeyNo);
-    if (pEntry->wKeyType != wKeyType)
-    {
-        return SIM_STATUS(COMP_KEYSTORE, ERR_KEY);
-    }
-    memcpy(ks_key(pKs, pEntry, wPos), pNewKey, key_len(wKeyType));
-    pEntry->awVersion[wPos] = wNewKeyVersion;
-    return ERR_SUCCESS;
+    return ks_store(pKs, wKeyNo, wPos, wKeyType, pNewKey, wNewKeyLength, wNewKeyVersion);
 }
 
-static int ks_find_version(ks_t *pKs, ks_entry_t *pEntry, uint16_t wKeyVersion)
-{
-    uint16_t i;
-
-    for (i = 0; i < pKs->wNumVersions; i++)
-    {
-        if (pEntry->awVersion[i] == wKeyVersion)
-        {
-            return (int)i;
-        }
-    }
-    return -1;
-}
-
+/* Replaces the key of version wKeyVersion. */
 SIM_EXPORT uint16_t phKeyStore_SetKey(void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVersion, uint16_t wKeyType,
-    const uint8_t *pNewKey, uint16_t wNewKeyVersion)
+    const uint8_t *pNewKey, uint16_t wNewKeyLength, uint16_t wNewKeyVersion)
 {
     ks_t *pKs = ks_find(pDataParams);
-    ks_entry_t *pEntry;
-    int iPos;
 
     if (pKs == NULL)
     {
         return SIM_STATUS(COMP_KEYSTORE, ERR_INVALID_DATA_PARAMS);
     }
-    if (wKeyNo >= pKs->wNumEntries || pNewKey == NULL)
+    if (wKeyNo >= pKs->wNumEntries)
     {
         return SIM_STATUS(COMP_KEYSTORE, ERR_INVALID_PARAMETER);
     }
-    pEntry = ks_entry(pKs, wKeyNo);
-    iPos = ks_find_version(pKs, pEntry, wKeyVersion);
-    if (pEntry->wKeyType != wKeyType || iPos < 0)
-    {
-        return SIM_STATUS(COMP_KEYSTORE, ERR_KEY);
-    }
-    memcpy(ks_key(pKs, pEntry, (uint16_t)iPos), pNewKey, key_len(wKeyType));
-    pEntry->awVersion[iPos] = wNewKeyVersion;
-    return ERR_SUCCESS;
+    return ks_store(pKs, wKeyNo, ks_find_version(pKs, wKeyNo, wKeyVersion), wKeyType, pNewKey, wNewKeyLength,
+        wNewKeyVersion);
 }
 
 uint16_t sim_keystore_get(void *pKeyStore, uint16_t wKeyNo, uint16_t wKeyVersion, uint8_t *pKey, uint8_t *pbKeyLen, uint16_t *pwKeyType)
 {
     ks_t *pKs = ks_find(pKeyStore);
-    ks_entry_t *pEntry;
     int iPos;
 
     if (pKs == NULL)
@@ -218,33 +197,13 @@ uint16_t sim_keystore_get(void *pKeyStore, uint16_t wKeyNo, uint16_t wKeyVersion
     {
         return SIM_STATUS(COMP_KEYSTORE, ERR_INVALID_PARAMETER);
     }
-    pEntry = ks_entry(pKs, wKeyNo);
-    iPos = ks_find_version(pKs, pEntry, wKeyVersion);
-    if (pEntry->wKeyType == KEY_TYPE_INVALID || iPos < 0)
+    iPos = ks_find_version(pKs, wKeyNo, wKeyVersion);
+    if (pKs->pwKeyType[wKeyNo] == KEY_TYPE_INVALID || iPos < 0 || ks_pos(pKs, wKeyNo, (uint16_t)iPos)->bLen == 0)
     {
         return SIM_STATUS(COMP_KEYSTORE, ERR_KEY);
     }
-    *pbKeyLen = key_len(pEntry->wKeyType);
-    *pwKeyType = pEntry->wKeyType;
-    memcpy(pKey, ks_key(pKs, pEntry, (uint16_t)iPos), *pbKeyLen);
-    return ERR_SUCCESS;
-}
-
-SIM_EXPORT uint16_t phKeyStore_GetKey(void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVersion, uint8_t bKeyBufSize,
-    uint8_t *pKey, uint16_t *pwKeyType)
-{
-    uint8_t aKey[KEY_MAX_LEN];
-    uint8_t bLen = 0;
-    uint16_t wStatus = sim_keystore_get(pDataParams, wKeyNo, wKeyVersion, aKey, &bLen, pwKeyType);
-
-    if (wStatus != ERR_SUCCESS)
-    {
-        return wStatus;
-    }
-    if (bLen > bKeyBufSize)
-    {
-        return SIM_STATUS(COMP_KEYSTORE, ERR_BUFFER_OVERFLOW);
-    }
-    memcpy(pKey, aKey, bLen);
+    *pbKeyLen = ks_pos(pKs, wKeyNo, (uint16_t)iPos)->bLen;
+    *pwKeyType = pKs->pwKeyType[wKeyNo];
+    memcpy(pKey, ks_pos(pKs, wKeyNo, (uint16_t)iPos)->aKey, *pbKeyLen);
     return ERR_SUCCESS;
 }

@@ -27,39 +27,33 @@
 /* Error byte (Error_Gen / Error_Param). */
 #define ERR_SUCCESS                 0x00
 #define ERR_IO_TIMEOUT              0x01    /* no card answered */
-#define ERR_CRC_ERROR               0x02
-#define ERR_COLLISION_ERROR         0x03
-#define ERR_BUFFER_OVERFLOW         0x04
-#define ERR_FRAMING_ERROR           0x05
-#define ERR_PROTOCOL_ERROR          0x06
+#define ERR_BUFFER_OVERFLOW         0x03    /* RESPONSE_BUFFER_OVERFLOW */
+#define ERR_PROTOCOL_ERROR          0x04
+#define ERR_INTERFACE_ERROR         0x05
 #define ERR_AUTH_ERROR              0x07
-#define ERR_READ_WRITE_ERROR        0x08
 #define ERR_KEY                     0x0B
-#define ERR_INTERFACE_ERROR         0x10
 #define ERR_USE_CONDITION           0x12
 #define ERR_INVALID_DATA_PARAMS     0x20
 #define ERR_INVALID_PARAMETER       0x21
-#define ERR_PARAMETER_OVERFLOW      0x22
-#define ERR_UNSUPPORTED_PARAMETER   0x23
-#define ERR_UNSUPPORTED_COMMAND     0x24
+#define ERR_PARAMETER_OVERFLOW      0x22    /* also UNSUPPORTED_PARAMETER and the timer's TIMEOUT */
+#define ERR_UNSUPPORTED_PARAMETER   0x22
 #define ERR_INTERNAL_ERROR          0x7F
 #define ERR_SUCCESS_CHAINING        0x71
 
-/* Component byte (Error_CompCode). */
+/* Component byte (Error_CompCode); the protocol layers 001 names no code for use 0x1x. */
 #define COMP_BAL                    0x01
 #define COMP_HAL                    0x02
+#define COMP_PAL_MIFARE             0x03
+#define COMP_PAL_SLI15693           0x04    /* rdlSli15693_ERR */
+#define COMP_PAL_EPCUID             0x05    /* ERR_PROTOCOL */
 #define COMP_PAL_ISO14443P3A        0x10
 #define COMP_PAL_ISO14443P4A        0x12
 #define COMP_PAL_ISO14443P4         0x13
-#define COMP_PAL_MIFARE             0x14
-#define COMP_PAL_SLI15693           0x15
-#define COMP_PAL_EPCUID             0x16
 #define COMP_AL                     0x20    /* application layers (Init and SetConfig only here) */
 #define COMP_KEYSTORE               0x30
 #define COMP_CRYPTOSYM              0x31
 #define COMP_CRYPTORNG              0x32
 #define COMP_TMIUTILS               0x33
-#define COMP_LOG                    0x34
 
 /* ------------------------------------------------------------------------------------------ */
 /* HAL configuration identifiers (Hal.Config) the stand-in acts on; others are only stored.   */
@@ -69,12 +63,9 @@
 #define HAL_CFG_RXCRC               0x0002  /* RxCrcEnable / ConfigRxCRC */
 #define HAL_CFG_TXLASTBITS          0x0003  /* AnticollisionFrameNumberOfValidBitsTX */
 #define HAL_CFG_PARITY              0x0005  /* ReceiveAllBytesWithParity */
-#define HAL_CFG_TIMING_MODE         0x0020  /* TimingMode / TIMING_MODE */
-#define HAL_CFG_TIMING_US           0x0021  /* TIMING_US and its aliases */
-#define HAL_CFG_TIMING_MS           0x0022  /* TIMING_MS and its aliases */
-
-/* Hal.CardType of ApplyProtocolSettings. */
-#define HAL_CARDTYPE_ISO14443A      0x01
+#define HAL_CFG_TIMING_US           0x0008  /* TIMING_US and its aliases (TimingResult, ConfigSample, ...) */
+#define HAL_CFG_TIMING_MS           0x0009  /* TIMING_MS and its aliases (CURRENTTIME, ...) */
+#define HAL_CFG_TIMING_MODE         0x000A  /* TimingMode / TIMING_MODE */
 
 /* ------------------------------------------------------------------------------------------ */
 /* Exchange options (wOption): the low nibble is the mode, two bits steer the buffer.         */
@@ -177,7 +168,7 @@ int sim_buffer_tx(uint16_t wOption, const uint8_t *pTx, uint16_t wTxLen, uint16_
 uint16_t sim_crc_a(const uint8_t *pData, uint16_t wLen);
 
 /* Key store lookup for the card families: copies the key of (wKeyNo, wKeyVersion) from the key
- * store block pKeyStore into pKey (room for 32 bytes) and gives its length and type. */
+ * store block pKeyStore into pKey (room for 24 bytes) and gives its length and type. */
 uint16_t sim_keystore_get(void *pKeyStore, uint16_t wKeyNo, uint16_t wKeyVersion, uint8_t *pKey, uint8_t *pbKeyLen, uint16_t *pwKeyType);
 
 #endif /* SIM_H */
