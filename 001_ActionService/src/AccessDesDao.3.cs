@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BraviNor.KeyStore;
+using KeyStore = BraviNor.KeyStore;
 
 namespace ActionService
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using NxpRdLib;
+using BraviNor;
 
 namespace ActionService {
     public partial class AccessDesDao : IDesDao {

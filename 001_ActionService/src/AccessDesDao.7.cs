@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using U4.ControlsAndUtilities;
+using GALRENIA.Modules.ControlsAndUtilities;
 
 
 namespace ActionService
@@ -879,6 +879,31 @@ namespace ActionService
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// The ISO record commands are the record commands above sent in ISO escape format: they
+        /// read the same arguments, with "ISOOpt" set to 0x01.
+        /// </summary>
+        public DesData LightISOReadRecords(DesData sendData)
+        {
+            return LightReadRecord(WithISOOption(sendData));
+        }
+
+        public DesData LightISOUpdateRecord(DesData sendData)
+        {
+            return LightUpdateRecord(WithISOOption(sendData));
+        }
+
+        public DesData LightISOAppendRecord(DesData sendData)
+        {
+            return LightWriteRecord(WithISOOption(sendData));
+        }
+
+        private static DesData WithISOOption(DesData sendData)
+        {
+            sendData.ArgumentMap["ISOOpt"] = new List<object> { (byte)0x01, typeof(byte) };
+            return sendData;
         }
 
         /// <summary>

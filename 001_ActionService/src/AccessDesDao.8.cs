@@ -7,6 +7,7 @@ using BraviNor.alMfdf;
 using BraviNor.Bal;
 using System.Reflection;
 using Utilities = GALRENIA.Modules.ControlsAndUtilities.Utilities;
+using Hal = BraviNor.Hal;
 
 
 namespace ActionService
@@ -592,7 +593,7 @@ namespace ActionService
                 // A memory error is reported as Status 0x71 instead of being thrown.
                 desData.Status = 0x71;
             }
-            else if (status.Equals(Error_CompCode.alMfdfComponent, Error.PHAL_MFDF_ERR_IPC_ERROR))
+            else if (status.Equals(Error_CompCode.alMfdfComponent, BraviNor.alMfdf.Error.PHAL_MFDF_ERR_IPC_ERROR))
             {
                 ushort ipcError = 0;
                 // Config 0xA1 returns the card's more detailed error code. For an IPC error it is
@@ -601,7 +602,7 @@ namespace ActionService
                 string strIpcError = GetDes7816SpecificErrCode(ipcError);
                 desData.ErrorMessage = desData.ErrorMessage + ",\n" + strIpcError;
             }
-            else if (status.Equals(Error_CompCode.alMfdfComponent, Error.PHAL_MFDF_ERR_AUTH_ERROR))
+            else if (status.Equals(Error_CompCode.alMfdfComponent, BraviNor.alMfdf.Error.PHAL_MFDF_ERR_AUTH_ERROR))
             {
                 ushort desGenErrorVal = 0;
                 // The same 0xA1 config is read for an auth error but decoded against the card's

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using BraviNor;
+using KeyStore = BraviNor.KeyStore;
 
 namespace ActionService
 {

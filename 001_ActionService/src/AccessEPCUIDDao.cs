@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BraviNor;
 using BraviNor.Hal;
+using palEpcUid = BraviNor.palEpcUid;
 
 namespace ActionService
 {

@@ -11,6 +11,7 @@ using GALRENIA.Log;
 using BraviNor.alICode;
 using BraviNor.KeyStore;
 using BraviNor.palSli15693;
+using Hal = BraviNor.Hal;
 
 public class AccessICodeDao : IICodeDao
 {
@@ -390,6 +391,28 @@ public class AccessICodeDao : IICodeDao
  {
   ICodeData rData = new ICodeData();
   rData.Status = -1;
+  try
+  {
+   ushort pConfigId = (ushort)sendData.ArgumentMap["ConfigId"][0];
+   ushort pConfigVal;
+   rData = CheckSuccess(CommObjects.Instance.m_alICode.GetConfig(pConfigId, out pConfigVal));
+   rData.ArgumentMap.Add("ConfigVal", new List<object>() { pConfigVal, typeof(ushort) });
+  }
+  catch (ISO15693Exception isoEx)
+  {
+   rData.Status = -1;
+   rData.ErrorMessage = isoEx.Message;
+   rData.ProcessingTime = "";
+   return rData;
+  }
+  catch (Exception ex)
+  {
+   rData.Status = -1;
+   rData.ErrorMessage = ex.Message;
+   rData.ProcessingTime = "";
+   return rData;
+  }
+
   return rData;
  }
 
@@ -589,6 +612,10 @@ public class AccessICodeDao : IICodeDao
    byte pInsertionFlag = Convert.ToByte(sendData.ArgumentMap["AFIVal"][0]);
    byte pInvFirstBlock = Convert.ToByte(sendData.ArgumentMap["InvFirstBlock"][0]);
    byte pInvNoOfBlock = Convert.ToByte(sendData.ArgumentMap["InvNoOfBlock"][0]);
+   byte extOption = Convert.ToByte(sendData.ArgumentMap["extOption"][0]);
+   byte[] pCDIDOut, mUID, mData;
+   // As InventoryReadExtended: no mask and no CID; only the status is returned.
+   rData = CheckSuccess(CommObjects.Instance.m_icode.FastInventoryReadExtended(iFlags, pInsertionFlag, new byte[4], 0x00, extOption, new byte[4], pInvFirstBlock, (ushort)pInvNoOfBlock, out pCDIDOut, out mUID, out mData));
   }
   catch (ISO15693Exception isoEx)
   {
@@ -1458,7 +1485,26 @@ public class AccessICodeDao : IICodeDao
  {
   ICodeData rData = new ICodeData();
   rData.Status = -1;
-  //   Not implemented in RDLib2.4
+
+  try
+  {
+   rData = CheckSuccess(CommObjects.Instance.m_alICode.PasswordProtectAFI());
+  }
+  catch (ISO15693Exception isoEx)
+  {
+   rData.Status = -1;
+   rData.ErrorMessage = isoEx.Message;
+   rData.ProcessingTime = "";
+   return rData;
+  }
+  catch (Exception ex)
+  {
+   rData.Status = -1;
+   rData.ErrorMessage = ex.Message;
+   rData.ProcessingTime = "";
+   return rData;
+  }
+
   return rData;
  }
 

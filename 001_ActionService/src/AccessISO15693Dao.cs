@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BraviNor;
+using palSli15693 = BraviNor.palSli15693;
 
 namespace ActionService
 {

@@ -3,6 +3,9 @@ using BraviNor;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Resources;
 using GALRENIA.Log;
+using Bal = BraviNor.Bal;
+using Hal = BraviNor.Hal;
+using alMfdfLight = BraviNor.alMfdfLight;
 
 namespace ActionService
 {

@@ -4,8 +4,6 @@ using System.Linq;
 using BraviNor;
 using BraviNor.alMfp;
 using BraviNor.palI14443p3a;
-using GALRENIA.IcodeServices.DomainModels;
-using GALRENIA.IcodeServices.DataAccessLayer.Interfaces;
 
 using GALRENIA.Log;
 using GALRENIA.Resources;
@@ -2353,6 +2351,12 @@ namespace ActionService
             try
             {
                 byte option = (byte)sendData.ArgumentMap["Option"][0];
+                // As for DESFire: option 0x01 first points the collection at the shared buffer.
+                if (option == 0x01)
+                {
+                    result = CheckSuccess(CommObjects.Instance.m_TMIUtilmfpev1.Init(CommObjects.Instance.TMIBufferEv2, (uint)(CommObjects.Instance.TMIBufferEv2.Length - 1)));
+                }
+                result = CheckSuccess(CommObjects.Instance.m_TMIUtilmfpev1.ActivateTMICollection(option));
             }
             catch (MfpException ex)
             {
@@ -3084,6 +3088,7 @@ namespace ActionService
             try
             {
                 byte[] tmi = null;
+                result = CheckSuccess(CommObjects.Instance.m_TMIUtilmfpev1.GetTMI(out tmi));
                 result.ArgumentMap.Add("TMI", new List<object> { tmi, typeof(byte[]) });
             }
             catch (MfpException ex)

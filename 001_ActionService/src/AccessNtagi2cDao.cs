@@ -3373,16 +3373,37 @@ namespace ActionService
             return retValue;
         }
 		/// <summary>
-		/// This functionality is not supported
+		/// This Method Gets a Configuration value of the ICODE application layer
 		/// </summary>
 		/// <param name="sendData">
+		/// <word>ConfigId</word>
 		/// </param>
         public Ntagi2cData ALGetConfig(Ntagi2cData sendData)
         {
-            // Always returns Status -1 with no message and sends nothing to the card; sendData is
-            // not read.
-            var retValue = new Ntagi2cData();
+			var retValue = new Ntagi2cData();
             retValue.Status = -1;
+
+			try
+            {
+                ushort ConfigId = (ushort)sendData.ArgumentMap["ConfigId"][0];
+                ushort ConfigVal;
+                retValue = CheckSuccess(CommObjects.Instance.m_alICode.GetConfig(ConfigId, out ConfigVal));
+                retValue.ArgumentMap.Add("ConfigVal", new List<object>() { ConfigVal, typeof(ushort) });
+            }
+			catch (ISO15693Exception ISO15693Ex)
+			{
+				retValue.Status = -1;
+				retValue.ErrorMessage =  ISO15693Ex.Message;
+				retValue.ProcessingTime = "";
+				return retValue;
+			}
+			catch (Exception Ex)
+			{
+				retValue.Status = -1;
+				retValue.ErrorMessage = Ex.Message;
+				retValue.ProcessingTime = "";
+				return retValue;
+			}
             return retValue;
         }
 		/// <summary>
@@ -3626,6 +3647,10 @@ namespace ActionService
                 byte AFIVal = Convert.ToByte(sendData.ArgumentMap["AFIVal"][0]);
                 byte InvFirstBlock = Convert.ToByte(sendData.ArgumentMap["InvFirstBlock"][0]);
                 byte InvNoOfBlock = Convert.ToByte(sendData.ArgumentMap["InvNoOfBlock"][0]);
+                byte extOption = Convert.ToByte(sendData.ArgumentMap["extOption"][0]);
+                byte[] ACNFlags, UID, RetData;
+                // As InventoryReadExtended: no mask and no CID; only the status is returned.
+                retValue = CheckSuccess(CommObjects.Instance.m_icode.FastInventoryReadExtended(iFlags, AFIVal, new byte[4], 0, extOption, new byte[4], InvFirstBlock, (ushort)InvNoOfBlock, out ACNFlags, out UID, out RetData));
             }
 			catch (ISO15693Exception ISO15693Ex)
 			{
@@ -4747,15 +4772,32 @@ namespace ActionService
         }
 
 		/// <summary>
-		/// This Method Is not Implemented
+		/// This Method Password-protects the AFI of the ISO15693 Card
 		/// </summary>
 		/// <param name="sendData">
 		/// </param>
         public Ntagi2cData PasswordProtect_AFI(Ntagi2cData sendData)
         {
-            // Always returns Status -1 with no message and sends nothing to the card.
             var retValue = new Ntagi2cData();
             retValue.Status = -1;
+            try
+            {
+                retValue = CheckSuccess(CommObjects.Instance.m_alICode.PasswordProtectAFI());
+            }
+			catch (ISO15693Exception ISO15693Ex)
+			{
+				retValue.Status = -1;
+				retValue.ErrorMessage =  ISO15693Ex.Message;
+				retValue.ProcessingTime = "";
+				return retValue;
+			}
+			catch (Exception Ex)
+			{
+				retValue.Status = -1;
+				retValue.ErrorMessage = Ex.Message;
+				retValue.ProcessingTime = "";
+				return retValue;
+			}
             return retValue;
         }
 

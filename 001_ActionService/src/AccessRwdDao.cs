@@ -7,12 +7,9 @@ namespace ActionService
     using BraviNor.Hal;
     using System.Collections.Generic;
     using BraviNor.KeyStore;
-    using BraviNor.Iso14443_4;
     using System.Security.Cryptography;
-    using ActionService.Util;
     using GALRENIA.Modules.ControlsAndUtilities.Utilities;
     using GALRENIA.Resources;
-    using GALRENIA.Modules.ControlsAndUtilities.TreePanel;
     using Config = BraviNor.Hal.Config;
 
     /// <summary>

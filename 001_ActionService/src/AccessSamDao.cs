@@ -1,9 +1,9 @@
 using BraviNor;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BraviNor.Log;
+using static BraviNor.Log;
 
 namespace ActionService
 {
@@ -241,7 +241,7 @@ namespace ActionService
                         int errorByte;
                         // For IllegalStatus the detailed SAM error code is read into errorByte.
                         // The status is still thrown, and errorByte is not returned.
-                        if (status.Equals((BraviNor.Error_CompCode)2, Error.IllegalStatus))
+                        if (status.Equals((BraviNor.Error_CompCode)2, BraviNor.Hal.SamAV2.Error.IllegalStatus))
                         {
                             CommObjects.Instance.m_halSam.GetConfig(BraviNor.Hal.Config.IdentifyErrCode, out errorByte);
 
@@ -4375,13 +4375,13 @@ namespace ActionService
             else if (
                         status.Equals(Error_Gen.E_MFX_MORE_DATA) // 0x71
                         || status.Equals(Error_Gen.E_MFX_MORE_FRAGMENTS) // 0x72
-                        || status.Equals((Error_CompCode)2, Error.AuthenticationPending)
-                        || status.Equals((Error_CompCode)2, Error.AdditionalFrame)
+                        || status.Equals((Error_CompCode)2, BraviNor.Hal.SamAV2.Error.AuthenticationPending)
+                        || status.Equals((Error_CompCode)2, BraviNor.Hal.SamAV2.Error.AdditionalFrame)
                     )
             {
                 result.Status = 1;
             }
-            else if (status.Equals((Error_CompCode)2, Error.IllegalStatus))
+            else if (status.Equals((Error_CompCode)2, BraviNor.Hal.SamAV2.Error.IllegalStatus))
             {
                 int error;
                 // The detailed error code is fetched, but the result is not changed. It is

@@ -21,5 +21,13 @@ namespace ActionService {
         X_Mode_Reader,
         Simulator,
         No_reader,
+        Pegoda_RD622,
+        // Other names of the Pegoda 2 normal mode, each leading a list of the Pegoda readers.
+        Pegoda2_N = Pegoda2_N_Mode,
+        PCR = Pegoda2_N_Mode,
+        PN512 = Pegoda2_N_Mode,
+        PROSEDE_SELECT = Pegoda2_N_Mode,
+        PROTOCOL_FELICA = Pegoda2_N_Mode,
+        USB_AND_ENET = Pegoda2_N_Mode,
     }
 }

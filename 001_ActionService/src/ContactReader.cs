@@ -1,4 +1,3 @@
-using NxpRdLib;
 using BraviNor;
 using BraviNor.Bal;
 using BraviNor.CryptoRng;
@@ -18,9 +17,7 @@ using BraviNor.palI14443p3a;
 using BraviNor.palI14443p4;
 using BraviNor.palI14443p4a;
 using BraviNor.palMifare;
-using GALRENIA.Log.Api;
 using GALRENIA.Log;
-using GALRENIA.Modules.ControlsAndUtilities.Enums;
 
 namespace ActionService
 {

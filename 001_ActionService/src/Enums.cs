@@ -9,7 +9,14 @@ namespace ActionService
         NOSAM = 0,
         AV1 = 1,
         AV2 = 2,
-        AV3 = 3
+        AV3 = 3,
+        // The SAM module's names for the same modes.
+        SAM_AV1 = AV1,
+        SAMAV1_MODE = AV1,
+        SAM_AV2 = AV2,
+        SAMAV2_MODE = AV2,
+        SAM_AV3 = AV3,
+        SAM_MODE_3 = AV3
     }
 
     /// <summary>
@@ -28,7 +35,27 @@ namespace ActionService
     public enum PCSC_MODE
     {
         NORMAL,                 // Normal mode according to A1227
-        TRANSPARENT             // Transparent mode
+        TRANSPARENT,            // Transparent mode
+        // The modules' names: direct register access is the transparent mode, every card command
+        // runs in the normal mode.
+        DIRECT = TRANSPARENT,
+        READY = NORMAL,
+        ExecuteISOCommand = NORMAL,
+        CONTACTLESS = NORMAL,
+        CL = NORMAL,
+        REFLECTIVE = NORMAL,
+        PCSC_MODE_SCM = NORMAL
+    }
+
+    /// <summary>
+    /// The Status values the modules compare a result's Status with.
+    /// </summary>
+    public enum Status
+    {
+        OK = 0,
+        Ok = OK,
+        // More data follows, as CheckSuccess reports it with Status 1.
+        GetByteResponse = 1
     }
 
     /// <summary>

@@ -5,7 +5,6 @@ namespace ActionService
     using System.Collections.Generic;
     using GALRENIA.Resources;
     using GALRENIA.Modules.ControlsAndUtilities.Utilities;
-    using GALRENIA.Modules.ControlsAndUtilities.TreePanel;
 
     /// <summary>
     /// Holds the same result shape as RwdData: a status, messages, timing, and arguments keyed by

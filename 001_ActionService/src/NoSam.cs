@@ -23,6 +23,17 @@ using BraviNor.alMfdf;
 using BraviNor.alMfdfEv2;
 using BraviNor.alMfdfLight;
 using BraviNor.alMfNtag42XDna;
+using CryptoRng = BraviNor.CryptoRng;
+using CryptoSym = BraviNor.CryptoSym;
+using Hal = BraviNor.Hal;
+using KeyStore = BraviNor.KeyStore;
+using alMfNtag42XDna = BraviNor.alMfNtag42XDna;
+using alMfc = BraviNor.alMfc;
+using alMfdfLight = BraviNor.alMfdfLight;
+using alMful = BraviNor.alMful;
+using alMifarePrimeNtag = BraviNor.alMifarePrimeNtag;
+using palI14443p4 = BraviNor.palI14443p4;
+using palMifare = BraviNor.palMifare;
 
 
 

@@ -1,5 +1,5 @@
 using BraviNor;
-using BraviNor.Log;
+using static BraviNor.Log;
 
 
 namespace ActionService

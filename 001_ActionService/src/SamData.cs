@@ -7,7 +7,7 @@ namespace ActionService
     using GALRENIA.Modules.ControlsAndUtilities.Utilities;
     using GALRENIA.Resources;
     using BraviNor;
-    using BraviNor.Hal.SamAV2;
+    using static BraviNor.Hal.SamAV2;
     using BraviNor.KeyStore;
 
     /// <summary>

@@ -1,12 +1,11 @@
 using System.Collections.Generic;
-using Log;
+using static BraviNor.Log;
 using BraviNor;
 using BraviNor.CryptoRng;
 using BraviNor.CryptoSym;
 using BraviNor.KeyStore;
 using BraviNor.Bal;
 using BraviNor.Hal;
-using BraviNor.alAmful;
 using BraviNor.alMful;
 using BraviNor.alMfc;
 using BraviNor.alMfdf;
@@ -14,11 +13,8 @@ using BraviNor.alMfdfEv2;
 using BraviNor.alMfdfLight;
 using BraviNor.alMfpEv1;
 using BraviNor.alVca;
-using BraviNor.palISO7816_4;
-using BraviNor.palPicc;
 using BraviNor.palMifare;
 using GALRENIA.Log;
-using GALRENIA.Log.Api;
 
 namespace ActionService
 {

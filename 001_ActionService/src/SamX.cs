@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BraviNor;
-using U4.ControlsAndUtilities;
+using GALRENIA.Modules.ControlsAndUtilities;
 using GALRENIA.Log;
 using GALRENIA.Resources;
 using Bal = BraviNor.Bal;

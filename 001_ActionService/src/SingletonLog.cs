@@ -1,5 +1,5 @@
 using BraviNor;
-using BraviNor.Log;
+using static BraviNor.Log;
 using System;
 using System.Collections.Generic;
 using System.Linq;
