@@ -11,6 +11,7 @@ namespace ActionService
     using GALRENIA.Modules.ControlsAndUtilities.Utilities;
     using GALRENIA.Resources;
     using Config = BraviNor.Hal.Config;
+    using KeyType = BraviNor.KeyStore.KeyType;
 
     /// <summary>
     /// Each public operation returns an RwdData whose Status is 0 on success and -1 on failure.

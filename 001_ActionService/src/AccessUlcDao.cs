@@ -10,6 +10,7 @@ using BraviNor.palMifare;
 using GALRENIA.Resources;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using System.Reflection;
+using KeyType = BraviNor.KeyStore.KeyType;
 
 namespace ActionService
 {

@@ -2103,7 +2103,7 @@ namespace ActionService
                     }
                     // Keeps only the first reply of an activation as ATQA, until printATQA is
                     // cleared elsewhere.
-                    if ((CommObjects.Instance.ISOLayers_current_transaction == ISOLayers_CURRENT_TRANSACTION.ACTIVATE_CARD) && (!printATQA))
+                    if ((CommObjects.Instance.ISOLayers_current_transaction == ISOLAYER_CURRENT_TRANSACTION.ACTIVATEIDLE) && (!printATQA))
                     {
                         ATQA = HexStringConverter.ByteArrayToString2(t.pData, MaskType.ASCII);
                         printATQA = true;
