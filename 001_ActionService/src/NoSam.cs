@@ -1859,6 +1859,24 @@ namespace ActionService
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfdfev2, 1024);
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfdfsev2, 1024);
 
+                                // The Light, NTAG 424 and NTAG 413 layers built above are published
+                                // as the other readers publish them; the set-up below uses them.
+                                CommObjects.Instance.m_mfdfLight = CommObjects.Instance.m_mfSwdfLight[0];
+                                CommObjects.Instance.m_mfsdfLight = (BraviNor.alMfdfLight.Generic[])CommObjects.Instance.m_mfSwdfLight.Clone();
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfdfLight, 1024);
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfsdfLight, 1024);
+                                CommObjects.Instance.m_TMIUtildfLight = CommObjects.Instance.m_TMIUtildfLightS[0];
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_TMIUtildfLight, 1024);
+                                CommObjects.Instance.m_mfntag424DNA = CommObjects.Instance.m_mfSwntag424DNA[0];
+                                CommObjects.Instance.m_mfsntag424DNA = (BraviNor.alMfNtag42XDna.Generic[])CommObjects.Instance.m_mfSwntag424DNA.Clone();
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfntag424DNA, 1024);
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfsntag424DNA, 1024);
+                                CommObjects.Instance.m_TMIUtilntag424DNA = CommObjects.Instance.m_TMIUtilntag424DNAS[0];
+                                CommObjects.Instance.m_mfntag413DNA = CommObjects.Instance.m_mfSwntag413DNA[0];
+                                CommObjects.Instance.m_mfsntag413DNA = (BraviNor.alMifarePrimeNtag.Generic[])CommObjects.Instance.m_mfSwntag413DNA.Clone();
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfntag413DNA, 1024);
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfsntag413DNA, 1024);
+                                CommObjects.Instance.m_TMIUtilntag413DNA = CommObjects.Instance.m_TMIUtilntag413DNAS[0];
 
                                 CommObjects.Instance.m_keystore = m_keystoreSw;
                                 CommObjects.Instance.m_keystoreSw = m_keystoreSw;
