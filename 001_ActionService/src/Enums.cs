@@ -48,17 +48,6 @@ namespace ActionService
     }
 
     /// <summary>
-    /// The Status values the modules compare a result's Status with.
-    /// </summary>
-    public enum Status
-    {
-        OK = 0,
-        Ok = OK,
-        // More data follows, as CheckSuccess reports it with Status 1.
-        GetByteResponse = 1
-    }
-
-    /// <summary>
     /// Used for holding the current layer3/4 transaction ongoing currently in the interface
     /// </summary>
     enum ULC_CURRENT_TRANSACTION
