@@ -3,6 +3,7 @@ using System.Linq;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using GALRENIA.Modules.PageManager.Core;
 
 
@@ -12,8 +13,10 @@ namespace GALRENIA.Modules.Navigator
     /// Sits between the navigator view and the event aggregator, grouping the manager's pages for
     /// the view and turning view requests into published events.
     /// </summary>
-    public class NavigatorPresentationModel : INavigatorPresentationModel
+    public class NavigatorPresentationModel : INavigatorPresentationModel, INotifyPropertyChanged
     {
+        public event PropertyChangedEventHandler PropertyChanged;
+
         public NavigatorPresentationModel(INavigatorView view, IPageManager pageManager, IMenuManager menuManager, IToolBarManager toolBarManager, IEventAggregator eventAggregator)
         {
             m_view = view;
@@ -34,6 +37,14 @@ namespace GALRENIA.Modules.Navigator
             m_eventAggregator.GetEvent<PageSelectedEvent>().Subscribe(this.OnPageSelected, ThreadOption.UIThread);
             m_eventAggregator.GetEvent<MenuSelectedEvent>().Subscribe(this.OnMenuSelected, ThreadOption.UIThread);
             m_eventAggregator.GetEvent<ToolBarSelectedEvent>().Subscribe(this.OnToolBarSelected, ThreadOption.UIThread);
+
+            // The card modules add their pages after the navigator starts, so the view reads the
+            // four page groups again whenever the page list changes.
+            m_pageManger.Pages.CollectionChanged += (sender, e) =>
+            {
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs(string.Empty));
+            };
         }
 
         public INavigatorView View
