@@ -5,18 +5,18 @@ using Microsoft.Practices.Unity;
 
 using GALRENIA.Modules.PageManager;
 using GALRENIA.Modules.Navigator;
-using GALRENIA.Modules.KeyStore;
-using GALRENIA.Modules.ModuleRwd;
-using GALRENIA.Modules.ModuleSam;
-using GALRENIA.Modules.ModuleMfp;
-using GALRENIA.Modules.ModuleMfc;
-using GALRENIA.Modules.ModuleUlc;
-using GALRENIA.Modules.ModuleDESFire;
-using GALRENIA.Modules.ModuleICode;
-using GALRENIA.Modules.ModuleNtagi2c;
-using GALRENIA.Modules.ProfileManager;
+// using GALRENIA.Modules.KeyStore; // left out until issue 8 builds the module
+// using GALRENIA.Modules.ModuleRwd; // left out until issue 10 builds the module
+// using GALRENIA.Modules.ModuleSam; // left out until issue 18 builds the module
+// using GALRENIA.Modules.ModuleMfp; // left out until issue 14 builds the module
+// using GALRENIA.Modules.ModuleMfc; // left out until issue 15 builds the module
+// using GALRENIA.Modules.ModuleUlc; // left out until issue 16 builds the module
+// using GALRENIA.Modules.ModuleDESFire; // left out until issue 12 builds the module
+// using GALRENIA.Modules.ModuleICode; // left out until issue 13 builds the module
+// using GALRENIA.Modules.ModuleNtagi2c; // left out until issue 17 builds the module
+// using GALRENIA.Modules.ProfileManager; // left out until issue 9 builds the module
 using GALRENIA.Modules.StatusBar;
-using GALRENIA.Modules.ModuleISOlayers;
+// using GALRENIA.Modules.ModuleISOlayers; // left out until issue 11 builds the module
 
 
 
@@ -39,18 +39,18 @@ namespace GALRENIA
             catalog.AddModule(typeof (MenuManagerModule));
             catalog.AddModule(typeof (ToolBarManagerModule));
             catalog.AddModule(typeof(NavigatorModule));
-            catalog.AddModule(typeof(ModuleKeyStoreModule));
-            catalog.AddModule(typeof(ModuleRwdModule));
-            catalog.AddModule(typeof(ModuleSamModule));
-            catalog.AddModule(typeof(ModuleMfpModule));
-            catalog.AddModule(typeof(ModuleMfcModule));
-            catalog.AddModule(typeof(ModuleUlcModule));
-            catalog.AddModule(typeof(ModuleDESFireModule));
-            catalog.AddModule(typeof(ModuleICodeModule));
-            catalog.AddModule(typeof(ModuleNtagi2cModule));
-            catalog.AddModule(typeof(ModuleProfileManagerModule));
+            // catalog.AddModule(typeof(ModuleKeyStoreModule)); // left out until issue 8 builds the module
+            // catalog.AddModule(typeof(ModuleRwdModule)); // left out until issue 10 builds the module
+            // catalog.AddModule(typeof(ModuleSamModule)); // left out until issue 18 builds the module
+            // catalog.AddModule(typeof(ModuleMfpModule)); // left out until issue 14 builds the module
+            // catalog.AddModule(typeof(ModuleMfcModule)); // left out until issue 15 builds the module
+            // catalog.AddModule(typeof(ModuleUlcModule)); // left out until issue 16 builds the module
+            // catalog.AddModule(typeof(ModuleDESFireModule)); // left out until issue 12 builds the module
+            // catalog.AddModule(typeof(ModuleICodeModule)); // left out until issue 13 builds the module
+            // catalog.AddModule(typeof(ModuleNtagi2cModule)); // left out until issue 17 builds the module
+            // catalog.AddModule(typeof(ModuleProfileManagerModule)); // left out until issue 9 builds the module
             catalog.AddModule(typeof(StatusBarModule));
-            catalog.AddModule(typeof(ModuleISOlayersModule));
+            // catalog.AddModule(typeof(ModuleISOlayersModule)); // left out until issue 11 builds the module
 
             return catalog;
         }

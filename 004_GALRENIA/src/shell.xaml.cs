@@ -1,5 +1,7 @@
 using System;
 using System.Windows;
+using GALRENIA.Modules.ControlsAndUtilities.Utilities;
+using GALRENIA.Modules.Menu.Core;
 
 
 namespace GALRENIA
@@ -35,6 +37,13 @@ namespace GALRENIA
             // The window binds to itself, so XAML bindings such as Image resolve against the
             // properties of Shell.
             this.DataContext = this; 
+
+            // The navigator's host is part of the shell, so the shell answers the hide-navigator
+            // command; running it again shows the navigator.
+            GlobalCompositeCommands.HideNavigatorCommand.RegisterCommand(new RelayCommand(p =>
+            {
+                NavigatorHost.Visibility = NavigatorHost.Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
+            }));
         }
 
         public void ShowView()
@@ -50,7 +59,7 @@ namespace GALRENIA
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-              
+            GlobalCompositeCommands.MainWindowLoadedCommand.Execute(null);
         }
     }
         
