@@ -1765,6 +1765,8 @@ namespace ActionService
                                     rwdData = AccessRwdDao.CheckSuccess(CommObjects.Instance.m_mfulSw[i].Init(CommObjects.Instance.m_mifareSw[i], m_keystoreSw, m_cryptPPEnc, m_cryptPPRng));
                                     CommObjects.Instance.m_mfulSw_nano[i] = new alMful.Sw();
                                     rwdData = AccessRwdDao.CheckSuccess(CommObjects.Instance.m_mfulSw_nano[i].Init(CommObjects.Instance.m_mifareSw[i]));
+                                    CommObjects.Instance.m_ntagi2cSw[i] = new alMful.Sw();
+                                    rwdData = AccessRwdDao.CheckSuccess(CommObjects.Instance.m_ntagi2cSw[i].Init(CommObjects.Instance.m_mifareSw[i], m_keystoreSw, m_cryptPPEnc, m_cryptPPRng));
                                     CommObjects.Instance.m_vcaSwmfp[i] = new BraviNor.alVca.Sw();
                                     AccessRwdDao.CheckSuccess(CommObjects.Instance.m_vcaSwmfp[i].Init(CommObjects.Instance.m_mifareSw[i], m_keystoreSw, m_cryptPPEnc, m_cryptPPRng, 0x0F, 0x0F));
                                     CommObjects.Instance.m_mfpSw[i] = new BraviNor.alMfp.Sw();
@@ -1903,6 +1905,10 @@ namespace ActionService
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfuls, 1024);
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mful_nano, 1024);
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfuls_nano, 1024);
+                                CommObjects.Instance.m_ntagi2c = CommObjects.Instance.m_ntagi2cSw[0];
+                                CommObjects.Instance.m_ntagi2cs = (BraviNor.alMful.Generic[])CommObjects.Instance.m_ntagi2cSw.Clone();
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_ntagi2c, 1024);
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_ntagi2cs, 1024);
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfp, 1024);
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfps, 1024);
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfpEv1, 1024);
