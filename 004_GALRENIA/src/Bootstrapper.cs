@@ -5,7 +5,7 @@ using Microsoft.Practices.Unity;
 
 using GALRENIA.Modules.PageManager;
 using GALRENIA.Modules.Navigator;
-// using GALRENIA.Modules.KeyStore; // left out until issue 8 builds the module
+using GALRENIA.Modules.KeyStore;
 // using GALRENIA.Modules.ModuleRwd; // left out until issue 10 builds the module
 // using GALRENIA.Modules.ModuleSam; // left out until issue 18 builds the module
 // using GALRENIA.Modules.ModuleMfp; // left out until issue 14 builds the module
@@ -39,7 +39,7 @@ namespace GALRENIA
             catalog.AddModule(typeof (MenuManagerModule));
             catalog.AddModule(typeof (ToolBarManagerModule));
             catalog.AddModule(typeof(NavigatorModule));
-            // catalog.AddModule(typeof(ModuleKeyStoreModule)); // left out until issue 8 builds the module
+            catalog.AddModule(typeof(ModuleKeyStoreModule));
             // catalog.AddModule(typeof(ModuleRwdModule)); // left out until issue 10 builds the module
             // catalog.AddModule(typeof(ModuleSamModule)); // left out until issue 18 builds the module
             // catalog.AddModule(typeof(ModuleMfpModule)); // left out until issue 14 builds the module
