@@ -50,8 +50,6 @@ namespace GALRENIA.Modules.KeyStore
 
         Brush KeyVersionBSelectedColor { get; }
 
-        Brush KeyVersionCSelectedColor { get; }
-
         /// <summary>
         /// Marks set by the SAM commands on the version a host authentication used.
         /// </summary>

@@ -78,11 +78,6 @@ namespace GALRENIA.Modules.KeyStore
             get { return m_keyStore; }
         }
 
-        public IEnumerable<string> KeyTypes
-        {
-            get { return KeyStoreSWModel.KeyTypes; }
-        }
-
         public string KeyFile
         {
             get { return m_keyFile; }
@@ -121,8 +116,9 @@ namespace GALRENIA.Modules.KeyStore
         #region Instance Methods
 
         /// <summary>
-        /// Replaces the store's entries with the file's. A malformed entry refuses the whole file
-        /// with a FormatException naming its line, and the store keeps its entries.
+        /// Replaces the store's entries with the file's. A malformed entry, or a file without any,
+        /// refuses the whole file with a FormatException, and the store keeps its entries: the
+        /// command pages always need an entry to select.
         /// </summary>
         public void LoadKeyFile(string path)
         {
@@ -142,6 +138,10 @@ namespace GALRENIA.Modules.KeyStore
                 {
                     throw new FormatException(string.Format("{0}, line {1}: {2}", path, i + 1, ex.Message), ex);
                 }
+            }
+            if (entries.Count == 0)
+            {
+                throw new FormatException(path + " holds no key entry.");
             }
             m_keyStore.Load(entries);
             KeyFile = path;

@@ -101,7 +101,7 @@ namespace GALRENIA.Tests
         }
 
         [Fact]
-        public void KeyFileWithAMalformedEntryIsRefusedWhole()
+        public void MalformedKeyFileOrKeyIsRefused()
         {
             string[] before = Describe(m_keyStore);
             File.WriteAllLines(m_keyFile, new[]
@@ -114,6 +114,12 @@ namespace GALRENIA.Tests
 
             Assert.Equal(before, Describe(m_keyStore));
             Assert.Contains("line 2", m_keystoreModel.Message);
+
+            // A file without entries would leave the command pages nothing to select.
+            File.WriteAllLines(m_keyFile, new[] { "# KeyNr;Name;KeyType;Va;KeyA;Vb;KeyB;Vc;KeyC" });
+            m_eventAggregator.GetEvent<KeyFileSelectedEvent>().Publish(m_keyFile);
+            Assert.Equal(before, Describe(m_keyStore));
+            Assert.Contains("no key entry", m_keystoreModel.Message);
             Assert.Throws<FormatException>(() => Entry(m_keyStore, "AES 256").KeyVersionA = "not hex");
         }
     }
