@@ -5,7 +5,6 @@ using BraviNor.CryptoSym;
 using BraviNor.KeyStore;
 using BraviNor.Bal;
 using BraviNor.Hal;
-using BraviNor.alAmful;
 using BraviNor.alMful;
 using BraviNor.alMfc;
 using BraviNor.alMfdf;
@@ -13,11 +12,8 @@ using BraviNor.alMfdfEv2;
 using BraviNor.alMfdfLight;
 using BraviNor.alMfpEv1;
 using BraviNor.alVca;
-using BraviNor.palISO7816_4;
-using BraviNor.palPicc;
 using BraviNor.palMifare;
 using GALRENIA.Log;
-using GALRENIA.Log.Api;
 
 namespace ActionService
 {
