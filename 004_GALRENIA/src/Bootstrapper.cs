@@ -14,7 +14,7 @@ using GALRENIA.Modules.KeyStore;
 // using GALRENIA.Modules.ModuleDESFire; // left out until issue 12 builds the module
 // using GALRENIA.Modules.ModuleICode; // left out until issue 13 builds the module
 // using GALRENIA.Modules.ModuleNtagi2c; // left out until issue 17 builds the module
-// using GALRENIA.Modules.ProfileManager; // left out until issue 9 builds the module
+using GALRENIA.Modules.ProfileManager;
 using GALRENIA.Modules.StatusBar;
 // using GALRENIA.Modules.ModuleISOlayers; // left out until issue 11 builds the module
 
@@ -48,7 +48,7 @@ namespace GALRENIA
             // catalog.AddModule(typeof(ModuleDESFireModule)); // left out until issue 12 builds the module
             // catalog.AddModule(typeof(ModuleICodeModule)); // left out until issue 13 builds the module
             // catalog.AddModule(typeof(ModuleNtagi2cModule)); // left out until issue 17 builds the module
-            // catalog.AddModule(typeof(ModuleProfileManagerModule)); // left out until issue 9 builds the module
+            catalog.AddModule(typeof(ModuleProfileManagerModule));
             catalog.AddModule(typeof(StatusBarModule));
             // catalog.AddModule(typeof(ModuleISOlayersModule)); // left out until issue 11 builds the module
 
