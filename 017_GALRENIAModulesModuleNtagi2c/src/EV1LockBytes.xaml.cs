@@ -7,10 +7,8 @@ using System.Windows.Media.Effects;
 using System.Windows.Forms;
 using System.Windows.Media.Imaging;
 using ActionService;
-using GALRENIA.Modules.ModuleNtagi2c.Views;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
 
-using GALRENIA.Modules.ModuleRwd.Views;
 
 namespace GALRENIA.Modules.ModuleNtagi2c
 {

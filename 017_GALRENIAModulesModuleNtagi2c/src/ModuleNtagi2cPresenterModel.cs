@@ -48,8 +48,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             INTAG210UModel NTAG210UModel,
             INTAG213TTModel NTAG213TTModel,
             IICodeInventoryModel ICodeInventoryModel,
-            INATG5VerifySignatureModel NATG5VerifySignatureModel,
-            INTAG5EditConfigurationModel NTAG5StatusRegisterModel)
+            INATG5VerifySignatureModel NATG5VerifySignatureModel
+            //17B , INTAG5EditConfigurationModel NTAG5StatusRegisterModel
+            )
         {
             m_container = container;
             m_eventAggregator = eventAggregator;
@@ -59,6 +60,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             m_provider = m_container.Resolve<IProvider>("Ntagi2cProvider");
 
+            // Lines marked //17B name the NTAG 413 DNA, 424 DNA and NTAG5 models, which are out of
+            // the build until issue 17 part B brings them in; that part restores them.
+
             m_Ntagi2cModels.Add("NTAGI2C Product", NTAGI2CModel as BaseModel);
             m_Ntagi2cModels.Add("NTAGI2C Plus Product", NTAGI2CV2Model as BaseModel);
             m_Ntagi2cModels.Add("NTAG203 Product", NTAG203Model as BaseModel);
@@ -66,87 +70,87 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             m_Ntagi2cModels.Add("NTAG NDEF Message R/W", ntagNdefModel as BaseModel);
             m_Ntagi2cModels.Add("NTAG210U Product", NTAG210UModel as BaseModel);
             m_Ntagi2cModels.Add("NTAG213 Tag Tamper", NTAG213TTModel as BaseModel);
-            m_Ntagi2cModels.Add("Authentication ", m_container.Resolve<INTAG413DNAAuthenticationModel>("Authentication ") as BaseModel);
-            m_Ntagi2cModels.Add("Set Configuration ", m_container.Resolve<INTAG413DNASetConfigurationModel>("Set Configuration ") as BaseModel);
-            m_Ntagi2cModels.Add("Get Version ", m_container.Resolve<INTAG413DNAGetVersionModel>("Get Version ") as BaseModel);
-            m_Ntagi2cModels.Add("Change Key ", m_container.Resolve<INTAG413DNAChangeKeyModel>("Change Key ") as BaseModel);
-            m_Ntagi2cModels.Add("Get Key Version ", m_container.Resolve<INTAG413DNAGetKeyVersionModel>("Get Key Version ") as BaseModel);
-            m_Ntagi2cModels.Add("Read NFC Counter ", m_container.Resolve<INTAG413DNAGetFileCountersModel>("Read NFC Counter ") as BaseModel);
-            m_Ntagi2cModels.Add("Get & Change File Settings ", m_container.Resolve<INTAG413DNAGetChangeFileSettingsModel>("Get & Change File Settings ") as BaseModel);
-            m_Ntagi2cModels.Add("Data Access ", m_container.Resolve<INTAG413DNADataAccessModel>("Data Access ") as BaseModel);
-            m_Ntagi2cModels.Add("Read & Update Binary ", m_container.Resolve<INTAG413DNAISOReadUpdateBinaryModel>("Read & Update Binary ") as BaseModel);
-            m_Ntagi2cModels.Add("Select ", m_container.Resolve<INTAG413DNAISOSelectFileModel>("Select ") as BaseModel);
-            m_Ntagi2cModels.Add("Read Signature", m_container.Resolve<INTAG413DNAOriginalityCheckModel>("Read Signature") as BaseModel);
-            m_Ntagi2cModels.Add("NDEF Write", m_container.Resolve<INTAG413DNANDEFModel>("NDEF Write") as BaseModel);
-            m_Ntagi2cModels.Add("CMAC Verification", m_container.Resolve<INTAG413DNACMACVerificationModel>("CMAC Verification") as BaseModel);
-            m_Ntagi2cModels.Add("Authentication", m_container.Resolve<INTAG424DNAAuthenticationModel>("Authentication") as BaseModel);
-            m_Ntagi2cModels.Add("Set Configuration", m_container.Resolve<INTAG424DNASetConfigurationModel>("Set Configuration") as BaseModel);
-            m_Ntagi2cModels.Add("Get CardUID", m_container.Resolve<INTAG424DNAGetCardUIDModel>("Get CardUID") as BaseModel);
-            m_Ntagi2cModels.Add("Get Version", m_container.Resolve<INTAG424DNAGetVersionModel>("Get Version") as BaseModel);
-            m_Ntagi2cModels.Add("Change Key", m_container.Resolve<INTAG424DNAChangeKeyModel>("Change Key") as BaseModel);
-            m_Ntagi2cModels.Add("Get Key Version", m_container.Resolve<INTAG424DNAGetKeyVersionModel>("Get Key Version") as BaseModel);
-            m_Ntagi2cModels.Add("Read NFC Counter", m_container.Resolve<INTAG424DNAGetFileCountersModel>("Read NFC Counter") as BaseModel);
-            m_Ntagi2cModels.Add("Get/Change File Settings", m_container.Resolve<INTAG424DNAGetChangeFileSettingsModel>("Get/Change File Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Data Access", m_container.Resolve<INTAG424DNADataAccessModel>("Data Access") as BaseModel);
-            m_Ntagi2cModels.Add("Read Update Binary", m_container.Resolve<INTAG424DNAISOReadUpdateBinaryModel>("Read Update Binary") as BaseModel);
-            m_Ntagi2cModels.Add("Select", m_container.Resolve<INTAG424DNAISOSelectFileModel>("Select") as BaseModel);
-            m_Ntagi2cModels.Add("Read/Verify Signature ", m_container.Resolve<INTAG424DNAOriginalityCheckModel>("Read/Verify Signature ") as BaseModel);
-            m_Ntagi2cModels.Add("NDEF Write ", m_container.Resolve<INTAG413DNANDEFModel>("NDEF Write ") as BaseModel);
-            m_Ntagi2cModels.Add("CMAC Verification ", m_container.Resolve<INTAG424DNACMACVerificationModel>("CMAC Verification ") as BaseModel);
-            m_Ntagi2cModels.Add("Encryption Verification ", m_container.Resolve<INTAG424DNAEncryptionVerificationModel>("Encryption Verification ") as BaseModel);
-            m_Ntagi2cModels.Add("Authentication  ", m_container.Resolve<INTAG424DNAAuthenticationModel>("Authentication  ") as BaseModel);
-            m_Ntagi2cModels.Add("Set Configuration  ", m_container.Resolve<INTAG424DNASetConfigurationModel>("Set Configuration  ") as BaseModel);
-            m_Ntagi2cModels.Add("Get CardUID  ", m_container.Resolve<INTAG424DNAGetCardUIDModel>("Get CardUID  ") as BaseModel);
-            m_Ntagi2cModels.Add("Get Version  ", m_container.Resolve<INTAG424DNAGetVersionModel>("Get Version  ") as BaseModel);
-            m_Ntagi2cModels.Add("Change Key  ", m_container.Resolve<INTAG424DNAChangeKeyModel>("Change Key  ") as BaseModel);
-            m_Ntagi2cModels.Add("Get Key Version  ", m_container.Resolve<INTAG424DNAGetKeyVersionModel>("Get Key Version  ") as BaseModel);
-            m_Ntagi2cModels.Add("Read NFC Counter  ", m_container.Resolve<INTAG424DNAGetFileCountersModel>("Read NFC Counter  ") as BaseModel);
-            m_Ntagi2cModels.Add("Get/Change File Settings  ", m_container.Resolve<INTAG424DNAGetChangeFileSettingsModel>("Get/Change File Settings  ") as BaseModel);
-            m_Ntagi2cModels.Add("Data Access  ", m_container.Resolve<INTAG424DNADataAccessModel>("Data Access  ") as BaseModel);
-            m_Ntagi2cModels.Add("Read Update Binary  ", m_container.Resolve<INTAG424DNAISOReadUpdateBinaryModel>("Read Update Binary  ") as BaseModel);
-            m_Ntagi2cModels.Add("Select  ", m_container.Resolve<INTAG424DNAISOSelectFileModel>("Select  ") as BaseModel);
-            m_Ntagi2cModels.Add("Read/Verify Signature  ", m_container.Resolve<INTAG424DNAOriginalityCheckModel>("Read/Verify Signature  ") as BaseModel);
-            m_Ntagi2cModels.Add("NDEF Write  ", m_container.Resolve<INTAG413DNANDEFModel>("NDEF Write  ") as BaseModel);
-            m_Ntagi2cModels.Add("CMAC Verification  ", m_container.Resolve<INTAG424DNACMACVerificationModel>("CMAC Verification  ") as BaseModel);
-            m_Ntagi2cModels.Add("Get TT Status", m_container.Resolve<INTAG424DNAGetTTStatusModel>("Get TT Status") as BaseModel);
-            m_Ntagi2cModels.Add("Encryption Verification  ", m_container.Resolve<INTAG424DNAEncryptionVerificationModel>("Encryption Verification  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Authentication ", m_container.Resolve<INTAG413DNAAuthenticationModel>("Authentication ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Set Configuration ", m_container.Resolve<INTAG413DNASetConfigurationModel>("Set Configuration ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Get Version ", m_container.Resolve<INTAG413DNAGetVersionModel>("Get Version ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Change Key ", m_container.Resolve<INTAG413DNAChangeKeyModel>("Change Key ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Get Key Version ", m_container.Resolve<INTAG413DNAGetKeyVersionModel>("Get Key Version ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Read NFC Counter ", m_container.Resolve<INTAG413DNAGetFileCountersModel>("Read NFC Counter ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Get & Change File Settings ", m_container.Resolve<INTAG413DNAGetChangeFileSettingsModel>("Get & Change File Settings ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Data Access ", m_container.Resolve<INTAG413DNADataAccessModel>("Data Access ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Read & Update Binary ", m_container.Resolve<INTAG413DNAISOReadUpdateBinaryModel>("Read & Update Binary ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Select ", m_container.Resolve<INTAG413DNAISOSelectFileModel>("Select ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Read Signature", m_container.Resolve<INTAG413DNAOriginalityCheckModel>("Read Signature") as BaseModel);
+            //17B m_Ntagi2cModels.Add("NDEF Write", m_container.Resolve<INTAG413DNANDEFModel>("NDEF Write") as BaseModel);
+            //17B m_Ntagi2cModels.Add("CMAC Verification", m_container.Resolve<INTAG413DNACMACVerificationModel>("CMAC Verification") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Authentication", m_container.Resolve<INTAG424DNAAuthenticationModel>("Authentication") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Set Configuration", m_container.Resolve<INTAG424DNASetConfigurationModel>("Set Configuration") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Get CardUID", m_container.Resolve<INTAG424DNAGetCardUIDModel>("Get CardUID") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Get Version", m_container.Resolve<INTAG424DNAGetVersionModel>("Get Version") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Change Key", m_container.Resolve<INTAG424DNAChangeKeyModel>("Change Key") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Get Key Version", m_container.Resolve<INTAG424DNAGetKeyVersionModel>("Get Key Version") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Read NFC Counter", m_container.Resolve<INTAG424DNAGetFileCountersModel>("Read NFC Counter") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Get/Change File Settings", m_container.Resolve<INTAG424DNAGetChangeFileSettingsModel>("Get/Change File Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Data Access", m_container.Resolve<INTAG424DNADataAccessModel>("Data Access") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Read Update Binary", m_container.Resolve<INTAG424DNAISOReadUpdateBinaryModel>("Read Update Binary") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Select", m_container.Resolve<INTAG424DNAISOSelectFileModel>("Select") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Read/Verify Signature ", m_container.Resolve<INTAG424DNAOriginalityCheckModel>("Read/Verify Signature ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("NDEF Write ", m_container.Resolve<INTAG413DNANDEFModel>("NDEF Write ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("CMAC Verification ", m_container.Resolve<INTAG424DNACMACVerificationModel>("CMAC Verification ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Encryption Verification ", m_container.Resolve<INTAG424DNAEncryptionVerificationModel>("Encryption Verification ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Authentication  ", m_container.Resolve<INTAG424DNAAuthenticationModel>("Authentication  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Set Configuration  ", m_container.Resolve<INTAG424DNASetConfigurationModel>("Set Configuration  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Get CardUID  ", m_container.Resolve<INTAG424DNAGetCardUIDModel>("Get CardUID  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Get Version  ", m_container.Resolve<INTAG424DNAGetVersionModel>("Get Version  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Change Key  ", m_container.Resolve<INTAG424DNAChangeKeyModel>("Change Key  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Get Key Version  ", m_container.Resolve<INTAG424DNAGetKeyVersionModel>("Get Key Version  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Read NFC Counter  ", m_container.Resolve<INTAG424DNAGetFileCountersModel>("Read NFC Counter  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Get/Change File Settings  ", m_container.Resolve<INTAG424DNAGetChangeFileSettingsModel>("Get/Change File Settings  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Data Access  ", m_container.Resolve<INTAG424DNADataAccessModel>("Data Access  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Read Update Binary  ", m_container.Resolve<INTAG424DNAISOReadUpdateBinaryModel>("Read Update Binary  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Select  ", m_container.Resolve<INTAG424DNAISOSelectFileModel>("Select  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Read/Verify Signature  ", m_container.Resolve<INTAG424DNAOriginalityCheckModel>("Read/Verify Signature  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("NDEF Write  ", m_container.Resolve<INTAG413DNANDEFModel>("NDEF Write  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("CMAC Verification  ", m_container.Resolve<INTAG424DNACMACVerificationModel>("CMAC Verification  ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Get TT Status", m_container.Resolve<INTAG424DNAGetTTStatusModel>("Get TT Status") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Encryption Verification  ", m_container.Resolve<INTAG424DNAEncryptionVerificationModel>("Encryption Verification  ") as BaseModel);
             m_Ntagi2cModels.Add("Inventory", ICodeInventoryModel as GALRENIA.Modules.ModuleICode.BaseModel);
-            m_Ntagi2cModels.Add("NTAG5 GPIO Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 GPIO Authenticate ") as BaseModel);
-            m_Ntagi2cModels.Add("NTAG5 Link Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 Link Authenticate ") as BaseModel);
-            m_Ntagi2cModels.Add("NTAG5 boost Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 boost Authenticate ") as BaseModel);
-            m_Ntagi2cModels.Add("NTAG5 GPIO Memory ", m_container.Resolve<INTAG5MemoryModel>("NTAG5 GPIO Memory ") as BaseModel);
-            m_Ntagi2cModels.Add("NTAG5 Link Memory ", m_container.Resolve<INTAG5GPIOMemoryModel>("NTAG5 Link Memory ") as BaseModel);
-            m_Ntagi2cModels.Add("NTAG5 boost Memory ", m_container.Resolve<INTAG5GPIOMemoryModel>("NTAG5 boost Memory ") as BaseModel);
-            m_Ntagi2cModels.Add("NTAG5 GPIO Security Settings", m_container.Resolve<INTAG5GPIOSecuritySettingsModel>("NTAG5 GPIO Security Settings") as BaseModel);
-            m_Ntagi2cModels.Add("NTAG5 Link Security Settings", m_container.Resolve<INTAG5GPIOSecuritySettingsModel>("NTAG5 Link Security Settings") as BaseModel);
-            m_Ntagi2cModels.Add("NTAG5 boost Security Settings", m_container.Resolve<INTAG5GPIOSecuritySettingsModel>("NTAG5 boost Security Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("NTAG5 GPIO Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 GPIO Authenticate ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("NTAG5 Link Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 Link Authenticate ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("NTAG5 boost Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 boost Authenticate ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("NTAG5 GPIO Memory ", m_container.Resolve<INTAG5MemoryModel>("NTAG5 GPIO Memory ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("NTAG5 Link Memory ", m_container.Resolve<INTAG5GPIOMemoryModel>("NTAG5 Link Memory ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("NTAG5 boost Memory ", m_container.Resolve<INTAG5GPIOMemoryModel>("NTAG5 boost Memory ") as BaseModel);
+            //17B m_Ntagi2cModels.Add("NTAG5 GPIO Security Settings", m_container.Resolve<INTAG5GPIOSecuritySettingsModel>("NTAG5 GPIO Security Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("NTAG5 Link Security Settings", m_container.Resolve<INTAG5GPIOSecuritySettingsModel>("NTAG5 Link Security Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("NTAG5 boost Security Settings", m_container.Resolve<INTAG5GPIOSecuritySettingsModel>("NTAG5 boost Security Settings") as BaseModel);
             m_Ntagi2cModels.Add("NTAG5 Originality Signature", NATG5VerifySignatureModel as BaseModel);
-            m_Ntagi2cModels.Add("GPIO TAG Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO TAG Configuration Settings") as BaseModel);
-            m_Ntagi2cModels.Add("GPIO Status Register Settings", NTAG5StatusRegisterModel as BaseModel);
-            m_Ntagi2cModels.Add("GPIO Pulse Width Modulation & Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Pulse Width Modulation & Configuration Settings") as BaseModel);
-            m_Ntagi2cModels.Add("GPIO Pulse Width Modulation Duty Cycle Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Pulse Width Modulation Duty Cycle Settings") as BaseModel);
-            m_Ntagi2cModels.Add("GPIO Event Detection Pin Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Event Detection Pin Configuration Settings") as BaseModel);
-            m_Ntagi2cModels.Add("GPIO Reset & Clear Event Detection Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Reset & Clear Event Detection Register Settings") as BaseModel);
-            m_Ntagi2cModels.Add("GPIO Energy Harvesting Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Energy Harvesting Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Link TAG Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link TAG Configuration Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Link Status Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Status Register Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Link Pulse Width Modulation & Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Pulse Width Modulation & Configuration Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Link Pulse Width Modulation Duty Cycle Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Pulse Width Modulation Duty Cycle Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Link Event Detection Pin Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Event Detection Pin Configuration Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Link Reset & Clear Event Detection Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Reset & Clear Event Detection Register Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Link Energy Harvesting Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Energy Harvesting Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Link Synch Data & WDT Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Synch Data & WDT Register Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Link I2C Slave and Master Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link I2C Slave and Master Register Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Boost TAG Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost TAG Configuration Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Boost Status Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Status Register Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Boost Pulse Width Modulation & Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Pulse Width Modulation & Configuration Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Boost Pulse Width Modulation Duty Cycle Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Pulse Width Modulation Duty Cycle Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Boost Event Detection Pin Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Event Detection Pin Configuration Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Boost Reset & Clear Event Detection Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Reset & Clear Event Detection Register Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Boost Energy Harvesting Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Energy Harvesting Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Boost Synch Data & WDT Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Synch Data & WDT Register Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Boost I2C Slave and Master Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost I2C Slave and Master Register Settings") as BaseModel);
-            m_Ntagi2cModels.Add("Boost Active NFC Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Active NFC Configuration Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("GPIO TAG Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO TAG Configuration Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("GPIO Status Register Settings", NTAG5StatusRegisterModel as BaseModel);
+            //17B m_Ntagi2cModels.Add("GPIO Pulse Width Modulation & Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Pulse Width Modulation & Configuration Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("GPIO Pulse Width Modulation Duty Cycle Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Pulse Width Modulation Duty Cycle Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("GPIO Event Detection Pin Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Event Detection Pin Configuration Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("GPIO Reset & Clear Event Detection Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Reset & Clear Event Detection Register Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("GPIO Energy Harvesting Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Energy Harvesting Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Link TAG Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link TAG Configuration Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Link Status Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Status Register Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Link Pulse Width Modulation & Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Pulse Width Modulation & Configuration Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Link Pulse Width Modulation Duty Cycle Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Pulse Width Modulation Duty Cycle Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Link Event Detection Pin Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Event Detection Pin Configuration Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Link Reset & Clear Event Detection Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Reset & Clear Event Detection Register Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Link Energy Harvesting Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Energy Harvesting Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Link Synch Data & WDT Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Synch Data & WDT Register Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Link I2C Slave and Master Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link I2C Slave and Master Register Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Boost TAG Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost TAG Configuration Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Boost Status Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Status Register Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Boost Pulse Width Modulation & Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Pulse Width Modulation & Configuration Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Boost Pulse Width Modulation Duty Cycle Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Pulse Width Modulation Duty Cycle Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Boost Event Detection Pin Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Event Detection Pin Configuration Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Boost Reset & Clear Event Detection Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Reset & Clear Event Detection Register Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Boost Energy Harvesting Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Energy Harvesting Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Boost Synch Data & WDT Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Synch Data & WDT Register Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Boost I2C Slave and Master Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost I2C Slave and Master Register Settings") as BaseModel);
+            //17B m_Ntagi2cModels.Add("Boost Active NFC Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Active NFC Configuration Settings") as BaseModel);
 
             m_treeViewModel = treeViewModel;
 
@@ -249,93 +253,93 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         public INTAGI2CMessageModel NTAGI2CMessageModel { get { return m_Ntagi2cModels["NTAG NDEF Message R/W"] as INTAGI2CMessageModel; } }
         public INTAG210UModel NTAG210UModel { get { return m_Ntagi2cModels["NTAG210U Product"] as INTAG210UModel; } }
         public INTAG213TTModel NTAG213TTModel { get { return m_Ntagi2cModels["NTAG213 Tag Tamper"] as INTAG213TTModel; } }
-        public INTAG413DNAAuthenticationModel NTAG413AuthenticationModel { get { return m_Ntagi2cModels["Authentication "] as INTAG413DNAAuthenticationModel; } }
-        public INTAG413DNASetConfigurationModel NTAG413SetConfigurationModel { get { return m_Ntagi2cModels["Set Configuration "] as INTAG413DNASetConfigurationModel; } }
-        public INTAG413DNAGetVersionModel NTAG413GetVersionModel { get { return m_Ntagi2cModels["Get Version "] as INTAG413DNAGetVersionModel; } }
-        public INTAG413DNAChangeKeyModel NTAG413ChangeKeyModel { get { return m_Ntagi2cModels["Change Key "] as INTAG413DNAChangeKeyModel; } }
-        public INTAG413DNAGetKeyVersionModel NTAG413GetKeyVersionModel { get { return m_Ntagi2cModels["Get Key Version "] as INTAG413DNAGetKeyVersionModel; } }
-        public INTAG413DNAGetFileCountersModel NTAG413GetFileCountersModel { get { return m_Ntagi2cModels["Read NFC Counter "] as INTAG413DNAGetFileCountersModel; } }
-        public INTAG413DNAGetChangeFileSettingsModel NTAG413GetChangeFileSettingsModel { get { return m_Ntagi2cModels["Get & Change File Settings "] as INTAG413DNAGetChangeFileSettingsModel; } }
-        public INTAG413DNADataAccessModel NTAG413DataAccessModel { get { return m_Ntagi2cModels["Data Access "] as INTAG413DNADataAccessModel; } }
-        public INTAG413DNAISOReadUpdateBinaryModel NTAG413ISOReadUpdateBinaryModel { get { return m_Ntagi2cModels["Read & Update Binary "] as INTAG413DNAISOReadUpdateBinaryModel; } }
-        public INTAG413DNAISOSelectFileModel NTAG413ISOSelectFileModel { get { return m_Ntagi2cModels["Select "] as INTAG413DNAISOSelectFileModel; } }
-        public INTAG413DNAOriginalityCheckModel NTAG413OriginalityCheckModel { get { return m_Ntagi2cModels["Read Signature"] as INTAG413DNAOriginalityCheckModel; } }
-        public INTAG413DNANDEFModel NTAG413NDEFModel { get { return m_Ntagi2cModels["NDEF Write"] as INTAG413DNANDEFModel; } }
-        public INTAG413DNACMACVerificationModel NTAG413CMACVerificationModel { get { return m_Ntagi2cModels["CMAC Verification"] as INTAG413DNACMACVerificationModel; } }
-        public INTAG424DNAAuthenticationModel NTAG424AuthenticationModel { get { return m_Ntagi2cModels["Authentication"] as INTAG424DNAAuthenticationModel; } }
-        public INTAG424DNASetConfigurationModel NTAG424SetConfigurationModel { get { return m_Ntagi2cModels["Set Configuration"] as INTAG424DNASetConfigurationModel; } }
-        public INTAG424DNAGetVersionModel NTAG424GetVersionModel { get { return m_Ntagi2cModels["Get Version"] as INTAG424DNAGetVersionModel; } }
-        public INTAG424DNAGetCardUIDModel NTAG424GetCardUIDModel { get { return m_Ntagi2cModels["Get CardUID"] as INTAG424DNAGetCardUIDModel; } }
-        public INTAG424DNAChangeKeyModel NTAG424ChangeKeyModel { get { return m_Ntagi2cModels["Change Key"] as INTAG424DNAChangeKeyModel; } }
-        public INTAG424DNAGetKeyVersionModel NTAG424GetKeyVersionModel { get { return m_Ntagi2cModels["Get Key Version"] as INTAG424DNAGetKeyVersionModel; } }
-        public INTAG424DNAGetFileCountersModel NTAG424GetFileCountersModel { get { return m_Ntagi2cModels["Read NFC Counter"] as INTAG424DNAGetFileCountersModel; } }
-        public INTAG424DNAGetChangeFileSettingsModel NTAG424GetChangeFileSettingsModel { get { return m_Ntagi2cModels["Get/Change File Settings"] as INTAG424DNAGetChangeFileSettingsModel; } }
-        public INTAG424DNADataAccessModel NTAG424DataAccessModel { get { return m_Ntagi2cModels["Data Access"] as INTAG424DNADataAccessModel; } }
-        public INTAG424DNAISOReadUpdateBinaryModel NTAG424ISOReadUpdateBinaryModel { get { return m_Ntagi2cModels["Read Update Binary"] as INTAG424DNAISOReadUpdateBinaryModel; } }
-        public INTAG424DNAISOSelectFileModel NTAG424ISOSelectFileModel { get { return m_Ntagi2cModels["Select"] as INTAG424DNAISOSelectFileModel; } }
-        public INTAG424DNAOriginalityCheckModel NTAG424OriginalityCheckModel { get { return m_Ntagi2cModels["Read/Verify Signature "] as INTAG424DNAOriginalityCheckModel; } }
-        public INTAG413DNANDEFModel NTAG424NDEFModel { get { return m_Ntagi2cModels["NDEF Write "] as INTAG413DNANDEFModel; } }
-        public INTAG424DNACMACVerificationModel NTAG424CMACVerificationModel { get { return m_Ntagi2cModels["CMAC Verification "] as INTAG424DNACMACVerificationModel; } }
-        public INTAG424DNAEncryptionVerificationModel NTAG424EncryptionVerificationModel { get { return m_Ntagi2cModels["Encryption Verification "] as INTAG424DNAEncryptionVerificationModel; } }
-        public INTAG424DNAAuthenticationModel NTAG424TTAuthenticationModel { get { return m_Ntagi2cModels["Authentication  "] as INTAG424DNAAuthenticationModel; } }
-        public INTAG424DNASetConfigurationModel NTAG424TTSetConfigurationModel { get { return m_Ntagi2cModels["Set Configuration  "] as INTAG424DNASetConfigurationModel; } }
-        public INTAG424DNAGetVersionModel NTAG424TTGetVersionModel { get { return m_Ntagi2cModels["Get Version  "] as INTAG424DNAGetVersionModel; } }
-        public INTAG424DNAGetCardUIDModel NTAG424TTGetCardUIDModel { get { return m_Ntagi2cModels["Get CardUID  "] as INTAG424DNAGetCardUIDModel; } }
-        public INTAG424DNAChangeKeyModel NTAG424TTChangeKeyModel { get { return m_Ntagi2cModels["Change Key  "] as INTAG424DNAChangeKeyModel; } }
-        public INTAG424DNAGetKeyVersionModel NTAG424TTGetKeyVersionModel { get { return m_Ntagi2cModels["Get Key Version  "] as INTAG424DNAGetKeyVersionModel; } }
-        public INTAG424DNAGetFileCountersModel NTAG424TTGetFileCountersModel { get { return m_Ntagi2cModels["Read NFC Counter  "] as INTAG424DNAGetFileCountersModel; } }
-        public INTAG424DNAGetChangeFileSettingsModel NTAG424TTGetChangeFileSettingsModel { get { return m_Ntagi2cModels["Get/Change File Settings  "] as INTAG424DNAGetChangeFileSettingsModel; } }
-        public INTAG424DNADataAccessModel NTAG424TTDataAccessModel { get { return m_Ntagi2cModels["Data Access  "] as INTAG424DNADataAccessModel; } }
-        public INTAG424DNAISOReadUpdateBinaryModel NTAG424TTISOReadUpdateBinaryModel { get { return m_Ntagi2cModels["Read Update Binary  "] as INTAG424DNAISOReadUpdateBinaryModel; } }
-        public INTAG424DNAISOSelectFileModel NTAG424TTISOSelectFileModel { get { return m_Ntagi2cModels["Select  "] as INTAG424DNAISOSelectFileModel; } }
-        public INTAG424DNAOriginalityCheckModel NTAG424TTOriginalityCheckModel { get { return m_Ntagi2cModels["Read/Verify Signature  "] as INTAG424DNAOriginalityCheckModel; } }
-        public INTAG413DNANDEFModel NTAG424TTNDEFModel { get { return m_Ntagi2cModels["NDEF Write  "] as INTAG413DNANDEFModel; } }
-        public INTAG424DNACMACVerificationModel NTAG424TTCMACVerificationModel { get { return m_Ntagi2cModels["CMAC Verification  "] as INTAG424DNACMACVerificationModel; } }
-        public INTAG424DNAGetTTStatusModel NTAG424DNATTGetTTStatusModel { get { return m_Ntagi2cModels["Get TT Status"] as INTAG424DNAGetTTStatusModel; } }
-        public INTAG424DNAEncryptionVerificationModel NTAG424TTEncryptionVerificationModel { get { return m_Ntagi2cModels["Encryption Verification  "] as INTAG424DNAEncryptionVerificationModel; } }
+        //17B public INTAG413DNAAuthenticationModel NTAG413AuthenticationModel { get { return m_Ntagi2cModels["Authentication "] as INTAG413DNAAuthenticationModel; } }
+        //17B public INTAG413DNASetConfigurationModel NTAG413SetConfigurationModel { get { return m_Ntagi2cModels["Set Configuration "] as INTAG413DNASetConfigurationModel; } }
+        //17B public INTAG413DNAGetVersionModel NTAG413GetVersionModel { get { return m_Ntagi2cModels["Get Version "] as INTAG413DNAGetVersionModel; } }
+        //17B public INTAG413DNAChangeKeyModel NTAG413ChangeKeyModel { get { return m_Ntagi2cModels["Change Key "] as INTAG413DNAChangeKeyModel; } }
+        //17B public INTAG413DNAGetKeyVersionModel NTAG413GetKeyVersionModel { get { return m_Ntagi2cModels["Get Key Version "] as INTAG413DNAGetKeyVersionModel; } }
+        //17B public INTAG413DNAGetFileCountersModel NTAG413GetFileCountersModel { get { return m_Ntagi2cModels["Read NFC Counter "] as INTAG413DNAGetFileCountersModel; } }
+        //17B public INTAG413DNAGetChangeFileSettingsModel NTAG413GetChangeFileSettingsModel { get { return m_Ntagi2cModels["Get & Change File Settings "] as INTAG413DNAGetChangeFileSettingsModel; } }
+        //17B public INTAG413DNADataAccessModel NTAG413DataAccessModel { get { return m_Ntagi2cModels["Data Access "] as INTAG413DNADataAccessModel; } }
+        //17B public INTAG413DNAISOReadUpdateBinaryModel NTAG413ISOReadUpdateBinaryModel { get { return m_Ntagi2cModels["Read & Update Binary "] as INTAG413DNAISOReadUpdateBinaryModel; } }
+        //17B public INTAG413DNAISOSelectFileModel NTAG413ISOSelectFileModel { get { return m_Ntagi2cModels["Select "] as INTAG413DNAISOSelectFileModel; } }
+        //17B public INTAG413DNAOriginalityCheckModel NTAG413OriginalityCheckModel { get { return m_Ntagi2cModels["Read Signature"] as INTAG413DNAOriginalityCheckModel; } }
+        //17B public INTAG413DNANDEFModel NTAG413NDEFModel { get { return m_Ntagi2cModels["NDEF Write"] as INTAG413DNANDEFModel; } }
+        //17B public INTAG413DNACMACVerificationModel NTAG413CMACVerificationModel { get { return m_Ntagi2cModels["CMAC Verification"] as INTAG413DNACMACVerificationModel; } }
+        //17B public INTAG424DNAAuthenticationModel NTAG424AuthenticationModel { get { return m_Ntagi2cModels["Authentication"] as INTAG424DNAAuthenticationModel; } }
+        //17B public INTAG424DNASetConfigurationModel NTAG424SetConfigurationModel { get { return m_Ntagi2cModels["Set Configuration"] as INTAG424DNASetConfigurationModel; } }
+        //17B public INTAG424DNAGetVersionModel NTAG424GetVersionModel { get { return m_Ntagi2cModels["Get Version"] as INTAG424DNAGetVersionModel; } }
+        //17B public INTAG424DNAGetCardUIDModel NTAG424GetCardUIDModel { get { return m_Ntagi2cModels["Get CardUID"] as INTAG424DNAGetCardUIDModel; } }
+        //17B public INTAG424DNAChangeKeyModel NTAG424ChangeKeyModel { get { return m_Ntagi2cModels["Change Key"] as INTAG424DNAChangeKeyModel; } }
+        //17B public INTAG424DNAGetKeyVersionModel NTAG424GetKeyVersionModel { get { return m_Ntagi2cModels["Get Key Version"] as INTAG424DNAGetKeyVersionModel; } }
+        //17B public INTAG424DNAGetFileCountersModel NTAG424GetFileCountersModel { get { return m_Ntagi2cModels["Read NFC Counter"] as INTAG424DNAGetFileCountersModel; } }
+        //17B public INTAG424DNAGetChangeFileSettingsModel NTAG424GetChangeFileSettingsModel { get { return m_Ntagi2cModels["Get/Change File Settings"] as INTAG424DNAGetChangeFileSettingsModel; } }
+        //17B public INTAG424DNADataAccessModel NTAG424DataAccessModel { get { return m_Ntagi2cModels["Data Access"] as INTAG424DNADataAccessModel; } }
+        //17B public INTAG424DNAISOReadUpdateBinaryModel NTAG424ISOReadUpdateBinaryModel { get { return m_Ntagi2cModels["Read Update Binary"] as INTAG424DNAISOReadUpdateBinaryModel; } }
+        //17B public INTAG424DNAISOSelectFileModel NTAG424ISOSelectFileModel { get { return m_Ntagi2cModels["Select"] as INTAG424DNAISOSelectFileModel; } }
+        //17B public INTAG424DNAOriginalityCheckModel NTAG424OriginalityCheckModel { get { return m_Ntagi2cModels["Read/Verify Signature "] as INTAG424DNAOriginalityCheckModel; } }
+        //17B public INTAG413DNANDEFModel NTAG424NDEFModel { get { return m_Ntagi2cModels["NDEF Write "] as INTAG413DNANDEFModel; } }
+        //17B public INTAG424DNACMACVerificationModel NTAG424CMACVerificationModel { get { return m_Ntagi2cModels["CMAC Verification "] as INTAG424DNACMACVerificationModel; } }
+        //17B public INTAG424DNAEncryptionVerificationModel NTAG424EncryptionVerificationModel { get { return m_Ntagi2cModels["Encryption Verification "] as INTAG424DNAEncryptionVerificationModel; } }
+        //17B public INTAG424DNAAuthenticationModel NTAG424TTAuthenticationModel { get { return m_Ntagi2cModels["Authentication  "] as INTAG424DNAAuthenticationModel; } }
+        //17B public INTAG424DNASetConfigurationModel NTAG424TTSetConfigurationModel { get { return m_Ntagi2cModels["Set Configuration  "] as INTAG424DNASetConfigurationModel; } }
+        //17B public INTAG424DNAGetVersionModel NTAG424TTGetVersionModel { get { return m_Ntagi2cModels["Get Version  "] as INTAG424DNAGetVersionModel; } }
+        //17B public INTAG424DNAGetCardUIDModel NTAG424TTGetCardUIDModel { get { return m_Ntagi2cModels["Get CardUID  "] as INTAG424DNAGetCardUIDModel; } }
+        //17B public INTAG424DNAChangeKeyModel NTAG424TTChangeKeyModel { get { return m_Ntagi2cModels["Change Key  "] as INTAG424DNAChangeKeyModel; } }
+        //17B public INTAG424DNAGetKeyVersionModel NTAG424TTGetKeyVersionModel { get { return m_Ntagi2cModels["Get Key Version  "] as INTAG424DNAGetKeyVersionModel; } }
+        //17B public INTAG424DNAGetFileCountersModel NTAG424TTGetFileCountersModel { get { return m_Ntagi2cModels["Read NFC Counter  "] as INTAG424DNAGetFileCountersModel; } }
+        //17B public INTAG424DNAGetChangeFileSettingsModel NTAG424TTGetChangeFileSettingsModel { get { return m_Ntagi2cModels["Get/Change File Settings  "] as INTAG424DNAGetChangeFileSettingsModel; } }
+        //17B public INTAG424DNADataAccessModel NTAG424TTDataAccessModel { get { return m_Ntagi2cModels["Data Access  "] as INTAG424DNADataAccessModel; } }
+        //17B public INTAG424DNAISOReadUpdateBinaryModel NTAG424TTISOReadUpdateBinaryModel { get { return m_Ntagi2cModels["Read Update Binary  "] as INTAG424DNAISOReadUpdateBinaryModel; } }
+        //17B public INTAG424DNAISOSelectFileModel NTAG424TTISOSelectFileModel { get { return m_Ntagi2cModels["Select  "] as INTAG424DNAISOSelectFileModel; } }
+        //17B public INTAG424DNAOriginalityCheckModel NTAG424TTOriginalityCheckModel { get { return m_Ntagi2cModels["Read/Verify Signature  "] as INTAG424DNAOriginalityCheckModel; } }
+        //17B public INTAG413DNANDEFModel NTAG424TTNDEFModel { get { return m_Ntagi2cModels["NDEF Write  "] as INTAG413DNANDEFModel; } }
+        //17B public INTAG424DNACMACVerificationModel NTAG424TTCMACVerificationModel { get { return m_Ntagi2cModels["CMAC Verification  "] as INTAG424DNACMACVerificationModel; } }
+        //17B public INTAG424DNAGetTTStatusModel NTAG424DNATTGetTTStatusModel { get { return m_Ntagi2cModels["Get TT Status"] as INTAG424DNAGetTTStatusModel; } }
+        //17B public INTAG424DNAEncryptionVerificationModel NTAG424TTEncryptionVerificationModel { get { return m_Ntagi2cModels["Encryption Verification  "] as INTAG424DNAEncryptionVerificationModel; } }
         public IICodeInventoryModel ICodeInventoryModel { get { return m_Ntagi2cModels["Inventory"] as IICodeInventoryModel; } }
 
-        public INTAG5GPIOAuthenticateModel NTAG5GPIOAuthenticateModel { get { return m_Ntagi2cModels["NTAG5 GPIO Authenticate "] as INTAG5GPIOAuthenticateModel; } }
-        public INTAG5MemoryModel NTAG5GPIOMemoryModel { get { return m_Ntagi2cModels["NTAG5 GPIO Memory "] as INTAG5MemoryModel; } }
-        public INTAG5GPIOSecuritySettingsModel NTAG5GPIOSecuritySettingsModel { get { return m_Ntagi2cModels["NTAG5 GPIO Security Settings"] as INTAG5GPIOSecuritySettingsModel; } }
+        //17B public INTAG5GPIOAuthenticateModel NTAG5GPIOAuthenticateModel { get { return m_Ntagi2cModels["NTAG5 GPIO Authenticate "] as INTAG5GPIOAuthenticateModel; } }
+        //17B public INTAG5MemoryModel NTAG5GPIOMemoryModel { get { return m_Ntagi2cModels["NTAG5 GPIO Memory "] as INTAG5MemoryModel; } }
+        //17B public INTAG5GPIOSecuritySettingsModel NTAG5GPIOSecuritySettingsModel { get { return m_Ntagi2cModels["NTAG5 GPIO Security Settings"] as INTAG5GPIOSecuritySettingsModel; } }
 
-        public INTAG5GPIOAuthenticateModel NTAG5I2CAuthenticateModel { get { return m_Ntagi2cModels["NTAG5 Link Authenticate "] as INTAG5GPIOAuthenticateModel; } }
-        public INTAG5GPIOMemoryModel NTAG5I2CMemoryModel { get { return m_Ntagi2cModels["NTAG5 Link Memory "] as INTAG5GPIOMemoryModel; } }
-        public INTAG5GPIOSecuritySettingsModel NTAG5I2CSecuritySettingsModel { get { return m_Ntagi2cModels["NTAG5 Link Security Settings"] as INTAG5GPIOSecuritySettingsModel; } }
+        //17B public INTAG5GPIOAuthenticateModel NTAG5I2CAuthenticateModel { get { return m_Ntagi2cModels["NTAG5 Link Authenticate "] as INTAG5GPIOAuthenticateModel; } }
+        //17B public INTAG5GPIOMemoryModel NTAG5I2CMemoryModel { get { return m_Ntagi2cModels["NTAG5 Link Memory "] as INTAG5GPIOMemoryModel; } }
+        //17B public INTAG5GPIOSecuritySettingsModel NTAG5I2CSecuritySettingsModel { get { return m_Ntagi2cModels["NTAG5 Link Security Settings"] as INTAG5GPIOSecuritySettingsModel; } }
 
-        public INTAG5GPIOAuthenticateModel NTAG5I2CActiveAuthenticateModel { get { return m_Ntagi2cModels["NTAG5 boost Authenticate "] as INTAG5GPIOAuthenticateModel; } }
-        public INTAG5GPIOMemoryModel NTAG5I2CActiveMemoryModel { get { return m_Ntagi2cModels["NTAG5 boost Memory "] as INTAG5GPIOMemoryModel; } }
-        public INTAG5GPIOSecuritySettingsModel NTAG5I2CActiveSecuritySettingsModel { get { return m_Ntagi2cModels["NTAG5 boost Security Settings"] as INTAG5GPIOSecuritySettingsModel; } }
+        //17B public INTAG5GPIOAuthenticateModel NTAG5I2CActiveAuthenticateModel { get { return m_Ntagi2cModels["NTAG5 boost Authenticate "] as INTAG5GPIOAuthenticateModel; } }
+        //17B public INTAG5GPIOMemoryModel NTAG5I2CActiveMemoryModel { get { return m_Ntagi2cModels["NTAG5 boost Memory "] as INTAG5GPIOMemoryModel; } }
+        //17B public INTAG5GPIOSecuritySettingsModel NTAG5I2CActiveSecuritySettingsModel { get { return m_Ntagi2cModels["NTAG5 boost Security Settings"] as INTAG5GPIOSecuritySettingsModel; } }
 
         public INATG5VerifySignatureModel NTAG5VerifySignatureModel { get { return m_Ntagi2cModels["NTAG5 Originality Signature"] as INATG5VerifySignatureModel; } }
 
-        public INTAG5EditConfigurationModel NTAG5TagConfigurationModel { get { return m_Ntagi2cModels["GPIO TAG Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5StatusRegisterModel { get { return m_Ntagi2cModels["GPIO Status Register Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5PulstWidthModulationModel { get { return m_Ntagi2cModels["GPIO Pulse Width Modulation & Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5PulseWidthModuleationDutyCycleModel { get { return m_Ntagi2cModels["GPIO Pulse Width Modulation Duty Cycle Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5EventDetectionModel { get { return m_Ntagi2cModels["GPIO Event Detection Pin Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5ResetClearModel { get { return m_Ntagi2cModels["GPIO Reset & Clear Event Detection Register Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5EnergyHarvestModel { get { return m_Ntagi2cModels["GPIO Energy Harvesting Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5TagConfigurationModel { get { return m_Ntagi2cModels["GPIO TAG Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5StatusRegisterModel { get { return m_Ntagi2cModels["GPIO Status Register Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5PulstWidthModulationModel { get { return m_Ntagi2cModels["GPIO Pulse Width Modulation & Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5PulseWidthModuleationDutyCycleModel { get { return m_Ntagi2cModels["GPIO Pulse Width Modulation Duty Cycle Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5EventDetectionModel { get { return m_Ntagi2cModels["GPIO Event Detection Pin Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5ResetClearModel { get { return m_Ntagi2cModels["GPIO Reset & Clear Event Detection Register Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5EnergyHarvestModel { get { return m_Ntagi2cModels["GPIO Energy Harvesting Settings"] as INTAG5EditConfigurationModel; } }
 
-        public INTAG5EditConfigurationModel NTAG5LinkTagConfigurationModel { get { return m_Ntagi2cModels["Link TAG Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5LinkStatusRegisterModel { get { return m_Ntagi2cModels["Link Status Register Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5LinkPulstWidthModulationModel { get { return m_Ntagi2cModels["Link Pulse Width Modulation & Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5LinkPulseWidthModuleationDutyCycleModel { get { return m_Ntagi2cModels["Link Pulse Width Modulation Duty Cycle Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5LinkEventDetectionModel { get { return m_Ntagi2cModels["Link Event Detection Pin Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5LinkResetClearModel { get { return m_Ntagi2cModels["Link Reset & Clear Event Detection Register Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5LinkEnergyHarvestModel { get { return m_Ntagi2cModels["Link Energy Harvesting Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5LinkSynchAndWDTModel { get { return m_Ntagi2cModels["Link Synch Data & WDT Register Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5LinkI2CSlaveAndMasterModel { get { return m_Ntagi2cModels["Link I2C Slave and Master Register Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5LinkTagConfigurationModel { get { return m_Ntagi2cModels["Link TAG Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5LinkStatusRegisterModel { get { return m_Ntagi2cModels["Link Status Register Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5LinkPulstWidthModulationModel { get { return m_Ntagi2cModels["Link Pulse Width Modulation & Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5LinkPulseWidthModuleationDutyCycleModel { get { return m_Ntagi2cModels["Link Pulse Width Modulation Duty Cycle Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5LinkEventDetectionModel { get { return m_Ntagi2cModels["Link Event Detection Pin Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5LinkResetClearModel { get { return m_Ntagi2cModels["Link Reset & Clear Event Detection Register Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5LinkEnergyHarvestModel { get { return m_Ntagi2cModels["Link Energy Harvesting Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5LinkSynchAndWDTModel { get { return m_Ntagi2cModels["Link Synch Data & WDT Register Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5LinkI2CSlaveAndMasterModel { get { return m_Ntagi2cModels["Link I2C Slave and Master Register Settings"] as INTAG5EditConfigurationModel; } }
 
-        public INTAG5EditConfigurationModel NTAG5BoostTagConfigurationModel { get { return m_Ntagi2cModels["Boost TAG Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5BoostStatusRegisterModel { get { return m_Ntagi2cModels["Boost Status Register Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5BoostPulstWidthModulationModel { get { return m_Ntagi2cModels["Boost Pulse Width Modulation & Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5BoostPulseWidthModuleationDutyCycleModel { get { return m_Ntagi2cModels["Boost Pulse Width Modulation Duty Cycle Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5BoostEventDetectionModel { get { return m_Ntagi2cModels["Boost Event Detection Pin Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5BoostResetClearModel { get { return m_Ntagi2cModels["Boost Reset & Clear Event Detection Register Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5BoostEnergyHarvestModel { get { return m_Ntagi2cModels["Boost Energy Harvesting Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5BoostSynchAndWDTModel { get { return m_Ntagi2cModels["Boost Synch Data & WDT Register Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5BoostI2CSlaveAndMasterModel { get { return m_Ntagi2cModels["Boost I2C Slave and Master Register Settings"] as INTAG5EditConfigurationModel; } }
-        public INTAG5EditConfigurationModel NTAG5BoostActiveNFCConfigurationModel { get { return m_Ntagi2cModels["Boost Active NFC Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5BoostTagConfigurationModel { get { return m_Ntagi2cModels["Boost TAG Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5BoostStatusRegisterModel { get { return m_Ntagi2cModels["Boost Status Register Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5BoostPulstWidthModulationModel { get { return m_Ntagi2cModels["Boost Pulse Width Modulation & Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5BoostPulseWidthModuleationDutyCycleModel { get { return m_Ntagi2cModels["Boost Pulse Width Modulation Duty Cycle Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5BoostEventDetectionModel { get { return m_Ntagi2cModels["Boost Event Detection Pin Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5BoostResetClearModel { get { return m_Ntagi2cModels["Boost Reset & Clear Event Detection Register Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5BoostEnergyHarvestModel { get { return m_Ntagi2cModels["Boost Energy Harvesting Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5BoostSynchAndWDTModel { get { return m_Ntagi2cModels["Boost Synch Data & WDT Register Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5BoostI2CSlaveAndMasterModel { get { return m_Ntagi2cModels["Boost I2C Slave and Master Register Settings"] as INTAG5EditConfigurationModel; } }
+        //17B public INTAG5EditConfigurationModel NTAG5BoostActiveNFCConfigurationModel { get { return m_Ntagi2cModels["Boost Active NFC Configuration Settings"] as INTAG5EditConfigurationModel; } }
     }
 }

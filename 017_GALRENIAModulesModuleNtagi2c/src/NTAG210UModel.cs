@@ -2266,7 +2266,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         {
             // These are shared singleton fields, so clearing them here also clears the UID for
             // every other module that reads CommObjectsISO.
-            CommObjectsISO.Instance.uid_size = UID_SIZE.NoUid;
+            CommObjectsISO.Instance.uid_size = UID_SIZE.undefined;
             CommObjectsISO.Instance.m_uidFourByte = null;
             CommObjectsISO.Instance.m_uidSevenByte = null;
             CommObjectsISO.Instance.m_uidTenByte = null;

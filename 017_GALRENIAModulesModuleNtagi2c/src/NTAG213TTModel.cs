@@ -169,6 +169,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         private byte[] m_Signature;
 
         private readonly IProvider m_provider;
+        private readonly int m_PageCount;
 
         readonly IUnityContainer m_container;
         private readonly IEventAggregator m_eventAggregator;
@@ -177,9 +178,19 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
         #region ==================================================== ctor ====================================================
 
-        public NTAG213TTModel(IUnityContainer container, IEventAggregator eventAggregator) : base(
-            "NTAG213 Tag Tamper", container)
+        public NTAG213TTModel(IUnityContainer container, IEventAggregator eventAggregator)
+            : this("NTAG213 Tag Tamper", 46, container, eventAggregator)
         {
+        }
+
+        /// <summary>
+        /// The NTAG21x page runs the same commands under its own name, with a grid of pageCount
+        /// pages.
+        /// </summary>
+        protected NTAG213TTModel(string commandName, int pageCount, IUnityContainer container, IEventAggregator eventAggregator)
+            : base(commandName, container)
+        {
+            m_PageCount = pageCount;
             m_container = container;
             m_eventAggregator = eventAggregator;
 
@@ -220,9 +231,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             //Read write command
             m_MifareUltralightData = new ObservableCollection<CardData>();
 
-            // The grid holds 46 pages, with blocks "00" to "2D". Row index equals page number, and
-            // the read and write methods depend on that.
-            for (int i = 0; i <= 45; i++)
+            // The grid holds one row per page (46 on the NTAG213, blocks "00" to "2D"). Row index
+            // equals page number, and the read and write methods depend on that.
+            for (int i = 0; i < m_PageCount; i++)
             {
                 var block = String.Format("{0:X2}", i);
                 var data = String.Format("Data");
@@ -286,7 +297,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             m_SelectedLockMode = m_LockModeList.First();
 
             // Fast Read
-            for (int i = 0; i <= 45; i++)
+            for (int i = 0; i < m_PageCount; i++)
             {
                 // The start and end lists each get the same 46 addresses as the grid rows.
                 var address = String.Format("{0:X2}", i);
@@ -1010,9 +1021,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                        // the three pages after the requested one fill the next three grid rows.
                        // The switch below changes this near the end of each memory layout, where
                        // the data following the last page is shown as rows 0, 1 and 2 instead.
-                       CardData toolUpdate1 = m_MifareUltralightData[pageNo + 1];
-                       CardData toolUpdate2 = m_MifareUltralightData[pageNo + 2];
-                       CardData toolUpdate3 = m_MifareUltralightData[pageNo + 3];
+                       CardData toolUpdate1 = m_MifareUltralightData[(pageNo + 1) % m_PageCount];
+                       CardData toolUpdate2 = m_MifareUltralightData[(pageNo + 2) % m_PageCount];
+                       CardData toolUpdate3 = m_MifareUltralightData[(pageNo + 3) % m_PageCount];
 
                        // if read after Mem0 Counter then counter block must not shown
                        switch (m_MemorySize)
@@ -2363,8 +2374,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
         private void DataGridBackgroundColorTransparent()
         {
-            // Only rows 0 to 45 are reset, so the grid must hold at least 46 rows.
-            for (int i = 0; i <= 45; i++)
+            for (int i = 0; i < m_PageCount; i++)
             {
                 m_MifareUltralightData[i].Color = Brushes.Transparent;
             }
@@ -2397,7 +2407,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         {
             // CommObjectsISO.Instance is shared across modules. This resets the UID size to 7
             // bytes and clears the stored UID for every user of it.
-            CommObjectsISO.Instance.uid_size = UID_SIZE._7BYTES;// Change to default setting
+            CommObjectsISO.Instance.uid_size = UID_SIZE.Seven_Byte;// Change to default setting
             CommObjectsISO.Instance.m_uidFourByte = null;
             CommObjectsISO.Instance.m_uidSevenByte = null;
             CommObjectsISO.Instance.m_uidTenByte = null;
@@ -2445,7 +2455,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // The grid is replaced with a new collection rather than emptied. Bindings update
             // through the MifareUltralightData notification.
             MifareUltralightData = new ObservableCollection<CardData>();
-            for (int i = 0; i <= 45; i++)
+            for (int i = 0; i < m_PageCount; i++)
             {
                 var block = String.Format("{0:X2}", i);
                 var data = String.Format("Data");
@@ -2472,7 +2482,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             SelectedEndAddr = EndAddrList.Last();
 
             MifareUltralightData = new ObservableCollection<CardData>();
-            for (int i = 0; i <= 45; i++)
+            for (int i = 0; i < m_PageCount; i++)
             {
                 var block = String.Format("{0:X2}", i);
                 var data = String.Format("Data");

@@ -1898,7 +1898,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         /// </summary>
         private void SetUIDasNull()
         {
-            CommObjectsISO.Instance.uid_size = UID_SIZE.FOUR_BYTE;
+            CommObjectsISO.Instance.uid_size = UID_SIZE.Four_Byte;
             CommObjectsISO.Instance.m_uidFourByte = null;
             CommObjectsISO.Instance.m_uidSevenByte = null;
             CommObjectsISO.Instance.m_uidTenByte = null;

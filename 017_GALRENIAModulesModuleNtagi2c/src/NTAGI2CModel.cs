@@ -1359,7 +1359,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         private void SetUIDasNull()
         {
             // UID size goes back to single and all stored UIDs are dropped.
-            CommObjectsISO.Instance.uid_size = UID_SIZE.UID_SINGLE;
+            CommObjectsISO.Instance.uid_size = UID_SIZE.Four_Byte;
             CommObjectsISO.Instance.m_uidFourByte = null;
             CommObjectsISO.Instance.m_uidSevenByte = null;
             CommObjectsISO.Instance.m_uidTenByte = null;

@@ -6,7 +6,6 @@ using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using System.Windows.Input;
 using GALRENIA.Resources;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.Ntagi2c.Core;
 using System;
 using System.Windows;
 using GALRENIA.Modules.ProfileManager.Core;

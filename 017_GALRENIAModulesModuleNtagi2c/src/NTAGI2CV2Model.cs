@@ -1784,7 +1784,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         {
             // This resets the UID state shared with the ISO layer to single size with no UID
             // bytes, which other modules using that instance also see.
-            CommObjectsISO.Instance.uid_size = UID_SIZE.SINGLE;
+            CommObjectsISO.Instance.uid_size = UID_SIZE.Four_Byte;
             CommObjectsISO.Instance.m_uidFourByte = null;
             CommObjectsISO.Instance.m_uidSevenByte = null;
             CommObjectsISO.Instance.m_uidTenByte = null;

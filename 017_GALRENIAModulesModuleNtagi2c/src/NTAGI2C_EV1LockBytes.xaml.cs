@@ -956,11 +956,11 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 if (data[5] == 0x02)
                 {
                     NTAGI2CV2Model modelv2 = m_container.Resolve<NTAGI2CV2Model>();
-                    Ntagi2cData result = model.LockBytes_WritePage_2K(sender, m_data_dlb, LockBytesPage.PageXE2);
+                    Ntagi2cData result = model.LockBytes_WritePage_2K(sender, m_data_dlb, 0xE2);
                 }
                 else
                 {
-                    Ntagi2cData result = model.LockBytes_WritePage_2K(sender, m_data_dlb, LockBytesPage.PageXE0);
+                    Ntagi2cData result = model.LockBytes_WritePage_2K(sender, m_data_dlb, 0xE0);
                 }
             }
         }

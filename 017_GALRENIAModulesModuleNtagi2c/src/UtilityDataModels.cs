@@ -684,6 +684,46 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         //Constructor
         public NdefURIMessage() { }
 
+        /// <summary>
+        /// Reads the record at the start of an NDEF message (NFC Forum NDEF 1.0): the header
+        /// flags, the type, id and payload lengths and fields; for a URI record ("U") the first
+        /// payload byte is the URI identifier code.
+        /// </summary>
+        public void ParseMessage(byte[] message)
+        {
+            int i = 0;
+            m_message = message;
+            byte header = message[i++];
+            m_MB = (header & 0x80) != 0;
+            m_ME = (header & 0x40) != 0;
+            m_CF = (header & 0x20) != 0;
+            m_SR = (header & 0x10) != 0;
+            m_IL = (header & 0x08) != 0;
+            m_TNF = (Int16)(header & 0x07);
+            m_typeLength = message[i++];
+            if (m_SR)
+            {
+                m_payloadLength = message[i++];
+            }
+            else
+            {
+                m_payloadLength = (UInt32)((message[i] << 24) | (message[i + 1] << 16) | (message[i + 2] << 8) | message[i + 3]);
+                i += 4;
+            }
+            m_idLength = m_IL ? message[i++] : (byte)0;
+            m_Type = new byte[m_typeLength];
+            Array.Copy(message, i, m_Type, 0, m_typeLength);
+            i += m_typeLength;
+            m_typeString = System.Text.Encoding.ASCII.GetString(m_Type);
+            m_Id = new byte[m_idLength];
+            Array.Copy(message, i, m_Id, 0, m_idLength);
+            i += m_idLength;
+            m_idString = System.Text.Encoding.ASCII.GetString(m_Id);
+            m_Payload = new byte[m_payloadLength];
+            Array.Copy(message, i, m_Payload, 0, m_payloadLength);
+            m_uriId = (m_typeString == "U" && m_payloadLength > 0) ? m_Payload[0] : (byte)0;
+        }
+
         public static string GetUriProtocolString(byte uriId)
         {
             string protocol = "";

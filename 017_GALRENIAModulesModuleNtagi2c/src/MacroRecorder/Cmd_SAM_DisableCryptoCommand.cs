@@ -1,6 +1,4 @@
 using ActionService;
-using GALRENIA.Modules.ModuleNtagi2c.Command;
-using GALRENIA.Resources.LongOperations;
 
 
 namespace GALRENIA.Modules.ModuleNtagi2c.MacroRecorder

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Threading;
 using Fasterflect;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.ControlsAndUtilities.Interfaces;
 using GALRENIA.Modules.ModuleNtagi2c;
-using GALRENIA.Modules.ModuleNtagi2c.Command;
 
 namespace GALRENIA.Modules.ModuleNtagi2c.MacroRecorder
 {
