@@ -36,7 +36,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         public string CommandName
         {
             // This is a fixed label that is the same for every instance.
-            get { return "ISO14443A Layer 3"; }
+            get { return "ISO14443A Layer 4"; }
         }
 
         #endregion
