@@ -1,0 +1,9 @@
+namespace GALRENIA.Modules.ModuleRwd.Core
+{
+    /// <summary>
+    /// The reader menu presenter, as IModuleRwdMenuView receives it.
+    /// </summary>
+    public interface IModuleRwdMenuPresenterModel
+    {
+    }
+}
