@@ -300,11 +300,11 @@ namespace GALRENIA.Modules.ModuleRwd
             // current profile rather than one captured at construction.
             NewProfileModel profileModel = m_container.Resolve<NewProfileModel>();
 
-            if (ActionService.CommObjects.Instance.m_SelectedPCSCReader != "Not Used")
+            if (global::ActionService.CommObjects.Instance.m_SelectedPCSCReader != "Not Used")
             {
                 // With a PC/SC reader selected, register commands need both a closed reader and
                 // the DIRECT PC/SC mode.
-                return (!profileModel.ReaderOpen && ActionService.CommObjects.Instance.pcscMode == ActionService.PCSC_MODE.DIRECT);
+                return (!profileModel.ReaderOpen && global::ActionService.CommObjects.Instance.pcscMode == global::ActionService.PCSC_MODE.DIRECT);
             }
 
             // When no PC/SC reader is selected, only the closed-reader check applies; the PC/SC

@@ -7,12 +7,8 @@ using System.Windows.Media.Animation;
 
 using GALRENIA.Modules.ControlsAndUtilities;
 using AvalonDock;
-using GALRENIA.Modules.ControlsAndUtilities.Core;
-using GALRENIA.Modules.ControlsAndUtilities.Core.Health;
 using GALRENIA.History;
 using ActionService;
-using EventArgs = GALRENIA.Modules.ControlsAndUtilities.Core.EventArgs;
-using GALRENIA.Modules.ControlsAndUtilities.Core.Meta;
 using GALRENIA.Log;
 
 namespace GALRENIA.Modules.ModuleRwd

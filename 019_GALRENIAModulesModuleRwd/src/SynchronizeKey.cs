@@ -1,7 +1,6 @@
 namespace GALRENIA.Modules.ModuleRwd
 {
     using GALRENIA.Modules.StatusBar.Core;
-    using GALRENIA.Modules.ControlsAndUtilities.Core;
     using System.Windows;
     using System.Collections.ObjectModel;
 
