@@ -283,6 +283,16 @@ namespace ActionService
                             receiveData = CheckSuccess(CommObjects.Instance.m_keystoreSw.SetKey(keyNoCount, 0, KeyType.KEY_MIFARE_AB, keyAB, 0));
                         }
                     }
+                    else if (CommObjects.Instance.cl_reader == CL_READER.Simulator)
+                    {
+                        // The simulated reader keeps its keys in the software keystore it was
+                        // opened with, so all 16 entries go there.
+                        for (byte keyNoCount = 0; keyNoCount <= 15; keyNoCount++)
+                        {
+                            receiveData = CheckSuccess(CommObjects.Instance.m_keystoreSw.FormatKeyEntry(keyNoCount, KeyType.KEY_MIFARE_AB));
+                            receiveData = CheckSuccess(CommObjects.Instance.m_keystoreSw.SetKey(keyNoCount, 0, KeyType.KEY_MIFARE_AB, keyAB, 0));
+                        }
+                    }
 
                 }
                 else
@@ -313,6 +323,12 @@ namespace ActionService
                         receiveData = CheckSuccess(CommObjects.Instance.m_keystoreSw.SetKey(keyNo, 0, KeyType.KEY_MIFARE_AB, keyAB, 0));
 
 
+                    }
+                    else if (CommObjects.Instance.cl_reader == CL_READER.Simulator)
+                    {
+                        // The simulated reader's keystore is the software one.
+                        receiveData = CheckSuccess(CommObjects.Instance.m_keystoreSw.FormatKeyEntry(keyNo, KeyType.KEY_MIFARE_AB));
+                        receiveData = CheckSuccess(CommObjects.Instance.m_keystoreSw.SetKey(keyNo, 0, KeyType.KEY_MIFARE_AB, keyAB, 0));
                     }
 
 
