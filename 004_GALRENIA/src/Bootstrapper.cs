@@ -6,7 +6,7 @@ using Microsoft.Practices.Unity;
 using GALRENIA.Modules.PageManager;
 using GALRENIA.Modules.Navigator;
 using GALRENIA.Modules.KeyStore;
-// using GALRENIA.Modules.ModuleRwd; // left out until issue 10 builds the module
+using GALRENIA.Modules.ModuleRwd;
 // using GALRENIA.Modules.ModuleSam; // left out until issue 18 builds the module
 // using GALRENIA.Modules.ModuleMfp; // left out until issue 14 builds the module
 // using GALRENIA.Modules.ModuleMfc; // left out until issue 15 builds the module
@@ -40,7 +40,7 @@ namespace GALRENIA
             catalog.AddModule(typeof (ToolBarManagerModule));
             catalog.AddModule(typeof(NavigatorModule));
             catalog.AddModule(typeof(ModuleKeyStoreModule));
-            // catalog.AddModule(typeof(ModuleRwdModule)); // left out until issue 10 builds the module
+            catalog.AddModule(typeof(ModuleRwdModule));
             // catalog.AddModule(typeof(ModuleSamModule)); // left out until issue 18 builds the module
             // catalog.AddModule(typeof(ModuleMfpModule)); // left out until issue 14 builds the module
             // catalog.AddModule(typeof(ModuleMfcModule)); // left out until issue 15 builds the module
