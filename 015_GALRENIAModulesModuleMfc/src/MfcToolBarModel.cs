@@ -54,7 +54,7 @@ namespace GALRENIA.Modules.ModuleMfc
     /// <summary>
     /// Class MfcToolBarModel
     /// </summary>
-    public class MfcToolBarModel : BaseModel, IMfcToolBarModel
+    public class MfcToolBarModel : ModuleMfp.BaseModel, IMfcToolBarModel
     {
         #region Data Members
 
@@ -358,7 +358,7 @@ namespace GALRENIA.Modules.ModuleMfc
             // update.
             if (NavigatorModule.moduleName != null && NavigatorModule.moduleName.ToUpper().Contains("CLASSIC"))
             {
-                IProvider provider = m_container.Resolve<IProvider>("Provider");
+                ModuleISOlayers.IProvider provider = m_container.Resolve<ModuleISOlayers.IProvider>("Provider");
                 // The UID comes from the provider's selection, not from a new card exchange.
                 SelUIDtxt = HexStringConverter.ByteArrayToString2(provider.SelectedUid, MaskType.BYTERR);
             }

@@ -35,7 +35,7 @@ namespace GALRENIA.Modules.ModuleMfc
     /// the two blocks just below the signature sector trailer, then a signature check over the UID.
     /// The result is shown as a pass or fail text whose visibility is toggled separately.
     /// </summary>
-    public class VerifySignatureModel : BaseModel, IVerifySignatureModel
+    public class VerifySignatureModel : ModuleMfp.BaseModel, IVerifySignatureModel
     {
         private const string FAIL_MSG = "Result: FAIL";
         private const string PASS_MSG = "Result: PASS";
@@ -689,7 +689,7 @@ namespace GALRENIA.Modules.ModuleMfc
                 CommObjectsISO.Instance.m_uidSevenByte = null;
                 CommObjectsISO.Instance.m_uidTenByte = null;
 
-                m_eventAggregator.GetEvent<ModuleMfp.Core.RfResetEvent>().Publish(new object());
+                m_eventAggregator.GetEvent<ModuleISOlayers.Core.RfResetEvent>().Publish(new object());
 
                 var mireader_provider = m_container.Resolve<global::GALRENIA.Modules.ModuleRwd.IProvider>("RwdProvider");
                 ActionService.RwdData data = mireader_provider.ExecuteRwdCommand("Reset", new ActionService.RwdData());

@@ -1,0 +1,9 @@
+namespace GALRENIA.Modules.ModuleMfc.MacroRecorder
+{
+    /// <summary>
+    /// The Classic page's macro recorder, one per container.
+    /// </summary>
+    public interface IMacroRecorderControl
+    {
+    }
+}
