@@ -22,6 +22,7 @@ using Microsoft.Practices.Unity;
 
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ModuleICode.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Resources;
 #endregion
 

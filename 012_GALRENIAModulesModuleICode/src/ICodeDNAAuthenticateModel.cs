@@ -19,6 +19,7 @@ using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ProfileManager;
 using GALRENIA.Modules.ModuleRwd;
 using GALRENIA.Modules.ModuleICode.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using ActionService;
 
 namespace GALRENIA.Modules.ModuleICode

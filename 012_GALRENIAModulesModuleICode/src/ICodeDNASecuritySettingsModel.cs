@@ -12,6 +12,7 @@ using Microsoft.Practices.Unity;
 using System.Windows.Media;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ModuleICode.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Resources;
 using System.Security.Cryptography.X509Certificates;
 using System.Collections.ObjectModel;

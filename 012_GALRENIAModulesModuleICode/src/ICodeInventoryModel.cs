@@ -17,6 +17,7 @@ using System.Windows.Threading;
 using GALRENIA.Log;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ModuleICode.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
 using GALRENIA.Modules.ModuleRwd;
 using GALRENIA.Modules.PageManager.Core;

@@ -18,6 +18,7 @@ using Microsoft.Practices.Composite.Presentation.Events;
 using ActionService;
 
 using GALRENIA.Modules.ModuleICode.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Modules.ModuleRwd;
 using GALRENIA.Resources;
 using System.IO;

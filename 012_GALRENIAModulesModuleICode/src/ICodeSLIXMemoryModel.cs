@@ -17,6 +17,7 @@ using Microsoft.Practices.Unity;
 using GALRENIA.Log;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ModuleICode.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Modules.ModuleRwd;
 using GALRENIA.Resources;
 

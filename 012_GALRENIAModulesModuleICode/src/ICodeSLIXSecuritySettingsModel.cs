@@ -19,6 +19,7 @@ namespace GALRENIA.Modules.ModuleICode
     using GALRENIA.Log;
     using GALRENIA.Modules.ControlsAndUtilities.Utilities;
     using GALRENIA.Modules.ModuleICode.Core;
+    using GALRENIA.Modules.ModuleISOlayers.Core;
     using GALRENIA.Resources;
 
     /// <summary>

@@ -11,6 +11,7 @@ using Microsoft.Practices.Unity;
 using ActionService;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ModuleICode.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Modules.ModuleRwd;
 using System.Threading;
 using GALRENIA.Resources;

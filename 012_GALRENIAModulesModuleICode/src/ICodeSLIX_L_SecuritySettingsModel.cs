@@ -19,6 +19,7 @@ using System.Reflection;
 using Microsoft.Win32;
 using Microsoft.Practices.Composite.Events;
 using GALRENIA.Modules.ModuleICode.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Modules.ModuleRwd;
 using ActionService;
 using GALRENIA.Modules.KeyStore;

@@ -21,6 +21,7 @@ using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ControlsAndUtilities.Views;
 
 using GALRENIA.Modules.ModuleICode.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Modules.ModuleRwd;
 using ActionService;
 

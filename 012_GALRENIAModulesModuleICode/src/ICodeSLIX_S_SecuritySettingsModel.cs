@@ -14,6 +14,7 @@ using Microsoft.Practices.Composite.Presentation.Events;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ModuleICode.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Resources;
 
 namespace GALRENIA.Modules.ModuleICode

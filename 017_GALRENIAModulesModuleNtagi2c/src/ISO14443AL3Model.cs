@@ -2,6 +2,7 @@ using ActionService;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ModuleDESFire.Core;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Modules.ModuleRwd;
 using GALRENIA.Resources;
 using Microsoft.Practices.Composite.Events;

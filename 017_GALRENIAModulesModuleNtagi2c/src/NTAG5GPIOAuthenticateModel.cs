@@ -10,6 +10,7 @@ using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Resources;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleRwd;

@@ -13,6 +13,7 @@ using System.Windows.Threading;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using System.Windows.Media;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -430,7 +430,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // keeps the subscription strongly referenced, which means the aggregator holds this
             // model alive until it unsubscribes.
             eventAggregator
-                   .GetEvent<GALRENIA.Modules.ModuleNtagi2c.Core.RfResetEvent>()
+                   .GetEvent<GALRENIA.Modules.ModuleISOlayers.Core.RfResetEvent>()
                    .Subscribe(ClearAll, ThreadOption.UIThread, true);
 
 

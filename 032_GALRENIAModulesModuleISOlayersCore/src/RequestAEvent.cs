@@ -1,6 +1,6 @@
 using System.Windows;
 using Microsoft.Practices.Composite.Presentation.Events;
-namespace GALRENIA.Modules.ModuleICode.Core
+namespace GALRENIA.Modules.ModuleISOlayers.Core
 {
   /// <summary>
   /// Untyped Prism event; changing it to a typed payload would break every existing publisher and

@@ -1,6 +1,6 @@
 using System.Windows;
 using Microsoft.Practices.Composite.Presentation.Events;
-namespace GALRENIA.Modules.ModuleICode.Core
+namespace GALRENIA.Modules.ModuleISOlayers.Core
 {
   /// <summary>
   /// Prism event carrying an object payload, which may be null; subscribers should not assume a

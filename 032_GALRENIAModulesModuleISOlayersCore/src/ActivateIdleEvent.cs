@@ -1,6 +1,6 @@
 using System.Windows;
 using Microsoft.Practices.Composite.Presentation.Events;
-namespace GALRENIA.Modules.ModuleICode.Core
+namespace GALRENIA.Modules.ModuleISOlayers.Core
 {
   /// <summary>
   /// Aggregator event; Prism resolves one shared instance per type, so every subscriber receives
