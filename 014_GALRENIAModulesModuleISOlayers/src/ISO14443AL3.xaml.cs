@@ -4,7 +4,6 @@ using Microsoft.Practices.Unity;
 using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Controls;
-using GALRENIA.Modules._0_modulemanager.iso14443acommands;
 using GALRENIA.Modules.ModuleRwd;
 
 

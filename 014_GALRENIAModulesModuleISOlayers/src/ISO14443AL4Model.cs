@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
+using GALRENIA.Modules.ModuleDESFire.Core;
 using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Modules.ModuleRwd;
 using GALRENIA.Modules.PageManager.Core;

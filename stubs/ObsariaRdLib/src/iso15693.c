@@ -17,6 +17,9 @@
 #define SLI_FLAG_INVENTORY      0x04
 #define SLI_FLAG_AFI            0x10
 
+/* Command codes. */
+#define SLI_CMD_INVENTORY       0x01
+
 /* ActivateCard options. */
 #define SLI_ACTIVATE_SELECTED   0x01
 
@@ -207,8 +210,35 @@ SIM_EXPORT uint16_t phpalSli15693_GetConfig(void *pDataParams, uint16_t wConfig,
     return ERR_SUCCESS;
 }
 
-/* A request to the card: its family answers, or the card reports "command not supported"
- * (error flag, error code 01). A quiet card answers only requests addressed to it. */
+/* The inventory request as a raw frame (flags, 01, AFI when its flag is set, mask length,
+ * mask): the answer is flags 00, the DSFID and the UID. */
+static uint16_t inventory_frame(const uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen)
+{
+    uint16_t i = 2;
+    uint8_t bAfi = 0;
+    uint16_t wStatus;
+
+    if (pTx[0] & SLI_FLAG_AFI)
+    {
+        bAfi = (wTxLen > i) ? pTx[i] : 0;
+        i++;
+    }
+    if (wTxLen <= i || wTxLen < i + 1 + (pTx[i] + 7) / 8)
+    {
+        return SLI_INVALID;
+    }
+    wStatus = phpalSli15693_Inventory(NULL, pTx[0], bAfi, &pTx[i + 1], pTx[i], &pRx[1], &pRx[2]);
+    if (wStatus == ERR_SUCCESS)
+    {
+        pRx[0] = 0x00;
+        *pwRxLen = 10;
+    }
+    return wStatus;
+}
+
+/* A request to the card: an inventory is answered here, the rest by the card's family, or the
+ * card reports "command not supported" (error flag, error code 01). A quiet card answers only
+ * requests addressed to it. */
 SIM_EXPORT uint16_t phpalSli15693_Exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer,
     uint16_t wTxLength, uint8_t **ppRxBuffer, uint16_t *pRxLength)
 {
@@ -230,7 +260,11 @@ SIM_EXPORT uint16_t phpalSli15693_Exchange(void *pDataParams, uint16_t wOption, 
     {
         return SLI_TIMEOUT;
     }
-    if (pCard->pProfile->pOps != NULL && pCard->pProfile->pOps->pfnSli != NULL)
+    if ((g_sim.aTxBuf[0] & SLI_FLAG_INVENTORY) && g_sim.aTxBuf[1] == SLI_CMD_INVENTORY)
+    {
+        wStatus = inventory_frame(g_sim.aTxBuf, wLen, g_sim.aRx, pRxLength);
+    }
+    else if (pCard->pProfile->pOps != NULL && pCard->pProfile->pOps->pfnSli != NULL)
     {
         wStatus = pCard->pProfile->pOps->pfnSli(pCard, g_sim.aTxBuf, wLen, g_sim.aRx, pRxLength);
     }

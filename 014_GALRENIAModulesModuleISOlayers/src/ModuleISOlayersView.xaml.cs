@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using AvalonDock;
+using Fasterflect;
+using Microsoft.Practices.Unity;
+using GALRENIA.Modules.ModuleISOlayers.Core;
+
+namespace GALRENIA.Modules.ModuleISOlayers
+{
+    /// <summary>
+    /// The "Protocol" page: the command tree and the document area. Choosing a tree entry opens
+    /// the view whose CommandName is that entry, with the entry's model as its DataContext.
+    /// </summary>
+    public partial class ModuleISOlayersView : UserControl, IModuleISOlayersView
+    {
+        private readonly IUnityContainer m_container;
+        private ModuleISOlayersPresenterModel m_model;
+
+        /// <summary>
+        /// The document view of each command name; the root entry has none.
+        /// </summary>
+        private readonly Dictionary<string, Type> m_isoLayersViews = new Dictionary<string, Type>
+        {
+            { "ISO14443A Layer 3", typeof(ISO14443AL3) },
+            { "ISO14443A Layer 4", typeof(ISO14443AL4) },
+            { "ISO15693", typeof(ISO15693View) },
+            { "KeyStore", typeof(ISOlayersKeyStore) }
+        };
+
+        public ModuleISOlayersView(IUnityContainer container)
+        {
+            InitializeComponent();
+            m_container = container;
+        }
+
+        public IModuleISOlayersPresenterModel Model
+        {
+            set
+            {
+                m_model = value as ModuleISOlayersPresenterModel;
+                DataContext = value;
+            }
+        }
+
+        private void CommandTree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            ISOlayersCommandViewModel command = e.NewValue as ISOlayersCommandViewModel;
+
+            if (command != null)
+                CreateOrSelectDocument(command.Name);
+        }
+
+        /// <summary>
+        /// Brings the open document of that name to the front, or opens it.
+        /// </summary>
+        private void CreateOrSelectDocument(string commandName)
+        {
+            DocumentContent document = _documentPane.Items.OfType<IISOlayersCommand>()
+                .Where(item => item.CommandName == commandName)
+                .FirstOrDefault() as DocumentContent;
+
+            if (document == null)
+            {
+                Type viewType;
+                if (!m_isoLayersViews.TryGetValue(commandName, out viewType))
+                    return;
+
+                document = viewType.Construct(new Type[] { typeof(IUnityContainer) }, new object[] { m_container }) as DocumentContent;
+                document.DataContext = m_model.GetModel(commandName);
+                _documentPane.Items.Add(document);
+            }
+
+            _documentPane.SelectedItem = document;
+        }
+    }
+}
