@@ -56,17 +56,6 @@ namespace GALRENIA.Modules.ModuleISOlayers
             }
         }
         public ObservableCollection<RecentFileModel> RecentFiles { get { return m_recentFiles; } }
-        public RecentFileModel SelectedRecentFile
-        {
-            get { return m_selectedRecentFile; }
-            set
-            {
-                if (m_selectedRecentFile == value)
-                    return;
-                m_selectedRecentFile = value;
-                OnPropertyChanged("SelectedRecentFile");
-            }
-        }
         public bool KeyStoreEnabled
         {
             get { return m_keyStoreEnabled; }
@@ -217,16 +206,14 @@ namespace GALRENIA.Modules.ModuleISOlayers
 
         #region RecentFileModel Class
         /// <summary>
-        /// One recent-file menu entry. The menu model passed in must be an ISOlayersMenuModel, because
-        /// the open command uses it through the cast field.
+        /// One recent-file menu entry.
         /// </summary>
         public class RecentFileModel
         {
-            public RecentFileModel(int index, string documentName, IISOlayersMenuModel isoLayersMenuModel)
+            public RecentFileModel(int index, string documentName)
             {
                 m_index = index;
                 m_documentName = documentName;
-                m_isoLayersMenuModel = isoLayersMenuModel as ISOlayersMenuModel;
             }
 
             /// <summary>
@@ -234,23 +221,7 @@ namespace GALRENIA.Modules.ModuleISOlayers
             /// </summary>
             public string MenuItemContent { get { return string.Format("{0} - {1}", m_index, m_documentName); } }
             public string DocumentName { get { return m_documentName; } }
-            public int Index { get { return m_index; } set { this.m_index = value; } }
-            public ICommand OpenDocumentCommand
-            {
-                get
-                {
-                    return m_openDocumentCommand ?? (m_openDocumentCommand = new RelayCommand(exc =>
-                    {
-                        // Selecting the entry that is already selected raises no change, so
-                        // repeating a click does nothing.
-                        m_isoLayersMenuModel.SelectedRecentFile = this;
-                    }, can_exc => { return m_isoLayersMenuModel.RecentFiles.Count > 0; }));
-                }
-            }
 
-            /// <summary>
-            /// Shows only the name, without the index prefix used in the menu text.
-            /// </summary>
             public override string ToString()
             {
                 return this.DocumentName;
@@ -258,9 +229,6 @@ namespace GALRENIA.Modules.ModuleISOlayers
 
             private int m_index;
             private string m_documentName;
-            private ISOlayersMenuModel m_isoLayersMenuModel;
-
-            private RelayCommand m_openDocumentCommand;
         }
         #endregion
 
@@ -270,7 +238,6 @@ namespace GALRENIA.Modules.ModuleISOlayers
         private bool m_loggingEnabled = true;
         private bool m_historyEnabled = true;
         private ObservableCollection<RecentFileModel> m_recentFiles = new ObservableCollection<RecentFileModel>();
-        private RecentFileModel m_selectedRecentFile;
         private bool m_keyStoreEnabled;
         private bool m_loadKeyFile;
         private bool m_saveKeyFile;
