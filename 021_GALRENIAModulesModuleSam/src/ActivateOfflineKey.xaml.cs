@@ -4,7 +4,6 @@ using GALRENIA.Modules.ControlsAndUtilities.Controls;
 using Microsoft.Practices.Unity;
 using AvalonDock;
 using GALRENIA.Modules.Navigator;
-using GALRENIA.Modules.Navigator.Log;
 namespace GALRENIA.Modules.ModuleSam
 {
     /// <summary>

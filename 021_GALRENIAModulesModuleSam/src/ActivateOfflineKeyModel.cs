@@ -30,7 +30,7 @@ namespace GALRENIA.Modules.ModuleSam
             // must exist before this model is built.
             m_provider = container.Resolve<IProvider>("SAMProvider");
 
-            DivInputMask = Resources.MaskType.FixedLength;
+            DivInputMask = GALRENIA.Resources.MaskType.FixedLength;
 
             // The list starts with a single default entry, which becomes the initial selection.
             m_DivInpList = new ObservableCollection<string> { "0x00000000000000000000000000000000000000000000000000000000000000" };
@@ -90,7 +90,7 @@ namespace GALRENIA.Modules.ModuleSam
             }
         }
 
-        public Resources.MaskType DivInputMask { get; set; }
+        public GALRENIA.Resources.MaskType DivInputMask { get; set; }
 
         /// <summary>
         /// list of all possible key numbers

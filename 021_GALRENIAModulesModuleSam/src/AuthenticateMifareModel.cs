@@ -9,7 +9,7 @@ using System.Windows;
 using System.Windows.Input;
 using ActionService;
 using Microsoft.Practices.Unity;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Resources;
 

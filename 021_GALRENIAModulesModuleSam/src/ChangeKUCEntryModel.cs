@@ -12,8 +12,8 @@ using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Unity;
 using System.Runtime.Serialization;
 using System.IO;
-using GALRENIA.Modules.PageManager.Core.Events;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
+using ErrorCode = ActionService.Status;
 
 namespace GALRENIA.Modules.ModuleSam
 {

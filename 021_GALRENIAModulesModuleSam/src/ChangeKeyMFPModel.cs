@@ -9,7 +9,7 @@ using System.Windows.Threading;
 using ActionService;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using Microsoft.Practices.Unity;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using GALRENIA.Resources;
 using IO = System.IO;
 

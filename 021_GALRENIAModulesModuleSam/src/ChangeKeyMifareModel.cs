@@ -1,5 +1,5 @@
 using ActionService;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -8,7 +8,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using ActionService;
 using Microsoft.Practices.Unity;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Resources;
 

@@ -3,7 +3,7 @@ using ActionService;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Resources;
 using Microsoft.Practices.Unity;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;

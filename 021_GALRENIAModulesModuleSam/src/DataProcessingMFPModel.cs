@@ -10,10 +10,9 @@ namespace GALRENIA.Modules.ModuleSam
     using System.Windows.Input;
     using ActionService;
     using Microsoft.Practices.Unity;
-    using BraviNor.Hal.SamAV2;
+    using static BraviNor.Hal.SamAV2;
     using GALRENIA.Modules.ControlsAndUtilities.Utilities;
     using GALRENIA.Resources;
-    using BraviNor.Util;
 
     /// <summary>
     /// Holds the settings for the combined read and write panel. It builds the option and data for

@@ -136,7 +136,7 @@ namespace GALRENIA.Modules.ModuleSam
             }
         }
 
-        public ICommand Cmd_SAM_DisableCryptoCommand
+        public System.Windows.Input.ICommand Cmd_SAM_DisableCryptoCommand
         {
             get
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Controls;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.EventInterfaces.SamCommand;
 using GALRENIA.Modules.Navigator;
 using AvalonDock;
 

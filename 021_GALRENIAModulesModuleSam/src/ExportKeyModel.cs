@@ -10,7 +10,7 @@ using System.Windows;
 using System.Windows.Input;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Resources;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using System.Runtime.Serialization;
 
 namespace GALRENIA.Modules.ModuleSam

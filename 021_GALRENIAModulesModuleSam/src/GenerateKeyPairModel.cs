@@ -1,5 +1,5 @@
 using Microsoft.Practices.Unity;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -11,7 +11,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using System.Runtime.Serialization;
 using GALRENIA.Log;
-using GALRENIA.Modules.ControlsAndUtilities.SettingsChecker;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Resources;
 using ActionService;

@@ -4,8 +4,6 @@ using System.Windows.Input;
 using GALRENIA.Modules.ControlsAndUtilities;
 using Microsoft.Practices.Composite.Presentation.Commands;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.ControlsAndUtilities.Models;
-using GALRENIA.Modules.ControlsAndUtilities.Validation;
 using GALRENIA.Resources;
 using System.Windows;
 using System.Windows.Resources;

@@ -5,8 +5,6 @@ using System.Windows.Input;
 using GALRENIA.Modules.ControlsAndUtilities;
 using Microsoft.Practices.Composite.Presentation.Commands;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.ControlsAndUtilities.Models;
-using GALRENIA.Modules.ControlsAndUtilities.Validation;
 using GALRENIA.Resources;
 using GALRENIA.Log;
 using GALRENIA.Modules.ModuleSam.Core;

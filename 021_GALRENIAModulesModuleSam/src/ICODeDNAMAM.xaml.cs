@@ -3,7 +3,7 @@ using System.Windows.Threading;
 using ActionService;
 using AvalonDock;
 using Microsoft.Practices.Unity;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Resources;
 

@@ -517,7 +517,7 @@ namespace GALRENIA.Modules.ModuleSam
             // StringToByte parses back.
             for (byte i = 1; i <= 14; i++)
             {
-                m_NumberOfCardsList.Add(HexStringConverter.ByteToString(i, Resources.MaskType.Hex));
+                m_NumberOfCardsList.Add(HexStringConverter.ByteToString(i, GALRENIA.Resources.MaskType.Hex));
             }
             m_SelectedNumberOfCards = m_NumberOfCardsList.First();
 
@@ -548,7 +548,7 @@ namespace GALRENIA.Modules.ModuleSam
             // Offers 0 through 7, the range of values for the incomplete-bits setting.
             for (byte i = 0; i <= 0x07; i++)
             {
-                m_IncompleteBitsList.Add(HexStringConverter.ByteToString(i, Resources.MaskType.Hex));
+                m_IncompleteBitsList.Add(HexStringConverter.ByteToString(i, GALRENIA.Resources.MaskType.Hex));
             }
             m_SelectedIncompleteBits = m_IncompleteBitsList.First();
 
@@ -720,9 +720,9 @@ namespace GALRENIA.Modules.ModuleSam
 
                 // Parses hex text such as "0x0E", which gives 14. Text that is not hex fails
                 // inside the queued delegate and not at the click.
-                var numCardsToActivate = HexStringConverter.StringToByte(SelectedNumberOfCards, Resources.MaskType.Hex);
+                var numCardsToActivate = HexStringConverter.StringToByte(SelectedNumberOfCards, GALRENIA.Resources.MaskType.Hex);
                 // An eight-digit hex string holds up to 32 bits; "0x00000000" gives 0.
-                var time = HexStringConverter.StringToInt(SelectedTimeFilter, Resources.MaskType.Hex);
+                var time = HexStringConverter.StringToInt(SelectedTimeFilter, GALRENIA.Resources.MaskType.Hex);
 
                 byte[] atqIn = null;
                 // The ATQ filter is sent as four bytes in the order mask1, value1, mask2, value2.
@@ -730,10 +730,10 @@ namespace GALRENIA.Modules.ModuleSam
                 if (ApplyATQFilter.GetValueOrDefault())
                 {
                     atqIn = new byte[4];
-                    atqIn[0] = HexStringConverter.StringToByte(SelectedMask1, Resources.MaskType.Hex);
-                    atqIn[1] = HexStringConverter.StringToByte(SelectedValue1, Resources.MaskType.Hex);
-                    atqIn[2] = HexStringConverter.StringToByte(SelectedMask2, Resources.MaskType.Hex);
-                    atqIn[3] = HexStringConverter.StringToByte(SelectedValue2, Resources.MaskType.Hex);
+                    atqIn[0] = HexStringConverter.StringToByte(SelectedMask1, GALRENIA.Resources.MaskType.Hex);
+                    atqIn[1] = HexStringConverter.StringToByte(SelectedValue1, GALRENIA.Resources.MaskType.Hex);
+                    atqIn[2] = HexStringConverter.StringToByte(SelectedMask2, GALRENIA.Resources.MaskType.Hex);
+                    atqIn[3] = HexStringConverter.StringToByte(SelectedValue2, GALRENIA.Resources.MaskType.Hex);
                 }
 
                 byte[] sakIn = null;
@@ -742,8 +742,8 @@ namespace GALRENIA.Modules.ModuleSam
                 if (ApplySAKFilter.GetValueOrDefault())
                 {
                     sakIn = new byte[2];
-                    sakIn[0] = HexStringConverter.StringToByte(SelectedSAK1, Resources.MaskType.Hex);
-                    sakIn[1] = HexStringConverter.StringToByte(SelectedSAK2, Resources.MaskType.Hex);
+                    sakIn[0] = HexStringConverter.StringToByte(SelectedSAK1, GALRENIA.Resources.MaskType.Hex);
+                    sakIn[1] = HexStringConverter.StringToByte(SelectedSAK2, GALRENIA.Resources.MaskType.Hex);
                 }
 
                 ActionService.SamData samData = new ActionService.SamData();
@@ -769,7 +769,7 @@ namespace GALRENIA.Modules.ModuleSam
         {
             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (System.Threading.ThreadStart)(() =>
             {
-                byte[] uid = HexStringConverter.StringToByteArray(SelectedUID, Resources.MaskType.Hex);
+                byte[] uid = HexStringConverter.StringToByteArray(SelectedUID, GALRENIA.Resources.MaskType.Hex);
 
                 ActionService.SamData samData = new ActionService.SamData();
                 samData.ArgumentMap.Add("UidIn", new List<object> { uid, typeof(byte[]) });
@@ -797,13 +797,13 @@ namespace GALRENIA.Modules.ModuleSam
             {
                 // Parses the whole hex string into bytes. The default text built in the
                 // constructor parses to 256 zero bytes.
-                var txBuffer = HexStringConverter.StringToByteArray(SelectedExchangeData, Resources.MaskType.Hex);
+                var txBuffer = HexStringConverter.StringToByteArray(SelectedExchangeData, GALRENIA.Resources.MaskType.Hex);
                 // A TxBitLength of 0 is sent unless incomplete bytes are enabled. Only then is the
                 // selected value, from 0 to 7, used.
                 byte txBitLength = 0;
                 if (UseIncompleteBytes.GetValueOrDefault())
                 {
-                    txBitLength = HexStringConverter.StringToByte(SelectedIncompleteBits, Resources.MaskType.Hex);
+                    txBitLength = HexStringConverter.StringToByte(SelectedIncompleteBits, GALRENIA.Resources.MaskType.Hex);
                 }
 
                 ActionService.SamData samData = new ActionService.SamData();

@@ -16,7 +16,7 @@ using System.IO.Ports;
 using System.Runtime.Serialization;
 using System.IO;
 using ActionService;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 
 namespace GALRENIA.Modules.ModuleSam
 {

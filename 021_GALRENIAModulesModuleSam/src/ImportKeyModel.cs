@@ -14,7 +14,7 @@ namespace GALRENIA.Modules.ModuleSam
 
     using Microsoft.Practices.Unity;
 
-    using BraviNor.Hal.SamAV2;
+    using static BraviNor.Hal.SamAV2;
 
     using GALRENIA.Modules.ControlsAndUtilities.Utilities;
     using GALRENIA.Resources;

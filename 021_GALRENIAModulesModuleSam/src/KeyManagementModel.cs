@@ -1215,12 +1215,12 @@ namespace GALRENIA.Modules.ModuleSam
             // can touch bound collections directly.
             Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
             {
-                Hal.SamAV2.PKIGenerateKey_Option option = new Hal.SamAV2.PKIGenerateKey_Option()
+                BraviNor.Hal.SamAV2.PKIGenerateKey_Option option = new BraviNor.Hal.SamAV2.PKIGenerateKey_Option()
                 {
                     fixedExponent = (m_PKIExponentIsRandom == true)
                 };
                 byte keyNo = HexStringConverter.StringToByte(SelectedPKIKeyNo, PKIKeyNoMask);
-                Hal.SamAV2.PKI_KeyEntry.PKI_Set keyEntryPkiSet = new Hal.SamAV2.PKI_KeyEntry.PKI_Set()
+                BraviNor.Hal.SamAV2.PKI_KeyEntry.PKI_Set keyEntryPkiSet = new BraviNor.Hal.SamAV2.PKI_KeyEntry.PKI_Set()
                 {
                     allowPrivateKeyExport = (m_AllowPrivateKeyExport == true),
                     CRTRepresentation = (m_CRTRepresentation == true),
@@ -1241,9 +1241,9 @@ namespace GALRENIA.Modules.ModuleSam
 
                 //Prepare parameters for API call
                 SamData output_param = new SamData();
-                (output_param.ArgumentMap).Add("Option", new List<Object>() { option, typeof(Hal.SamAV2.PKIGenerateKey_Option) });
+                (output_param.ArgumentMap).Add("Option", new List<Object>() { option, typeof(BraviNor.Hal.SamAV2.PKIGenerateKey_Option) });
                 (output_param.ArgumentMap).Add("KeyNo", new List<Object>() { keyNo, typeof(byte) });
-                (output_param.ArgumentMap).Add("PKISet", new List<Object>() { keyEntryPkiSet, typeof(Hal.SamAV2.PKI_KeyEntry.PKI_Set) });
+                (output_param.ArgumentMap).Add("PKISet", new List<Object>() { keyEntryPkiSet, typeof(BraviNor.Hal.SamAV2.PKI_KeyEntry.PKI_Set) });
                 (output_param.ArgumentMap).Add("KeyNoCEK", new List<Object>() { keyNoCEK, typeof(byte) });
                 (output_param.ArgumentMap).Add("KeyVerCEK", new List<Object>() { keyVCEK, typeof(byte) });
                 (output_param.ArgumentMap).Add("RefNoKUC", new List<Object>() { refNoKUC, typeof(byte) });
@@ -1262,7 +1262,7 @@ namespace GALRENIA.Modules.ModuleSam
             {
                 // All buffering and chaining flags are off, so the export is requested as a single
                 // exchange.
-                Hal.SamAV2.Buffering_Option option = new Hal.SamAV2.Buffering_Option()
+                BraviNor.Hal.SamAV2.Buffering_Option option = new BraviNor.Hal.SamAV2.Buffering_Option()
                 {
                     setBufferCont = false,
                     setBufferFirst = false,
@@ -1277,7 +1277,7 @@ namespace GALRENIA.Modules.ModuleSam
 
                 //Prepare parameters for API call
                 SamData input_param = new SamData();
-                (input_param.ArgumentMap).Add("Option", new List<Object>() { option, typeof(Hal.SamAV2.Buffering_Option) });
+                (input_param.ArgumentMap).Add("Option", new List<Object>() { option, typeof(BraviNor.Hal.SamAV2.Buffering_Option) });
                 (input_param.ArgumentMap).Add("KeyNo", new List<Object>() { keyNo, typeof(byte) });
 
                 //Execute API call
@@ -1287,7 +1287,7 @@ namespace GALRENIA.Modules.ModuleSam
                     #region Fill Output Parameter
                     // The cast assumes a successful status always returns a "KeyEntry" argument; a
                     // missing key throws KeyNotFoundException inside the dispatcher callback.
-                    Hal.SamAV2.PKI_KeyEntry PKIKeyEntry = (Hal.SamAV2.PKI_KeyEntry)output_param.ArgumentMap["KeyEntry"][0];
+                    BraviNor.Hal.SamAV2.PKI_KeyEntry PKIKeyEntry = (BraviNor.Hal.SamAV2.PKI_KeyEntry)output_param.ArgumentMap["KeyEntry"][0];
                     // Each returned component is added to the front of its list only if that exact
                     // text is not already there, then selected, so repeated exports don't create
                     // duplicate entries.
@@ -1392,7 +1392,7 @@ namespace GALRENIA.Modules.ModuleSam
         {
             Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
             {
-                Hal.SamAV2.Buffering_Option option = new Hal.SamAV2.Buffering_Option()
+                BraviNor.Hal.SamAV2.Buffering_Option option = new BraviNor.Hal.SamAV2.Buffering_Option()
                 {
                     setBufferCont = false,
                     setBufferFirst = false,
@@ -1405,7 +1405,7 @@ namespace GALRENIA.Modules.ModuleSam
 
                 //Prepare parameters for API call
                 SamData input_param = new SamData();
-                (input_param.ArgumentMap).Add("Option", new List<Object>() { option, typeof(Hal.SamAV2.Buffering_Option) });
+                (input_param.ArgumentMap).Add("Option", new List<Object>() { option, typeof(BraviNor.Hal.SamAV2.Buffering_Option) });
                 (input_param.ArgumentMap).Add("KeyNo", new List<Object>() { keyNo, typeof(byte) });
 
                 //Execute API call
@@ -1413,7 +1413,7 @@ namespace GALRENIA.Modules.ModuleSam
                 if (output_param != null && output_param.Status == 0)
                 {
                     #region Fill Output Parameter
-                    Hal.SamAV2.PKI_KeyEntry PKIKeyEntry = (Hal.SamAV2.PKI_KeyEntry)output_param.ArgumentMap["KeyEntry"][0];
+                    BraviNor.Hal.SamAV2.PKI_KeyEntry PKIKeyEntry = (BraviNor.Hal.SamAV2.PKI_KeyEntry)output_param.ArgumentMap["KeyEntry"][0];
                     // Unlike the private export, this checks the entry for null before reading its
                     // fields.
                     if (PKIKeyEntry != null)
@@ -1554,14 +1554,14 @@ namespace GALRENIA.Modules.ModuleSam
         {
             Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
             {
-                Hal.SamAV2.PKI_ImportKey_Option option = new Hal.SamAV2.PKI_ImportKey_Option()
+                BraviNor.Hal.SamAV2.PKI_ImportKey_Option option = new BraviNor.Hal.SamAV2.PKI_ImportKey_Option()
                 {
                     importSettingsOnly = (m_UpdateOnlyKeySettings == true)
                 };
                 byte keyNo = HexStringConverter.StringToByte(SelectedPKIKeyNo, PKIKeyNoMask);
                 // Every component is taken from the current selection, so an untouched field sends
                 // its "0x00" default and not an empty array.
-                Hal.SamAV2.PKI_KeyEntry PKIKeyEntry = new Hal.SamAV2.PKI_KeyEntry()
+                BraviNor.Hal.SamAV2.PKI_KeyEntry PKIKeyEntry = new BraviNor.Hal.SamAV2.PKI_KeyEntry()
                 {
                     DP = HexStringConverter.StringToByteArray(SelectedPKIdP, PKIdPMask),
                     DQ = HexStringConverter.StringToByteArray(SelectedPKIdQ, PKIdQMask),
@@ -1571,7 +1571,7 @@ namespace GALRENIA.Modules.ModuleSam
                     KeyVCEK = HexStringConverter.StringToByte(SelectedKeyNoVCEK, KeyNoVCEKMask),
                     N = HexStringConverter.StringToByteArray(SelectedPKIn, PKInMask),
                     P = HexStringConverter.StringToByteArray(SelectedPKIp, PKIpMask),
-                    PKISet = new Hal.SamAV2.PKI_KeyEntry.PKI_Set()
+                    PKISet = new BraviNor.Hal.SamAV2.PKI_KeyEntry.PKI_Set()
                     {
                         allowPrivateKeyExport = (m_AllowPrivateKeyExport == true),
                         CRTRepresentation = (m_CRTRepresentation == true),
@@ -1587,9 +1587,9 @@ namespace GALRENIA.Modules.ModuleSam
 
                 //Prepare parameters for API call
                 SamData input_param = new SamData();
-                (input_param.ArgumentMap).Add("Option", new List<Object>() { option, typeof(Hal.SamAV2.PKI_ImportKey_Option) });
+                (input_param.ArgumentMap).Add("Option", new List<Object>() { option, typeof(BraviNor.Hal.SamAV2.PKI_ImportKey_Option) });
                 (input_param.ArgumentMap).Add("KeyNo", new List<Object>() { keyNo, typeof(byte) });
-                (input_param.ArgumentMap).Add("PKIKeyEntry", new List<Object>() { PKIKeyEntry, typeof(Hal.SamAV2.PKI_KeyEntry) });
+                (input_param.ArgumentMap).Add("PKIKeyEntry", new List<Object>() { PKIKeyEntry, typeof(BraviNor.Hal.SamAV2.PKI_KeyEntry) });
 
                 //Execute API call
                 m_provider.ExecuteSamCommand("PKI_ImportKey", input_param);
@@ -1620,7 +1620,7 @@ namespace GALRENIA.Modules.ModuleSam
                 //Prepare parameters for API call
                 SamData input_param = new SamData();
                 (input_param.ArgumentMap).Add("NumberOfKeyEntries", new List<Object>() { NumberOfKeyEntries, typeof(byte) });
-                (input_param.ArgumentMap).Add("HashingAlg", new List<Object>() { HashingAlg, typeof(Hal.SamAV2.PKI_HashAlgorithm) });
+                (input_param.ArgumentMap).Add("HashingAlg", new List<Object>() { HashingAlg, typeof(BraviNor.Hal.SamAV2.PKI_HashAlgorithm) });
                 (input_param.ArgumentMap).Add("PKI_KeyNoEnc", new List<Object>() { PKI_KeyNoEnc, typeof(byte) });
                 (input_param.ArgumentMap).Add("PKI_KeyNoSign", new List<Object>() { PKI_KeyNoSign, typeof(byte) });
                 (input_param.ArgumentMap).Add("KeyFrame", new List<Object>() { encKey, typeof(byte[]) });

@@ -7,11 +7,10 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using ActionService;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.KeyStore;
-using GALRENIA.Modules.ProjectSpecific.Interface;
 
 namespace GALRENIA.Modules.ModuleSam
 {

@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Input;
 using ActionService;
 using GALRENIA.Resources;
-using GALRENIA.Log.Interface;
 using GALRENIA.Log;
 using System.Collections.ObjectModel;
 

@@ -9,11 +9,7 @@ using GALRENIA.Log;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.Navigator;
-using GALRENIA.Modules.ProjectSpecific.Interface;
-using GALRENIA.Modules.ProfileManager.Interface;
-using GALRENIA.Modules.UIService;
 using AvalonDock;
-using GALRENIA.Modules.MenuService;
 using Microsoft.Practices.Unity;
 
 namespace GALRENIA.Modules.ModuleSam

@@ -10,10 +10,11 @@ using System.Windows.Input;
 using ActionService;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Unity;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using BraviNor.KeyStore;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.KeyStore;
+using KeyType = BraviNor.KeyStore.KeyType;
 using GALRENIA.Modules.ProfileManager.Core;
 using GALRENIA.Resources;
 

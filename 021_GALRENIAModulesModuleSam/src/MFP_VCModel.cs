@@ -1,6 +1,6 @@
 using ActionService;
 using Microsoft.Practices.Unity;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -13,7 +13,7 @@ namespace GALRENIA.Modules.ModuleSam
     using System.Linq;
     using System.Threading;
     using System.Windows.Threading;
-    using BraviNor.Hal.SamAV2;
+    using static BraviNor.Hal.SamAV2;
     using ActionService;
     using Resources;
 

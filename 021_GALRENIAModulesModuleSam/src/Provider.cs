@@ -208,7 +208,7 @@ namespace GALRENIA.Modules.ModuleSam
             // NONE in preview mode and RESULT_FAIL otherwise, and every missing text field is
             // logged as an empty string. The send arguments are logged from sendData, so they
             // still show when the command returned null.
-            SingletonHistory.Instance.ShowMessage(receiveData == null ? (PreviewMode ? HistoryStatus.NONE : HistoryStatus.RESULT_FAIL) : receiveData.Status, receiveData == null ? string.Empty : receiveData.ErrorMessage, messageOrigin, commandName, receiveData == null ? string.Empty : receiveData.ProcessingTime, receiveData == null ? string.Empty : receiveData.ProcessingLabel, sendData == null ? string.Empty : sendData.ToArgumentsNameValuePairString(), receiveData == null ? string.Empty : receiveData.ToArgumentsNameValuePairString());
+            SingletonHistory.Instance.ShowMessage(receiveData == null ? (PreviewMode ? HistoryStatus.NONE : HistoryStatus.RESULT_FAIL) : (HistoryStatus)receiveData.Status, receiveData == null ? string.Empty : receiveData.ErrorMessage, messageOrigin, commandName, receiveData == null ? string.Empty : receiveData.ProcessingTime, receiveData == null ? string.Empty : receiveData.ProcessingLabel, sendData == null ? string.Empty : sendData.ToArgumentsNameValuePairString(), receiveData == null ? string.Empty : receiveData.ToArgumentsNameValuePairString());
 
             // Progress is reset to 100 and "Ready" only after a normal return. See the exception
             // paths above.

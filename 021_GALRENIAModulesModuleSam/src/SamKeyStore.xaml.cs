@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.EventInterfaces.SamCommand;
 using GALRENIA.Modules.ModuleRwd;
 using GALRENIA.Modules.Navigator;
 using AvalonDock;

@@ -12,7 +12,6 @@ namespace GALRENIA.Modules.ModuleSam
     using GALRENIA.Modules.PageManager.Core;
     using GALRENIA.Modules.ControlsAndUtilities.Utilities;
     using ActionService;
-    using ActionService.PostProcessing;
     using GALRENIA.History;
     using GALRENIA.Modules.ProfileManager.Core;
 
@@ -66,7 +65,7 @@ namespace GALRENIA.Modules.ModuleSam
             this.m_eventAggregator = eventAggregator;
             // The reader service is created here rather than resolved from the container, so
             // CanExecuteTimingMode asks this instance only.
-            m_rwdService = new ActionService.ActionService();
+            m_rwdService = new global::ActionService.ActionService();
 
             // Both subscriptions keep a strong reference (last argument true), so the aggregator
             // keeps this model alive. The handler runs on the UI thread because it sets bound

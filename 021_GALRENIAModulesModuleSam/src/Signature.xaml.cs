@@ -4,14 +4,9 @@ using System.Windows.Controls;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
 using GALRENIA.Log;
 using GALRENIA.Resources;
-using GALRENIA.Modules.Menu.Interface;
 using GALRENIA.Modules.Navigator;
-using GALRENIA.Modules.StatusBar.Interface;
-using GALRENIA.History.Interface;
 using Microsoft.Practices.Unity;
 using AvalonDock;
-using GALRENIA.Modules.ProjectSpecific.Interface;
-using GALRENIA.Modules.ProfileManager.Interface;
 
 namespace GALRENIA.Modules.ModuleSam
 {

@@ -1,7 +1,7 @@
 using ActionService;
 using System;
 using System.Windows.Input;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using GALRENIA.Resources;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using System.Collections.ObjectModel;
