@@ -7,13 +7,11 @@ namespace ActionService
     using BraviNor.Hal;
     using System.Collections.Generic;
     using BraviNor.KeyStore;
-    using BraviNor.Iso14443_4;
     using System.Security.Cryptography;
-    using ActionService.Util;
     using GALRENIA.Modules.ControlsAndUtilities.Utilities;
     using GALRENIA.Resources;
-    using GALRENIA.Modules.ControlsAndUtilities.TreePanel;
     using Config = BraviNor.Hal.Config;
+    using KeyType = BraviNor.KeyStore.KeyType;
 
     /// <summary>
     /// Each public operation returns an RwdData whose Status is 0 on success and -1 on failure.

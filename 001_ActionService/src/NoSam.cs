@@ -23,6 +23,17 @@ using BraviNor.alMfdf;
 using BraviNor.alMfdfEv2;
 using BraviNor.alMfdfLight;
 using BraviNor.alMfNtag42XDna;
+using CryptoRng = BraviNor.CryptoRng;
+using CryptoSym = BraviNor.CryptoSym;
+using Hal = BraviNor.Hal;
+using KeyStore = BraviNor.KeyStore;
+using alMfNtag42XDna = BraviNor.alMfNtag42XDna;
+using alMfc = BraviNor.alMfc;
+using alMfdfLight = BraviNor.alMfdfLight;
+using alMful = BraviNor.alMful;
+using alMifarePrimeNtag = BraviNor.alMifarePrimeNtag;
+using palI14443p4 = BraviNor.palI14443p4;
+using palMifare = BraviNor.palMifare;
 
 
 
@@ -1754,6 +1765,8 @@ namespace ActionService
                                     rwdData = AccessRwdDao.CheckSuccess(CommObjects.Instance.m_mfulSw[i].Init(CommObjects.Instance.m_mifareSw[i], m_keystoreSw, m_cryptPPEnc, m_cryptPPRng));
                                     CommObjects.Instance.m_mfulSw_nano[i] = new alMful.Sw();
                                     rwdData = AccessRwdDao.CheckSuccess(CommObjects.Instance.m_mfulSw_nano[i].Init(CommObjects.Instance.m_mifareSw[i]));
+                                    CommObjects.Instance.m_ntagi2cSw[i] = new alMful.Sw();
+                                    rwdData = AccessRwdDao.CheckSuccess(CommObjects.Instance.m_ntagi2cSw[i].Init(CommObjects.Instance.m_mifareSw[i], m_keystoreSw, m_cryptPPEnc, m_cryptPPRng));
                                     CommObjects.Instance.m_vcaSwmfp[i] = new BraviNor.alVca.Sw();
                                     AccessRwdDao.CheckSuccess(CommObjects.Instance.m_vcaSwmfp[i].Init(CommObjects.Instance.m_mifareSw[i], m_keystoreSw, m_cryptPPEnc, m_cryptPPRng, 0x0F, 0x0F));
                                     CommObjects.Instance.m_mfpSw[i] = new BraviNor.alMfp.Sw();
@@ -1848,6 +1861,24 @@ namespace ActionService
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfdfev2, 1024);
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfdfsev2, 1024);
 
+                                // The Light, NTAG 424 and NTAG 413 layers built above are published
+                                // as the other readers publish them; the set-up below uses them.
+                                CommObjects.Instance.m_mfdfLight = CommObjects.Instance.m_mfSwdfLight[0];
+                                CommObjects.Instance.m_mfsdfLight = (BraviNor.alMfdfLight.Generic[])CommObjects.Instance.m_mfSwdfLight.Clone();
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfdfLight, 1024);
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfsdfLight, 1024);
+                                CommObjects.Instance.m_TMIUtildfLight = CommObjects.Instance.m_TMIUtildfLightS[0];
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_TMIUtildfLight, 1024);
+                                CommObjects.Instance.m_mfntag424DNA = CommObjects.Instance.m_mfSwntag424DNA[0];
+                                CommObjects.Instance.m_mfsntag424DNA = (BraviNor.alMfNtag42XDna.Generic[])CommObjects.Instance.m_mfSwntag424DNA.Clone();
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfntag424DNA, 1024);
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfsntag424DNA, 1024);
+                                CommObjects.Instance.m_TMIUtilntag424DNA = CommObjects.Instance.m_TMIUtilntag424DNAS[0];
+                                CommObjects.Instance.m_mfntag413DNA = CommObjects.Instance.m_mfSwntag413DNA[0];
+                                CommObjects.Instance.m_mfsntag413DNA = (BraviNor.alMifarePrimeNtag.Generic[])CommObjects.Instance.m_mfSwntag413DNA.Clone();
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfntag413DNA, 1024);
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfsntag413DNA, 1024);
+                                CommObjects.Instance.m_TMIUtilntag413DNA = CommObjects.Instance.m_TMIUtilntag413DNAS[0];
 
                                 CommObjects.Instance.m_keystore = m_keystoreSw;
                                 CommObjects.Instance.m_keystoreSw = m_keystoreSw;
@@ -1874,6 +1905,10 @@ namespace ActionService
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfuls, 1024);
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mful_nano, 1024);
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfuls_nano, 1024);
+                                CommObjects.Instance.m_ntagi2c = CommObjects.Instance.m_ntagi2cSw[0];
+                                CommObjects.Instance.m_ntagi2cs = (BraviNor.alMful.Generic[])CommObjects.Instance.m_ntagi2cSw.Clone();
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_ntagi2c, 1024);
+                                CommObjects.Instance.m_log.Register(CommObjects.Instance.m_ntagi2cs, 1024);
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfp, 1024);
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfps, 1024);
                                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfpEv1, 1024);
