@@ -194,6 +194,14 @@ static int bal_is_socket(const void *pDataParams)
     return pObj != NULL && pObj->wComp == ((COMP_BAL << 8) | BAL_SOCKETWIN);
 }
 
+/* The PC/SC BAL reaches the SAM in the reader's slot (sam.c). */
+static int bal_is_pcsc(const void *pDataParams)
+{
+    const sim_obj_t *pObj = sim_obj_find(pDataParams);
+
+    return pObj != NULL && pObj->wComp == ((COMP_BAL << 8) | BAL_PCSCWIN);
+}
+
 SIM_EXPORT uint16_t phbalReg_SocketWin_Init(void *pDataParams, uint16_t wSizeOfDataParams, uint8_t bMode,
     uint16_t wTxBufSize, uint8_t *pTxBuffer, uint16_t wWsaBufferSize, uint8_t *pWsaBuffer)
 {
@@ -216,13 +224,18 @@ SIM_EXPORT uint16_t phbalReg_Rd70xUsbWin_Init(void *pDataParams, uint16_t wSizeO
     return bal_init(pDataParams, wSizeOfDataParams, BAL_RD70XUSBWIN);
 }
 
-/* No USB, serial or PC/SC reader is attached to this machine: every list is empty. */
+/* No USB, serial or PC/SC reader is attached to this machine: every list is empty but for the
+ * simulated reader's SAM slot on PC/SC. */
 SIM_EXPORT uint16_t phbalReg_GetPortList(void *pDataParams, uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts)
 {
     (void)wPortBufSize;
     if (sim_obj_find(pDataParams) == NULL)
     {
         return SIM_STATUS(COMP_BAL, ERR_INVALID_DATA_PARAMS);
+    }
+    if (bal_is_pcsc(pDataParams))
+    {
+        return sim_sam_port_list(wPortBufSize, pPortNames, pwNumOfPorts);
     }
     if (pPortNames != NULL && wPortBufSize > 0)
     {
@@ -244,6 +257,10 @@ SIM_EXPORT uint16_t phbalReg_SetPort(void *pDataParams, const char *pPortName)
     const char *pPort;
     const char *pUser;
 
+    if (bal_is_pcsc(pDataParams))
+    {
+        return sim_sam_set_port(pPortName);
+    }
     if (!bal_is_socket(pDataParams))
     {
         return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
@@ -267,6 +284,10 @@ SIM_EXPORT uint16_t phbalReg_SetPort(void *pDataParams, const char *pPortName)
 
 SIM_EXPORT uint16_t phbalReg_OpenPort(void *pDataParams)
 {
+    if (bal_is_pcsc(pDataParams))
+    {
+        return sim_sam_open_port();
+    }
     if (!bal_is_socket(pDataParams) || !g_sim.bPortSet)
     {
         return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
@@ -284,6 +305,10 @@ SIM_EXPORT uint16_t phbalReg_OpenPort(void *pDataParams)
 
 SIM_EXPORT uint16_t phbalReg_ClosePort(void *pDataParams)
 {
+    if (bal_is_pcsc(pDataParams))
+    {
+        return sim_sam_close_port();
+    }
     if (!bal_is_socket(pDataParams))
     {
         return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);

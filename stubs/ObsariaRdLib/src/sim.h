@@ -167,6 +167,13 @@ int sim_buffer_tx(uint16_t wOption, const uint8_t *pTx, uint16_t wTxLen, uint16_
 /* ISO14443-3 CRC_A of a frame. */
 uint16_t sim_crc_a(const uint8_t *pData, uint16_t wLen);
 
+/* The SAM in the reader's slot (sam.c), reached through the PC/SC BAL: its port in the PC/SC
+ * port list, and the port calls of the PC/SC BAL. */
+uint16_t sim_sam_port_list(uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts);
+uint16_t sim_sam_set_port(const char *pPortName);
+uint16_t sim_sam_open_port(void);
+uint16_t sim_sam_close_port(void);
+
 /* Key store lookup for the card families: copies the key of (wKeyNo, wKeyVersion) from the key
  * store block pKeyStore into pKey (room for 24 bytes) and gives its length and type. */
 uint16_t sim_keystore_get(void *pKeyStore, uint16_t wKeyNo, uint16_t wKeyVersion, uint8_t *pKey, uint8_t *pbKeyLen, uint16_t *pwKeyType);

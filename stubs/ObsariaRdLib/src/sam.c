@@ -1,0 +1,558 @@
+/*
+ * Stand-in for the native reader library and for the reader and cards behind it (a device: a
+ * plain stand-in, not a rebuild).
+ *
+ * The SAM in the simulated reader's SAM slot: a SAM in AV2 mode, listed on PC/SC as
+ * SAM_PORT_NAME and reached through the PC/SC BAL (the core hands that BAL's port calls here).
+ * Opening the port powers the SAM; closing it powers it off, which ends every session.
+ *
+ * The SAM answers the ISO 7816-4 APDUs sent to its port (only GetVersion here); the SAM HAL
+ * sends them with its logical channel (0 to 3, given at Init) in the low bits of the class byte.
+ * Each logical channel keeps its own host session. There is no cryptography: host
+ * authentication compares the host's key (from the key store the HAL was given) with the SAM's
+ * key entry, and the session key of a channel is the key it authenticated with.
+ *
+ * In X mode the SAM drives the reader IC of the simulated reader: RC commands and card
+ * activation act on the simulated reader's RF field and the card in it.
+ */
+#include <stdlib.h>
+#include <string.h>
+
+#include "card.h"
+
+#define SAM_PORT_NAME               "Simulate SAM 0"
+
+#define SAM_NUM_LC                  4
+#define SAM_NUM_KEY_ENTRIES         128
+#define SAM_NUM_KEY_VERSIONS        3
+#define SAM_KEY_MAX_LEN             24
+#define SAM_APDU_MAX                261
+
+#define SAM_HAL_ID                  ((COMP_HAL << 8) | 0x20)   /* the SAM HAL's id in its DataParams */
+#define SAM_BAL_PCSC                ((COMP_BAL << 8) | 0x02)   /* the PC/SC BAL's id (reader.c) */
+
+/* ISO 7816-4 */
+#define SAM_CLA                     0x80
+#define SAM_CLA_LC_MASK             0x03
+#define SAM_INS_GET_VERSION         0x60
+#define SW_OK                       0x9000
+#define SW_WRONG_P1P2               0x6B00
+#define SW_INS_NOT_SUPPORTED        0x6D00
+#define SW_CLA_NOT_SUPPORTED        0x6E00
+
+/* Hal.SamAV2.Error */
+#define SAM_ERR_KEY_REF_NO_INVALID  0x83
+#define SAM_ERR_COND_USE            0x8A
+#define SAM_ERR_KEY_VERSION_INVALID 0x8D
+#define SAM_ERR_WRONG_P1P2          0x8F
+#define SAM_ERR_UNKNOWN_INS         0x91
+#define SAM_ERR_UNKNOWN_CLASS       0x92
+
+/* Hal.SamAV2 options */
+#define SAM_KILL_PICC_ONLY          0x01
+#define SAM_DUMP_ENCRYPTED          0x01
+#define SAM_ACTIVATE_ATQA_FILTER    0x01
+#define SAM_ACTIVATE_SAK_FILTER     0x02
+
+/* KeyStore.KeyType */
+#define SAM_KEY_TYPE_AES128         0x0004
+
+/* The reader's field and the ISO14443-3A layer (reader.c, iso14443_3a.c). */
+uint16_t phhalHw_FieldReset(void *pDataParams);
+uint16_t phpalI14443p3a_ActivateCard(void *pDataParams, const uint8_t *pUidIn, uint8_t bLenUidIn,
+    uint8_t *pUidOut, uint8_t *pLenUidOut, uint8_t *pSak, uint8_t *pMoreCardsAvailable);
+
+typedef struct
+{
+    uint16_t wKeyType;                  /* 0: the entry holds no key */
+    uint8_t  bLen;
+    uint8_t  abVersion[SAM_NUM_KEY_VERSIONS];
+    uint8_t  aKey[SAM_NUM_KEY_VERSIONS][SAM_KEY_MAX_LEN];
+} sam_key_entry_t;
+
+typedef struct
+{
+    uint8_t  bAuthenticated;            /* a host session is open on the channel */
+    uint8_t  bSessionKeyLen;
+    uint8_t  aSessionKey[SAM_KEY_MAX_LEN];
+} sam_channel_t;
+
+struct sim_sam
+{
+    uint8_t  bPortSet;
+    uint8_t  bPowered;
+    uint8_t  bLoadReg;                  /* the register set the reader IC was initialised with */
+    sam_channel_t aChannel[SAM_NUM_LC];
+    sam_key_entry_t aKeys[SAM_NUM_KEY_ENTRIES];
+    uint8_t  aRx[SAM_APDU_MAX];         /* the answer that ref IntPtr outputs point to */
+};
+
+/* What a SAM HAL was initialised with. */
+typedef struct
+{
+    uint8_t bOpMode;
+    uint8_t bLogicalChannel;
+} sam_hal_t;
+
+/* Version: hardware (vendor, type, subtype, major, minor, storage size, protocol), software
+ * (the same fields), UID (7), batch number (5), production day, month, year, crypto settings,
+ * and the mode the SAM runs in (0xA2: AV2). */
+static const uint8_t s_aVersion[31] =
+{
+    0x53, 0x01, 0x01, 0x02, 0x01, 0x1A, 0x05,
+    0x53, 0x01, 0x01, 0x02, 0x01, 0x1A, 0x05,
+    0x53, 0x5A, 0x4D, 0x10, 0x22, 0x3B, 0x80,
+    0x00, 0x00, 0x00, 0x12, 0x34,
+    0x0C, 0x06, 0x1A,
+    0x00,
+    0xA2
+};
+
+static sim_sam_t s_sam;
+
+/* The SAM of the reader; its key entry 0 holds the delivery keys: AES-128, all zeros,
+ * versions 0, 1 and 2. */
+static sim_sam_t *sam_get(void)
+{
+    if (g_sim.pSam == NULL)
+    {
+        s_sam.aKeys[0].wKeyType = SAM_KEY_TYPE_AES128;
+        s_sam.aKeys[0].bLen = 16;
+        s_sam.aKeys[0].abVersion[0] = 0;
+        s_sam.aKeys[0].abVersion[1] = 1;
+        s_sam.aKeys[0].abVersion[2] = 2;
+        g_sim.pSam = &s_sam;
+    }
+    return g_sim.pSam;
+}
+
+/* ------------------------------------------------------------------------------------------ */
+/* The SAM slot on PC/SC                                                                       */
+/* ------------------------------------------------------------------------------------------ */
+
+uint16_t sim_sam_port_list(uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts)
+{
+    *pwNumOfPorts = 0;
+    if (pPortNames == NULL || wPortBufSize < sizeof(SAM_PORT_NAME))
+    {
+        return SIM_STATUS(COMP_BAL, ERR_BUFFER_OVERFLOW);
+    }
+    memcpy(pPortNames, SAM_PORT_NAME, sizeof(SAM_PORT_NAME));
+    *pwNumOfPorts = 1;
+    return ERR_SUCCESS;
+}
+
+uint16_t sim_sam_set_port(const char *pPortName)
+{
+    if (pPortName == NULL || strcmp(pPortName, SAM_PORT_NAME) != 0)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INVALID_PARAMETER);
+    }
+    sam_get()->bPortSet = 1;
+    return ERR_SUCCESS;
+}
+
+uint16_t sim_sam_open_port(void)
+{
+    sim_sam_t *pSam = sam_get();
+
+    if (!pSam->bPortSet)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
+    }
+    pSam->bPowered = 1;
+    memset(pSam->aChannel, 0, sizeof(pSam->aChannel));
+    return ERR_SUCCESS;
+}
+
+uint16_t sim_sam_close_port(void)
+{
+    sim_sam_t *pSam = sam_get();
+
+    pSam->bPowered = 0;
+    memset(pSam->aChannel, 0, sizeof(pSam->aChannel));
+    return ERR_SUCCESS;
+}
+
+/* ------------------------------------------------------------------------------------------ */
+/* APDUs                                                                                       */
+/* ------------------------------------------------------------------------------------------ */
+
+/* Answers one command APDU (CLA INS P1 P2 [Lc data] [Le]) with data and SW1 SW2 in pRx. */
+static void sam_apdu(const uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen)
+{
+    uint16_t wSw = SW_OK;
+    uint16_t wLen = 0;
+
+    if (wTxLen < 4 || (pTx[0] & ~SAM_CLA_LC_MASK) != SAM_CLA)
+    {
+        wSw = SW_CLA_NOT_SUPPORTED;
+    }
+    else if (pTx[1] != SAM_INS_GET_VERSION)
+    {
+        wSw = SW_INS_NOT_SUPPORTED;
+    }
+    else if (pTx[2] != 0 || pTx[3] != 0)
+    {
+        wSw = SW_WRONG_P1P2;
+    }
+    else
+    {
+        memcpy(pRx, s_aVersion, sizeof(s_aVersion));
+        wLen = sizeof(s_aVersion);
+    }
+    pRx[wLen++] = (uint8_t)(wSw >> 8);
+    pRx[wLen++] = (uint8_t)wSw;
+    *pwRxLen = wLen;
+}
+
+/* The BAL exchange: on the SAM's PC/SC port an APDU to the SAM. */
+SIM_EXPORT uint16_t phbalReg_Exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer, uint16_t wTxLength,
+    uint16_t wRxBufSize, uint8_t *pRxBuffer, uint16_t *pwRxLength)
+{
+    const sim_obj_t *pObj = sim_obj_find(pDataParams);
+    sim_sam_t *pSam = sam_get();
+    uint8_t aRx[SAM_APDU_MAX];
+    uint16_t wRxLen;
+
+    (void)wOption;
+    *pwRxLength = 0;
+    if (pObj == NULL || (pObj->wComp >> 8) != COMP_BAL)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INVALID_DATA_PARAMS);
+    }
+    if (pObj->wComp != SAM_BAL_PCSC || !pSam->bPowered)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
+    }
+    sam_apdu(pTxBuffer, wTxLength, aRx, &wRxLen);
+    if (wRxLen > wRxBufSize)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_BUFFER_OVERFLOW);
+    }
+    memcpy(pRxBuffer, aRx, wRxLen);
+    *pwRxLength = wRxLen;
+    return ERR_SUCCESS;
+}
+
+/* ------------------------------------------------------------------------------------------ */
+/* SAM HAL                                                                                     */
+/* ------------------------------------------------------------------------------------------ */
+
+/* The HAL's state, or NULL (with the status in *pwStatus) when it was not initialised or the
+ * SAM is not powered. */
+static sam_hal_t *sam_hal(void *pDataParams, uint16_t *pwStatus)
+{
+    const sim_obj_t *pObj = sim_obj_find(pDataParams);
+
+    if (pObj == NULL || pObj->wComp != SAM_HAL_ID || pObj->pState == NULL)
+    {
+        *pwStatus = SIM_STATUS(COMP_HAL, ERR_INVALID_DATA_PARAMS);
+        return NULL;
+    }
+    if (!sam_get()->bPowered)
+    {
+        *pwStatus = SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
+        return NULL;
+    }
+    *pwStatus = ERR_SUCCESS;
+    return (sam_hal_t *)pObj->pState;
+}
+
+/* Sends an APDU on the HAL's logical channel; the status word becomes the HAL status and the
+ * answer's data is left in pRx. */
+static uint16_t sam_hal_apdu(const sam_hal_t *pHal, uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen)
+{
+    uint16_t wSw;
+
+    pTx[0] = (uint8_t)((pTx[0] & ~SAM_CLA_LC_MASK) | pHal->bLogicalChannel);
+    sam_apdu(pTx, wTxLen, pRx, pwRxLen);
+    *pwRxLen = (uint16_t)(*pwRxLen - 2);
+    wSw = (uint16_t)((pRx[*pwRxLen] << 8) | pRx[*pwRxLen + 1]);
+    switch (wSw)
+    {
+    case SW_OK:
+        return ERR_SUCCESS;
+    case SW_WRONG_P1P2:
+        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_P1P2);
+    case SW_INS_NOT_SUPPORTED:
+        return SIM_STATUS(COMP_HAL, SAM_ERR_UNKNOWN_INS);
+    default:
+        return SIM_STATUS(COMP_HAL, SAM_ERR_UNKNOWN_CLASS);
+    }
+}
+
+SIM_EXPORT uint16_t phhalHw_SamAV2_Init(void *pDataParams, uint16_t wSizeOfDataParams, void *pBalDataParams,
+    void *pReaderHalDataParams, void *pKeyStoreDataParams, void *pCryptoENCDataParams, void *pCryptoMACDataParams,
+    void *pCryptoRngDataParams, uint8_t bOpMode, uint8_t bLogicalChannel, uint8_t *pTxBuffer, uint16_t wTxBufSize,
+    uint8_t *pRxBuffer, uint16_t wRxBufSize)
+{
+    sim_obj_t *pObj;
+    sam_hal_t *pHal;
+
+    (void)pTxBuffer; (void)wTxBufSize; (void)pRxBuffer; (void)wRxBufSize;
+    if (pBalDataParams == NULL || sim_obj_find(pBalDataParams) == NULL || bLogicalChannel >= SAM_NUM_LC)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
+    }
+    pObj = sim_obj_init(pDataParams, wSizeOfDataParams, SAM_HAL_ID);
+    if (pObj == NULL)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_INVALID_DATA_PARAMS);
+    }
+    pHal = (sam_hal_t *)calloc(1, sizeof(sam_hal_t));
+    if (pHal == NULL)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_INTERNAL_ERROR);
+    }
+    pHal->bOpMode = bOpMode;
+    pHal->bLogicalChannel = bLogicalChannel;
+    pObj->pState = pHal;
+    pObj->apLower[0] = pBalDataParams;
+    pObj->apLower[1] = pReaderHalDataParams;
+    pObj->apLower[2] = pKeyStoreDataParams;
+    pObj->apLower[3] = pCryptoENCDataParams;
+    pObj->apLower[4] = pCryptoMACDataParams;
+    pObj->apLower[5] = pCryptoRngDataParams;
+    return ERR_SUCCESS;
+}
+
+/* The SAM runs in AV2 mode, which its version says; asking it needs the SAM powered. */
+SIM_EXPORT uint16_t phhalHw_SamAV2_DetectMode(void *pDataParams)
+{
+    uint16_t wStatus;
+    sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
+    uint8_t aTx[5] = { SAM_CLA, SAM_INS_GET_VERSION, 0x00, 0x00, 0x00 };
+    uint8_t aRx[SAM_APDU_MAX];
+    uint16_t wRxLen;
+
+    return (pHal == NULL) ? wStatus : sam_hal_apdu(pHal, aTx, sizeof(aTx), aRx, &wRxLen);
+}
+
+SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_GetVersion(void *pDataParams, uint8_t *pVersion, uint8_t *pVersionLength)
+{
+    uint16_t wStatus;
+    sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
+    uint8_t aTx[5] = { SAM_CLA, SAM_INS_GET_VERSION, 0x00, 0x00, 0x00 };
+    uint8_t aRx[SAM_APDU_MAX];
+    uint16_t wRxLen;
+
+    *pVersionLength = 0;
+    if (pHal == NULL)
+    {
+        return wStatus;
+    }
+    wStatus = sam_hal_apdu(pHal, aTx, sizeof(aTx), aRx, &wRxLen);
+    if (wStatus == ERR_SUCCESS)
+    {
+        memcpy(pVersion, aRx, wRxLen);
+        *pVersionLength = (uint8_t)wRxLen;
+    }
+    return wStatus;
+}
+
+/* A raw APDU on the HAL's logical channel; the answer keeps its status word. */
+SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_7816Exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer,
+    uint16_t wTxLength, uint8_t **ppRxBuffer, uint16_t *pwRxLength)
+{
+    uint16_t wStatus;
+    sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
+    uint8_t aTx[SAM_APDU_MAX];
+
+    (void)wOption;
+    *pwRxLength = 0;
+    if (pHal == NULL)
+    {
+        return wStatus;
+    }
+    if (pTxBuffer == NULL || wTxLength < 4 || wTxLength > sizeof(aTx))
+    {
+        return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
+    }
+    memcpy(aTx, pTxBuffer, wTxLength);
+    aTx[0] = (uint8_t)((aTx[0] & ~SAM_CLA_LC_MASK) | pHal->bLogicalChannel);
+    sam_apdu(aTx, wTxLength, s_sam.aRx, pwRxLength);
+    *ppRxBuffer = s_sam.aRx;
+    return ERR_SUCCESS;
+}
+
+/* Host authentication on the HAL's logical channel: the host key from the HAL's key store
+ * against the SAM's key entry. A refused authentication ends the channel's session. */
+SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_AuthenticateHost(void *pDataParams, uint8_t bHostMode, uint16_t wRdKeyNo,
+    uint16_t wRdKeyV, uint8_t bSamKeyNo, uint8_t bSamKeyV, const uint8_t *pDivInput, uint8_t bDivInputLength)
+{
+    uint16_t wStatus;
+    sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
+    const sam_key_entry_t *pEntry;
+    sam_channel_t *pChannel;
+    uint8_t aKey[SAM_KEY_MAX_LEN];
+    uint8_t bKeyLen;
+    uint16_t wKeyType;
+    int i;
+
+    (void)bHostMode; (void)pDivInput;
+    if (pHal == NULL)
+    {
+        return wStatus;
+    }
+    /* Diversification derives a key: without cryptography it can't be done. */
+    if (bDivInputLength != 0)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
+    }
+    if (bSamKeyNo >= SAM_NUM_KEY_ENTRIES || s_sam.aKeys[bSamKeyNo].wKeyType == 0)
+    {
+        return SIM_STATUS(COMP_HAL, SAM_ERR_KEY_REF_NO_INVALID);
+    }
+    pEntry = &s_sam.aKeys[bSamKeyNo];
+    for (i = 0; i < SAM_NUM_KEY_VERSIONS && pEntry->abVersion[i] != bSamKeyV; i++)
+    {
+    }
+    if (i == SAM_NUM_KEY_VERSIONS)
+    {
+        return SIM_STATUS(COMP_HAL, SAM_ERR_KEY_VERSION_INVALID);
+    }
+    wStatus = sim_keystore_get(sim_obj_find(pDataParams)->apLower[2], wRdKeyNo, wRdKeyV, aKey, &bKeyLen, &wKeyType);
+    if (wStatus != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    pChannel = &s_sam.aChannel[pHal->bLogicalChannel];
+    memset(pChannel, 0, sizeof(*pChannel));
+    if (wKeyType != pEntry->wKeyType || bKeyLen != pEntry->bLen || memcmp(aKey, pEntry->aKey[i], bKeyLen) != 0)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_AUTH_ERROR);
+    }
+    pChannel->bAuthenticated = 1;
+    pChannel->bSessionKeyLen = bKeyLen;
+    memcpy(pChannel->aSessionKey, aKey, bKeyLen);
+    return ERR_SUCCESS;
+}
+
+/* Ends the session of the HAL's logical channel; a card-only kill keeps the host session. */
+SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_KillAuthentication(void *pDataParams, uint8_t bOption)
+{
+    uint16_t wStatus;
+    sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
+
+    if (pHal != NULL && !(bOption & SAM_KILL_PICC_ONLY))
+    {
+        memset(&s_sam.aChannel[pHal->bLogicalChannel], 0, sizeof(sam_channel_t));
+    }
+    return wStatus;
+}
+
+/* The session key of the HAL's logical channel, in plain only (an encrypted dump needs
+ * cryptography). */
+SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_DumpSessionKey(void *pDataParams, void *pDataParamsEnc, uint8_t bCrypto,
+    uint8_t *pSessionKey, uint8_t *pSessionKeyLength)
+{
+    uint16_t wStatus;
+    sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
+    const sam_channel_t *pChannel;
+
+    (void)pDataParamsEnc;
+    *pSessionKeyLength = 0;
+    if (pHal == NULL)
+    {
+        return wStatus;
+    }
+    if (bCrypto & SAM_DUMP_ENCRYPTED)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
+    }
+    pChannel = &s_sam.aChannel[pHal->bLogicalChannel];
+    if (!pChannel->bAuthenticated)
+    {
+        return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
+    }
+    memcpy(pSessionKey, pChannel->aSessionKey, pChannel->bSessionKeyLen);
+    *pSessionKeyLength = pChannel->bSessionKeyLen;
+    return ERR_SUCCESS;
+}
+
+/* ------------------------------------------------------------------------------------------ */
+/* X mode: the reader IC of the simulated reader                                               */
+/* ------------------------------------------------------------------------------------------ */
+
+SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_RC_Init(void *pDataParams, uint8_t bLoadReg)
+{
+    uint16_t wStatus;
+
+    if (sam_hal(pDataParams, &wStatus) != NULL)
+    {
+        s_sam.bLoadReg = bLoadReg;
+    }
+    return wStatus;
+}
+
+/* Switches the field off for wTime ms and on again: the card in it powers up anew. */
+SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_RC_RFControl(void *pDataParams, uint16_t wTime)
+{
+    uint16_t wStatus;
+
+    (void)wTime;
+    if (sam_hal(pDataParams, &wStatus) != NULL && g_sim.bOpen)
+    {
+        wStatus = phhalHw_FieldReset(NULL);
+    }
+    return wStatus;
+}
+
+/* Activates the card in the field (REQA, anticollision, select) when it passes the filters:
+ * ATQA mask/value for each byte, SAK mask/value. The answer is ATQA, SAK, UID length and UID,
+ * after a count byte when more than one card was asked for. */
+SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_X_ISO14443_3_ActivateIdle(void *pDataParams, uint8_t bOption, uint8_t bNumCards,
+    uint16_t wTime, const uint8_t *pAtqaIn, const uint8_t *pSakIn, uint8_t **ppRxBuffer, uint16_t *pwRxLength)
+{
+    uint16_t wStatus;
+    const sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
+    const uint8_t *pAtqa;
+    uint8_t aUid[10];
+    uint8_t bUidLen = 0;
+    uint8_t bSak = 0;
+    uint8_t bMore = 0;
+    uint16_t wLen = 0;
+
+    (void)wTime;
+    *pwRxLength = 0;
+    if (sam_hal(pDataParams, &wStatus) == NULL)
+    {
+        return wStatus;
+    }
+    if (bNumCards == 0)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
+    }
+    if (pCard == NULL)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
+    }
+    pAtqa = pCard->pProfile->aAtqa;
+    if ((bOption & SAM_ACTIVATE_ATQA_FILTER) && pAtqaIn != NULL
+        && ((pAtqa[0] & pAtqaIn[0]) != pAtqaIn[1] || (pAtqa[1] & pAtqaIn[2]) != pAtqaIn[3]))
+    {
+        return SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
+    }
+    wStatus = phpalI14443p3a_ActivateCard(NULL, NULL, 0, aUid, &bUidLen, &bSak, &bMore);
+    if (wStatus != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    if ((bOption & SAM_ACTIVATE_SAK_FILTER) && pSakIn != NULL && (bSak & pSakIn[0]) != pSakIn[1])
+    {
+        return SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
+    }
+    if (bNumCards > 1)
+    {
+        s_sam.aRx[wLen++] = 1;
+    }
+    s_sam.aRx[wLen++] = pAtqa[0];
+    s_sam.aRx[wLen++] = pAtqa[1];
+    s_sam.aRx[wLen++] = bSak;
+    s_sam.aRx[wLen++] = bUidLen;
+    memcpy(&s_sam.aRx[wLen], aUid, bUidLen);
+    *ppRxBuffer = s_sam.aRx;
+    *pwRxLength = (uint16_t)(wLen + bUidLen);
+    return ERR_SUCCESS;
+}
