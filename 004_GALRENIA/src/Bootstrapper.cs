@@ -7,7 +7,7 @@ using GALRENIA.Modules.PageManager;
 using GALRENIA.Modules.Navigator;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleRwd;
-// using GALRENIA.Modules.ModuleSam; // left out until issue 18 builds the module
+using GALRENIA.Modules.ModuleSam;
 // using GALRENIA.Modules.ModuleMfp; // left out until issue 14 builds the module
 // using GALRENIA.Modules.ModuleMfc; // left out until issue 15 builds the module
 // using GALRENIA.Modules.ModuleUlc; // left out until issue 16 builds the module
@@ -41,7 +41,7 @@ namespace GALRENIA
             catalog.AddModule(typeof(NavigatorModule));
             catalog.AddModule(typeof(ModuleKeyStoreModule));
             catalog.AddModule(typeof(ModuleRwdModule));
-            // catalog.AddModule(typeof(ModuleSamModule)); // left out until issue 18 builds the module
+            catalog.AddModule(typeof(ModuleSamModule));
             // catalog.AddModule(typeof(ModuleMfpModule)); // left out until issue 14 builds the module
             // catalog.AddModule(typeof(ModuleMfcModule)); // left out until issue 15 builds the module
             // catalog.AddModule(typeof(ModuleUlcModule)); // left out until issue 16 builds the module

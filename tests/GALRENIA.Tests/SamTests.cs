@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ActionService;
 using GALRENIA.Modules.Menu;
+using GALRENIA.Modules.ModuleSam;
 using GALRENIA.Modules.ProfileManager;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Unity;
@@ -103,12 +104,15 @@ namespace GALRENIA.Tests
         [Fact]
         public void TheSamReaderOpensThroughTheProfileAndGetVersionGivesTheSimulatedSamsVersion()
         {
+            // The SAM models' commands are enabled while the Provider says an AV1/AV2 SAM is open.
+            IProvider provider = new Provider(new EventAggregator(), new UnityContainer());
+            Assert.False(provider.CanExecuteSamAV1AV2Command());
             OpenProfile();
             try
             {
                 Assert.Equal("SAM", ProfileModel.ReaderType);
                 Assert.True(m_samProfile.ReaderOpen);
-                Assert.Equal(SAM_MODE.AV2, CommObjects.Instance.samMode);
+                Assert.True(provider.CanExecuteSamAV1AV2Command());
 
                 SamData version = m_service.Cmd_SAM_GetVersion(new SamData());
 
@@ -122,6 +126,7 @@ namespace GALRENIA.Tests
             {
                 m_model.CloseInterfaceCommand.Execute(null);
             }
+            Assert.False(provider.CanExecuteSamAV1AV2Command());
             Assert.Equal(-1, m_service.Cmd_SAM_GetVersion(new SamData()).Status);
         }
 
