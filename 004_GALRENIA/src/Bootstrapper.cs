@@ -16,7 +16,7 @@ using GALRENIA.Modules.ModuleSam;
 // using GALRENIA.Modules.ModuleNtagi2c; // left out until issue 17 builds the module
 using GALRENIA.Modules.ProfileManager;
 using GALRENIA.Modules.StatusBar;
-// using GALRENIA.Modules.ModuleISOlayers; // left out until issue 11 builds the module
+using GALRENIA.Modules.ModuleISOlayers;
 
 
 
@@ -50,7 +50,7 @@ namespace GALRENIA
             // catalog.AddModule(typeof(ModuleNtagi2cModule)); // left out until issue 17 builds the module
             catalog.AddModule(typeof(ModuleProfileManagerModule));
             catalog.AddModule(typeof(StatusBarModule));
-            // catalog.AddModule(typeof(ModuleISOlayersModule)); // left out until issue 11 builds the module
+            catalog.AddModule(typeof(ModuleISOlayersModule));
 
             return catalog;
         }
