@@ -8,7 +8,6 @@ using AvalonDock;
 
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Resources;
-using GALRENIA.Modules.ControlsAndUtilities.Layouts;
 
 namespace GALRENIA.Modules.ModuleMfc
 {

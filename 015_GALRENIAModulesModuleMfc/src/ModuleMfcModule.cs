@@ -6,8 +6,6 @@ using Microsoft.Practices.Unity;
 using GALRENIA.Modules.PageManager.Core;
 using GALRENIA.Modules.ModuleMfc.Core;
 using GALRENIA.Modules.ModuleMfp;
-using GALRENIA.Modules.ControlsAndUtilities.Layouts;
-using GALRENIA.Modules.ControlsAndUtilities.Windows;
 using GALRENIA.Modules.Menu;
 using GALRENIA.Modules.ModuleRwd.Core;
 using ActionService;
