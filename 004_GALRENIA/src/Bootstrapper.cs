@@ -6,8 +6,8 @@ using Microsoft.Practices.Unity;
 using GALRENIA.Modules.PageManager;
 using GALRENIA.Modules.Navigator;
 using GALRENIA.Modules.KeyStore;
-// using GALRENIA.Modules.ModuleRwd; // left out until issue 10 builds the module
-// using GALRENIA.Modules.ModuleSam; // left out until issue 18 builds the module
+using GALRENIA.Modules.ModuleRwd;
+using GALRENIA.Modules.ModuleSam;
 // using GALRENIA.Modules.ModuleMfp; // left out until issue 14 builds the module
 // using GALRENIA.Modules.ModuleMfc; // left out until issue 15 builds the module
 // using GALRENIA.Modules.ModuleUlc; // left out until issue 16 builds the module
@@ -16,7 +16,7 @@ using GALRENIA.Modules.KeyStore;
 // using GALRENIA.Modules.ModuleNtagi2c; // left out until issue 17 builds the module
 using GALRENIA.Modules.ProfileManager;
 using GALRENIA.Modules.StatusBar;
-// using GALRENIA.Modules.ModuleISOlayers; // left out until issue 11 builds the module
+using GALRENIA.Modules.ModuleISOlayers;
 
 
 
@@ -40,8 +40,8 @@ namespace GALRENIA
             catalog.AddModule(typeof (ToolBarManagerModule));
             catalog.AddModule(typeof(NavigatorModule));
             catalog.AddModule(typeof(ModuleKeyStoreModule));
-            // catalog.AddModule(typeof(ModuleRwdModule)); // left out until issue 10 builds the module
-            // catalog.AddModule(typeof(ModuleSamModule)); // left out until issue 18 builds the module
+            catalog.AddModule(typeof(ModuleRwdModule));
+            catalog.AddModule(typeof(ModuleSamModule));
             // catalog.AddModule(typeof(ModuleMfpModule)); // left out until issue 14 builds the module
             // catalog.AddModule(typeof(ModuleMfcModule)); // left out until issue 15 builds the module
             // catalog.AddModule(typeof(ModuleUlcModule)); // left out until issue 16 builds the module
@@ -50,7 +50,7 @@ namespace GALRENIA
             // catalog.AddModule(typeof(ModuleNtagi2cModule)); // left out until issue 17 builds the module
             catalog.AddModule(typeof(ModuleProfileManagerModule));
             catalog.AddModule(typeof(StatusBarModule));
-            // catalog.AddModule(typeof(ModuleISOlayersModule)); // left out until issue 11 builds the module
+            catalog.AddModule(typeof(ModuleISOlayersModule));
 
             return catalog;
         }
