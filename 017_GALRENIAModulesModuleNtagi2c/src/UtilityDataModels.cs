@@ -686,8 +686,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
         /// <summary>
         /// Reads the record at the start of an NDEF message (NFC Forum NDEF 1.0): the header
-        /// flags, the type, id and payload lengths and fields; for a URI record ("U") the first
-        /// payload byte is the URI identifier code.
+        /// flags, the type, id and payload lengths and fields.
         /// </summary>
         public void ParseMessage(byte[] message)
         {
@@ -719,9 +718,12 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             Array.Copy(message, i, m_Id, 0, m_idLength);
             i += m_idLength;
             m_idString = System.Text.Encoding.ASCII.GetString(m_Id);
-            m_Payload = new byte[m_payloadLength];
-            Array.Copy(message, i, m_Payload, 0, m_payloadLength);
-            m_uriId = (m_typeString == "U" && m_payloadLength > 0) ? m_Payload[0] : (byte)0;
+            // A URI record's payload starts with the identifier code; Payload is the rest of the
+            // address.
+            int uriIdLength = (m_typeString == "U" && m_payloadLength > 0) ? 1 : 0;
+            m_uriId = (uriIdLength == 1) ? message[i] : (byte)0;
+            m_Payload = new byte[m_payloadLength - uriIdLength];
+            Array.Copy(message, i + uriIdLength, m_Payload, 0, m_Payload.Length);
         }
 
         public static string GetUriProtocolString(byte uriId)
