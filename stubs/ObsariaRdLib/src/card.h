@@ -85,6 +85,7 @@ struct sim_card
     uint8_t       bFromHalt;            /* woken from HALT: a wrong command sends it back there */
     uint8_t       bLayer4;              /* RATS answered: ISO14443-4 frames are understood */
     uint8_t       bPpsDone;
+    uint8_t       bSak;                 /* SAK the card answers: the profile's, unless its family changes it */
 
     /* ISO15693 */
     sli_state_t   eSliState;

@@ -83,7 +83,7 @@ static uint16_t select_level(int iLevel, const uint8_t *pUid, uint8_t *pSak)
     }
     if (bComplete)
     {
-        *pSak = (uint8_t)(pCard->pProfile->bSak & ~SAK_UID_NOT_COMPLETE);
+        *pSak = (uint8_t)(pCard->bSak & ~SAK_UID_NOT_COMPLETE);
         pCard->eState = CARD_ACTIVE;
     }
     else
