@@ -1,3 +1,5 @@
+using GALRENIA.Modules.ModuleISOlayers;
+
 namespace GALRENIA.Modules.ModuleMfp
 {
     public sealed class CommObjectsISO
@@ -13,6 +15,14 @@ namespace GALRENIA.Modules.ModuleMfp
         public byte[] m_uidSevenByte;
 
         public byte[] m_uidTenByte;
+
+        /// <summary>
+        /// The SL3 EV1 page keeps here the last TMC and encrypted TMRI it read, as hex text, for
+        /// the TMI and TMV and Decrypt ReaderID pages.
+        /// </summary>
+        public string TMC_val;
+
+        public string encTMRI;
 
 
         private CommObjectsISO() {}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
-using GALRENIA.Modules.ModuleMfp.Utils;
 using System.Runtime.Serialization;
 using System.IO;
 using ActionService;

@@ -5,7 +5,6 @@ using System.Windows.Data;
 using System.Windows.Markup;
 using GALRENIA.Resources;
 using GALRENIA.Log;
-using GALRENIA.Log.Client;
 namespace GALRENIA.Modules.ModuleMfp
 {
     /// <summary>

@@ -9,7 +9,6 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
-using ActionService.Common;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.KeyStore;
 using Microsoft.Practices.Unity;

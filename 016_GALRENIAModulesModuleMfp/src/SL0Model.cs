@@ -25,7 +25,6 @@ using GALRENIA.Modules.KeyStore;
 using GALRENIA.Resources;
 using System.Windows.Data;
 
-using GALRENIA.Modules.ControlsAndUtilities.ViewModel;
 
 namespace GALRENIA.Modules.ModuleMfp
 {   

@@ -14,7 +14,6 @@ using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using AvalonDock;
 using System.Windows.Controls.Primitives;
 using GALRENIA.Modules.ModuleMfp.Core;
-using GALRENIA.Modules.ModuleMfp.Controls;
 using GALRENIA.Modules.PageManager;
 using GALRENIA.Modules.Navigator;
 using Microsoft.Practices.Unity;

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using ActionService;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.ControlsAndUtilities.Models;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ProfileManager;

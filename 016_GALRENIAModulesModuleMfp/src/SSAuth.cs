@@ -13,7 +13,6 @@ using Microsoft.Practices.Unity;
 using GALRENIA.Modules.PageManager;
 using GALRENIA.Modules.PageManager.Core;
 using GALRENIA.Modules.Navigator;
-using GALRENIA.Log.Client;
 
 namespace GALRENIA.Modules.ModuleMfp
 {
