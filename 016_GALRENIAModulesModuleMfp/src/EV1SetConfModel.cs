@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
+using GALRENIA.Resources;
 using System.Windows.Input;
 using GALRENIA.Modules.Navigator;
 using ActionService;

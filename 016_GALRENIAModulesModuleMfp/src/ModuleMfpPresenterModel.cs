@@ -84,7 +84,7 @@ namespace GALRENIA.Modules.ModuleMfp
 
                     // Saves only when documents are open or this page is current, so a shutdown
                     // from another page with nothing open leaves the previous file in place.
-                    if (docs.Count > 0 || pageManager.CurrentPage.ID.Equals("Plus", StringComparison.InvariantCultureIgnoreCase))
+                    if (docs.Count > 0 || (pageManager.CurrentPage != null && pageManager.CurrentPage.ID.Equals("Plus", StringComparison.InvariantCultureIgnoreCase)))
                     {
                         // The save and load handlers build the same path, so a change to the file
                         // name has to be made in both.
@@ -182,6 +182,15 @@ namespace GALRENIA.Modules.ModuleMfp
                 };
             // Resolved after the Loaded handler is attached; the handler does not use this field.
             m_keyStoreSwModel = m_container.Resolve<KeyStoreSwModelContainer>();
+        }
+
+        /// <summary>
+        /// The model of a tree entry, or null for an entry without one.
+        /// </summary>
+        public BaseModel GetModel(string commandName)
+        {
+            BaseModel model;
+            return m_mfpModels.TryGetValue(commandName, out model) ? model : null;
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
+using GALRENIA.Resources;
 using GALRENIA.Modules.Navigator;
 using Binding = System.Windows.Data.Binding;
 using System.ComponentModel;

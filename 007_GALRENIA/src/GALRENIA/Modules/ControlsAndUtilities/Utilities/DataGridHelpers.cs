@@ -11,7 +11,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
     /// </summary>
     public static class DataGridHelpers
     {
-        public static DataGridRow GetRow(DataGrid grid, int index)
+        public static DataGridRow GetRow(this DataGrid grid, int index)
         {
             DataGridRow row = (DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index);
 
@@ -26,7 +26,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
             return row;
         }
 
-        public static DataGridCell GetCell(DataGrid grid, int row, int column)
+        public static DataGridCell GetCell(this DataGrid grid, int row, int column)
         {
             DataGridRow rowContainer = GetRow(grid, row);
 
