@@ -79,7 +79,7 @@ namespace GALRENIA.Modules.ModuleMfp
             Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
             {
                 MfpData Md = new MfpData();
-                IProvider g_NetProx = m_container.Resolve<IProvider>("Provider"); 
+                GALRENIA.Modules.ModuleISOlayers.IProvider g_NetProx = m_container.Resolve<GALRENIA.Modules.ModuleISOlayers.IProvider>("Provider"); 
                
                 // Bytes 0x01 means true, as the existing comment says; this value is passed to the
                 // command as bState.
