@@ -8,7 +8,7 @@ using GALRENIA.Modules.Navigator;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleRwd;
 using GALRENIA.Modules.ModuleSam;
-// using GALRENIA.Modules.ModuleMfp; // left out until issue 14 builds the module
+using GALRENIA.Modules.ModuleMfp;
 // using GALRENIA.Modules.ModuleMfc; // left out until issue 15 builds the module
 // using GALRENIA.Modules.ModuleUlc; // left out until issue 16 builds the module
 // using GALRENIA.Modules.ModuleDESFire; // left out until issue 12 builds the module
@@ -16,7 +16,7 @@ using GALRENIA.Modules.ModuleSam;
 // using GALRENIA.Modules.ModuleNtagi2c; // left out until issue 17 builds the module
 using GALRENIA.Modules.ProfileManager;
 using GALRENIA.Modules.StatusBar;
-// using GALRENIA.Modules.ModuleISOlayers; // left out until issue 11 builds the module
+using GALRENIA.Modules.ModuleISOlayers;
 
 
 
@@ -42,7 +42,7 @@ namespace GALRENIA
             catalog.AddModule(typeof(ModuleKeyStoreModule));
             catalog.AddModule(typeof(ModuleRwdModule));
             catalog.AddModule(typeof(ModuleSamModule));
-            // catalog.AddModule(typeof(ModuleMfpModule)); // left out until issue 14 builds the module
+            catalog.AddModule(typeof(ModuleMfpModule));
             // catalog.AddModule(typeof(ModuleMfcModule)); // left out until issue 15 builds the module
             // catalog.AddModule(typeof(ModuleUlcModule)); // left out until issue 16 builds the module
             // catalog.AddModule(typeof(ModuleDESFireModule)); // left out until issue 12 builds the module
@@ -50,7 +50,7 @@ namespace GALRENIA
             // catalog.AddModule(typeof(ModuleNtagi2cModule)); // left out until issue 17 builds the module
             catalog.AddModule(typeof(ModuleProfileManagerModule));
             catalog.AddModule(typeof(StatusBarModule));
-            // catalog.AddModule(typeof(ModuleISOlayersModule)); // left out until issue 11 builds the module
+            catalog.AddModule(typeof(ModuleISOlayersModule));
 
             return catalog;
         }

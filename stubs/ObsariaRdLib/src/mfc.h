@@ -24,6 +24,16 @@ struct sim_mfc
 {
     uint16_t wNumBlocks;                                    /* 64 (1K), 128 (2K), 256 (4K) */
     uint8_t  aBlock[SIM_MFC_MAX_BLOCKS][SIM_MFC_BLOCK_SIZE];
+
+    /* The Classic family's state (mfc.c); zero is a card fresh in the field. */
+    uint8_t  bSigSector;                                    /* the originality signature sector 17 of an EV1 1K */
+    uint8_t  bAuthSector;                                   /* authenticated sector + 1, 0 = none */
+    uint8_t  bAuthKeyB;                                     /* authenticated with key B */
+    uint8_t  bPending;                                      /* command whose data part is awaited, 0 = none */
+    uint8_t  bPendingBlock;
+    uint8_t  bTransferValid;                                /* aTransfer holds a value to transfer */
+    uint8_t  aTransfer[SIM_MFC_BLOCK_SIZE];                 /* value block the last increment, decrement or restore made */
+    uint8_t  bUidType;                                      /* last PersonalizeUid option */
 };
 
 /* The sector trailer block of the sector that holds bBlock. */

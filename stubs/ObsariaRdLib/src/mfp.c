@@ -18,7 +18,7 @@
  * The card answers native MIFARE Plus commands (first byte the command, answer: status byte,
  * 0x90 = success, 0xAF = more to come, then data) through ISO14443-4 and, in SL0, through
  * ISO14443-3. In SL1 the ISO14443-3 frames are Classic commands: they go to the Classic family
- * when the library has one (sim_mfc_ops).
+ * (mfc.c), which keeps its session state in the same sim_mfc_t.
  */
 #include <string.h>
 
@@ -74,8 +74,8 @@ struct sim_mfp
     uint8_t aSignature[MFP_SIG_LENGTH];
 };
 
-/* The Classic family, when the library has one: it takes the ISO14443-3 frames of a card in SL1. */
-extern const sim_card_ops_t sim_mfc_ops __attribute__((weak, visibility("hidden")));
+/* The Classic family: it takes the ISO14443-3 frames of a card in SL1. */
+extern const sim_card_ops_t sim_mfc_ops;
 
 /* ------------------------------------------------------------------------------------------ */
 /* The card                                                                                   */
@@ -140,6 +140,7 @@ static void mfp_power_on(sim_card_t *pCard)
     {
         pCard->pMfp->bVersionPart = 0;
         pCard->pMfp->bAuthenticated = 0;
+        sim_mfc_ops.pfnPowerOn(pCard);
     }
 }
 
@@ -262,7 +263,7 @@ static uint16_t mfp_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, u
     {
         return mfp_command(pCard, pTx, wTxLen, pRx, pwRxLen);
     }
-    if (pCard->pMfp->bLevel == 1 && &sim_mfc_ops != NULL && sim_mfc_ops.pfnL3 != NULL)
+    if (pCard->pMfp->bLevel == 1)
     {
         return sim_mfc_ops.pfnL3(pCard, pTx, wTxLen, pRx, pwRxLen);
     }
