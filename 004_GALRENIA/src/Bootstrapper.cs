@@ -9,7 +9,7 @@ using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleRwd;
 using GALRENIA.Modules.ModuleSam;
 using GALRENIA.Modules.ModuleMfp;
-// using GALRENIA.Modules.ModuleMfc; // left out until issue 15 builds the module
+using GALRENIA.Modules.ModuleMfc;
 // using GALRENIA.Modules.ModuleUlc; // left out until issue 16 builds the module
 // using GALRENIA.Modules.ModuleDESFire; // left out until issue 12 builds the module
 // using GALRENIA.Modules.ModuleICode; // left out until issue 13 builds the module
@@ -43,7 +43,7 @@ namespace GALRENIA
             catalog.AddModule(typeof(ModuleRwdModule));
             catalog.AddModule(typeof(ModuleSamModule));
             catalog.AddModule(typeof(ModuleMfpModule));
-            // catalog.AddModule(typeof(ModuleMfcModule)); // left out until issue 15 builds the module
+            catalog.AddModule(typeof(ModuleMfcModule));
             // catalog.AddModule(typeof(ModuleUlcModule)); // left out until issue 16 builds the module
             // catalog.AddModule(typeof(ModuleDESFireModule)); // left out until issue 12 builds the module
             // catalog.AddModule(typeof(ModuleICodeModule)); // left out until issue 13 builds the module
