@@ -194,7 +194,7 @@ static int bal_is_socket(const void *pDataParams)
     return pObj != NULL && pObj->wComp == ((COMP_BAL << 8) | BAL_SOCKETWIN);
 }
 
-/* The PC/SC BAL reaches the SAM in the reader's slot (sam.c). */
+/* The PC/SC BAL reaches the SAM in the reader's slot and its contactless interface (pcsc.c). */
 static int bal_is_pcsc(const void *pDataParams)
 {
     const sim_obj_t *pObj = sim_obj_find(pDataParams);
@@ -209,11 +209,6 @@ SIM_EXPORT uint16_t phbalReg_SocketWin_Init(void *pDataParams, uint16_t wSizeOfD
     return bal_init(pDataParams, wSizeOfDataParams, BAL_SOCKETWIN);
 }
 
-SIM_EXPORT uint16_t phbalReg_PcscWin_Init(void *pDataParams, uint16_t wSizeOfDataParams)
-{
-    return bal_init(pDataParams, wSizeOfDataParams, BAL_PCSCWIN);
-}
-
 SIM_EXPORT uint16_t phbalReg_SerialWin_Init(void *pDataParams, uint16_t wSizeOfDataParams)
 {
     return bal_init(pDataParams, wSizeOfDataParams, BAL_SERIALWIN);
@@ -225,7 +220,7 @@ SIM_EXPORT uint16_t phbalReg_Rd70xUsbWin_Init(void *pDataParams, uint16_t wSizeO
 }
 
 /* No USB, serial or PC/SC reader is attached to this machine: every list is empty but for the
- * simulated reader's SAM slot on PC/SC. */
+ * simulated reader's SAM slot and contactless interface on PC/SC. */
 SIM_EXPORT uint16_t phbalReg_GetPortList(void *pDataParams, uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts)
 {
     (void)wPortBufSize;
@@ -235,7 +230,7 @@ SIM_EXPORT uint16_t phbalReg_GetPortList(void *pDataParams, uint16_t wPortBufSiz
     }
     if (bal_is_pcsc(pDataParams))
     {
-        return sim_sam_port_list(wPortBufSize, pPortNames, pwNumOfPorts);
+        return sim_pcsc_port_list(wPortBufSize, pPortNames, pwNumOfPorts);
     }
     if (pPortNames != NULL && wPortBufSize > 0)
     {
@@ -259,7 +254,7 @@ SIM_EXPORT uint16_t phbalReg_SetPort(void *pDataParams, const char *pPortName)
 
     if (bal_is_pcsc(pDataParams))
     {
-        return sim_sam_set_port(pPortName);
+        return sim_pcsc_set_port(pDataParams, pPortName);
     }
     if (!bal_is_socket(pDataParams))
     {
@@ -286,7 +281,7 @@ SIM_EXPORT uint16_t phbalReg_OpenPort(void *pDataParams)
 {
     if (bal_is_pcsc(pDataParams))
     {
-        return sim_sam_open_port();
+        return sim_pcsc_open_port(pDataParams);
     }
     if (!bal_is_socket(pDataParams) || !g_sim.bPortSet)
     {
@@ -307,7 +302,7 @@ SIM_EXPORT uint16_t phbalReg_ClosePort(void *pDataParams)
 {
     if (bal_is_pcsc(pDataParams))
     {
-        return sim_sam_close_port();
+        return sim_pcsc_close_port(pDataParams);
     }
     if (!bal_is_socket(pDataParams))
     {

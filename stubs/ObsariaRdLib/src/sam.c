@@ -3,7 +3,7 @@
  * plain stand-in, not a rebuild).
  *
  * The SAM in the simulated reader's SAM slot: a SAM in AV2 mode, listed on PC/SC as
- * SAM_PORT_NAME and reached through the PC/SC BAL (the core hands that BAL's port calls here).
+ * SAM_PORT_NAME and reached through the PC/SC BAL (the PC/SC bus, pcsc.c, hands that BAL's port calls here).
  * Opening the port powers the SAM; closing it powers it off, which ends every session.
  *
  * The SAM answers the ISO 7816-4 APDUs sent to its port (only GetVersion here); the SAM HAL
@@ -206,7 +206,7 @@ static void sam_apdu(const uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t
     *pwRxLen = wLen;
 }
 
-/* The BAL exchange: on the SAM's PC/SC port an APDU to the SAM. */
+/* The BAL exchange: on the SAM's PC/SC port an APDU to the SAM (the contactless port's is in pcsc.c). */
 SIM_EXPORT uint16_t phbalReg_Exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer, uint16_t wTxLength,
     uint16_t wRxBufSize, uint8_t *pRxBuffer, uint16_t *pwRxLength)
 {
@@ -217,6 +217,10 @@ SIM_EXPORT uint16_t phbalReg_Exchange(void *pDataParams, uint16_t wOption, const
 
     (void)wOption;
     *pwRxLength = 0;
+    if (sim_pcsc_is_reader(pDataParams))
+    {
+        return sim_pcsc_bal_exchange(pDataParams, wOption, pTxBuffer, wTxLength, wRxBufSize, pRxBuffer, pwRxLength);
+    }
     if (pObj == NULL || (pObj->wComp >> 8) != COMP_BAL)
     {
         return SIM_STATUS(COMP_BAL, ERR_INVALID_DATA_PARAMS);

@@ -174,6 +174,16 @@ uint16_t sim_sam_set_port(const char *pPortName);
 uint16_t sim_sam_open_port(void);
 uint16_t sim_sam_close_port(void);
 
+/* The PC/SC bus (pcsc.c): the SAM slot and the reader's contactless interface. The core hands
+ * it the port calls of a PC/SC BAL; sam.c hands it the BAL exchange on the contactless port. */
+uint16_t sim_pcsc_port_list(uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts);
+uint16_t sim_pcsc_set_port(void *pDataParams, const char *pPortName);
+uint16_t sim_pcsc_open_port(void *pDataParams);
+uint16_t sim_pcsc_close_port(void *pDataParams);
+int      sim_pcsc_is_reader(const void *pDataParams);
+uint16_t sim_pcsc_bal_exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer, uint16_t wTxLength,
+    uint16_t wRxBufSize, uint8_t *pRxBuffer, uint16_t *pwRxLength);
+
 /* Key store lookup for the card families: copies the key of (wKeyNo, wKeyVersion) from the key
  * store block pKeyStore into pKey (room for 24 bytes) and gives its length and type. */
 uint16_t sim_keystore_get(void *pKeyStore, uint16_t wKeyNo, uint16_t wKeyVersion, uint8_t *pKey, uint8_t *pbKeyLen, uint16_t *pwKeyType);

@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using ActionService;
+using GALRENIA.Modules.Menu;
+using GALRENIA.Modules.ProfileManager;
+using Microsoft.Practices.Composite.Events;
+using Microsoft.Practices.Unity;
+using Xunit;
+
+namespace GALRENIA.Tests
+{
+    /// <summary>
+    /// The PC/SC contactless reader on the native stand-in: the simulated reader's contactless
+    /// interface on PC/SC, which reaches the card the Simulate reader's User field put on the
+    /// reader. The reader is one shared singleton, so these tests run in the reader collection.
+    /// </summary>
+    [Collection("Reader")]
+    public class PcscTests
+    {
+        private const string PcscReader = "Identiv uTrust 4701 F Simulate 0";
+
+        private readonly IRwdDao m_rwd = new ActionService.ActionService();
+
+        private sealed class ReaderProfile : INewProfileModel
+        {
+            public bool ReaderOpen { get; set; }
+            public bool DownloadMifareKeys { get; set; }
+        }
+
+        private sealed class SamProfile : INewProfileSamModel
+        {
+            public bool ReaderOpen { get; set; }
+        }
+
+        private static RwdData Reader(string name)
+        {
+            var data = new RwdData();
+            data.ArgumentMap.Add("SelectedReader", new List<object> { name, typeof(string) });
+            return data;
+        }
+
+        private static string Simulate(string card)
+        {
+            return "Simulate IP:localhost, Port:0, User:" + card;
+        }
+
+        [Fact]
+        public void ThePcscReaderIsListedOpenedAsPcscAndClosedByTheProfile()
+        {
+            // A DESFire is put on the reader through the Simulate reader, and stays there.
+            CommObjects.Instance.NoSam.GetReaderList(new RwdData());
+            Assert.Equal(0, CommObjects.Instance.NoSam.OpenReader(Reader(Simulate("DESFire"))).Status);
+            CommObjects.Instance.NoSam.CloseReader(Reader(Simulate("DESFire")));
+            IUnityContainer container = new UnityContainer();
+            container.RegisterInstance<INewProfileModel>(new ReaderProfile());
+            container.RegisterInstance<INewProfileSamModel>(new SamProfile());
+            var model = new ProfileModel(container, new EventAggregator());
+
+            model.ContactlessRefreshReaderListCommand.Execute(null);
+            Assert.Contains(PcscReader, model.ContactlessReaderList);
+            model.ContactlessSelectedItem = PcscReader;
+            model.OpenInterfaceCommand.Execute(null);
+
+            Assert.Equal(string.Empty, model.ContactlessErrorMessage);
+            Assert.Equal("PC/SC", ProfileModel.ReaderType);
+            Assert.Equal(CL_READER.PCSC_Reader, CommObjects.Instance.cl_reader);
+            Assert.True(m_rwd.CanExecutePCSCCommands());
+
+            model.CloseInterfaceCommand.Execute(null);
+
+            Assert.Equal(string.Empty, model.ContactlessErrorMessage);
+            Assert.Equal(CL_READER.No_reader, CommObjects.Instance.cl_reader);
+            Assert.False(m_rwd.CanExecutePCSCCommands());
+        }
+
+        private static RwdData Args(string name, object value, System.Type type)
+        {
+            var data = new RwdData();
+            data.ArgumentMap.Add(name, new List<object> { value, type });
+            return data;
+        }
+
+        /// <summary>
+        /// The two-reader stack: the Simulate reader with a Classic 1K and the PC/SC reader, which
+        /// reaches the same field.
+        /// </summary>
+        private static KeyValuePair<RwdData, RwdData> OpenBothReaders()
+        {
+            var readers = new KeyValuePair<RwdData, RwdData>(Reader(PcscReader), Reader(Simulate("Classic1K")));
+            CommObjects.Instance.NoSam.GetReaderList(new RwdData());
+            var opened = CommObjects.Instance.ContactAndContactLessReader.OpenReader(readers);
+            Assert.Equal(0, opened.Key.Status);
+            Assert.Equal(0, opened.Value.Status);
+            return readers;
+        }
+
+        /// <summary>
+        /// The PC/SC page's default APDU, the reader's Get UID, as PCSCModel hands it to the Rwd
+        /// provider's "Exchange".
+        /// </summary>
+        [Fact]
+        public void AnApduOnThePcscReaderGetsTheAnswerForTheCardInTheField()
+        {
+            var readers = OpenBothReaders();
+            try
+            {
+                RwdData answer = m_rwd.PCSCExchange(Args("TxBuffer", new byte[] { 0xFF, 0xCA, 0x00, 0x00, 0x00 }, typeof(byte[])));
+
+                Assert.Equal(0, answer.Status);
+                Assert.Equal(new byte[] { 0x3A, 0x5C, 0x7E, 0x91, 0x90, 0x00 }, (byte[])answer.ArgumentMap["RxBuffer"][0]);
+            }
+            finally
+            {
+                CommObjects.Instance.ContactAndContactLessReader.CloseReader(readers);
+            }
+        }
+
+        /// <summary>
+        /// "Set Configuration" with the transparent mode (Value 0, as PCSCModel sends it): the
+        /// bytes go to the card as its own frames, so a halted card answers a wake-up with its ATQA.
+        /// </summary>
+        [Fact]
+        public void InTheTransparentModeTheCardGetsItsOwnFrames()
+        {
+            var readers = OpenBothReaders();
+            try
+            {
+                Assert.Equal(0, m_rwd.PCSCSetConfiguration(Args("Value", 0, typeof(int))).Status);
+                m_rwd.PCSCExchange(Args("TxBuffer", new byte[] { 0x50, 0x00 }, typeof(byte[])));
+
+                RwdData answer = m_rwd.PCSCExchange(Args("TxBuffer", new byte[] { 0x52 }, typeof(byte[])));
+
+                Assert.Equal(0, answer.Status);
+                Assert.Equal(new byte[] { 0x04, 0x00 }, (byte[])answer.ArgumentMap["RxBuffer"][0]);
+            }
+            finally
+            {
+                CommObjects.Instance.ContactAndContactLessReader.CloseReader(readers);
+            }
+        }
+    }
+}
