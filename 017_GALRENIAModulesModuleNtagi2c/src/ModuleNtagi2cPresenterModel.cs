@@ -168,8 +168,8 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             foreach (object model in models)
                             {
-                                if (model is GALRENIA.Modules.ModuleISOlayers.BaseModel)
-                                    (model as GALRENIA.Modules.ModuleISOlayers.BaseModel).Serialize(fStream, binFormat);
+                                if (model is GALRENIA.Modules.ModuleICode.BaseModel)
+                                    (model as GALRENIA.Modules.ModuleICode.BaseModel).Serialize(fStream, binFormat);
                                 else
                                     (model as BaseModel).Serialize(fStream, binFormat);
                             }
@@ -201,8 +201,8 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             foreach (Object model in models)
                             {
-                                if (model is GALRENIA.Modules.ModuleISOlayers.BaseModel)
-                                    (model as GALRENIA.Modules.ModuleISOlayers.BaseModel).Deserialize(fStream, binFormat);
+                                if (model is GALRENIA.Modules.ModuleICode.BaseModel)
+                                    (model as GALRENIA.Modules.ModuleICode.BaseModel).Deserialize(fStream, binFormat);
                                 else
                                     (model as BaseModel).Deserialize(fStream, binFormat);
                             }
