@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.KeyStore.Core;
 using GALRENIA.Modules.ModuleUlc.Core;
+using GALRENIA.Modules.ControlsAndUtilities;
 
 namespace GALRENIA.Modules.ModuleUlc
 {

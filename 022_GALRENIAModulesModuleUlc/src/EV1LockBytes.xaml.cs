@@ -5,6 +5,7 @@ using System.Windows.Media.Imaging;
 using ActionService;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.ModuleUlc.Core;
+using GALRENIA.Modules.ControlsAndUtilities;
 
 namespace GALRENIA.Modules.ModuleUlc
 {

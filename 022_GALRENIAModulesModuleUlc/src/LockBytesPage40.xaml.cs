@@ -7,6 +7,7 @@ using Microsoft.Practices.Composite.Presentation.Commands;
 using GALRENIA.Modules.ModuleUlc.Core;
 using Microsoft.Practices.Unity;
 using ActionService;
+using GALRENIA.Modules.ControlsAndUtilities;
 
 namespace GALRENIA.Modules.ModuleUlc
 {

@@ -11,7 +11,6 @@ using System.Windows.Media.Imaging;
 using Microsoft.Practices.Composite.Presentation.Events;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
-using GALRENIA.Modules.ModuleISOlayers.Controllers;
 using GALRENIA.Resources;
 
 namespace GALRENIA.Modules.ModuleUlc

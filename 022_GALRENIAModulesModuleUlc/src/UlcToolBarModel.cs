@@ -261,7 +261,7 @@ namespace GALRENIA.Modules.ModuleUlc
         {
             if (NavigatorModule.moduleName != null && NavigatorModule.moduleName.ToUpper().Contains("ULTRALIGHT"))
             {
-                IProvider provider = m_container.Resolve<IProvider>("Provider");
+                GALRENIA.Modules.ModuleISOlayers.IProvider provider = m_container.Resolve<GALRENIA.Modules.ModuleISOlayers.IProvider>("Provider");
 
                 SelUIDtxt = HexStringConverter.ByteArrayToString2(provider.SelectedUid, MaskType.MASK_TYPE_NONE);
             }

@@ -26,6 +26,7 @@ using GALRENIA.Modules.Navigator;
 using GALRENIA.Modules.ProfileManager;
 using GALRENIA.Modules.ProfileManager.Core;
 using GALRENIA.Resources;
+using GALRENIA.Modules.ControlsAndUtilities;
 
 namespace GALRENIA.Modules.ModuleUlc
 {
@@ -1569,7 +1570,7 @@ namespace GALRENIA.Modules.ModuleUlc
                       UlcData Input = new UlcData();
                       byte[] UID = null;
                       byte[] PublicKey = HexStringConverter.StringToByteArray(PublicKeySelectedValue, MaskType.Hexadecimal);
-                      IProvider Provider = m_container.Resolve<IProvider>("Provider");
+                      GALRENIA.Modules.ModuleISOlayers.IProvider Provider = m_container.Resolve<GALRENIA.Modules.ModuleISOlayers.IProvider>("Provider");
                       UID = Provider.SelectedUid;
 
                       if (UID == null)

@@ -23,6 +23,7 @@ using System.IO;
 using GALRENIA.Resources;
 using System.Runtime.Serialization;
 using GALRENIA.Modules.ProfileManager.Core;
+using GALRENIA.Modules.ControlsAndUtilities;
 namespace GALRENIA.Modules.ModuleUlc
 {
     public class UltralightNANOModel : BaseModel, IUltralightNANOModel

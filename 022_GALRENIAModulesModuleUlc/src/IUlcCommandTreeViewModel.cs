@@ -1,0 +1,18 @@
+using System;
+using System.Windows.Input;
+using System.Collections.ObjectModel;
+
+namespace GALRENIA.Modules.ModuleUlc
+{
+    /// <summary>
+    /// Tree of commands, read-only to the view, filtered by SearchText when SearchCommand runs.
+    /// </summary>
+    public interface IUlcCommandTreeViewModel
+    {
+        ReadOnlyCollection<UlcCommandViewModel> FirstCommand { get; }
+
+        ICommand SearchCommand { get; }
+
+        String SearchText { get; set; }
+    }
+}

@@ -1,0 +1,171 @@
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+
+namespace GALRENIA.Modules.ModuleUlc
+{
+    /// <summary>
+    /// Provides an easy way to bind each item in a list of Ultralight commands 
+    /// to a UI control including WPF's TreeView control.
+    /// </summary>
+    public class UlcCommandViewModel : INotifyPropertyChanged
+    {
+        #region Data Members
+        /// <summary>
+        /// The children are fixed when the object is built. Later changes to the command's Children
+        /// are not reflected.
+        /// </summary>
+        private readonly ReadOnlyCollection<UlcCommandViewModel> m_children;
+        private readonly UlcCommandViewModel m_parent;
+        private readonly UlcCommand m_ulcCommand;
+        private bool m_isExpanded;
+        private bool m_isSelected;
+        #endregion
+        #region Constructor
+
+        /// <summary>
+        /// Initialize a new instance of UlcCommandViewModel
+        /// </summary>
+        /// <param name="command">Command instance to be bound</param>
+        public UlcCommandViewModel(UlcCommand command)
+            : this(command, null)
+        {
+        }
+
+        #endregion // Constructor
+
+        #region Properties
+
+        /// <summary>
+        /// Children of this command instance
+        /// </summary>
+        public ReadOnlyCollection<UlcCommandViewModel> Children
+        {
+            get { return m_children; }
+        }
+
+
+        /// <summary>
+        /// Name of the module
+        /// </summary>
+        public string Name
+        {
+            get { return m_ulcCommand.Name; }
+        }
+
+         public Uri Image
+        {
+            get { return m_ulcCommand.Image; }
+        }
+
+
+        /// <summary>
+        /// Store and notify the Expanded status of a the command
+        /// </summary>
+        public bool IsExpanded
+        {
+            get { return m_isExpanded; }
+            set
+            {
+                if (m_isExpanded != value)
+                {
+                    m_isExpanded = value;
+                    OnPropertyChanged("IsExpanded");
+                }
+
+                
+                // Expanding a node expands every ancestor in turn, so a nested match becomes
+                // visible. This runs even when the value did not change. Collapsing never
+                // propagates.
+                if (m_isExpanded && m_parent != null)
+                {
+                    m_parent.IsExpanded = true;
+                }
+            }
+        }
+
+
+        /// <summary> 
+        /// Store and notify if this command instance
+        /// has been selected or not
+        /// </summary>
+        public bool IsSelected
+        {
+            get { return m_isSelected; }
+            set
+            {
+                if (m_isSelected != value)
+                {
+                    m_isSelected = value;
+                    OnPropertyChanged("IsSelected");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Check if a given command has the Filter text
+        /// </summary>
+        public bool NameContainsText(string text)
+        {
+            // An empty or null filter matches nothing, not everything.
+            if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(this.Name))
+                return false;
+
+            // A case-insensitive substring match using the invariant culture, e.g. "key" matches
+            // "KeyStore".
+            return this.Name.IndexOf(text, StringComparison.InvariantCultureIgnoreCase) > -1;
+        }
+
+               
+        /// <summary>
+        /// Get the Parent of this command instance 
+        /// </summary>
+        public UlcCommandViewModel Parent
+        {
+            get { return m_parent; }
+        }
+        /// <summary>
+        /// The private constructor links each child to its parent. It builds the whole subtree
+        /// recursively at construction.
+        /// </summary>
+        private UlcCommandViewModel(UlcCommand command, UlcCommandViewModel parent)
+        {
+            m_ulcCommand = command;
+            m_parent = parent;
+
+            m_children =
+
+
+    new ReadOnlyCollection<UlcCommandViewModel>(
+        (from child in m_ulcCommand.Children
+         select new UlcCommandViewModel(child, this))
+        .ToList<UlcCommandViewModel>());
+        }
+
+        #endregion
+        #region INotifyPropertyChanged Support
+
+        /// <summary>
+        /// INotifyPropertyChanged event
+        /// </summary>
+        public event PropertyChangedEventHandler PropertyChanged;
+
+
+        /// <summary>
+        /// This function notifies when there is a change
+        /// in the property
+        /// </summary>
+        /// <param name="propertyName"></param>
+        protected virtual void OnPropertyChanged(string propertyName)
+        {
+            if (PropertyChanged != null)
+            {
+                PropertyChanged(this,
+                    new PropertyChangedEventArgs(propertyName));
+            }
+        }
+
+        #endregion // INotifyPropertyChanged Support
+    }
+}

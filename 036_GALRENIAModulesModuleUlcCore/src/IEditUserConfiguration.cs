@@ -1,0 +1,10 @@
+namespace GALRENIA.Modules.ModuleUlc.Core
+{
+    /// <summary>
+    /// The user configuration dialog of the Ultralight EV1 page.
+    /// </summary>
+    public interface IEditUserConfiguration
+    {
+        void ShowEditUserConfiguration();
+    }
+}

@@ -1,0 +1,9 @@
+namespace GALRENIA.Modules.ModuleUlc.Core
+{
+    /// <summary>
+    /// The Ultralight toolbar presenter, as IModuleUlcToolBarView receives it.
+    /// </summary>
+    public interface IModuleUlcToolBarPresenterModel
+    {
+    }
+}
