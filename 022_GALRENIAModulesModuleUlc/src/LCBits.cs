@@ -14,12 +14,4 @@ namespace GALRENIA.Modules.ModuleUlc
         public const byte LckBit6 = 0x40;
         public const byte LckBit7 = 0x80;
     }
-
-    /// <summary>
-    /// The reader service's Status of a command that succeeded, as the toolbar compares it.
-    /// </summary>
-    public enum ErrCodesType
-    {
-        NO_ERROR = 0
-    }
 }
