@@ -10,7 +10,7 @@ using GALRENIA.Modules.ModuleRwd;
 using GALRENIA.Modules.ModuleSam;
 using GALRENIA.Modules.ModuleMfp;
 using GALRENIA.Modules.ModuleMfc;
-// using GALRENIA.Modules.ModuleUlc; // left out until issue 16 builds the module
+using GALRENIA.Modules.ModuleUlc;
 // using GALRENIA.Modules.ModuleDESFire; // left out until issue 12 builds the module
 // using GALRENIA.Modules.ModuleICode; // left out until issue 13 builds the module
 // using GALRENIA.Modules.ModuleNtagi2c; // left out until issue 17 builds the module
@@ -44,7 +44,7 @@ namespace GALRENIA
             catalog.AddModule(typeof(ModuleSamModule));
             catalog.AddModule(typeof(ModuleMfpModule));
             catalog.AddModule(typeof(ModuleMfcModule));
-            // catalog.AddModule(typeof(ModuleUlcModule)); // left out until issue 16 builds the module
+            catalog.AddModule(typeof(ModuleUlcModule));
             // catalog.AddModule(typeof(ModuleDESFireModule)); // left out until issue 12 builds the module
             // catalog.AddModule(typeof(ModuleICodeModule)); // left out until issue 13 builds the module
             // catalog.AddModule(typeof(ModuleNtagi2cModule)); // left out until issue 17 builds the module
