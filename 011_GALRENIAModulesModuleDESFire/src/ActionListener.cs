@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Unity;
-using GALRENIA.Common.Actions;
 
 namespace GALRENIA.Modules.ModuleDESFire
 {

@@ -15,7 +15,6 @@ using System.Windows.Threading;
 using System.Windows.Controls;
 using ActionService;
 using System.Security.Cryptography;
-using GALRENIA.Log.Core;
 using GALRENIA.Modules.KeyStore.Core;
 namespace GALRENIA.Modules.ModuleDESFire
 {

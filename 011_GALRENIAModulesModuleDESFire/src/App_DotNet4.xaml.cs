@@ -19,6 +19,8 @@ namespace GALRENIA.Modules.ModuleDESFire
             
 		}
 
+        public System.DateTime LastActivationTime { get; set; }
+
         public string CommandName
         {
             get

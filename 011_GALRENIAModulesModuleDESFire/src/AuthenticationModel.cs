@@ -10,7 +10,7 @@ using ActionService;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
 using Microsoft.Practices.Unity;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleDESFire.Core;
@@ -171,7 +171,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                     // The selected key number is sent to the SAM as a single byte argument.
                     samData.ArgumentMap.Add("KeyNo", new List<dynamic> {SelectedKeyNumber.Value, typeof (byte)});
                     samData = m_SAMService.Cmd_SAM_GetKeyEntry(samData);
-                    if (samData != null && samData.Status == (Int32)ReturnCode.Success)
+                    if (samData != null && samData.Status == (Int32)StatusCode.Success)
                     {
                         //read from sam
                         var lKeyEntry = (KeyEntry)samData.ArgumentMap["KeyEntry"][0];
@@ -180,7 +180,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 }
 
                 // If the key type read matches no case, m_SelectedHwKey keeps its previous value.
-                if (samData != null && samData.Status == (Int32)ReturnCode.Success)
+                if (samData != null && samData.Status == (Int32)StatusCode.Success)
                 {
                     switch (keyType)
                     {
@@ -225,12 +225,12 @@ namespace GALRENIA.Modules.ModuleDESFire
         {
             switch (KeyType)
             {                
-                case (int)KeyStoreModeType.HW:
+                case (int)KeyStoreType.HW:
                     HWKeyStore = true;
                     SWKeyStore = false;
                     IsEnableAuthButtonHW();
                     break;
-                case (int)KeyStoreModeType.SW:
+                case (int)KeyStoreType.SW:
                     HWKeyStore = false;
                     SWKeyStore = true;
                     IsEnableAuthButton();
@@ -856,7 +856,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                             // The event is published on both success and failure; subscribers tell
                             // the two apart by IsAuth.
-                            if (rs.Status == ((Int32)ReturnCode.Success))
+                            if (rs.Status == ((Int32)StatusCode.Success))
                             {
                                 IsAuth = true;
                                 m_eventAggregator.GetEvent<AuthNativeEvent>().Publish(new object());     
@@ -941,7 +941,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                 DesData rs = m_provider.ExecuteDESFireCommand("AuthenticateISO", desDataAuthISO);
 
-                if (rs.Status == ((Int32)ReturnCode.Success))
+                if (rs.Status == ((Int32)StatusCode.Success))
                 {
                     IsAuth = true;
                     m_eventAggregator.GetEvent<AuthISOEvent>().Publish(new object());        
@@ -1017,7 +1017,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                 DesData rs = m_provider.ExecuteDESFireCommand("AuthenticateAES", desData);
 
-                if (rs.Status == ((Int32)ReturnCode.Success))
+                if (rs.Status == ((Int32)StatusCode.Success))
                 {
                     IsAuth = true;
                     m_eventAggregator.GetEvent<AuthAESEvent>().Publish(new object());       
@@ -1092,13 +1092,13 @@ namespace GALRENIA.Modules.ModuleDESFire
                 // The field is set before CurrentKeyType so that GetKeyEntryDetails, run from the
                 // CurrentKeyType setter, already sees the SAM as present.
                 m_Sam = true;
-                CurrentKeyType = (int)KeyStoreModeType.HW;
+                CurrentKeyType = (int)KeyStoreType.HW;
                 GetKeyEntryDetails();
             }
             else
             {
                 m_Sam = false;
-                CurrentKeyType = (int)KeyStoreModeType.SW;
+                CurrentKeyType = (int)KeyStoreType.SW;
             }
             //change made for radio buttons for Hardware key store and software keystore
             KeyStore_TypeSelection(CurrentKeyType);

@@ -13,7 +13,7 @@ namespace GALRENIA.Modules.ModuleDESFire
     /// Base for command views: Click is routed to an ActionListener built from the container, and
     /// property changes are raised through Notify.
     /// </summary>
-    public abstract class BaseModel : UserControl, INotifyPropertyChanged
+    public abstract class BaseModel : UserControl, INotifyPropertyChanged, IBaseModel
     {
         #region - Public and Private Members -
 

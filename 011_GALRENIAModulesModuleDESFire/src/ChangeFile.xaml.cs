@@ -4,11 +4,8 @@ using System.Windows.Controls;
 using AvalonDock;
 using Fasterflect;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
-using GALRENIA.Modules.ModuleDESFire.Controllers;
-using GALRENIA.Modules.Workspace.Interfaces;
 using GALRENIA.Modules.Navigator;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.Resources;
 using BraviNor;
 using GALRENIA.Modules.ModuleDESFire.Core;
 

@@ -43,6 +43,8 @@ namespace GALRENIA.Modules.ModuleDESFire
         private RelayCommand m_Cmd_ChangeFileSettingsCommand;
         private string m_AddAccRights = "";
         private int m_AddAccRightsLength;
+        // "EV2" for this page; the EV1 page's model sends the command without it.
+        private readonly string m_commandPrefix = "EV2";
 
         #endregion        
 
@@ -84,6 +86,15 @@ namespace GALRENIA.Modules.ModuleDESFire
             this.m_SelectedNumAddAccRights = "00";
 
             this.m_AddAccRights = "";
+        }
+
+        /// <summary>
+        /// The same page for another card generation, whose command is sent under the prefixed
+        /// name (empty for EV1: "ChangeFileSettings").
+        /// </summary>
+        protected ChangeFileSettingsModel(IUnityContainer container, string commandPrefix) : this(container)
+        {
+            m_commandPrefix = commandPrefix;
         }
 
         /// <summary>
@@ -380,7 +391,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
 
 
-                this.m_provider.ExecuteDESFireCommand("EV2ChangeFileSettings", chageFileSettingData);
+                this.m_provider.ExecuteDESFireCommand(m_commandPrefix + "ChangeFileSettings", chageFileSettingData);
 
             })); 
         }

@@ -819,7 +819,7 @@ namespace GALRENIA.Modules.ModuleDESFire
         {
             if (NavigatorModule.moduleName != null && NavigatorModule.moduleName.ToUpper().Contains("DESFIRE"))
             {
-                IProvider provider = m_container.Resolve<IProvider>("Provider");
+                GALRENIA.Modules.ModuleISOlayers.IProvider provider = m_container.Resolve<GALRENIA.Modules.ModuleISOlayers.IProvider>("Provider");
                 string selectedUID = HexStringConverter.ByteArrayToString(provider.SelectedUid, (MaskType.Mask_16)).Remove(0, 2);
                 if (selectedUID != null)
                 {

@@ -8,14 +8,10 @@ using System.Windows.Media;
 using Microsoft.Practices.Unity;
 using Microsoft.Win32;
 using GALRENIA.Resources;
-using GALRENIA.Modules.ControlsAndUtilities.Interfaces;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Log;
 using GALRENIA.Modules.Navigator;
-using GALRENIA.Modules.Desfire;
 using GALRENIA.Modules.KeyStore;
-using GALRENIA.Common;
-using GALRENIA.Modules.Desfire.Interfaces;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
 using AvalonDock;
 

@@ -5,14 +5,12 @@ using System.Windows;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.KeyStore;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.ControlsAndUtilities.ExtendedWpfControls.ViewModels;
 using System.Windows.Threading;
 using System.Threading;
 using System.Windows.Input;
 using System.ComponentModel;
 using System.IO;
 using System.Runtime.Serialization;
-using GALRENIA.Windows.Common;
 using GALRENIA.Modules.ProfileManager;
 using GALRENIA.Resources;
 

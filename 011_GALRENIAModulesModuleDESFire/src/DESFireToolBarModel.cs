@@ -7,7 +7,6 @@ using Microsoft.Practices.Unity;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
 using System.Runtime.Serialization;
-using GALRENIA.Modules.ControlsAndUtilities.Models;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ModuleDESFire.Core;
 using GALRENIA.Modules.ModuleISOlayers;
@@ -323,7 +322,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
         void ExecuteRATSPPS(object arg)
         {
-            var GetATSModel = m_container.Resolve<IISO14443AL4Model>("ISO14443A Layer 3");
+            var GetATSModel = m_container.Resolve<IISO14443AL4Model>("ISO14443A Layer 4");
 
             // ATS and PPS are checked and run independently. PPS is still attempted when GetATS
             // could not execute.
@@ -496,7 +495,7 @@ namespace GALRENIA.Modules.ModuleDESFire
             var AuthenticationModel = m_container.Resolve<EV2AuthenticationModel>("Authentication ");
             var AppGetSelDelModel = m_container.Resolve<AppGetSelDelModel>("App [Get, Select & Delete] ");
             var ISOSelectFileModel = m_container.Resolve<ISOSelectFileModel>("ISO Select File ");
-            var ISOAuthenticationModel = m_container.Resolve<ISOAuthenticationModel>("ISOAuth");
+            var ISOAuthenticationModel = m_container.Resolve<ISOAuthenticationModel>("ISO Authentication ");
 
             // Same precedence as UpdateAuthTo, but read from the EV2 models. These are resolved by
             // names that end in a space, so they are registrations separate from the EV1 names

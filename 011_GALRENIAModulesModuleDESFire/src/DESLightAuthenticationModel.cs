@@ -16,7 +16,7 @@ using GALRENIA.Modules.ModuleISOlayers;
 using ActionService;
 using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Modules.ModuleRwd.Core;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using GALRENIA.Modules.ProfileManager;
 using GALRENIA.Modules.ProfileManager.Core;
 using GALRENIA.Modules.PageManager.Core;
@@ -510,7 +510,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
         private void OnDesUIDChange(object obj)
         {
-            var provider = m_container.Resolve<IProvider>("Provider");
+            var provider = m_container.Resolve<GALRENIA.Modules.ModuleISOlayers.IProvider>("Provider");
             // The first two hex characters of the UID string are removed before it is used as
             // diversification input. A UID shorter than two characters would make Remove throw.
             var uid = HexStringConverter.ByteArrayToString(provider.SelectedUid, MaskType.Hex).Remove(0, 2);
@@ -978,7 +978,7 @@ namespace GALRENIA.Modules.ModuleDESFire
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(() =>
             {
                 var argMap = new DesData();
-                var selectViewModel = m_container.Resolve<ISOSelectFileModel>("Select ");
+                var selectViewModel = m_container.Resolve<DESLightISOSelectFileModel>("Select ");
 
                 ushort divOption = 0xFFFF;
 

@@ -10,8 +10,6 @@ using System;
 using System.Windows;
 using GALRENIA.Modules.ModuleRwd.Core;
 using System.Windows.Controls;
-using GALRENIA.Modules.ProfileManager.Controls;
-using GALRENIA.Modules.ProfileManager.Presenters;
 #endregion
 
 namespace GALRENIA.Modules.ModuleDESFire

@@ -4,12 +4,9 @@ using System.Windows.Controls;
 using AvalonDock;
 using Fasterflect;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
-using GALRENIA.Modules.ModuleDESFire.Controllers;
 using GALRENIA.Modules.Navigator;
-using GALRENIA.Modules.Workspace.Interfaces;
 using Microsoft.Practices.Unity;
 using BraviNor;
-using GALRENIA.Modules.Resources;
 using GALRENIA.Modules.ModuleDESFire.Core;
 
 namespace GALRENIA.Modules.ModuleDESFire

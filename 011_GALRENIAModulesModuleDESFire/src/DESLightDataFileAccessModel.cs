@@ -7,9 +7,8 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using ActionService;
 using Microsoft.Practices.Unity;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
-using GALRENIA.Modules.DESFire.Presenter;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Resources;
 
@@ -207,7 +206,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                     samData = m_SAMService.Cmd_SAM_GetKeyEntry(samData);
 
-                    if (samData != null && (SamStatusCode)samData.Status == SamStatusCode.Success)
+                    if (samData != null && samData.Status == StatusCode.Success)
                     {
                         var samKeyEntry = (KeyEntry)(samData.ArgumentMap["KeyEntry"][0]);
                         KeyType_T = (byte)samKeyEntry.SET.keyType;
@@ -217,36 +216,36 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                 // If the SAM is not in AV2 mode, samData is never sent and its Status keeps
                 // whatever SamData starts with. In that case KeyType_T stays 0.
-                if (samData != null && ((SamStatusCode)samData.Status == SamStatusCode.Success))
+                if (samData != null && (samData.Status == StatusCode.Success))
                 {
                     // A key type with no case here leaves m_SelectedHwKey unchanged.
-                    switch ((GlobalConstants.KeyAlgorithmType_SamAV2_CrytoKeyStore)KeyType_T)
+                    switch ((KeyType)KeyType_T)
                     {
-                        case GlobalConstants.KeyAlgorithmType_SamAV2_CrytoKeyStore.KEY_DESFire:
+                        case KeyType.Tdea:
                             m_SelectedHwKey = "TDEA - DESFire";
                             break;
-                        case GlobalConstants.KeyAlgorithmType_SamAV2_CrytoKeyStore.KEY_DESFire_CRC16:
+                        case KeyType.TdeaIso:
                             m_SelectedHwKey = "TDEA - ISO 10116(CRC16)";
                             break;
-                        case GlobalConstants.KeyAlgorithmType_SamAV2_CrytoKeyStore.KEY_DESFire_MIFARE:
+                        case KeyType.MifareAes128:
                             m_SelectedHwKey = "MIFARE";
                             break;
-                        case GlobalConstants.KeyAlgorithmType_SamAV2_CrytoKeyStore.KEY_DESFire_TDEA3X:
+                        case KeyType.TdeaIso3Key:
                             m_SelectedHwKey = "3 Key TDEA - ISO 10116";
                             break;
-                        case GlobalConstants.KeyAlgorithmType_SamAV2_CrytoKeyStore.KEY_DESFire3_AES128:
+                        case KeyType.Aes128:
                             m_SelectedHwKey = "AES 128";
                             break;
-                        case GlobalConstants.KeyAlgorithmType_SamAV2_CrytoKeyStore.KEY_DESFire3_AES192:
+                        case KeyType.Aes192:
                             m_SelectedHwKey = "AES 192";
                             break;
-                        case GlobalConstants.KeyAlgorithmType_SamAV2_CrytoKeyStore.KEY_DESFire_CRC32:
+                        case KeyType.TdeaCrc32:
                             m_SelectedHwKey = "TDEA ISO 10116(CRC32)";
                             break;
-                        case GlobalConstants.KeyAlgorithmType_SamAV2_CrytoKeyStore.KEY_DESFire_AES256:
+                        case KeyType.Aes256:
                             m_SelectedHwKey = "AES 256";
                             break;
-                        case GlobalConstants.KeyAlgorithmType_SamAV2_CrytoKeyStore.KEY_DESFire_AES128_LRP:
+                        case KeyType.Desfire_EV2_Lrp:
                             m_SelectedHwKey = "AES128 LRP";
                             break;
                     }

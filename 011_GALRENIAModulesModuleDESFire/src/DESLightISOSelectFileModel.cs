@@ -435,7 +435,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 DesResult = m_provider.ExecuteDESFireCommand("DESLightISOSelectFile", DesResult);
 
                 // A SUCCESS status with an empty map leaves the earlier displayed FCI in place.
-                if ((DesResult.Status == (ushort)ProviderStatus.SUCCESS) && (DesResult.ArgumentMap.Count > 0))
+                if ((DesResult.Status == (ushort)StatusCode.Success) && (DesResult.ArgumentMap.Count > 0))
                 {
                     // A missing "FCI" key throws here. A null value, as seen when no FCI is
                     // returned, keeps the old text.

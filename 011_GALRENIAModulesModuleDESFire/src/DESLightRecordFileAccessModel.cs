@@ -18,7 +18,7 @@ namespace GALRENIA.Modules.ModuleDESFire {
     using Fasterflect;
     using Microsoft.Practices.Unity;
     using BraviNor;
-    using BraviNor.Hal.SamAV2;
+    using static BraviNor.Hal.SamAV2;
     using GALRENIA.Log;
     using ControlsAndUtilities.Utilities;
 

@@ -14,7 +14,7 @@ using System.Runtime.Serialization;
 using System.IO;
 using System.Threading;
 using System.Windows.Threading;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 
 namespace GALRENIA.Modules.ModuleDESFire
 {

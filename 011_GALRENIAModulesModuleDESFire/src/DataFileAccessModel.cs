@@ -13,7 +13,7 @@ using ActionService;
 using GALRENIA.Modules.KeyStore;
 using BraviNor;
 using GALRENIA.Resources;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using GALRENIA.Modules.ProfileManager;
 
 namespace GALRENIA.Modules.ModuleDESFire
@@ -306,13 +306,13 @@ namespace GALRENIA.Modules.ModuleDESFire
         {
             switch (KeyType)
             {
-                case (int)KeyInputType.HardwareKeyStore:
+                case (int)KeyStoreType.Hardware:
                     {
                         HWKeyStore = true;
                         SWKeyStore = false;
                     }
                     break;
-                case (int)KeyInputType.SoftwareKeyStore:
+                case (int)KeyStoreType.Software:
                     {
                         HWKeyStore = false;
                         SWKeyStore = true;
@@ -764,7 +764,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 {
                     retdata = m_provider.ExecuteDESFireCommand("EV2ReadData", ReadDataAdt);
 
-                    if (retdata.Status == (int)Resources.StatusCode.Success || retdata.Status == (int)Resources.StatusCode.MoreData)
+                    if (retdata.Status == (int)StatusCode.Success || retdata.Status == (int)StatusCode.MoreData)
                     {
                         if (((byte[])((List<object>)retdata.ArgumentMap["RxData"])[0]) != null)
                         {
@@ -792,7 +792,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                             ReadDataAdt.ArgumentMap.Add("CommMode", new List<object>() { CommMode, typeof(byte) });
                         }
                     }
-                } while (retdata.Status == (int)Resources.StatusCode.MoreData);
+                } while (retdata.Status == (int)StatusCode.MoreData);
 
 
                 // If no call returned data, result is still the one-byte placeholder array and its
@@ -904,7 +904,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 CommitAdt.ArgumentMap.Add("Option", new List<object>() { CommitOpt, typeof(byte) });
 
                 DesData returnData = m_provider.ExecuteDESFireCommand("EV2Commit", CommitAdt);
-                if (returnData.Status == (int)Resources.StatusCode.Success)
+                if (returnData.Status == (int)StatusCode.Success)
                 {
                     if (((byte[])((List<object>)returnData.ArgumentMap["TMC"])[0]) != null)
                     {
@@ -975,7 +975,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                 CommitReaderAdt.ArgumentMap.Add("TMRI", new List<object>() { TMRI, typeof(byte[]) });
                 DesData returnData = m_provider.ExecuteDESFireCommand("EV2CommitReaderId", CommitReaderAdt);
-                if (returnData.Status == (int)Resources.StatusCode.Success)
+                if (returnData.Status == (int)StatusCode.Success)
                 {
                     if (((byte[])((List<object>)returnData.ArgumentMap["EncTMRI"])[0]) != null)
                     {
@@ -994,7 +994,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 DesData GetTMIAdt = new DesData();
 
                 DesData returnData = m_provider.ExecuteDESFireCommand("EV2GetTMI", GetTMIAdt);
-                if (returnData.Status == (int)Resources.StatusCode.Success)
+                if (returnData.Status == (int)StatusCode.Success)
                 {
                     if (((byte[])((List<object>)returnData.ArgumentMap["TMI"])[0]) != null)
                     {
@@ -1050,7 +1050,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
 
                 DesData returnData = m_provider.ExecuteDESFireCommand("EV2CalculateTMV", CalcTMVAdt);
-                if (returnData.Status == (int)Resources.StatusCode.Success)
+                if (returnData.Status == (int)StatusCode.Success)
                 {
                     if (((byte[])((List<object>)returnData.ArgumentMap["TMV"])[0]) != null)
                     {

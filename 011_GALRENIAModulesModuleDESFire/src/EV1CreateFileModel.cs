@@ -11,7 +11,6 @@ using ActionService;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Resources;
-using GALRENIA.Modules.KeyStore.Core.Contracts;
 
 namespace GALRENIA.Modules.ModuleDESFire
 {

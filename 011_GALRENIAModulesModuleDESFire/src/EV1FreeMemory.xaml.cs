@@ -4,12 +4,10 @@ using System.Windows.Controls;
 using AvalonDock;
 using Fasterflect;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
-using GALRENIA.Modules.ModuleDESFire.Controllers;
 using GALRENIA.Modules.Navigator;
 using Microsoft.Practices.Unity;
 using BraviNor;
 using GALRENIA.Modules.ModuleDESFire.Core;
-using GALRENIA.Modules.Workspace.Interfaces;
 
 namespace GALRENIA.Modules.ModuleDESFire
 {

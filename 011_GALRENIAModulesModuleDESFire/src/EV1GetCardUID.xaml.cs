@@ -9,7 +9,6 @@ using AvalonDock;
 using GALRENIA.Modules.Navigator;
 using Microsoft.Practices.Unity;
 using GALRENIA.Resources;
-using GALRENIA.History.Uno.Interfaces;
 using GALRENIA.Log;
 using GALRENIA.Modules.PageManager;
 using GALRENIA.Modules.PageManager.Core;

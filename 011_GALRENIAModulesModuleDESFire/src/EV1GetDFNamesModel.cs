@@ -163,7 +163,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 {
                     DesResult = m_provider.ExecuteDESFireCommand("GetDFNames", DesRequest);
 
-                    if ((DesResult.Status == (ushort)ProviderStatus.SUCCESS) || (DesResult.Status == (ushort)ProviderStatus.ADDITIONAL_FRAME))
+                    if ((DesResult.Status == (ushort)StatusCode.Success) || (DesResult.Status == (ushort)StatusCode.AdditionalFrameExpected))
                     {
                         // The buffer is cloned so that the row strings do not depend on a buffer
                         // the provider may reuse.
@@ -209,7 +209,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                     Option = 0x02;
                     DesRequest.ArgumentMap.Add("Option", new List<object> {Option, typeof (byte)});
                     DFNr++;
-                } while (DesResult.Status == (ushort)ProviderStatus.ADDITIONAL_FRAME);
+                } while (DesResult.Status == (ushort)StatusCode.AdditionalFrameExpected);
 
 
                 //final result min 9 in the list

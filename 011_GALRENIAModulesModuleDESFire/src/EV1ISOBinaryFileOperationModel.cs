@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System;
 using System.Windows.Input;
-using GALRENIA.Modules.ControlsAndUtilities.Base;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Resources;
 using System.Runtime.Serialization;

@@ -5,12 +5,9 @@ using System.Windows.Input;
 using Microsoft.Practices.Unity;
 using System.Text.RegularExpressions;
 using GALRENIA.Resources;
-using GALRENIA.Modules.ControlsAndUtilities.Interfaces;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Log;
 using GALRENIA.Modules.Navigator;
-using GALRENIA.Modules.Desfire;
-using GALRENIA.Modules.Desfire.Interfaces;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
 using AvalonDock;
 

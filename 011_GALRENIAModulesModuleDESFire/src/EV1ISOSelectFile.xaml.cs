@@ -13,7 +13,6 @@ using GALRENIA.Modules.Navigator;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using Microsoft.Practices.Unity;
 using GALRENIA.Resources;
-using GALRENIA.History.Uno.Interfaces;
 using GALRENIA.Log;
 using GALRENIA.Modules.PageManager;
 using GALRENIA.Modules.PageManager.Core;

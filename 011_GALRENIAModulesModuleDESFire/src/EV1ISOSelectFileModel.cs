@@ -375,7 +375,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 // The first call sends option 0x00 and every later call sends 0x02, so the card is
                 // asked to continue the listing for as long as it answers with "more data".
                 DF_Names_Result = m_provider.ExecuteDESFireCommand("EV2GetDFNames", exchangeDataGetDFNames);
-                if ((DF_Names_Result.Status == (byte)StatusCodes.SUCCESS | DF_Names_Result.Status == (byte)StatusCodes.SUCCESS_MORE_DATA) && DF_Names_Result.ArgumentMap["DFBuffer"][0] != null)
+                if ((DF_Names_Result.Status == (byte)StatusCode.Success | DF_Names_Result.Status == (byte)StatusCode.MoreData) && DF_Names_Result.ArgumentMap["DFBuffer"][0] != null)
                 {
                     byte[] buffer = (byte[])(DF_Names_Result.ArgumentMap["DFBuffer"][0] as byte[]).Clone();
                     // An empty record stops the whole listing at once, including any pages still
@@ -432,7 +432,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 ++ICType;
                 GlobalCommands.DisableLogCommand.Execute(null, null);
                 GlobalCommands.DisableHistoryCommand.Execute(null, null);
-            } while (DF_Names_Result.Status == (byte)StatusCodes.SUCCESS_MORE_DATA);
+            } while (DF_Names_Result.Status == (byte)StatusCode.MoreData);
         }
         #endregion
         #region ISO Layer 3 and ISO Layer 4|
@@ -619,7 +619,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                     DesData result = m_provider.ExecuteDESFireCommand("ISOSelectFile", exchangeData);
 
-                    if (result.Status == (byte)StatusCodes.SUCCESS && result.ArgumentMap.Count > 0)
+                    if (result.Status == (byte)StatusCode.Success && result.ArgumentMap.Count > 0)
                     {
                         // This expects an "FCI" entry whenever the map is not empty; a missing key
                         // or a null FCI throws inside the dispatcher callback.
@@ -630,7 +630,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                     }
                   
-                    if (result.Status == (byte)StatusCodes.SUCCESS)
+                    if (result.Status == (byte)StatusCode.Success)
                     {
 
                         // An application-selected event is raised after every DF-name selection,

@@ -2,7 +2,6 @@ using GALRENIA.Modules.Navigator;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
 using GALRENIA.Resources;
-using GALRENIA.Modules.ProfileManager.Core.KeyStore;
 using AvalonDock;
 using Microsoft.Practices.Unity;
 using System;

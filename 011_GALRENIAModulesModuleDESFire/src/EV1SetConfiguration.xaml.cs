@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using GALRENIA.Resources.Commands;
 using GALRENIA.History;
 using AvalonDock;
 using Microsoft.Practices.Unity;

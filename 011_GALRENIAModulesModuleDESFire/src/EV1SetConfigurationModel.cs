@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using ActionService;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
-using GALRENIA.Modules.Menu.Core.Struct;
 using GALRENIA.Resources;
 
 namespace GALRENIA.Modules.ModuleDESFire

@@ -158,7 +158,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                     {
                         BraviNor.Hal.SamAV2.KeyEntry requestedKeyEntry =
                             (BraviNor.Hal.SamAV2.KeyEntry) requestedKeyEntryDetails.ArgumentMap["KeyEntry"][0];
-                        requestedKeySetting = requestedKeyEntry.SET.keyType;
+                        requestedKeySetting = (int)requestedKeyEntry.SET.keyType;
                     
                     }
                 }
@@ -1438,7 +1438,7 @@ namespace GALRENIA.Modules.ModuleDESFire
             // diversification input.
             if (NavigatorModule.moduleName != null && NavigatorModule.moduleName.ToUpper().Contains("DESFIRE"))
             {
-                IProvider provider = m_container.Resolve<IProvider>("Provider");
+                GALRENIA.Modules.ModuleISOlayers.IProvider provider = m_container.Resolve<GALRENIA.Modules.ModuleISOlayers.IProvider>("Provider");
                 String uid = (HexStringConverter.ByteArrayToString(provider.SelectedUid, MaskType.AllowNone)).Remove(0,2);
                 if (uid != null)
                 {

@@ -12,7 +12,6 @@ using GALRENIA.Log;
 using System.Windows.Threading;
 using GALRENIA.Resources;
 using GALRENIA.Modules.KeyStore;
-using GALRENIA.Modules.ControlsAndUtilities.MessageView.Model;
 using GALRENIA.Modules.Navigator;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;

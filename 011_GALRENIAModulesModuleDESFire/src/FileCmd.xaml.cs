@@ -32,6 +32,8 @@ namespace GALRENIA.Modules.ModuleDESFire
         }
         #region IDESFireCommand Members
 
+        public System.DateTime LastActivationTime { get; set; }
+
         public string CommandName
         {
             get

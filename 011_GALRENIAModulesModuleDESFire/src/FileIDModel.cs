@@ -45,6 +45,8 @@ namespace GALRENIA.Modules.ModuleDESFire
         private string m_GetFileSettingsLimitedCreditValue;
         private bool? m_GetFileLtdCredit = false;
         private bool? m_GetFileFreeGetVal = false;
+        // "EV2" when the EV2 page's model sends the commands, empty for EV1.
+        private readonly string m_commandPrefix = "";
 
         public FileIDModel(IUnityContainer container) : base("Get File [IDs, Settings], Delete File", container)
         {
@@ -95,6 +97,15 @@ namespace GALRENIA.Modules.ModuleDESFire
             m_GetFileLtdCredit = false;
             m_GetFileFreeGetVal = false;
             m_AppGetFileSettingsFieldDis = true;
+        }
+
+        /// <summary>
+        /// The same page for another card generation: its commands are sent under the prefixed
+        /// names (the EV2 page sends "EV2GetFileIDs" and so on).
+        /// </summary>
+        protected FileIDModel(IUnityContainer container, string commandPrefix) : this(container)
+        {
+            m_commandPrefix = commandPrefix;
         }
 
         public override void Execute()
@@ -503,7 +514,7 @@ namespace GALRENIA.Modules.ModuleDESFire
             this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
             {
                 DesData input = new DesData();
-                DesData output = m_provider.ExecuteDESFireCommand("GetFileIDs", input);
+                DesData output = m_provider.ExecuteDESFireCommand(m_commandPrefix + "GetFileIDs", input);
                 int reportCount = 0;
 
                 // The list is cleared before the status check, so a failed command leaves only
@@ -541,7 +552,7 @@ namespace GALRENIA.Modules.ModuleDESFire
             this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
             {
                 DesData input = new DesData();
-                DesData output = m_provider.ExecuteDESFireCommand("GetISOFileIDs", input);
+                DesData output = m_provider.ExecuteDESFireCommand(m_commandPrefix + "GetISOFileIDs", input);
                 int reportCount = 0;
 
                 DesAppData1.Clear();
@@ -590,7 +601,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 {
                     byte file_id = HexStringConverter.StringToByte(SelectedDesAppData[0].FileID, MaskType.HexString);
                     input.ArgumentMap.Add("FileID", new List<object>() { file_id, typeof(byte) });
-                    DesData output = m_provider.ExecuteDESFireCommand("DeleteFile", input);
+                    DesData output = m_provider.ExecuteDESFireCommand(m_commandPrefix + "DeleteFile", input);
                     // The row is removed locally only when the card reports success, so the list
                     // never drops a file that still exists.
                     if (output.Status == 0)
@@ -628,7 +639,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 }
 
                 input.ArgumentMap.Add("FileID", new List<object>() { file_id, typeof(byte) });
-                DesData output = m_provider.ExecuteDESFireCommand("GetFileSettings", input);
+                DesData output = m_provider.ExecuteDESFireCommand(m_commandPrefix + "GetFileSettings", input);
                 if (output.Status == 0)
                 {
                     // The reply buffer is cloned so that later decoding never reads a buffer the

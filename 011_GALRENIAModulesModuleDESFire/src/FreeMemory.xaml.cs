@@ -1,7 +1,6 @@
 using System;
 using AvalonDock;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.ControlsAndUtilities.Models;
 using GALRENIA.Modules.Navigator;
 
 namespace GALRENIA.Modules.ModuleDESFire

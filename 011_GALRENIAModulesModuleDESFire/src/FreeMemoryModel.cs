@@ -12,10 +12,6 @@ using GALRENIA.Modules.ModuleDESFire.Core;
 using GALRENIA.Modules.PageManager.Core;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using System.Windows;
-using GALRENIA.Modules.ControlsAndUtilities.Models;
-using GALRENIA.Modules.ControlsAndUtilities.Views;
-using GALRENIA.Modules.ControlsAndUtilities.ViewModels;
-using GALRENIA.Modules.ModuleISOLayers.Core;
 using GALRENIA.Resources;
 
 using GALRENIA.Log;
@@ -128,7 +124,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                     ActionService.DesData dataIn = new ActionService.DesData();
                     var outData = m_provider.ExecuteDESFireCommand("EV2FreeMem", dataIn);
 
-                    if (outData.Status == CardReturnCode.OK)
+                    if (outData.Status == StatusCode.Success)
                     {
                         if(outData.ArgumentMap["FreeMemory"][0] != null)
                         {

@@ -8,7 +8,6 @@ using BraviNor;
 using AvalonDock;
 using GALRENIA.Modules.Navigator;
 using Microsoft.Practices.Unity;
-using GALRENIA.History.Uno.Interfaces;
 using GALRENIA.Log;
 using GALRENIA.Modules.PageManager;
 using GALRENIA.Modules.PageManager.Core;

@@ -122,44 +122,44 @@ namespace GALRENIA.Modules.ModuleDESFire
                             if (recvlen > 0)
                             {
                                 byte[] VendorId = { dataRead[0] };
-                                this.GetVerData[1].Value1 = HexStringConverter.ByteArrayToString2(VendorId, Resources.MaskType.None);
+                                this.GetVerData[1].Value1 = HexStringConverter.ByteArrayToString2(VendorId, GALRENIA.Resources.MaskType.None);
                                 byte[] Type = { dataRead[1] };
-                                this.GetVerData[2].Value1 = HexStringConverter.ByteArrayToString2(Type, Resources.MaskType.None);
+                                this.GetVerData[2].Value1 = HexStringConverter.ByteArrayToString2(Type, GALRENIA.Resources.MaskType.None);
                                 byte[] Subtype = { dataRead[2] };
-                                this.GetVerData[3].Value1 = HexStringConverter.ByteArrayToString2(Subtype, Resources.MaskType.None);
+                                this.GetVerData[3].Value1 = HexStringConverter.ByteArrayToString2(Subtype, GALRENIA.Resources.MaskType.None);
                                 byte[] VerMajor = { dataRead[3] };
-                                this.GetVerData[4].Value1 = HexStringConverter.ByteArrayToString2(VerMajor, Resources.MaskType.None);
+                                this.GetVerData[4].Value1 = HexStringConverter.ByteArrayToString2(VerMajor, GALRENIA.Resources.MaskType.None);
                                 byte[] VerMinor = { dataRead[4] };
-                                this.GetVerData[5].Value1 = HexStringConverter.ByteArrayToString2(VerMinor, Resources.MaskType.None);
+                                this.GetVerData[5].Value1 = HexStringConverter.ByteArrayToString2(VerMinor, GALRENIA.Resources.MaskType.None);
                                 byte[] StorageSize = { dataRead[5] };
-                                this.GetVerData[6].Value1 = HexStringConverter.ByteArrayToString2(StorageSize, Resources.MaskType.None);
+                                this.GetVerData[6].Value1 = HexStringConverter.ByteArrayToString2(StorageSize, GALRENIA.Resources.MaskType.None);
                                 byte[] Protocol = { dataRead[6] };
-                                this.GetVerData[7].Value1 = HexStringConverter.ByteArrayToString2(Protocol, Resources.MaskType.None);
+                                this.GetVerData[7].Value1 = HexStringConverter.ByteArrayToString2(Protocol, GALRENIA.Resources.MaskType.None);
                                 byte[] Versionhw = { dataRead[7] };
-                                this.GetVerData[10].Value1 = HexStringConverter.ByteArrayToString2(Versionhw, Resources.MaskType.None);
+                                this.GetVerData[10].Value1 = HexStringConverter.ByteArrayToString2(Versionhw, GALRENIA.Resources.MaskType.None);
                             }
                             // Bytes 8 to 13 fill rows 11 to 16, one byte per row, shown as hex.
                             if (recvlen > 8)
                             {
                                 byte[] VendorId_fi = { dataRead[8] };
-                                this.GetVerData[11].Value1 = HexStringConverter.ByteArrayToString2(VendorId_fi, Resources.MaskType.None);
+                                this.GetVerData[11].Value1 = HexStringConverter.ByteArrayToString2(VendorId_fi, GALRENIA.Resources.MaskType.None);
                                 byte[] Type_fi = { dataRead[9] };
-                                this.GetVerData[12].Value1 = HexStringConverter.ByteArrayToString2(Type_fi, Resources.MaskType.None);
+                                this.GetVerData[12].Value1 = HexStringConverter.ByteArrayToString2(Type_fi, GALRENIA.Resources.MaskType.None);
                                 byte[] Subtype_fi = { dataRead[10] };
-                                this.GetVerData[13].Value1 = HexStringConverter.ByteArrayToString2(Subtype_fi, Resources.MaskType.None);
+                                this.GetVerData[13].Value1 = HexStringConverter.ByteArrayToString2(Subtype_fi, GALRENIA.Resources.MaskType.None);
                                 byte[] Majorv_fi = { dataRead[11] };
-                                this.GetVerData[14].Value1 = HexStringConverter.ByteArrayToString2(Majorv_fi, Resources.MaskType.None);
+                                this.GetVerData[14].Value1 = HexStringConverter.ByteArrayToString2(Majorv_fi, GALRENIA.Resources.MaskType.None);
                                 byte[] MinorV_fi = { dataRead[12] };
-                                this.GetVerData[15].Value1 = HexStringConverter.ByteArrayToString2(MinorV_fi, Resources.MaskType.None);
+                                this.GetVerData[15].Value1 = HexStringConverter.ByteArrayToString2(MinorV_fi, GALRENIA.Resources.MaskType.None);
                                 byte[] Storagesize_fi = { dataRead[13] };
-                                this.GetVerData[16].Value1 = HexStringConverter.ByteArrayToString2(Storagesize_fi, Resources.MaskType.None);
+                                this.GetVerData[16].Value1 = HexStringConverter.ByteArrayToString2(Storagesize_fi, GALRENIA.Resources.MaskType.None);
                             }
                             // Bytes 14 to 20 are joined into one hex string of seven bytes for the
                             // serial number row 18.
                             if (recvlen > 14)
                             {
                                 byte[] dataSerialnumber = { dataRead[14], dataRead[15], dataRead[16], dataRead[17], dataRead[18], dataRead[19], dataRead[20] };
-                                string tmpserialnum = HexStringConverter.ByteArrayToString2(dataSerialnumber, Resources.MaskType.None);
+                                string tmpserialnum = HexStringConverter.ByteArrayToString2(dataSerialnumber, GALRENIA.Resources.MaskType.None);
                                 this.GetVerData[18].Value1 = tmpserialnum;
                             }
 
@@ -168,11 +168,11 @@ namespace GALRENIA.Modules.ModuleDESFire
                             if (recvlen > 21)
                             {
                                 byte[] dataBatchnumber = { dataRead[21], dataRead[22], dataRead[23], dataRead[24], dataRead[25] };
-                                string tmpbatchnum = HexStringConverter.ByteArrayToString2(dataBatchnumber, Resources.MaskType.None);
+                                string tmpbatchnum = HexStringConverter.ByteArrayToString2(dataBatchnumber, GALRENIA.Resources.MaskType.None);
                                 this.GetVerData[19].Value1 = tmpbatchnum;
 
                                 byte[] dataWeek = { dataRead[26] };
-                                string tmpWeek = HexStringConverter.ByteArrayToString2(dataWeek, Resources.MaskType.None);
+                                string tmpWeek = HexStringConverter.ByteArrayToString2(dataWeek, GALRENIA.Resources.MaskType.None);
                                 // The week is padded to two characters, so a one-character result
                                 // such as "5" is shown as "05".
                                 if(tmpWeek.Length ==1)
@@ -180,7 +180,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                                 this.GetVerData[20].Value1 = tmpWeek;
 
                                 byte[] dataYear = { dataRead[27] };
-                                string tmpyear = HexStringConverter.ByteArrayToString2(dataYear, Resources.MaskType.None);  
+                                string tmpyear = HexStringConverter.ByteArrayToString2(dataYear, GALRENIA.Resources.MaskType.None);  
                                 // The year is padded to two characters in the same way as the
                                 // week, so "9" becomes "09".
                                 if(tmpyear.Length ==1)

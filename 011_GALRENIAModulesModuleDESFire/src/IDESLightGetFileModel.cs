@@ -22,6 +22,9 @@ namespace GALRENIA.Modules.ModuleDESFire
           
         /// <summary>
         /// Rows of file numbers as hex text. They are kept at 8 rows, with empty rows as padding.
+        /// DESLightAppData and DESLightAppData1 are two independent collections, each with its own
+        /// selection list. Keeping each selection a subset of its own collection is up to the
+        /// implementer.
         /// </summary>
         ObservableCollection<MFMatchAppData> DESLightAppData
         {
@@ -30,6 +33,8 @@ namespace GALRENIA.Modules.ModuleDESFire
 
         /// <summary>
         /// The delete command acts on the first item of this selection.
+        /// The selection is a List, which gives no change notification. Bindings only see updates
+        /// when the whole list is replaced and the property raises change notification.
         /// </summary>
         List<MFMatchAppData> SelectedDESLightAppData
         {
@@ -51,6 +56,10 @@ namespace GALRENIA.Modules.ModuleDESFire
             get; set;
         }
 
+        /// <summary>
+        /// This is a List rather than an ObservableCollection, so adding items in place does not
+        /// notify bound views.
+        /// </summary>
         List<string> GetFileSettingsFileIDList
         {
             get; set;
@@ -149,6 +158,8 @@ namespace GALRENIA.Modules.ModuleDESFire
 
         /// <summary>
         /// True when limited credit is enabled for a value file. False for other file types.
+        /// The two bool? flags mirror parts of the file settings and can be null when no settings
+        /// have been read.
         /// </summary>
         bool? GetFileLtdCredit
         {

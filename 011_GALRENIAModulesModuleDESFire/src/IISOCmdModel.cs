@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
-using GALRENIA.Model;
 
 namespace GALRENIA.Modules.ModuleDESFire
 {

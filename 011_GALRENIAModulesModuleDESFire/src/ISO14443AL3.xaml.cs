@@ -4,6 +4,8 @@ namespace GALRENIA.Modules.ModuleDESFire {
     /// </summary>
     public partial class ISO14443AL3 : AvalonDock.DocumentContent, IDESFireCommand, IDesfireProductName {
 
+        public System.DateTime LastActivationTime { get; set; }
+
         /// <summary>
         /// Gets the mandatory "Must Have" properties for every commandclass - in this case only a usefull name
         /// </summary>

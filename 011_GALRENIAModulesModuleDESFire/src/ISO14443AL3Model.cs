@@ -13,6 +13,7 @@ using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ModuleDESFire.Core;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.ModuleRwd;
+using GALRENIA.Modules.ModuleISOlayers;
 using Microsoft.Practices.Composite.Presentation.Events;
 
 namespace GALRENIA.Modules.ModuleDESFire

@@ -17,7 +17,6 @@ namespace GALRENIA.Modules.ModuleDESFire
     using System.Windows.Threading;
     using GALRENIA.Modules.ControlsAndUtilities.Utilities;
     using GALRENIA.Modules.KeyStore;
-    using GALRENIA.Modules.KeyStore.Utilities;
     using GALRENIA.Modules.ModuleDESFire.Core;
     using GALRENIA.Modules.ProfileManager;
     using GALRENIA.Resources;

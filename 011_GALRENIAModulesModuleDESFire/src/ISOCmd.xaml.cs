@@ -73,6 +73,8 @@ namespace GALRENIA.Modules.ModuleDESFire
 
         #region IDESFareCommand Implementation
 
+        public DateTime LastActivationTime { get; set; }
+
         public string CommandName { get { return "ISO Commands"; } }
 
         #endregion

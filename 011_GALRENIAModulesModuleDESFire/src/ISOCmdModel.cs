@@ -4,18 +4,14 @@ using System.Linq;
 using System.Windows.Input;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using Microsoft.Practices.Unity;
-using GALRENIA.Common.Interfaces;
-using GALRENIA.Log.Interfaces;
 using GALRENIA.Modules.ControlsAndUtilities;
 using GALRENIA.Modules.KeyStore;
-using GALRENIA.Modules.PageManager.BaseClasses;
 using ActionService;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Security.Cryptography;
 using System.Threading;
 using GALRENIA.Resources;
-using GALRENIA.Modules.RWD;
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
 

@@ -10,7 +10,6 @@ using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Regions;
 using GALRENIA.Resources;
 using System.Windows.Threading;
-using GALRENIA.Modules.ControlsAndUtilities.Events;
 using GALRENIA.Log;
 using GALRENIA.History;
 using System.Windows;

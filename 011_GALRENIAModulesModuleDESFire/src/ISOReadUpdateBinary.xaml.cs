@@ -2,8 +2,6 @@ using System;
 using System.Windows.Controls;
 using AvalonDock;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.ISOLayers.Models;
-using GALRENIA.Modules.ControlsAndUtilities.Models;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Input;

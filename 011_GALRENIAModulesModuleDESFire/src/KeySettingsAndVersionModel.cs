@@ -1247,7 +1247,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                     DesData outputData = this.m_provider.ExecuteDESFireCommand("GetKeyVer", desData);
 
                     ////Process Output
-                    if (outputData.Status == ResultCode.S_OK)
+                    if (outputData.Status == StatusCode.Success)
                     {
                         // The returned value is cloned so the displayed data does not share an
                         // array with the provider's output map.
@@ -1324,7 +1324,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                     DesData outputData = this.m_provider.ExecuteDESFireCommand("GetKeySettings", desData);
 
                     ////Process Output
-                    if (outputData.Status == ResultCode.S_OK)
+                    if (outputData.Status == StatusCode.Success)
                     {
                         byte[] getKeySets = ((byte[])(outputData.ArgumentMap["GetKeySets"][0] as byte[]).Clone());
                         byte[] KeySetsByteArray = getKeySets;

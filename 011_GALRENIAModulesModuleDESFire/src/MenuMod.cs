@@ -257,52 +257,6 @@ namespace GALRENIA.Modules.ModuleDESFire
         string CardUID { get; set; }
     }
 
-    public interface IDESLightGetFileModel
-    {
-        ICommand Cmd_DESLightGetFileIDs { get; }
-        ICommand Cmd_DESLightGetISOFileIDs { get; }
-        ICommand Cmd_DESLightDeleteFile { get; }
-        ICommand Cmd_DESLightGetFileSettings { get; }
-        /// <summary>
-        /// DESLightAppData and DESLightAppData1 are two independent collections, each with its own
-        /// selection list. Keeping each selection a subset of its own collection is up to the
-        /// implementer.
-        /// </summary>
-        ObservableCollection<MFMatchAppData> DESLightAppData { get; set; }
-        /// <summary>
-        /// The selection is a List, which gives no change notification. Bindings only see updates
-        /// when the whole list is replaced and the property raises change notification.
-        /// </summary>
-        List<MFMatchAppData> SelectedDESLightAppData { get; set; }
-        ObservableCollection<MFMatchAppData> DESLightAppData1 { get; set; }
-        List<MFMatchAppData> SelectedDESLightAppData1 { get; set; }
-        /// <summary>
-        /// This is a List rather than an ObservableCollection, so adding items in place does not
-        /// notify bound views.
-        /// </summary>
-        List<string> GetFileSettingsFileIDList { get; set; }
-        string SelectedGetFileSettingsFileID { get; set; }
-        string GetFileSettingsFileType { get; set; }
-        string GetFileSettingsCommType { get; set; }
-        string GetFileSettingsReadAccess { get; set; }
-        string GetFileSettingsWriteAccess { get; set; }
-        string GetFileSettingsReadWriteAccess { get; set; }
-        string GetFileSettingsChangeAccess { get; set; }
-        string GetFileSettingsFileSize { get; set; }
-        string GetFileSettingsRecordSize { get; set; }
-        string GetFileSettingsMaxRecords { get; set; }
-        string GetFileSettingsCurrentRecords { get; set; }
-        string GetFileSettingsLowerLimit { get; set; }
-        string GetFileSettingsUpperLimit { get; set; }
-        string GetFileSettingsLimitedCreditValue { get; set; }
-        /// <summary>
-        /// The two bool? flags mirror parts of the file settings and can be null when no settings
-        /// have been read.
-        /// </summary>
-        bool? GetFileLtdCredit { get; set; }
-        bool? GetFileFreeGetVal { get; set; }
-    }
-
     public interface IDESLightGetSetConfigModel
     {
         ICommand Cmd_DESLightGetConfig { get; }

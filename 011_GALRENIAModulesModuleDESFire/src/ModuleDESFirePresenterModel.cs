@@ -340,6 +340,17 @@ namespace GALRENIA.Modules.ModuleDESFire
         }
 
         /// <summary>
+        /// The model of a command-tree entry, as the page view opens its document; null for an
+        /// entry without one.
+        /// </summary>
+        public object GetModel(string commandName)
+        {
+            object model;
+            m_desModels.TryGetValue(commandName, out model);
+            return model;
+        }
+
+        /// <summary>
         /// Each getter looks up a fixed key. A key missing from m_desModels throws
         /// KeyNotFoundException. A stored model that does not implement the requested interface
         /// comes back as null through "as".

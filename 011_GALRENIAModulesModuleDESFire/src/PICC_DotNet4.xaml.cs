@@ -18,6 +18,8 @@ namespace GALRENIA.Modules.ModuleDESFire
             _DataGrid1.SelectionChanged += new SelectionChangedEventHandler(DataGrid1_SelectionChanged);
 		}
 
+        public System.DateTime LastActivationTime { get; set; }
+
         public string CommandName
         {
             get

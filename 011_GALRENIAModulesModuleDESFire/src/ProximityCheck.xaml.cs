@@ -11,7 +11,6 @@ using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.Navigator;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using Microsoft.Practices.Unity;
-using GALRENIA.History.Uno.Interfaces;
 using GALRENIA.Log;
 using GALRENIA.Modules.PageManager;
 using GALRENIA.Modules.PageManager.Core;

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.Navigator;
-using GALRENIA.Modules.ProfileManager.Core.KeyStore;
 using GALRENIA.Resources;
 
 namespace GALRENIA.Modules.ModuleDESFire

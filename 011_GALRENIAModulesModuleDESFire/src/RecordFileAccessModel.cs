@@ -10,25 +10,20 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Microsoft.Practices.Unity;
-using BraviNor.Encoding;
 using BraviNor.Hal;
-using BraviNor.Protocol;
-using BraviNor.Security;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleDESFire;
 using GALRENIA.Modules.ModuleDESFire.Core;
 using GALRENIA.Modules.ModuleRwd.Core;
-using GALRENIA.Modules.Navigator.Core;
 using GALRENIA.Modules.KeyStore.Core;
 using GALRENIA.Modules.ProfileManager;
 using GALRENIA.Resources;
 using GALRENIA.Log;
-using GALRENIA.Modules.ModuleDESFire.ChangeReaderKey;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 using BraviNor;
-using GALRENIA.Modules.ModuleDESFire.ChangeFileSettings;
+using static GALRENIA.Modules.ModuleDESFire.ChangeFileSettings;
 
 namespace GALRENIA.Modules.ModuleDESFire
 {
@@ -427,12 +422,12 @@ namespace GALRENIA.Modules.ModuleDESFire
             // selected.
             switch (KeyType)
             {
-                case ((int)Controls.KeyProvider.SAM):
+                case ((int)GALRENIA.Modules.KeyStore.KeyType.Hardware):
                     HWKeyStore = true;
                     SWKeyStore = false;
                     break;
 
-                case ((int)Controls.KeyProvider.SW):
+                case ((int)GALRENIA.Modules.KeyStore.KeyType.Software):
                     HWKeyStore = false;
                     SWKeyStore = true;
                     break;

@@ -80,6 +80,8 @@ namespace GALRENIA.Modules.ModuleDESFire
         }
 
         #region IDESFireCommand
+        public DateTime LastActivationTime { get; set; }
+
         public string CommandName
         {
             get { return "Security Commands"; }

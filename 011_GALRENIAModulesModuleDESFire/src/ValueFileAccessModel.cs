@@ -14,7 +14,7 @@ namespace GALRENIA.Modules.ModuleDESFire
    using GALRENIA.Modules.KeyStore;
    using GALRENIA.Modules.ProfileManager;
    using GALRENIA.Resources;
-   using BraviNor.Hal.SamAV2;
+   using static BraviNor.Hal.SamAV2;
    using System.Collections.ObjectModel;
 
     /// <summary>
@@ -612,7 +612,7 @@ namespace GALRENIA.Modules.ModuleDESFire
          {
             // The EV2 model is resolved on every read, but the copy and the observer are each
             // created only once.
-            DESFireEV2Model v_Model = m_container.Resolve<DESFireEV2Model>();
+            ModuleDESFirePresenterModel v_Model = m_container.Resolve<ModuleDESFirePresenterModel>();
             if (m_KeyStoreModel == null)
             {
                // A clone is kept so that edits made on this screen do not reach the shared key

@@ -340,7 +340,7 @@ namespace GALRENIA.Modules.ModuleDESFire
             {
                 if (ProfileModel.SamReaderFlag == 1)
                 {
-                    m_VCISOEACurrentKeyType = (int)GALRENIA.Modules.ModuleDESFire.Core.KeyType.HW;
+                    m_VCISOEACurrentKeyType = (int)GALRENIA.Modules.KeyStore.KeyStoreType.HW;
                 }
 
                 VCISOEAStore_TypeSelection(m_VCISOEACurrentKeyType);
@@ -368,11 +368,11 @@ namespace GALRENIA.Modules.ModuleDESFire
             // unknown ones, falls back to HW.
             switch (KeyType)
             {
-                case (int)GALRENIA.Modules.ModuleDESFire.Core.KeyType.HW:
+                case (int)GALRENIA.Modules.KeyStore.KeyStoreType.HW:
                     VCISOEAHWKeyStore = true;
                     VCISOEASWKeyStore = false;
                     break;
-                case (int)GALRENIA.Modules.ModuleDESFire.Core.KeyType.SW:
+                case (int)GALRENIA.Modules.KeyStore.KeyStoreType.SW:
                     VCISOEAHWKeyStore = false;
                     VCISOEASWKeyStore = true;
                     break;
@@ -785,7 +785,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                         var returnedData = m_provider.ExecuteDESFireCommand("ISO Select", args);
 
-                        if (returnedData.Status == (int)ErrorCodes.SUCCESS)
+                        if (returnedData.Status == (int)StatusCode.Success)
                         {
                             if (returnedData.ArgumentMap.Count > 0)
                             {

@@ -2,12 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using AvalonDock;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.ControlsAndUtilities.Models;
-using GALRENIA.Modules.ModuleRWD.Core.Services;
-using GALRENIA.Modules.ProfileManager.Core.Services;
-using GALRENIA.Modules.ProfileManager.Models;
-using GALRENIA.Modules.DESFireFramework.Core;
-using GALRENIA.Modules.DESFireFramework.Core.Services;
 using GALRENIA.Modules.ModuleDESFire.Core;
 
 namespace GALRENIA.Modules.ModuleDESFire
@@ -22,6 +16,8 @@ namespace GALRENIA.Modules.ModuleDESFire
         {
             InitializeComponent();
         }
+
+        public System.DateTime LastActivationTime { get; set; }
 
         /// <summary>
         /// Fixed label identifying this page among the command views.

@@ -22,6 +22,8 @@ namespace GALRENIA.Modules.ModuleDESFire
         }
 
         #region IDESFareCommand Implementation
+        public System.DateTime LastActivationTime { get; set; }
+
         public string CommandName
         {
             get

@@ -4,7 +4,8 @@ namespace GALRENIA.Modules.ModuleISOlayers
 {
     /// <summary>
     /// Layer 3 commands for type A and B cards; the numbered anticollision and select commands sit
-    /// beside the plain ones, one for each cascade level.
+    /// beside the plain ones, one for each cascade level. It is the contract for the low-level
+    /// ISO 14443-A layer 3 screen, one command per button.
     /// </summary>
     public interface IISO14443AL3Model
     {
@@ -18,6 +19,8 @@ namespace GALRENIA.Modules.ModuleISOlayers
         ICommand AnticollisionCommand { get; }
 
         /// Anticollision
+        /// The numbered anticollision and select commands are separate entries, so the view binds
+        /// each one to its own button.
         ICommand AnticollisionCommand1 { get; }
 
         /// Anticollision
@@ -47,7 +50,7 @@ namespace GALRENIA.Modules.ModuleISOlayers
         // Exchange command
         ICommand ExchangeCommand { get; }
 
-        // Clear command lists
+        // Clear command lists: clears the result list shown on this screen.
         ICommand ClearListCommand { get; }
 
     }

@@ -1,0 +1,169 @@
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+
+namespace GALRENIA.Modules.ModuleDESFire
+{
+    /// <summary>
+    /// Provides an easy way to bind each item in a list of filter commands 
+    /// to a UI control including WPF's TreeView control.
+    /// </summary>
+    public class DESFireCommandViewModel : INotifyPropertyChanged
+    {
+        #region Data Members
+        /// <summary>
+        /// The children are fixed when the object is built. Later changes to the command's Children
+        /// are not reflected.
+        /// </summary>
+        private readonly ReadOnlyCollection<DESFireCommandViewModel> m_children;
+        private readonly DESFireCommandViewModel m_parent;
+        private readonly DESFireCommand m_desFireCommand;
+        private bool m_isExpanded;
+        private bool m_isSelected;
+        #endregion
+        #region Constructor
+
+        /// <summary>
+        /// Initialize a new instance of DESFireCommandViewModel
+        /// </summary>
+        /// <param name="command">Command instance to be bound</param>
+        public DESFireCommandViewModel(DESFireCommand command)
+            : this(command, null)
+        {
+        }
+
+        #endregion // Constructor
+
+        #region Properties
+
+        /// <summary>
+        /// Children of this command instance
+        /// </summary>
+        public ReadOnlyCollection<DESFireCommandViewModel> Children
+        {
+            get { return m_children; }
+        }
+
+
+        /// <summary>
+        /// Name of the module
+        /// </summary>
+        public string Name
+        {
+            get { return m_desFireCommand.Name; }
+        }
+
+         public Uri Image
+        {
+            get { return m_desFireCommand.Image; }
+        }
+
+
+        /// <summary>
+        /// Store and notify the Expanded status of a the command
+        /// </summary>
+        public bool IsExpanded
+        {
+            get { return m_isExpanded; }
+            set
+            {
+                if (m_isExpanded != value)
+                {
+                    m_isExpanded = value;
+                    OnPropertyChanged("IsExpanded");
+                }
+
+                
+                // Expanding a node expands every ancestor in turn, so a nested match becomes
+                // visible. This runs even when the value did not change. Collapsing never
+                // propagates.
+                if (m_isExpanded && m_parent != null)
+                {
+                    m_parent.IsExpanded = true;
+                }
+            }
+        }
+
+
+        /// <summary> 
+        /// Store and notify if this command instance
+        /// has been selected or not
+        /// </summary>
+        public bool IsSelected
+        {
+            get { return m_isSelected; }
+            set
+            {
+                if (m_isSelected != value)
+                {
+                    m_isSelected = value;
+                    OnPropertyChanged("IsSelected");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Check if the command's name is the searched text: case and the spaces around either do
+        /// not count, so "Authentication" finds the EV1, EV2 and Light entries.
+        /// </summary>
+        public bool NameEquallsText(string text)
+        {
+            if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(this.Name))
+                return false;
+
+            return this.Name.Trim().Equals(text.Trim(), StringComparison.InvariantCultureIgnoreCase);
+        }
+
+               
+        /// <summary>
+        /// Get the Parent of this command instance 
+        /// </summary>
+        public DESFireCommandViewModel Parent
+        {
+            get { return m_parent; }
+        }
+        /// <summary>
+        /// The private constructor links each child to its parent. It builds the whole subtree
+        /// recursively at construction.
+        /// </summary>
+        private DESFireCommandViewModel(DESFireCommand command, DESFireCommandViewModel parent)
+        {
+            m_desFireCommand = command;
+            m_parent = parent;
+
+            m_children =
+
+
+    new ReadOnlyCollection<DESFireCommandViewModel>(
+        (from child in m_desFireCommand.Children
+         select new DESFireCommandViewModel(child, this))
+        .ToList<DESFireCommandViewModel>());
+        }
+
+        #endregion
+        #region INotifyPropertyChanged Support
+
+        /// <summary>
+        /// INotifyPropertyChanged event
+        /// </summary>
+        public event PropertyChangedEventHandler PropertyChanged;
+
+
+        /// <summary>
+        /// This function notifies when there is a change
+        /// in the property
+        /// </summary>
+        /// <param name="propertyName"></param>
+        protected virtual void OnPropertyChanged(string propertyName)
+        {
+            if (PropertyChanged != null)
+            {
+                PropertyChanged(this,
+                    new PropertyChangedEventArgs(propertyName));
+            }
+        }
+
+        #endregion // INotifyPropertyChanged Support
+    }
+}
