@@ -7,13 +7,11 @@ namespace ActionService
     using BraviNor.Hal;
     using System.Collections.Generic;
     using BraviNor.KeyStore;
-    using BraviNor.Iso14443_4;
     using System.Security.Cryptography;
-    using ActionService.Util;
     using GALRENIA.Modules.ControlsAndUtilities.Utilities;
     using GALRENIA.Resources;
-    using GALRENIA.Modules.ControlsAndUtilities.TreePanel;
     using Config = BraviNor.Hal.Config;
+    using KeyType = BraviNor.KeyStore.KeyType;
 
     /// <summary>
     /// Each public operation returns an RwdData whose Status is 0 on success and -1 on failure.
@@ -285,6 +283,16 @@ namespace ActionService
                             receiveData = CheckSuccess(CommObjects.Instance.m_keystoreSw.SetKey(keyNoCount, 0, KeyType.KEY_MIFARE_AB, keyAB, 0));
                         }
                     }
+                    else if (CommObjects.Instance.cl_reader == CL_READER.Simulator)
+                    {
+                        // The simulated reader keeps its keys in the software keystore it was
+                        // opened with, so all 16 entries go there.
+                        for (byte keyNoCount = 0; keyNoCount <= 15; keyNoCount++)
+                        {
+                            receiveData = CheckSuccess(CommObjects.Instance.m_keystoreSw.FormatKeyEntry(keyNoCount, KeyType.KEY_MIFARE_AB));
+                            receiveData = CheckSuccess(CommObjects.Instance.m_keystoreSw.SetKey(keyNoCount, 0, KeyType.KEY_MIFARE_AB, keyAB, 0));
+                        }
+                    }
 
                 }
                 else
@@ -315,6 +323,12 @@ namespace ActionService
                         receiveData = CheckSuccess(CommObjects.Instance.m_keystoreSw.SetKey(keyNo, 0, KeyType.KEY_MIFARE_AB, keyAB, 0));
 
 
+                    }
+                    else if (CommObjects.Instance.cl_reader == CL_READER.Simulator)
+                    {
+                        // The simulated reader's keystore is the software one.
+                        receiveData = CheckSuccess(CommObjects.Instance.m_keystoreSw.FormatKeyEntry(keyNo, KeyType.KEY_MIFARE_AB));
+                        receiveData = CheckSuccess(CommObjects.Instance.m_keystoreSw.SetKey(keyNo, 0, KeyType.KEY_MIFARE_AB, keyAB, 0));
                     }
 
 

@@ -17,9 +17,7 @@ using BraviNor.palI14443p3a;
 using BraviNor.palI14443p4;
 using BraviNor.palI14443p4a;
 using BraviNor.palMifare;
-using GALRENIA.Log.Api;
 using GALRENIA.Log;
-using GALRENIA.Modules.ControlsAndUtilities.Enums;
 
 namespace ActionService
 {
