@@ -26,10 +26,4 @@ namespace GALRENIA.Modules.ModuleDESFire.Core
     public class DeleteAppEventEV1 : CompositePresentationEvent<object> { }
     public class DeleteAppEventEV2 : CompositePresentationEvent<object> { }
     #endregion
-
-    /// <summary>
-    /// The protocol pages publish it when the card in the field is no longer the DESFire card
-    /// the toolbar names.
-    /// </summary>
-    public class ClearDESProductNameEvent : CompositePresentationEvent<object> { }
 }
