@@ -1,0 +1,253 @@
+using System.Collections.Generic;
+using System.Linq;
+using ActionService;
+using Xunit;
+
+namespace GALRENIA.Tests
+{
+    /// <summary>
+    /// The DESFire jobs on the Simulate reader, through ActionService with the argument maps the
+    /// DESFire page's models build (the page's Provider maps each command name to one of these DAO
+    /// calls): applications, data, value and backup files, the transaction, authentication, and
+    /// DESFire Light's transaction MAC. A simulated card keeps what is written for the whole run,
+    /// so each test works in an application of its own.
+    /// </summary>
+    [Collection("Reader")]
+    public class DESFireTests
+    {
+        private static readonly byte[] FreeAccess = { 0xEE, 0xEE };
+        private readonly IDesDao m_des = new ActionService.ActionService();
+        private readonly IIsoLayersDao m_iso = new ActionService.ActionService();
+        private readonly IRwdDao m_rwd = new ActionService.ActionService();
+
+        #region Helpers
+
+        private static DesData Args(params object[] nameValuePairs)
+        {
+            DesData data = new DesData();
+            for (int i = 0; i < nameValuePairs.Length; i += 2)
+            {
+                object value = nameValuePairs[i + 1];
+                data.ArgumentMap.Add((string)nameValuePairs[i], new List<object> { value, value == null ? typeof(byte[]) : value.GetType() });
+            }
+            return data;
+        }
+
+        /// <summary>
+        /// Opens the Simulate reader with the card in its field and activates the card to
+        /// ISO14443-4, as the DESFire toolbar's Activate Idle and RATS do.
+        /// </summary>
+        private void OpenAndActivate(string card)
+        {
+            CommObjects.Instance.NoSam.GetReaderList(new RwdData());
+            RwdData open = new RwdData();
+            open.ArgumentMap.Add("SelectedReader", new List<object> { "Simulate IP:127.0.0.1, Port:0, User:" + card, typeof(string) });
+            Assert.Equal(0, CommObjects.Instance.NoSam.OpenReader(open).Status);
+            m_rwd.RFReset(new RwdData());
+            IsoLayersData idle = new IsoLayersData();
+            idle.ArgumentMap.Add("DisableLoging", new List<object> { false, typeof(bool) });
+            Assert.Equal(0, m_iso.ActivateIdle(idle).Status);
+            IsoLayersData rats = new IsoLayersData();
+            foreach (string name in new[] { "Fsdi", "Cid", "Dri", "Dsi", "OPTION", "NoOfBits" })
+            {
+                rats.ArgumentMap.Add(name, new List<object> { (byte)(name == "Fsdi" ? 0x08 : name == "OPTION" ? 0x01 : 0x00), typeof(byte) });
+            }
+            rats.ArgumentMap.Add("RXCRC", new List<object> { true, typeof(bool) });
+            rats.ArgumentMap.Add("TXCRC", new List<object> { true, typeof(bool) });
+            Assert.Equal(0, m_iso.ActivateCard(rats).Status);
+        }
+
+        /// <summary>EV1 "Create Application": no ISO file ID or DF name, key settings as given.</summary>
+        private DesData CreateApp(byte[] aid, byte keySettings1, byte keySettings2)
+        {
+            return m_des.CreateApp(Args("Option", (byte)0x00, "AppID", aid, "KeySettings1", keySettings1, "KeySettings2", keySettings2,
+                "ISOFileID", null, "ISODFName", null, "ISODFNameCount", (byte)0x00));
+        }
+
+        /// <summary>A new application with free create/delete and two DES keys, selected.</summary>
+        private void CreateAndSelectApp(byte[] aid)
+        {
+            Assert.Equal(0, CreateApp(aid, 0x0F, 0x02).Status);
+            Assert.Equal(0, m_des.SelectApp(Args("AppID", aid)).Status);
+        }
+
+        private DesData CreateDataFile(bool backup, byte fileNo, byte[] access, int size)
+        {
+            DesData args = Args("ISOOption", (byte)0x00, "FileID", fileNo, "ISOFileID", null, "CommMode", (byte)0x00,
+                "AccessBytes", access, "FileSize", new byte[] { (byte)size, (byte)(size >> 8), 0 });
+            return backup ? m_des.CreateBackupDataFile(args) : m_des.CreateStdDataFile(args);
+        }
+
+        private DesData WriteData(byte fileNo, int offset, byte[] data)
+        {
+            return m_des.WriteData(Args("CommMode", (byte)0x00, "FileID", fileNo, "Offset", new byte[] { (byte)offset, 0, 0 },
+                "Length", new byte[] { (byte)data.Length, 0, 0 }, "WriteDataBytes", data));
+        }
+
+        private DesData ReadData(byte fileNo, int offset, int length)
+        {
+            return m_des.ReadData(Args("CommMode", (byte)0x00, "FileID", fileNo, "Offset", new byte[] { (byte)offset, 0, 0 },
+                "Length", new byte[] { (byte)length, 0, 0 }));
+        }
+
+        private void CreateValueFile(byte fileNo, int lower, int upper, int value)
+        {
+            Assert.Equal(0, m_des.CreateValueFile(Args("FileID", fileNo, "CommMode", (byte)0x00, "AccessBytes", FreeAccess,
+                "LowerLimit", System.BitConverter.GetBytes(lower), "UpperLimit", System.BitConverter.GetBytes(upper),
+                "InitialValue", System.BitConverter.GetBytes(value), "LtdCreditEnable", (byte)0x00)).Status);
+        }
+
+        private int GetValue(byte fileNo)
+        {
+            DesData value = m_des.GetValue(Args("CommMode", (byte)0x00, "FileID", fileNo));
+            Assert.Equal(0, value.Status);
+            return System.BitConverter.ToInt32((byte[])value.ArgumentMap["Value"][0], 0);
+        }
+
+        /// <summary>EV1 native authentication with a key of the software key store.</summary>
+        private DesData AuthenticateNative(byte cardKeyNo, byte[] key)
+        {
+            return m_des.AuthenticateNative(Args("DivOption", (ushort)0x0000, "UseSWKeyStore", true, "CardKeyNo", cardKeyNo,
+                "KeyNo", (byte)0x01, "KeyVersion", (byte)0x00, "DivInput", null, "KeyType", "TDEA - DESFire", "SWKey", key));
+        }
+
+        #endregion
+
+        [Fact]
+        public void CreateApplicationThenGetAppIDsListsIt()
+        {
+            OpenAndActivate("DESFire");
+            byte[] aid = { 0x11, 0x22, 0x33 };
+
+            Assert.Equal(0, CreateApp(aid, 0x0F, 0x02).Status);
+            DesData ids = m_des.GetAppIDs(new DesData());
+
+            Assert.Equal(0, ids.Status);
+            byte[] list = (byte[])ids.ArgumentMap["AppIDs"][0];
+            Assert.Contains(aid, Enumerable.Range(0, list.Length / 3).Select(i => list.Skip(3 * i).Take(3).ToArray()));
+            // The same AID again is a duplicate.
+            Assert.Equal(-1, CreateApp(aid, 0x0F, 0x02).Status);
+        }
+
+        [Fact]
+        public void WriteDataThenReadDataGivesTheBytesBack()
+        {
+            OpenAndActivate("DESFire");
+            CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x34 });
+            Assert.Equal(0, CreateDataFile(false, 0x01, FreeAccess, 32).Status);
+            byte[] data = { 0xCA, 0xFE, 0xBA, 0xBE, 0x01 };
+
+            Assert.Equal(0, WriteData(0x01, 4, data).Status);
+            DesData read = ReadData(0x01, 4, data.Length);
+
+            Assert.Equal(0, read.Status);
+            Assert.Equal(data, (byte[])read.ArgumentMap["RxData"][0]);
+            // Past the end of the file is refused.
+            Assert.Equal(-1, WriteData(0x01, 30, data).Status);
+        }
+
+        [Fact]
+        public void CreditThenCommitThenGetValueGivesTheSum()
+        {
+            OpenAndActivate("DESFire");
+            CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x35 });
+            CreateValueFile(0x02, 0, 1000, 100);
+
+            DesData credit = m_des.Credit(Args("CommMode", (byte)0x00, "FileID", (byte)0x02, "Value", System.BitConverter.GetBytes(25)));
+            Assert.Equal(0, credit.Status);
+            Assert.Equal(0, m_des.Commit(new DesData()).Status);
+
+            Assert.Equal(125, GetValue(0x02));
+        }
+
+        [Fact]
+        public void AbortDropsTheBackupFileChangeAndCommitKeepsIt()
+        {
+            OpenAndActivate("DESFire");
+            CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x36 });
+            Assert.Equal(0, CreateDataFile(true, 0x03, FreeAccess, 16).Status);
+
+            Assert.Equal(0, WriteData(0x03, 0, new byte[] { 0x01, 0x02 }).Status);
+            Assert.Equal(0, m_des.Abort(new DesData()).Status);
+            Assert.Equal(new byte[] { 0x00, 0x00 }, (byte[])ReadData(0x03, 0, 2).ArgumentMap["RxData"][0]);
+
+            Assert.Equal(0, WriteData(0x03, 0, new byte[] { 0x03, 0x04 }).Status);
+            // Before the commit the file still reads as it was.
+            Assert.Equal(new byte[] { 0x00, 0x00 }, (byte[])ReadData(0x03, 0, 2).ArgumentMap["RxData"][0]);
+            Assert.Equal(0, m_des.Commit(new DesData()).Status);
+            Assert.Equal(new byte[] { 0x03, 0x04 }, (byte[])ReadData(0x03, 0, 2).ArgumentMap["RxData"][0]);
+        }
+
+        [Fact]
+        public void AuthenticationWithAWrongKeyIsRefusedAndWithTheCardKeyAccepted()
+        {
+            OpenAndActivate("DESFire");
+
+            DesData wrong = AuthenticateNative(0x00, Enumerable.Repeat((byte)0x11, 16).ToArray());
+            Assert.Equal(-1, wrong.Status);
+            Assert.NotEmpty(wrong.ErrorMessage);
+
+            Assert.Equal(0, AuthenticateNative(0x00, new byte[16]).Status);
+        }
+
+        [Fact]
+        public void AFileWhoseReadRightIsKeyOneIsReadOnlyAfterAuthenticatingWithKeyOne()
+        {
+            OpenAndActivate("DESFire");
+            CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x37 });
+            // Read 1, write free, read&write and change never.
+            Assert.Equal(0, CreateDataFile(false, 0x04, new byte[] { 0xFF, 0x1E }, 8).Status);
+
+            Assert.Equal(-1, ReadData(0x04, 0, 8).Status);
+            Assert.Equal(-1, AuthenticateNative(0x02, new byte[16]).Status);
+            Assert.Equal(0, AuthenticateNative(0x01, new byte[16]).Status);
+
+            Assert.Equal(0, ReadData(0x04, 0, 8).Status);
+        }
+
+        [Fact]
+        public void ADebitBelowTheLowerLimitIsRefusedAndLeavesTheValue()
+        {
+            OpenAndActivate("DESFire");
+            CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x38 });
+            CreateValueFile(0x05, 10, 1000, 50);
+
+            DesData debit = m_des.Debit(Args("CommMode", (byte)0x00, "FileID", (byte)0x05, "Value", System.BitConverter.GetBytes(41)));
+            Assert.Equal(-1, debit.Status);
+            Assert.Equal(0, m_des.Commit(new DesData()).Status);
+
+            Assert.Equal(50, GetValue(0x05));
+        }
+
+        [Fact]
+        public void LightCommitGivesTheTransactionMacTheReaderCalculatesFromTheCollectedTmi()
+        {
+            byte[] tmKey = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+            OpenAndActivate("DESFireLight");
+            // The Light's application, selected by its DF name, and its master key (AES, zero).
+            Assert.Equal(0, m_des.LightISOSelectFile(Args("Option", (byte)0x0C, "Selector", (byte)0x04, "FID", new byte[2],
+                "DFName", new byte[] { 0xA0, 0x00, 0x00, 0x03, 0x96, 0x56, 0x43, 0x41, 0x03, 0xF0, 0x15, 0x40, 0x00, 0x00, 0x00, 0x0B },
+                "DFNameLength", (byte)16, "ExtendedLenAPDU", (byte)0x00)).Status);
+            Assert.Equal(0, m_des.EV2First_OR_NonFirstAuthenticateLight(Args("FirstAuthentication", (byte)0x01, "DivOption", (ushort)0x0000,
+                "UseSWKeyStore", true, "CardKeyNo", (byte)0x00, "KeyNo", (byte)0x02, "KeyVersion", (byte)0x00, "DivInput", null,
+                "PcdCaps", new byte[0], "KeyType", "AES 128", "SWKey", new byte[16])).Status);
+            DesData tmacFile = Args("FileID", (byte)0x0F, "CommMode", (byte)0x00, "AccessBytes", new byte[] { 0xF0, 0x1F }, "TMKey", tmKey,
+                "TMKeyOpt", (byte)0x02, "TMKeyVer", (byte)0x00, "KeyNo", (byte)0x00, "UseHWKeyStore", false, "KeyVersion", (byte)0x00, "DivInput", null);
+            Assert.Equal(0, m_des.LightCreateTranMacFile(tmacFile).Status);
+
+            Assert.Equal(0, m_des.LightActivateTMICol(Args("Option", (byte)0x01, "TMIBuffer", new byte[0])).Status);
+            Assert.Equal(0, m_des.LightCredit(Args("CommMode", (byte)0x00, "FileID", (byte)0x03, "Value", System.BitConverter.GetBytes(7))).Status);
+            DesData commit = m_des.LightCommit(Args("Option", (byte)0x01));
+            Assert.Equal(0, commit.Status);
+            byte[] tmi = (byte[])m_des.LightGetTMI(new DesData()).ArgumentMap["TMI"][0];
+            Assert.NotEmpty(tmi);
+
+            DesData tmv = m_des.LightCalculateTMV(Args("UseSWKeyStore", true, "KeyType", "AES 128", "Option", (byte)0x00,
+                "TMACKeyNo", (byte)0x03, "TMACKeyVer", (byte)0x00, "TMACRamKeyNo", (byte)0x00, "TMACRamKeyVer", (byte)0x00,
+                "DivInput", null, "TMC", (byte[])commit.ArgumentMap["TMC"][0],
+                "UID", new byte[] { 0x53, 0x25, 0xC8, 0x71, 0x1E, 0x4A, 0x92 }, "TMI", tmi, "SWKey", tmKey));
+            Assert.Equal(0, tmv.Status);
+            Assert.Equal((byte[])commit.ArgumentMap["TMV"][0], (byte[])tmv.ArgumentMap["TMV"][0]);
+        }
+    }
+}
