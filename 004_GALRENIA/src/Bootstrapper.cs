@@ -11,7 +11,7 @@ using GALRENIA.Modules.ModuleSam;
 // using GALRENIA.Modules.ModuleMfp; // left out until issue 14 builds the module
 // using GALRENIA.Modules.ModuleMfc; // left out until issue 15 builds the module
 // using GALRENIA.Modules.ModuleUlc; // left out until issue 16 builds the module
-// using GALRENIA.Modules.ModuleDESFire; // left out until issue 12 builds the module
+using GALRENIA.Modules.ModuleDESFire;
 // using GALRENIA.Modules.ModuleICode; // left out until issue 13 builds the module
 // using GALRENIA.Modules.ModuleNtagi2c; // left out until issue 17 builds the module
 using GALRENIA.Modules.ProfileManager;
@@ -45,7 +45,7 @@ namespace GALRENIA
             // catalog.AddModule(typeof(ModuleMfpModule)); // left out until issue 14 builds the module
             // catalog.AddModule(typeof(ModuleMfcModule)); // left out until issue 15 builds the module
             // catalog.AddModule(typeof(ModuleUlcModule)); // left out until issue 16 builds the module
-            // catalog.AddModule(typeof(ModuleDESFireModule)); // left out until issue 12 builds the module
+            catalog.AddModule(typeof(ModuleDESFireModule));
             // catalog.AddModule(typeof(ModuleICodeModule)); // left out until issue 13 builds the module
             // catalog.AddModule(typeof(ModuleNtagi2cModule)); // left out until issue 17 builds the module
             catalog.AddModule(typeof(ModuleProfileManagerModule));
