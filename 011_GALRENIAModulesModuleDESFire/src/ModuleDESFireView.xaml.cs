@@ -36,12 +36,13 @@ namespace GALRENIA.Modules.ModuleDESFire
         }
 
         /// <summary>
-        /// The document view of each command name (the Lite-gated views show their notice). The
-        /// tree entries with no view of their own open nothing.
+        /// The document view of each command name (the Lite-gated views show their notice).
         /// </summary>
         private readonly Dictionary<string, Type> m_desFireViews = new Dictionary<string, Type>
         {
             // DESFire EV1
+            { "Authentication", typeof(EV1Authentication) },
+            { "GetVersion", typeof(EV1GetVersion) },
             { "Keys & Key Settings", typeof(KeySettingsAndVersion) },
             { "App [Get, Select & Delete]", typeof(EV1AppGetSelDel) },
             { "Create Application", typeof(EV1CreateApplication) },
@@ -84,6 +85,8 @@ namespace GALRENIA.Modules.ModuleDESFire
             { "Record [ISO Read Append & Update] ", typeof(ISOReadAppendUpdateRecord) },
             { "Virtual Card Commands", typeof(VirtualCardCommands) },
             { "Proximity Check Commands", typeof(ProximityCheck) },
+            { "Get Delegated Info", typeof(GetDelegatedInfo) },
+            { "GetConfig & SetConfig", typeof(GetSetConfig) },
             { "Reset Authentication", typeof(ResetAuthentication) },
             { "Decrypt Reader ID", typeof(DecryptReaderId) },
             { "Read Signature", typeof(VerifySignature) },
