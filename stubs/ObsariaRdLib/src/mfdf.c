@@ -1377,6 +1377,14 @@ static uint8_t df_native(sim_card_t *pCard, sim_mfdf_t *p, const uint8_t *pIn, u
     case DF_CMD_COMMIT_READER_ID:
         bStatus = (p->bVariant == DF_EV1) ? DF_ILLEGAL_COMMAND : df_commit_reader_id(p, pIn, wLen, pOut, pwOut);
         break;
+    case DF_CMD_GET_DELEGATED_INFO:
+        /* [69, DAM slot no(2)]: delegated applications are not created on this card, so no
+         * slot holds one. */
+        if (p->bVariant != DF_EV2)
+        {
+            return DF_ILLEGAL_COMMAND;
+        }
+        return (wLen == 3) ? DF_APP_NOT_FOUND : DF_LENGTH_ERROR;
     case DF_CMD_READ_SIG:
         if (p->bVariant == DF_EV1)
         {

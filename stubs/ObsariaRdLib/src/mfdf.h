@@ -62,6 +62,7 @@
 #define DF_CMD_ABORT                0xA7
 #define DF_CMD_COMMIT_READER_ID     0xC8
 #define DF_CMD_READ_SIG             0x3C
+#define DF_CMD_GET_DELEGATED_INFO   0x69
 #define DF_CMD_MORE                 0xAF
 
 /* Card status bytes. */

@@ -1335,6 +1335,23 @@ SIM_EXPORT uint16_t phalMfdfEv2_DecryptReaderID(void *pDataParams, uint16_t wOpt
     return decrypt_reader_id(pDataParams, wKeyNoTMACKey, wKeyVerTMACKey, pEncTMRI, pTMRIPrev);
 }
 
+/* The DAM slot's version, quota, free blocks and AID: [69, slot no(2)] answers them in that
+ * order. */
+SIM_EXPORT uint16_t phalMfdfEv2_GetDelegatedInfo(void *pDataParams, const uint8_t *pDAMSlot, uint8_t *pDamSlotVer,
+    uint8_t *pQuotaLimit, uint8_t *pFreeBlocks, uint8_t *pAid)
+{
+    uint16_t wOut, wStatus = al_cmd(pDataParams, DF_CMD_GET_DELEGATED_INFO, pDAMSlot, 2, &wOut, 0);
+
+    if (wStatus == ERR_SUCCESS && wOut == 8)
+    {
+        *pDamSlotVer = s_aOut[0];
+        memcpy(pQuotaLimit, &s_aOut[1], 2);
+        memcpy(pFreeBlocks, &s_aOut[3], 2);
+        memcpy(pAid, &s_aOut[5], 3);
+    }
+    return wStatus;
+}
+
 static uint16_t read_sign(void *pDataParams, uint8_t bAddr, uint8_t **ppSignature)
 {
     *ppSignature = s_aOut;
