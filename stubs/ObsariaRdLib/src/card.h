@@ -61,9 +61,6 @@ typedef struct
     uint16_t (*pfnSli)(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen);
 } sim_card_ops_t;
 
-/* Family behaviour the profile table names. */
-extern const sim_card_ops_t g_sMfdfOps;      /* mfdf.c */
-
 typedef struct
 {
     const char *pName;                  /* the User field of "Simulate ..." */
@@ -88,6 +85,7 @@ struct sim_card
     uint8_t       bFromHalt;            /* woken from HALT: a wrong command sends it back there */
     uint8_t       bLayer4;              /* RATS answered: ISO14443-4 frames are understood */
     uint8_t       bPpsDone;
+    uint8_t       bSak;                 /* SAK the card answers: the profile's, unless its family changes it */
 
     /* ISO15693 */
     sli_state_t   eSliState;

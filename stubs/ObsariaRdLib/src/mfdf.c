@@ -1755,4 +1755,4 @@ static void mfdf_create(sim_card_t *pCard)
     mfdf_power_on(pCard);
 }
 
-const sim_card_ops_t g_sMfdfOps = { mfdf_create, mfdf_power_on, NULL, mfdf_l4, NULL };
+const sim_card_ops_t sim_mfdf_ops = { mfdf_create, mfdf_power_on, NULL, mfdf_l4, NULL };
