@@ -8,9 +8,9 @@ namespace GALRENIA.Tests
     /// <summary>
     /// The DESFire jobs on the Simulate reader, through ActionService with the argument maps the
     /// DESFire page's models build (the page's Provider maps each command name to one of these DAO
-    /// calls): applications, data, value and backup files, the transaction, authentication, and
-    /// DESFire Light's transaction MAC. A simulated card keeps what is written for the whole run,
-    /// so each test works in an application of its own.
+    /// calls): applications, data, value, backup and record files, the transaction, authentication,
+    /// key changes and DESFire Light's transaction MAC. A simulated card keeps what is written for
+    /// the whole run, so each test works in an application of its own.
     /// </summary>
     [Collection("Reader")]
     public class DESFireTests
@@ -217,6 +217,46 @@ namespace GALRENIA.Tests
             Assert.Equal(0, m_des.Commit(new DesData()).Status);
 
             Assert.Equal(50, GetValue(0x05));
+        }
+
+        [Fact]
+        public void ChangeKeyThenOnlyTheNewKeyAuthenticates()
+        {
+            OpenAndActivate("DESFire");
+            CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x39 });
+            byte[] newKey = Enumerable.Range(0x30, 16).Select(i => (byte)i).ToArray();
+            Assert.Equal(0, AuthenticateNative(0x00, new byte[16]).Status);
+
+            // Key 1 is changed with the master key (change key access 0, the KS1 0x0F default).
+            DesData change = m_des.ChangeKey(Args("DivOption", (ushort)0x0000, "UseSWKeyStoreOld", true, "UseSWKeyStoreNew", true,
+                "CardKeyNo", (byte)0x01, "KeyNoOld", (byte)0x01, "KeyVersionOld", (byte)0x00, "KeyNoNew", (byte)0x02, "KeyVersionNew", (byte)0x01,
+                "DivInput", null, "KeyTypeOld", "TDEA - DESFire", "KeyTypeNew", "TDEA - DESFire", "SWKeyOld", new byte[16], "SWKeyNew", newKey));
+            Assert.Equal(0, change.Status);
+
+            Assert.Equal(-1, AuthenticateNative(0x01, new byte[16]).Status);
+            Assert.Equal(0, AuthenticateNative(0x01, newKey).Status);
+            DesData version = m_des.GetKeyVer(Args("KeyNo", (byte)0x01));
+            Assert.Equal(new byte[] { 0x01 }, (byte[])version.ArgumentMap["Value"][0]);
+        }
+
+        [Fact]
+        public void RecordsOfTwoTransactionsReadBackOldestFirstAndAFullLinearFileRefusesMore()
+        {
+            OpenAndActivate("DESFire");
+            CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x3A });
+            byte[] size = { 2, 0, 0 };
+            Assert.Equal(0, m_des.CreateLinearRecordFile(Args("ISOOption", (byte)0x00, "FileID", (byte)0x06, "ISOFileID", null, "CommMode", (byte)0x00,
+                "AccessBytes", FreeAccess, "RecordSize", size, "MaxRecords", new byte[] { 2, 0, 0 })).Status);
+            foreach (byte[] record in new[] { new byte[] { 0xA1, 0xA2 }, new byte[] { 0xB1, 0xB2 } })
+            {
+                Assert.Equal(0, m_des.WriteRecord(Args("CommMode", (byte)0x00, "FileID", (byte)0x06, "Offset", new byte[3], "Length", size, "WriteDataBytes", record)).Status);
+                Assert.Equal(0, m_des.Commit(new DesData()).Status);
+            }
+
+            DesData read = m_des.ReadRecord(Args("CommMode", (byte)0x00, "FileID", (byte)0x06, "Offset", new byte[3], "NoofRecords", new byte[3], "RecordSize", size));
+            Assert.Equal(0, read.Status);
+            Assert.Equal(new byte[] { 0xA1, 0xA2, 0xB1, 0xB2 }, (byte[])read.ArgumentMap["RxData"][0]);
+            Assert.Equal(-1, m_des.WriteRecord(Args("CommMode", (byte)0x00, "FileID", (byte)0x06, "Offset", new byte[3], "Length", size, "WriteDataBytes", new byte[2])).Status);
         }
 
         [Fact]
