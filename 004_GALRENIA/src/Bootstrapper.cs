@@ -8,17 +8,10 @@ using GALRENIA.Modules.Navigator;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleRwd;
 using GALRENIA.Modules.ModuleSam;
-<<<<<<< HEAD
-// using GALRENIA.Modules.ModuleMfp; // left out until issue 14 builds the module
-// using GALRENIA.Modules.ModuleMfc; // left out until issue 15 builds the module
-// using GALRENIA.Modules.ModuleUlc; // left out until issue 16 builds the module
-using GALRENIA.Modules.ModuleDESFire;
-=======
 using GALRENIA.Modules.ModuleMfp;
 using GALRENIA.Modules.ModuleMfc;
 using GALRENIA.Modules.ModuleUlc;
-// using GALRENIA.Modules.ModuleDESFire; // left out until issue 12 builds the module
->>>>>>> main
+using GALRENIA.Modules.ModuleDESFire;
 // using GALRENIA.Modules.ModuleICode; // left out until issue 13 builds the module
 // using GALRENIA.Modules.ModuleNtagi2c; // left out until issue 17 builds the module
 using GALRENIA.Modules.ProfileManager;
@@ -49,17 +42,10 @@ namespace GALRENIA
             catalog.AddModule(typeof(ModuleKeyStoreModule));
             catalog.AddModule(typeof(ModuleRwdModule));
             catalog.AddModule(typeof(ModuleSamModule));
-<<<<<<< HEAD
-            // catalog.AddModule(typeof(ModuleMfpModule)); // left out until issue 14 builds the module
-            // catalog.AddModule(typeof(ModuleMfcModule)); // left out until issue 15 builds the module
-            // catalog.AddModule(typeof(ModuleUlcModule)); // left out until issue 16 builds the module
-            catalog.AddModule(typeof(ModuleDESFireModule));
-=======
             catalog.AddModule(typeof(ModuleMfpModule));
             catalog.AddModule(typeof(ModuleMfcModule));
             catalog.AddModule(typeof(ModuleUlcModule));
-            // catalog.AddModule(typeof(ModuleDESFireModule)); // left out until issue 12 builds the module
->>>>>>> main
+            catalog.AddModule(typeof(ModuleDESFireModule));
             // catalog.AddModule(typeof(ModuleICodeModule)); // left out until issue 13 builds the module
             // catalog.AddModule(typeof(ModuleNtagi2cModule)); // left out until issue 17 builds the module
             catalog.AddModule(typeof(ModuleProfileManagerModule));
