@@ -11,7 +11,7 @@ using GALRENIA.Modules.ModuleSam;
 using GALRENIA.Modules.ModuleMfp;
 using GALRENIA.Modules.ModuleMfc;
 using GALRENIA.Modules.ModuleUlc;
-// using GALRENIA.Modules.ModuleDESFire; // left out until issue 12 builds the module
+using GALRENIA.Modules.ModuleDESFire;
 // using GALRENIA.Modules.ModuleICode; // left out until issue 13 builds the module
 // using GALRENIA.Modules.ModuleNtagi2c; // left out until issue 17 builds the module
 using GALRENIA.Modules.ProfileManager;
@@ -45,7 +45,7 @@ namespace GALRENIA
             catalog.AddModule(typeof(ModuleMfpModule));
             catalog.AddModule(typeof(ModuleMfcModule));
             catalog.AddModule(typeof(ModuleUlcModule));
-            // catalog.AddModule(typeof(ModuleDESFireModule)); // left out until issue 12 builds the module
+            catalog.AddModule(typeof(ModuleDESFireModule));
             // catalog.AddModule(typeof(ModuleICodeModule)); // left out until issue 13 builds the module
             // catalog.AddModule(typeof(ModuleNtagi2cModule)); // left out until issue 17 builds the module
             catalog.AddModule(typeof(ModuleProfileManagerModule));
