@@ -7,8 +7,6 @@ using System.Xml.Serialization;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using System.Diagnostics;
 using System.Windows.Controls;
-using GALRENIA.Resources.Messages;
-using GALRENIA.Modules.ModuleICode.Core.Constants;
 
 namespace GALRENIA.Modules.ModuleICode
 {

@@ -1,25 +1,12 @@
 using System;
 using System.ComponentModel;
-using ActionService.Commands;
 using AvalonDock;
 using Microsoft.Practices.Unity;
 using System.Windows.Controls;
-using GALRENIA.Modules.ControlsAndUtilities.DataContainers;
-using GALRENIA.Modules.ControlsAndUtilities.UiCommand;
 using System.Windows;
-using ActionService.ReadWrite;
-using ActionService.EasAlarm;
-using ActionService.LogAction;
-using GALRENIA.Resources.Messages;
-using ActionService.ProcessMessages;
-using ActionService.Helpers;
-using ActionService.SingleTag;
 using System.Windows.Controls.Primitives;
-using GALRENIA.Modules.ControlsAndUtilities.Extensions;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.History;
-using GALRENIA.Modules.ModuleICode.Core.Constants;
-using GALRENIA.Modules.ModuleICode.Core.Utilities;
 using GALRENIA.Log;
 namespace GALRENIA.Modules.ModuleICode
 {

@@ -9,8 +9,6 @@ using ActionService;
 using GALRENIA.Log;
 using System.Windows;
 using GALRENIA.Modules.ModuleICode.Core;
-using GALRENIA.Resources.Types;
-using GALRENIA.Resources.Logging;
 using GALRENIA.Modules.PageManager.Core;
 
 namespace GALRENIA.Modules.ModuleICode

@@ -1,5 +1,4 @@
 using System;
-using GALRENIA.Modules.Ntag2IC.Core;
 
 namespace GALRENIA.Modules.ModuleICode
 {

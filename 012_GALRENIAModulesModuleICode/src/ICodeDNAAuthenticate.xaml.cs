@@ -11,9 +11,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.TextFormatting;
-using GALRENIA.Modules.ICodeInventory;
 using GALRENIA.Modules.ControlsAndUtilities;
-using GALRENIA.Modules.ModuleICode.Core.Events;
 using GALRENIA.Modules.ModuleICode.Core;
 using GALRENIA.Modules.KeyStore;
 

@@ -1,4 +1,3 @@
-using GALRENIA.Modules.ModuleICode.Core.Events;
 using AvalonDock;
 using Microsoft.Practices.Unity;
 using System;
@@ -15,7 +14,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.TextFormatting;
 using GALRENIA.Modules.ModuleICode.Core;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
-using GALRENIA.Modules.ICodeInventory;
 
 namespace GALRENIA.Modules.ModuleICode
 {

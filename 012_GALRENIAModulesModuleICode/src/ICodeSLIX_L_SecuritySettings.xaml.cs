@@ -2,9 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Schema;
 using AvalonDock;
-using GALRENIA.ReaderLib;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.Utilities;
 using GALRENIA.Modules.ModuleRwd.Core;
 
 namespace GALRENIA.Modules.ModuleICode

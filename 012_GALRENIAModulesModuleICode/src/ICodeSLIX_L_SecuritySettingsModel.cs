@@ -22,7 +22,6 @@ using GALRENIA.Modules.ModuleICode.Core;
 using GALRENIA.Modules.ModuleRwd;
 using ActionService;
 using GALRENIA.Modules.KeyStore;
-using GALRENIA.Modules.Common;
 using GALRENIA.Modules.PageManager.Core;
 using GALRENIA.Resources;
 

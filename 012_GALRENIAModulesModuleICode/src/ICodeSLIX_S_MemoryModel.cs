@@ -15,10 +15,7 @@ using Microsoft.Practices.Unity;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Commands;
 using Microsoft.Practices.Composite.Presentation.Events;
-using GALRENIA.Resources.Protocol;
-using GALRENIA.Modules.ControlsAndUtilities.Event;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
-using GALRENIA.Modules.ControlsAndUtilities.Views;
 
 using GALRENIA.Modules.ModuleICode.Core;
 using GALRENIA.Modules.ModuleRwd;

@@ -7,8 +7,6 @@ using ActionService;
 using GALRENIA.Log;
 using System.Windows;
 using GALRENIA.Modules.ModuleICode.Core;
-using GALRENIA.Resources.Types;
-using GALRENIA.Resources.Logging;
 
 namespace GALRENIA.Modules.ModuleICode
 {

@@ -6,8 +6,6 @@ using ActionService;
 using GALRENIA.Log;
 using System.Windows;
 using System.Windows.Input;
-using GALRENIA.Resources.Types;
-using GALRENIA.Resources.Logging;
 using GALRENIA.Modules.ModuleICode.Core;
 
 namespace GALRENIA.Modules.ModuleICode

@@ -7,8 +7,6 @@ using ActionService;
 using GALRENIA.Log;
 using System.Windows;
 using System.Windows.Input;
-using GALRENIA.Resources.Types;
-using GALRENIA.Resources.Logging;
 using System.Collections;
 using GALRENIA.Modules.ModuleICode.Core;
 

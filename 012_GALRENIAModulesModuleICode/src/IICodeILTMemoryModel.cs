@@ -6,8 +6,6 @@ using Fasterflect;
 using ActionService;
 using GALRENIA.Log;
 using System.Windows;
-using GALRENIA.Resources.Types;
-using GALRENIA.Resources.Logging;
 using System.Collections.ObjectModel;
 using System.Collections;
 using GALRENIA.Modules.ModuleICode.Core;

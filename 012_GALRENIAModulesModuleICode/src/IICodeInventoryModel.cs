@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.Practices.Unity;
 using Microsoft.Practices.Composite.Presentation.Commands;
 using GALRENIA.Resources;
-using GALRENIA.Resources.Types;
 using System.Collections;
 using GALRENIA.Modules.ModuleICode.Core;
 

@@ -3,11 +3,8 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using System.Xml.Schema;
 using AvalonDock;
-using GALRENIA.ReaderLib;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.Utilities;
 using GALRENIA.Modules.ModuleRwd.Core;
-using GALRENIA.Modules.ModuleICode.LayOut;
 using GALRENIA.Modules.ProfileManager.Core;
 
 namespace GALRENIA.Modules.ModuleICode

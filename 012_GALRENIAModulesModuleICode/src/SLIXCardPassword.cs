@@ -8,7 +8,6 @@ using GALRENIA.Modules.ModuleICode.Core;
 
 using System.ComponentModel;
 
-using ActionService.Frontend.Core;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.PageManager.Core;
 

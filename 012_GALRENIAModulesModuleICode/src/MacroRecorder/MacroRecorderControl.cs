@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Threading;
 using Fasterflect;
-using GALRENIA.Modules.ModuleICode.Core.Models.Commands;
 using Microsoft.Practices.Unity;
 using System.Linq;
-using GALRENIA.Modules.ModuleICode.Core.Models.Command;
 
 namespace GALRENIA.Modules.ModuleICode.MacroRecorder
 {
