@@ -390,7 +390,7 @@ namespace GALRENIA.Modules.ModuleICode
             }
         }
 
-        public ICommand Cmd_DNA_GetNXPSystemInformationCommand
+        public ICommand Cmd_DNA_GetOBSARIASystemInformationCommand
         {
             get
             {

@@ -451,6 +451,9 @@ namespace GALRENIA.Modules.ModuleICode {
         #endregion
         #endregion
 
+        public override void Execute() {
+        }
+
         public override void Serialize(Stream stream, IFormatter formatter) {
         }
 

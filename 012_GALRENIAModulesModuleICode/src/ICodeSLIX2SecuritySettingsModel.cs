@@ -523,7 +523,7 @@ namespace GALRENIA.Modules.ModuleICode
         {
             get { return m_SLIX2_DestroyCommand ?? (m_SLIX2_DestroyCommand = new RelayCommand(ExecuteSLIX2_DestroyCommand, CanExecuteCommand)); }
         }
-        public ICommand Cmd_SLIX2_GetNXPSystemInformationCommand
+        public ICommand Cmd_SLIX2_GetOBSARIASystemInformationCommand
         {
             get { return m_SLIX2_GetNXPSystemInformationCommand ?? (m_SLIX2_GetNXPSystemInformationCommand = new RelayCommand(ExecuteSLIX2_GetNXPSystemInformationCommand, CanExecuteCommand)); }
         }

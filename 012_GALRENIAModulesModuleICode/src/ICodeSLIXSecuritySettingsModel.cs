@@ -273,7 +273,7 @@ namespace GALRENIA.Modules.ModuleICode
                     // The status is tested first, and && stops there on failure, so the argument
                     // map is indexed only after a successful call. On failure the previous random
                     // number is kept.
-                    if (retData.Status == ICodeResult.Success && retData.ArgumentMap["Data"][0] != null)
+                    if (retData.Status == Status.Success && retData.ArgumentMap["Data"][0] != null)
                     {
                         // The bytes are cloned so the stored random number stays as read, even if
                         // the provider later reuses or changes its result buffer.
@@ -322,7 +322,7 @@ namespace GALRENIA.Modules.ModuleICode
 
                         // Set Password sends the password masked with the tag's random number.
                         // Write Password below sends it unmasked.
-                        var encryptedPwd = pwd.XOR(randNum);
+                        var encryptedPwd = HelperFunctions.Array.XOR(pwd, randNum);
 
                         data.ArgumentMap.Add("PwdId", new List<Object> { pwdId, typeof(byte) });
                         data.ArgumentMap.Add("PwdData", new List<Object> { encryptedPwd, typeof(byte[]) });

@@ -583,7 +583,7 @@ namespace GALRENIA.Modules.ModuleICode
                     if (NoOfBlocks == 1)
                     {
                         ICodeData icodeData = m_provider.ExecuteICodeCommand("SLIX_L_ReadBlock", arguments);
-                        if (icodeData.Status == IReaderResult.SUCCESS)
+                        if (icodeData.Status == Status.SUCCESS)
                         {
                             if (icodeData.ArgumentMap["Data"][0] != null)
                             {
@@ -619,7 +619,7 @@ namespace GALRENIA.Modules.ModuleICode
                                 // A failed block is skipped silently and the loop goes on, so a
                                 // partial read leaves the unread rows with their old data and no
                                 // highlight.
-                                if (icodedata.Status == IReaderResult.SUCCESS)
+                                if (icodedata.Status == Status.SUCCESS)
                                 {
                                     if (icodedata.ArgumentMap["Data"][0] != null)
                                     {
@@ -683,7 +683,7 @@ namespace GALRENIA.Modules.ModuleICode
                                 // Only PageNo changes from one block to the next.
                                 arguments.ArgumentMap.Add(@"NoofBlocks", new List<object>() { (ushort)NoOfBlocks, typeof(ushort) });
                                 ICodeData icodeData = m_provider.ExecuteICodeCommand("SLIX_L_WriteBlock", arguments);
-                                if (icodeData.Status == IReaderResult.SUCCESS)
+                                if (icodeData.Status == Status.SUCCESS)
                                 {
                                     // LightGray marks only the blocks the reader reported as
                                     // written. Failures leave the row transparent with no message.
@@ -724,7 +724,7 @@ namespace GALRENIA.Modules.ModuleICode
                             arguments.ArgumentMap.Add(@"BlockNo", new List<object>() { BlockNo, typeof(byte) });
                             ICodeData icodeData = m_provider.ExecuteICodeCommand("SLIX_L_LockBlock", arguments);
                             SLIX_L_CardData item_to_update = ICodeSLIX_L_Data.Where(item => item.Block.Equals(SelectedStartAddr, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
-                            if (icodeData.Status == IReaderResult.SUCCESS)
+                            if (icodeData.Status == Status.SUCCESS)
                             {
                                 // LockStatus is set only when the reader reports SUCCESS. A failed
                                 // lock leaves the text as it was.
@@ -939,7 +939,7 @@ namespace GALRENIA.Modules.ModuleICode
                     // An empty reply map leaves the indicator and the alarm ID as they were.
                     if (icodeData.ArgumentMap.Count() > 0)
                     {
-                        if (icodeData.Status == IReaderResult.SUCCESS && icodeData.ArgumentMap["Data"][0] != null)
+                        if (icodeData.Status == Status.SUCCESS && icodeData.ArgumentMap["Data"][0] != null)
                         {
                             byte[] data = (icodeData.ArgumentMap["Data"][0] as byte[]).Clone() as byte[];
                             SLIX_L_EASAlarmColor = Brushes.Red;
@@ -975,7 +975,7 @@ namespace GALRENIA.Modules.ModuleICode
                         DataGridBackgroundColorTransparent();
                         ICodeData arguments = new ICodeData();
                         ICodeData icodeData = m_provider.ExecuteICodeCommand("SLIX_L_GetSystemInformation", arguments);
-                        if (icodeData.Status == IReaderResult.SUCCESS)
+                        if (icodeData.Status == Status.SUCCESS)
                         {
                             if (icodeData.ArgumentMap["Data"][0] != null)
                             {

@@ -278,7 +278,7 @@ namespace GALRENIA.Modules.ModuleICode
                                    {
                                        var data = new ICodeData();
                                        ICodeData resulticodedata = m_provider.ExecuteICodeCommand("SLIX_S_GetRandomNumber", data);
-                                       if (resulticodedata.Status == DataStatus.Success)
+                                       if (resulticodedata.Status == Status.Success)
                                        {
                                            // Only a non-null first Data entry is copied. On
                                            // failure or with no data, the previous random number

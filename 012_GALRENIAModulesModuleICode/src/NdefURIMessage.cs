@@ -120,6 +120,50 @@ namespace GALRENIA.Modules.ModuleICode
             private set { }
         }
         #endregion
+
+        /// <summary>
+        /// Reads one NDEF record (the value of an NDEF message TLV): the header flags, the type,
+        /// id and payload lengths, then the type, id and payload; a URI record ("U") also gives
+        /// its identifier code, the payload's first byte.
+        /// </summary>
+        public void ParseMessage(byte[] message)
+        {
+            m_message = message;
+            int idx = 0;
+            byte header = message[idx++];
+            m_MB = (header & 0x80) != 0;
+            m_ME = (header & 0x40) != 0;
+            m_CF = (header & 0x20) != 0;
+            m_SR = (header & 0x10) != 0;
+            m_IL = (header & 0x08) != 0;
+            m_TNF = (short)(header & 0x07);
+            m_typeLength = message[idx++];
+            if (m_SR)
+            {
+                m_payloadLength = message[idx++];
+            }
+            else
+            {
+                m_payloadLength = (uint)((message[idx] << 24) | (message[idx + 1] << 16) | (message[idx + 2] << 8) | message[idx + 3]);
+                idx += 4;
+            }
+            m_idLength = m_IL ? message[idx++] : (byte)0;
+            m_Type = new byte[m_typeLength];
+            Array.Copy(message, idx, m_Type, 0, m_typeLength);
+            idx += m_typeLength;
+            m_Id = new byte[m_idLength];
+            Array.Copy(message, idx, m_Id, 0, m_idLength);
+            idx += m_idLength;
+            m_Payload = new byte[m_payloadLength];
+            Array.Copy(message, idx, m_Payload, 0, m_payloadLength);
+            m_typeString = System.Text.Encoding.ASCII.GetString(m_Type);
+            m_idString = System.Text.Encoding.ASCII.GetString(m_Id);
+            if (m_typeString == "U" && m_Payload.Length > 0)
+            {
+                m_uriId = m_Payload[0];
+            }
+        }
+
         /// <summary>
         /// Get URI protocol string
         /// </summary>

@@ -677,6 +677,12 @@ namespace GALRENIA.Modules.ModuleICode
 									rspICode = m_ICodeService.PasswordProtect(sendData);
 									return rspICode;
 								}},
+				{"SLIX_S_64BitProtection", delegate(ICodeData sendData)
+								{	
+									ICodeData rspICode = null;
+									rspICode = m_ICodeService.SLIX2_64BitProtection(sendData);
+									return rspICode;
+								}},
 				{"SLIX_S_EnablePrivacy", delegate(ICodeData sendData)
 								{	
 									ICodeData rspICode = null;
