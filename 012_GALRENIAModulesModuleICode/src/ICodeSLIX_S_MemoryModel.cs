@@ -18,6 +18,7 @@ using Microsoft.Practices.Composite.Presentation.Events;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 
 using GALRENIA.Modules.ModuleICode.Core;
+using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Modules.ModuleRwd;
 using ActionService;
 
