@@ -96,7 +96,7 @@
 #define ICODE_PAGE_BLOCKS       4
 
 /* A tag error, as the application layer reports it: the tag's error code in the low byte. */
-#define ICODE_TAG_ERROR(code)   SIM_STATUS(COMP_AL, 0x80 | (code))
+#define ICODE_TAG_ERROR(code)   SIM_STATUS(COMP_PAL_SLI15693, 0x80 | (code))
 #define ICODE_INVALID           SIM_STATUS(COMP_AL, ERR_INVALID_PARAMETER)
 #define ICODE_PROTOCOL          SIM_STATUS(COMP_AL, ERR_PROTOCOL_ERROR)
 #define SLI_TIMEOUT             SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT)
@@ -134,6 +134,9 @@ static void icode_create(sim_card_t *pCard)
     pIcode->bAfi = pCard->pProfile->bAfi;
     pIcode->bDsfid = pCard->pProfile->bDsfid;
     pIcode->bPpPointer = ICODE_BLOCKS;
+    /* The passwords the security pages start with: privacy and destroy 0F0F0F0F, the others 0. */
+    memset(pIcode->aPwd[2], 0x0F, 4);
+    memset(pIcode->aPwd[3], 0x0F, 4);
     pIcode->wRndSeed = (uint16_t)((pCard->pProfile->aUid[6] << 8) | pCard->pProfile->aUid[7]);
     /* The signature the tag was given when it was made (a fixed value of its own). */
     for (i = 0; i < 32; i++)
@@ -754,9 +757,10 @@ static uint16_t al_request(uint8_t bCmd, uint8_t bOption, const uint8_t *pParams
     return ERR_SUCCESS;
 }
 
-/* An inventory read of either kind, unaddressed: the UID and the data come back apart. */
+/* An inventory read of any kind, unaddressed: the UID and the data come back apart, into the
+ * caller's buffers. */
 static uint16_t inventory_read(uint8_t bCmd, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask, uint8_t bMaskBitLen,
-    uint8_t bFirst, uint16_t wCount, uint8_t *pUid, uint8_t *pbUidLen, uint8_t **ppData, uint16_t *pwDataLen)
+    uint8_t bFirst, uint16_t wCount, uint8_t *pUid, uint8_t *pbUidLen, uint8_t *pData, uint16_t *pwDataLen)
 {
     uint8_t aTx[24];
     uint16_t wLen = 0;
@@ -798,18 +802,29 @@ static uint16_t inventory_read(uint8_t bCmd, uint8_t bFlags, uint8_t bAfi, const
     *pbUidLen = 8;
     memcpy(g_sim.aSliUid, &pRx[1], 8);
     g_sim.bSliUidValid = 1;
-    *ppData = &pRx[9];
+    memcpy(pData, &pRx[9], wRxLen - 9);
     *pwDataLen = (uint16_t)(wRxLen - 9);
     return ERR_SUCCESS;
 }
 
-/* Copies the answer into a caller's buffer. */
-static uint16_t copy_out(uint16_t wStatus, const uint8_t *pData, uint16_t wDataLen, uint8_t *pOut, uint16_t *pwOutLen)
+/* A request for a run of blocks (first block, count - 1), its answer copied into the caller's
+ * buffer. */
+static uint16_t blocks_request(uint8_t bCmd, uint8_t bOption, uint8_t bBlockNo, uint8_t bNumBlocks, uint8_t *pOut, uint16_t *pwOutLen)
 {
+    uint8_t aParams[2] = { bBlockNo, (uint8_t)(bNumBlocks - 1) };
+    uint8_t *pRx = NULL;
+    uint16_t wRxLen = 0;
+    uint16_t wStatus;
+
+    if (bNumBlocks == 0)
+    {
+        return ICODE_INVALID;
+    }
+    wStatus = al_request(bCmd, bOption, aParams, 2, &pRx, &wRxLen);
     if (wStatus == ERR_SUCCESS)
     {
-        memcpy(pOut, pData, wDataLen);
-        *pwOutLen = wDataLen;
+        memcpy(pOut, pRx, wRxLen);
+        *pwOutLen = wRxLen;
     }
     return wStatus;
 }
@@ -823,16 +838,8 @@ SIM_EXPORT uint16_t phalICode_ReadSingleBlock(void *pDataParams, uint8_t bOption
 SIM_EXPORT uint16_t phalICode_ReadMultipleBlocks(void *pDataParams, uint8_t bOption, uint8_t bBlockNo, uint8_t bNumBlocks,
     uint8_t *pData, uint16_t *pDataLen)
 {
-    uint8_t aParams[2] = { bBlockNo, (uint8_t)(bNumBlocks - 1) };
-    uint8_t *pRx = NULL;
-    uint16_t wRxLen = 0;
-
     (void)pDataParams;
-    if (bNumBlocks == 0)
-    {
-        return ICODE_INVALID;
-    }
-    return copy_out(al_request(CMD_READ_MULTIPLE, bOption, aParams, 2, &pRx, &wRxLen), pRx, wRxLen, pData, pDataLen);
+    return blocks_request(CMD_READ_MULTIPLE, bOption, bBlockNo, bNumBlocks, pData, pDataLen);
 }
 
 SIM_EXPORT uint16_t phalICode_WriteSingleBlock(void *pDataParams, uint8_t bOption, uint8_t bBlockNo, const uint8_t *pData, uint8_t bDataLen)
@@ -888,76 +895,44 @@ SIM_EXPORT uint16_t phalICode_GetSystemInformation(void *pDataParams, uint8_t **
 SIM_EXPORT uint16_t phalICode_GetMultipleBlockSecurityStatus(void *pDataParams, uint8_t bBlockNo, uint8_t bNoOfBlocks,
     uint8_t *pStatus, uint16_t *pStatusLen)
 {
-    uint8_t aParams[2] = { bBlockNo, (uint8_t)(bNoOfBlocks - 1) };
-    uint8_t *pRx = NULL;
-    uint16_t wRxLen = 0;
-
     (void)pDataParams;
-    if (bNoOfBlocks == 0)
-    {
-        return ICODE_INVALID;
-    }
-    return copy_out(al_request(CMD_SECURITY_STATUS, 0, aParams, 2, &pRx, &wRxLen), pRx, wRxLen, pStatus, pStatusLen);
+    return blocks_request(CMD_SECURITY_STATUS, 0, bBlockNo, bNoOfBlocks, pStatus, pStatusLen);
 }
 
 SIM_EXPORT uint16_t phalICode_GetMultipleBlockProtectionStatus(void *pDataParams, uint8_t bBlockNo, uint8_t bNoOfBlocks,
     uint8_t *pProtectionStates, uint16_t *pNumReceivedStates)
 {
-    uint8_t aParams[2] = { bBlockNo, (uint8_t)(bNoOfBlocks - 1) };
-    uint8_t *pRx = NULL;
-    uint16_t wRxLen = 0;
-
     (void)pDataParams;
-    if (bNoOfBlocks == 0)
-    {
-        return ICODE_INVALID;
-    }
-    return copy_out(al_request(CMD_PROTECTION_STATUS, 0, aParams, 2, &pRx, &wRxLen), pRx, wRxLen, pProtectionStates, pNumReceivedStates);
+    return blocks_request(CMD_PROTECTION_STATUS, 0, bBlockNo, bNoOfBlocks, pProtectionStates, pNumReceivedStates);
 }
 
 SIM_EXPORT uint16_t phalICode_InventoryRead(void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
     uint8_t bMaskBitLen, uint8_t bBlockNo, uint8_t bNoOfBlocks, uint8_t *pUid, uint8_t *pUidLen, uint8_t *pData, uint16_t *pDataLen)
 {
-    uint8_t *pRx = NULL;
-    uint16_t wRxLen = 0;
-
     (void)pDataParams;
-    return copy_out(inventory_read(CMD_INVENTORY_READ, bFlags, bAfi, pMask, bMaskBitLen, bBlockNo, bNoOfBlocks, pUid, pUidLen, &pRx, &wRxLen),
-        pRx, wRxLen, pData, pDataLen);
+    return inventory_read(CMD_INVENTORY_READ, bFlags, bAfi, pMask, bMaskBitLen, bBlockNo, bNoOfBlocks, pUid, pUidLen, pData, pDataLen);
 }
 
 SIM_EXPORT uint16_t phalICode_FastInventoryRead(void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
     uint8_t bMaskBitLen, uint8_t bBlockNo, uint8_t bNoOfBlocks, uint8_t *pUid, uint8_t *pUidLen, uint8_t *pData, uint16_t *pDataLen)
 {
-    uint8_t *pRx = NULL;
-    uint16_t wRxLen = 0;
-
     (void)pDataParams;
-    return copy_out(inventory_read(CMD_FAST_INVENTORY_READ, bFlags, bAfi, pMask, bMaskBitLen, bBlockNo, bNoOfBlocks, pUid, pUidLen, &pRx, &wRxLen),
-        pRx, wRxLen, pData, pDataLen);
+    return inventory_read(CMD_FAST_INVENTORY_READ, bFlags, bAfi, pMask, bMaskBitLen, bBlockNo, bNoOfBlocks, pUid, pUidLen, pData, pDataLen);
 }
 
 /* The pal's page reads: pages of four blocks. */
 SIM_EXPORT uint16_t phpalSli15693_InventoryPageRead(void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
     uint8_t bMaskBitLength, uint8_t bPageNo, uint16_t wNoOfPages, uint8_t *pUid, uint8_t *pUidLength, uint8_t *pData, uint16_t *pDataLength)
 {
-    uint8_t *pRx = NULL;
-    uint16_t wRxLen = 0;
-
     (void)pDataParams;
-    return copy_out(inventory_read(CMD_INVENTORY_PAGE_READ, bFlags, bAfi, pMask, bMaskBitLength, bPageNo, wNoOfPages, pUid, pUidLength, &pRx, &wRxLen),
-        pRx, wRxLen, pData, pDataLength);
+    return inventory_read(CMD_INVENTORY_PAGE_READ, bFlags, bAfi, pMask, bMaskBitLength, bPageNo, wNoOfPages, pUid, pUidLength, pData, pDataLength);
 }
 
 SIM_EXPORT uint16_t phpalSli15693_FastInventoryPageRead(void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
     uint8_t bMaskBitLength, uint8_t bPageNo, uint16_t wNoOfPages, uint8_t *pUid, uint8_t *pUidLength, uint8_t *pData, uint16_t *pDataLength)
 {
-    uint8_t *pRx = NULL;
-    uint16_t wRxLen = 0;
-
     (void)pDataParams;
-    return copy_out(inventory_read(CMD_FAST_INV_PAGE_READ, bFlags, bAfi, pMask, bMaskBitLength, bPageNo, wNoOfPages, pUid, pUidLength, &pRx, &wRxLen),
-        pRx, wRxLen, pData, pDataLength);
+    return inventory_read(CMD_FAST_INV_PAGE_READ, bFlags, bAfi, pMask, bMaskBitLength, bPageNo, wNoOfPages, pUid, pUidLength, pData, pDataLength);
 }
 
 SIM_EXPORT uint16_t phalICode_SetEAS(void *pDataParams, uint8_t bOption)
