@@ -23,6 +23,9 @@ extern const sim_card_ops_t sim_mfp_x_ops, sim_mfp_ev1_ops;
 /* The Ultralight family's behaviour (mful.c). */
 extern const sim_card_ops_t sim_mful_ul_ops, sim_mful_ulc_ops, sim_mful_ulev1_ops, sim_mful_ulnano_ops;
 
+/* The ICODE family's behaviour (icode.c). */
+extern const sim_card_ops_t sim_icode_ops;
+
 static const sim_profile_t s_aProfiles[] =
 {
     /* name            tech             len  UID                                                      ATQA          SAK   ATS */
@@ -45,7 +48,7 @@ static const sim_profile_t s_aProfiles[] =
                        { 0x0C, 0x75, 0x77, 0x80, 0x02, 0xC1, 0x05, 0x2F, 0x2F, 0x01, 0xBC, 0xD6 }, 0, 0, &sim_mfp_x_ops },
     { "PlusEV1",       SIM_TECH_14443A, 7, { 0x53, 0x4A, 0x92, 0x6E, 0x17, 0xC3, 0x96 },            { 0x44, 0x00 }, 0x20,
                        { 0x0C, 0x75, 0x77, 0x80, 0x02, 0xC1, 0x05, 0x2F, 0x2F, 0x11, 0xBC, 0xD6 }, 0, 0, &sim_mfp_ev1_ops },
-    { "ICODE",         SIM_TECH_15693,  8, { 0xE0, 0x53, 0x01, 0x4C, 0x2A, 0x9B, 0x17, 0x60 },      { 0 }, 0, { 0 }, 0x00, 0x00, &g_sIcodeOps },
+    { "ICODE",         SIM_TECH_15693,  8, { 0xE0, 0x53, 0x01, 0x4C, 0x2A, 0x9B, 0x17, 0x60 },      { 0 }, 0, { 0 }, 0x00, 0x00, &sim_icode_ops },
     { "EPC",           SIM_TECH_EPCUID, 12, { 0x30, 0x08, 0x33, 0xB2, 0xDD, 0xD9, 0x01, 0x40, 0x00, 0x00, 0x00, 0x2A }, { 0 }, 0, { 0 } },
 };
 

@@ -61,9 +61,6 @@ typedef struct
     uint16_t (*pfnSli)(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen);
 } sim_card_ops_t;
 
-/* Family behaviour the profile table names. */
-extern const sim_card_ops_t g_sIcodeOps;     /* icode.c */
-
 typedef struct
 {
     const char *pName;                  /* the User field of "Simulate ..." */

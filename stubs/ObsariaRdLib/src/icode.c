@@ -692,7 +692,7 @@ static uint16_t icode_sli(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen
     }
 }
 
-const sim_card_ops_t g_sIcodeOps = { icode_create, icode_power_on, NULL, NULL, icode_sli };
+const sim_card_ops_t sim_icode_ops = { icode_create, icode_power_on, NULL, NULL, icode_sli };
 
 /* ------------------------------------------------------------------------------------------ */
 /* The application layer.                                                                     */
