@@ -12,7 +12,7 @@ using GALRENIA.Modules.ModuleMfp;
 using GALRENIA.Modules.ModuleMfc;
 using GALRENIA.Modules.ModuleUlc;
 using GALRENIA.Modules.ModuleDESFire;
-// using GALRENIA.Modules.ModuleICode; // left out until issue 13 builds the module
+using GALRENIA.Modules.ModuleICode;
 // using GALRENIA.Modules.ModuleNtagi2c; // left out until issue 17 builds the module
 using GALRENIA.Modules.ProfileManager;
 using GALRENIA.Modules.StatusBar;
@@ -46,7 +46,7 @@ namespace GALRENIA
             catalog.AddModule(typeof(ModuleMfcModule));
             catalog.AddModule(typeof(ModuleUlcModule));
             catalog.AddModule(typeof(ModuleDESFireModule));
-            // catalog.AddModule(typeof(ModuleICodeModule)); // left out until issue 13 builds the module
+            catalog.AddModule(typeof(ModuleICodeModule));
             // catalog.AddModule(typeof(ModuleNtagi2cModule)); // left out until issue 17 builds the module
             catalog.AddModule(typeof(ModuleProfileManagerModule));
             catalog.AddModule(typeof(StatusBarModule));

@@ -1,6 +1,3 @@
-using GALRENIA.Modules.ModuleMenu.Core;
-using GALRENIA.Modules.ModuleBase.Core;
-
 namespace GALRENIA.Modules.ModuleNtagi2c.Core
 {
     public interface IModuleNtagi2cToolBarView
