@@ -6,7 +6,6 @@ namespace GALRENIA.Modules.ModuleICode
     using Microsoft.Practices.Unity;
 
     using Core;
-    using ModuleISOlayers;
 
     using MacroRecorder;
     using Menu;

@@ -11,7 +11,6 @@ using Microsoft.Practices.Unity;
 using GALRENIA.Log;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleICode.Core;
-using GALRENIA.Modules.ModuleISOlayers;
 using GALRENIA.Modules.PageManager.Core;
 using GALRENIA.Resources;
 using GALRENIA.Modules.Menu.Core;
@@ -51,7 +50,7 @@ namespace GALRENIA.Modules.ModuleICode
             m_pageManager.Pages.Add((IPage)this);
             m_provider = m_container.Resolve<IProvider>("ICodeProvider");
 
-            m_ICodeModels.Add("ISO15693", m_container.Resolve<IISO15693Model>("ISO15693") as GALRENIA.Modules.ModuleISOlayers.BaseModel);
+            m_ICodeModels.Add("ISO15693", m_container.Resolve<IISO15693Model>("ISO15693") as BaseModel);
             m_ICodeModels.Add("Inventory", m_container.Resolve<IICodeInventoryModel>("Inventory") as BaseModel);
             m_ICodeModels.Add("ICODE SLI(X) Memory ", m_container.Resolve<IICodeSLIXMemoryModel>("ICODE SLI(X) Memory ") as BaseModel);
             m_ICodeModels.Add("ICODE SLIX Security Settings", m_container.Resolve<IICodeSLIXSecuritySettingsModel>("ICODE SLIX Security Settings") as BaseModel);
