@@ -23,7 +23,6 @@ using GALRENIA.Modules.ModuleISOlayers.Core;
 using GALRENIA.Modules.ModuleRwd;
 using ActionService;
 using GALRENIA.Modules.KeyStore;
-using GALRENIA.Modules.Common;
 using GALRENIA.Modules.PageManager.Core;
 using GALRENIA.Resources;
 
