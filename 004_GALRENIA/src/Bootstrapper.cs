@@ -13,7 +13,7 @@ using GALRENIA.Modules.ModuleMfc;
 using GALRENIA.Modules.ModuleUlc;
 using GALRENIA.Modules.ModuleDESFire;
 using GALRENIA.Modules.ModuleICode;
-// using GALRENIA.Modules.ModuleNtagi2c; // left out until issue 17 builds the module
+using GALRENIA.Modules.ModuleNtagi2c;
 using GALRENIA.Modules.ProfileManager;
 using GALRENIA.Modules.StatusBar;
 using GALRENIA.Modules.ModuleISOlayers;
@@ -47,7 +47,7 @@ namespace GALRENIA
             catalog.AddModule(typeof(ModuleUlcModule));
             catalog.AddModule(typeof(ModuleDESFireModule));
             catalog.AddModule(typeof(ModuleICodeModule));
-            // catalog.AddModule(typeof(ModuleNtagi2cModule)); // left out until issue 17 builds the module
+            catalog.AddModule(typeof(ModuleNtagi2cModule));
             catalog.AddModule(typeof(ModuleProfileManagerModule));
             catalog.AddModule(typeof(StatusBarModule));
             catalog.AddModule(typeof(ModuleISOlayersModule));
