@@ -1126,12 +1126,12 @@ namespace GALRENIA.Modules.ModuleICode
                         outval = (byte[])(returnData.ArgumentMap["Data"][0] as byte[]).Clone();
                         if (outval != null)
                         {
-                            // The fixed offsets 9 to 12 assume the reply layout holds AFI, DSFID,
+                            // The fixed offsets 9 to 12 assume the reply layout holds DSFID, AFI,
                             // block count and block size at those positions. A shorter reply
                             // throws, and this method has no try/catch.
-                            byte temp7 = outval[9];
+                            byte temp7 = outval[10];
                             DNA_GSI_AFI = HexStringConverter.ByteToString(temp7, MaskType.MaskWhenCopy);
-                            byte temp8 = outval[10];
+                            byte temp8 = outval[9];
                             DNA_GSI_DSFID = HexStringConverter.ByteToString(temp8, MaskType.MaskWhenCopy);
                             // The memory-size and block-size bytes from system information are
                             // shown plus one, so a raw 0x3F displays as 40 and 0x03 as 04. The

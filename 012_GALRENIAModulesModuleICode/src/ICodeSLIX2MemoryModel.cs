@@ -1283,12 +1283,12 @@ namespace GALRENIA.Modules.ModuleICode
 
                     if (ret != null)
                     {
-                        //Offset for AFI value is 9, change it if the response structure has different value
-                        byte AFIval = ret[9];
+                        //Offset for AFI value is 10, change it if the response structure has different value
+                        byte AFIval = ret[10];
                         SLIX2_GSI_AFI = HexStringConverter.ByteToString(AFIval, MaskType.CMask);
 
-                        //Offset for DSFID value is 10, change it if the response structure has different value
-                        byte DSFIDval = ret[10];
+                        //Offset for DSFID value is 9, change it if the response structure has different value
+                        byte DSFIDval = ret[9];
                         SLIX2_GSI_DSFID = HexStringConverter.ByteToString(DSFIDval, MaskType.CMask);
 
                         //Offset for MemorySize value is 11, change it if the response structure has different value

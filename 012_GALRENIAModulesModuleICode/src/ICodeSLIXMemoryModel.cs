@@ -1162,13 +1162,13 @@ namespace GALRENIA.Modules.ModuleICode
                         commandresult.ArgumentMap["Data"][0] != null) {
                         var dataReceived = (byte[])((commandresult.ArgumentMap["Data"][0]) as byte[]).Clone();
                         if (dataReceived != null) {
-                            // Byte 9 - AFI
-                            byte buffer = dataReceived[9];
+                            // Byte 10 - AFI
+                            byte buffer = dataReceived[10];
                             SLIX_GSI_AFI = HexStringConverter.ByteToString(buffer, MaskType.Normalsep);
 
 
-                            // Byte 10 - DSFID
-                            byte buffer1 = dataReceived[10];
+                            // Byte 9 - DSFID
+                            byte buffer1 = dataReceived[9];
                             SLIX_GSI_DSFID = HexStringConverter.ByteToString(buffer1, MaskType.Normalsep);
 
 

@@ -983,12 +983,12 @@ namespace GALRENIA.Modules.ModuleICode
                                 byte[] SIData = (icodeData.ArgumentMap["Data"][0] as byte[]).Clone() as byte[];
                                 if (SIData != null)
                                 {
-                                    // Fixed offsets in the reply: 9 is AFI, 10 is DSFID, 11 is the
+                                    // Fixed offsets in the reply: 9 is DSFID, 10 is AFI, 11 is the
                                     // block count minus one, and 12 is the block size minus one.
-                                    byte Afi = SIData[9];
+                                    byte Afi = SIData[10];
                                     SLIX_L_GSI_AFI = HexStringConverter.ByteToString(Afi, MaskType.USERINPUT);
 
-                                    byte DSFID = SIData[10];
+                                    byte DSFID = SIData[9];
                                     SLIX_L_GSI_DSFID = HexStringConverter.ByteToString(DSFID, MaskType.USERINPUT);
 
                                     // The tag reports the count minus one, so 0x07 shows as "08".

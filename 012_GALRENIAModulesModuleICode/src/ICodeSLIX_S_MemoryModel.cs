@@ -704,13 +704,13 @@ namespace GALRENIA.Modules.ModuleICode
                         byte[] blockData = (byte[])(dataMap.ArgumentMap["Data"][0] as byte[]).Clone();
                         if (blockData != null) {
                             // The fixed offsets assume the system information reply always carries
-                            // the AFI, DSFID, memory size and block size at bytes 9 to 12. A
+                            // the DSFID, AFI, memory size and block size at bytes 9 to 12. A
                             // shorter reply throws IndexOutOfRange, and the catch below reports
                             // it.
-                            byte AFI = blockData[9];
+                            byte AFI = blockData[10];
                             SLIX_S_GSI_AFI = HexStringConverter.ByteToString(AFI, MaskType.MaskWidth0);
 
-                            byte DSFID = blockData[10];
+                            byte DSFID = blockData[9];
                             SLIX_S_GSI_DSFID = HexStringConverter.ByteToString(DSFID, MaskType.MaskWidth0);
 
                             // The tag reports counts minus one, so 1 is added for display; a raw
