@@ -106,7 +106,7 @@ static void mfp_create(sim_card_t *pCard, uint8_t bEv1)
     mfp_set_level(pCard, 0);
     pCard->pMfc = sim_mfc_create(pCard, MFP_NUM_BLOCKS);
 
-    /* Vendor NXP, type MIFARE Plus, major version 0x11 (EV1) / 0x01, 4 KB, ISO14443-2 and -3;
+    /* Vendor ID 04, type MIFARE Plus, major version 0x11 (EV1) / 0x01, 4 KB, ISO14443-2 and -3;
      * then UID, batch number, week and year of production. The signature is the card's own
      * 56 bytes, made from its UID (nothing here can check it). */
     for (i = 0; i < 2; i++)
