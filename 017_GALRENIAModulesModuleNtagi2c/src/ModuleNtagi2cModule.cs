@@ -119,59 +119,59 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // "Authentication " and "Authentication  " are three separate singletons. Trimming or
             // retyping a name merges two pages onto one model instance, and the later registration
             // silently replaces the earlier one.
-            //17B m_container.RegisterType<INTAG413DNAAuthenticationModel, NTAG413DNAAuthenticationModel>("Authentication ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG413DNASetConfigurationModel, NTAG413DNASetConfigurationModel>("Set Configuration ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG413DNAGetVersionModel, NTAG413DNAGetVersionModel>("Get Version ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG413DNAChangeKeyModel, NTAG413DNAChangeKeyModel>("Change Key ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG413DNAGetKeyVersionModel, NTAG413DNAGetKeyVersionModel>("Get Key Version ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG413DNAGetFileCountersModel, NTAG413DNAGetFileCountersModel>("Read NFC Counter ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG413DNAGetChangeFileSettingsModel, NTAG413DNAGetChangeFileSettingsModel>("Get & Change File Settings ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG413DNADataAccessModel, NTAG413DNADataAccessModel>("Data Access ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG413DNAISOReadUpdateBinaryModel, NTAG413DNAISOReadUpdateBinaryModel>("Read & Update Binary ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG413DNAISOSelectFileModel, NTAG413DNAISOSelectFileModel>("Select ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG413DNAOriginalityCheckModel, NTAG413DNAOriginalityCheckModel>("Read Signature", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG413DNANDEFModel, NTAG413DNANDEFModel>("NDEF Write", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG413DNACMACVerificationModel, NTAG413DNACMACVerificationModel>("CMAC Verification", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAAuthenticationModel, NTAG424DNAAuthenticationModel>("Authentication", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNASetConfigurationModel, NTAG424DNASetConfigurationModel>("Set Configuration", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAGetVersionModel, NTAG424DNAGetVersionModel>("Get Version", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAGetCardUIDModel, NTAG424DNAGetCardUIDModel>("Get CardUID", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAChangeKeyModel, NTAG424DNAChangeKeyModel>("Change Key", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAGetKeyVersionModel, NTAG424DNAGetKeyVersionModel>("Get Key Version", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAGetFileCountersModel, NTAG424DNAGetFileCountersModel>("Read NFC Counter", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAGetChangeFileSettingsModel, NTAG424DNAGetChangeFileSettingsModel>("Get/Change File Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNADataAccessModel, NTAG424DNADataAccessModel>("Data Access", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAISOReadUpdateBinaryModel, NTAG424DNAISOReadUpdateBinaryModel>("Read Update Binary", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAISOSelectFileModel, NTAG424DNAISOSelectFileModel>("Select", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAOriginalityCheckModel, NTAG424DNAOriginalityCheckModel>("Read/Verify Signature ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNAAuthenticationModel, NTAG413DNAAuthenticationModel>("Authentication ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNASetConfigurationModel, NTAG413DNASetConfigurationModel>("Set Configuration ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNAGetVersionModel, NTAG413DNAGetVersionModel>("Get Version ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNAChangeKeyModel, NTAG413DNAChangeKeyModel>("Change Key ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNAGetKeyVersionModel, NTAG413DNAGetKeyVersionModel>("Get Key Version ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNAGetFileCountersModel, NTAG413DNAGetFileCountersModel>("Read NFC Counter ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNAGetChangeFileSettingsModel, NTAG413DNAGetChangeFileSettingsModel>("Get & Change File Settings ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNADataAccessModel, NTAG413DNADataAccessModel>("Data Access ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNAISOReadUpdateBinaryModel, NTAG413DNAISOReadUpdateBinaryModel>("Read & Update Binary ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNAISOSelectFileModel, NTAG413DNAISOSelectFileModel>("Select ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNAOriginalityCheckModel, NTAG413DNAOriginalityCheckModel>("Read Signature", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNANDEFModel, NTAG413DNANDEFModel>("NDEF Write", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNACMACVerificationModel, NTAG413DNACMACVerificationModel>("CMAC Verification", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAAuthenticationModel, NTAG424DNAAuthenticationModel>("Authentication", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNASetConfigurationModel, NTAG424DNASetConfigurationModel>("Set Configuration", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAGetVersionModel, NTAG424DNAGetVersionModel>("Get Version", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAGetCardUIDModel, NTAG424DNAGetCardUIDModel>("Get CardUID", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAChangeKeyModel, NTAG424DNAChangeKeyModel>("Change Key", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAGetKeyVersionModel, NTAG424DNAGetKeyVersionModel>("Get Key Version", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAGetFileCountersModel, NTAG424DNAGetFileCountersModel>("Read NFC Counter", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAGetChangeFileSettingsModel, NTAG424DNAGetChangeFileSettingsModel>("Get/Change File Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNADataAccessModel, NTAG424DNADataAccessModel>("Data Access", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAISOReadUpdateBinaryModel, NTAG424DNAISOReadUpdateBinaryModel>("Read Update Binary", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAISOSelectFileModel, NTAG424DNAISOSelectFileModel>("Select", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAOriginalityCheckModel, NTAG424DNAOriginalityCheckModel>("Read/Verify Signature ", new ContainerControlledLifetimeManager());
             // This line and the two-space "NDEF Write  " below register the 413 DNA NDEF model
             // under 424 DNA page names. Each distinct name still yields its own singleton, so the
             // 413 DNA page and both 424 DNA pages keep separate NDEF state even though they share
             // a type.
-            //17B m_container.RegisterType<INTAG413DNANDEFModel, NTAG413DNANDEFModel>("NDEF Write ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNACMACVerificationModel, NTAG424DNACMACVerificationModel>("CMAC Verification ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAEncryptionVerificationModel, NTAG424DNAEncryptionVerificationModel>("Encryption Verification ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNANDEFModel, NTAG413DNANDEFModel>("NDEF Write ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNACMACVerificationModel, NTAG424DNACMACVerificationModel>("CMAC Verification ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAEncryptionVerificationModel, NTAG424DNAEncryptionVerificationModel>("Encryption Verification ", new ContainerControlledLifetimeManager());
             // The second 424 DNA page set repeats the first set's types with two trailing spaces,
             // so each command gets an instance apart from the one-space or no-space set. A resolve
             // has to use the exact spacing of the set it belongs to.
-            //17B m_container.RegisterType<INTAG424DNAAuthenticationModel, NTAG424DNAAuthenticationModel>("Authentication  ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNASetConfigurationModel, NTAG424DNASetConfigurationModel>("Set Configuration  ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAGetVersionModel, NTAG424DNAGetVersionModel>("Get Version  ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAGetCardUIDModel, NTAG424DNAGetCardUIDModel>("Get CardUID  ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAChangeKeyModel, NTAG424DNAChangeKeyModel>("Change Key  ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAGetKeyVersionModel, NTAG424DNAGetKeyVersionModel>("Get Key Version  ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAGetFileCountersModel, NTAG424DNAGetFileCountersModel>("Read NFC Counter  ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAGetChangeFileSettingsModel, NTAG424DNAGetChangeFileSettingsModel>("Get/Change File Settings  ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNADataAccessModel, NTAG424DNADataAccessModel>("Data Access  ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAISOReadUpdateBinaryModel, NTAG424DNAISOReadUpdateBinaryModel>("Read Update Binary  ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAISOSelectFileModel, NTAG424DNAISOSelectFileModel>("Select  ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAOriginalityCheckModel, NTAG424DNAOriginalityCheckModel>("Read/Verify Signature  ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG413DNANDEFModel, NTAG413DNANDEFModel>("NDEF Write  ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNACMACVerificationModel, NTAG424DNACMACVerificationModel>("CMAC Verification  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAAuthenticationModel, NTAG424DNAAuthenticationModel>("Authentication  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNASetConfigurationModel, NTAG424DNASetConfigurationModel>("Set Configuration  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAGetVersionModel, NTAG424DNAGetVersionModel>("Get Version  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAGetCardUIDModel, NTAG424DNAGetCardUIDModel>("Get CardUID  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAChangeKeyModel, NTAG424DNAChangeKeyModel>("Change Key  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAGetKeyVersionModel, NTAG424DNAGetKeyVersionModel>("Get Key Version  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAGetFileCountersModel, NTAG424DNAGetFileCountersModel>("Read NFC Counter  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAGetChangeFileSettingsModel, NTAG424DNAGetChangeFileSettingsModel>("Get/Change File Settings  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNADataAccessModel, NTAG424DNADataAccessModel>("Data Access  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAISOReadUpdateBinaryModel, NTAG424DNAISOReadUpdateBinaryModel>("Read Update Binary  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAISOSelectFileModel, NTAG424DNAISOSelectFileModel>("Select  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAOriginalityCheckModel, NTAG424DNAOriginalityCheckModel>("Read/Verify Signature  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG413DNANDEFModel, NTAG413DNANDEFModel>("NDEF Write  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNACMACVerificationModel, NTAG424DNACMACVerificationModel>("CMAC Verification  ", new ContainerControlledLifetimeManager());
             // "Get TT Status" exists only once, without a trailing space, and sits among the
             // two-space set. Resolving it with any padding finds no named registration.
-            //17B m_container.RegisterType<INTAG424DNAGetTTStatusModel, NTAG424DNAGetTTStatusModel>("Get TT Status", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG424DNAEncryptionVerificationModel, NTAG424DNAEncryptionVerificationModel>("Encryption Verification  ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAGetTTStatusModel, NTAG424DNAGetTTStatusModel>("Get TT Status", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG424DNAEncryptionVerificationModel, NTAG424DNAEncryptionVerificationModel>("Encryption Verification  ", new ContainerControlledLifetimeManager());
             m_container.RegisterType<IICodeInventoryModel, ICodeInventoryModel>(new ContainerControlledLifetimeManager());
             //17B m_container.RegisterType<INTAG5GPIOAuthenticateModel, NTAG5GPIOAuthenticateModel>("NTAG5 GPIO Authenticate ", new ContainerControlledLifetimeManager());
             // One model type is registered under three names for the GPIO, Link and boost

@@ -70,50 +70,50 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             m_Ntagi2cModels.Add("NTAG NDEF Message R/W", ntagNdefModel as BaseModel);
             m_Ntagi2cModels.Add("NTAG210U Product", NTAG210UModel as BaseModel);
             m_Ntagi2cModels.Add("NTAG213 Tag Tamper", NTAG213TTModel as BaseModel);
-            //17B m_Ntagi2cModels.Add("Authentication ", m_container.Resolve<INTAG413DNAAuthenticationModel>("Authentication ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Set Configuration ", m_container.Resolve<INTAG413DNASetConfigurationModel>("Set Configuration ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Get Version ", m_container.Resolve<INTAG413DNAGetVersionModel>("Get Version ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Change Key ", m_container.Resolve<INTAG413DNAChangeKeyModel>("Change Key ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Get Key Version ", m_container.Resolve<INTAG413DNAGetKeyVersionModel>("Get Key Version ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Read NFC Counter ", m_container.Resolve<INTAG413DNAGetFileCountersModel>("Read NFC Counter ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Get & Change File Settings ", m_container.Resolve<INTAG413DNAGetChangeFileSettingsModel>("Get & Change File Settings ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Data Access ", m_container.Resolve<INTAG413DNADataAccessModel>("Data Access ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Read & Update Binary ", m_container.Resolve<INTAG413DNAISOReadUpdateBinaryModel>("Read & Update Binary ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Select ", m_container.Resolve<INTAG413DNAISOSelectFileModel>("Select ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Read Signature", m_container.Resolve<INTAG413DNAOriginalityCheckModel>("Read Signature") as BaseModel);
-            //17B m_Ntagi2cModels.Add("NDEF Write", m_container.Resolve<INTAG413DNANDEFModel>("NDEF Write") as BaseModel);
-            //17B m_Ntagi2cModels.Add("CMAC Verification", m_container.Resolve<INTAG413DNACMACVerificationModel>("CMAC Verification") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Authentication", m_container.Resolve<INTAG424DNAAuthenticationModel>("Authentication") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Set Configuration", m_container.Resolve<INTAG424DNASetConfigurationModel>("Set Configuration") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Get CardUID", m_container.Resolve<INTAG424DNAGetCardUIDModel>("Get CardUID") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Get Version", m_container.Resolve<INTAG424DNAGetVersionModel>("Get Version") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Change Key", m_container.Resolve<INTAG424DNAChangeKeyModel>("Change Key") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Get Key Version", m_container.Resolve<INTAG424DNAGetKeyVersionModel>("Get Key Version") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Read NFC Counter", m_container.Resolve<INTAG424DNAGetFileCountersModel>("Read NFC Counter") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Get/Change File Settings", m_container.Resolve<INTAG424DNAGetChangeFileSettingsModel>("Get/Change File Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Data Access", m_container.Resolve<INTAG424DNADataAccessModel>("Data Access") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Read Update Binary", m_container.Resolve<INTAG424DNAISOReadUpdateBinaryModel>("Read Update Binary") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Select", m_container.Resolve<INTAG424DNAISOSelectFileModel>("Select") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Read/Verify Signature ", m_container.Resolve<INTAG424DNAOriginalityCheckModel>("Read/Verify Signature ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("NDEF Write ", m_container.Resolve<INTAG413DNANDEFModel>("NDEF Write ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("CMAC Verification ", m_container.Resolve<INTAG424DNACMACVerificationModel>("CMAC Verification ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Encryption Verification ", m_container.Resolve<INTAG424DNAEncryptionVerificationModel>("Encryption Verification ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Authentication  ", m_container.Resolve<INTAG424DNAAuthenticationModel>("Authentication  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Set Configuration  ", m_container.Resolve<INTAG424DNASetConfigurationModel>("Set Configuration  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Get CardUID  ", m_container.Resolve<INTAG424DNAGetCardUIDModel>("Get CardUID  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Get Version  ", m_container.Resolve<INTAG424DNAGetVersionModel>("Get Version  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Change Key  ", m_container.Resolve<INTAG424DNAChangeKeyModel>("Change Key  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Get Key Version  ", m_container.Resolve<INTAG424DNAGetKeyVersionModel>("Get Key Version  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Read NFC Counter  ", m_container.Resolve<INTAG424DNAGetFileCountersModel>("Read NFC Counter  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Get/Change File Settings  ", m_container.Resolve<INTAG424DNAGetChangeFileSettingsModel>("Get/Change File Settings  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Data Access  ", m_container.Resolve<INTAG424DNADataAccessModel>("Data Access  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Read Update Binary  ", m_container.Resolve<INTAG424DNAISOReadUpdateBinaryModel>("Read Update Binary  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Select  ", m_container.Resolve<INTAG424DNAISOSelectFileModel>("Select  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Read/Verify Signature  ", m_container.Resolve<INTAG424DNAOriginalityCheckModel>("Read/Verify Signature  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("NDEF Write  ", m_container.Resolve<INTAG413DNANDEFModel>("NDEF Write  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("CMAC Verification  ", m_container.Resolve<INTAG424DNACMACVerificationModel>("CMAC Verification  ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Get TT Status", m_container.Resolve<INTAG424DNAGetTTStatusModel>("Get TT Status") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Encryption Verification  ", m_container.Resolve<INTAG424DNAEncryptionVerificationModel>("Encryption Verification  ") as BaseModel);
+            m_Ntagi2cModels.Add("Authentication ", m_container.Resolve<INTAG413DNAAuthenticationModel>("Authentication ") as BaseModel);
+            m_Ntagi2cModels.Add("Set Configuration ", m_container.Resolve<INTAG413DNASetConfigurationModel>("Set Configuration ") as BaseModel);
+            m_Ntagi2cModels.Add("Get Version ", m_container.Resolve<INTAG413DNAGetVersionModel>("Get Version ") as BaseModel);
+            m_Ntagi2cModels.Add("Change Key ", m_container.Resolve<INTAG413DNAChangeKeyModel>("Change Key ") as BaseModel);
+            m_Ntagi2cModels.Add("Get Key Version ", m_container.Resolve<INTAG413DNAGetKeyVersionModel>("Get Key Version ") as BaseModel);
+            m_Ntagi2cModels.Add("Read NFC Counter ", m_container.Resolve<INTAG413DNAGetFileCountersModel>("Read NFC Counter ") as BaseModel);
+            m_Ntagi2cModels.Add("Get & Change File Settings ", m_container.Resolve<INTAG413DNAGetChangeFileSettingsModel>("Get & Change File Settings ") as BaseModel);
+            m_Ntagi2cModels.Add("Data Access ", m_container.Resolve<INTAG413DNADataAccessModel>("Data Access ") as BaseModel);
+            m_Ntagi2cModels.Add("Read & Update Binary ", m_container.Resolve<INTAG413DNAISOReadUpdateBinaryModel>("Read & Update Binary ") as BaseModel);
+            m_Ntagi2cModels.Add("Select ", m_container.Resolve<INTAG413DNAISOSelectFileModel>("Select ") as BaseModel);
+            m_Ntagi2cModels.Add("Read Signature", m_container.Resolve<INTAG413DNAOriginalityCheckModel>("Read Signature") as BaseModel);
+            m_Ntagi2cModels.Add("NDEF Write", m_container.Resolve<INTAG413DNANDEFModel>("NDEF Write") as BaseModel);
+            m_Ntagi2cModels.Add("CMAC Verification", m_container.Resolve<INTAG413DNACMACVerificationModel>("CMAC Verification") as BaseModel);
+            m_Ntagi2cModels.Add("Authentication", m_container.Resolve<INTAG424DNAAuthenticationModel>("Authentication") as BaseModel);
+            m_Ntagi2cModels.Add("Set Configuration", m_container.Resolve<INTAG424DNASetConfigurationModel>("Set Configuration") as BaseModel);
+            m_Ntagi2cModels.Add("Get CardUID", m_container.Resolve<INTAG424DNAGetCardUIDModel>("Get CardUID") as BaseModel);
+            m_Ntagi2cModels.Add("Get Version", m_container.Resolve<INTAG424DNAGetVersionModel>("Get Version") as BaseModel);
+            m_Ntagi2cModels.Add("Change Key", m_container.Resolve<INTAG424DNAChangeKeyModel>("Change Key") as BaseModel);
+            m_Ntagi2cModels.Add("Get Key Version", m_container.Resolve<INTAG424DNAGetKeyVersionModel>("Get Key Version") as BaseModel);
+            m_Ntagi2cModels.Add("Read NFC Counter", m_container.Resolve<INTAG424DNAGetFileCountersModel>("Read NFC Counter") as BaseModel);
+            m_Ntagi2cModels.Add("Get/Change File Settings", m_container.Resolve<INTAG424DNAGetChangeFileSettingsModel>("Get/Change File Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Data Access", m_container.Resolve<INTAG424DNADataAccessModel>("Data Access") as BaseModel);
+            m_Ntagi2cModels.Add("Read Update Binary", m_container.Resolve<INTAG424DNAISOReadUpdateBinaryModel>("Read Update Binary") as BaseModel);
+            m_Ntagi2cModels.Add("Select", m_container.Resolve<INTAG424DNAISOSelectFileModel>("Select") as BaseModel);
+            m_Ntagi2cModels.Add("Read/Verify Signature ", m_container.Resolve<INTAG424DNAOriginalityCheckModel>("Read/Verify Signature ") as BaseModel);
+            m_Ntagi2cModels.Add("NDEF Write ", m_container.Resolve<INTAG413DNANDEFModel>("NDEF Write ") as BaseModel);
+            m_Ntagi2cModels.Add("CMAC Verification ", m_container.Resolve<INTAG424DNACMACVerificationModel>("CMAC Verification ") as BaseModel);
+            m_Ntagi2cModels.Add("Encryption Verification ", m_container.Resolve<INTAG424DNAEncryptionVerificationModel>("Encryption Verification ") as BaseModel);
+            m_Ntagi2cModels.Add("Authentication  ", m_container.Resolve<INTAG424DNAAuthenticationModel>("Authentication  ") as BaseModel);
+            m_Ntagi2cModels.Add("Set Configuration  ", m_container.Resolve<INTAG424DNASetConfigurationModel>("Set Configuration  ") as BaseModel);
+            m_Ntagi2cModels.Add("Get CardUID  ", m_container.Resolve<INTAG424DNAGetCardUIDModel>("Get CardUID  ") as BaseModel);
+            m_Ntagi2cModels.Add("Get Version  ", m_container.Resolve<INTAG424DNAGetVersionModel>("Get Version  ") as BaseModel);
+            m_Ntagi2cModels.Add("Change Key  ", m_container.Resolve<INTAG424DNAChangeKeyModel>("Change Key  ") as BaseModel);
+            m_Ntagi2cModels.Add("Get Key Version  ", m_container.Resolve<INTAG424DNAGetKeyVersionModel>("Get Key Version  ") as BaseModel);
+            m_Ntagi2cModels.Add("Read NFC Counter  ", m_container.Resolve<INTAG424DNAGetFileCountersModel>("Read NFC Counter  ") as BaseModel);
+            m_Ntagi2cModels.Add("Get/Change File Settings  ", m_container.Resolve<INTAG424DNAGetChangeFileSettingsModel>("Get/Change File Settings  ") as BaseModel);
+            m_Ntagi2cModels.Add("Data Access  ", m_container.Resolve<INTAG424DNADataAccessModel>("Data Access  ") as BaseModel);
+            m_Ntagi2cModels.Add("Read Update Binary  ", m_container.Resolve<INTAG424DNAISOReadUpdateBinaryModel>("Read Update Binary  ") as BaseModel);
+            m_Ntagi2cModels.Add("Select  ", m_container.Resolve<INTAG424DNAISOSelectFileModel>("Select  ") as BaseModel);
+            m_Ntagi2cModels.Add("Read/Verify Signature  ", m_container.Resolve<INTAG424DNAOriginalityCheckModel>("Read/Verify Signature  ") as BaseModel);
+            m_Ntagi2cModels.Add("NDEF Write  ", m_container.Resolve<INTAG413DNANDEFModel>("NDEF Write  ") as BaseModel);
+            m_Ntagi2cModels.Add("CMAC Verification  ", m_container.Resolve<INTAG424DNACMACVerificationModel>("CMAC Verification  ") as BaseModel);
+            m_Ntagi2cModels.Add("Get TT Status", m_container.Resolve<INTAG424DNAGetTTStatusModel>("Get TT Status") as BaseModel);
+            m_Ntagi2cModels.Add("Encryption Verification  ", m_container.Resolve<INTAG424DNAEncryptionVerificationModel>("Encryption Verification  ") as BaseModel);
             m_Ntagi2cModels.Add("Inventory", ICodeInventoryModel as GALRENIA.Modules.ModuleICode.BaseModel);
             //17B m_Ntagi2cModels.Add("NTAG5 GPIO Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 GPIO Authenticate ") as BaseModel);
             //17B m_Ntagi2cModels.Add("NTAG5 Link Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 Link Authenticate ") as BaseModel);
@@ -253,50 +253,50 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         public INTAGI2CMessageModel NTAGI2CMessageModel { get { return m_Ntagi2cModels["NTAG NDEF Message R/W"] as INTAGI2CMessageModel; } }
         public INTAG210UModel NTAG210UModel { get { return m_Ntagi2cModels["NTAG210U Product"] as INTAG210UModel; } }
         public INTAG213TTModel NTAG213TTModel { get { return m_Ntagi2cModels["NTAG213 Tag Tamper"] as INTAG213TTModel; } }
-        //17B public INTAG413DNAAuthenticationModel NTAG413AuthenticationModel { get { return m_Ntagi2cModels["Authentication "] as INTAG413DNAAuthenticationModel; } }
-        //17B public INTAG413DNASetConfigurationModel NTAG413SetConfigurationModel { get { return m_Ntagi2cModels["Set Configuration "] as INTAG413DNASetConfigurationModel; } }
-        //17B public INTAG413DNAGetVersionModel NTAG413GetVersionModel { get { return m_Ntagi2cModels["Get Version "] as INTAG413DNAGetVersionModel; } }
-        //17B public INTAG413DNAChangeKeyModel NTAG413ChangeKeyModel { get { return m_Ntagi2cModels["Change Key "] as INTAG413DNAChangeKeyModel; } }
-        //17B public INTAG413DNAGetKeyVersionModel NTAG413GetKeyVersionModel { get { return m_Ntagi2cModels["Get Key Version "] as INTAG413DNAGetKeyVersionModel; } }
-        //17B public INTAG413DNAGetFileCountersModel NTAG413GetFileCountersModel { get { return m_Ntagi2cModels["Read NFC Counter "] as INTAG413DNAGetFileCountersModel; } }
-        //17B public INTAG413DNAGetChangeFileSettingsModel NTAG413GetChangeFileSettingsModel { get { return m_Ntagi2cModels["Get & Change File Settings "] as INTAG413DNAGetChangeFileSettingsModel; } }
-        //17B public INTAG413DNADataAccessModel NTAG413DataAccessModel { get { return m_Ntagi2cModels["Data Access "] as INTAG413DNADataAccessModel; } }
-        //17B public INTAG413DNAISOReadUpdateBinaryModel NTAG413ISOReadUpdateBinaryModel { get { return m_Ntagi2cModels["Read & Update Binary "] as INTAG413DNAISOReadUpdateBinaryModel; } }
-        //17B public INTAG413DNAISOSelectFileModel NTAG413ISOSelectFileModel { get { return m_Ntagi2cModels["Select "] as INTAG413DNAISOSelectFileModel; } }
-        //17B public INTAG413DNAOriginalityCheckModel NTAG413OriginalityCheckModel { get { return m_Ntagi2cModels["Read Signature"] as INTAG413DNAOriginalityCheckModel; } }
-        //17B public INTAG413DNANDEFModel NTAG413NDEFModel { get { return m_Ntagi2cModels["NDEF Write"] as INTAG413DNANDEFModel; } }
-        //17B public INTAG413DNACMACVerificationModel NTAG413CMACVerificationModel { get { return m_Ntagi2cModels["CMAC Verification"] as INTAG413DNACMACVerificationModel; } }
-        //17B public INTAG424DNAAuthenticationModel NTAG424AuthenticationModel { get { return m_Ntagi2cModels["Authentication"] as INTAG424DNAAuthenticationModel; } }
-        //17B public INTAG424DNASetConfigurationModel NTAG424SetConfigurationModel { get { return m_Ntagi2cModels["Set Configuration"] as INTAG424DNASetConfigurationModel; } }
-        //17B public INTAG424DNAGetVersionModel NTAG424GetVersionModel { get { return m_Ntagi2cModels["Get Version"] as INTAG424DNAGetVersionModel; } }
-        //17B public INTAG424DNAGetCardUIDModel NTAG424GetCardUIDModel { get { return m_Ntagi2cModels["Get CardUID"] as INTAG424DNAGetCardUIDModel; } }
-        //17B public INTAG424DNAChangeKeyModel NTAG424ChangeKeyModel { get { return m_Ntagi2cModels["Change Key"] as INTAG424DNAChangeKeyModel; } }
-        //17B public INTAG424DNAGetKeyVersionModel NTAG424GetKeyVersionModel { get { return m_Ntagi2cModels["Get Key Version"] as INTAG424DNAGetKeyVersionModel; } }
-        //17B public INTAG424DNAGetFileCountersModel NTAG424GetFileCountersModel { get { return m_Ntagi2cModels["Read NFC Counter"] as INTAG424DNAGetFileCountersModel; } }
-        //17B public INTAG424DNAGetChangeFileSettingsModel NTAG424GetChangeFileSettingsModel { get { return m_Ntagi2cModels["Get/Change File Settings"] as INTAG424DNAGetChangeFileSettingsModel; } }
-        //17B public INTAG424DNADataAccessModel NTAG424DataAccessModel { get { return m_Ntagi2cModels["Data Access"] as INTAG424DNADataAccessModel; } }
-        //17B public INTAG424DNAISOReadUpdateBinaryModel NTAG424ISOReadUpdateBinaryModel { get { return m_Ntagi2cModels["Read Update Binary"] as INTAG424DNAISOReadUpdateBinaryModel; } }
-        //17B public INTAG424DNAISOSelectFileModel NTAG424ISOSelectFileModel { get { return m_Ntagi2cModels["Select"] as INTAG424DNAISOSelectFileModel; } }
-        //17B public INTAG424DNAOriginalityCheckModel NTAG424OriginalityCheckModel { get { return m_Ntagi2cModels["Read/Verify Signature "] as INTAG424DNAOriginalityCheckModel; } }
-        //17B public INTAG413DNANDEFModel NTAG424NDEFModel { get { return m_Ntagi2cModels["NDEF Write "] as INTAG413DNANDEFModel; } }
-        //17B public INTAG424DNACMACVerificationModel NTAG424CMACVerificationModel { get { return m_Ntagi2cModels["CMAC Verification "] as INTAG424DNACMACVerificationModel; } }
-        //17B public INTAG424DNAEncryptionVerificationModel NTAG424EncryptionVerificationModel { get { return m_Ntagi2cModels["Encryption Verification "] as INTAG424DNAEncryptionVerificationModel; } }
-        //17B public INTAG424DNAAuthenticationModel NTAG424TTAuthenticationModel { get { return m_Ntagi2cModels["Authentication  "] as INTAG424DNAAuthenticationModel; } }
-        //17B public INTAG424DNASetConfigurationModel NTAG424TTSetConfigurationModel { get { return m_Ntagi2cModels["Set Configuration  "] as INTAG424DNASetConfigurationModel; } }
-        //17B public INTAG424DNAGetVersionModel NTAG424TTGetVersionModel { get { return m_Ntagi2cModels["Get Version  "] as INTAG424DNAGetVersionModel; } }
-        //17B public INTAG424DNAGetCardUIDModel NTAG424TTGetCardUIDModel { get { return m_Ntagi2cModels["Get CardUID  "] as INTAG424DNAGetCardUIDModel; } }
-        //17B public INTAG424DNAChangeKeyModel NTAG424TTChangeKeyModel { get { return m_Ntagi2cModels["Change Key  "] as INTAG424DNAChangeKeyModel; } }
-        //17B public INTAG424DNAGetKeyVersionModel NTAG424TTGetKeyVersionModel { get { return m_Ntagi2cModels["Get Key Version  "] as INTAG424DNAGetKeyVersionModel; } }
-        //17B public INTAG424DNAGetFileCountersModel NTAG424TTGetFileCountersModel { get { return m_Ntagi2cModels["Read NFC Counter  "] as INTAG424DNAGetFileCountersModel; } }
-        //17B public INTAG424DNAGetChangeFileSettingsModel NTAG424TTGetChangeFileSettingsModel { get { return m_Ntagi2cModels["Get/Change File Settings  "] as INTAG424DNAGetChangeFileSettingsModel; } }
-        //17B public INTAG424DNADataAccessModel NTAG424TTDataAccessModel { get { return m_Ntagi2cModels["Data Access  "] as INTAG424DNADataAccessModel; } }
-        //17B public INTAG424DNAISOReadUpdateBinaryModel NTAG424TTISOReadUpdateBinaryModel { get { return m_Ntagi2cModels["Read Update Binary  "] as INTAG424DNAISOReadUpdateBinaryModel; } }
-        //17B public INTAG424DNAISOSelectFileModel NTAG424TTISOSelectFileModel { get { return m_Ntagi2cModels["Select  "] as INTAG424DNAISOSelectFileModel; } }
-        //17B public INTAG424DNAOriginalityCheckModel NTAG424TTOriginalityCheckModel { get { return m_Ntagi2cModels["Read/Verify Signature  "] as INTAG424DNAOriginalityCheckModel; } }
-        //17B public INTAG413DNANDEFModel NTAG424TTNDEFModel { get { return m_Ntagi2cModels["NDEF Write  "] as INTAG413DNANDEFModel; } }
-        //17B public INTAG424DNACMACVerificationModel NTAG424TTCMACVerificationModel { get { return m_Ntagi2cModels["CMAC Verification  "] as INTAG424DNACMACVerificationModel; } }
-        //17B public INTAG424DNAGetTTStatusModel NTAG424DNATTGetTTStatusModel { get { return m_Ntagi2cModels["Get TT Status"] as INTAG424DNAGetTTStatusModel; } }
-        //17B public INTAG424DNAEncryptionVerificationModel NTAG424TTEncryptionVerificationModel { get { return m_Ntagi2cModels["Encryption Verification  "] as INTAG424DNAEncryptionVerificationModel; } }
+        public INTAG413DNAAuthenticationModel NTAG413AuthenticationModel { get { return m_Ntagi2cModels["Authentication "] as INTAG413DNAAuthenticationModel; } }
+        public INTAG413DNASetConfigurationModel NTAG413SetConfigurationModel { get { return m_Ntagi2cModels["Set Configuration "] as INTAG413DNASetConfigurationModel; } }
+        public INTAG413DNAGetVersionModel NTAG413GetVersionModel { get { return m_Ntagi2cModels["Get Version "] as INTAG413DNAGetVersionModel; } }
+        public INTAG413DNAChangeKeyModel NTAG413ChangeKeyModel { get { return m_Ntagi2cModels["Change Key "] as INTAG413DNAChangeKeyModel; } }
+        public INTAG413DNAGetKeyVersionModel NTAG413GetKeyVersionModel { get { return m_Ntagi2cModels["Get Key Version "] as INTAG413DNAGetKeyVersionModel; } }
+        public INTAG413DNAGetFileCountersModel NTAG413GetFileCountersModel { get { return m_Ntagi2cModels["Read NFC Counter "] as INTAG413DNAGetFileCountersModel; } }
+        public INTAG413DNAGetChangeFileSettingsModel NTAG413GetChangeFileSettingsModel { get { return m_Ntagi2cModels["Get & Change File Settings "] as INTAG413DNAGetChangeFileSettingsModel; } }
+        public INTAG413DNADataAccessModel NTAG413DataAccessModel { get { return m_Ntagi2cModels["Data Access "] as INTAG413DNADataAccessModel; } }
+        public INTAG413DNAISOReadUpdateBinaryModel NTAG413ISOReadUpdateBinaryModel { get { return m_Ntagi2cModels["Read & Update Binary "] as INTAG413DNAISOReadUpdateBinaryModel; } }
+        public INTAG413DNAISOSelectFileModel NTAG413ISOSelectFileModel { get { return m_Ntagi2cModels["Select "] as INTAG413DNAISOSelectFileModel; } }
+        public INTAG413DNAOriginalityCheckModel NTAG413OriginalityCheckModel { get { return m_Ntagi2cModels["Read Signature"] as INTAG413DNAOriginalityCheckModel; } }
+        public INTAG413DNANDEFModel NTAG413NDEFModel { get { return m_Ntagi2cModels["NDEF Write"] as INTAG413DNANDEFModel; } }
+        public INTAG413DNACMACVerificationModel NTAG413CMACVerificationModel { get { return m_Ntagi2cModels["CMAC Verification"] as INTAG413DNACMACVerificationModel; } }
+        public INTAG424DNAAuthenticationModel NTAG424AuthenticationModel { get { return m_Ntagi2cModels["Authentication"] as INTAG424DNAAuthenticationModel; } }
+        public INTAG424DNASetConfigurationModel NTAG424SetConfigurationModel { get { return m_Ntagi2cModels["Set Configuration"] as INTAG424DNASetConfigurationModel; } }
+        public INTAG424DNAGetVersionModel NTAG424GetVersionModel { get { return m_Ntagi2cModels["Get Version"] as INTAG424DNAGetVersionModel; } }
+        public INTAG424DNAGetCardUIDModel NTAG424GetCardUIDModel { get { return m_Ntagi2cModels["Get CardUID"] as INTAG424DNAGetCardUIDModel; } }
+        public INTAG424DNAChangeKeyModel NTAG424ChangeKeyModel { get { return m_Ntagi2cModels["Change Key"] as INTAG424DNAChangeKeyModel; } }
+        public INTAG424DNAGetKeyVersionModel NTAG424GetKeyVersionModel { get { return m_Ntagi2cModels["Get Key Version"] as INTAG424DNAGetKeyVersionModel; } }
+        public INTAG424DNAGetFileCountersModel NTAG424GetFileCountersModel { get { return m_Ntagi2cModels["Read NFC Counter"] as INTAG424DNAGetFileCountersModel; } }
+        public INTAG424DNAGetChangeFileSettingsModel NTAG424GetChangeFileSettingsModel { get { return m_Ntagi2cModels["Get/Change File Settings"] as INTAG424DNAGetChangeFileSettingsModel; } }
+        public INTAG424DNADataAccessModel NTAG424DataAccessModel { get { return m_Ntagi2cModels["Data Access"] as INTAG424DNADataAccessModel; } }
+        public INTAG424DNAISOReadUpdateBinaryModel NTAG424ISOReadUpdateBinaryModel { get { return m_Ntagi2cModels["Read Update Binary"] as INTAG424DNAISOReadUpdateBinaryModel; } }
+        public INTAG424DNAISOSelectFileModel NTAG424ISOSelectFileModel { get { return m_Ntagi2cModels["Select"] as INTAG424DNAISOSelectFileModel; } }
+        public INTAG424DNAOriginalityCheckModel NTAG424OriginalityCheckModel { get { return m_Ntagi2cModels["Read/Verify Signature "] as INTAG424DNAOriginalityCheckModel; } }
+        public INTAG413DNANDEFModel NTAG424NDEFModel { get { return m_Ntagi2cModels["NDEF Write "] as INTAG413DNANDEFModel; } }
+        public INTAG424DNACMACVerificationModel NTAG424CMACVerificationModel { get { return m_Ntagi2cModels["CMAC Verification "] as INTAG424DNACMACVerificationModel; } }
+        public INTAG424DNAEncryptionVerificationModel NTAG424EncryptionVerificationModel { get { return m_Ntagi2cModels["Encryption Verification "] as INTAG424DNAEncryptionVerificationModel; } }
+        public INTAG424DNAAuthenticationModel NTAG424TTAuthenticationModel { get { return m_Ntagi2cModels["Authentication  "] as INTAG424DNAAuthenticationModel; } }
+        public INTAG424DNASetConfigurationModel NTAG424TTSetConfigurationModel { get { return m_Ntagi2cModels["Set Configuration  "] as INTAG424DNASetConfigurationModel; } }
+        public INTAG424DNAGetVersionModel NTAG424TTGetVersionModel { get { return m_Ntagi2cModels["Get Version  "] as INTAG424DNAGetVersionModel; } }
+        public INTAG424DNAGetCardUIDModel NTAG424TTGetCardUIDModel { get { return m_Ntagi2cModels["Get CardUID  "] as INTAG424DNAGetCardUIDModel; } }
+        public INTAG424DNAChangeKeyModel NTAG424TTChangeKeyModel { get { return m_Ntagi2cModels["Change Key  "] as INTAG424DNAChangeKeyModel; } }
+        public INTAG424DNAGetKeyVersionModel NTAG424TTGetKeyVersionModel { get { return m_Ntagi2cModels["Get Key Version  "] as INTAG424DNAGetKeyVersionModel; } }
+        public INTAG424DNAGetFileCountersModel NTAG424TTGetFileCountersModel { get { return m_Ntagi2cModels["Read NFC Counter  "] as INTAG424DNAGetFileCountersModel; } }
+        public INTAG424DNAGetChangeFileSettingsModel NTAG424TTGetChangeFileSettingsModel { get { return m_Ntagi2cModels["Get/Change File Settings  "] as INTAG424DNAGetChangeFileSettingsModel; } }
+        public INTAG424DNADataAccessModel NTAG424TTDataAccessModel { get { return m_Ntagi2cModels["Data Access  "] as INTAG424DNADataAccessModel; } }
+        public INTAG424DNAISOReadUpdateBinaryModel NTAG424TTISOReadUpdateBinaryModel { get { return m_Ntagi2cModels["Read Update Binary  "] as INTAG424DNAISOReadUpdateBinaryModel; } }
+        public INTAG424DNAISOSelectFileModel NTAG424TTISOSelectFileModel { get { return m_Ntagi2cModels["Select  "] as INTAG424DNAISOSelectFileModel; } }
+        public INTAG424DNAOriginalityCheckModel NTAG424TTOriginalityCheckModel { get { return m_Ntagi2cModels["Read/Verify Signature  "] as INTAG424DNAOriginalityCheckModel; } }
+        public INTAG413DNANDEFModel NTAG424TTNDEFModel { get { return m_Ntagi2cModels["NDEF Write  "] as INTAG413DNANDEFModel; } }
+        public INTAG424DNACMACVerificationModel NTAG424TTCMACVerificationModel { get { return m_Ntagi2cModels["CMAC Verification  "] as INTAG424DNACMACVerificationModel; } }
+        public INTAG424DNAGetTTStatusModel NTAG424DNATTGetTTStatusModel { get { return m_Ntagi2cModels["Get TT Status"] as INTAG424DNAGetTTStatusModel; } }
+        public INTAG424DNAEncryptionVerificationModel NTAG424TTEncryptionVerificationModel { get { return m_Ntagi2cModels["Encryption Verification  "] as INTAG424DNAEncryptionVerificationModel; } }
         public IICodeInventoryModel ICodeInventoryModel { get { return m_Ntagi2cModels["Inventory"] as IICodeInventoryModel; } }
 
         //17B public INTAG5GPIOAuthenticateModel NTAG5GPIOAuthenticateModel { get { return m_Ntagi2cModels["NTAG5 GPIO Authenticate "] as INTAG5GPIOAuthenticateModel; } }

@@ -3,25 +3,15 @@ using System.Windows;
 using System.Windows.Interop;
 using AvalonDock;
 using Microsoft.Practices.Unity;
-using GALRENIA.Log.ViewModel;
-using GALRENIA.Common.Navigation;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
 using NdefLibrary.Ndef;
 using GALRENIA.Modules.PageManager.Core;
 using GALRENIA.Modules.StatusBar;
-using GALRENIA.Modules.ModuleNtagi2c.CommonFiles;
 using Fasterflect;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
 using System.Windows.Controls;
 using GALRENIA.Modules.KeyStore;
-using GALRENIA.Modules.MenuInterface;
-using GALRENIA.Modules.ModuleNtagi2c.ViewModel;
 using GALRENIA.Modules.StatusBar.Core;
-using GALRENIA.NxpNfcLib.Isolayers;
-using GALRENIA.Modules.ModuleNtagi2c.Properties;
-using GALRENIA.Modules.ModuleICode.Core.ViewModel;
-using GALRENIA.Modules.KeyStore.CommonFiles;
-using GALRENIA.Modules.ReaderConfiguration.ViewModel;
 using System.Windows.Markup;
 namespace GALRENIA.Modules.ModuleNtagi2c
 {

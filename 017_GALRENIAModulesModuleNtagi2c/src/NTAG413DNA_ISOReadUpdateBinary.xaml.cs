@@ -2,27 +2,17 @@ using System;
 using AvalonDock;
 using Fasterflect;
 using Microsoft.Practices.Unity;
-using GALRENIA.Common.Navigation;
-using GALRENIA.Log.ViewModel;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
 using GALRENIA.Modules.KeyStore;
-using GALRENIA.Modules.KeyStore.CommonFiles;
-using GALRENIA.Modules.MenuInterface;
-using GALRENIA.Modules.ModuleICode.Core.ViewModel;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
-using GALRENIA.Modules.ModuleNtagi2c.CommonFiles;
-using GALRENIA.Modules.ModuleNtagi2c.ViewModel;
 using GALRENIA.Modules.PageManager.Core;
-using GALRENIA.Modules.ReaderConfiguration.ViewModel;
 using GALRENIA.Modules.StatusBar;
 using GALRENIA.Modules.StatusBar.Core;
 using System.Windows;
 using System.Windows.Controls;
-using GALRENIA.NxpNfcLib.Isolayers;
 using System.Windows.Input;
 using System.Windows.Interop;
 using NdefLibrary.Ndef;
-using GALRENIA.Modules.ModuleNtagi2c.Properties;
 
 namespace GALRENIA.Modules.ModuleNtagi2c
 {

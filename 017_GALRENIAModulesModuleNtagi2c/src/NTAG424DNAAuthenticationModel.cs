@@ -11,7 +11,7 @@ using ActionService;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
 using Microsoft.Practices.Unity;
-using BraviNor.Hal.SamAV2;
+using static BraviNor.Hal.SamAV2;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleDESFire;

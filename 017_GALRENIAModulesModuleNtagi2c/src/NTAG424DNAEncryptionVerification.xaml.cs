@@ -5,16 +5,12 @@ using System.Windows.Forms;
 using Microsoft.Practices.Unity;
 using AvalonDock;
 using BraviNor;
-using GALRENIA.DeviceProtocol;
 using GALRENIA.Modules.ControlsAndUtilities;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
-using GALRENIA.Resources.DESFire;
 using GALRENIA.Resources;
 using System.IO.Ports;
-using GALRENIA.Modules.KeyStore.Core.BaseClasses;
 using System.Windows.Controls.Primitives;
-using GALRENIA.EnablerHelpers;
 
 namespace GALRENIA.Modules.ModuleNtagi2c
 {

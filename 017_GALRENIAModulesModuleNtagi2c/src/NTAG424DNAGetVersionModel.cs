@@ -14,8 +14,6 @@ using Microsoft.Practices.Unity;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ModuleDESFire;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
-using GALRENIA.Modules.ModuleNtagi2c.Model;
-using GALRENIA.Modules.PageManager.Core.States;
 using GALRENIA.Resources;
 
 namespace GALRENIA.Modules.ModuleNtagi2c

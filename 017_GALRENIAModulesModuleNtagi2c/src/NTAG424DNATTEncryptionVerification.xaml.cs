@@ -14,8 +14,6 @@ using System;
 using System.Windows.Controls;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.ControlsAndUtilities;
-using GALRENIA.Log.UI.Logger;
-using GALRENIA.UI.Converter;
 using System.Windows;
 
 #endregion

@@ -9,16 +9,12 @@ using AvalonDock;
 using GALRENIA.Modules.ControlsAndUtilities;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
-using GALRENIA.Resources.DESFire;
 using GALRENIA.Resources;
 using System.IO.Ports;
-using GALRENIA.Modules.KeyStore.Core.BaseClasses;
 using System.Collections.Generic;
 using System.Windows.Controls.Primitives;
 using System.Linq;
-using GALRENIA.EnablerHelpers;
 using BraviNor;
-using GALRENIA.DeviceProtocol;
 
 namespace GALRENIA.Modules.ModuleNtagi2c
 {

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using GALRENIA.Log;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.ControlsAndUtilities.Containers;
 using AvalonDock;
 using System.Windows.Media.Effects;
 

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using GALRENIA.Log;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.ControlsAndUtilities.Containers;
 using GALRENIA.Resources;
 using AvalonDock;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;

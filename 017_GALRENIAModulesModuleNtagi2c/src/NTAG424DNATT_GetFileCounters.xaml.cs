@@ -5,7 +5,6 @@ using Microsoft.Practices.Unity;
 using BraviNor;
 using System.Windows;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
-using GALRENIA.Modules.ModuleNtagi2c.Helpers;
 using GALRENIA.Modules.PageManager.Core;
 
 namespace GALRENIA.Modules.ModuleNtagi2c

@@ -6,9 +6,7 @@ using System.Windows.Controls;
 using AvalonDock;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.Navigator;
-using GALRENIA.Modules.ControlsAndUtilities.FWExtensions;
 using GALRENIA.Modules.ControlsAndUtilities;
-using GALRENIA.Modules.ControlsAndUtilities.Converters;
 using GALRENIA.Resources;
 
 

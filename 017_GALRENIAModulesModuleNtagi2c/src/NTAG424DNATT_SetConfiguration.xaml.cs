@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using AvalonDock;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.Navigator;
-using GALRENIA.Modules.ControlsAndUtilities.FWExtensions;
 
 namespace GALRENIA.Modules.ModuleNtagi2c
 {

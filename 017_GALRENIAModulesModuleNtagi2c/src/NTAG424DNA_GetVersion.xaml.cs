@@ -7,7 +7,6 @@ using GALRENIA.Modules.KeyStore.Core;
 using GALRENIA.Modules.PageManager.Core;
 using GALRENIA.Modules.ProfileManager.Core;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
-using GALRENIA.Modules.ModuleNtagi2c.View;
 using ActionService;
 using GALRENIA.History;
 using GALRENIA.Log;

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Microsoft.Practices.Unity;
 using BraviNor;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
-using GALRENIA.Modules.ModuleNtagi2c.Helpers;
 using GALRENIA.Modules.PageManager.Core;
 using System.Text.RegularExpressions;
 
