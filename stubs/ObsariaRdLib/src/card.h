@@ -43,6 +43,7 @@ typedef struct sim_mful  sim_mful_t;    /* Ultralight / NTAG: 4-byte pages, lock
 typedef struct sim_mfdf  sim_mfdf_t;    /* DESFire: applications, files, keys */
 typedef struct sim_icode sim_icode_t;   /* ICODE: blocks and their locks */
 typedef struct sim_mfp   sim_mfp_t;     /* Plus: security level, AES sector keys, blocks */
+typedef struct sim_ntagdna sim_ntagdna_t; /* NTAG 413/424 DNA: NDEF application, keys, files, SDM */
 
 typedef struct sim_card sim_card_t;
 
@@ -101,6 +102,7 @@ struct sim_card
     sim_mfdf_t   *pMfdf;
     sim_icode_t  *pIcode;
     sim_mfp_t    *pMfp;
+    sim_ntagdna_t *pNtagDna;
 };
 
 /* The card of that name (case does not matter), created on first use; NULL for an unknown name. */
