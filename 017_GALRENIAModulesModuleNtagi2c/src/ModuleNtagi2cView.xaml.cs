@@ -178,8 +178,142 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     return new ISO14443AL4(m_container);
                 case "KeyStore":
                     return new NTAGKeyStore(m_container);
-                // The NTAG 413 DNA, 424 DNA and 424 DNA TagTamper entries open their pages here
-                // once issue 17 part B brings those views into the build.
+                // NTAG 413 DNA (names end in one space, or none), 424 DNA (no space, or one) and
+                // 424 DNA TagTamper (two spaces): the names of Ntagi2cCommandsDatabase, exactly.
+                case "Select ":
+                    model = m_presenter.NTAG413ISOSelectFileModel;
+                    return new NTAG413DNA_ISOSelectFile(m_container);
+                case "Read & Update Binary ":
+                    model = m_presenter.NTAG413ISOReadUpdateBinaryModel;
+                    return new NTAG413DNA_ISOReadUpdateBinary(m_container);
+                case "Authentication ":
+                    model = m_presenter.NTAG413AuthenticationModel;
+                    return new NTAG413DNA_Authentication(m_container);
+                case "Data Access ":
+                    model = m_presenter.NTAG413DataAccessModel;
+                    return new NTAG413DNA_DataAccess(m_container);
+                case "NDEF Write":
+                    model = m_presenter.NTAG413NDEFModel;
+                    return new NTAG413DNANDEF(m_container);
+                case "CMAC Verification":
+                    model = m_presenter.NTAG413CMACVerificationModel;
+                    return new NTAG413DNACMACVerification(m_container);
+                case "Get & Change File Settings ":
+                    model = m_presenter.NTAG413GetChangeFileSettingsModel;
+                    return new NTAG413DNA_GetChangeFileSettings(m_container);
+                case "Read NFC Counter ":
+                    model = m_presenter.NTAG413GetFileCountersModel;
+                    return new NTAG413DNA_GetFileCounters(m_container);
+                case "Change Key ":
+                    model = m_presenter.NTAG413ChangeKeyModel;
+                    return new NTAG413DNA_ChangeKey(m_container);
+                case "Get Key Version ":
+                    model = m_presenter.NTAG413GetKeyVersionModel;
+                    return new NTAG413DNA_GetKeyVersion(m_container);
+                case "Read Signature":
+                    model = m_presenter.NTAG413OriginalityCheckModel;
+                    return new NTAG413DNA_OriginalityCheck(m_container);
+                case "Set Configuration ":
+                    model = m_presenter.NTAG413SetConfigurationModel;
+                    return new NTAG413DNA_SetConfiguration(m_container);
+                case "Get Version ":
+                    model = m_presenter.NTAG413GetVersionModel;
+                    return new NTAG413DNA_GetVersion(m_container);
+                // NTAG 424 DNA
+                case "Select":
+                    model = m_presenter.NTAG424ISOSelectFileModel;
+                    return new NTAG424DNA_ISOSelectFile(m_container);
+                case "Read Update Binary":
+                    model = m_presenter.NTAG424ISOReadUpdateBinaryModel;
+                    return new NTAG424DNA_ISOReadUpdateBinary(m_container);
+                case "Authentication":
+                    model = m_presenter.NTAG424AuthenticationModel;
+                    return new NTAG424DNA_Authentication(m_container);
+                case "Data Access":
+                    model = m_presenter.NTAG424DataAccessModel;
+                    return new NTAG424DNA_DataAccess(m_container);
+                case "NDEF Write ":
+                    model = m_presenter.NTAG424NDEFModel;
+                    return new NTAG424DNANDEF(m_container);
+                case "CMAC Verification ":
+                    model = m_presenter.NTAG424CMACVerificationModel;
+                    return new NTAG424DNA_CMACVerification(m_container, commandName, "NTAG424DNA");
+                case "Encryption Verification ":
+                    model = m_presenter.NTAG424EncryptionVerificationModel;
+                    return new NTAG424DNAEncryptionVerification(m_container);
+                case "Get/Change File Settings":
+                    model = m_presenter.NTAG424GetChangeFileSettingsModel;
+                    return new NTAG424DNA_GetChangeFileSettings(m_container);
+                case "Read NFC Counter":
+                    model = m_presenter.NTAG424GetFileCountersModel;
+                    return new NTAG424DNA_GetFileCounters(m_container);
+                case "Change Key":
+                    model = m_presenter.NTAG424ChangeKeyModel;
+                    return new NTAG424DNA_ChangeKey(m_container);
+                case "Get Key Version":
+                    model = m_presenter.NTAG424GetKeyVersionModel;
+                    return new NTAG424DNA_GetKeyVersion(m_container, commandName, "NTAG424DNA");
+                case "Read/Verify Signature ":
+                    model = m_presenter.NTAG424OriginalityCheckModel;
+                    return new NTAG424DNA_OriginalityCheck(m_container, commandName, "NTAG424DNA");
+                case "Set Configuration":
+                    model = m_presenter.NTAG424SetConfigurationModel;
+                    return new NTAG424DNA_SetConfiguration(m_container);
+                case "Get Version":
+                    model = m_presenter.NTAG424GetVersionModel;
+                    return new NTAG424DNA_GetVersion(m_container);
+                case "Get CardUID":
+                    model = m_presenter.NTAG424GetCardUIDModel;
+                    return new NTAG424DNA_GetCardUID(m_container);
+                // NTAG 424 DNA TagTamper
+                case "Select  ":
+                    model = m_presenter.NTAG424TTISOSelectFileModel;
+                    return new NTAG424DNATT_ISOSelectFile(m_container);
+                case "Read Update Binary  ":
+                    model = m_presenter.NTAG424TTISOReadUpdateBinaryModel;
+                    return new NTAG424DNATT_ISOReadUpdateBinary(m_container);
+                case "Authentication  ":
+                    model = m_presenter.NTAG424TTAuthenticationModel;
+                    return new NTAG424DNATT_Authentication(m_container);
+                case "Data Access  ":
+                    model = m_presenter.NTAG424TTDataAccessModel;
+                    return new NTAG424DNATT_DataAccess(m_container);
+                case "NDEF Write  ":
+                    model = m_presenter.NTAG424TTNDEFModel;
+                    return new NTAG424DNATTNDEF(m_container);
+                case "CMAC Verification  ":
+                    model = m_presenter.NTAG424TTCMACVerificationModel;
+                    return new NTAG424DNA_CMACVerification(m_container, commandName, "NTAG424DNA TagTamper");
+                case "Encryption Verification  ":
+                    model = m_presenter.NTAG424TTEncryptionVerificationModel;
+                    return new NTAG424DNATTEncryptionVerification(m_container);
+                case "Get/Change File Settings  ":
+                    model = m_presenter.NTAG424TTGetChangeFileSettingsModel;
+                    return new NTAG424DNATT_GetChangeFileSettings(m_container);
+                case "Read NFC Counter  ":
+                    model = m_presenter.NTAG424TTGetFileCountersModel;
+                    return new NTAG424DNATT_GetFileCounters(m_container);
+                case "Get TT Status":
+                    model = m_presenter.NTAG424DNATTGetTTStatusModel;
+                    return new NTAG424DNATT_GetTTStatus(m_container);
+                case "Change Key  ":
+                    model = m_presenter.NTAG424TTChangeKeyModel;
+                    return new NTAG424DNATT_ChangeKey(m_container);
+                case "Get Key Version  ":
+                    model = m_presenter.NTAG424TTGetKeyVersionModel;
+                    return new NTAG424DNA_GetKeyVersion(m_container, commandName, "NTAG424DNA TagTamper");
+                case "Read/Verify Signature  ":
+                    model = m_presenter.NTAG424TTOriginalityCheckModel;
+                    return new NTAG424DNA_OriginalityCheck(m_container, commandName, "NTAG424DNA TagTamper");
+                case "Set Configuration  ":
+                    model = m_presenter.NTAG424TTSetConfigurationModel;
+                    return new NTAG424DNATT_SetConfiguration(m_container);
+                case "Get Version  ":
+                    model = m_presenter.NTAG424TTGetVersionModel;
+                    return new NTAG424DNATT_GetVersion(m_container);
+                case "Get CardUID  ":
+                    model = m_presenter.NTAG424TTGetCardUIDModel;
+                    return new NTAG424DNATT_GetCardUID(m_container);
                 default:
                     return null;
             }
