@@ -84,7 +84,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         /// </summary>
         private void RegisterViewsAndServices()
         {
-            // Lines marked //17B name the NTAG 413 DNA, 424 DNA and NTAG5 models, which are out of
+            // Lines marked //17B name the NTAG5 models, which are out of
             // the build until issue 17 part B brings them in; that part restores them.
             m_container.RegisterType<IModuleNtagi2cView, ModuleNtagi2cView>(new ContainerControlledLifetimeManager());
             m_container.RegisterType<INtagi2cCommandTreeViewModel, Ntagi2cCommandTreeViewModel>(new ContainerControlledLifetimeManager());

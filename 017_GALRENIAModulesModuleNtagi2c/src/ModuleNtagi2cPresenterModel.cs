@@ -60,7 +60,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             m_provider = m_container.Resolve<IProvider>("Ntagi2cProvider");
 
-            // Lines marked //17B name the NTAG 413 DNA, 424 DNA and NTAG5 models, which are out of
+            // Lines marked //17B name the NTAG5 models, which are out of
             // the build until issue 17 part B brings them in; that part restores them.
 
             m_Ntagi2cModels.Add("NTAGI2C Product", NTAGI2CModel as BaseModel);

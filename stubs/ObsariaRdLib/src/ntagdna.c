@@ -1251,8 +1251,8 @@ SIM_EXPORT uint16_t phalMfprimeNtag_AuthenticateEv2(void *pDataParams, uint8_t b
     uint16_t wKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen, uint8_t bLenPcdCapsIn,
     const uint8_t *pPcdCapsIn, uint8_t *pPcdCapsOut, uint8_t *pPdCapsOut)
 {
-    (void)wOption; (void)pDivInput; (void)bDivLen; (void)bLenPcdCapsIn; (void)pPcdCapsIn;
-    return al_auth(pDataParams, bFirstAuth, wKeyNo, wKeyVer, bKeyNoCard, pPcdCapsOut, pPdCapsOut);
+    return phalMfNtag42XDna_AuthenticateEv2(pDataParams, bFirstAuth, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen,
+        bLenPcdCapsIn, pPcdCapsIn, pPcdCapsOut, pPdCapsOut);
 }
 
 SIM_EXPORT uint16_t phalMfprimeNtag_SetConfiguration(void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataLen)
@@ -1268,8 +1268,7 @@ SIM_EXPORT uint16_t phalMfprimeNtag_GetVersion(void *pDataParams, uint8_t *pVerI
 SIM_EXPORT uint16_t phalMfprimeNtag_ChangeKey(void *pDataParams, uint16_t wOption, uint16_t wOldKeyNo, uint16_t wOldKeyVer,
     uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
 {
-    (void)wOption; (void)pDivInput; (void)bDivLen;
-    return al_change_key(pDataParams, wOldKeyNo, wOldKeyVer, wNewKeyNo, wNewKeyVer, bKeyNoCard);
+    return phalMfNtag42XDna_ChangeKey(pDataParams, wOption, wOldKeyNo, wOldKeyVer, wNewKeyNo, wNewKeyVer, bKeyNoCard, pDivInput, bDivLen);
 }
 
 SIM_EXPORT uint16_t phalMfprimeNtag_GetKeyVersion(void *pDataParams, uint8_t bKeyNo, uint8_t bKeySetNo, uint8_t *pKeyVersion,
