@@ -1,12 +1,10 @@
 using System;
-using GALRENIA.RadioRegs.INTERFACES;
 using Microsoft.Practices.Unity;
 using GALRENIA.Modules.PageManager.Core;
 using ActionService;
 using System.Windows.Controls;
 using System.ComponentModel;
 using System.Windows;
-using GALRENIA.Utils;
 using BraviNor;
 using AvalonDock;
 

@@ -6,7 +6,6 @@ using GALRENIA.Modules.Menu;
 using GALRENIA.Modules.StatusBar.Core;
 using GALRENIA.Modules.ModuleRwd.Core;
 using GALRENIA.Modules.ModuleISOlayers.Core;
-using GALRENIA.Modules.ModuleRwd.ViewsModels;
 using System.ComponentModel;
 
 namespace GALRENIA.Modules.ModuleNtagi2c

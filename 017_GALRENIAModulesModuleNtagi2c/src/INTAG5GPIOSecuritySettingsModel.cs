@@ -22,7 +22,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         /// </summary>
         ICommand Cmd_Plutus_DestroyCommand { get; }
         ICommand Cmd_Plutus_PickRandomIDCommand { get; }
-        ICommand Cmd_Plutus_GetNXPSystemInformationCommand { get; }
+        ICommand Cmd_Plutus_GetOBSARIASystemInformationCommand { get; }
         ICommand Cmd_Plutus_ReadSignatureCommand { get; }
         ICommand Cmd_Plutus_ValidationCheckCommand { get; }
         ICommand Cmd_Plutus_ExtendedGetSystemInformationCommand { get; }

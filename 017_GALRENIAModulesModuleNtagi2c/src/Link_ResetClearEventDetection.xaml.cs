@@ -8,12 +8,9 @@ using AvalonDock;
 using GALRENIA.Modules.ControlsAndUtilities;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
-using GALRENIA.Resources.DESFire;
 using GALRENIA.Resources;
 using System.IO.Ports;
-using GALRENIA.Modules.KeyStore.Core.BaseClasses;
 using System.Windows.Controls.Primitives;
-using GALRENIA.EnablerHelpers;
 
 namespace GALRENIA.Modules.ModuleNtagi2c
 {

@@ -18,7 +18,6 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
 using GALRENIA.Log;
-using GALRENIA.Log.UI.Logger;
 
 #endregion
 

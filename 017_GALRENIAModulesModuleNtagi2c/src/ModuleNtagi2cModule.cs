@@ -173,64 +173,64 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             //17B m_container.RegisterType<INTAG424DNAGetTTStatusModel, NTAG424DNAGetTTStatusModel>("Get TT Status", new ContainerControlledLifetimeManager());
             //17B m_container.RegisterType<INTAG424DNAEncryptionVerificationModel, NTAG424DNAEncryptionVerificationModel>("Encryption Verification  ", new ContainerControlledLifetimeManager());
             m_container.RegisterType<IICodeInventoryModel, ICodeInventoryModel>(new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5GPIOAuthenticateModel, NTAG5GPIOAuthenticateModel>("NTAG5 GPIO Authenticate ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5GPIOAuthenticateModel, NTAG5GPIOAuthenticateModel>("NTAG5 GPIO Authenticate ", new ContainerControlledLifetimeManager());
             // One model type is registered under three names for the GPIO, Link and boost
             // variants. ContainerControlledLifetimeManager is per registration, so each variant
             // gets its own instance and authentication state.
-            //17B m_container.RegisterType<INTAG5GPIOAuthenticateModel, NTAG5GPIOAuthenticateModel>("NTAG5 Link Authenticate ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5GPIOAuthenticateModel, NTAG5GPIOAuthenticateModel>("NTAG5 boost Authenticate ", new ContainerControlledLifetimeManager());
-            // The GPIO memory page maps to NTAG5MemoryModel through INTAG5MemoryModel, while the
+            m_container.RegisterType<INTAG5GPIOAuthenticateModel, NTAG5GPIOAuthenticateModel>("NTAG5 Link Authenticate ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5GPIOAuthenticateModel, NTAG5GPIOAuthenticateModel>("NTAG5 boost Authenticate ", new ContainerControlledLifetimeManager());
+            // The GPIO memory page maps to NTAG5GPIOMemoryModel through INTAG5MemoryModel, while the
             // Link and boost memory pages use INTAG5GPIOMemoryModel. A lookup for the GPIO page
             // therefore has to ask for INTAG5MemoryModel.
-            //17B m_container.RegisterType<INTAG5MemoryModel, NTAG5MemoryModel>("NTAG5 GPIO Memory ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5GPIOMemoryModel, NTAG5GPIOMemoryModel>("NTAG5 Link Memory ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5GPIOMemoryModel, NTAG5GPIOMemoryModel>("NTAG5 boost Memory ", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5GPIOSecuritySettingsModel, NTAG5GPIOSecuritySettingsModel>("NTAG5 GPIO Security Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5GPIOSecuritySettingsModel, NTAG5GPIOSecuritySettingsModel>("NTAG5 Link Security Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5GPIOSecuritySettingsModel, NTAG5GPIOSecuritySettingsModel>("NTAG5 boost Security Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5MemoryModel, NTAG5GPIOMemoryModel>("NTAG5 GPIO Memory ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5GPIOMemoryModel, NTAG5GPIOMemoryModel>("NTAG5 Link Memory ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5GPIOMemoryModel, NTAG5GPIOMemoryModel>("NTAG5 boost Memory ", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5GPIOSecuritySettingsModel, NTAG5GPIOSecuritySettingsModel>("NTAG5 GPIO Security Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5GPIOSecuritySettingsModel, NTAG5GPIOSecuritySettingsModel>("NTAG5 Link Security Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5GPIOSecuritySettingsModel, NTAG5GPIOSecuritySettingsModel>("NTAG5 boost Security Settings", new ContainerControlledLifetimeManager());
             // The interface name is spelled "INATG5" and must stay that way, because consumers
             // resolve by the exact type name.
             m_container.RegisterType<INATG5VerifySignatureModel, VerifySignatureModel>(new ContainerControlledLifetimeManager());
             // Every configuration page resolves INTAG5EditConfigurationModel by its own name and
             // so gets its own singleton. Settings entered on one page never show up on another
             // unless the names are identical.
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("GPIO TAG Configuration Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("GPIO TAG Configuration Settings", new ContainerControlledLifetimeManager());
             // This is the unnamed default registration of the same type, used by any Resolve call
             // without a name. It is a separate instance from every named configuration page.
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>(new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>(new ContainerControlledLifetimeManager());
 
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("GPIO Pulse Width Modulation & Configuration Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("GPIO Pulse Width Modulation Duty Cycle Settings",
-                //17B new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("GPIO Event Detection Pin Configuration Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("GPIO Reset & Clear Event Detection Register Settings",
-                //17B new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("GPIO Energy Harvesting Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link TAG Configuration Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Status Register Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Pulse Width Modulation & Configuration Settings",
-                //17B new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Pulse Width Modulation Duty Cycle Settings",
-                //17B new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Event Detection Pin Configuration Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Reset & Clear Event Detection Register Settings",
-                //17B new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Energy Harvesting Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Synch Data & WDT Register Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link I2C Slave and Master Register Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost TAG Configuration Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Status Register Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Pulse Width Modulation & Configuration Settings",
-                //17B new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Pulse Width Modulation Duty Cycle Settings",
-                //17B new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Event Detection Pin Configuration Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Reset & Clear Event Detection Register Settings",
-                //17B new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Energy Harvesting Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Synch Data & WDT Register Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost I2C Slave and Master Register Settings", new ContainerControlledLifetimeManager());
-            //17B m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Active NFC Configuration Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("GPIO Pulse Width Modulation & Configuration Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("GPIO Pulse Width Modulation Duty Cycle Settings",
+                new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("GPIO Event Detection Pin Configuration Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("GPIO Reset & Clear Event Detection Register Settings",
+                new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("GPIO Energy Harvesting Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link TAG Configuration Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Status Register Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Pulse Width Modulation & Configuration Settings",
+                new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Pulse Width Modulation Duty Cycle Settings",
+                new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Event Detection Pin Configuration Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Reset & Clear Event Detection Register Settings",
+                new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Energy Harvesting Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link Synch Data & WDT Register Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Link I2C Slave and Master Register Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost TAG Configuration Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Status Register Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Pulse Width Modulation & Configuration Settings",
+                new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Pulse Width Modulation Duty Cycle Settings",
+                new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Event Detection Pin Configuration Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Reset & Clear Event Detection Register Settings",
+                new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Energy Harvesting Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Synch Data & WDT Register Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost I2C Slave and Master Register Settings", new ContainerControlledLifetimeManager());
+            m_container.RegisterType<INTAG5EditConfigurationModel, NTAG5EditConfigurationModel>("Boost Active NFC Configuration Settings", new ContainerControlledLifetimeManager());
         }
 
     }

@@ -49,7 +49,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             INTAG213TTModel NTAG213TTModel,
             IICodeInventoryModel ICodeInventoryModel,
             INATG5VerifySignatureModel NATG5VerifySignatureModel
-            //17B , INTAG5EditConfigurationModel NTAG5StatusRegisterModel
+            , INTAG5EditConfigurationModel NTAG5StatusRegisterModel
             )
         {
             m_container = container;
@@ -115,42 +115,42 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             //17B m_Ntagi2cModels.Add("Get TT Status", m_container.Resolve<INTAG424DNAGetTTStatusModel>("Get TT Status") as BaseModel);
             //17B m_Ntagi2cModels.Add("Encryption Verification  ", m_container.Resolve<INTAG424DNAEncryptionVerificationModel>("Encryption Verification  ") as BaseModel);
             m_Ntagi2cModels.Add("Inventory", ICodeInventoryModel as GALRENIA.Modules.ModuleICode.BaseModel);
-            //17B m_Ntagi2cModels.Add("NTAG5 GPIO Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 GPIO Authenticate ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("NTAG5 Link Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 Link Authenticate ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("NTAG5 boost Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 boost Authenticate ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("NTAG5 GPIO Memory ", m_container.Resolve<INTAG5MemoryModel>("NTAG5 GPIO Memory ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("NTAG5 Link Memory ", m_container.Resolve<INTAG5GPIOMemoryModel>("NTAG5 Link Memory ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("NTAG5 boost Memory ", m_container.Resolve<INTAG5GPIOMemoryModel>("NTAG5 boost Memory ") as BaseModel);
-            //17B m_Ntagi2cModels.Add("NTAG5 GPIO Security Settings", m_container.Resolve<INTAG5GPIOSecuritySettingsModel>("NTAG5 GPIO Security Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("NTAG5 Link Security Settings", m_container.Resolve<INTAG5GPIOSecuritySettingsModel>("NTAG5 Link Security Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("NTAG5 boost Security Settings", m_container.Resolve<INTAG5GPIOSecuritySettingsModel>("NTAG5 boost Security Settings") as BaseModel);
+            m_Ntagi2cModels.Add("NTAG5 GPIO Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 GPIO Authenticate ") as BaseModel);
+            m_Ntagi2cModels.Add("NTAG5 Link Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 Link Authenticate ") as BaseModel);
+            m_Ntagi2cModels.Add("NTAG5 boost Authenticate ", m_container.Resolve<INTAG5GPIOAuthenticateModel>("NTAG5 boost Authenticate ") as BaseModel);
+            m_Ntagi2cModels.Add("NTAG5 GPIO Memory ", m_container.Resolve<INTAG5MemoryModel>("NTAG5 GPIO Memory ") as BaseModel);
+            m_Ntagi2cModels.Add("NTAG5 Link Memory ", m_container.Resolve<INTAG5GPIOMemoryModel>("NTAG5 Link Memory ") as BaseModel);
+            m_Ntagi2cModels.Add("NTAG5 boost Memory ", m_container.Resolve<INTAG5GPIOMemoryModel>("NTAG5 boost Memory ") as BaseModel);
+            m_Ntagi2cModels.Add("NTAG5 GPIO Security Settings", m_container.Resolve<INTAG5GPIOSecuritySettingsModel>("NTAG5 GPIO Security Settings") as BaseModel);
+            m_Ntagi2cModels.Add("NTAG5 Link Security Settings", m_container.Resolve<INTAG5GPIOSecuritySettingsModel>("NTAG5 Link Security Settings") as BaseModel);
+            m_Ntagi2cModels.Add("NTAG5 boost Security Settings", m_container.Resolve<INTAG5GPIOSecuritySettingsModel>("NTAG5 boost Security Settings") as BaseModel);
             m_Ntagi2cModels.Add("NTAG5 Originality Signature", NATG5VerifySignatureModel as BaseModel);
-            //17B m_Ntagi2cModels.Add("GPIO TAG Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO TAG Configuration Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("GPIO Status Register Settings", NTAG5StatusRegisterModel as BaseModel);
-            //17B m_Ntagi2cModels.Add("GPIO Pulse Width Modulation & Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Pulse Width Modulation & Configuration Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("GPIO Pulse Width Modulation Duty Cycle Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Pulse Width Modulation Duty Cycle Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("GPIO Event Detection Pin Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Event Detection Pin Configuration Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("GPIO Reset & Clear Event Detection Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Reset & Clear Event Detection Register Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("GPIO Energy Harvesting Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Energy Harvesting Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Link TAG Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link TAG Configuration Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Link Status Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Status Register Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Link Pulse Width Modulation & Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Pulse Width Modulation & Configuration Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Link Pulse Width Modulation Duty Cycle Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Pulse Width Modulation Duty Cycle Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Link Event Detection Pin Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Event Detection Pin Configuration Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Link Reset & Clear Event Detection Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Reset & Clear Event Detection Register Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Link Energy Harvesting Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Energy Harvesting Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Link Synch Data & WDT Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Synch Data & WDT Register Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Link I2C Slave and Master Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link I2C Slave and Master Register Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Boost TAG Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost TAG Configuration Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Boost Status Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Status Register Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Boost Pulse Width Modulation & Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Pulse Width Modulation & Configuration Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Boost Pulse Width Modulation Duty Cycle Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Pulse Width Modulation Duty Cycle Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Boost Event Detection Pin Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Event Detection Pin Configuration Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Boost Reset & Clear Event Detection Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Reset & Clear Event Detection Register Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Boost Energy Harvesting Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Energy Harvesting Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Boost Synch Data & WDT Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Synch Data & WDT Register Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Boost I2C Slave and Master Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost I2C Slave and Master Register Settings") as BaseModel);
-            //17B m_Ntagi2cModels.Add("Boost Active NFC Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Active NFC Configuration Settings") as BaseModel);
+            m_Ntagi2cModels.Add("GPIO TAG Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO TAG Configuration Settings") as BaseModel);
+            m_Ntagi2cModels.Add("GPIO Status Register Settings", NTAG5StatusRegisterModel as BaseModel);
+            m_Ntagi2cModels.Add("GPIO Pulse Width Modulation & Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Pulse Width Modulation & Configuration Settings") as BaseModel);
+            m_Ntagi2cModels.Add("GPIO Pulse Width Modulation Duty Cycle Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Pulse Width Modulation Duty Cycle Settings") as BaseModel);
+            m_Ntagi2cModels.Add("GPIO Event Detection Pin Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Event Detection Pin Configuration Settings") as BaseModel);
+            m_Ntagi2cModels.Add("GPIO Reset & Clear Event Detection Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Reset & Clear Event Detection Register Settings") as BaseModel);
+            m_Ntagi2cModels.Add("GPIO Energy Harvesting Settings", m_container.Resolve<INTAG5EditConfigurationModel>("GPIO Energy Harvesting Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Link TAG Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link TAG Configuration Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Link Status Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Status Register Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Link Pulse Width Modulation & Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Pulse Width Modulation & Configuration Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Link Pulse Width Modulation Duty Cycle Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Pulse Width Modulation Duty Cycle Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Link Event Detection Pin Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Event Detection Pin Configuration Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Link Reset & Clear Event Detection Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Reset & Clear Event Detection Register Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Link Energy Harvesting Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Energy Harvesting Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Link Synch Data & WDT Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link Synch Data & WDT Register Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Link I2C Slave and Master Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Link I2C Slave and Master Register Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Boost TAG Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost TAG Configuration Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Boost Status Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Status Register Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Boost Pulse Width Modulation & Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Pulse Width Modulation & Configuration Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Boost Pulse Width Modulation Duty Cycle Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Pulse Width Modulation Duty Cycle Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Boost Event Detection Pin Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Event Detection Pin Configuration Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Boost Reset & Clear Event Detection Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Reset & Clear Event Detection Register Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Boost Energy Harvesting Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Energy Harvesting Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Boost Synch Data & WDT Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Synch Data & WDT Register Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Boost I2C Slave and Master Register Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost I2C Slave and Master Register Settings") as BaseModel);
+            m_Ntagi2cModels.Add("Boost Active NFC Configuration Settings", m_container.Resolve<INTAG5EditConfigurationModel>("Boost Active NFC Configuration Settings") as BaseModel);
 
             m_treeViewModel = treeViewModel;
 
@@ -299,47 +299,47 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         //17B public INTAG424DNAEncryptionVerificationModel NTAG424TTEncryptionVerificationModel { get { return m_Ntagi2cModels["Encryption Verification  "] as INTAG424DNAEncryptionVerificationModel; } }
         public IICodeInventoryModel ICodeInventoryModel { get { return m_Ntagi2cModels["Inventory"] as IICodeInventoryModel; } }
 
-        //17B public INTAG5GPIOAuthenticateModel NTAG5GPIOAuthenticateModel { get { return m_Ntagi2cModels["NTAG5 GPIO Authenticate "] as INTAG5GPIOAuthenticateModel; } }
-        //17B public INTAG5MemoryModel NTAG5GPIOMemoryModel { get { return m_Ntagi2cModels["NTAG5 GPIO Memory "] as INTAG5MemoryModel; } }
-        //17B public INTAG5GPIOSecuritySettingsModel NTAG5GPIOSecuritySettingsModel { get { return m_Ntagi2cModels["NTAG5 GPIO Security Settings"] as INTAG5GPIOSecuritySettingsModel; } }
+        public INTAG5GPIOAuthenticateModel NTAG5GPIOAuthenticateModel { get { return m_Ntagi2cModels["NTAG5 GPIO Authenticate "] as INTAG5GPIOAuthenticateModel; } }
+        public INTAG5MemoryModel NTAG5GPIOMemoryModel { get { return m_Ntagi2cModels["NTAG5 GPIO Memory "] as INTAG5MemoryModel; } }
+        public INTAG5GPIOSecuritySettingsModel NTAG5GPIOSecuritySettingsModel { get { return m_Ntagi2cModels["NTAG5 GPIO Security Settings"] as INTAG5GPIOSecuritySettingsModel; } }
 
-        //17B public INTAG5GPIOAuthenticateModel NTAG5I2CAuthenticateModel { get { return m_Ntagi2cModels["NTAG5 Link Authenticate "] as INTAG5GPIOAuthenticateModel; } }
-        //17B public INTAG5GPIOMemoryModel NTAG5I2CMemoryModel { get { return m_Ntagi2cModels["NTAG5 Link Memory "] as INTAG5GPIOMemoryModel; } }
-        //17B public INTAG5GPIOSecuritySettingsModel NTAG5I2CSecuritySettingsModel { get { return m_Ntagi2cModels["NTAG5 Link Security Settings"] as INTAG5GPIOSecuritySettingsModel; } }
+        public INTAG5GPIOAuthenticateModel NTAG5I2CAuthenticateModel { get { return m_Ntagi2cModels["NTAG5 Link Authenticate "] as INTAG5GPIOAuthenticateModel; } }
+        public INTAG5GPIOMemoryModel NTAG5I2CMemoryModel { get { return m_Ntagi2cModels["NTAG5 Link Memory "] as INTAG5GPIOMemoryModel; } }
+        public INTAG5GPIOSecuritySettingsModel NTAG5I2CSecuritySettingsModel { get { return m_Ntagi2cModels["NTAG5 Link Security Settings"] as INTAG5GPIOSecuritySettingsModel; } }
 
-        //17B public INTAG5GPIOAuthenticateModel NTAG5I2CActiveAuthenticateModel { get { return m_Ntagi2cModels["NTAG5 boost Authenticate "] as INTAG5GPIOAuthenticateModel; } }
-        //17B public INTAG5GPIOMemoryModel NTAG5I2CActiveMemoryModel { get { return m_Ntagi2cModels["NTAG5 boost Memory "] as INTAG5GPIOMemoryModel; } }
-        //17B public INTAG5GPIOSecuritySettingsModel NTAG5I2CActiveSecuritySettingsModel { get { return m_Ntagi2cModels["NTAG5 boost Security Settings"] as INTAG5GPIOSecuritySettingsModel; } }
+        public INTAG5GPIOAuthenticateModel NTAG5I2CActiveAuthenticateModel { get { return m_Ntagi2cModels["NTAG5 boost Authenticate "] as INTAG5GPIOAuthenticateModel; } }
+        public INTAG5GPIOMemoryModel NTAG5I2CActiveMemoryModel { get { return m_Ntagi2cModels["NTAG5 boost Memory "] as INTAG5GPIOMemoryModel; } }
+        public INTAG5GPIOSecuritySettingsModel NTAG5I2CActiveSecuritySettingsModel { get { return m_Ntagi2cModels["NTAG5 boost Security Settings"] as INTAG5GPIOSecuritySettingsModel; } }
 
         public INATG5VerifySignatureModel NTAG5VerifySignatureModel { get { return m_Ntagi2cModels["NTAG5 Originality Signature"] as INATG5VerifySignatureModel; } }
 
-        //17B public INTAG5EditConfigurationModel NTAG5TagConfigurationModel { get { return m_Ntagi2cModels["GPIO TAG Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5StatusRegisterModel { get { return m_Ntagi2cModels["GPIO Status Register Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5PulstWidthModulationModel { get { return m_Ntagi2cModels["GPIO Pulse Width Modulation & Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5PulseWidthModuleationDutyCycleModel { get { return m_Ntagi2cModels["GPIO Pulse Width Modulation Duty Cycle Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5EventDetectionModel { get { return m_Ntagi2cModels["GPIO Event Detection Pin Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5ResetClearModel { get { return m_Ntagi2cModels["GPIO Reset & Clear Event Detection Register Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5EnergyHarvestModel { get { return m_Ntagi2cModels["GPIO Energy Harvesting Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5TagConfigurationModel { get { return m_Ntagi2cModels["GPIO TAG Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5StatusRegisterModel { get { return m_Ntagi2cModels["GPIO Status Register Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5PulstWidthModulationModel { get { return m_Ntagi2cModels["GPIO Pulse Width Modulation & Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5PulseWidthModuleationDutyCycleModel { get { return m_Ntagi2cModels["GPIO Pulse Width Modulation Duty Cycle Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5EventDetectionModel { get { return m_Ntagi2cModels["GPIO Event Detection Pin Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5ResetClearModel { get { return m_Ntagi2cModels["GPIO Reset & Clear Event Detection Register Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5EnergyHarvestModel { get { return m_Ntagi2cModels["GPIO Energy Harvesting Settings"] as INTAG5EditConfigurationModel; } }
 
-        //17B public INTAG5EditConfigurationModel NTAG5LinkTagConfigurationModel { get { return m_Ntagi2cModels["Link TAG Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5LinkStatusRegisterModel { get { return m_Ntagi2cModels["Link Status Register Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5LinkPulstWidthModulationModel { get { return m_Ntagi2cModels["Link Pulse Width Modulation & Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5LinkPulseWidthModuleationDutyCycleModel { get { return m_Ntagi2cModels["Link Pulse Width Modulation Duty Cycle Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5LinkEventDetectionModel { get { return m_Ntagi2cModels["Link Event Detection Pin Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5LinkResetClearModel { get { return m_Ntagi2cModels["Link Reset & Clear Event Detection Register Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5LinkEnergyHarvestModel { get { return m_Ntagi2cModels["Link Energy Harvesting Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5LinkSynchAndWDTModel { get { return m_Ntagi2cModels["Link Synch Data & WDT Register Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5LinkI2CSlaveAndMasterModel { get { return m_Ntagi2cModels["Link I2C Slave and Master Register Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5LinkTagConfigurationModel { get { return m_Ntagi2cModels["Link TAG Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5LinkStatusRegisterModel { get { return m_Ntagi2cModels["Link Status Register Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5LinkPulstWidthModulationModel { get { return m_Ntagi2cModels["Link Pulse Width Modulation & Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5LinkPulseWidthModuleationDutyCycleModel { get { return m_Ntagi2cModels["Link Pulse Width Modulation Duty Cycle Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5LinkEventDetectionModel { get { return m_Ntagi2cModels["Link Event Detection Pin Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5LinkResetClearModel { get { return m_Ntagi2cModels["Link Reset & Clear Event Detection Register Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5LinkEnergyHarvestModel { get { return m_Ntagi2cModels["Link Energy Harvesting Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5LinkSynchAndWDTModel { get { return m_Ntagi2cModels["Link Synch Data & WDT Register Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5LinkI2CSlaveAndMasterModel { get { return m_Ntagi2cModels["Link I2C Slave and Master Register Settings"] as INTAG5EditConfigurationModel; } }
 
-        //17B public INTAG5EditConfigurationModel NTAG5BoostTagConfigurationModel { get { return m_Ntagi2cModels["Boost TAG Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5BoostStatusRegisterModel { get { return m_Ntagi2cModels["Boost Status Register Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5BoostPulstWidthModulationModel { get { return m_Ntagi2cModels["Boost Pulse Width Modulation & Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5BoostPulseWidthModuleationDutyCycleModel { get { return m_Ntagi2cModels["Boost Pulse Width Modulation Duty Cycle Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5BoostEventDetectionModel { get { return m_Ntagi2cModels["Boost Event Detection Pin Configuration Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5BoostResetClearModel { get { return m_Ntagi2cModels["Boost Reset & Clear Event Detection Register Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5BoostEnergyHarvestModel { get { return m_Ntagi2cModels["Boost Energy Harvesting Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5BoostSynchAndWDTModel { get { return m_Ntagi2cModels["Boost Synch Data & WDT Register Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5BoostI2CSlaveAndMasterModel { get { return m_Ntagi2cModels["Boost I2C Slave and Master Register Settings"] as INTAG5EditConfigurationModel; } }
-        //17B public INTAG5EditConfigurationModel NTAG5BoostActiveNFCConfigurationModel { get { return m_Ntagi2cModels["Boost Active NFC Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5BoostTagConfigurationModel { get { return m_Ntagi2cModels["Boost TAG Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5BoostStatusRegisterModel { get { return m_Ntagi2cModels["Boost Status Register Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5BoostPulstWidthModulationModel { get { return m_Ntagi2cModels["Boost Pulse Width Modulation & Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5BoostPulseWidthModuleationDutyCycleModel { get { return m_Ntagi2cModels["Boost Pulse Width Modulation Duty Cycle Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5BoostEventDetectionModel { get { return m_Ntagi2cModels["Boost Event Detection Pin Configuration Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5BoostResetClearModel { get { return m_Ntagi2cModels["Boost Reset & Clear Event Detection Register Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5BoostEnergyHarvestModel { get { return m_Ntagi2cModels["Boost Energy Harvesting Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5BoostSynchAndWDTModel { get { return m_Ntagi2cModels["Boost Synch Data & WDT Register Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5BoostI2CSlaveAndMasterModel { get { return m_Ntagi2cModels["Boost I2C Slave and Master Register Settings"] as INTAG5EditConfigurationModel; } }
+        public INTAG5EditConfigurationModel NTAG5BoostActiveNFCConfigurationModel { get { return m_Ntagi2cModels["Boost Active NFC Configuration Settings"] as INTAG5EditConfigurationModel; } }
     }
 }

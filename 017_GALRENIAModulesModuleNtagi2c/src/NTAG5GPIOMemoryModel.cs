@@ -24,7 +24,7 @@ using GALRENIA.Resources;
 using GALRENIA.Modules.ModuleICode;
 namespace GALRENIA.Modules.ModuleNtagi2c
 {
-    public class NTAG5GPIOMemoryModel : BaseModel, INTAG5GPIOMemoryModel
+    public class NTAG5GPIOMemoryModel : BaseModel, INTAG5GPIOMemoryModel, INTAG5MemoryModel
     {
         #region Private Variables
 

@@ -6,6 +6,7 @@ using System.Windows.Media;
 using GALRENIA.Modules.ControlsAndUtilities;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Resources;
+using PlutusCardPassword = GALRENIA.Modules.ModuleICode.SLIXCardPassword;
 
 namespace GALRENIA.Modules.ModuleNtagi2c
 {

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using Microsoft.Practices.Unity;
-using GALRENIA.Modules.ControlsAndUtilities.Validation;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
 
@@ -15,6 +14,7 @@ using GALRENIA.Modules.ModuleNtagi2c.Core;
 using System.Collections.ObjectModel;
 using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.KeyStore.Core;
+using PlutusCardPassword = GALRENIA.Modules.ModuleICode.SLIXCardPassword;
 
 namespace GALRENIA.Modules.ModuleNtagi2c
 {
@@ -185,33 +185,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         private bool m_NFC1Section1;
         private bool m_NFC1Section2;
         private bool m_NFC1Section3;
-        private bool m_NFC1Section4;
-        private bool m_NFC1Section5;
-        private bool m_NFC1Section6;
-        private bool m_NFC1Section7;
 
-        private bool m_I2C0Section0;
-        private bool m_I2C0Section1;
-        private bool m_I2C0Section2;
-        private bool m_I2C0Section3;
-        private bool m_I2C0Section4;
-        private bool m_I2C0Section5;
-        private bool m_I2C0Section6;
-        private bool m_I2C0Section7;
 
-        private bool m_I2C1Section0;
-        private bool m_I2C1Section1;
-        private bool m_I2C1Section2;
-        private bool m_I2C1Section3;
-        private bool m_I2C1Section4;
-        private bool m_I2C1Section5;
-        private bool m_I2C1Section6;
-        private bool m_I2C1Section7;
 
-        private String m_TxtNFCLock0;
-        private String m_TxtNFCLock1;
-        private String m_TxtI2CLock0;
-        private String m_TxtI2CLock1;
 
         private KeyValuePair<String, Byte> m_SelectedKeyNumber;
         private KeyValuePair<String, Byte> m_SelectedKeyVersion;
@@ -224,69 +200,11 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         private PropertyObserver<KeyStoreSwModelContainer> m_observer;
 
 
-        private RelayCommand m_ReadUIDSignature;
-        private RelayCommand m_WriteUIDSignature;
-        private RelayCommand m_ReadConfigHeader;
-        private RelayCommand m_WriteConfigHeader;
 
-        private RelayCommand m_ReadCustID;
-        private RelayCommand m_WriteCustID;
-        private RelayCommand m_ReadGlobalCryptoHeader;
-        private RelayCommand m_WriteGlobalCryptoHeader;
-        private RelayCommand m_ReadCryptoConfigHeader;
-        private RelayCommand m_WriteCryptoConfigHeader;
-        private RelayCommand m_ReadAuthentication;
-        private RelayCommand m_WriteAuthentication;
 
-        private RelayCommand m_ReadKeyHeaderPrivileges;
-        private RelayCommand m_WriteKeyHeader0;
-        private RelayCommand m_WriteKeyHeader1;
-        private RelayCommand m_WriteKeyHeader2;
-        private RelayCommand m_ComilePrivKey0;
-        private RelayCommand m_ComilePrivKey1;
-        private RelayCommand m_ComilePrivKey2;
-        private RelayCommand m_WriteKeyPrivilege0;
-        private RelayCommand m_WriteKeyPrivilege1;
-        private RelayCommand m_WriteKeyPrivilege2;
-        private RelayCommand m_ReadKey0;
-        private RelayCommand m_ReadKey1;
-        private RelayCommand m_ReadKey2;
-        private RelayCommand m_ReadKey3;
-        private RelayCommand m_WriteKey0;
-        private RelayCommand m_WriteKey1;
-        private RelayCommand m_WriteKey2;
 
-        private RelayCommand m_ReadAllData;
-        private RelayCommand m_WriteAllData;
 
-        private RelayCommand m_ReadAFI;
-        private RelayCommand m_WriteAFI;
-        private RelayCommand m_ReadDSFID;
-        private RelayCommand m_WriteDSFID;
-        private RelayCommand m_ReadEASID;
-        private RelayCommand m_WriteEASID;
-        private RelayCommand m_WritePlainReadPwd;
-        private RelayCommand m_WritePlainWritePwd;
-        private RelayCommand m_WritePlainPrivacyPwd;
-        private RelayCommand m_WritePlainDestroyPwd;
-        private RelayCommand m_WritePlainEASPwd;
-        private RelayCommand m_WritePlainRRPwd;
-        private RelayCommand m_WritePlainRWPwd;
-        private RelayCommand m_ReadPlainPasswords;
-        private RelayCommand m_ReadI2CPasswords;
-        private RelayCommand m_WriteI2CReadPwd;
-        private RelayCommand m_WriteI2CWritePwd;
-        private RelayCommand m_WriteI2CRestrictedReadPwd;
-        private RelayCommand m_WriteI2CRestrictedWritePwd;
-        private RelayCommand m_ReadI2CKeyHeader;
-        private RelayCommand m_WriteI2CKeyHeader;
-        private RelayCommand m_ReadI2CAuthLimit;
-        private RelayCommand m_WriteI2CAuthLimit;
-        private RelayCommand m_ReadI2CPPC;
-        private RelayCommand m_WriteI2CPPC;
-        private RelayCommand m_ReadSRAMConfig;
         private RelayCommand m_WriteSRAMConfig;
-        private RelayCommand m_SRAMConfig;
 
         private RelayCommand m_ReadNFCPPC;
         private RelayCommand m_WriteNFCPPC;
@@ -294,8 +212,6 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         private RelayCommand m_WriteRestrictedAreaPtr;
         private RelayCommand m_ReadNFCPP;
         private RelayCommand m_WriteNFCPP;
-        private RelayCommand m_NFCPPC;
-        private RelayCommand m_I2CPPC;
 
         private RelayCommand m_NFCLock0;
         private RelayCommand m_NFCLock1;
@@ -310,21 +226,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         private RelayCommand m_ReadI2CLock1;
         private RelayCommand m_WriteI2CLock1;
          
-        private RelayCommand m_Plutus_GetRandomNumberCommand;
-        private RelayCommand m_Plutus_SetPasswordCommand;
-        private RelayCommand m_Plutus_WritePasswordCommand ;
-        private RelayCommand m_Plutus_LockPasswordCommand ;
-        private RelayCommand m_Plutus_ProtectPageCommand ;
-        private RelayCommand m_Plutus_LockPageProtectionCommand ;
-        private RelayCommand m_Plutus_64BitProtectionCommand;
-        private RelayCommand m_Plutus_PasswordProtectCommand;
-        private RelayCommand m_Plutus_EnablePrivacyCommand;
-        private RelayCommand m_Plutus_DestroyCommand;        
-        private RelayCommand m_Plutus_PickRandomIDCommand;
         private RelayCommand m_Plutus_GetNXPSystemInformationCommand;
-        private RelayCommand m_Plutus_ReadSignatureCommand;
-        private RelayCommand m_Plutus_ValidationCheckCommand ;
-        private RelayCommand m_Plutus_ExtendedGetSystemInformationCommand ;
 
         /// <summary>
         /// Each system information flag is a nullable bool that starts as false rather than null,

@@ -9,7 +9,6 @@ namespace GALRENIA.Modules.ModuleNtagi2c {
     using System.Windows.Media.Imaging;
     using Microsoft.Practices.Unity;
     using System.Diagnostics.CodeAnalysis;
-    using GALRENIA.Log.Logging.FormHister;
 
 
     public partial class NTAG5I2CActiveEditConfiguration : Window, INTAG5EditConfiguration {

@@ -13,6 +13,8 @@ using GALRENIA.History;
 using AvalonDock;
 using GALRENIA.Modules.ModuleNtagi2c;
 
+namespace GALRENIA.Modules.ModuleNtagi2c;
+
 /// <summary>
 /// Holds the data for the Edit Config Data need for NTAG5 event detection and I2C master
 /// </summary>

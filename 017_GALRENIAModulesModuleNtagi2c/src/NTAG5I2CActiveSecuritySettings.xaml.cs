@@ -6,14 +6,11 @@ using GALRENIA.Modules.StatusBar.Core;
 using GALRENIA.Modules.KeyStore.Core;
 using GALRENIA.Modules.ModuleRwd.Core;
 using GALRENIA.Modules.ModuleISOlayers.Core;
-using GALRENIA.Modules.ModuleRwd.ViewsModels;
 using GALRENIA.Modules.ControlsAndUtilities;
 using GALRENIA.Modules.Menu;
-using GALRENIA.Modules.ControlsAndUtilities.Helpers;
 using GALRENIA.Modules.ControlsAndUtilities.Controls;
 using GALRENIA.Log;
 using GALRENIA.Modules.PageManager.Core;
-using GALRENIA.Modules.NtagApplication.Core;
 
 
 

@@ -6,7 +6,6 @@ using System.Windows.Media;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using System.Windows;
 using GALRENIA.Resources;
-using BraviNor.NxpTypes;
 using GALRENIA.Modules.KeyStore;
 using Microsoft.Practices.Unity;
 

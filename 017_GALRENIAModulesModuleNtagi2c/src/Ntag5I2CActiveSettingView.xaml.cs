@@ -2,10 +2,8 @@ using System.ComponentModel;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using System.Windows.Input;
 using System.Windows;
-using GALRENIA.Resources.Resources;
 using System.Windows.Controls;
 using GALRENIA.Log;
-using GALRENIA.Modules.Core;
 namespace GALRENIA.Modules.ModuleNtagi2c
 {
     public partial class NTAG5I2CActiveEditUserSettings : INotifyPropertyChanged

@@ -4,9 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Practices.Unity;
 using Microsoft.Win32;
-using GALRENIA.Modules.Menu.Views;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
-using GALRENIA.History.LogService;
 using AvalonDock;
 
 

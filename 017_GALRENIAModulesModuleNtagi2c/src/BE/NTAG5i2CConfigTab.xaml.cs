@@ -7,7 +7,7 @@ using ActionService;
 
 
 
-namespace GALRENIA.Modules.ModuleNtagi2c.BE
+namespace GALRENIA.Modules.ModuleNtagi2c
 {
     public partial class NTAG5I2CActiveEditUserSettings : INotifyPropertyChanged
     {

@@ -9,9 +9,8 @@ using GALRENIA.History;
 using BraviNor;
 
 
-using GALRENIA.Modules.ModuleNtagi2c.UsrInterface;
 
-namespace GALRENIA.Modules.ModuleNtagi2c.UsrInterface
+namespace GALRENIA.Modules.ModuleNtagi2c
 {
     public partial class NTAG5I2CEditUserSettings : INotifyPropertyChanged
     {
