@@ -999,9 +999,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
 
                     // The block address comes from dictConfigDataType, keyed by the selected name,
-                    // and is parsed as hex with MASK_4. Any new name added to the selection list
+                    // and is parsed as the decimal number the map holds. Any new name added to the list
                     // needs an entry there.
-                    byte BlockAddrOffset = HexStringConverter.StringToByte(StaticViewModel.Instance.dictConfigDataType[SelectedConfigKey], MaskType.MASK_4);
+                    byte BlockAddrOffset = HexStringConverter.StringToByte(StaticViewModel.Instance.dictConfigDataType[SelectedConfigKey], MaskType.Number);
 
                     parameters.ArgumentMap.Add("BlockAddr", new List<object> { BlockAddrOffset, typeof(byte) });
                     parameters.ArgumentMap.Add("ConfigValue", new List<object> { ConfigValue, typeof(byte[]) });
@@ -1047,7 +1047,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     // used for reading.
                     byte[] ConfigValue = HexStringConverter.StringToByteArray(WriteConfigValue, MaskType.MASK_2);
 
-                    byte WriteBlockAddrOffset = HexStringConverter.StringToByte(StaticViewModel.Instance.dictConfigDataType[SelectedWriteConfigKey], MaskType.MASK_4);
+                    byte WriteBlockAddrOffset = HexStringConverter.StringToByte(StaticViewModel.Instance.dictConfigDataType[SelectedWriteConfigKey], MaskType.Number);
 
                     parameters.ArgumentMap.Add("BlockAddr", new List<object> { WriteBlockAddrOffset, typeof(byte) });
                     parameters.ArgumentMap.Add("ConfigValue", new List<object> { ConfigValue, typeof(byte[]) });

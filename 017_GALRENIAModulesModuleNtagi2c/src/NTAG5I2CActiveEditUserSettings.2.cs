@@ -30,7 +30,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 Ntagi2cData ntagi2c = new Ntagi2cData();
                 byte[] configvalue;
                 byte[] result = new byte[4];
-                byte BlockAddr = HexStringConverter.StringToByte("62", MaskType.AsIs);
+                byte BlockAddr = HexStringConverter.StringToByte("62", MaskType.Number);
 
 
                 ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
@@ -82,7 +82,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     result[2] = HexStringConverter.StringToByte(TxtI2C_Master_SCL_Low.ToString(), MaskType.Standard);
                     result[3] = HexStringConverter.StringToByte(TxtI2C_Master_SCL_High.ToString(), MaskType.Standard);
 
-                    byte BlockAddr = HexStringConverter.StringToByte("62", MaskType.AsIs);
+                    byte BlockAddr = HexStringConverter.StringToByte("62", MaskType.Number);
 
 
                     ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
@@ -250,7 +250,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     // so a read shows the block a write would change.
                     if (IsSessionRegister == true)
                     {
-                        BlockAddr = HexStringConverter.StringToByte("161", MaskType.AsIs);
+                        BlockAddr = HexStringConverter.StringToByte("161", MaskType.Number);
 
 
                         ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
@@ -258,7 +258,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
                     else
                     {
-                        BlockAddr = HexStringConverter.StringToByte("55", MaskType.AsIs);
+                        BlockAddr = HexStringConverter.StringToByte("55", MaskType.Number);
 
 
                         ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
@@ -296,7 +296,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
                 if (IsSessionRegister == true)
                 {
-                    BlockAddr = HexStringConverter.StringToByte("161", MaskType.AsIs);
+                    BlockAddr = HexStringConverter.StringToByte("161", MaskType.Number);
 
 
                     ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
@@ -304,7 +304,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 }
                 else
                 {
-                    BlockAddr = HexStringConverter.StringToByte("55", MaskType.AsIs);
+                    BlockAddr = HexStringConverter.StringToByte("55", MaskType.Number);
 
 
                     ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
@@ -654,7 +654,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
                     if (IsPWMSessionRegister == true)
                     {
-                        BlockAddr = HexStringConverter.StringToByte("163", MaskType.AsIs);
+                        BlockAddr = HexStringConverter.StringToByte("163", MaskType.Number);
 
 
                         ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
@@ -662,7 +662,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
                     else
                     {
-                        BlockAddr = HexStringConverter.StringToByte("57", MaskType.AsIs);
+                        BlockAddr = HexStringConverter.StringToByte("57", MaskType.Number);
 
 
                         ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
@@ -700,7 +700,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
                 if (IsPWMSessionRegister == true)
                 {
-                    BlockAddr = HexStringConverter.StringToByte("163", MaskType.AsIs);
+                    BlockAddr = HexStringConverter.StringToByte("163", MaskType.Number);
 
 
                     ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
@@ -708,7 +708,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 }
                 else
                 {
-                    BlockAddr = HexStringConverter.StringToByte("57", MaskType.AsIs);
+                    BlockAddr = HexStringConverter.StringToByte("57", MaskType.Number);
 
 
                     ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
@@ -976,7 +976,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
                     if (IsEHSessionRegister == true)
                     {
-                        BlockAddr = HexStringConverter.StringToByte("167", MaskType.AsIs);
+                        BlockAddr = HexStringConverter.StringToByte("167", MaskType.Number);
 
 
                         ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
@@ -984,7 +984,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
                     else
                     {
-                        BlockAddr = HexStringConverter.StringToByte("61", MaskType.AsIs);
+                        BlockAddr = HexStringConverter.StringToByte("61", MaskType.Number);
 
 
                         ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
@@ -1020,7 +1020,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
                 if (IsEHSessionRegister == true)
                 {
-                    BlockAddr = HexStringConverter.StringToByte("167", MaskType.AsIs);
+                    BlockAddr = HexStringConverter.StringToByte("167", MaskType.Number);
 
 
                     ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
@@ -1028,7 +1028,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 }
                 else
                 {
-                    BlockAddr = HexStringConverter.StringToByte("61", MaskType.AsIs);
+                    BlockAddr = HexStringConverter.StringToByte("61", MaskType.Number);
 
 
                     ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });

@@ -46,13 +46,13 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
                 // byte 2. The read path picks the same index, so change both together.
                 if (IsEDSessionRegister)
                 {
-                    uCBlockAddress = HexStringConverter.StringToByte("168",MaskType.Mask2);
+                    uCBlockAddress = HexStringConverter.StringToByte("168", MaskType.Number);
                     command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte)});
                     configvalue[0] =HexStringConverter.StringToByte(TxtEventDetectionConfig.ToString(), MaskType.Mask1);
                 }
                 else
                 {
-                    uCBlockAddress = HexStringConverter.StringToByte("61", MaskType.Mask2);
+                    uCBlockAddress = HexStringConverter.StringToByte("61", MaskType.Number);
                     command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
                     configvalue[2] = HexStringConverter.StringToByte(TxtEventDetectionConfig.ToString(), MaskType.Mask1);
                 }
@@ -93,12 +93,12 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
             if (IsEDSessionRegister)
             {
 
-                uCBlockAddress = HexStringConverter.StringToByte("168", MaskType.Mask2);
+                uCBlockAddress = HexStringConverter.StringToByte("168", MaskType.Number);
                 command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
             }
             else
             {
-                uCBlockAddress = HexStringConverter.StringToByte("61", MaskType.Mask2);
+                uCBlockAddress = HexStringConverter.StringToByte("61", MaskType.Number);
                 command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
 
             }
@@ -263,7 +263,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
             ActionService.Ntagi2cData command = new ActionService.Ntagi2cData();
             byte[] configvalue = new byte[4];
 
-            byte uCBlockAddress = HexStringConverter.StringToByte("170", MaskType.Mask2);
+            byte uCBlockAddress = HexStringConverter.StringToByte("170", MaskType.Number);
             command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
             command.ArgumentMap.Add("ConfigValue", new List<object>() { configvalue, typeof(System.Byte[]) });
 
@@ -313,7 +313,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
                 Array.Copy(ActiveWriteTag, 3, subArray, 0, 1);
                 byte[] configvalue = new byte[4];
                 Array.Copy(subArray, 0, configvalue, 0, 1);
-                byte uCBlockAddress = HexStringConverter.StringToByte("170", MaskType.Mask2);
+                byte uCBlockAddress = HexStringConverter.StringToByte("170", MaskType.Number);
                 
                 command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
 
@@ -344,7 +344,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
         {
             ActionService.Ntagi2cData command = new ActionService.Ntagi2cData();
             byte[] configvalue = new byte[4];
-            byte uCBlockAddress = HexStringConverter.StringToByte("171", MaskType.Mask2);
+            byte uCBlockAddress = HexStringConverter.StringToByte("171", MaskType.Number);
             command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
             command.ArgumentMap.Add("ConfigValue", new List<object>() { configvalue, typeof(System.Byte[]) });
 
@@ -390,7 +390,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
                 Array.Copy(ActiveWriteTag, 3, subArray, 0, 1);
                 byte[] configvalue = new byte[4];
                 Array.Copy(subArray, 0, configvalue, 0, 1);
-                byte uCBlockAddress = HexStringConverter.StringToByte("171", MaskType.Mask2);
+                byte uCBlockAddress = HexStringConverter.StringToByte("171", MaskType.Number);
               
                 command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
 
@@ -454,7 +454,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
                 byte[] configvalue = new byte[4];
 
                 configvalue[0] = HexStringConverter.StringToByte(TxtI2CMasterStatus.ToString(), MaskType.Mask1);
-                byte uCBlockAddress = HexStringConverter.StringToByte("173", MaskType.Mask2);
+                byte uCBlockAddress = HexStringConverter.StringToByte("173", MaskType.Number);
               
                 command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
 
@@ -488,7 +488,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
 
             ActionService.Ntagi2cData command = new ActionService.Ntagi2cData();
             byte[] configvalue = new byte[4];
-            byte uCBlockAddress = HexStringConverter.StringToByte("173", MaskType.Mask2);
+            byte uCBlockAddress = HexStringConverter.StringToByte("173", MaskType.Number);
            
             command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
             command.ArgumentMap.Add("ConfigValue", new List<object>() { configvalue, typeof(System.Byte[]) });
@@ -596,7 +596,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
             ActionService.Ntagi2cData command = new ActionService.Ntagi2cData();
             byte[] configvalue = new byte[4];
 
-            byte uCBlockAddress = HexStringConverter.StringToByte("172", MaskType.Mask2);
+            byte uCBlockAddress = HexStringConverter.StringToByte("172", MaskType.Number);
             command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
             command.ArgumentMap.Add("ConfigValue", new List<object>() { configvalue, typeof(System.Byte[]) });
 
@@ -640,7 +640,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
 
                 configvalue[0] = HexStringConverter.StringToByte(TxtI2C_Master_Add_Reg.ToString(), MaskType.Mask1);
                 configvalue[1] = HexStringConverter.StringToByte(TxtI2C_Master_Len_Reg.ToString(), MaskType.Mask1);
-                byte uCBlockAddress = HexStringConverter.StringToByte("172", MaskType.Mask2);
+                byte uCBlockAddress = HexStringConverter.StringToByte("172", MaskType.Number);
                
                 command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
                 command.ArgumentMap.Add("ConfigValue", new List<object>() { configvalue, typeof(System.Byte[]) });

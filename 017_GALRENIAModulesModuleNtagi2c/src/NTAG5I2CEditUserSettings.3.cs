@@ -111,12 +111,12 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         // Execute_ReadTagConfig, so that a read returns the block that was written.
         if(IsSessionRegister)
          {
-          nBlockAddr = HexStringConverter.StringToByte("161", MaskType.All);      
+          nBlockAddr = HexStringConverter.StringToByte("161", MaskType.Number);      
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
          }
          else
          {
-          nBlockAddr = HexStringConverter.StringToByte("55", MaskType.All);      
+          nBlockAddr = HexStringConverter.StringToByte("55", MaskType.Number);      
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
          }
         data.ArgumentMap.Add("ConfigValue", new List<object> { receivebuffer, typeof(byte[]) });
@@ -147,12 +147,12 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         byte nBlockAddr;
         if(IsSessionRegister)
          {
-          nBlockAddr = HexStringConverter.StringToByte("161", MaskType.All);           
+          nBlockAddr = HexStringConverter.StringToByte("161", MaskType.Number);           
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
          }
         else
          {
-          nBlockAddr = HexStringConverter.StringToByte("55", MaskType.All);                       
+          nBlockAddr = HexStringConverter.StringToByte("55", MaskType.Number);                       
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
          }
         
@@ -372,12 +372,12 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         byte nBlockAddr;
         if(IsPWMSessionRegister)
          {
-          nBlockAddr = HexStringConverter.StringToByte("163", MaskType.All);      
+          nBlockAddr = HexStringConverter.StringToByte("163", MaskType.Number);      
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
          }
         else
          {
-          nBlockAddr = HexStringConverter.StringToByte("57", MaskType.All);      
+          nBlockAddr = HexStringConverter.StringToByte("57", MaskType.Number);      
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
          }
         data.ArgumentMap.Add("ConfigValue", new List<object> { sendbuff, typeof(byte[]) });
@@ -408,12 +408,12 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         byte nBlockAddr;
         if(IsPWMSessionRegister)
          {
-          nBlockAddr = HexStringConverter.StringToByte("163", MaskType.All);      
+          nBlockAddr = HexStringConverter.StringToByte("163", MaskType.Number);      
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
          }
         else
          {
-          nBlockAddr = HexStringConverter.StringToByte("57", MaskType.All);       
+          nBlockAddr = HexStringConverter.StringToByte("57", MaskType.Number);       
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
          }
         data.ArgumentMap.Add("ConfigValue", new List<object> { receivebuffer, typeof(byte[]) });
@@ -586,12 +586,12 @@ namespace GALRENIA.Modules.ModuleNtagi2c
          byte nBlockAddr;
         if(IsEHSessionRegister)
          {
-          nBlockAddr = HexStringConverter.StringToByte("167", MaskType.All);      
+          nBlockAddr = HexStringConverter.StringToByte("167", MaskType.Number);      
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
          }
         else
          {
-          nBlockAddr = HexStringConverter.StringToByte("61", MaskType.All);      
+          nBlockAddr = HexStringConverter.StringToByte("61", MaskType.Number);      
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
          }
              
@@ -621,12 +621,12 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         byte nBlockAddr;
         if(IsEHSessionRegister)
          {
-          nBlockAddr = HexStringConverter.StringToByte("167", MaskType.All);           
+          nBlockAddr = HexStringConverter.StringToByte("167", MaskType.Number);           
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
          }
         else
          {
-          nBlockAddr = HexStringConverter.StringToByte("61", MaskType.All);         
+          nBlockAddr = HexStringConverter.StringToByte("61", MaskType.Number);         
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
          }
         data.ArgumentMap.Add("ConfigValue", new List<object> { receivebuffer, typeof(byte[]) });
@@ -784,7 +784,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
            byte nBlockAddr;
            if(IsEDSessionRegister)
             {
-             nBlockAddr = HexStringConverter.StringToByte("168", MaskType.All);      
+             nBlockAddr = HexStringConverter.StringToByte("168", MaskType.Number);      
              data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
              // In the session area the event-detection byte goes into index 0 of its block, and
              // the remaining three bytes are sent as zero.
@@ -792,7 +792,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             }
            else
             {
-             nBlockAddr = HexStringConverter.StringToByte("61", MaskType.All);     
+             nBlockAddr = HexStringConverter.StringToByte("61", MaskType.Number);     
              data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
              // In the configuration area the event-detection byte goes into index 2 of the block
              // addressed by "61", the same address string the energy-harvesting write uses; bytes

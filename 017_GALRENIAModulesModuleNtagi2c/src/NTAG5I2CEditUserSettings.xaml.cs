@@ -33,13 +33,13 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
                 if (IsEDSessionRegister)
                 {
-                    Address = HexStringConverter.StringToByte("168", MaskType.NonNegHexShort);
+                    Address = HexStringConverter.StringToByte("168", MaskType.Number);
                     ndef.ArgumentMap.Add("BlockAddr", new List<object>() { Address, typeof(byte) });
 
                 }
                 else
                 {
-                    Address = HexStringConverter.StringToByte("61", MaskType.NonNegHexShort);
+                    Address = HexStringConverter.StringToByte("61", MaskType.Number);
                     ndef.ArgumentMap.Add("BlockAddr", new List<object>() { Address, typeof(byte) });
                 }
                 // The command is given a 4-byte buffer under "ConfigValue", and the value read is
@@ -324,7 +324,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 Ntagi2cData ndef = new Ntagi2cData();
                 byte[] ResetTemp = new byte[4];
 
-                byte Address = HexStringConverter.StringToByte("170", MaskType.NonNegHexShort);
+                byte Address = HexStringConverter.StringToByte("170", MaskType.Number);
                 ndef.ArgumentMap.Add("BlockAddr", new List<object>() { Address, typeof(byte) });
                 ndef.ArgumentMap.Add("ConfigValue", new List<object>() { ResetTemp, typeof(byte[]) });
                 Ntagi2cData ndef_result = m_provider.ExecuteNtagi2cCommand("NTAG5_Read Config", ndef);
@@ -370,7 +370,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     // zero.
                     byte[] ResetTemp = new byte[4];
                     Array.Copy(Address2, 0, ResetTemp, 0, 1);
-                    byte Address = HexStringConverter.StringToByte("170", MaskType.NonNegHexShort);
+                    byte Address = HexStringConverter.StringToByte("170", MaskType.Number);
                     ndef.ArgumentMap.Add("BlockAddr", new List<object>() { Address, typeof(byte) });
                     ndef.ArgumentMap.Add("ConfigValue", new List<object>() { ResetTemp, typeof(byte[]) });
                     Ntagi2cData ndef_result = m_provider.ExecuteNtagi2cCommand("NTAG5_Write Config", ndef);
@@ -392,7 +392,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 Ntagi2cData ndef = new Ntagi2cData();
                 byte[] ClearEventTemp = new byte[4];
 
-                byte Address = HexStringConverter.StringToByte("171", MaskType.NonNegHexShort);
+                byte Address = HexStringConverter.StringToByte("171", MaskType.Number);
                 ndef.ArgumentMap.Add("BlockAddr", new List<object>() { Address, typeof(byte) });
                 ndef.ArgumentMap.Add("ConfigValue", new List<object>() { ClearEventTemp, typeof(byte[]) });
                 Ntagi2cData ndef_result = m_provider.ExecuteNtagi2cCommand("NTAG5_Read Config", ndef);
@@ -431,7 +431,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
                     byte[] ClearEventTemp = new byte[4];
                     Array.Copy(Address2, 0, ClearEventTemp, 0, 1);
-                    byte Address = HexStringConverter.StringToByte("171", MaskType.NonNegHexShort);
+                    byte Address = HexStringConverter.StringToByte("171", MaskType.Number);
                     ndef.ArgumentMap.Add("BlockAddr", new List<object>() { Address, typeof(byte) });
                     ndef.ArgumentMap.Add("ConfigValue", new List<object>() { ClearEventTemp, typeof(byte[]) });
                     Ntagi2cData ndef_result = m_provider.ExecuteNtagi2cCommand("NTAG5_Write Config", ndef);
@@ -485,7 +485,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     // The text is parsed with NonNegHexLong straight into a single byte. There is
                     // no int round trip as in the reset write.
                     ResetTemp[0] = HexStringConverter.StringToByte(TxtI2CMasterStatus.ToString(), MaskType.NonNegHexLong);
-                    byte Address = HexStringConverter.StringToByte("173", MaskType.NonNegHexShort);
+                    byte Address = HexStringConverter.StringToByte("173", MaskType.Number);
                     ndef.ArgumentMap.Add("BlockAddr", new List<object>() { Address, typeof(byte) });
                     ndef.ArgumentMap.Add("ConfigValue", new List<object>() { ResetTemp, typeof(byte[]) });
                     Ntagi2cData ndef_result = m_provider.ExecuteNtagi2cCommand("NTAG5_Write Config", ndef);
@@ -507,7 +507,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 Ntagi2cData ndef = new Ntagi2cData();
                 byte[] I2CMasterStatusTemp = new byte[4];
 
-                byte Address = HexStringConverter.StringToByte("173", MaskType.NonNegHexShort);
+                byte Address = HexStringConverter.StringToByte("173", MaskType.Number);
                 ndef.ArgumentMap.Add("BlockAddr", new List<object>() { Address, typeof(byte) });
                 ndef.ArgumentMap.Add("ConfigValue", new List<object>() { I2CMasterStatusTemp, typeof(byte[]) });
                 Ntagi2cData ndef_result = m_provider.ExecuteNtagi2cCommand("NTAG5_Read Config", ndef);
@@ -586,7 +586,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 Ntagi2cData ndef = new Ntagi2cData();
                 byte[] I2CMasterConfigTemp = new byte[4];
 
-                byte Address = HexStringConverter.StringToByte("172", MaskType.NonNegHexShort);
+                byte Address = HexStringConverter.StringToByte("172", MaskType.Number);
                 ndef.ArgumentMap.Add("BlockAddr", new List<object>() { Address, typeof(byte) });
                 ndef.ArgumentMap.Add("ConfigValue", new List<object>() { I2CMasterConfigTemp, typeof(byte[]) });
                 Ntagi2cData ndef_result = m_provider.ExecuteNtagi2cCommand("NTAG5_Read Config", ndef);
@@ -622,7 +622,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     // write, so neither value is sent.
                     I2CMasterConfigTemp[0] = HexStringConverter.StringToByte(TxtI2C_Master_Add_Reg.ToString(), MaskType.NonNegHexLong);
                     I2CMasterConfigTemp[1] = HexStringConverter.StringToByte(TxtI2C_Master_Len_Reg.ToString(), MaskType.NonNegHexLong);
-                    byte Address = HexStringConverter.StringToByte("172", MaskType.NonNegHexShort);
+                    byte Address = HexStringConverter.StringToByte("172", MaskType.Number);
                     ndef.ArgumentMap.Add("BlockAddr", new List<object>() { Address, typeof(byte) });
                     ndef.ArgumentMap.Add("ConfigValue", new List<object>() { I2CMasterConfigTemp, typeof(byte[]) });
                     Ntagi2cData ndef_result = m_provider.ExecuteNtagi2cCommand("NTAG5_Write Config", ndef);
