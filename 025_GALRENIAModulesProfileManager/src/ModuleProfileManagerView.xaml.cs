@@ -100,20 +100,11 @@ namespace GALRENIA.Modules.ProfileManager
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {            
             var profileModel = DataContext as IProfileModel;
-            // The event is published only for a non-empty key file.
+            // The event is published only for a non-empty key file. Setting DialogResult
+            // afterwards closes the dialog either way.
             if(profileModel != null && !string.IsNullOrEmpty(profileModel.KeyFile))
             {
                 m_eventAggregator.GetEvent<KeyFileSelectedEvent>().Publish(profileModel.KeyFile);
-            }
-            // The readers are opened before the dialog closes: when none opens, the dialog stays
-            // up with the error.
-            if (profileModel != null && profileModel.OpenInterfaceCommand.CanExecute(null))
-            {
-                profileModel.OpenInterfaceCommand.Execute(null);
-                if (profileModel.ReaderOpen && profileModel.ContactlessReaderOpen && profileModel.PCSCReaderOpen)
-                {
-                    return;
-                }
             }
             // Setting DialogResult is valid only because the dialog is always opened through
             // ShowDialog in DisplayDialog.
