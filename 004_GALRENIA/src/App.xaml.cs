@@ -39,14 +39,14 @@ namespace GALRENIA
             String executable = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
             string executablePath = executable.Remove(0, 6);
 
-            string readerLibPath = executablePath + "\\" + BraviNor.Common.IMPORT_LIBRARY_NAME;
+            string nxpRdLibPath = executablePath + "\\" + BraviNor.Common.IMPORT_LIBRARY_NAME;
             string braviNorPath = executablePath + "\\BraviNor.dll";
 
             // If the derived directory does not exist, the library check is skipped and start-up
             // continues.
             if (Directory.Exists(executablePath))
             {
-                if (!File.Exists(readerLibPath) || !File.Exists(braviNorPath))
+                if (!File.Exists(nxpRdLibPath) || !File.Exists(braviNorPath))
                 {
                     MessageBox.Show("Reader Library Not Found.\n" +
                                     "Seems you are using RFIDDiscoverLite version of the GUI.\n\n" +

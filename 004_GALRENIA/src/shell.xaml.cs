@@ -59,7 +59,7 @@ namespace GALRENIA
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            GlobalCompositeCommands.MainWindowLoadedCommand.Execute(null);
+              
         }
     }
         
