@@ -117,49 +117,36 @@ namespace GALRENIA.Modules.KeyStore
 
         /// <summary>
         /// Replaces the store's entries with the file's. A malformed entry, or a file without any,
-        /// refuses the whole file with a FormatException, and the store keeps its entries: the
-        /// command pages always need an entry to select.
+        /// refuses the whole file, and the store keeps its entries: the command pages always need
+        /// an entry to select.
         /// </summary>
-        public void LoadKeyFile(string path)
-        {
-            var entries = new List<IKeyStoreSWModel>();
-            string[] lines = File.ReadAllLines(path);
-            for (int i = 0; i < lines.Length; i++)
-            {
-                if (lines[i].Trim().Length == 0 || lines[i].TrimStart().StartsWith("#"))
-                {
-                    continue;
-                }
-                try
-                {
-                    entries.Add(KeyStoreSWModel.FromKeyFileLine(lines[i]));
-                }
-                catch (FormatException ex)
-                {
-                    throw new FormatException(string.Format("{0}, line {1}: {2}", path, i + 1, ex.Message), ex);
-                }
-            }
-            if (entries.Count == 0)
-            {
-                throw new FormatException(path + " holds no key entry.");
-            }
-            m_keyStore.Load(entries);
-            KeyFile = path;
-        }
-
-        public void SaveKeyFile(string path)
-        {
-            var lines = new List<string> { "# KeyNr;Name;KeyType;Va;KeyA;Vb;KeyB;Vc;KeyC" };
-            lines.AddRange(m_keyStore.OfType<KeyStoreSWModel>().Select(entry => entry.ToKeyFileLine()));
-            File.WriteAllLines(path, lines);
-            KeyFile = path;
-        }
-
         private void OnKeyFileSelected(string path)
         {
             try
             {
-                LoadKeyFile(path);
+                var entries = new List<IKeyStoreSWModel>();
+                string[] lines = File.ReadAllLines(path);
+                for (int i = 0; i < lines.Length; i++)
+                {
+                    if (lines[i].Trim().Length == 0 || lines[i].TrimStart().StartsWith("#"))
+                    {
+                        continue;
+                    }
+                    try
+                    {
+                        entries.Add(KeyStoreSWModel.FromKeyFileLine(lines[i]));
+                    }
+                    catch (FormatException ex)
+                    {
+                        throw new FormatException(string.Format("{0}, line {1}: {2}", path, i + 1, ex.Message), ex);
+                    }
+                }
+                if (entries.Count == 0)
+                {
+                    throw new FormatException(path + " holds no key entry.");
+                }
+                m_keyStore.Load(entries);
+                KeyFile = path;
                 Message = string.Format("{0} keys loaded from {1}", m_keyStore.Count, path);
             }
             catch (Exception ex)
@@ -172,7 +159,10 @@ namespace GALRENIA.Modules.KeyStore
         {
             try
             {
-                SaveKeyFile(path);
+                var lines = new List<string> { "# KeyNr;Name;KeyType;Va;KeyA;Vb;KeyB;Vc;KeyC" };
+                lines.AddRange(m_keyStore.OfType<KeyStoreSWModel>().Select(entry => entry.ToKeyFileLine()));
+                File.WriteAllLines(path, lines);
+                KeyFile = path;
                 Message = string.Format("{0} keys saved to {1}", m_keyStore.Count, path);
             }
             catch (Exception ex)
