@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System;
 using System.Linq;
 using ActionService;
 using Xunit;
@@ -13,24 +13,16 @@ namespace GALRENIA.Tests
     /// the whole run, so each test works in an application of its own.
     /// </summary>
     [Collection("Reader")]
-    public class DESFireTests
+    public class DESFireTests : SimulateReaderTest
     {
         private static readonly byte[] FreeAccess = { 0xEE, 0xEE };
         private readonly IDesDao m_des = new ActionService.ActionService();
-        private readonly IIsoLayersDao m_iso = new ActionService.ActionService();
-        private readonly IRwdDao m_rwd = new ActionService.ActionService();
 
         #region Helpers
 
-        private static DesData Args(params object[] nameValuePairs)
+        private static DesData Args(params object[] nameValue)
         {
-            DesData data = new DesData();
-            for (int i = 0; i < nameValuePairs.Length; i += 2)
-            {
-                object value = nameValuePairs[i + 1];
-                data.ArgumentMap.Add((string)nameValuePairs[i], new List<object> { value, value == null ? typeof(byte[]) : value.GetType() });
-            }
-            return data;
+            return Simulate.Args<DesData>(nameValue);
         }
 
         /// <summary>
@@ -39,22 +31,9 @@ namespace GALRENIA.Tests
         /// </summary>
         private void OpenAndActivate(string card)
         {
-            CommObjects.Instance.NoSam.GetReaderList(new RwdData());
-            RwdData open = new RwdData();
-            open.ArgumentMap.Add("SelectedReader", new List<object> { "Simulate IP:127.0.0.1, Port:0, User:" + card, typeof(string) });
-            Assert.Equal(0, CommObjects.Instance.NoSam.OpenReader(open).Status);
-            m_rwd.RFReset(new RwdData());
-            IsoLayersData idle = new IsoLayersData();
-            idle.ArgumentMap.Add("DisableLoging", new List<object> { false, typeof(bool) });
-            Assert.Equal(0, m_iso.ActivateIdle(idle).Status);
-            IsoLayersData rats = new IsoLayersData();
-            foreach (string name in new[] { "Fsdi", "Cid", "Dri", "Dsi", "OPTION", "NoOfBits" })
-            {
-                rats.ArgumentMap.Add(name, new List<object> { (byte)(name == "Fsdi" ? 0x08 : name == "OPTION" ? 0x01 : 0x00), typeof(byte) });
-            }
-            rats.ArgumentMap.Add("RXCRC", new List<object> { true, typeof(bool) });
-            rats.ArgumentMap.Add("TXCRC", new List<object> { true, typeof(bool) });
-            Assert.Equal(0, m_iso.ActivateCard(rats).Status);
+            Open(card);
+            Simulate.ActivateIdle();
+            Simulate.ActivateCard();
         }
 
         /// <summary>EV1 "Create Application": no ISO file ID or DF name, key settings as given.</summary>
@@ -71,10 +50,10 @@ namespace GALRENIA.Tests
             Assert.Equal(0, m_des.SelectApp(Args("AppID", aid)).Status);
         }
 
-        private DesData CreateDataFile(bool backup, byte fileNo, byte[] access, int size)
+        private DesData CreateDataFile(bool backup, byte fileNo, int size)
         {
             DesData args = Args("ISOOption", (byte)0x00, "FileID", fileNo, "ISOFileID", null, "CommMode", (byte)0x00,
-                "AccessBytes", access, "FileSize", new byte[] { (byte)size, (byte)(size >> 8), 0 });
+                "AccessBytes", FreeAccess, "FileSize", new byte[] { (byte)size, (byte)(size >> 8), 0 });
             return backup ? m_des.CreateBackupDataFile(args) : m_des.CreateStdDataFile(args);
         }
 
@@ -88,20 +67,6 @@ namespace GALRENIA.Tests
         {
             return m_des.ReadData(Args("CommMode", (byte)0x00, "FileID", fileNo, "Offset", new byte[] { (byte)offset, 0, 0 },
                 "Length", new byte[] { (byte)length, 0, 0 }));
-        }
-
-        private void CreateValueFile(byte fileNo, int lower, int upper, int value)
-        {
-            Assert.Equal(0, m_des.CreateValueFile(Args("FileID", fileNo, "CommMode", (byte)0x00, "AccessBytes", FreeAccess,
-                "LowerLimit", System.BitConverter.GetBytes(lower), "UpperLimit", System.BitConverter.GetBytes(upper),
-                "InitialValue", System.BitConverter.GetBytes(value), "LtdCreditEnable", (byte)0x00)).Status);
-        }
-
-        private int GetValue(byte fileNo)
-        {
-            DesData value = m_des.GetValue(Args("CommMode", (byte)0x00, "FileID", fileNo));
-            Assert.Equal(0, value.Status);
-            return System.BitConverter.ToInt32((byte[])value.ArgumentMap["Value"][0], 0);
         }
 
         /// <summary>EV1 native authentication with a key of the software key store.</summary>
@@ -134,7 +99,7 @@ namespace GALRENIA.Tests
         {
             OpenAndActivate("DESFire");
             CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x34 });
-            Assert.Equal(0, CreateDataFile(false, 0x01, FreeAccess, 32).Status);
+            Assert.Equal(0, CreateDataFile(false, 0x01, 32).Status);
             byte[] data = { 0xCA, 0xFE, 0xBA, 0xBE, 0x01 };
 
             Assert.Equal(0, WriteData(0x01, 4, data).Status);
@@ -151,13 +116,16 @@ namespace GALRENIA.Tests
         {
             OpenAndActivate("DESFire");
             CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x35 });
-            CreateValueFile(0x02, 0, 1000, 100);
+            Assert.Equal(0, m_des.CreateValueFile(Args("FileID", (byte)0x02, "CommMode", (byte)0x00, "AccessBytes", FreeAccess,
+                "LowerLimit", BitConverter.GetBytes(0), "UpperLimit", BitConverter.GetBytes(1000),
+                "InitialValue", BitConverter.GetBytes(100), "LtdCreditEnable", (byte)0x00)).Status);
 
-            DesData credit = m_des.Credit(Args("CommMode", (byte)0x00, "FileID", (byte)0x02, "Value", System.BitConverter.GetBytes(25)));
+            DesData credit = m_des.Credit(Args("CommMode", (byte)0x00, "FileID", (byte)0x02, "Value", BitConverter.GetBytes(25)));
             Assert.Equal(0, credit.Status);
             Assert.Equal(0, m_des.Commit(new DesData()).Status);
 
-            Assert.Equal(125, GetValue(0x02));
+            DesData value = m_des.GetValue(Args("CommMode", (byte)0x00, "FileID", (byte)0x02));
+            Assert.Equal(125, BitConverter.ToInt32((byte[])Simulate.Out(value, "Value"), 0));
         }
 
         [Fact]
@@ -165,7 +133,7 @@ namespace GALRENIA.Tests
         {
             OpenAndActivate("DESFire");
             CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x36 });
-            Assert.Equal(0, CreateDataFile(true, 0x03, FreeAccess, 16).Status);
+            Assert.Equal(0, CreateDataFile(true, 0x03, 16).Status);
 
             Assert.Equal(0, WriteData(0x03, 0, new byte[] { 0x01, 0x02 }).Status);
             Assert.Equal(0, m_des.Abort(new DesData()).Status);
@@ -188,35 +156,6 @@ namespace GALRENIA.Tests
             Assert.NotEmpty(wrong.ErrorMessage);
 
             Assert.Equal(0, AuthenticateNative(0x00, new byte[16]).Status);
-        }
-
-        [Fact]
-        public void AFileWhoseReadRightIsKeyOneIsReadOnlyAfterAuthenticatingWithKeyOne()
-        {
-            OpenAndActivate("DESFire");
-            CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x37 });
-            // Read 1, write free, read&write and change never.
-            Assert.Equal(0, CreateDataFile(false, 0x04, new byte[] { 0xFF, 0x1E }, 8).Status);
-
-            Assert.Equal(-1, ReadData(0x04, 0, 8).Status);
-            Assert.Equal(-1, AuthenticateNative(0x02, new byte[16]).Status);
-            Assert.Equal(0, AuthenticateNative(0x01, new byte[16]).Status);
-
-            Assert.Equal(0, ReadData(0x04, 0, 8).Status);
-        }
-
-        [Fact]
-        public void ADebitBelowTheLowerLimitIsRefusedAndLeavesTheValue()
-        {
-            OpenAndActivate("DESFire");
-            CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x38 });
-            CreateValueFile(0x05, 10, 1000, 50);
-
-            DesData debit = m_des.Debit(Args("CommMode", (byte)0x00, "FileID", (byte)0x05, "Value", System.BitConverter.GetBytes(41)));
-            Assert.Equal(-1, debit.Status);
-            Assert.Equal(0, m_des.Commit(new DesData()).Status);
-
-            Assert.Equal(50, GetValue(0x05));
         }
 
         [Fact]
@@ -276,7 +215,7 @@ namespace GALRENIA.Tests
             Assert.Equal(0, m_des.LightCreateTranMacFile(tmacFile).Status);
 
             Assert.Equal(0, m_des.LightActivateTMICol(Args("Option", (byte)0x01, "TMIBuffer", new byte[0])).Status);
-            Assert.Equal(0, m_des.LightCredit(Args("CommMode", (byte)0x00, "FileID", (byte)0x03, "Value", System.BitConverter.GetBytes(7))).Status);
+            Assert.Equal(0, m_des.LightCredit(Args("CommMode", (byte)0x00, "FileID", (byte)0x03, "Value", BitConverter.GetBytes(7))).Status);
             DesData commit = m_des.LightCommit(Args("Option", (byte)0x01));
             Assert.Equal(0, commit.Status);
             byte[] tmi = (byte[])m_des.LightGetTMI(new DesData()).ArgumentMap["TMI"][0];

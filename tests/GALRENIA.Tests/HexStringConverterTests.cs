@@ -10,48 +10,36 @@ namespace GALRENIA.Tests
     /// </summary>
     public class HexStringConverterTests
     {
+        /// <summary>
+        /// The prefix and spaces are skipped in either case, an odd digit count is padded with a
+        /// zero, and bytes come back with or without the prefix.
+        /// </summary>
         [Fact]
-        public void HexStringToBytesSkipsPrefixAndSpacesInAnyCase()
-        {
-            Assert.Equal(new byte[] { 0x01, 0xAB, 0xCD }, "0x01 ab CD".StringToByteArray());
-        }
-
-        [Fact]
-        public void OddHexDigitCountIsPaddedWithZero()
-        {
-            Assert.Equal(new byte[] { 0xAB, 0xC0 }, HexStringConverter.StringToByteArray("ABC"));
-        }
-
-        [Fact]
-        public void BytesToHexStringAndBack()
+        public void HexStringToBytesAndBack()
         {
             byte[] data = { 0x00, 0x0A, 0xFF };
 
+            Assert.Equal(new byte[] { 0x01, 0xAB, 0xCD }, "0x01 ab CD".StringToByteArray());
+            Assert.Equal(new byte[] { 0xAB, 0xC0 }, HexStringConverter.StringToByteArray("ABC"));
             Assert.Equal("0x000AFF", data.ByteArrayToString());
             Assert.Equal("000AFF", data.ByteArrayToString2());
             Assert.Equal(data, HexStringConverter.StringToByteArray(data.ByteArrayToString2(), MaskType.HexString));
         }
 
+        /// <summary>
+        /// The label masks convert as hex, the number mask as decimal, the string mask one byte a
+        /// character.
+        /// </summary>
         [Fact]
-        public void LabelMasksConvertAsHex()
+        public void MasksChooseTheConversion()
         {
             Assert.Equal("0AFF", HexStringConverter.ByteArrayToString2(new byte[] { 0x0A, 0xFF }, MaskType.Base16));
             Assert.Equal(0x10, "10".StringToUShort(MaskType.GuessFormat | MaskType.Numbers));
             Assert.Equal(0x10, "10".StringToInt(MaskType.Int | MaskType.Numbers));
             Assert.Empty(HexStringConverter.StringToByteArray("", MaskType.Unsecure));
-        }
-
-        [Fact]
-        public void NumberMaskReadsAndWritesDecimal()
-        {
             Assert.Equal(200, HexStringConverter.StringToByte("200", MaskType.Number));
             Assert.Equal("10", HexStringConverter.ByteToString(0x0A, MaskType.Number));
             Assert.Equal("256", new byte[] { 0x01, 0x00 }.ByteArrayToString2(MaskType.Number));
-        }
-
-        [Fact]
-        public void StringMaskTakesOneBytePerCharacter()
-        {
             Assert.Equal(new byte[] { 0x41, 0x42 }, "AB".StringToByteArray(MaskType.String));
         }
 

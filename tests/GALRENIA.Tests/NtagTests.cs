@@ -13,19 +13,20 @@ using Xunit;
 namespace GALRENIA.Tests
 {
     /// <summary>
-    /// The NTAG page's jobs on the Simulate reader: each call runs the NTAG Provider's command for
-    /// the name the model passes ("Read", "Sector Select", "Password Authentication", ...), with
-    /// the arguments the model builds, on a simulated NTAG activated as the toolbar's Activate
-    /// Idle does. (The Provider's history entry needs the main window, so the tests take its
-    /// command table.) The simulated cards keep what is written for the whole run, so each test
-    /// leaves its card as it found it. The reader is one shared singleton, so these tests run in
-    /// the reader collection.
+    /// The NTAG page's jobs, and the NTAG 413 DNA, 424 DNA and 424 DNA TagTamper pages' jobs, on
+    /// the Simulate reader: each call runs the NTAG Provider's command for the name the model
+    /// passes ("Read", "Sector Select", "Password Authentication", ...), with the arguments the
+    /// model builds, on a simulated tag activated as the toolbar's Activate Idle does (and, for
+    /// the DNA tags, to ISO14443-4 by the page's own RATS). (The Provider's history entry needs
+    /// the main window, so the tests take its command table.) The simulated cards keep what is
+    /// written for the whole run, so each test leaves its card as it found it.
     /// </summary>
     [Collection("Reader")]
-    public class NtagTests : IDisposable
+    public class NtagTests : SimulateReaderTest
     {
+        private static readonly byte[] NdefAppName = { 0xD2, 0x76, 0x00, 0x00, 0x85, 0x01, 0x01 };
+        private static readonly byte[] DefaultKey = new byte[16];
         private readonly Dictionary<string, Func<Ntagi2cData, Ntagi2cData>> m_commands;
-        private RwdData m_reader;
 
         public NtagTests()
         {
@@ -37,62 +38,121 @@ namespace GALRENIA.Tests
         #region Helpers
 
         /// <summary>
-        /// As the profile manager does: the reader list, then the Simulate reader with the card;
-        /// then Activate Idle through the NTAG page's own ISO14443-3 command.
+        /// The Simulate reader with the card, then Activate Idle through the NTAG page's own
+        /// ISO14443-3 command.
         /// </summary>
-        private void Open(string card)
+        protected override void Open(string card)
         {
-            CommObjects.Instance.NoSam.GetReaderList(new RwdData());
-            m_reader = new RwdData();
-            m_reader.ArgumentMap.Add("SelectedReader", new List<object> { "Simulate IP:localhost, Port:0, User:" + card, typeof(String) });
-            RwdData opened = CommObjects.Instance.NoSam.OpenReader(m_reader);
-            Assert.True(opened.Status == 0, opened.ErrorMessage);
+            base.Open(card);
             Activate();
+        }
+
+        /// <summary>
+        /// Then RATS, and the NDEF application selected by its DF name.
+        /// </summary>
+        private void OpenLayer4(string card)
+        {
+            Open(card);
+            Ok(Run("RATS", "Fsdi", (byte)8, "Cid", (byte)0));
+            Ok(Select(card.StartsWith("NTAG413") ? "ISO Select" : "NTAG424DNA ISO Select", 0x04, null, NdefAppName));
         }
 
         /// <summary>
         /// A card that refused a command is back in IDLE until the next activation.
         /// </summary>
-        private Ntagi2cData Activate()
+        private void Activate()
         {
-            Ntagi2cData idle = Run("ActivateIdle");
-            Assert.True(idle.Status == 0, idle.ErrorMessage);
-            return idle;
+            Ok(Run("ActivateIdle"));
         }
 
-        public void Dispose()
+        private Ntagi2cData Run(string command, params object[] nameValue)
         {
-            if (m_reader != null)
-                CommObjects.Instance.NoSam.CloseReader(m_reader);
+            return m_commands[command](Simulate.Args<Ntagi2cData>(nameValue));
         }
 
-        private Ntagi2cData Run(string command, params object[] nameValueType)
+        private static Ntagi2cData Ok(Ntagi2cData result)
         {
-            Ntagi2cData data = new Ntagi2cData();
-            for (int i = 0; i < nameValueType.Length; i += 3)
-                data.ArgumentMap.Add((string)nameValueType[i], new List<object> { nameValueType[i + 1], nameValueType[i + 2] });
-            return m_commands[command](data);
+            Assert.True(result.Status == 0, result.ErrorMessage);
+            return result;
+        }
+
+        private static byte[] Out(Ntagi2cData result, string name)
+        {
+            return (byte[])Simulate.Out(result, name);
         }
 
         private static byte[] Data(Ntagi2cData result)
         {
-            Assert.True(result.Status == 0, result.ErrorMessage);
-            return (byte[])result.ArgumentMap["Data"][0];
+            return Out(result, "Data");
         }
 
         private Ntagi2cData Write(byte page, params byte[] data)
         {
-            return Run("Write", "PageNo", page, typeof(byte), "Data", data, typeof(byte[]));
+            return Run("Write", "PageNo", page, "Data", data);
         }
 
         private byte[] Read(byte page)
         {
-            return Data(Run("Read", "PageNo", page, typeof(byte)));
+            return Data(Run("Read", "PageNo", page));
         }
 
         private Ntagi2cData PasswordAuthentication(params byte[] password)
         {
-            return Run("Password Authentication", "UseHWKeystore", false, typeof(bool), "Passwd", password, typeof(byte[]));
+            return Run("Password Authentication", "UseHWKeystore", false, "Passwd", password);
+        }
+
+        /// <summary>
+        /// ISO Select as the Select page sends it: no FCI, the FID as typed (the command reverses
+        /// it) or the DF name.
+        /// </summary>
+        private Ntagi2cData Select(string command, byte selector, byte[] fid, byte[] dfName)
+        {
+            return Run(command, "Option", (byte)0x0C, "Selector", selector, "FID", fid ?? new byte[] { 0xE1, 0x10 }, "DFName", dfName,
+                "DFNameLength", (byte)(dfName == null ? 0 : dfName.Length), "ExtendedLenAPDU", (byte)0);
+        }
+
+        /// <summary>
+        /// The Authentication page with a key of the software key store (key store entry 0).
+        /// </summary>
+        private Ntagi2cData Authenticate(string command, byte cardKeyNo, byte[] key)
+        {
+            return Run(command, "FirstAuthentication", (byte)1, "DivOption", (ushort)0xFFFF, "UseSWKeyStore", true,
+                "CardKeyNo", cardKeyNo, "KeyNo", (byte)0, "KeyVersion", (byte)0, "SWKey", key, "DivInput", null,
+                "PcdCaps", null, "KeyType", "AES 128");
+        }
+
+        private byte[] IsoReadBinary(byte sfid, byte offset, byte length)
+        {
+            return Out(Run("NTAG424DNA ISO Read Binary", "Option", (ushort)0, "Offset", offset, "sFID", sfid, "BytestoRead", length), "DataBuffer");
+        }
+
+        private Ntagi2cData IsoUpdateBinary(byte sfid, byte offset, byte[] data)
+        {
+            return Run("NTAG424DNA ISO Update Binary", "Offset", offset, "sFID", sfid, "UpdateData", data);
+        }
+
+        /// <summary>
+        /// Change File Settings of the NDEF file (02) as the Get/Change File Settings page sends
+        /// it: plain, free read and write, change with key 0; with SDM (file option 40h) the SDM
+        /// options, the SDM access rights and the offsets named, each three bytes LSB first.
+        /// </summary>
+        private Ntagi2cData ChangeNdefFileSettings(byte fileOption, byte sdmOptions, byte[] sdmAccess, params object[] offsets)
+        {
+            List<object> arguments = new List<object> { "Option", (byte)0x30, "FileID", (byte)0x02, "FileOption", fileOption,
+                "AccessBytes", new byte[] { 0xE0, 0xEE }, "SDMOptions", sdmOptions, "SDMAccessBytes", sdmAccess };
+            for (int i = 0; i < offsets.Length; i += 2)
+            {
+                int value = (int)offsets[i + 1];
+                arguments.Add(offsets[i]);
+                arguments.Add(new[] { (byte)value, (byte)(value >> 8), (byte)(value >> 16) });
+            }
+            return Run("NTAG424DNA Change File Settings", arguments.ToArray());
+        }
+
+        private Ntagi2cData SdmOff()
+        {
+            Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+            return ChangeNdefFileSettings(0x00, 0x00, new byte[] { 0xFF, 0xFF });
         }
 
         #endregion
@@ -124,7 +184,7 @@ namespace GALRENIA.Tests
         {
             Open("NTAGI2C");
 
-            Assert.Equal(0, Run("Sector Select", "Sector", (byte)3, typeof(byte)).Status);
+            Assert.Equal(0, Run("Sector Select", "Sector", (byte)3).Status);
             // Session registers as the configuration loads them: NC_REG, LAST_NDEF_BLOCK,
             // SRAM_MIRROR_BLOCK, WDT_LS, WDT_MS, I2C_CLOCK_STR, NS_REG (RF field present).
             Assert.Equal(new byte[] { 0x01, 0x00, 0xF8, 0x48, 0x08, 0x01, 0x01, 0x00 }, Read(0xF8).Take(8).ToArray());
@@ -132,15 +192,10 @@ namespace GALRENIA.Tests
             Assert.NotEqual(0, Write(0xF8, 0x00, 0x00, 0x00, 0x00).Status);
             Activate();
 
-            Assert.Equal(0, Run("Sector Select", "Sector", (byte)0, typeof(byte)).Status);
+            Assert.Equal(0, Run("Sector Select", "Sector", (byte)0).Status);
             Assert.Equal(0x53, Read(0x00)[0]);
-        }
-
-        [Fact]
-        public void SectorTheTagDoesNotHaveIsRefused()
-        {
-            Open("NTAGI2C");
-            Assert.NotEqual(0, Run("Sector Select", "Sector", (byte)1, typeof(byte)).Status);
+            // A sector the tag does not have is refused.
+            Assert.NotEqual(0, Run("Sector Select", "Sector", (byte)1).Status);
         }
 
         [Fact]
@@ -190,8 +245,11 @@ namespace GALRENIA.Tests
         public void TagTamperStatusShowsTheMessageAndTheClosedLoop()
         {
             Open("NTAG213TT");
-            byte[] status = Data(Run("Read TT Status"));
-            Assert.Equal(Encoding.ASCII.GetBytes("CCCCC"), status);
+            Assert.Equal(Encoding.ASCII.GetBytes("CCCCC"), Data(Run("Read TT Status")));
+            Dispose();
+
+            OpenLayer4("NTAG424DNATT");
+            Assert.Equal(Encoding.ASCII.GetBytes("CC"), Out(Run("NTAG424DNA Get TTStatus"), "TTStatus"));
         }
 
         [Fact]
@@ -200,18 +258,177 @@ namespace GALRENIA.Tests
             Open("NTAGI2CPlus");
             byte[] sram = Enumerable.Range(0, 64).Select(i => (byte)i).ToArray();
 
-            Assert.Equal(0, Run("Fast Write", "Data", sram, typeof(byte[])).Status);
+            Assert.Equal(0, Run("Fast Write", "Data", sram).Status);
 
             Assert.Equal(sram.Skip(16).Take(16).ToArray(), Read(0xF4));
         }
 
         [Fact]
-        public void ProtocolLayerCommandsOfTheNtagViewsReachTheCard()
+        public void AuthenticationWithTheRightKeySucceedsAndAWrongKeyIsRefused()
         {
-            Open("NTAG424DNA");
-            Ntagi2cData ats = Run("RATS", "Fsdi", (byte)8, typeof(byte), "Cid", (byte)0, typeof(byte));
-            Assert.True(ats.Status == 0, ats.ErrorMessage);
-            Assert.Equal(new byte[] { 0x06, 0x77, 0x77, 0x71, 0x02, 0x80 }, (byte[])ats.ArgumentMap["Ats"][0]);
+            OpenLayer4("NTAG424DNA");
+            byte[] wrongKey = Enumerable.Repeat((byte)0x5A, 16).ToArray();
+
+            Assert.NotEqual(0, Authenticate("Authenticate EV2 First/Non-First", 0x00, wrongKey).Status);
+            Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+            Ok(Authenticate("Authenticate LRP First/Non-First", 0x00, DefaultKey));
+        }
+
+        [Fact]
+        public void IsoSelectOfTheNdefFileThenUpdateBinaryIsReadBack()
+        {
+            OpenLayer4("NTAG424DNA");
+            // NDEF file E104, as typed on the Select page.
+            Ok(Select("NTAG424DNA ISO Select", 0x00, new byte[] { 0xE1, 0x04 }, null));
+            byte[] message = { 0x00, 0x05, 0xD1, 0x01, 0x01, 0x54, 0x41 };
+            try
+            {
+                Ok(IsoUpdateBinary(0x00, 0x00, message));
+
+                Assert.Equal(message, IsoReadBinary(0x00, 0x00, (byte)message.Length));
+                // The same file by its short file ID.
+                Assert.Equal(message.Skip(2).ToArray(), IsoReadBinary(0x02, 0x02, 5));
+            }
+            finally
+            {
+                Ok(IsoUpdateBinary(0x00, 0x00, new byte[message.Length]));
+            }
+        }
+
+        [Fact]
+        public void DataAccessWritesAndReadsTheProprietaryFileOnlyWithItsKeys()
+        {
+            OpenLayer4("NTAG413DNA");
+            Func<Ntagi2cData> read = () => Run("Read Data", "CommMode", (byte)0x30, "FileID", (byte)0x03,
+                "ISOOpt", (byte)0, "Offset", new byte[3], "Length", new byte[] { 4, 0, 0 });
+            Func<byte[], Ntagi2cData> write = data => Run("Write Data", "CommMode", (byte)0x30, "FileID", (byte)0x03,
+                "ISOOpt", (byte)0, "Offset", new byte[3], "Length", new byte[] { 4, 0, 0 },
+                "WriteDataBytes", data);
+
+            // Read with key 2, write with key 3.
+            Assert.NotEqual(0, read().Status);
+            Ok(Authenticate("Authenticate First/Non-First", 0x03, DefaultKey));
+            Ok(write(new byte[] { 0x11, 0x22, 0x33, 0x44 }));
+            Ok(Authenticate("Authenticate First/Non-First", 0x02, DefaultKey));
+            Assert.Equal(new byte[] { 0x11, 0x22, 0x33, 0x44 }, Out(read(), "RxData"));
+            Assert.NotEqual(0, write(new byte[4]).Status);
+
+            Ok(Authenticate("Authenticate First/Non-First", 0x03, DefaultKey));
+            Ok(write(new byte[4]));
+        }
+
+        [Fact]
+        public void FileSettingsWithSdmCountReadsAndMirrorTheMacTheKeyCalculates()
+        {
+            OpenLayer4("NTAG424DNA");
+            Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+            // Meta data in plain, file read key 1, counter free: UID at 10, counter at 30, MAC
+            // input from 10, MAC at 40, in ASCII.
+            Ok(ChangeNdefFileSettings(0x40, 0xC1, new byte[] { 0xFE, 0xE1 }, "VCUIDOffset", 10, "SDMReadCtrOffset", 30,
+                "SDMMACInputOffset", 10, "SDMMACOffset", 40));
+            try
+            {
+                byte[] settings = Out(Run("NTAG424DNA Get File Settings", "FileID", (byte)0x02), "FileSettings");
+                Assert.Equal(new byte[] { 0x00, 0x40, 0xE0, 0xEE, 0x00, 0x01, 0x00, 0xC1, 0xFE, 0xE1, 10, 0, 0, 30, 0, 0, 10, 0, 0, 40, 0, 0 }, settings);
+                byte[] before = Out(Run("NTAG424DNA Get File Counters", "Option", (byte)0x30, "FileID", (byte)0x02), "FileCounter");
+
+                Ok(Select("NTAG424DNA ISO Select", 0x00, new byte[] { 0xE1, 0x04 }, null));
+                string read = Encoding.ASCII.GetString(IsoReadBinary(0x00, 0x00, 56));
+
+                byte[] after = Out(Run("NTAG424DNA Get File Counters", "Option", (byte)0x30, "FileID", (byte)0x02), "FileCounter");
+                Assert.Equal(before[0] + 1, after[0]);
+                Assert.Equal("534F13B68D0793", read.Substring(10, 14));
+                Assert.Equal(after[0].ToString("X6"), read.Substring(30, 6));
+                // CMAC Verification: the SDM file read key (1) calculates the mirrored MAC.
+                byte[] mac = Out(Run("NTAG424DNA Calculate MACSDM", "UseSWKeyStore", true, "AuthMode", (ushort)0,
+                    "SDMOption", (byte)0xC0, "SDMFileReadKeyNum", (byte)0, "SDMFileReadKeyVersion", (byte)0,
+                    "UID", new byte[] { 0x53, 0x4F, 0x13, 0xB6, 0x8D, 0x07, 0x93 }, "SDMReadCtr", after,
+                    "CMACInputData", Encoding.ASCII.GetBytes(read.Substring(10, 30)), "CMACInputDataLength", (ushort)30,
+                    "SWKey", DefaultKey), "Data");
+                Assert.Equal(BitConverter.ToString(mac).Replace("-", ""), read.Substring(40, 16));
+            }
+            finally
+            {
+                Ok(SdmOff());
+            }
+        }
+
+        [Fact]
+        public void ChangeKeyNeedsTheOldKeyAndTheNewOneAuthenticates()
+        {
+            OpenLayer4("NTAG424DNA");
+            byte[] newKey = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+            Func<byte[], byte[], Ntagi2cData> changeKey1 = (oldKey, key) => Run("NTAG424DNA Change Key", "DivOption", (ushort)0xFFFF,
+                "UseSWKeyStoreOld", true, "UseSWKeyStoreNew", true, "CardKeyNo", (byte)0x01,
+                "KeyNoOld", (byte)1, "KeyVersionOld", (byte)0, "KeyNoNew", (byte)2,
+                "KeyVersionNew", (byte)0, "DivInput", null, "KeyTypeOld", "AES 128",
+                "KeyTypeNew", "AES 128", "SWKeyOld", oldKey, "SWKeyNew", key);
+
+            Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+            Assert.NotEqual(0, changeKey1(newKey, newKey).Status);
+            Ok(changeKey1(DefaultKey, newKey));
+            try
+            {
+                Assert.NotEqual(0, Authenticate("Authenticate EV2 First/Non-First", 0x01, DefaultKey).Status);
+                Ok(Authenticate("Authenticate EV2 First/Non-First", 0x01, newKey));
+            }
+            finally
+            {
+                Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+                Ok(changeKey1(newKey, DefaultKey));
+            }
+        }
+
+        [Fact]
+        public void CardUidAndSetConfigurationNeedAnAuthentication()
+        {
+            OpenLayer4("NTAG424DNA");
+            Func<Ntagi2cData> setConfiguration = () => Run("NTAG424DNA Set Configuration", "Option", (byte)0x00,
+                "Data", new byte[] { 0x00 });
+            Assert.NotEqual(0, Run("NTAG424DNA Get CardUID").Status);
+            Assert.NotEqual(0, setConfiguration().Status);
+
+            Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+            Assert.Equal(new byte[] { 0x53, 0x4F, 0x13, 0xB6, 0x8D, 0x07, 0x93 }, Out(Run("NTAG424DNA Get CardUID"), "CardUID"));
+            Ok(setConfiguration());
+        }
+
+        [Fact]
+        public void GetVersionKeyVersionAndSignatureOfTheTag()
+        {
+            OpenLayer4("NTAG413DNA");
+            byte[] version = Out(Run("NTAG413DNA Get Version"), "VersionInfo");
+            Assert.Equal(new byte[] { 0x53, 0x68, 0xA4, 0x2E, 0x59, 0xF0, 0x94 }, version.Skip(14).Take(7).ToArray());
+            Assert.Equal(new byte[] { 0x00 }, Out(Run("Get Key Version", "KeyNo", (byte)2, "KeySetNo", (byte)0), "Value"));
+            Assert.Equal(56, Out(Run("NTAG413DNA Read Signature"), "Data").Length);
+        }
+
+        [Fact]
+        public void EncryptedPiccDataMirroredOnReadDecryptsToTheUidAndCounter()
+        {
+            OpenLayer4("NTAG424DNA");
+            Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+            // Meta data read with key 2: the encrypted PICC data at 20, no MAC.
+            Ok(ChangeNdefFileSettings(0x40, 0xC1, new byte[] { 0xFE, 0x2F }, "EncryptedPICCDataOffset", 20));
+            try
+            {
+                Ok(Select("NTAG424DNA ISO Select", 0x00, new byte[] { 0xE1, 0x04 }, null));
+                string read = Encoding.ASCII.GetString(IsoReadBinary(0x00, 0x00, 52));
+                byte[] counter = Out(Run("NTAG424DNA Get File Counters", "Option", (byte)0x30, "FileID", (byte)0x02), "FileCounter");
+                Func<byte[], Ntagi2cData> decrypt = key => Run("NTAG424DNA Decrypt SDM PICC Data", "AuthMode", (ushort)0,
+                    "UseSWKeyStore", true, "DecryptionKeyNum", (byte)0, "DecryptionKeyVersion", (byte)0,
+                    "EncryptedFileOrPICCData", Convert.FromHexString(read.Substring(20, 32)), "SWKey", key);
+
+                byte[] plain = Out(decrypt(DefaultKey), "Data");
+
+                // Tag (UID and counter mirrored, UID length 7), UID, counter LSB first.
+                Assert.Equal(new byte[] { 0xC7, 0x53, 0x4F, 0x13, 0xB6, 0x8D, 0x07, 0x93 }.Concat(counter).ToArray(), plain.Take(11).ToArray());
+                Assert.NotEqual(plain, Out(decrypt(Enumerable.Repeat((byte)0x01, 16).ToArray()), "Data"));
+            }
+            finally
+            {
+                Ok(SdmOff());
+            }
         }
     }
 }

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using ActionService;
-using GALRENIA.Modules.Menu;
 using GALRENIA.Modules.ProfileManager;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
 using Xunit;
 
 namespace GALRENIA.Tests
@@ -20,63 +18,32 @@ namespace GALRENIA.Tests
 
         private readonly IRwdDao m_rwd = new ActionService.ActionService();
 
-        private sealed class ReaderProfile : INewProfileModel
-        {
-            public bool ReaderOpen { get; set; }
-            public bool DownloadMifareKeys { get; set; }
-        }
-
-        private sealed class SamProfile : INewProfileSamModel
-        {
-            public bool ReaderOpen { get; set; }
-        }
-
         private static RwdData Reader(string name)
         {
-            var data = new RwdData();
-            data.ArgumentMap.Add("SelectedReader", new List<object> { name, typeof(string) });
-            return data;
-        }
-
-        private static string Simulate(string card)
-        {
-            return "Simulate IP:localhost, Port:0, User:" + card;
+            return Simulate.Args<RwdData>("SelectedReader", name);
         }
 
         [Fact]
         public void ThePcscReaderIsListedOpenedAsPcscAndClosedByTheProfile()
         {
             // A DESFire is put on the reader through the Simulate reader, and stays there.
-            CommObjects.Instance.NoSam.GetReaderList(new RwdData());
-            Assert.Equal(0, CommObjects.Instance.NoSam.OpenReader(Reader(Simulate("DESFire"))).Status);
-            CommObjects.Instance.NoSam.CloseReader(Reader(Simulate("DESFire")));
-            IUnityContainer container = new UnityContainer();
-            container.RegisterInstance<INewProfileModel>(new ReaderProfile());
-            container.RegisterInstance<INewProfileSamModel>(new SamProfile());
-            var model = new ProfileModel(container, new EventAggregator());
+            CommObjects.Instance.NoSam.CloseReader(Simulate.Open("DESFire"));
+            var dialog = new ProfileDialog(new EventAggregator());
+            var model = dialog.Model;
 
-            model.ContactlessRefreshReaderListCommand.Execute(null);
+            dialog.Open(PcscReader);
+
             Assert.Contains(PcscReader, model.ContactlessReaderList);
-            model.ContactlessSelectedItem = PcscReader;
-            model.OpenInterfaceCommand.Execute(null);
-
             Assert.Equal(string.Empty, model.ContactlessErrorMessage);
             Assert.Equal("PC/SC", ProfileModel.ReaderType);
             Assert.Equal(CL_READER.PCSC_Reader, CommObjects.Instance.cl_reader);
             Assert.True(m_rwd.CanExecutePCSCCommands());
 
-            model.CloseInterfaceCommand.Execute(null);
+            dialog.Close();
 
             Assert.Equal(string.Empty, model.ContactlessErrorMessage);
             Assert.Equal(CL_READER.No_reader, CommObjects.Instance.cl_reader);
             Assert.False(m_rwd.CanExecutePCSCCommands());
-        }
-
-        private static RwdData Args(string name, object value, System.Type type)
-        {
-            var data = new RwdData();
-            data.ArgumentMap.Add(name, new List<object> { value, type });
-            return data;
         }
 
         /// <summary>
@@ -85,7 +52,7 @@ namespace GALRENIA.Tests
         /// </summary>
         private static KeyValuePair<RwdData, RwdData> OpenBothReaders()
         {
-            var readers = new KeyValuePair<RwdData, RwdData>(Reader(PcscReader), Reader(Simulate("Classic1K")));
+            var readers = new KeyValuePair<RwdData, RwdData>(Reader(PcscReader), Reader(Simulate.Reader("Classic1K")));
             CommObjects.Instance.NoSam.GetReaderList(new RwdData());
             var opened = CommObjects.Instance.ContactAndContactLessReader.OpenReader(readers);
             Assert.Equal(0, opened.Key.Status);
@@ -103,7 +70,7 @@ namespace GALRENIA.Tests
             var readers = OpenBothReaders();
             try
             {
-                RwdData answer = m_rwd.PCSCExchange(Args("TxBuffer", new byte[] { 0xFF, 0xCA, 0x00, 0x00, 0x00 }, typeof(byte[])));
+                RwdData answer = m_rwd.PCSCExchange(Simulate.Args<RwdData>("TxBuffer", new byte[] { 0xFF, 0xCA, 0x00, 0x00, 0x00 }));
 
                 Assert.Equal(0, answer.Status);
                 Assert.Equal(new byte[] { 0x3A, 0x5C, 0x7E, 0x91, 0x90, 0x00 }, (byte[])answer.ArgumentMap["RxBuffer"][0]);
@@ -124,10 +91,10 @@ namespace GALRENIA.Tests
             var readers = OpenBothReaders();
             try
             {
-                Assert.Equal(0, m_rwd.PCSCSetConfiguration(Args("Value", 0, typeof(int))).Status);
-                m_rwd.PCSCExchange(Args("TxBuffer", new byte[] { 0x50, 0x00 }, typeof(byte[])));
+                Assert.Equal(0, m_rwd.PCSCSetConfiguration(Simulate.Args<RwdData>("Value", 0)).Status);
+                m_rwd.PCSCExchange(Simulate.Args<RwdData>("TxBuffer", new byte[] { 0x50, 0x00 }));
 
-                RwdData answer = m_rwd.PCSCExchange(Args("TxBuffer", new byte[] { 0x52 }, typeof(byte[])));
+                RwdData answer = m_rwd.PCSCExchange(Simulate.Args<RwdData>("TxBuffer", new byte[] { 0x52 }));
 
                 Assert.Equal(0, answer.Status);
                 Assert.Equal(new byte[] { 0x04, 0x00 }, (byte[])answer.ArgumentMap["RxBuffer"][0]);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using ActionService;
 using Xunit;
 
@@ -7,20 +6,11 @@ namespace GALRENIA.Tests
     /// <summary>
     /// The reader stack the profile manager opens for a contactless reader without SAM
     /// (CommObjects.NoSam), on the native stand-in's Simulate reader, and the DAO error path every
-    /// card job rests on. The reader is one shared singleton, so these tests run in one collection.
+    /// card job rests on.
     /// </summary>
     [Collection("Reader")]
     public class ReaderStackTests
     {
-        private const string SimulateReader = "Simulate IP:localhost, Port:0, User:DESFire";
-
-        private static RwdData SelectReader(string name)
-        {
-            RwdData data = new RwdData();
-            data.ArgumentMap.Add("SelectedReader", new List<object> { name, typeof(string) });
-            return data;
-        }
-
         [Fact]
         public void ReaderListThenSimulateReaderOpensAndCloses()
         {
@@ -29,12 +19,11 @@ namespace GALRENIA.Tests
             Assert.Equal(0, list.Status);
             Assert.Equal("Not Used", list.ReaderList[0]);
 
-            RwdData opened = CommObjects.Instance.NoSam.OpenReader(SelectReader(SimulateReader));
+            RwdData reader = Simulate.Open("DESFire");
 
-            Assert.Equal(0, opened.Status);
             Assert.Equal(CL_READER.Simulator, CommObjects.Instance.cl_reader);
 
-            RwdData closed = CommObjects.Instance.NoSam.CloseReader(SelectReader(SimulateReader));
+            RwdData closed = CommObjects.Instance.NoSam.CloseReader(reader);
 
             Assert.Equal(0, closed.Status);
             Assert.Equal(CL_READER.No_reader, CommObjects.Instance.cl_reader);
@@ -43,7 +32,7 @@ namespace GALRENIA.Tests
         [Fact]
         public void ClosingAReaderOfNoKnownKindFails()
         {
-            RwdData closed = CommObjects.Instance.NoSam.CloseReader(SelectReader("Not Used"));
+            RwdData closed = CommObjects.Instance.NoSam.CloseReader(Simulate.Args<RwdData>("SelectedReader", "Not Used"));
 
             Assert.Equal(-1, closed.Status);
             Assert.Equal("Invalid selected Reader..", closed.ErrorMessage);

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using ActionService;
 using Xunit;
 
@@ -10,46 +8,26 @@ namespace GALRENIA.Tests
     /// provider calls it ("Read Register", "Field Off", "Write Key to reader", ...).
     /// </summary>
     [Collection("Reader")]
-    public class RwdTests : IDisposable
+    public class RwdTests : SimulateReaderTest
     {
         private readonly IRwdDao m_rwd = new ActionService.ActionService();
 
         public RwdTests()
         {
-            // The profile manager lists the readers before it opens one.
-            CommObjects.Instance.NoSam.GetReaderList(new RwdData());
-            Assert.Equal(0, CommObjects.Instance.NoSam.OpenReader(Reader()).Status);
+            Open("Classic1K");
         }
 
-        public void Dispose()
+        private static RwdData Args(params object[] nameValue)
         {
-            CommObjects.Instance.NoSam.CloseReader(Reader());
-        }
-
-        /// <summary>
-        /// The profile manager's request for the simulated reader with a Classic 1K in its field.
-        /// </summary>
-        private static RwdData Reader()
-        {
-            var data = new RwdData();
-            data.ArgumentMap.Add("SelectedReader", new List<object>() { "Simulate IP:localhost, Port:0, User:Classic1K", typeof(string) });
-            return data;
-        }
-
-        private static RwdData Args(params object[] nameValueType)
-        {
-            var data = new RwdData();
-            for (var i = 0; i < nameValueType.Length; i += 3)
-                data.ArgumentMap.Add((string)nameValueType[i], new List<object>() { nameValueType[i + 1], nameValueType[i + 2] });
-            return data;
+            return Simulate.Args<RwdData>(nameValue);
         }
 
         [Fact]
         public void RegisterWrittenIsReadBack()
         {
-            Assert.Equal(0, m_rwd.WriteRegister(Args("Address", (byte)0x11, typeof(byte), "Value", (byte)0x5A, typeof(byte))).Status);
+            Assert.Equal(0, m_rwd.WriteRegister(Args("Address", (byte)0x11, "Value", (byte)0x5A)).Status);
 
-            var read = m_rwd.ReadRegister(Args("Address", (byte)0x11, typeof(byte)));
+            var read = m_rwd.ReadRegister(Args("Address", (byte)0x11));
 
             Assert.Equal(0, read.Status);
             Assert.Equal((byte)0x5A, (byte)read.ArgumentMap["Value"][0]);
@@ -58,18 +36,30 @@ namespace GALRENIA.Tests
         [Fact]
         public void RegisterOutsideTheTableIsRefused()
         {
-            var read = m_rwd.ReadRegister(Args("Address", (byte)0x40, typeof(byte)));
+            var read = m_rwd.ReadRegister(Args("Address", (byte)0x40));
 
             Assert.Equal(-1, read.Status);
             Assert.False(read.ArgumentMap.ContainsKey("Value"));
         }
 
+        /// <summary>
+        /// The card activated as the protocol-layer models do gives its UID and SAK; with the
+        /// field off no card answers until the field is on again.
+        /// </summary>
         [Fact]
         public void FieldOffThenNoCardAnswers()
         {
             IIsoLayersDao iso = new ActionService.ActionService();
+            IsoLayersData active = iso.ActivateIdle(new IsoLayersData());
+
+            Assert.Equal(new byte[] { 0x3A, 0x5C, 0x7E, 0x91 }, (byte[])Simulate.Out(active, "UID"));
+            Assert.Equal((byte)0x08, (byte)active.ArgumentMap["SAK"][0]);
 
             Assert.Equal(0, m_rwd.RFFieldOff(new RwdData()).Status);
+            IsoLayersData none = iso.ActivateIdle(new IsoLayersData());
+
+            Assert.Equal(-1, none.Status);
+            Assert.False(none.ArgumentMap.ContainsKey("UID"));
             Assert.NotEqual(0, iso.RequestA(new IsoLayersData()).Status);
 
             Assert.Equal(0, m_rwd.RFFieldOn(new RwdData()).Status);
@@ -84,12 +74,7 @@ namespace GALRENIA.Tests
         {
             IMfcDao mfc = new ActionService.ActionService();
             var card = mfc.ActivateIdle(new MfcData());
-            Assert.Equal(0, card.Status);
-            var auth = new MfcData();
-            auth.ArgumentMap.Add("BlockNo", new List<object>() { (byte)4, typeof(byte) });
-            auth.ArgumentMap.Add("KeyNo", new List<object>() { keyNo, typeof(ushort) });
-            auth.ArgumentMap.Add("KeyV", new List<object>() { (ushort)0, typeof(ushort) });
-            auth.ArgumentMap.Add("Uid", new List<object>() { card.ArgumentMap["UID"][0], typeof(byte[]) });
+            MfcData auth = Simulate.Args<MfcData>("BlockNo", (byte)4, "KeyNo", keyNo, "KeyV", (ushort)0, "Uid", Simulate.Out(card, "UID"));
             return mfc.AuthenticateA(auth);
         }
 
@@ -99,10 +84,10 @@ namespace GALRENIA.Tests
             var transportKey = new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF };
             var otherKey = new byte[] { 0xA0, 0xA1, 0xA2, 0xA3, 0xA4, 0xA5 };
 
-            Assert.Equal(0, m_rwd.WriteKeyToReader(Args("KeyNo", (byte)2, typeof(byte), "KeyA", transportKey, typeof(byte[]), "KeyB", transportKey, typeof(byte[]))).Status);
+            Assert.Equal(0, m_rwd.WriteKeyToReader(Args("KeyNo", (byte)2, "KeyA", transportKey, "KeyB", transportKey)).Status);
             Assert.Equal(0, AuthenticateWithKeyNumber(2).Status);
 
-            Assert.Equal(0, m_rwd.WriteKeyToReader(Args("KeyNo", (byte)2, typeof(byte), "KeyA", otherKey, typeof(byte[]), "KeyB", transportKey, typeof(byte[]))).Status);
+            Assert.Equal(0, m_rwd.WriteKeyToReader(Args("KeyNo", (byte)2, "KeyA", otherKey, "KeyB", transportKey)).Status);
             m_rwd.RFReset(new RwdData());
             Assert.NotEqual(0, AuthenticateWithKeyNumber(2).Status);
         }
@@ -112,7 +97,7 @@ namespace GALRENIA.Tests
         {
             var transportKey = new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF };
 
-            Assert.Equal(0, m_rwd.WriteKeyToReader(Args("KeyA", transportKey, typeof(byte[]), "KeyB", transportKey, typeof(byte[]), "All", true, typeof(bool))).Status);
+            Assert.Equal(0, m_rwd.WriteKeyToReader(Args("KeyA", transportKey, "KeyB", transportKey, "All", true)).Status);
 
             Assert.Equal(0, AuthenticateWithKeyNumber(15).Status);
         }

@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using ActionService;
-using GALRENIA.Modules.Menu;
 using GALRENIA.Modules.ModuleSam;
 using GALRENIA.Modules.ProfileManager;
 using Microsoft.Practices.Composite.Events;
@@ -22,28 +20,8 @@ namespace GALRENIA.Tests
     {
         private const string SamReader = "Simulate SAM 0";
 
-        private sealed class ReaderProfile : INewProfileModel
-        {
-            public bool ReaderOpen { get; set; }
-            public bool DownloadMifareKeys { get; set; }
-        }
-
-        private sealed class SamProfile : INewProfileSamModel
-        {
-            public bool ReaderOpen { get; set; }
-        }
-
-        private readonly SamProfile m_samProfile = new SamProfile();
-        private readonly ProfileModel m_model;
+        private readonly ProfileDialog m_dialog = new ProfileDialog(new EventAggregator());
         private readonly ISamDao m_service = new ActionService.ActionService();
-
-        public SamTests()
-        {
-            IUnityContainer container = new UnityContainer();
-            container.RegisterInstance<INewProfileModel>(new ReaderProfile());
-            container.RegisterInstance<INewProfileSamModel>(m_samProfile);
-            m_model = new ProfileModel(container, new EventAggregator());
-        }
 
         #region Helpers
 
@@ -52,11 +30,9 @@ namespace GALRENIA.Tests
         /// </summary>
         private void OpenProfile()
         {
-            m_model.RefreshReaderListCommand.Execute(null);
-            Assert.Contains(SamReader, m_model.ReaderList);
-            m_model.SelectedItem = SamReader;
-            m_model.OpenInterfaceCommand.Execute(null);
-            Assert.Equal(string.Empty, m_model.ErrorMessage);
+            m_dialog.Open(null, SamReader);
+            Assert.Contains(SamReader, m_dialog.Model.ReaderList);
+            Assert.Equal(string.Empty, m_dialog.Model.ErrorMessage);
         }
 
         /// <summary>
@@ -73,19 +49,10 @@ namespace GALRENIA.Tests
         /// </summary>
         private SamData AuthenticateHost(byte[] hostKey)
         {
-            SamData data = new SamData();
-            data.ArgumentMap.Add("AuthMode", new List<object> { new AuthenticateHost_AuthMode(), typeof(AuthenticateHost_AuthMode) });
-            data.ArgumentMap.Add("HostMode", new List<object> { AuthenticateHost_HostMode.PLAIN, typeof(AuthenticateHost_HostMode) });
-            data.ArgumentMap.Add("RdKeyRefNum", new List<object> { (byte)0, typeof(byte) });
-            data.ArgumentMap.Add("RdKeyRefVer", new List<object> { (byte)0, typeof(byte) });
-            data.ArgumentMap.Add("SamKeyRefNum", new List<object> { (byte)0, typeof(byte) });
-            data.ArgumentMap.Add("SamKeyRefVer", new List<object> { (byte)0, typeof(byte) });
-            data.ArgumentMap.Add("DivInp", new List<object> { null, typeof(byte[]) });
-            data.ArgumentMap.Add("KeyStore_KeyType", new List<object> { KeyType.AES128, typeof(KeyType) });
-            data.ArgumentMap.Add("KeyStore_KeyNo", new List<object> { (byte)0, typeof(byte) });
-            data.ArgumentMap.Add("KeyStore_KeyVersion", new List<object> { (byte)0, typeof(byte) });
-            data.ArgumentMap.Add("KeyStore_KeyPos", new List<object> { (byte)0, typeof(byte) });
-            data.ArgumentMap.Add("KeyStore_Key", new List<object> { hostKey, typeof(byte[]) });
+            SamData data = Simulate.Args<SamData>("AuthMode", new AuthenticateHost_AuthMode(), "HostMode", AuthenticateHost_HostMode.PLAIN,
+                "RdKeyRefNum", (byte)0, "RdKeyRefVer", (byte)0, "SamKeyRefNum", (byte)0, "SamKeyRefVer", (byte)0, "DivInp", null,
+                "KeyStore_KeyType", KeyType.AES128, "KeyStore_KeyNo", (byte)0, "KeyStore_KeyVersion", (byte)0, "KeyStore_KeyPos", (byte)0,
+                "KeyStore_Key", hostKey);
             return m_service.Cmd_SAM_AuthenticateHost(data);
         }
 
@@ -94,9 +61,7 @@ namespace GALRENIA.Tests
         /// </summary>
         private SamData DumpSessionKey()
         {
-            SamData data = new SamData();
-            data.ArgumentMap.Add("Crypto", new List<object> { new DumpSessionKey_Crypto(), typeof(DumpSessionKey_Crypto) });
-            return m_service.Cmd_SAM_DumpSessionKey(data);
+            return m_service.Cmd_SAM_DumpSessionKey(Simulate.Args<SamData>("Crypto", new DumpSessionKey_Crypto()));
         }
 
         #endregion
@@ -111,7 +76,7 @@ namespace GALRENIA.Tests
             try
             {
                 Assert.Equal("SAM", ProfileModel.ReaderType);
-                Assert.True(m_samProfile.ReaderOpen);
+                Assert.True(m_dialog.SamProfile.ReaderOpen);
                 Assert.True(provider.CanExecuteSamAV1AV2Command());
 
                 SamData version = m_service.Cmd_SAM_GetVersion(new SamData());
@@ -124,7 +89,7 @@ namespace GALRENIA.Tests
             }
             finally
             {
-                m_model.CloseInterfaceCommand.Execute(null);
+                m_dialog.Close();
             }
             Assert.False(provider.CanExecuteSamAV1AV2Command());
             Assert.Equal(-1, m_service.Cmd_SAM_GetVersion(new SamData()).Status);
@@ -149,7 +114,7 @@ namespace GALRENIA.Tests
             }
             finally
             {
-                m_model.CloseInterfaceCommand.Execute(null);
+                m_dialog.Close();
             }
         }
 
@@ -161,16 +126,14 @@ namespace GALRENIA.Tests
             {
                 Assert.Equal(0, AuthenticateHost(new byte[16]).Status);
 
-                SamData reset = new SamData();
-                reset.ArgumentMap.Add("SelectedReader", new List<object> { SamReader, typeof(string) });
-                Assert.Equal(0, m_service.Cmd_DESFireResetReader(reset).Status);
+                Assert.Equal(0, m_service.Cmd_DESFireResetReader(Simulate.Args<SamData>("SelectedReader", SamReader)).Status);
 
                 Assert.Equal(0, m_service.Cmd_SAM_GetVersion(new SamData()).Status);
                 Assert.Equal(-1, DumpSessionKey().Status);
             }
             finally
             {
-                m_model.CloseInterfaceCommand.Execute(null);
+                m_dialog.Close();
             }
         }
 
@@ -179,19 +142,12 @@ namespace GALRENIA.Tests
         {
             // The card lies in the field of the simulated reader whose reader IC the SAM drives in
             // X mode; the reader is opened as the profile manager opens a contactless reader.
-            RwdData reader = new RwdData();
-            reader.ArgumentMap.Add("SelectedReader", new List<object> { "Simulate IP:localhost, Port:0, User:Classic1K", typeof(string) });
-            CommObjects.Instance.NoSam.GetReaderList(new RwdData());
-            Assert.Equal(0, CommObjects.Instance.NoSam.OpenReader(reader).Status);
+            RwdData reader = Simulate.Open("Classic1K");
             OpenProfile();
             try
             {
-                SamData data = new SamData();
-                data.ArgumentMap.Add("Option", new List<object> { new ActivateIdle_Option(), typeof(ActivateIdle_Option) });
-                data.ArgumentMap.Add("NumCardsToActivate", new List<object> { (byte)1, typeof(byte) });
-                data.ArgumentMap.Add("Time", new List<object> { 0, typeof(int) });
-                data.ArgumentMap.Add("AtqaIn", new List<object> { null, typeof(byte[]) });
-                data.ArgumentMap.Add("SakIn", new List<object> { null, typeof(byte[]) });
+                SamData data = Simulate.Args<SamData>("Option", new ActivateIdle_Option(), "NumCardsToActivate", (byte)1, "Time", 0,
+                    "AtqaIn", null, "SakIn", null);
 
                 SamData active = m_service.Cmd_X_ISO14443_3_ActivateIdle(data);
 
@@ -202,7 +158,7 @@ namespace GALRENIA.Tests
             }
             finally
             {
-                m_model.CloseInterfaceCommand.Execute(null);
+                m_dialog.Close();
                 CommObjects.Instance.NoSam.CloseReader(reader);
             }
         }
