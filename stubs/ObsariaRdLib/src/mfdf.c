@@ -45,17 +45,6 @@ enum { DF_EV1, DF_EV2, DF_LIGHT };
 #define AR_NEVER            0x0F
 enum { ACC_READ, ACC_WRITE, ACC_RW, ACC_CHANGE, ACC_READ_OR_WRITE };
 
-/* ISO 7816 status words. */
-#define SW_OK               0x9000
-#define SW_WRONG_LENGTH     0x6700
-#define SW_INCOMPATIBLE     0x6981
-#define SW_SECURITY         0x6982
-#define SW_NOT_FOUND        0x6A82
-#define SW_RECORD_NOT_FOUND 0x6A83
-#define SW_WRONG_P1P2       0x6A86
-#define SW_WRONG_OFFSET     0x6B00
-#define SW_INS_UNKNOWN      0x6D00
-
 typedef struct
 {
     uint8_t  bType;                     /* KT_* */
@@ -118,9 +107,7 @@ struct sim_mfdf
 /* Helpers                                                                                    */
 /* ------------------------------------------------------------------------------------------ */
 
-static uint32_t get24(const uint8_t *p) { return (uint32_t)p[0] | ((uint32_t)p[1] << 8) | ((uint32_t)p[2] << 16); }
 static int32_t get32(const uint8_t *p) { return (int32_t)(get24(p) | ((uint32_t)p[3] << 24)); }
-static void put24(uint8_t *p, uint32_t v) { p[0] = (uint8_t)v; p[1] = (uint8_t)(v >> 8); p[2] = (uint8_t)(v >> 16); }
 static void put32(uint8_t *p, int32_t v) { put24(p, (uint32_t)v); p[3] = (uint8_t)((uint32_t)v >> 24); }
 
 static df_app_t *cur_app(sim_mfdf_t *p)
@@ -1429,15 +1416,7 @@ static uint16_t iso_select(sim_mfdf_t *p, uint8_t bP1, uint8_t bP2, const uint8_
         if (pApp != NULL && pApp->bDfNameLen == bLc && memcmp(pApp->aDfName, pData, bLc) == 0)
         {
             df_select(p, i);
-            if (bP2 != 0x0C)
-            {
-                pOut[0] = 0x6F;
-                pOut[1] = (uint8_t)(2 + bLc);
-                pOut[2] = 0x84;
-                pOut[3] = bLc;
-                memcpy(&pOut[4], pData, bLc);
-                *pwOut = (uint16_t)(4 + bLc);
-            }
+            *pwOut = (bP2 != 0x0C) ? df_fci(pData, bLc, pOut) : 0;
             return SW_OK;
         }
     }

@@ -2,13 +2,15 @@
  * Stand-in for the native reader library and for the reader and cards behind it (a device: a
  * plain stand-in, not a rebuild).
  *
- * What the DESFire card (mfdf.c) and the DESFire application layers (mfdf_al.c) agree on: the
- * native command and status codes, and the stand-in's two departures from the card's secure
- * messaging, which has no cryptography here:
+ * What the DESFire card (mfdf.c), the NTAG 413/424 DNA card (ntagdna.c) and their application
+ * layers (mfdf_al.c) agree on: the native command and status codes, and the stand-in's
+ * departures from the cards' secure messaging, which has no cryptography here:
  * - an authentication is one frame, [command, card key number, key length, key], and the card
  *   compares that key with its own;
  * - the transaction MAC (TMV) and the encrypted reader ID are the plain fold below, which the
- *   card and the host compute alike, so a wrong key gives another value.
+ *   card and the host compute alike, so a wrong key gives another value;
+ * - the NTAG DNA's SDM MAC is that fold over the read counter, the UID and the MAC input, and
+ *   its "encryption" masks the data with the key and the counter.
  */
 #ifndef MFDF_H
 #define MFDF_H
@@ -84,10 +86,49 @@
 #define DF_DUPLICATE_ERROR          0xDE
 #define DF_FILE_NOT_FOUND           0xF0
 
+/* ISO 7816 status words. */
+#define SW_OK                       0x9000
+#define SW_WRONG_LENGTH             0x6700
+#define SW_INCOMPATIBLE             0x6981
+#define SW_SECURITY                 0x6982
+#define SW_NOT_FOUND                0x6A82
+#define SW_RECORD_NOT_FOUND         0x6A83
+#define SW_WRONG_P1P2               0x6A86
+#define SW_WRONG_OFFSET             0x6B00
+#define SW_INS_UNKNOWN              0x6D00
+
 #define DF_UID_LEN                  7
 #define DF_SIG_LEN                  56
 #define DF_TMV_LEN                  8
 #define DF_TMRI_LEN                 16
+
+/* The NTAG DNA's own commands. */
+#define ND_CMD_WRITE_DATA           0x8D
+#define ND_CMD_GET_FILE_CTRS        0xF6
+#define ND_CMD_GET_TT_STATUS        0xF7
+
+#define ND_PICC_LEN                 16
+
+/* NTAG DNA file option and SDM options. */
+#define ND_FO_SDM                   0x40
+#define ND_SDM_UID                  0x80
+#define ND_SDM_READ_CTR             0x40
+#define ND_SDM_CTR_LIMIT            0x20
+#define ND_SDM_ENC_FILE             0x10
+#define ND_SDM_TT_STATUS            0x08
+
+/* Counters and offsets: 3 bytes, least significant first. */
+static inline uint32_t get24(const uint8_t *p)
+{
+    return (uint32_t)p[0] | ((uint32_t)p[1] << 8) | ((uint32_t)p[2] << 16);
+}
+
+static inline void put24(uint8_t *p, uint32_t v)
+{
+    p[0] = (uint8_t)v;
+    p[1] = (uint8_t)(v >> 8);
+    p[2] = (uint8_t)(v >> 16);
+}
 
 /* The stand-in's transaction MAC: TMC, UID and TMI folded into 8 bytes, then mixed with the
  * 16-byte transaction MAC key. */
@@ -123,6 +164,43 @@ static inline void df_mask_tmri(const uint8_t *pKey, const uint8_t *pIn, uint8_t
     for (i = 0; i < DF_TMRI_LEN; i++)
     {
         pOut[i] = (uint8_t)(pIn[i] ^ pKey[i]);
+    }
+}
+
+/* The FCI a SELECT by DF name answers: 6F, length, 84, the DF name. Returns its length. */
+static inline uint16_t df_fci(const uint8_t *pDfName, uint8_t bLen, uint8_t *pOut)
+{
+    pOut[0] = 0x6F;
+    pOut[1] = (uint8_t)(2 + bLen);
+    pOut[2] = 0x84;
+    pOut[3] = bLen;
+    memcpy(&pOut[4], pDfName, bLen);
+    return (uint16_t)(4 + bLen);
+}
+
+/* The NTAG DNA's SDM MAC: the transaction MAC fold over the read counter (3 bytes, or none),
+ * the UID and the MAC input. */
+static inline void nd_mac(const uint8_t *pKey, const uint8_t *pCtr, const uint8_t *pUid, uint8_t bUidLen, const uint8_t *pIn,
+    uint32_t dwInLen, uint8_t *pMac)
+{
+    uint8_t aCtr[4] = { 0, 0, 0, 0 };
+
+    if (pCtr != NULL)
+    {
+        memcpy(aCtr, pCtr, 3);
+    }
+    df_fold_tmv(pKey, aCtr, pUid, bUidLen, pIn, dwInLen, pMac);
+}
+
+/* The NTAG DNA's encryption: the data masked with the key, the read counter and a fixed run of
+ * bytes, so that even the default (zero) key changes it; it is its own inverse. */
+static inline void nd_mask(const uint8_t *pKey, const uint8_t *pCtr, const uint8_t *pIn, uint32_t dwLen, uint8_t *pOut)
+{
+    uint32_t i;
+
+    for (i = 0; i < dwLen; i++)
+    {
+        pOut[i] = (uint8_t)(pIn[i] ^ pKey[i % 16] ^ ((pCtr != NULL) ? pCtr[i % 3] : 0) ^ (uint8_t)(0x5A + 7 * i));
     }
 }
 

@@ -2,12 +2,12 @@
  * Stand-in for the native reader library and for the reader and cards behind it (a device: a
  * plain stand-in, not a rebuild).
  *
- * The DESFire application layers the program calls (EV1, EV2 and Light) and the TMI collection
- * the EV2 and Light layers feed. Each function builds the card's native command or ISO 7816-4
- * APDU, sends it through the ISO14443-4 layer to the card in the field (mfdf.c), follows 0xAF
- * frames and turns the card's status into the layer's status; the card's own error code (or
- * ISO status word) is then read with GetConfig(0xA1), which after a success holds the length of
- * the answer. Keys come from the key store the layer was given; mfdf.h says what stands in for
+ * The DESFire application layers the program calls (EV1, EV2 and Light), the NTAG 413 DNA and
+ * 424 DNA layers, and the TMI collection the EV2 and Light layers feed. Each function builds the
+ * card's native command or ISO 7816-4 APDU, sends it through the ISO14443-4 layer to the card in
+ * the field (mfdf.c, ntagdna.c), follows 0xAF frames and turns the card's status into the layer's
+ * status; the card's own error code (or ISO status word) is then read with GetConfig(0xA1),
+ * which after a success holds the length of the answer. Keys come from the key store the layer was given; mfdf.h says what stands in for
  * the card's secure messaging. Diversification and the communication modes have no effect.
  */
 #include <stdlib.h>
@@ -72,8 +72,8 @@ static uint16_t card_status(sim_obj_t *pAl, uint8_t bStatus)
         { DF_OUT_OF_EEPROM, 0x81 }, { DF_NO_SUCH_KEY, 0x82 }, { DF_PERMISSION_DENIED, 0x83 },
         { DF_APP_NOT_FOUND, 0x84 }, { DF_BOUNDARY_ERROR, 0x85 }, { DF_COMMAND_ABORTED, 0x86 },
         { DF_COUNT_ERROR, 0x87 }, { DF_DUPLICATE_ERROR, 0x88 }, { DF_FILE_NOT_FOUND, 0x89 },
-        { DF_PARAMETER_ERROR, 0x8B }, { DF_ILLEGAL_COMMAND, 0x8E }, { DF_AUTH_ERROR, ERR_AUTH_ERROR },
-        { DF_LENGTH_ERROR, ERR_PROTOCOL_ERROR }
+        { DF_PARAMETER_ERROR, 0x8B }, { DF_ILLEGAL_COMMAND, 0x8E }, { DF_INTEGRITY_ERROR, 0x8A },
+        { DF_AUTH_ERROR, ERR_AUTH_ERROR }, { DF_LENGTH_ERROR, ERR_PROTOCOL_ERROR }
     };
     size_t i;
 
@@ -201,7 +201,7 @@ static uint16_t al_iso(void *pDataParams, uint16_t wTxLen, uint16_t *pwOut)
     }
     wSw = (uint16_t)((pRx[wLen - 2] << 8) | pRx[wLen - 1]);
     memcpy(s_aOut, pRx, (size_t)(wLen - 2));
-    if (wSw != 0x9000)
+    if (wSw != SW_OK)
     {
         set_info(pAl, wSw);
         return AL_STATUS(ERR_ISO7816);
@@ -552,16 +552,20 @@ static uint16_t iso_select(void *pDataParams, uint8_t bOption, uint8_t bSelector
         s_aTx[4] = bDfNameLen;
         wPos = append(wPos, pDfName, bDfNameLen);
     }
-    else
+    else if (pFid != NULL)
     {
-        if (pFid == NULL)
-        {
-            return AL_STATUS(ERR_INVALID_PARAMETER);
-        }
         s_aTx[4] = 2;
         s_aTx[5] = pFid[1];
         s_aTx[6] = pFid[0];
         wPos = 7;
+    }
+    else if (bSelector == 0x03)
+    {
+        wPos = 4;                       /* the parent DF: no file ID */
+    }
+    else
+    {
+        return AL_STATUS(ERR_INVALID_PARAMETER);
     }
     if (bOption != 0x0C)
     {
@@ -1555,4 +1559,393 @@ SIM_EXPORT uint16_t phalMfdfLight_DecryptReaderID(void *pDataParams, uint16_t wO
 SIM_EXPORT uint16_t phalMfdfLight_ReadSign(void *pDataParams, uint8_t bAddr, uint8_t **ppSignature)
 {
     return read_sign(pDataParams, bAddr, ppSignature);
+}
+
+/* ------------------------------------------------------------------------------------------ */
+/* NTAG 424 DNA (and TagTamper) and NTAG 413 DNA (ntagdna.c): what the tag shares with DESFire */
+/* EV2 goes as for EV2; its key change, file counters, tamper status and SDM are its own.      */
+/* ------------------------------------------------------------------------------------------ */
+
+/* An AES key of the layer's key store (pKey has room for 24 bytes). */
+static uint16_t nd_key(void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVer, uint8_t *pKey)
+{
+    uint8_t bLen;
+    uint16_t wType, wStatus = get_key(pDataParams, wKeyNo, wKeyVer, pKey, &bLen, &wType);
+
+    return (wStatus == ERR_SUCCESS && bLen != 16) ? AL_STATUS(ERR_KEY) : wStatus;
+}
+
+/* [C4, card key no, 16, new key, new version (, 16, old key)]: a key other than key 0 comes
+ * with the key it replaces. */
+static uint16_t nd_change_key(void *pDataParams, uint16_t wOldKeyNo, uint16_t wOldKeyVer, uint16_t wNewKeyNo, uint16_t wNewKeyVer,
+    uint8_t bKeyNoCard)
+{
+    int bOld = (bKeyNoCard & 0x3F) != 0;
+    uint16_t wStatus, wOut;
+
+    if ((wStatus = nd_key(pDataParams, wNewKeyNo, wNewKeyVer, &s_aTx[3])) != ERR_SUCCESS
+        || (bOld && (wStatus = nd_key(pDataParams, wOldKeyNo, wOldKeyVer, &s_aTx[3 + 16 + 2])) != ERR_SUCCESS))
+    {
+        return wStatus;
+    }
+    s_aTx[0] = DF_CMD_CHANGE_KEY;
+    s_aTx[1] = bKeyNoCard;
+    s_aTx[2] = 16;
+    s_aTx[3 + 16] = (uint8_t)wNewKeyVer;
+    s_aTx[3 + 16 + 1] = 16;
+    return al_run(pDataParams, (uint16_t)(bOld ? 4 + 16 + 1 + 16 : 4 + 16), &wOut, 0);
+}
+
+/* The file option and rights, then (SDM) the SDM options, rights and the offsets given. */
+static uint16_t nd_change_file_settings(void *pDataParams, uint8_t bFileNo, uint8_t bFileOption, const uint8_t *pAccess,
+    uint8_t bSdmOptions, const uint8_t *pSdmAccess, const uint8_t *const *ppOffsets, int iOffsets)
+{
+    uint8_t aSdm[3 + 9 * 3];
+    uint8_t bLen = 0;
+    int i;
+
+    if (bFileOption & ND_FO_SDM)
+    {
+        aSdm[bLen++] = bSdmOptions;
+        memcpy(&aSdm[bLen], pSdmAccess, 2);
+        bLen += 2;
+        for (i = 0; i < iOffsets; i++)
+        {
+            if (ppOffsets[i] != NULL)
+            {
+                memcpy(&aSdm[bLen], ppOffsets[i], 3);
+                bLen += 3;
+            }
+        }
+    }
+    return change_file_settings(pDataParams, bFileNo, bFileOption, pAccess, bLen, aSdm);
+}
+
+/* A native command of the tag's own; its answer, up to wMax bytes, goes to pOut. */
+static uint16_t nd_cmd(void *pDataParams, uint8_t bCmd, const uint8_t *pParams, uint16_t wLen, uint8_t *pOut, uint8_t bMax,
+    uint8_t *pbOutLen)
+{
+    uint16_t wOut, wStatus = al_cmd(pDataParams, bCmd, pParams, wLen, &wOut, 0);
+
+    *pbOutLen = (uint8_t)((wStatus != ERR_SUCCESS) ? 0 : (wOut < bMax) ? wOut : bMax);
+    return al_copy(wStatus, pOut, wOut, bMax);
+}
+
+/* The host's side of SDM: the MAC the card mirrors, and the data it encrypts. */
+static uint16_t nd_calculate_mac(void *pDataParams, uint8_t bSdmOption, uint16_t wKeyNo, uint16_t wKeyVer, const uint8_t *pUid,
+    uint8_t bUidLen, const uint8_t *pSDMReadCtr, const uint8_t *pIndata, uint16_t wInDataLen, uint8_t *pRespMac)
+{
+    uint16_t wStatus;
+    uint8_t aKey[24];
+
+    if ((wStatus = nd_key(pDataParams, wKeyNo, wKeyVer, aKey)) != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    nd_mac(aKey, (bSdmOption & ND_SDM_READ_CTR) ? pSDMReadCtr : NULL, (bSdmOption & ND_SDM_UID) ? pUid : NULL,
+        (uint8_t)((bSdmOption & ND_SDM_UID) && pUid != NULL ? bUidLen : 0), pIndata, wInDataLen, pRespMac);
+    return ERR_SUCCESS;
+}
+
+static uint16_t nd_decrypt(void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVer, const uint8_t *pSDMReadCtr, const uint8_t *pEnc,
+    uint16_t wLen, uint8_t *pPlain)
+{
+    uint16_t wStatus;
+    uint8_t aKey[24];
+
+    if ((wStatus = nd_key(pDataParams, wKeyNo, wKeyVer, aKey)) != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    nd_mask(aKey, pSDMReadCtr, pEnc, wLen, pPlain);
+    return ERR_SUCCESS;
+}
+
+/* The ISO short file ID goes in P1 with bit 7 set. */
+static uint8_t nd_sfid(uint8_t bSfid)
+{
+    return (uint8_t)((bSfid != 0) ? (0x80 | bSfid) : 0x00);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_AuthenticateEv2(void *pDataParams, uint8_t bFirstAuth, uint16_t wOption, uint16_t wKeyNo,
+    uint16_t wKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen, uint8_t bLenPcdCapsIn,
+    const uint8_t *pPcdCapsIn, uint8_t *pPcdCapsOut, uint8_t *pPdCapsOut)
+{
+    uint16_t wStatus, wOut;
+
+    (void)wOption; (void)pDivInput; (void)bDivLen; (void)bLenPcdCapsIn; (void)pPcdCapsIn;
+    if ((wStatus = nd_key(pDataParams, wKeyNo, wKeyVer, &s_aTx[3])) != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    /* EV2 and LRP alike; bit 0 says first authentication (LRP adds bit 1). */
+    s_aTx[0] = (bFirstAuth & 0x01) ? DF_CMD_AUTH_EV2_FIRST : DF_CMD_AUTH_EV2_NONFIRST;
+    s_aTx[1] = bKeyNoCard;
+    s_aTx[2] = 16;
+    caps_out(pPcdCapsOut, pPdCapsOut);
+    return al_run(pDataParams, 3 + 16, &wOut, 0);
+}
+
+/* At most 32 bytes of data go to the card. */
+SIM_EXPORT uint16_t phalMfNtag42XDna_SetConfiguration(void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataLen)
+{
+    return set_configuration(pDataParams, bOption, pData, (uint8_t)((pData == NULL) ? 0 : (bDataLen < 32) ? bDataLen : 32));
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_GetVersion(void *pDataParams, uint8_t *pVerInfo)
+{
+    return phalMfdf_GetVersion(pDataParams, pVerInfo);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_GetCardUID(void *pDataParams, uint8_t *pUid)
+{
+    return phalMfdf_GetCardUID(pDataParams, pUid);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_ChangeKey(void *pDataParams, uint16_t wOption, uint16_t wOldKeyNo, uint16_t wOldKeyVer,
+    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+{
+    (void)wOption; (void)pDivInput; (void)bDivLen;
+    return nd_change_key(pDataParams, wOldKeyNo, wOldKeyVer, wNewKeyNo, wNewKeyVer, bKeyNoCard);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_GetKeyVersion(void *pDataParams, uint8_t bKeyNo, uint8_t bKeySetNo, uint8_t *pKeyVersion,
+    uint8_t *pbRxLen)
+{
+    return phalMfdfEv2_GetKeyVersion(pDataParams, bKeyNo, bKeySetNo, pKeyVersion, pbRxLen);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_GetFileSettings(void *pDataParams, uint8_t bFileNo, uint8_t *pFSBuffer, uint8_t *pbBufferLen)
+{
+    return phalMfdfEv2_GetFileSettings(pDataParams, bFileNo, pFSBuffer, pbBufferLen);
+}
+
+/* The counter only: the card's two reserved bytes are dropped. */
+SIM_EXPORT uint16_t phalMfNtag42XDna_GetFileCounters(void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t *pFileCounters,
+    uint8_t *pRxLen)
+{
+    (void)bOption;
+    return nd_cmd(pDataParams, ND_CMD_GET_FILE_CTRS, &bFileNo, 1, pFileCounters, 3, pRxLen);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_ChangeFileSettings(void *pDataParams, uint8_t bCommMode, uint8_t bFileNo, uint8_t bFileOption,
+    const uint8_t *pAccessRights, uint8_t bAdditionalInfoLen, const uint8_t *pAdditionalInfo)
+{
+    (void)bCommMode; (void)bAdditionalInfoLen; (void)pAdditionalInfo;
+    return nd_change_file_settings(pDataParams, bFileNo, (uint8_t)(bFileOption & ~ND_FO_SDM), pAccessRights, 0, NULL, NULL, 0);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_ChangeFileSettingsSDM(void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t bFileOption,
+    const uint8_t *pAccessRights, uint8_t bSdmOptions, const uint8_t *pSdmAccessRights, const uint8_t *pVCUIDOffset,
+    const uint8_t *pSDMReadCtrOffset, const uint8_t *pPICCDataOffset, const uint8_t *pTTPermStatusOffset,
+    const uint8_t *pSDMMACInputOffset, const uint8_t *pSDMENCOffset, const uint8_t *pSDMENCLen, const uint8_t *pSDMMACOffset,
+    const uint8_t *pSDMReadCtrLimit)
+{
+    const uint8_t *apOffsets[] = { pVCUIDOffset, pSDMReadCtrOffset, pPICCDataOffset, pTTPermStatusOffset, pSDMMACInputOffset,
+        pSDMENCOffset, pSDMENCLen, pSDMMACOffset, pSDMReadCtrLimit };
+
+    (void)bOption;
+    return nd_change_file_settings(pDataParams, bFileNo, bFileOption, pAccessRights, bSdmOptions, pSdmAccessRights, apOffsets, 9);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_ReadData(void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pOffset, const uint8_t *pLength, uint8_t **ppRxdata, uint16_t *pRxdataLen)
+{
+    return phalMfdfEv2_ReadData(pDataParams, bOption, bIns, bFileNo, pOffset, pLength, ppRxdata, pRxdataLen);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_WriteData(void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pOffset, const uint8_t *pTxData, const uint8_t *pTxDataLen)
+{
+    (void)bOption; (void)bIns;
+    return write_data(pDataParams, ND_CMD_WRITE_DATA, bFileNo, NULL, pOffset, pTxData, pTxDataLen);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_IsoSelectFile(void *pDataParams, uint8_t bOption, uint8_t bSelector, const uint8_t *pFid,
+    const uint8_t *pDFname, uint8_t bDFnameLen, uint8_t bExtendedLenApdu, uint8_t **ppFCI, uint16_t *pwFCILen)
+{
+    return phalMfdfEv2_IsoSelectFile(pDataParams, bOption, bSelector, pFid, pDFname, bDFnameLen, bExtendedLenApdu, ppFCI, pwFCILen);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_IsoReadBinary(void *pDataParams, uint16_t wOption, uint8_t bOffset, uint8_t bSfid,
+    uint32_t dwBytesToRead, uint8_t bExtendedLenApdu, uint8_t **ppRxBuffer, uint32_t *pBytesRead)
+{
+    if ((wOption & EXCHANGE_MODE_MASK) == EXCHANGE_RXCHAINING)
+    {
+        *ppRxBuffer = s_aOut;
+        *pBytesRead = 0;
+        return ERR_SUCCESS;             /* the whole answer came at once */
+    }
+    return phalMfdfEv2_IsoReadBinary(pDataParams, wOption, bOffset, nd_sfid(bSfid), dwBytesToRead, bExtendedLenApdu, ppRxBuffer,
+        pBytesRead);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_IsoUpdateBinary(void *pDataParams, uint8_t bOffset, uint8_t bSfid, uint8_t bExtendedLenApdu,
+    const uint8_t *pData, uint32_t dwDataLen)
+{
+    return phalMfdfEv2_IsoUpdateBinary(pDataParams, bOffset, nd_sfid(bSfid), bExtendedLenApdu, pData, dwDataLen);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_ReadSign(void *pDataParams, uint8_t bAddr, uint8_t **ppSignature)
+{
+    return read_sign(pDataParams, bAddr, ppSignature);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_GetTagTamperStatus(void *pDataParams, uint8_t *pRxBuffer, uint8_t *pRxLen)
+{
+    return nd_cmd(pDataParams, ND_CMD_GET_TT_STATUS, NULL, 0, pRxBuffer, 2, pRxLen);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pValue)
+{
+    return get_config(pDataParams, wConfig, pValue);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+{
+    return phalMfdf_SetConfig(pDataParams, wConfig, wValue);
+}
+
+/* The card forgets its authentication with the next selection; the layer keeps no session. */
+SIM_EXPORT uint16_t phalMfNtag42XDna_ResetAuthentication(void *pDataParams)
+{
+    return phalMfdf_ResetAuthStatus(pDataParams);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_CalculateMACSDM(void *pDataParams, uint8_t bSdmOption, uint16_t wSDMMacKeyNo,
+    uint16_t wSDMMacKeyVer, uint16_t wRamKeyNo, uint16_t wRamKeyVer, const uint8_t *pUid, uint8_t bUidLen,
+    const uint8_t *pSDMReadCtr, const uint8_t *pIndata, uint16_t wInDataLen, uint8_t *pRespMac)
+{
+    (void)wRamKeyNo; (void)wRamKeyVer;
+    return nd_calculate_mac(pDataParams, bSdmOption, wSDMMacKeyNo, wSDMMacKeyVer, pUid, bUidLen, pSDMReadCtr, pIndata,
+        wInDataLen, pRespMac);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_DecryptSDMENCFileData(void *pDataParams, uint16_t bSdmOption, uint16_t wEncKeyNo,
+    uint16_t wEncKeyVer, uint16_t wRamKeyNo, uint16_t wRamKeyVer, const uint8_t *pUid, uint8_t bUidLen,
+    const uint8_t *pSDMReadCtr, const uint8_t *pEncdata, uint16_t wInDataLen, uint8_t *pPlainData)
+{
+    (void)bSdmOption; (void)wRamKeyNo; (void)wRamKeyVer; (void)pUid; (void)bUidLen;
+    return nd_decrypt(pDataParams, wEncKeyNo, wEncKeyVer, pSDMReadCtr, pEncdata, wInDataLen, pPlainData);
+}
+
+SIM_EXPORT uint16_t phalMfNtag42XDna_DecryptSDMPICCData(void *pDataParams, uint16_t wEncKeyNo, uint16_t wEncKeyVer,
+    const uint8_t *pEncdata, uint16_t wEncDataLen, uint8_t *pPlainData)
+{
+    return nd_decrypt(pDataParams, wEncKeyNo, wEncKeyVer, NULL, pEncdata, (wEncDataLen < ND_PICC_LEN) ? wEncDataLen : ND_PICC_LEN,
+        pPlainData);
+}
+
+/* NTAG 413 DNA */
+
+SIM_EXPORT uint16_t phalMfprimeNtag_AuthenticateEv2(void *pDataParams, uint8_t bFirstAuth, uint16_t wOption, uint16_t wKeyNo,
+    uint16_t wKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen, uint8_t bLenPcdCapsIn,
+    const uint8_t *pPcdCapsIn, uint8_t *pPcdCapsOut, uint8_t *pPdCapsOut)
+{
+    return phalMfNtag42XDna_AuthenticateEv2(pDataParams, bFirstAuth, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen,
+        bLenPcdCapsIn, pPcdCapsIn, pPcdCapsOut, pPdCapsOut);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_SetConfiguration(void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataLen)
+{
+    return phalMfNtag42XDna_SetConfiguration(pDataParams, bOption, pData, bDataLen);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_GetVersion(void *pDataParams, uint8_t *pVerInfo)
+{
+    return phalMfdf_GetVersion(pDataParams, pVerInfo);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_ChangeKey(void *pDataParams, uint16_t wOption, uint16_t wOldKeyNo, uint16_t wOldKeyVer,
+    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+{
+    return phalMfNtag42XDna_ChangeKey(pDataParams, wOption, wOldKeyNo, wOldKeyVer, wNewKeyNo, wNewKeyVer, bKeyNoCard, pDivInput, bDivLen);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_GetKeyVersion(void *pDataParams, uint8_t bKeyNo, uint8_t bKeySetNo, uint8_t *pKeyVersion,
+    uint8_t *pbRxLen)
+{
+    return phalMfNtag42XDna_GetKeyVersion(pDataParams, bKeyNo, bKeySetNo, pKeyVersion, pbRxLen);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_GetFileSettings(void *pDataParams, uint8_t bFileNo, uint8_t *pFSBuffer, uint8_t *pbBufferLen)
+{
+    return phalMfNtag42XDna_GetFileSettings(pDataParams, bFileNo, pFSBuffer, pbBufferLen);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_GetFileCountersSDM(void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t *pFSBuffer,
+    uint8_t *pbBufferLen)
+{
+    return phalMfNtag42XDna_GetFileCounters(pDataParams, bOption, bFileNo, pFSBuffer, pbBufferLen);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_ChangeFileSettings(void *pDataParams, uint8_t bCommMode, uint8_t bFileNo, uint8_t bFileOption,
+    const uint8_t *pAccessRights, uint8_t bNumAddARs, const uint8_t *pAddARs)
+{
+    return phalMfNtag42XDna_ChangeFileSettings(pDataParams, bCommMode, bFileNo, bFileOption, pAccessRights, bNumAddARs, pAddARs);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_ChangeFileSettingsSDM(void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t bFileOption,
+    const uint8_t *pAccessRights, uint8_t bSdmOptions, const uint8_t *pSdmAccessRights, const uint8_t *pVCUIDOffset,
+    const uint8_t *pSDMReadCtrOffset, const uint8_t *pSDMMACInputOffset, const uint8_t *pSDMMACOffset)
+{
+    const uint8_t *apOffsets[] = { pVCUIDOffset, pSDMReadCtrOffset, pSDMMACInputOffset, pSDMMACOffset };
+
+    (void)bOption;
+    return nd_change_file_settings(pDataParams, bFileNo, bFileOption, pAccessRights, bSdmOptions, pSdmAccessRights, apOffsets, 4);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_ReadData(void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pOffset, const uint8_t *pLength, uint8_t **ppRxdata, uint16_t *pRxdataLen)
+{
+    return phalMfNtag42XDna_ReadData(pDataParams, bOption, bIns, bFileNo, pOffset, pLength, ppRxdata, pRxdataLen);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_WriteData(void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pOffset, const uint8_t *pTxData, const uint8_t *pTxDataLen)
+{
+    return phalMfNtag42XDna_WriteData(pDataParams, bOption, bIns, bFileNo, pOffset, pTxData, pTxDataLen);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_IsoSelectFile(void *pDataParams, uint8_t bOption, uint8_t bSelector, const uint8_t *pFid,
+    const uint8_t *pDFname, uint8_t bDFnameLen, uint8_t bExtendedLenApdu, uint8_t **ppFCI, uint16_t *pwFCILen)
+{
+    return phalMfNtag42XDna_IsoSelectFile(pDataParams, bOption, bSelector, pFid, pDFname, bDFnameLen, bExtendedLenApdu, ppFCI, pwFCILen);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_IsoReadBinary(void *pDataParams, uint16_t wOption, uint8_t bOffset, uint8_t bSfid,
+    uint32_t dwBytesToRead, uint8_t bExtendedLenApdu, uint8_t **ppRxBuffer, uint32_t *pBytesRead)
+{
+    return phalMfNtag42XDna_IsoReadBinary(pDataParams, wOption, bOffset, bSfid, dwBytesToRead, bExtendedLenApdu, ppRxBuffer, pBytesRead);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_IsoUpdateBinary(void *pDataParams, uint8_t bOffset, uint8_t bSfid, uint8_t bExtendedLenApdu,
+    const uint8_t *pData, uint32_t dwDataLen)
+{
+    return phalMfNtag42XDna_IsoUpdateBinary(pDataParams, bOffset, bSfid, bExtendedLenApdu, pData, dwDataLen);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_ReadSign(void *pDataParams, uint8_t bAddr, uint8_t **ppSignature)
+{
+    return phalMfNtag42XDna_ReadSign(pDataParams, bAddr, ppSignature);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pValue)
+{
+    return get_config(pDataParams, wConfig, pValue);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_ResetAuthentication(void *pDataParams)
+{
+    return phalMfNtag42XDna_ResetAuthentication(pDataParams);
+}
+
+SIM_EXPORT uint16_t phalMfprimeNtag_CalculateMACSDM(void *pDataParams, uint16_t wOption, uint8_t bSdmOption,
+    uint16_t wSDMFileReadKeyNo, uint16_t wSDMFileReadKeyVer, uint16_t wRamKeyNo, uint16_t wRamKeyVer, const uint8_t *pDivInput,
+    uint8_t bDivInputLen, const uint8_t *pUid, uint8_t bUidLen, const uint8_t *pSDMReadCtr, const uint8_t *pIndata,
+    uint16_t wInDataLen, uint8_t *pRespMac)
+{
+    (void)wOption; (void)wRamKeyNo; (void)wRamKeyVer; (void)pDivInput; (void)bDivInputLen;
+    return nd_calculate_mac(pDataParams, bSdmOption, wSDMFileReadKeyNo, wSDMFileReadKeyVer, pUid, bUidLen, pSDMReadCtr, pIndata,
+        wInDataLen, pRespMac);
 }
