@@ -301,7 +301,7 @@ static int mful_counter(const sim_mful_t *pMful, uint8_t bCnt)
 /* The card's commands                                                                        */
 /* ------------------------------------------------------------------------------------------ */
 
-static uint16_t mful_answer_4bit(sim_card_t *pCard, uint8_t bAnswer, uint8_t *pRx, uint16_t *pwRxLen)
+uint16_t sim_mful_answer_4bit(sim_card_t *pCard, uint8_t bAnswer, uint8_t *pRx, uint16_t *pwRxLen)
 {
     pRx[0] = bAnswer;
     *pwRxLen = 1;
@@ -339,9 +339,9 @@ uint16_t sim_mful_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uin
         pMful->wCompWrite = 0;
         if (wTxLen != 16)
         {
-            return mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
         }
-        return mful_answer_4bit(pCard, mful_write_page(pMful, wPage, pTx), pRx, pwRxLen);
+        return sim_mful_answer_4bit(pCard, mful_write_page(pMful, wPage, pTx), pRx, pwRxLen);
     }
 
     switch (pTx[0])
@@ -364,14 +364,14 @@ uint16_t sim_mful_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uin
     case MFUL_CMD_WRITE:
         if (wTxLen == 6)
         {
-            return mful_answer_4bit(pCard, mful_write_page(pMful, (uint16_t)(wBase + pTx[1]), &pTx[2]), pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, mful_write_page(pMful, (uint16_t)(wBase + pTx[1]), &pTx[2]), pRx, pwRxLen);
         }
         break;
     case MFUL_CMD_COMP_WRITE:
         if (wTxLen == 2 && (uint16_t)(wBase + pTx[1]) < pType->wPages)
         {
             pMful->wCompWrite = (uint16_t)(wBase + pTx[1] + 1);
-            return mful_answer_4bit(pCard, MFUL_ACK, pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, MFUL_ACK, pRx, pwRxLen);
         }
         break;
     case MFUL_CMD_GET_VERSION:
@@ -399,10 +399,10 @@ uint16_t sim_mful_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uin
 
             if (dwValue > 0xFFFFFF)
             {
-                return mful_answer_4bit(pCard, MFUL_NAK_COUNTER, pRx, pwRxLen);
+                return sim_mful_answer_4bit(pCard, MFUL_NAK_COUNTER, pRx, pwRxLen);
             }
             pMful->adwCnt[iCnt] = dwValue;
-            return mful_answer_4bit(pCard, MFUL_ACK, pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, MFUL_ACK, pRx, pwRxLen);
         }
         break;
     case MFUL_CMD_CHECK_TEARING:
@@ -420,7 +420,7 @@ uint16_t sim_mful_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uin
 
             if (bAuthLim != 0 && pMful->bAuthFails >= bAuthLim)
             {
-                return mful_answer_4bit(pCard, MFUL_NAK_COUNTER, pRx, pwRxLen);
+                return sim_mful_answer_4bit(pCard, MFUL_NAK_COUNTER, pRx, pwRxLen);
             }
             if (memcmp(&pTx[1], pMful->pPage[pType->bCfgPage + 2], SIM_MFUL_PAGE_SIZE) != 0)
             {
@@ -428,7 +428,7 @@ uint16_t sim_mful_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uin
                 {
                     pMful->bAuthFails++;
                 }
-                return mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
+                return sim_mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
             }
             pMful->bAuthFails = 0;
             pMful->bAuth = 1;
@@ -443,10 +443,10 @@ uint16_t sim_mful_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uin
         {
             if (memcmp(&pTx[2], pMful->pPage[pType->bUlcAuthPage + 2], MFUL_ULC_KEY_LENGTH) != 0)
             {
-                return mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
+                return sim_mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
             }
             pMful->bAuth = 1;
-            return mful_answer_4bit(pCard, MFUL_ACK, pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, MFUL_ACK, pRx, pwRxLen);
         }
         break;
     case MFUL_CMD_READ_SIG:
@@ -462,10 +462,10 @@ uint16_t sim_mful_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uin
         {
             if (pMful->bSigLock != 0)
             {
-                return mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
+                return sim_mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
             }
             memcpy(&pMful->aSig[pTx[1] * SIM_MFUL_PAGE_SIZE], &pTx[2], SIM_MFUL_PAGE_SIZE);
-            return mful_answer_4bit(pCard, MFUL_ACK, pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, MFUL_ACK, pRx, pwRxLen);
         }
         break;
     case MFUL_CMD_LOCK_SIG:
@@ -473,10 +473,10 @@ uint16_t sim_mful_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uin
         {
             if (pMful->bSigLock == 2)
             {
-                return mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
+                return sim_mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
             }
             pMful->bSigLock = pTx[1];
-            return mful_answer_4bit(pCard, MFUL_ACK, pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, MFUL_ACK, pRx, pwRxLen);
         }
         break;
     case MFUL_CMD_VCSL:
@@ -493,7 +493,7 @@ uint16_t sim_mful_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uin
         sim_card_unexpected(pCard);
         return MFUL_CARD_TIMEOUT;
     }
-    return mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
+    return sim_mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
 }
 
 static void mful_create_ul(sim_card_t *pCard)     { sim_mful_create(pCard, &s_sUltralight); }

@@ -92,6 +92,8 @@ struct sim_mful
     uint8_t  bAuthFails;                        /* wrong passwords given (AUTHLIM), kept */
     uint8_t  bAuth;                             /* authenticated since the field came up */
     uint16_t wCompWrite;                        /* COMPATIBILITY_WRITE: page + 1 of its second part */
+    uint8_t  bSectorSelect;                     /* NTAG I2C: SECTOR_SELECT's first part answered */
+    uint8_t  bNfcCounted;                       /* NTAG: the NFC counter counted a read since power-up */
 };
 
 /* Makes the card's pages as the type leaves the factory and hangs them on pCard->pMful. */
@@ -99,6 +101,9 @@ sim_mful_t *sim_mful_create(sim_card_t *pCard, const sim_mful_type_t *pType);
 
 /* The field comes up: authentication and a half-done compatibility write are forgotten. */
 void sim_mful_power_on(sim_card_t *pCard);
+
+/* A 4-bit answer (ACK or NAK) in pRx; a NAK sends the card back to IDLE (HALT). */
+uint16_t sim_mful_answer_4bit(sim_card_t *pCard, uint8_t bAnswer, uint8_t *pRx, uint16_t *pwRxLen);
 
 /* The family's ISO14443-3 commands (pfnL3). A NAK sends the card back to IDLE (HALT). */
 uint16_t sim_mful_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen);

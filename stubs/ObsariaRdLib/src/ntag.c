@@ -105,34 +105,6 @@ static const ntag_type_t s_sNtagI2CPlus =
     NTAG_I2C | NTAG_I2C_PLUS, 0x6D, 0xEC
 };
 
-/* ------------------------------------------------------------------------------------------ */
-/* What the card keeps besides its pages                                                      */
-/* ------------------------------------------------------------------------------------------ */
-
-typedef struct
-{
-    const sim_card_t *pCard;
-    uint8_t bSectorSelect;          /* SECTOR_SELECT's first part answered: the sector comes next */
-    uint8_t bCounted;               /* the NFC counter counted a read since the field came up */
-} ntag_state_t;
-
-static ntag_state_t s_aState[16];
-
-static ntag_state_t *ntag_state(const sim_card_t *pCard)
-{
-    size_t i;
-
-    for (i = 0; i < sizeof(s_aState) / sizeof(s_aState[0]); i++)
-    {
-        if (s_aState[i].pCard == pCard || s_aState[i].pCard == NULL)
-        {
-            s_aState[i].pCard = pCard;
-            return &s_aState[i];
-        }
-    }
-    return &s_aState[0];
-}
-
 static const ntag_type_t *ntag_type(const sim_card_t *pCard)
 {
     return (const ntag_type_t *)pCard->pMful->pType;
@@ -172,13 +144,12 @@ static void ntag_create(sim_card_t *pCard, const ntag_type_t *pType)
 
 static void ntag_power_on(sim_card_t *pCard)
 {
-    ntag_state_t *pState = ntag_state(pCard);
     sim_mful_t *pMful = pCard->pMful;
     const ntag_type_t *pType = ntag_type(pCard);
 
     sim_mful_power_on(pCard);
-    pState->bSectorSelect = 0;
-    pState->bCounted = 0;
+    pMful->bSectorSelect = 0;
+    pMful->bNfcCounted = 0;
     pMful->wSectorBase = 0;
     if (pType->bFlags & NTAG_I2C)
     {
@@ -186,21 +157,6 @@ static void ntag_power_on(sim_card_t *pCard)
         memcpy(pMful->pPage[pType->wSessionPage], pMful->pPage[NTAG_I2C_CONFIG_PAGE], 2 * SIM_MFUL_PAGE_SIZE);
         pMful->pPage[pType->wSessionPage + 1][2] = 0x01;
     }
-}
-
-static uint16_t ntag_nak(sim_card_t *pCard, uint8_t *pRx, uint16_t *pwRxLen)
-{
-    pRx[0] = MFUL_NAK_ARGUMENT;
-    *pwRxLen = 1;
-    sim_card_unexpected(pCard);
-    return MFUL_STATUS_4BIT;
-}
-
-static uint16_t ntag_ack(uint8_t *pRx, uint16_t *pwRxLen)
-{
-    pRx[0] = MFUL_ACK;
-    *pwRxLen = 1;
-    return MFUL_STATUS_4BIT;
 }
 
 /* Is the page (sector base included) on the card? Only the NTAG I2C has gaps: sector 0 up to
@@ -222,7 +178,6 @@ static int ntag_page_exists(const ntag_type_t *pType, uint16_t wPage)
 
 static uint16_t ntag_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen)
 {
-    ntag_state_t *pState = ntag_state(pCard);
     sim_mful_t *pMful = pCard->pMful;
     const ntag_type_t *pType = ntag_type(pCard);
     uint8_t bAccess = pType->sMful.bCfgPage ? pMful->pPage[pType->sMful.bCfgPage + 1][0] : 0;
@@ -235,12 +190,12 @@ static uint16_t ntag_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, 
     }
 
     /* Second part of SECTOR_SELECT: the sector and three bytes, taken without an answer. */
-    if (pState->bSectorSelect)
+    if (pMful->bSectorSelect)
     {
-        pState->bSectorSelect = 0;
+        pMful->bSectorSelect = 0;
         if (wTxLen != 4 || (pTx[0] != 0 && pTx[0] != 3))
         {
-            return ntag_nak(pCard, pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
         }
         pMful->wSectorBase = (uint16_t)(pTx[0] * NTAG_SECTOR_PAGES);
         return NTAG_NO_ANSWER;
@@ -252,25 +207,25 @@ static uint16_t ntag_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, 
     case NTAG_CMD_SECTOR_SELECT:
         if (!(pType->bFlags & NTAG_I2C) || wTxLen != 2 || pTx[1] != 0xFF)
         {
-            return ntag_nak(pCard, pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
         }
-        pState->bSectorSelect = 1;
-        return ntag_ack(pRx, pwRxLen);
+        pMful->bSectorSelect = 1;
+        return sim_mful_answer_4bit(pCard, MFUL_ACK, pRx, pwRxLen);
 
     case NTAG_CMD_FAST_WRITE:
         /* The plus's SRAM only: pages F0h to FFh of sector 0, 64 bytes. */
         if (!(pType->bFlags & NTAG_I2C_PLUS) || wTxLen != 3 + NTAG_SRAM_LENGTH || pMful->wSectorBase != 0 ||
             pTx[1] != NTAG_SRAM_PAGE || pTx[2] != 0xFF)
         {
-            return ntag_nak(pCard, pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
         }
         memcpy(pMful->pPage[NTAG_SRAM_PAGE], &pTx[3], NTAG_SRAM_LENGTH);
-        return ntag_ack(pRx, pwRxLen);
+        return sim_mful_answer_4bit(pCard, MFUL_ACK, pRx, pwRxLen);
 
     case NTAG_CMD_READ_TT_STATUS:
         if (!(pType->bFlags & NTAG_TT) || wTxLen != 2 || pTx[1] != 0x00)
         {
-            return ntag_nak(pCard, pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
         }
         memcpy(pRx, pMful->pPage[pType->sMful.wPages - 1], SIM_MFUL_PAGE_SIZE);
         pRx[SIM_MFUL_PAGE_SIZE] = 'C';
@@ -281,13 +236,13 @@ static uint16_t ntag_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, 
     case MFUL_CMD_FAST_READ:
         if (!ntag_page_exists(pType, wPage))
         {
-            return ntag_nak(pCard, pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
         }
         wStatus = sim_mful_l3(pCard, pTx, wTxLen, pRx, pwRxLen);
         /* NFC_CNT_EN: the first read since the field came up counts. */
-        if (wStatus == ERR_SUCCESS && (pType->bFlags & NTAG_NFC_COUNTER) && (bAccess & 0x10) && !pState->bCounted)
+        if (wStatus == ERR_SUCCESS && (pType->bFlags & NTAG_NFC_COUNTER) && (bAccess & 0x10) && !pMful->bNfcCounted)
         {
-            pState->bCounted = 1;
+            pMful->bNfcCounted = 1;
             if (pMful->adwCnt[0] < 0xFFFFFF)
             {
                 pMful->adwCnt[0]++;
@@ -301,7 +256,7 @@ static uint16_t ntag_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, 
             ((wPage >= pType->wSessionPage && wPage <= pType->wSessionPage + 1) ||
              ((wPage == NTAG_I2C_CONFIG_PAGE || wPage == NTAG_I2C_CONFIG_PAGE + 1) && (pMful->pPage[NTAG_I2C_CONFIG_PAGE + 1][2] & 0x01)))))
         {
-            return ntag_nak(pCard, pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
         }
         return sim_mful_l3(pCard, pTx, wTxLen, pRx, pwRxLen);
 
@@ -309,7 +264,7 @@ static uint16_t ntag_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, 
         /* NFC_CNT_PWD_PROT: the counter is read after a password authentication only. */
         if ((pType->bFlags & NTAG_NFC_COUNTER) && (bAccess & 0x08) && !pMful->bAuth)
         {
-            return ntag_nak(pCard, pRx, pwRxLen);
+            return sim_mful_answer_4bit(pCard, MFUL_NAK_ARGUMENT, pRx, pwRxLen);
         }
         return sim_mful_l3(pCard, pTx, wTxLen, pRx, pwRxLen);
 
