@@ -37,7 +37,7 @@ typedef enum
     SLI_SELECTED
 } sli_state_t;
 
-/* Family data, defined by each card module's issue. */
+/* Family data, defined by each family (mfc.h, mful.h, mfdf.c, icode.c, mfp.c, ntagdna.c). */
 typedef struct sim_mfc   sim_mfc_t;     /* Classic: 16-byte blocks, keys A/B and access bits in the sector trailers */
 typedef struct sim_mful  sim_mful_t;    /* Ultralight / NTAG: 4-byte pages, lock and OTP bits, counters, password */
 typedef struct sim_mfdf  sim_mfdf_t;    /* DESFire: applications, files, keys */

@@ -1077,26 +1077,10 @@ SIM_EXPORT uint16_t phalICode_ReadSignature(void *pDataParams, uint8_t **ppSign,
 
 SIM_EXPORT uint16_t phalICode_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
 {
-    sim_obj_t *pObj = sim_obj_find(pDataParams);
-
-    if (pObj == NULL)
-    {
-        return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
-    }
-    return (sim_cfg_set(&pObj->sCfg, wConfig, wValue) == ERR_SUCCESS) ? ERR_SUCCESS : SIM_STATUS(COMP_AL, ERR_UNSUPPORTED_PARAMETER);
+    return sim_obj_set_config(pDataParams, COMP_AL, wConfig, wValue);
 }
 
 SIM_EXPORT uint16_t phalICode_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pValue)
 {
-    sim_obj_t *pObj = sim_obj_find(pDataParams);
-
-    if (pObj == NULL)
-    {
-        return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
-    }
-    if (!sim_cfg_get(&pObj->sCfg, wConfig, pValue))
-    {
-        *pValue = 0;
-    }
-    return ERR_SUCCESS;
+    return sim_obj_get_config(pDataParams, COMP_AL, wConfig, pValue);
 }

@@ -521,21 +521,6 @@ static uint16_t decrypt_reader_id(void *pDataParams, uint16_t wKeyNo, uint16_t w
     return ERR_SUCCESS;
 }
 
-static uint16_t get_config(void *pDataParams, uint16_t wConfig, uint16_t *pwValue)
-{
-    sim_obj_t *pAl = sim_obj_find(pDataParams);
-
-    if (pAl == NULL)
-    {
-        return AL_STATUS(ERR_INVALID_DATA_PARAMS);
-    }
-    if (!sim_cfg_get(&pAl->sCfg, wConfig, pwValue))
-    {
-        *pwValue = 0;
-    }
-    return ERR_SUCCESS;
-}
-
 /* ISO SELECT: bSelector is P1, bOption P2 (0x0C: no FCI); a file ID comes least significant
  * byte first, as the native commands take it. */
 static uint16_t iso_select(void *pDataParams, uint8_t bOption, uint8_t bSelector, const uint8_t *pFid,
@@ -968,18 +953,12 @@ SIM_EXPORT uint16_t phalMfdf_IsoAppendRecord(void *pDataParams, uint8_t bSfid, c
 
 SIM_EXPORT uint16_t phalMfdf_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pwValue)
 {
-    return get_config(pDataParams, wConfig, pwValue);
+    return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pwValue);
 }
 
 SIM_EXPORT uint16_t phalMfdf_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
 {
-    sim_obj_t *pAl = sim_obj_find(pDataParams);
-
-    if (pAl == NULL)
-    {
-        return AL_STATUS(ERR_INVALID_DATA_PARAMS);
-    }
-    return (sim_cfg_set(&pAl->sCfg, wConfig, wValue) == ERR_SUCCESS) ? ERR_SUCCESS : AL_STATUS(ERR_UNSUPPORTED_PARAMETER);
+    return sim_obj_set_config(pDataParams, COMP_AL_MFDF, wConfig, wValue);
 }
 
 /* Forgets the session on the reader's side; the card keeps it until the next authentication,
@@ -1315,7 +1294,7 @@ SIM_EXPORT uint16_t phalMfdfEv2_IsoUpdateRecord(void *pDataParams, uint8_t bIns,
 
 SIM_EXPORT uint16_t phalMfdfEv2_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pwValue)
 {
-    return get_config(pDataParams, wConfig, pwValue);
+    return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pwValue);
 }
 
 SIM_EXPORT uint16_t phalMfdfEv2_ResetAuthentication(void *pDataParams)
@@ -1532,7 +1511,7 @@ SIM_EXPORT uint16_t phalMfdfLight_IsoUpdateBinary(void *pDataParams, uint8_t bOf
 
 SIM_EXPORT uint16_t phalMfdfLight_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pwValue)
 {
-    return get_config(pDataParams, wConfig, pwValue);
+    return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pwValue);
 }
 
 SIM_EXPORT uint16_t phalMfdfLight_ResetAuthentication(void *pDataParams)
@@ -1798,7 +1777,7 @@ SIM_EXPORT uint16_t phalMfNtag42XDna_GetTagTamperStatus(void *pDataParams, uint8
 
 SIM_EXPORT uint16_t phalMfNtag42XDna_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pValue)
 {
-    return get_config(pDataParams, wConfig, pValue);
+    return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pValue);
 }
 
 SIM_EXPORT uint16_t phalMfNtag42XDna_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
@@ -1932,7 +1911,7 @@ SIM_EXPORT uint16_t phalMfprimeNtag_ReadSign(void *pDataParams, uint8_t bAddr, u
 
 SIM_EXPORT uint16_t phalMfprimeNtag_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pValue)
 {
-    return get_config(pDataParams, wConfig, pValue);
+    return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pValue);
 }
 
 SIM_EXPORT uint16_t phalMfprimeNtag_ResetAuthentication(void *pDataParams)

@@ -446,13 +446,5 @@ SIM_EXPORT uint16_t phalMfpEv1_ReadSign(void *pDataParams, uint8_t bLayer4Comm, 
 /* What SetConfig stored; a setting never set reads 0. */
 SIM_EXPORT uint16_t phalMfpEv1_GetConfig(void *pDataParams, uint16_t wOption, uint16_t *pValue)
 {
-    sim_obj_t *pObj = sim_obj_find(pDataParams);
-
-    if (pObj == NULL)
-    {
-        return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
-    }
-    *pValue = 0;
-    sim_cfg_get(&pObj->sCfg, wOption, pValue);
-    return ERR_SUCCESS;
+    return sim_obj_get_config(pDataParams, COMP_AL, wOption, pValue);
 }

@@ -415,20 +415,30 @@ static uint16_t pcsc_exchange(void *pBalDataParams, uint16_t wOption, const uint
     return phpalI14443p4_Exchange(NULL, EXCHANGE_DEFAULT, pTx, wTxLen, ppRx, pwRxLen);
 }
 
-/* The BAL exchange on the contactless interface's port (the SAM's is in sam.c). */
-int sim_pcsc_is_reader(const void *pDataParams)
-{
-    const pcsc_bal_t *pBal = pcsc_bal(pDataParams);
-
-    return pBal != NULL && pBal->bPort == PCSC_PORT_READER;
-}
-
-uint16_t sim_pcsc_bal_exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer, uint16_t wTxLength,
+/* The BAL exchange: on the contactless interface's port what the interface sends on, on the
+ * other ports of a PC/SC BAL an APDU to the SAM (sam.c). */
+SIM_EXPORT uint16_t phbalReg_Exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer, uint16_t wTxLength,
     uint16_t wRxBufSize, uint8_t *pRxBuffer, uint16_t *pwRxLength)
 {
+    const sim_obj_t *pObj = sim_obj_find(pDataParams);
+    const pcsc_bal_t *pBal = pcsc_bal(pDataParams);
     uint8_t *pRx;
-    uint16_t wStatus = pcsc_exchange(pDataParams, wOption, pTxBuffer, wTxLength, &pRx, pwRxLength);
+    uint16_t wStatus;
 
+    *pwRxLength = 0;
+    if (pObj == NULL || (pObj->wComp >> 8) != COMP_BAL)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INVALID_DATA_PARAMS);
+    }
+    if (pBal == NULL)
+    {
+        return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
+    }
+    if (pBal->bPort != PCSC_PORT_READER)
+    {
+        return sim_sam_exchange(pTxBuffer, wTxLength, wRxBufSize, pRxBuffer, pwRxLength);
+    }
+    wStatus = pcsc_exchange(pDataParams, wOption, pTxBuffer, wTxLength, &pRx, pwRxLength);
     if (wStatus == ERR_SUCCESS && *pwRxLength > wRxBufSize)
     {
         *pwRxLength = 0;

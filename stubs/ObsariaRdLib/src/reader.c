@@ -115,6 +115,32 @@ int sim_cfg_get(const sim_cfg_t *pCfg, uint16_t wId, uint16_t *pwValue)
     return 0;
 }
 
+uint16_t sim_obj_set_config(void *pDataParams, uint8_t bComp, uint16_t wConfig, uint16_t wValue)
+{
+    sim_obj_t *pObj = sim_obj_find(pDataParams);
+
+    if (pObj == NULL)
+    {
+        return SIM_STATUS(bComp, ERR_INVALID_DATA_PARAMS);
+    }
+    return (sim_cfg_set(&pObj->sCfg, wConfig, wValue) == ERR_SUCCESS) ? ERR_SUCCESS : SIM_STATUS(bComp, ERR_UNSUPPORTED_PARAMETER);
+}
+
+uint16_t sim_obj_get_config(void *pDataParams, uint8_t bComp, uint16_t wConfig, uint16_t *pwValue)
+{
+    const sim_obj_t *pObj = sim_obj_find(pDataParams);
+
+    if (pObj == NULL)
+    {
+        return SIM_STATUS(bComp, ERR_INVALID_DATA_PARAMS);
+    }
+    if (!sim_cfg_get(&pObj->sCfg, wConfig, pwValue))
+    {
+        *pwValue = 0;
+    }
+    return ERR_SUCCESS;
+}
+
 /* ------------------------------------------------------------------------------------------ */
 /* Helpers of the exchange functions                                                           */
 /* ------------------------------------------------------------------------------------------ */

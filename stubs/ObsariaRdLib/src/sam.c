@@ -29,7 +29,6 @@
 #define SAM_APDU_MAX                261
 
 #define SAM_HAL_ID                  ((COMP_HAL << 8) | 0x20)   /* the SAM HAL's id in its DataParams */
-#define SAM_BAL_PCSC                ((COMP_BAL << 8) | 0x02)   /* the PC/SC BAL's id (reader.c) */
 
 /* ISO 7816-4 */
 #define SAM_CLA                     0x80
@@ -206,26 +205,14 @@ static void sam_apdu(const uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t
     *pwRxLen = wLen;
 }
 
-/* The BAL exchange: on the SAM's PC/SC port an APDU to the SAM (the contactless port's is in pcsc.c). */
-SIM_EXPORT uint16_t phbalReg_Exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer, uint16_t wTxLength,
-    uint16_t wRxBufSize, uint8_t *pRxBuffer, uint16_t *pwRxLength)
+/* The BAL exchange on the SAM's PC/SC port (pcsc.c hands it here): an APDU to the SAM. */
+uint16_t sim_sam_exchange(const uint8_t *pTxBuffer, uint16_t wTxLength, uint16_t wRxBufSize, uint8_t *pRxBuffer,
+    uint16_t *pwRxLength)
 {
-    const sim_obj_t *pObj = sim_obj_find(pDataParams);
-    sim_sam_t *pSam = sam_get();
     uint8_t aRx[SAM_APDU_MAX];
     uint16_t wRxLen;
 
-    (void)wOption;
-    *pwRxLength = 0;
-    if (sim_pcsc_is_reader(pDataParams))
-    {
-        return sim_pcsc_bal_exchange(pDataParams, wOption, pTxBuffer, wTxLength, wRxBufSize, pRxBuffer, pwRxLength);
-    }
-    if (pObj == NULL || (pObj->wComp >> 8) != COMP_BAL)
-    {
-        return SIM_STATUS(COMP_BAL, ERR_INVALID_DATA_PARAMS);
-    }
-    if (pObj->wComp != SAM_BAL_PCSC || !pSam->bPowered)
+    if (!sam_get()->bPowered)
     {
         return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
     }
@@ -321,18 +308,6 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_Init(void *pDataParams, uint16_t wSizeOfDataP
     return ERR_SUCCESS;
 }
 
-/* The SAM runs in AV2 mode, which its version says; asking it needs the SAM powered. */
-SIM_EXPORT uint16_t phhalHw_SamAV2_DetectMode(void *pDataParams)
-{
-    uint16_t wStatus;
-    sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
-    uint8_t aTx[5] = { SAM_CLA, SAM_INS_GET_VERSION, 0x00, 0x00, 0x00 };
-    uint8_t aRx[SAM_APDU_MAX];
-    uint16_t wRxLen;
-
-    return (pHal == NULL) ? wStatus : sam_hal_apdu(pHal, aTx, sizeof(aTx), aRx, &wRxLen);
-}
-
 SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_GetVersion(void *pDataParams, uint8_t *pVersion, uint8_t *pVersionLength)
 {
     uint16_t wStatus;
@@ -353,6 +328,14 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_GetVersion(void *pDataParams, uint8_t
         *pVersionLength = (uint8_t)wRxLen;
     }
     return wStatus;
+}
+
+/* The SAM runs in AV2 mode, which its version says; asking it needs the SAM powered. */
+SIM_EXPORT uint16_t phhalHw_SamAV2_DetectMode(void *pDataParams)
+{
+    uint8_t aVersion[SAM_APDU_MAX], bLen;
+
+    return phhalHw_SamAV2_Cmd_SAM_GetVersion(pDataParams, aVersion, &bLen);
 }
 
 /* A raw APDU on the HAL's logical channel; the answer keeps its status word. */

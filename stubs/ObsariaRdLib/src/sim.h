@@ -111,12 +111,17 @@ sim_obj_t *sim_obj_find(const void *pDataParams);
 uint16_t sim_cfg_set(sim_cfg_t *pCfg, uint16_t wId, uint16_t wValue);
 int      sim_cfg_get(const sim_cfg_t *pCfg, uint16_t wId, uint16_t *pwValue);
 
+/* SetConfig and GetConfig of a component that only keeps its settings (a setting never set
+ * reads 0); an unknown block or a full table is refused under component bComp. */
+uint16_t sim_obj_set_config(void *pDataParams, uint8_t bComp, uint16_t wConfig, uint16_t wValue);
+uint16_t sim_obj_get_config(void *pDataParams, uint8_t bComp, uint16_t wConfig, uint16_t *pwValue);
+
 /* ------------------------------------------------------------------------------------------ */
 /* The reader.                                                                                */
 /* ------------------------------------------------------------------------------------------ */
 
 struct sim_card;
-typedef struct sim_sam sim_sam_t;       /* SAM in the reader's slot: defined by the SAM issue */
+typedef struct sim_sam sim_sam_t;       /* SAM in the reader's slot: defined in sam.c */
 
 #define SIM_PORT_FIELD              64
 #define SIM_RX_SIZE                 4096
@@ -168,21 +173,20 @@ int sim_buffer_tx(uint16_t wOption, const uint8_t *pTx, uint16_t wTxLen, uint16_
 uint16_t sim_crc_a(const uint8_t *pData, uint16_t wLen);
 
 /* The SAM in the reader's slot (sam.c), reached through the PC/SC BAL: its port in the PC/SC
- * port list, and the port calls of the PC/SC BAL. */
+ * port list, and the port calls and the exchange of the PC/SC BAL. */
 uint16_t sim_sam_port_list(uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts);
 uint16_t sim_sam_set_port(const char *pPortName);
 uint16_t sim_sam_open_port(void);
 uint16_t sim_sam_close_port(void);
+uint16_t sim_sam_exchange(const uint8_t *pTxBuffer, uint16_t wTxLength, uint16_t wRxBufSize, uint8_t *pRxBuffer,
+    uint16_t *pwRxLength);
 
 /* The PC/SC bus (pcsc.c): the SAM slot and the reader's contactless interface. The core hands
- * it the port calls of a PC/SC BAL; sam.c hands it the BAL exchange on the contactless port. */
+ * it the port calls of a PC/SC BAL. */
 uint16_t sim_pcsc_port_list(uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts);
 uint16_t sim_pcsc_set_port(void *pDataParams, const char *pPortName);
 uint16_t sim_pcsc_open_port(void *pDataParams);
 uint16_t sim_pcsc_close_port(void *pDataParams);
-int      sim_pcsc_is_reader(const void *pDataParams);
-uint16_t sim_pcsc_bal_exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer, uint16_t wTxLength,
-    uint16_t wRxBufSize, uint8_t *pRxBuffer, uint16_t *pwRxLength);
 
 /* Key store lookup for the card families: copies the key of (wKeyNo, wKeyVersion) from the key
  * store block pKeyStore into pKey (room for 24 bytes) and gives its length and type. */

@@ -29,21 +29,6 @@ static uint16_t layer_init(void *pDataParams, uint16_t wSizeOfDataParams, uint16
     do { void *apLower[] = { __VA_ARGS__ }; \
          return layer_init(pDataParams, wSizeOfDataParams, (comp), apLower, (int)(sizeof(apLower) / sizeof(apLower[0]))); } while (0)
 
-static uint16_t obj_set_config(void *pDataParams, uint16_t wConfig, uint16_t wValue)
-{
-    sim_obj_t *pObj = sim_obj_find(pDataParams);
-
-    if (pObj == NULL)
-    {
-        return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
-    }
-    if (sim_cfg_set(&pObj->sCfg, wConfig, wValue) != ERR_SUCCESS)
-    {
-        return SIM_STATUS(pObj->wComp >> 8, ERR_UNSUPPORTED_PARAMETER);
-    }
-    return ERR_SUCCESS;
-}
-
 /* Links one object to another after both were built (VCA <-> application layer). */
 static uint16_t obj_link(void *pDataParams, int iSlot, void *pOther)
 {
@@ -68,7 +53,7 @@ SIM_EXPORT uint16_t phCryptoSym_Sw_Init(void *pDataParams, uint16_t wSizeOfDataP
 
 SIM_EXPORT uint16_t phCryptoSym_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
 {
-    return obj_set_config(pDataParams, wConfig, wValue);
+    return sim_obj_set_config(pDataParams, COMP_CRYPTOSYM, wConfig, wValue);
 }
 
 SIM_EXPORT uint16_t phCryptoRng_Sw_Init(void *pDataParams, uint16_t wSizeOfDataParams, void *pCryptoDataParams)
@@ -175,7 +160,7 @@ SIM_EXPORT uint16_t phalMfpEv1_SetVCAParams(void *pDataParams, void *pAlVCADataP
 
 SIM_EXPORT uint16_t phalMfpEv1_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
 {
-    return obj_set_config(pDataParams, wConfig, wValue);
+    return sim_obj_set_config(pDataParams, COMP_AL, wConfig, wValue);
 }
 
 /* The IID and card tables are C# structs pinned only for the call: they are not kept. */
@@ -213,7 +198,7 @@ SIM_EXPORT uint16_t phalMfdfEv2_SetVCAParams(void *pDataParams, void *pAlVCAData
 
 SIM_EXPORT uint16_t phalMfdfEv2_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
 {
-    return obj_set_config(pDataParams, wConfig, wValue);
+    return sim_obj_set_config(pDataParams, COMP_AL, wConfig, wValue);
 }
 
 SIM_EXPORT uint16_t phalMfdfLight_Sw_Init(void *pDataParams, uint16_t wSizeOfDataParams, void *pPalMifareDataParams,
@@ -226,7 +211,7 @@ SIM_EXPORT uint16_t phalMfdfLight_Sw_Init(void *pDataParams, uint16_t wSizeOfDat
 
 SIM_EXPORT uint16_t phalMfdfLight_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
 {
-    return obj_set_config(pDataParams, wConfig, wValue);
+    return sim_obj_set_config(pDataParams, COMP_AL, wConfig, wValue);
 }
 
 SIM_EXPORT uint16_t phalMfprimeNtag_Sw_Init(void *pDataParams, uint16_t wSizeOfDataParams, void *pPalMifareDataParams,
@@ -239,7 +224,7 @@ SIM_EXPORT uint16_t phalMfprimeNtag_Sw_Init(void *pDataParams, uint16_t wSizeOfD
 
 SIM_EXPORT uint16_t phalMfprimeNtag_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
 {
-    return obj_set_config(pDataParams, wConfig, wValue);
+    return sim_obj_set_config(pDataParams, COMP_AL, wConfig, wValue);
 }
 
 SIM_EXPORT uint16_t phalMfNtag42XDna_Sw_Init(void *pDataParams, uint16_t wSizeOfDataParams, void *pPalMifareDataParams,
