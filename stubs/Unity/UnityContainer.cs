@@ -15,7 +15,7 @@ namespace Microsoft.Practices.Unity
     /// lifetime on the registration, so the lifetime is registered on (TTo, name) and TFrom is
     /// mapped to it.
     /// </remarks>
-    public class UnityContainer : IUnityContainer, IDisposable
+    public class UnityContainer : IUnityContainer
     {
         #region Fields
 
@@ -79,21 +79,9 @@ namespace Microsoft.Practices.Unity
 
         public object Resolve(Type t, string name, params ResolverOverride[] overrides)
         {
-            try
-            {
-                return m_inner.Resolve(t, name, overrides);
-            }
-            catch (global::Unity.ResolutionFailedException e)
-            {
-                throw new ResolutionFailedException(e.TypeRequested, e.NameRequested, e.Message, e);
-            }
+            return m_inner.Resolve(t, name, overrides);
         }
 
         #endregion
-
-        public void Dispose()
-        {
-            m_inner.Dispose();
-        }
     }
 }

@@ -13,13 +13,6 @@ namespace Microsoft.Practices.Composite.Events
     }
 
     /// <summary>
-    /// Identifies one subscription to an event.
-    /// </summary>
-    public class SubscriptionToken
-    {
-    }
-
-    /// <summary>
     /// Gives publishers and subscribers the same event object, found by its type.
     /// </summary>
     public interface IEventAggregator

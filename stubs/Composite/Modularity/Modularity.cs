@@ -21,8 +21,6 @@ namespace Microsoft.Practices.Composite.Modularity
     public sealed class ModuleAttribute : Attribute
     {
         public string ModuleName { get; set; }
-
-        public bool OnDemand { get; set; }
     }
 
     /// <summary>
@@ -33,10 +31,7 @@ namespace Microsoft.Practices.Composite.Modularity
     {
         public ModuleDependencyAttribute(string moduleName)
         {
-            ModuleName = moduleName;
         }
-
-        public string ModuleName { get; private set; }
     }
 
     /// <summary>

@@ -30,7 +30,7 @@ namespace Microsoft.Practices.Composite.Presentation.Events
     {
         private readonly List<Subscription> m_subscriptions = new List<Subscription>();
 
-        public SubscriptionToken Subscribe(Action<TPayload> action, ThreadOption threadOption = ThreadOption.PublisherThread,
+        public void Subscribe(Action<TPayload> action, ThreadOption threadOption = ThreadOption.PublisherThread,
             bool keepSubscriberReferenceAlive = false)
         {
             if (action == null)
@@ -42,7 +42,6 @@ namespace Microsoft.Practices.Composite.Presentation.Events
             {
                 m_subscriptions.Add(subscription);
             }
-            return subscription.Token;
         }
 
         public virtual void Publish(TPayload payload)
@@ -94,7 +93,6 @@ namespace Microsoft.Practices.Composite.Presentation.Events
             public Subscription(Action<TPayload> action, ThreadOption threadOption, bool keepSubscriberReferenceAlive)
             {
                 ThreadOption = threadOption;
-                Token = new SubscriptionToken();
                 if (keepSubscriberReferenceAlive || action.Target == null)
                 {
                     m_action = action;
@@ -107,8 +105,6 @@ namespace Microsoft.Practices.Composite.Presentation.Events
             }
 
             public ThreadOption ThreadOption { get; private set; }
-
-            public SubscriptionToken Token { get; private set; }
 
             /// <summary>
             /// The handler, or null once a weakly held subscriber has been collected.
