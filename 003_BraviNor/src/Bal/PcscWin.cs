@@ -69,11 +69,5 @@ namespace BraviNor.Bal
             if (m_pDataParamsInt.IsAllocated) m_pDataParamsInt.Free();
             if (m_pAtrBuffer.IsAllocated) m_pAtrBuffer.Free();
         }
-
-        public DataParams_t DataParams
-        {
-            get { return m_DataParamsInt[0]; }
-            set { m_DataParamsInt[0] = value; }
-        }
     }
 }

@@ -34,11 +34,5 @@ namespace BraviNor.Bal
         {
             if (m_pDataParamsInt.IsAllocated) m_pDataParamsInt.Free();
         }
-
-        public DataParams_t DataParams
-        {
-            get { return m_DataParamsInt[0]; }
-            set { m_DataParamsInt[0] = value; }
-        }
     }
 }

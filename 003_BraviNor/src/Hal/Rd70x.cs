@@ -102,11 +102,5 @@ namespace BraviNor.Hal
             if (m_pTxBuffer.IsAllocated) m_pTxBuffer.Free();
             if (m_pRxBuffer.IsAllocated) m_pRxBuffer.Free();
         }
-
-        public DataParams_t DataParams
-        {
-            get { return m_DataParamsInt[0]; }
-            set { m_DataParamsInt[0] = value; }
-        }
     }
 }

@@ -69,11 +69,5 @@ namespace BraviNor.Hal
             if (m_pRxBuffer.IsAllocated) m_pRxBuffer.Free();
             if (m_pIntBuffer.IsAllocated) m_pIntBuffer.Free();
         }
-
-        public DataParams_t DataParams
-        {
-            get { return m_DataParamsInt[0]; }
-            set { m_DataParamsInt[0] = value; }
-        }
     }
 }

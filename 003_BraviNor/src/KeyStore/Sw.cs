@@ -29,14 +29,7 @@ namespace BraviNor.KeyStore
         /// </summary>
         public Status_t Init(int wNoOfKeyEntries, int wNoOfKeyVersionPairs, int wNoOfKUCEntries)
         {
-            m_wNumKeyVersionPairs_Int = (UInt16)wNoOfKeyVersionPairs;
             return (Status_t)phKeyStore_Sw_Init(ref m_DataParamsInt[0], (UInt16)Marshal.SizeOf(typeof(DataParams_t)), (UInt16)wNoOfKeyEntries, (UInt16)wNoOfKeyVersionPairs, (UInt16)wNoOfKUCEntries);
-        }
-
-        private UInt16 m_wNumKeyVersionPairs_Int;
-        public override Int32 m_wNumKeyVersionPairs
-        {
-            get { return (Int32)m_wNumKeyVersionPairs_Int; }
         }
 
         public Sw() : base()
