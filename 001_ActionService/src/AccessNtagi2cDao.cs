@@ -3380,7 +3380,7 @@ namespace ActionService
 		/// </param>
         public Ntagi2cData ALGetConfig(Ntagi2cData sendData)
         {
-			var retValue = new Ntagi2cData();
+            var retValue = new Ntagi2cData();
             retValue.Status = -1;
 
 			try
