@@ -4,7 +4,7 @@
  *
  * EPC/UID labels: an inventory round of 1..256 slots. A label whose identifier starts with the
  * mask picks its slot from the hash value and its identifier, and answers with its identifier
- * when the reader reaches that slot.
+ * when the reader reaches that slot. The program runs whole rounds (ActivateCard).
  */
 #include <string.h>
 
@@ -25,7 +25,7 @@ static uint16_t answer(sim_card_t *pCard, uint8_t *pRxBuffer, uint8_t *pRxLength
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phpalEpcUid_BeginRound(void *pDataParams, uint8_t bTagType, uint8_t bNumSlots, const uint8_t *pMask,
+static uint16_t phpalEpcUid_BeginRound(void *pDataParams, uint8_t bTagType, uint8_t bNumSlots, const uint8_t *pMask,
     uint8_t bMaskBitLength, uint8_t bHash, uint8_t *pRxBuffer, uint8_t *pRxLength)
 {
     sim_card_t *pCard = sim_field_card(SIM_TECH_EPCUID);
@@ -63,7 +63,7 @@ SIM_EXPORT uint16_t phpalEpcUid_BeginRound(void *pDataParams, uint8_t bTagType, 
     return (pCard->bEpcSlot == 0) ? answer(pCard, pRxBuffer, pRxLength) : EPC_TIMEOUT;
 }
 
-SIM_EXPORT uint16_t phpalEpcUid_CloseSlot(void *pDataParams, uint8_t bOption, uint8_t *pRxBuffer, uint8_t *pRxLength)
+static uint16_t phpalEpcUid_CloseSlot(void *pDataParams, uint8_t bOption, uint8_t *pRxBuffer, uint8_t *pRxLength)
 {
     sim_card_t *pCard = sim_field_card(SIM_TECH_EPCUID);
 
