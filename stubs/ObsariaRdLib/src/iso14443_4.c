@@ -70,8 +70,6 @@ SIM_EXPORT uint16_t phpalI14443p4a_Rats(void *pDataParams, uint8_t bFsdi, uint8_
     g_sim.bFwi = (uint8_t)(bTb >> 4);
     g_sim.bCidEnabled = (bTc & ATS_TC_CID) ? 1 : 0;
     g_sim.bNadSupported = (bTc & ATS_TC_NAD) ? 1 : 0;
-    g_sim.bDri = 0;
-    g_sim.bDsi = 0;
     g_sim.bTxChaining = 0;
     sim_clock(SIM_TECH_14443A, 4, (uint16_t)(pCardAts[0] + 2));
     return ERR_SUCCESS;
@@ -105,8 +103,6 @@ SIM_EXPORT uint16_t phpalI14443p4a_Pps(void *pDataParams, uint8_t bDri, uint8_t 
         return SIM_STATUS(COMP_PAL_ISO14443P4A, ERR_INVALID_PARAMETER);
     }
     pCard->bPpsDone = 1;
-    g_sim.bDri = bDri;
-    g_sim.bDsi = bDsi;
     sim_clock(SIM_TECH_14443A, 5, 3);
     return ERR_SUCCESS;
 }
@@ -139,15 +135,13 @@ SIM_EXPORT uint16_t phpalI14443p4a_GetProtocolParams(void *pDataParams, uint8_t 
 SIM_EXPORT uint16_t phpalI14443p4_SetProtocol(void *pDataParams, uint8_t bCidEnable, uint8_t bCid, uint8_t bNadEnable,
     uint8_t bNad, uint8_t bFwi, uint8_t bFsdi, uint8_t bFsci)
 {
-    (void)pDataParams;
+    (void)pDataParams; (void)bNadEnable; (void)bNad;
     if (bCid > 14 || bFwi > 14 || bFsdi > 8 || bFsci > 8)
     {
         return SIM_STATUS(COMP_PAL_ISO14443P4, ERR_INVALID_PARAMETER);
     }
     g_sim.bCidEnabled = bCidEnable ? 1 : 0;
     g_sim.bCid = bCid;
-    g_sim.bNadEnabled = bNadEnable ? 1 : 0;
-    g_sim.bNad = bNad;
     g_sim.bFwi = bFwi;
     g_sim.bFsdi = bFsdi;
     g_sim.bFsci = bFsci;

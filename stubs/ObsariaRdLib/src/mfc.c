@@ -340,7 +340,6 @@ static uint16_t mfc_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, u
         {
             return mfc_answer(pRx, pwRxLen, MFC_NAK);
         }
-        pMfc->bUidType = pTx[1];
         return mfc_answer(pRx, pwRxLen, MFC_ACK);
     default:
         sim_card_unexpected(pCard);

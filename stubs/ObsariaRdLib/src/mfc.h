@@ -33,7 +33,6 @@ struct sim_mfc
     uint8_t  bPendingBlock;
     uint8_t  bTransferValid;                                /* aTransfer holds a value to transfer */
     uint8_t  aTransfer[SIM_MFC_BLOCK_SIZE];                 /* value block the last increment, decrement or restore made */
-    uint8_t  bUidType;                                      /* last PersonalizeUid option */
 };
 
 /* The sector trailer block of the sector that holds bBlock. */

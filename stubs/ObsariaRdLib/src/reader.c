@@ -296,8 +296,6 @@ SIM_EXPORT uint16_t phbalReg_SetPort(void *pDataParams, const char *pPortName)
     {
         return SIM_STATUS(COMP_BAL, ERR_INVALID_PARAMETER);
     }
-    copy_field(g_sim.aHost, pPortName);
-    copy_field(g_sim.aPort, pPort);
     copy_field(g_sim.aUser, pUser);
     g_sim.bPortSet = 1;
     return ERR_SUCCESS;
@@ -419,12 +417,11 @@ SIM_EXPORT uint16_t phhalHw_GetConfig(void *pDataParams, uint16_t wConfig, uint1
 
 SIM_EXPORT uint16_t phhalHw_ApplyProtocolSettings(void *pDataParams, uint8_t bCardType)
 {
-    (void)pDataParams;
+    (void)pDataParams; (void)bCardType;
     if (!g_sim.bOpen)
     {
         return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
     }
-    g_sim.bCardType = bCardType;
     hal_protocol_defaults();
     return ERR_SUCCESS;
 }

@@ -80,7 +80,6 @@ struct sim_sam
 {
     uint8_t  bPortSet;
     uint8_t  bPowered;
-    uint8_t  bLoadReg;                  /* the register set the reader IC was initialised with */
     sam_channel_t aChannel[SAM_NUM_LC];
     sam_key_entry_t aKeys[SAM_NUM_KEY_ENTRIES];
     uint8_t  aRx[SAM_APDU_MAX];         /* the answer that ref IntPtr outputs point to */
@@ -89,7 +88,6 @@ struct sim_sam
 /* What a SAM HAL was initialised with. */
 typedef struct
 {
-    uint8_t bOpMode;
     uint8_t bLogicalChannel;
 } sam_hal_t;
 
@@ -281,7 +279,7 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_Init(void *pDataParams, uint16_t wSizeOfDataP
     sim_obj_t *pObj;
     sam_hal_t *pHal;
 
-    (void)pTxBuffer; (void)wTxBufSize; (void)pRxBuffer; (void)wRxBufSize;
+    (void)bOpMode; (void)pTxBuffer; (void)wTxBufSize; (void)pRxBuffer; (void)wRxBufSize;
     if (pBalDataParams == NULL || sim_obj_find(pBalDataParams) == NULL || bLogicalChannel >= SAM_NUM_LC)
     {
         return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
@@ -296,7 +294,6 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_Init(void *pDataParams, uint16_t wSizeOfDataP
     {
         return SIM_STATUS(COMP_HAL, ERR_INTERNAL_ERROR);
     }
-    pHal->bOpMode = bOpMode;
     pHal->bLogicalChannel = bLogicalChannel;
     pObj->pState = pHal;
     pObj->apLower[0] = pBalDataParams;
@@ -466,10 +463,8 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_RC_Init(void *pDataParams, uint8_t bLoadR
 {
     uint16_t wStatus;
 
-    if (sam_hal(pDataParams, &wStatus) != NULL)
-    {
-        s_sam.bLoadReg = bLoadReg;
-    }
+    (void)bLoadReg;
+    sam_hal(pDataParams, &wStatus);
     return wStatus;
 }
 

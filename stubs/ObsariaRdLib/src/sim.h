@@ -131,9 +131,6 @@ typedef struct
     uint8_t   bPortSet;                 /* SetPort took a "host\0port\0card" string */
     uint8_t   bOpen;                    /* OpenPort ran; ClosePort ends it */
     uint8_t   bField;                   /* RF field on */
-    uint8_t   bCardType;                /* last ApplyProtocolSettings card type */
-    char      aHost[SIM_PORT_FIELD];
-    char      aPort[SIM_PORT_FIELD];
     char      aUser[SIM_PORT_FIELD];    /* card placed in the field at OpenPort */
     struct sim_card *pCard;             /* card in the field, NULL for an empty field */
     sim_sam_t *pSam;
@@ -141,7 +138,7 @@ typedef struct
     uint32_t  dwLastUs;                 /* duration of the last card command, in us */
 
     /* ISO14443-4 protocol parameters (RATS/PPS or SetProtocol). */
-    uint8_t   bCidEnabled, bCid, bNadSupported, bNadEnabled, bNad, bFwi, bFsdi, bFsci, bDri, bDsi;
+    uint8_t   bCidEnabled, bCid, bNadSupported, bFwi, bFsdi, bFsci;
     uint8_t   bTxChaining;              /* the last ISO14443-4 exchange said more is to come */
 
     /* ISO15693 card the pal addresses (UID as sent on the air, LSB first). */
