@@ -1485,7 +1485,26 @@ public class AccessICodeDao : IICodeDao
  {
   ICodeData rData = new ICodeData();
   rData.Status = -1;
-  //   Not implemented in RDLib2.4
+
+  try
+  {
+   rData = CheckSuccess(CommObjects.Instance.m_alICode.PasswordProtectAFI());
+  }
+  catch (ISO15693Exception isoEx)
+  {
+   rData.Status = -1;
+   rData.ErrorMessage = isoEx.Message;
+   rData.ProcessingTime = "";
+   return rData;
+  }
+  catch (Exception ex)
+  {
+   rData.Status = -1;
+   rData.ErrorMessage = ex.Message;
+   rData.ProcessingTime = "";
+   return rData;
+  }
+
   return rData;
  }
 

@@ -4772,15 +4772,32 @@ namespace ActionService
         }
 
 		/// <summary>
-		/// This Method Is not Implemented
+		/// This Method Password-protects the AFI of the ISO15693 Card
 		/// </summary>
 		/// <param name="sendData">
 		/// </param>
         public Ntagi2cData PasswordProtect_AFI(Ntagi2cData sendData)
         {
-            // Always returns Status -1 with no message and sends nothing to the card.
             var retValue = new Ntagi2cData();
             retValue.Status = -1;
+            try
+            {
+                retValue = CheckSuccess(CommObjects.Instance.m_alICode.PasswordProtectAFI());
+            }
+			catch (ISO15693Exception ISO15693Ex)
+			{
+				retValue.Status = -1;
+				retValue.ErrorMessage =  ISO15693Ex.Message;
+				retValue.ProcessingTime = "";
+				return retValue;
+			}
+			catch (Exception Ex)
+			{
+				retValue.Status = -1;
+				retValue.ErrorMessage = Ex.Message;
+				retValue.ProcessingTime = "";
+				return retValue;
+			}
             return retValue;
         }
 

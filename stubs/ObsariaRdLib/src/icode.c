@@ -977,6 +977,12 @@ SIM_EXPORT uint16_t phalICode_PasswordProtectEAS(void *pDataParams)
     return al_request(CMD_PROTECT_EAS_AFI, 0, NULL, 0, NULL, NULL);
 }
 
+SIM_EXPORT uint16_t phalICode_PasswordProtectAFI(void *pDataParams)
+{
+    (void)pDataParams;
+    return al_request(CMD_PROTECT_EAS_AFI, 1, NULL, 0, NULL, NULL);
+}
+
 SIM_EXPORT uint16_t phalICode_WriteEASID(void *pDataParams, const uint8_t *pEasIdValue)
 {
     (void)pDataParams;
