@@ -118,8 +118,8 @@ namespace GALRENIA.Modules.ModuleISOlayers
                 {"Anticollision", delegate(IsoLayersData sendData) { return m_isoLayersService.Anticollsion(sendData); }},
                 {"Select", delegate(IsoLayersData sendData) { return m_isoLayersService.Select(sendData); }},
                 {"Halt", delegate(IsoLayersData sendData) { return m_isoLayersService.HaltA(sendData); }},
-                {"ActivateIdle", delegate(IsoLayersData sendData) { return m_isoLayersService.ActivateIdle(sendData); }},
-                {"ActivateCardL3", delegate(IsoLayersData sendData) { return m_isoLayersService.ActivateCardL3(sendData); }},
+                {"ActivateIdle", delegate(IsoLayersData sendData) { return KeepUid(m_isoLayersService.ActivateIdle(sendData)); }},
+                {"ActivateCardL3", delegate(IsoLayersData sendData) { return KeepUid(m_isoLayersService.ActivateCardL3(sendData)); }},
                 {"ExchangeL3", delegate(IsoLayersData sendData) { return m_isoLayersService.ExchangeL3(sendData); }},
                 // ISO14443-4A
                 {"GetATS", delegate(IsoLayersData sendData) { return m_isoLayersService.RATS(sendData); }},
@@ -130,6 +130,16 @@ namespace GALRENIA.Modules.ModuleISOlayers
                 // ISO15693
                 {"ISO15693_Exchange", delegate(IsoLayersData sendData) { return m_isoLayersService.ISO15693_Exchange(sendData); }}
             };
+        }
+
+        /// <summary>
+        /// Status 0 keeps the UID the activation returned, in the card's byte order; any other
+        /// status clears it.
+        /// </summary>
+        private IsoLayersData KeepUid(IsoLayersData receivedData)
+        {
+            SelectedUid = receivedData.Status == 0 ? (byte[])receivedData.ArgumentMap["UID"][0] : null;
+            return receivedData;
         }
 
         #endregion

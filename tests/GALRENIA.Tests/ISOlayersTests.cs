@@ -1,4 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 using ActionService;
+using GALRENIA.Modules.ModuleISOlayers;
+using Microsoft.Practices.Composite.Events;
+using Microsoft.Practices.Unity;
 using Xunit;
 
 namespace GALRENIA.Tests
@@ -59,6 +65,28 @@ namespace GALRENIA.Tests
             byte[] cl2 = (byte[])Simulate.Out(Anticollision(0x95), "UID");
             Assert.Equal(new byte[] { 0xE8, 0x4B, 0x36, 0x90 }, cl2);
             Assert.Equal((byte)0x20, Simulate.Out(Select(0x95, cl2), "SAK"));
+        }
+
+        /// <summary>
+        /// The Provider's Activate Idle keeps the card's UID for the pages that read SelectedUid,
+        /// and one with no card in the field (an empty User) clears it. (The Provider's history
+        /// entry needs the main window, so the test takes its command table.)
+        /// </summary>
+        [Fact]
+        public void ProvidersActivateIdleKeepsTheSelectedUid()
+        {
+            Provider provider = new Provider(new EventAggregator(), new UnityContainer());
+            Func<IsoLayersData, IsoLayersData> activateIdle = ((Dictionary<string, Func<IsoLayersData, IsoLayersData>>)typeof(Provider)
+                .GetField("m_isoLayersCommands", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(provider))["ActivateIdle"];
+
+            foreach (var card in new[] { Tuple.Create("DESFire", DesfireUid), Tuple.Create("Classic1K", new byte[] { 0x3A, 0x5C, 0x7E, 0x91 }),
+                Tuple.Create("", (byte[])null) })
+            {
+                Open(card.Item1);
+                activateIdle(new IsoLayersData());
+                Assert.Equal(card.Item2, provider.SelectedUid);
+                Dispose();
+            }
         }
 
         [Fact]
