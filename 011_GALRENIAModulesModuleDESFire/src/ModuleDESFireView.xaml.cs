@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using AvalonDock;
 using Fasterflect;
 using Microsoft.Practices.Unity;
+using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleDESFire.Core;
 
 namespace GALRENIA.Modules.ModuleDESFire
@@ -18,6 +20,7 @@ namespace GALRENIA.Modules.ModuleDESFire
     public partial class ModuleDESFireView : UserControl, IModuleDESFireView
     {
         private readonly IUnityContainer m_container;
+        private readonly IDESFireMenuModel m_menuModel;
         private ModuleDESFirePresenterModel m_model;
 
         /// <summary>
@@ -114,10 +117,30 @@ namespace GALRENIA.Modules.ModuleDESFire
             { "KeyStore", typeof(DESFireKeyStore) }
         };
 
-        public ModuleDESFireView(IUnityContainer container)
+        public ModuleDESFireView(IUnityContainer container, IDESFireMenuModel menuModel)
         {
             InitializeComponent();
             m_container = container;
+            m_menuModel = menuModel;
+
+            // The menu's Key Store item shows and hides the key store document; Load and Save Key
+            // File ask for the file.
+            ((INotifyPropertyChanged)m_menuModel).PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == "KeyStoreEnabled" && m_menuModel.KeyStoreEnabled)
+                    {
+                        CreateOrSelectDocument("KeyStore");
+                    }
+                    else if (e.PropertyName == "KeyStoreEnabled")
+                    {
+                        _documentPane.Items.Remove(_documentPane.Items.OfType<IDESFireCommand>()
+                            .FirstOrDefault(item => item.CommandName == "KeyStore"));
+                    }
+                    else if (e.PropertyName == "LoadKeyFile" || e.PropertyName == "SaveKeyFile")
+                    {
+                        KeyFileDialog.Ask(m_container, e.PropertyName == "SaveKeyFile");
+                    }
+                };
         }
 
         public IModuleDESFirePresenterModel Model

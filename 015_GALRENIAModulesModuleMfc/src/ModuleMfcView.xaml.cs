@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using AvalonDock;
 using Microsoft.Practices.Unity;
+using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleMfc.Core;
 using GALRENIA.Modules.ModuleMfp;
 
@@ -31,7 +32,7 @@ namespace GALRENIA.Modules.ModuleMfc
             InitializeComponent();
 
             // The menu's Close All Documents sets NumberOfDocuments to -1; its Key Store item
-            // shows and hides the key store document.
+            // shows and hides the key store document; Load and Save Key File ask for the file.
             ((INotifyPropertyChanged)m_menuModel).PropertyChanged += (sender, e) =>
                 {
                     if (e.PropertyName == "NumberOfDocuments" && m_menuModel.NumberOfDocuments < 0)
@@ -47,6 +48,10 @@ namespace GALRENIA.Modules.ModuleMfc
                     {
                         documentPane.Items.Remove(FindDocument(KEY_STORE));
                         m_menuModel.NumberOfDocuments = documentPane.Items.Count;
+                    }
+                    else if (e.PropertyName == "LoadKeyFile" || e.PropertyName == "SaveKeyFile")
+                    {
+                        KeyFileDialog.Ask(m_container, e.PropertyName == "SaveKeyFile");
                     }
                 };
         }

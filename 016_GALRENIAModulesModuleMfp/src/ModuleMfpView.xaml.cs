@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using AvalonDock;
 using Microsoft.Practices.Unity;
+using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleMfp.Core;
 
 namespace GALRENIA.Modules.ModuleMfp
@@ -47,6 +48,10 @@ namespace GALRENIA.Modules.ModuleMfp
                             CreateOrSelectDocument(MfpCommandNames.Mfp_KeyStore);
                         else
                             _documentPane.Items.Remove(FindDocument(MfpCommandNames.Mfp_KeyStore));
+                    }
+                    else if (e.PropertyName == "LoadKeyFile" || e.PropertyName == "SaveKeyFile")
+                    {
+                        KeyFileDialog.Ask(m_container, e.PropertyName == "SaveKeyFile");
                     }
                 };
         }

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using AvalonDock;
 using Microsoft.Practices.Unity;
+using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleNtagi2c.Core;
 
 namespace GALRENIA.Modules.ModuleNtagi2c
@@ -28,7 +29,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             InitializeComponent();
 
             // The menu's Close All Documents sets NumberOfDocuments to -1; its Key Store entry
-            // opens the key store document.
+            // opens the key store document; Load and Save Key File ask for the file.
             ((INotifyPropertyChanged)m_menuModel).PropertyChanged += (sender, e) =>
                 {
                     if (e.PropertyName == "NumberOfDocuments" && m_menuModel.NumberOfDocuments < 0)
@@ -39,6 +40,10 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     else if (e.PropertyName == "KeyStoreEnabled")
                     {
                         OpenDocument("KeyStore");
+                    }
+                    else if (e.PropertyName == "LoadKeyFile" || e.PropertyName == "SaveKeyFile")
+                    {
+                        KeyFileDialog.Ask(m_container, e.PropertyName == "SaveKeyFile");
                     }
                 };
         }

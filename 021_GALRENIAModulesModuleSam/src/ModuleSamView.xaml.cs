@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using AvalonDock;
 using Microsoft.Practices.Unity;
+using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleSam.Core;
 
 namespace GALRENIA.Modules.ModuleSam
@@ -44,6 +45,10 @@ namespace GALRENIA.Modules.ModuleSam
                             OpenDocument(KEY_STORE);
                         else
                             CloseDocument(KEY_STORE);
+                    }
+                    else if (e.PropertyName == "LoadKeyFile" || e.PropertyName == "SaveKeyFile")
+                    {
+                        KeyFileDialog.Ask(m_container, e.PropertyName == "SaveKeyFile");
                     }
                 };
         }

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Windows.Input;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
-using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ProfileManager.Core;
 
 namespace GALRENIA.Modules.KeyStore
@@ -15,8 +13,9 @@ namespace GALRENIA.Modules.KeyStore
     /// The key store editor's model: the shared store, and the key file it is loaded from and
     /// saved to. A key file (*.key) is text, one entry a line as KeyNr;Name;KeyType;Va;KeyA;Vb;
     /// KeyB;Vc;KeyC with numbers and keys in hex; blank lines and lines starting with '#' are
-    /// skipped. The profile dialog's key file comes in through KeyFileSelectedEvent, a save request
-    /// through SaveKeyFileEvent; both carry the file's path.
+    /// skipped. The key file of the profile dialog or a page menu comes in through
+    /// KeyFileSelectedEvent, a page menu's save request through SaveKeyFileEvent; both carry the
+    /// file's path.
     /// </summary>
     public class KeystoreModel : INotifyPropertyChanged
     {
@@ -27,8 +26,6 @@ namespace GALRENIA.Modules.KeyStore
         private readonly KeyStoreSwModelContainer m_keyStore;
         private string m_keyFile;
         private string m_message;
-        private ICommand m_loadKeyFileCommand;
-        private ICommand m_saveKeyFileCommand;
 
         #endregion
 
@@ -99,16 +96,6 @@ namespace GALRENIA.Modules.KeyStore
                 m_message = value;
                 Notify("Message");
             }
-        }
-
-        public ICommand LoadKeyFileCommand
-        {
-            get { return m_loadKeyFileCommand ?? (m_loadKeyFileCommand = new RelayCommand(p => OnKeyFileSelected(KeyFile))); }
-        }
-
-        public ICommand SaveKeyFileCommand
-        {
-            get { return m_saveKeyFileCommand ?? (m_saveKeyFileCommand = new RelayCommand(p => OnSaveKeyFile(KeyFile))); }
         }
 
         #endregion

@@ -6,7 +6,7 @@ namespace GALRENIA.Modules.KeyStore
 {
     /// <summary>
     /// The software key store: registers the one shared KeyStoreSwModelContainer that every module
-    /// clones its keys from, its editor model, and the "Key Store" page with its toolbar.
+    /// clones its keys from, its editor model, and the "Key Store" page.
     /// </summary>
     [Module(ModuleName = "ModuleKeyStoreModule")]
     [ModuleDependency("PageManagerModule")]
@@ -24,10 +24,9 @@ namespace GALRENIA.Modules.KeyStore
             RegisterViewsAndServices();
 
             // Resolving builds the singletons: the editor model fills the store and subscribes to
-            // the key file events, the presenters add the page and the toolbar to their managers.
+            // the key file events, the presenter adds the page to the page manager.
             m_container.Resolve<KeystoreModel>();
             m_container.Resolve<IModuleKeyStorePresenterModel>();
-            m_container.Resolve<IModuleKeyStoreToolBarPresenterModel>();
         }
 
         private void RegisterViewsAndServices()
@@ -41,8 +40,6 @@ namespace GALRENIA.Modules.KeyStore
             m_container.RegisterType<KeystoreModel, KeystoreModel>(new ContainerControlledLifetimeManager());
             m_container.RegisterType<IModuleKeyStoreView, ModuleKeyStoreView>(new ContainerControlledLifetimeManager());
             m_container.RegisterType<IModuleKeyStorePresenterModel, ModuleKeyStorePresenterModel>(new ContainerControlledLifetimeManager());
-            m_container.RegisterType<IModuleKeyStoreToolBarView, ModuleKeyStoreToolBarView>(new ContainerControlledLifetimeManager());
-            m_container.RegisterType<IModuleKeyStoreToolBarPresenterModel, ModuleKeyStoreToolBarPresenterModel>(new ContainerControlledLifetimeManager());
         }
     }
 }
