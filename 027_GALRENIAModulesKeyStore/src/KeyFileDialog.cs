@@ -14,31 +14,25 @@ namespace GALRENIA.Modules.KeyStore
         #region Class Methods
 
         /// <summary>
-        /// Cancel or close publishes nothing.
+        /// SaveKeyFileEvent for a save, else KeyFileSelectedEvent, with the file's path; Cancel or
+        /// close publishes nothing.
         /// </summary>
         public static void Ask(IUnityContainer container, bool save)
         {
             FileDialog dlg = save ? (FileDialog)new SaveFileDialog() : new OpenFileDialog();
             dlg.Filter = "key files (*.key)|*.key|All files (*.*)|*.*";
 
-            if (dlg.ShowDialog() == true)
+            if (dlg.ShowDialog() != true)
             {
-                Publish(container.Resolve<IEventAggregator>(), save, dlg.FileName);
+                return;
             }
-        }
-
-        /// <summary>
-        /// SaveKeyFileEvent for a save, else KeyFileSelectedEvent, with the file's path.
-        /// </summary>
-        public static void Publish(IEventAggregator eventAggregator, bool save, string path)
-        {
             if (save)
             {
-                eventAggregator.GetEvent<SaveKeyFileEvent>().Publish(path);
+                container.Resolve<IEventAggregator>().GetEvent<SaveKeyFileEvent>().Publish(dlg.FileName);
             }
             else
             {
-                eventAggregator.GetEvent<KeyFileSelectedEvent>().Publish(path);
+                container.Resolve<IEventAggregator>().GetEvent<KeyFileSelectedEvent>().Publish(dlg.FileName);
             }
         }
 

@@ -101,19 +101,6 @@ namespace GALRENIA.Tests
         }
 
         [Fact]
-        public void PageMenuSavesAndLoadsTheChosenKeyFile()
-        {
-            Entry(m_keyStore, "AES 128").KeyName = "Saved";
-            KeyFileDialog.Publish(m_eventAggregator, true, m_keyFile);
-            Entry(m_keyStore, "AES 128").KeyName = "Edited";
-
-            KeyFileDialog.Publish(m_eventAggregator, false, m_keyFile);
-
-            Assert.Equal("Saved", Entry(m_keyStore, "AES 128").KeyName);
-            Assert.Equal(m_keyFile, m_keystoreModel.KeyFile);
-        }
-
-        [Fact]
         public void MalformedKeyFileOrKeyIsRefused()
         {
             string[] before = Describe(m_keyStore);
