@@ -50,10 +50,10 @@ namespace GALRENIA.Tests
             Assert.Equal(0, m_des.SelectApp(Args("AppID", aid)).Status);
         }
 
-        private DesData CreateDataFile(bool backup, byte fileNo, int size)
+        private DesData CreateDataFile(bool backup, byte fileNo, int size, byte[] access = null)
         {
             DesData args = Args("ISOOption", (byte)0x00, "FileID", fileNo, "ISOFileID", null, "CommMode", (byte)0x00,
-                "AccessBytes", FreeAccess, "FileSize", new byte[] { (byte)size, (byte)(size >> 8), 0 });
+                "AccessBytes", access ?? FreeAccess, "FileSize", new byte[] { (byte)size, (byte)(size >> 8), 0 });
             return backup ? m_des.CreateBackupDataFile(args) : m_des.CreateStdDataFile(args);
         }
 
@@ -156,6 +156,21 @@ namespace GALRENIA.Tests
             Assert.NotEmpty(wrong.ErrorMessage);
 
             Assert.Equal(0, AuthenticateNative(0x00, new byte[16]).Status);
+        }
+
+        [Fact]
+        public void AfterResetAuthenticationAWriteThatNeedsTheKeyIsRefused()
+        {
+            OpenAndActivate("DESFire");
+            CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x3B });
+            // Read free, write and read/write with key 0 only.
+            Assert.Equal(0, CreateDataFile(false, 0x01, 8, new byte[] { 0x00, 0xE0 }).Status);
+            Assert.Equal(0, AuthenticateNative(0x00, new byte[16]).Status);
+            Assert.Equal(0, WriteData(0x01, 0, new byte[] { 0x01 }).Status);
+
+            Assert.Equal(0, m_des.EV1ResetAuth(new DesData()).Status);
+
+            Assert.Equal(-1, WriteData(0x01, 0, new byte[] { 0x02 }).Status);
         }
 
         [Fact]

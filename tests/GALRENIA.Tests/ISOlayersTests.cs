@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using ActionService;
+using GALRENIA.Log;
 using Xunit;
 
 namespace GALRENIA.Tests
@@ -59,6 +62,35 @@ namespace GALRENIA.Tests
             byte[] cl2 = (byte[])Simulate.Out(Anticollision(0x95), "UID");
             Assert.Equal(new byte[] { 0xE8, 0x4B, 0x36, 0x90 }, cl2);
             Assert.Equal((byte)0x20, Simulate.Out(Select(0x95, cl2), "SAK"));
+        }
+
+        [Fact]
+        public void ActivateIdleGivesTheAtqaAndTheLogFileTheLibraryLinesOfTheCommand()
+        {
+            Open("DESFire");
+            ((IRwdDao)new ActionService.ActionService()).RFReset(new RwdData());
+            // The log file observer and the Debug severity, as the program's start wires them.
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".log");
+            var logger = SingletonLogger.Instance;
+            var severity = logger.Severity;
+            var observer = new ObserverLogToFile(fileName);
+            logger.Attach(observer);
+            logger.Severity = LogSeverity.Debug;
+            try
+            {
+                Assert.Equal("4403", Simulate.Out(m_service.ActivateIdle(new IsoLayersData()), "ATQA"));
+            }
+            finally
+            {
+                logger.Detach(observer);
+                logger.Severity = severity;
+                observer.Dispose();
+            }
+
+            string[] lines = File.ReadAllLines(fileName);
+            File.Delete(fileName);
+            Assert.Contains("phpalI14443p3a_ActivateCard--------ENTRY--------", lines);
+            Assert.Contains("phpalI14443p3a_ActivateCard--------LEAVE-------- [STATUS = SUCCESS]", lines);
         }
 
         [Fact]

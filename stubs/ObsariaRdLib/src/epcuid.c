@@ -84,8 +84,9 @@ static uint16_t phpalEpcUid_CloseSlot(void *pDataParams, uint8_t bOption, uint8_
 }
 
 /* A whole round: the first label that answers. */
-SIM_EXPORT uint16_t phpalEpcUid_ActivateCard(void *pDataParams, uint8_t bTagType, uint8_t bNumSlots, const uint8_t *pMask,
-    uint8_t bMaskBitLength, uint8_t bHash, uint8_t *pRxBuffer, uint8_t *pRxLength, uint8_t *pMoreCardsAvailable)
+SIM_LOGGED(phpalEpcUid_ActivateCard, (void *pDataParams, uint8_t bTagType, uint8_t bNumSlots, const uint8_t *pMask,
+    uint8_t bMaskBitLength, uint8_t bHash, uint8_t *pRxBuffer, uint8_t *pRxLength, uint8_t *pMoreCardsAvailable),
+    (pDataParams, bTagType, bNumSlots, pMask, bMaskBitLength, bHash, pRxBuffer, pRxLength, pMoreCardsAvailable))
 {
     uint16_t wStatus = phpalEpcUid_BeginRound(pDataParams, bTagType, bNumSlots, pMask, bMaskBitLength, bHash,
         pRxBuffer, pRxLength);

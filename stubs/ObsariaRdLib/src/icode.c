@@ -829,20 +829,22 @@ static uint16_t blocks_request(uint8_t bCmd, uint8_t bOption, uint8_t bBlockNo, 
     return wStatus;
 }
 
-SIM_EXPORT uint16_t phalICode_ReadSingleBlock(void *pDataParams, uint8_t bOption, uint8_t bBlockNo, uint8_t **ppData, uint16_t *pDataLen)
+SIM_LOGGED(phalICode_ReadSingleBlock, (void *pDataParams, uint8_t bOption, uint8_t bBlockNo, uint8_t **ppData, uint16_t *pDataLen),
+    (pDataParams, bOption, bBlockNo, ppData, pDataLen))
 {
     (void)pDataParams;
     return al_request(CMD_READ_BLOCK, bOption, &bBlockNo, 1, ppData, pDataLen);
 }
 
-SIM_EXPORT uint16_t phalICode_ReadMultipleBlocks(void *pDataParams, uint8_t bOption, uint8_t bBlockNo, uint8_t bNumBlocks,
-    uint8_t *pData, uint16_t *pDataLen)
+SIM_LOGGED(phalICode_ReadMultipleBlocks, (void *pDataParams, uint8_t bOption, uint8_t bBlockNo, uint8_t bNumBlocks,
+    uint8_t *pData, uint16_t *pDataLen), (pDataParams, bOption, bBlockNo, bNumBlocks, pData, pDataLen))
 {
     (void)pDataParams;
     return blocks_request(CMD_READ_MULTIPLE, bOption, bBlockNo, bNumBlocks, pData, pDataLen);
 }
 
-SIM_EXPORT uint16_t phalICode_WriteSingleBlock(void *pDataParams, uint8_t bOption, uint8_t bBlockNo, const uint8_t *pData, uint8_t bDataLen)
+SIM_LOGGED(phalICode_WriteSingleBlock, (void *pDataParams, uint8_t bOption, uint8_t bBlockNo, const uint8_t *pData, uint8_t bDataLen),
+    (pDataParams, bOption, bBlockNo, pData, bDataLen))
 {
     uint8_t aParams[1 + ICODE_BLOCK_SIZE];
 
@@ -856,106 +858,112 @@ SIM_EXPORT uint16_t phalICode_WriteSingleBlock(void *pDataParams, uint8_t bOptio
     return al_request(CMD_WRITE_BLOCK, bOption, aParams, sizeof(aParams), NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_LockBlock(void *pDataParams, uint8_t bOption, uint8_t bBlockNo)
+SIM_LOGGED(phalICode_LockBlock, (void *pDataParams, uint8_t bOption, uint8_t bBlockNo), (pDataParams, bOption, bBlockNo))
 {
     (void)pDataParams;
     return al_request(CMD_LOCK_BLOCK, bOption, &bBlockNo, 1, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_WriteAFI(void *pDataParams, uint8_t bOption, uint8_t bAfi)
+SIM_LOGGED(phalICode_WriteAFI, (void *pDataParams, uint8_t bOption, uint8_t bAfi), (pDataParams, bOption, bAfi))
 {
     (void)pDataParams;
     return al_request(CMD_WRITE_AFI, bOption, &bAfi, 1, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_LockAFI(void *pDataParams, uint8_t bOption)
+SIM_LOGGED(phalICode_LockAFI, (void *pDataParams, uint8_t bOption), (pDataParams, bOption))
 {
     (void)pDataParams;
     return al_request(CMD_LOCK_AFI, bOption, NULL, 0, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_WriteDSFID(void *pDataParams, uint8_t bOption, uint8_t bDsfid)
+SIM_LOGGED(phalICode_WriteDSFID, (void *pDataParams, uint8_t bOption, uint8_t bDsfid), (pDataParams, bOption, bDsfid))
 {
     (void)pDataParams;
     return al_request(CMD_WRITE_DSFID, bOption, &bDsfid, 1, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_LockDSFID(void *pDataParams, uint8_t bOption)
+SIM_LOGGED(phalICode_LockDSFID, (void *pDataParams, uint8_t bOption), (pDataParams, bOption))
 {
     (void)pDataParams;
     return al_request(CMD_LOCK_DSFID, bOption, NULL, 0, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_GetSystemInformation(void *pDataParams, uint8_t **ppSystemInfo, uint16_t *pSystemInfoLen)
+SIM_LOGGED(phalICode_GetSystemInformation, (void *pDataParams, uint8_t **ppSystemInfo, uint16_t *pSystemInfoLen),
+    (pDataParams, ppSystemInfo, pSystemInfoLen))
 {
     (void)pDataParams;
     return al_request(CMD_SYSTEM_INFO, 0, NULL, 0, ppSystemInfo, pSystemInfoLen);
 }
 
-SIM_EXPORT uint16_t phalICode_GetMultipleBlockSecurityStatus(void *pDataParams, uint8_t bBlockNo, uint8_t bNoOfBlocks,
-    uint8_t *pStatus, uint16_t *pStatusLen)
+SIM_LOGGED(phalICode_GetMultipleBlockSecurityStatus, (void *pDataParams, uint8_t bBlockNo, uint8_t bNoOfBlocks,
+    uint8_t *pStatus, uint16_t *pStatusLen), (pDataParams, bBlockNo, bNoOfBlocks, pStatus, pStatusLen))
 {
     (void)pDataParams;
     return blocks_request(CMD_SECURITY_STATUS, 0, bBlockNo, bNoOfBlocks, pStatus, pStatusLen);
 }
 
-SIM_EXPORT uint16_t phalICode_GetMultipleBlockProtectionStatus(void *pDataParams, uint8_t bBlockNo, uint8_t bNoOfBlocks,
-    uint8_t *pProtectionStates, uint16_t *pNumReceivedStates)
+SIM_LOGGED(phalICode_GetMultipleBlockProtectionStatus, (void *pDataParams, uint8_t bBlockNo, uint8_t bNoOfBlocks,
+    uint8_t *pProtectionStates, uint16_t *pNumReceivedStates),
+    (pDataParams, bBlockNo, bNoOfBlocks, pProtectionStates, pNumReceivedStates))
 {
     (void)pDataParams;
     return blocks_request(CMD_PROTECTION_STATUS, 0, bBlockNo, bNoOfBlocks, pProtectionStates, pNumReceivedStates);
 }
 
-SIM_EXPORT uint16_t phalICode_InventoryRead(void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
-    uint8_t bMaskBitLen, uint8_t bBlockNo, uint8_t bNoOfBlocks, uint8_t *pUid, uint8_t *pUidLen, uint8_t *pData, uint16_t *pDataLen)
+SIM_LOGGED(phalICode_InventoryRead, (void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
+    uint8_t bMaskBitLen, uint8_t bBlockNo, uint8_t bNoOfBlocks, uint8_t *pUid, uint8_t *pUidLen, uint8_t *pData, uint16_t *pDataLen),
+    (pDataParams, bFlags, bAfi, pMask, bMaskBitLen, bBlockNo, bNoOfBlocks, pUid, pUidLen, pData, pDataLen))
 {
     (void)pDataParams;
     return inventory_read(CMD_INVENTORY_READ, bFlags, bAfi, pMask, bMaskBitLen, bBlockNo, bNoOfBlocks, pUid, pUidLen, pData, pDataLen);
 }
 
-SIM_EXPORT uint16_t phalICode_FastInventoryRead(void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
-    uint8_t bMaskBitLen, uint8_t bBlockNo, uint8_t bNoOfBlocks, uint8_t *pUid, uint8_t *pUidLen, uint8_t *pData, uint16_t *pDataLen)
+SIM_LOGGED(phalICode_FastInventoryRead, (void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
+    uint8_t bMaskBitLen, uint8_t bBlockNo, uint8_t bNoOfBlocks, uint8_t *pUid, uint8_t *pUidLen, uint8_t *pData, uint16_t *pDataLen),
+    (pDataParams, bFlags, bAfi, pMask, bMaskBitLen, bBlockNo, bNoOfBlocks, pUid, pUidLen, pData, pDataLen))
 {
     (void)pDataParams;
     return inventory_read(CMD_FAST_INVENTORY_READ, bFlags, bAfi, pMask, bMaskBitLen, bBlockNo, bNoOfBlocks, pUid, pUidLen, pData, pDataLen);
 }
 
 /* The pal's page reads: pages of four blocks. */
-SIM_EXPORT uint16_t phpalSli15693_InventoryPageRead(void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
-    uint8_t bMaskBitLength, uint8_t bPageNo, uint16_t wNoOfPages, uint8_t *pUid, uint8_t *pUidLength, uint8_t *pData, uint16_t *pDataLength)
+SIM_LOGGED(phpalSli15693_InventoryPageRead, (void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
+    uint8_t bMaskBitLength, uint8_t bPageNo, uint16_t wNoOfPages, uint8_t *pUid, uint8_t *pUidLength, uint8_t *pData, uint16_t *pDataLength),
+    (pDataParams, bFlags, bAfi, pMask, bMaskBitLength, bPageNo, wNoOfPages, pUid, pUidLength, pData, pDataLength))
 {
     (void)pDataParams;
     return inventory_read(CMD_INVENTORY_PAGE_READ, bFlags, bAfi, pMask, bMaskBitLength, bPageNo, wNoOfPages, pUid, pUidLength, pData, pDataLength);
 }
 
-SIM_EXPORT uint16_t phpalSli15693_FastInventoryPageRead(void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
-    uint8_t bMaskBitLength, uint8_t bPageNo, uint16_t wNoOfPages, uint8_t *pUid, uint8_t *pUidLength, uint8_t *pData, uint16_t *pDataLength)
+SIM_LOGGED(phpalSli15693_FastInventoryPageRead, (void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
+    uint8_t bMaskBitLength, uint8_t bPageNo, uint16_t wNoOfPages, uint8_t *pUid, uint8_t *pUidLength, uint8_t *pData, uint16_t *pDataLength),
+    (pDataParams, bFlags, bAfi, pMask, bMaskBitLength, bPageNo, wNoOfPages, pUid, pUidLength, pData, pDataLength))
 {
     (void)pDataParams;
     return inventory_read(CMD_FAST_INV_PAGE_READ, bFlags, bAfi, pMask, bMaskBitLength, bPageNo, wNoOfPages, pUid, pUidLength, pData, pDataLength);
 }
 
-SIM_EXPORT uint16_t phalICode_SetEAS(void *pDataParams, uint8_t bOption)
+SIM_LOGGED(phalICode_SetEAS, (void *pDataParams, uint8_t bOption), (pDataParams, bOption))
 {
     (void)pDataParams;
     return al_request(CMD_SET_EAS, bOption, NULL, 0, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_ResetEAS(void *pDataParams, uint8_t bOption)
+SIM_LOGGED(phalICode_ResetEAS, (void *pDataParams, uint8_t bOption), (pDataParams, bOption))
 {
     (void)pDataParams;
     return al_request(CMD_RESET_EAS, bOption, NULL, 0, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_LockEAS(void *pDataParams, uint8_t bOption)
+SIM_LOGGED(phalICode_LockEAS, (void *pDataParams, uint8_t bOption), (pDataParams, bOption))
 {
     (void)pDataParams;
     return al_request(CMD_LOCK_EAS, bOption, NULL, 0, NULL, NULL);
 }
 
 /* With the option, bEasIdMaskLen is the mask length in bits and pEasIdValue the mask. */
-SIM_EXPORT uint16_t phalICode_EASAlarm(void *pDataParams, uint8_t bOption, const uint8_t *pEasIdValue, uint8_t bEasIdMaskLen,
-    uint8_t **ppEas, uint16_t *pEasLen)
+SIM_LOGGED(phalICode_EASAlarm, (void *pDataParams, uint8_t bOption, const uint8_t *pEasIdValue, uint8_t bEasIdMaskLen,
+    uint8_t **ppEas, uint16_t *pEasLen), (pDataParams, bOption, pEasIdValue, bEasIdMaskLen, ppEas, pEasLen))
 {
     uint8_t aParams[3] = { bEasIdMaskLen, 0, 0 };
 
@@ -971,19 +979,19 @@ SIM_EXPORT uint16_t phalICode_EASAlarm(void *pDataParams, uint8_t bOption, const
     return al_request(CMD_EAS_ALARM, bOption, aParams, (uint16_t)(bOption ? 1 + (bEasIdMaskLen + 7) / 8 : 0), ppEas, pEasLen);
 }
 
-SIM_EXPORT uint16_t phalICode_PasswordProtectEAS(void *pDataParams)
+SIM_LOGGED(phalICode_PasswordProtectEAS, (void *pDataParams), (pDataParams))
 {
     (void)pDataParams;
     return al_request(CMD_PROTECT_EAS_AFI, 0, NULL, 0, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_PasswordProtectAFI(void *pDataParams)
+SIM_LOGGED(phalICode_PasswordProtectAFI, (void *pDataParams), (pDataParams))
 {
     (void)pDataParams;
     return al_request(CMD_PROTECT_EAS_AFI, 1, NULL, 0, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_WriteEASID(void *pDataParams, const uint8_t *pEasIdValue)
+SIM_LOGGED(phalICode_WriteEASID, (void *pDataParams, const uint8_t *pEasIdValue), (pDataParams, pEasIdValue))
 {
     (void)pDataParams;
     if (pEasIdValue == NULL)
@@ -993,13 +1001,15 @@ SIM_EXPORT uint16_t phalICode_WriteEASID(void *pDataParams, const uint8_t *pEasI
     return al_request(CMD_WRITE_EAS_ID, 0, pEasIdValue, 2, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_GetNXPSystemInformation(void *pDataParams, uint8_t **ppSystemInfo, uint16_t *pSystemInfoLen)
+SIM_LOGGED(phalICode_GetNXPSystemInformation, (void *pDataParams, uint8_t **ppSystemInfo, uint16_t *pSystemInfoLen),
+    (pDataParams, ppSystemInfo, pSystemInfoLen))
 {
     (void)pDataParams;
     return al_request(CMD_EXT_SYSTEM_INFO, 0, NULL, 0, ppSystemInfo, pSystemInfoLen);
 }
 
-SIM_EXPORT uint16_t phalICode_GetRandomNumber(void *pDataParams, uint8_t **ppRnd, uint16_t *pRndLen)
+SIM_LOGGED(phalICode_GetRandomNumber, (void *pDataParams, uint8_t **ppRnd, uint16_t *pRndLen),
+    (pDataParams, ppRnd, pRndLen))
 {
     (void)pDataParams;
     return al_request(CMD_GET_RANDOM, 0, NULL, 0, ppRnd, pRndLen);
@@ -1019,25 +1029,28 @@ static uint16_t password_request(uint8_t bCmd, uint8_t bPwdIdentifier, const uin
     return al_request(bCmd, 0, aParams, 5, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_SetPassword(void *pDataParams, uint8_t bPwdIdentifier, const uint8_t *pXorPwd)
+SIM_LOGGED(phalICode_SetPassword, (void *pDataParams, uint8_t bPwdIdentifier, const uint8_t *pXorPwd),
+    (pDataParams, bPwdIdentifier, pXorPwd))
 {
     (void)pDataParams;
     return password_request(CMD_SET_PASSWORD, bPwdIdentifier, pXorPwd);
 }
 
-SIM_EXPORT uint16_t phalICode_WritePassword(void *pDataParams, uint8_t bPwdIdentifier, const uint8_t *pPwd)
+SIM_LOGGED(phalICode_WritePassword, (void *pDataParams, uint8_t bPwdIdentifier, const uint8_t *pPwd),
+    (pDataParams, bPwdIdentifier, pPwd))
 {
     (void)pDataParams;
     return password_request(CMD_WRITE_PASSWORD, bPwdIdentifier, pPwd);
 }
 
-SIM_EXPORT uint16_t phalICode_LockPassword(void *pDataParams, uint8_t bPwdIdentifier)
+SIM_LOGGED(phalICode_LockPassword, (void *pDataParams, uint8_t bPwdIdentifier), (pDataParams, bPwdIdentifier))
 {
     (void)pDataParams;
     return al_request(CMD_LOCK_PASSWORD, 0, &bPwdIdentifier, 1, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_ProtectPage(void *pDataParams, uint8_t bPPAdd_PageNo, uint8_t bProtectionStatus)
+SIM_LOGGED(phalICode_ProtectPage, (void *pDataParams, uint8_t bPPAdd_PageNo, uint8_t bProtectionStatus),
+    (pDataParams, bPPAdd_PageNo, bProtectionStatus))
 {
     uint8_t aParams[2] = { bPPAdd_PageNo, bProtectionStatus };
 
@@ -1045,42 +1058,43 @@ SIM_EXPORT uint16_t phalICode_ProtectPage(void *pDataParams, uint8_t bPPAdd_Page
     return al_request(CMD_PROTECT_PAGE, 0, aParams, 2, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_LockPageProtectionCondition(void *pDataParams, uint8_t bPageNo)
+SIM_LOGGED(phalICode_LockPageProtectionCondition, (void *pDataParams, uint8_t bPageNo), (pDataParams, bPageNo))
 {
     (void)pDataParams;
     return al_request(CMD_LOCK_PAGE_PROT, 0, &bPageNo, 1, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_Destroy(void *pDataParams, const uint8_t *pXorPwd)
+SIM_LOGGED(phalICode_Destroy, (void *pDataParams, const uint8_t *pXorPwd), (pDataParams, pXorPwd))
 {
     (void)pDataParams;
     return (pXorPwd == NULL) ? ICODE_INVALID : al_request(CMD_DESTROY, 0, pXorPwd, 4, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_EnablePrivacy(void *pDataParams, const uint8_t *pXorPwd)
+SIM_LOGGED(phalICode_EnablePrivacy, (void *pDataParams, const uint8_t *pXorPwd), (pDataParams, pXorPwd))
 {
     (void)pDataParams;
     return (pXorPwd == NULL) ? ICODE_INVALID : al_request(CMD_ENABLE_PRIVACY, 0, pXorPwd, 4, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_64BitPasswordProtection(void *pDataParams)
+SIM_LOGGED(phalICode_64BitPasswordProtection, (void *pDataParams), (pDataParams))
 {
     (void)pDataParams;
     return al_request(CMD_64BIT_PROTECTION, 0, NULL, 0, NULL, NULL);
 }
 
-SIM_EXPORT uint16_t phalICode_ReadSignature(void *pDataParams, uint8_t **ppSign, uint16_t *pSignLen)
+SIM_LOGGED(phalICode_ReadSignature, (void *pDataParams, uint8_t **ppSign, uint16_t *pSignLen),
+    (pDataParams, ppSign, pSignLen))
 {
     (void)pDataParams;
     return al_request(CMD_READ_SIGNATURE, 0, NULL, 0, ppSign, pSignLen);
 }
 
-SIM_EXPORT uint16_t phalICode_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+SIM_LOGGED(phalICode_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wValue), (pDataParams, wConfig, wValue))
 {
     return sim_obj_set_config(pDataParams, COMP_AL, wConfig, wValue);
 }
 
-SIM_EXPORT uint16_t phalICode_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pValue)
+SIM_LOGGED(phalICode_GetConfig, (void *pDataParams, uint16_t wConfig, uint16_t *pValue), (pDataParams, wConfig, pValue))
 {
     return sim_obj_get_config(pDataParams, COMP_AL, wConfig, pValue);
 }

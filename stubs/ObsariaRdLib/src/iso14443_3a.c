@@ -30,7 +30,7 @@ static int cascade_index(uint8_t bCascadeLevel)
     }
 }
 
-static uint16_t request(int bWakeUp, uint8_t *pAtqA)
+static uint16_t card_request(int bWakeUp, uint8_t *pAtqA)
 {
     sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
 
@@ -50,6 +50,22 @@ static uint16_t request(int bWakeUp, uint8_t *pAtqA)
     }
     sim_card_unexpected(pCard);
     return P3A_TIMEOUT;
+}
+
+/* REQA or WUPA. The protocol layer pDataParams (NULL: none) reports it as its HAL's exchange,
+ * with the card's ATQA as the answer. */
+static uint16_t request(void *pDataParams, int bWakeUp, uint8_t *pAtqA)
+{
+    const sim_obj_t *pObj = sim_obj_find(pDataParams);
+    void *pHal = (pObj != NULL) ? pObj->apLower[0] : NULL;
+    const uint8_t bCmd = bWakeUp ? CMD_WUPA : CMD_REQA;
+    const uint16_t wOption = EXCHANGE_DEFAULT;
+    uint16_t wStatus;
+
+    sim_log(pHal, LOG_ENTER, "phhalHw_Exchange", &wOption, &bCmd, 1);
+    wStatus = card_request(bWakeUp, pAtqA);
+    sim_log(pHal, LOG_LEAVE, "phhalHw_Exchange", &wStatus, pAtqA, (wStatus == ERR_SUCCESS) ? 2 : 0);
+    return wStatus;
 }
 
 /* The card in READY at the given level, or NULL (a card at another level drops out). */
@@ -119,20 +135,18 @@ static uint16_t anticollision_level(int iLevel, const uint8_t *pUidIn, uint8_t b
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phpalI14443p3a_RequestA(void *pDataParams, uint8_t *pAtqA)
+SIM_LOGGED(phpalI14443p3a_RequestA, (void *pDataParams, uint8_t *pAtqA), (pDataParams, pAtqA))
 {
-    (void)pDataParams;
-    return request(0, pAtqA);
+    return request(pDataParams, 0, pAtqA);
 }
 
-SIM_EXPORT uint16_t phpalI14443p3a_WakeUpA(void *pDataParams, uint8_t *pAtqA)
+SIM_LOGGED(phpalI14443p3a_WakeUpA, (void *pDataParams, uint8_t *pAtqA), (pDataParams, pAtqA))
 {
-    (void)pDataParams;
-    return request(1, pAtqA);
+    return request(pDataParams, 1, pAtqA);
 }
 
 /* HLTA is answered by silence, so it succeeds whether or not a card heard it. */
-SIM_EXPORT uint16_t phpalI14443p3a_HaltA(void *pDataParams)
+SIM_LOGGED(phpalI14443p3a_HaltA, (void *pDataParams), (pDataParams))
 {
     sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
 
@@ -155,8 +169,9 @@ SIM_EXPORT uint16_t phpalI14443p3a_HaltA(void *pDataParams)
 
 /* bNvbUidIn counts the UID bits of pUidIn the reader knows (high nibble bytes, low nibble
  * bits); 0x40 (all 4 bytes) selects the card and gives its SAK in pUidOut[0]. */
-SIM_EXPORT uint16_t phpalI14443p3a_Anticollision(void *pDataParams, uint8_t bCascadeLevel, const uint8_t *pUidIn,
-    uint8_t bNvbUidIn, uint8_t *pUidOut, uint8_t *pNvbUidOut)
+SIM_LOGGED(phpalI14443p3a_Anticollision, (void *pDataParams, uint8_t bCascadeLevel, const uint8_t *pUidIn,
+    uint8_t bNvbUidIn, uint8_t *pUidOut, uint8_t *pNvbUidOut),
+    (pDataParams, bCascadeLevel, pUidIn, bNvbUidIn, pUidOut, pNvbUidOut))
 {
     int iLevel = cascade_index(bCascadeLevel);
     uint8_t bBytes = (uint8_t)(bNvbUidIn >> 4);
@@ -183,7 +198,8 @@ SIM_EXPORT uint16_t phpalI14443p3a_Anticollision(void *pDataParams, uint8_t bCas
     return wStatus;
 }
 
-SIM_EXPORT uint16_t phpalI14443p3a_Select(void *pDataParams, uint8_t bCascadeLevel, const uint8_t *pUidIn, uint8_t *pSak)
+SIM_LOGGED(phpalI14443p3a_Select, (void *pDataParams, uint8_t bCascadeLevel, const uint8_t *pUidIn, uint8_t *pSak),
+    (pDataParams, bCascadeLevel, pUidIn, pSak))
 {
     int iLevel = cascade_index(bCascadeLevel);
 
@@ -197,8 +213,9 @@ SIM_EXPORT uint16_t phpalI14443p3a_Select(void *pDataParams, uint8_t bCascadeLev
 
 /* Without a UID: REQA and anticollision. With a UID (4, 7 or 10 bytes): WUPA and select of
  * that UID, so a halted card comes back only when it is named. */
-SIM_EXPORT uint16_t phpalI14443p3a_ActivateCard(void *pDataParams, const uint8_t *pUidIn, uint8_t bLenUidIn,
-    uint8_t *pUidOut, uint8_t *pLenUidOut, uint8_t *pSak, uint8_t *pMoreCardsAvailable)
+SIM_LOGGED(phpalI14443p3a_ActivateCard, (void *pDataParams, const uint8_t *pUidIn, uint8_t bLenUidIn,
+    uint8_t *pUidOut, uint8_t *pLenUidOut, uint8_t *pSak, uint8_t *pMoreCardsAvailable),
+    (pDataParams, pUidIn, bLenUidIn, pUidOut, pLenUidOut, pSak, pMoreCardsAvailable))
 {
     static const uint8_t abSel[3] = { 0x93, 0x95, 0x97 };
     uint8_t aAtqa[2];
@@ -215,7 +232,7 @@ SIM_EXPORT uint16_t phpalI14443p3a_ActivateCard(void *pDataParams, const uint8_t
     {
         return P3A_INVALID;
     }
-    wStatus = request(bLenUidIn != 0, aAtqa);
+    wStatus = request(pDataParams, bLenUidIn != 0, aAtqa);
     for (iLevel = 0; wStatus == ERR_SUCCESS && iLevel < 3; iLevel++)
     {
         if (bLenUidIn == 0)
@@ -267,7 +284,7 @@ static uint16_t raw_frame(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen
     *pbCrc = 0;
     if (wTxLen == 1 && (pTx[0] == CMD_REQA || pTx[0] == CMD_WUPA))
     {
-        wStatus = request(pTx[0] == CMD_WUPA, pRx);
+        wStatus = request(NULL, pTx[0] == CMD_WUPA, pRx);
         *pwRxLen = (wStatus == ERR_SUCCESS) ? 2 : 0;
         return wStatus;
     }
@@ -317,8 +334,9 @@ static uint16_t raw_frame(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen
     return P3A_TIMEOUT;
 }
 
-SIM_EXPORT uint16_t phpalI14443p3a_Exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer,
-    uint16_t wTxLength, uint8_t **ppRxBuffer, uint16_t *pRxLength)
+SIM_LOGGED_EXCHANGE(phpalI14443p3a_Exchange, (void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer,
+    uint16_t wTxLength, uint8_t **ppRxBuffer, uint16_t *pRxLength),
+    (pDataParams, wOption, pTxBuffer, wTxLength, ppRxBuffer, pRxLength))
 {
     sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
     uint16_t wLen;

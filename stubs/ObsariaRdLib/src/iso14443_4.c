@@ -27,7 +27,8 @@ static sim_card_t *layer4_card(void)
     return (pCard != NULL && pCard->eState == CARD_ACTIVE && pCard->bLayer4) ? pCard : NULL;
 }
 
-SIM_EXPORT uint16_t phpalI14443p4a_Rats(void *pDataParams, uint8_t bFsdi, uint8_t bCid, uint8_t *pAts)
+SIM_LOGGED(phpalI14443p4a_Rats, (void *pDataParams, uint8_t bFsdi, uint8_t bCid, uint8_t *pAts),
+    (pDataParams, bFsdi, bCid, pAts))
 {
     sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
     const uint8_t *pCardAts;
@@ -76,7 +77,7 @@ SIM_EXPORT uint16_t phpalI14443p4a_Rats(void *pDataParams, uint8_t bFsdi, uint8_
 }
 
 /* PPS is taken once, right after the ATS, and only for divisors the ATS (TA) offers. */
-SIM_EXPORT uint16_t phpalI14443p4a_Pps(void *pDataParams, uint8_t bDri, uint8_t bDsi)
+SIM_LOGGED(phpalI14443p4a_Pps, (void *pDataParams, uint8_t bDri, uint8_t bDsi), (pDataParams, bDri, bDsi))
 {
     sim_card_t *pCard;
     const uint8_t *pCardAts;
@@ -107,8 +108,8 @@ SIM_EXPORT uint16_t phpalI14443p4a_Pps(void *pDataParams, uint8_t bDri, uint8_t 
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phpalI14443p4a_ActivateCard(void *pDataParams, uint8_t bFsdi, uint8_t bCid, uint8_t bDri,
-    uint8_t bDsi, uint8_t *pAts)
+SIM_LOGGED(phpalI14443p4a_ActivateCard, (void *pDataParams, uint8_t bFsdi, uint8_t bCid, uint8_t bDri,
+    uint8_t bDsi, uint8_t *pAts), (pDataParams, bFsdi, bCid, bDri, bDsi, pAts))
 {
     uint16_t wStatus = phpalI14443p4a_Rats(pDataParams, bFsdi, bCid, pAts);
 
@@ -119,8 +120,9 @@ SIM_EXPORT uint16_t phpalI14443p4a_ActivateCard(void *pDataParams, uint8_t bFsdi
     return wStatus;
 }
 
-SIM_EXPORT uint16_t phpalI14443p4a_GetProtocolParams(void *pDataParams, uint8_t *pCidEnabled, uint8_t *pCid,
-    uint8_t *pNadSupported, uint8_t *pFwi, uint8_t *pFsdi, uint8_t *pFsci)
+SIM_LOGGED(phpalI14443p4a_GetProtocolParams, (void *pDataParams, uint8_t *pCidEnabled, uint8_t *pCid,
+    uint8_t *pNadSupported, uint8_t *pFwi, uint8_t *pFsdi, uint8_t *pFsci),
+    (pDataParams, pCidEnabled, pCid, pNadSupported, pFwi, pFsdi, pFsci))
 {
     (void)pDataParams;
     *pCidEnabled = g_sim.bCidEnabled;
@@ -132,8 +134,9 @@ SIM_EXPORT uint16_t phpalI14443p4a_GetProtocolParams(void *pDataParams, uint8_t 
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phpalI14443p4_SetProtocol(void *pDataParams, uint8_t bCidEnable, uint8_t bCid, uint8_t bNadEnable,
-    uint8_t bNad, uint8_t bFwi, uint8_t bFsdi, uint8_t bFsci)
+SIM_LOGGED(phpalI14443p4_SetProtocol, (void *pDataParams, uint8_t bCidEnable, uint8_t bCid, uint8_t bNadEnable,
+    uint8_t bNad, uint8_t bFwi, uint8_t bFsdi, uint8_t bFsci),
+    (pDataParams, bCidEnable, bCid, bNadEnable, bNad, bFwi, bFsdi, bFsci))
 {
     (void)pDataParams; (void)bNadEnable; (void)bNad;
     if (bCid > 14 || bFwi > 14 || bFsdi > 8 || bFsci > 8)
@@ -150,8 +153,9 @@ SIM_EXPORT uint16_t phpalI14443p4_SetProtocol(void *pDataParams, uint8_t bCidEna
 
 /* TXCHAINING parts are gathered until the last part; the answer comes back whole, so an
  * RXCHAINING call has nothing more to give. */
-SIM_EXPORT uint16_t phpalI14443p4_Exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer,
-    uint16_t wTxLength, uint8_t **ppRxBuffer, uint16_t *pRxLength)
+SIM_LOGGED_EXCHANGE(phpalI14443p4_Exchange, (void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer,
+    uint16_t wTxLength, uint8_t **ppRxBuffer, uint16_t *pRxLength),
+    (pDataParams, wOption, pTxBuffer, wTxLength, ppRxBuffer, pRxLength))
 {
     uint16_t wMode = (uint16_t)(wOption & EXCHANGE_MODE_MASK);
     sim_card_t *pCard;
@@ -203,7 +207,7 @@ SIM_EXPORT uint16_t phpalI14443p4_Exchange(void *pDataParams, uint16_t wOption, 
 }
 
 /* S(DESELECT): the card leaves layer 4 for HALT. */
-SIM_EXPORT uint16_t phpalI14443p4_Deselect(void *pDataParams)
+SIM_LOGGED(phpalI14443p4_Deselect, (void *pDataParams), (pDataParams))
 {
     sim_card_t *pCard = layer4_card();
 

@@ -60,8 +60,9 @@ static sim_card_t *addressed_card(uint16_t *pwStatus)
     return pCard;
 }
 
-SIM_EXPORT uint16_t phpalSli15693_Inventory(void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
-    uint8_t bMaskBitLength, uint8_t *pDsfid, uint8_t *pUid)
+SIM_LOGGED(phpalSli15693_Inventory, (void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
+    uint8_t bMaskBitLength, uint8_t *pDsfid, uint8_t *pUid),
+    (pDataParams, bFlags, bAfi, pMask, bMaskBitLength, pDsfid, pUid))
 {
     sim_card_t *pCard = sim_field_card(SIM_TECH_15693);
     uint8_t aUid[8];
@@ -99,7 +100,7 @@ SIM_EXPORT uint16_t phpalSli15693_Inventory(void *pDataParams, uint8_t bFlags, u
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phpalSli15693_Select(void *pDataParams)
+SIM_LOGGED(phpalSli15693_Select, (void *pDataParams), (pDataParams))
 {
     uint16_t wStatus;
     sim_card_t *pCard = addressed_card(&wStatus);
@@ -112,8 +113,9 @@ SIM_EXPORT uint16_t phpalSli15693_Select(void *pDataParams)
     return wStatus;
 }
 
-SIM_EXPORT uint16_t phpalSli15693_ActivateCard(void *pDataParams, uint8_t bOptions, uint8_t bFlags, uint8_t bAfi,
-    const uint8_t *pMask, uint8_t bMaskBitLength, uint8_t *pDsfid, uint8_t *pUid, uint8_t *pMoreCardsAvailable)
+SIM_LOGGED(phpalSli15693_ActivateCard, (void *pDataParams, uint8_t bOptions, uint8_t bFlags, uint8_t bAfi,
+    const uint8_t *pMask, uint8_t bMaskBitLength, uint8_t *pDsfid, uint8_t *pUid, uint8_t *pMoreCardsAvailable),
+    (pDataParams, bOptions, bFlags, bAfi, pMask, bMaskBitLength, pDsfid, pUid, pMoreCardsAvailable))
 {
     uint16_t wStatus;
 
@@ -144,19 +146,19 @@ static uint16_t stay_quiet(uint8_t bPersistent)
     return (wStatus == SLI_TIMEOUT) ? ERR_SUCCESS : wStatus;
 }
 
-SIM_EXPORT uint16_t phpalSli15693_StayQuiet(void *pDataParams)
+SIM_LOGGED(phpalSli15693_StayQuiet, (void *pDataParams), (pDataParams))
 {
     (void)pDataParams;
     return stay_quiet(0);
 }
 
-SIM_EXPORT uint16_t phpalSli15693_StayQuietPersistent(void *pDataParams)
+SIM_LOGGED(phpalSli15693_StayQuietPersistent, (void *pDataParams), (pDataParams))
 {
     (void)pDataParams;
     return stay_quiet(1);
 }
 
-SIM_EXPORT uint16_t phpalSli15693_ResetToReady(void *pDataParams)
+SIM_LOGGED(phpalSli15693_ResetToReady, (void *pDataParams), (pDataParams))
 {
     uint16_t wStatus;
     sim_card_t *pCard = addressed_card(&wStatus);
@@ -170,7 +172,8 @@ SIM_EXPORT uint16_t phpalSli15693_ResetToReady(void *pDataParams)
     return wStatus;
 }
 
-SIM_EXPORT uint16_t phpalSli15693_GetSerialNo(void *pDataParams, uint8_t *pUid, uint8_t *pUidLength)
+SIM_LOGGED(phpalSli15693_GetSerialNo, (void *pDataParams, uint8_t *pUid, uint8_t *pUidLength),
+    (pDataParams, pUid, pUidLength))
 {
     (void)pDataParams;
     if (!g_sim.bSliUidValid)
@@ -182,7 +185,8 @@ SIM_EXPORT uint16_t phpalSli15693_GetSerialNo(void *pDataParams, uint8_t *pUid, 
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phpalSli15693_SetSerialNo(void *pDataParams, const uint8_t *pUid, uint8_t bUidLength)
+SIM_LOGGED(phpalSli15693_SetSerialNo, (void *pDataParams, const uint8_t *pUid, uint8_t bUidLength),
+    (pDataParams, pUid, bUidLength))
 {
     (void)pDataParams;
     if (bUidLength != 8 || pUid == NULL)
@@ -194,13 +198,14 @@ SIM_EXPORT uint16_t phpalSli15693_SetSerialNo(void *pDataParams, const uint8_t *
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phpalSli15693_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+SIM_LOGGED(phpalSli15693_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wValue), (pDataParams, wConfig, wValue))
 {
     (void)pDataParams;
     return (sim_cfg_set(&g_sim.sSliCfg, wConfig, wValue) == ERR_SUCCESS) ? ERR_SUCCESS : SLI_INVALID;
 }
 
-SIM_EXPORT uint16_t phpalSli15693_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pwValue)
+SIM_LOGGED(phpalSli15693_GetConfig, (void *pDataParams, uint16_t wConfig, uint16_t *pwValue),
+    (pDataParams, wConfig, pwValue))
 {
     (void)pDataParams;
     if (!sim_cfg_get(&g_sim.sSliCfg, wConfig, pwValue))
@@ -239,8 +244,9 @@ static uint16_t inventory_frame(const uint8_t *pTx, uint16_t wTxLen, uint8_t *pR
 /* A request to the card: an inventory is answered here, the rest by the card's family, or the
  * card reports "command not supported" (error flag, error code 01). A quiet card answers only
  * requests addressed to it. */
-SIM_EXPORT uint16_t phpalSli15693_Exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer,
-    uint16_t wTxLength, uint8_t **ppRxBuffer, uint16_t *pRxLength)
+SIM_LOGGED_EXCHANGE(phpalSli15693_Exchange, (void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer,
+    uint16_t wTxLength, uint8_t **ppRxBuffer, uint16_t *pRxLength),
+    (pDataParams, wOption, pTxBuffer, wTxLength, ppRxBuffer, pRxLength))
 {
     sim_card_t *pCard = sim_field_card(SIM_TECH_15693);
     uint16_t wStatus;

@@ -113,7 +113,8 @@ SIM_EXPORT uint16_t phKeyStore_Sw_Init(void *pDataParams, uint16_t wSizeOfDataPa
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phKeyStore_FormatKeyEntry(void *pDataParams, uint16_t wKeyNo, uint16_t wNewKeyType)
+SIM_LOGGED(phKeyStore_FormatKeyEntry, (void *pDataParams, uint16_t wKeyNo, uint16_t wNewKeyType),
+    (pDataParams, wKeyNo, wNewKeyType))
 {
     ks_t *pKs = ks_find(pDataParams);
 
@@ -150,8 +151,9 @@ static uint16_t ks_store(ks_t *pKs, uint16_t wKeyNo, int iPos, uint16_t wKeyType
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phKeyStore_SetKeyAtPos(void *pDataParams, uint16_t wKeyNo, uint16_t wPos, uint16_t wKeyType,
-    const uint8_t *pNewKey, uint16_t wNewKeyLength, uint16_t wNewKeyVersion)
+SIM_LOGGED(phKeyStore_SetKeyAtPos, (void *pDataParams, uint16_t wKeyNo, uint16_t wPos, uint16_t wKeyType,
+    const uint8_t *pNewKey, uint16_t wNewKeyLength, uint16_t wNewKeyVersion),
+    (pDataParams, wKeyNo, wPos, wKeyType, pNewKey, wNewKeyLength, wNewKeyVersion))
 {
     ks_t *pKs = ks_find(pDataParams);
 
@@ -167,8 +169,9 @@ SIM_EXPORT uint16_t phKeyStore_SetKeyAtPos(void *pDataParams, uint16_t wKeyNo, u
 }
 
 /* Replaces the key of version wKeyVersion. */
-SIM_EXPORT uint16_t phKeyStore_SetKey(void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVersion, uint16_t wKeyType,
-    const uint8_t *pNewKey, uint16_t wNewKeyLength, uint16_t wNewKeyVersion)
+SIM_LOGGED(phKeyStore_SetKey, (void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVersion, uint16_t wKeyType,
+    const uint8_t *pNewKey, uint16_t wNewKeyLength, uint16_t wNewKeyVersion),
+    (pDataParams, wKeyNo, wKeyVersion, wKeyType, pNewKey, wNewKeyLength, wNewKeyVersion))
 {
     ks_t *pKs = ks_find(pDataParams);
 

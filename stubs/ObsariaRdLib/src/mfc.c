@@ -450,8 +450,9 @@ static uint16_t mfc_two_parts(const void *pDataParams, uint8_t bCmd, uint8_t bBl
 
 /* The key comes from the key store the layer was given: a MIFARE entry holds key A, or keys A
  * and B one after the other. */
-SIM_EXPORT uint16_t phalMfc_Authenticate(void *pDataParams, uint8_t bBlockNo, uint8_t bKeyType, uint16_t wKeyNumber,
-    uint16_t wKeyVersion, const uint8_t *pUid, uint8_t bUidLength)
+SIM_LOGGED(phalMfc_Authenticate, (void *pDataParams, uint8_t bBlockNo, uint8_t bKeyType, uint16_t wKeyNumber,
+    uint16_t wKeyVersion, const uint8_t *pUid, uint8_t bUidLength),
+    (pDataParams, bBlockNo, bKeyType, wKeyNumber, wKeyVersion, pUid, bUidLength))
 {
     const sim_obj_t *pObj = sim_obj_find(pDataParams);
     sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
@@ -491,7 +492,7 @@ SIM_EXPORT uint16_t phalMfc_Authenticate(void *pDataParams, uint8_t bBlockNo, ui
     return (wStatus == MFC_TIMEOUT && pCard != NULL) ? SIM_STATUS(COMP_PAL_MIFARE, ERR_AUTH_ERROR) : wStatus;
 }
 
-SIM_EXPORT uint16_t phalMfc_Read(void *pDataParams, uint8_t bBlockNo, uint8_t *pBlockData)
+SIM_LOGGED(phalMfc_Read, (void *pDataParams, uint8_t bBlockNo, uint8_t *pBlockData), (pDataParams, bBlockNo, pBlockData))
 {
     uint8_t aTx[2];
     uint16_t wRxLen;
@@ -511,14 +512,16 @@ SIM_EXPORT uint16_t phalMfc_Read(void *pDataParams, uint8_t bBlockNo, uint8_t *p
     return wStatus;
 }
 
-SIM_EXPORT uint16_t phalMfc_Write(void *pDataParams, uint8_t bBlockNo, const uint8_t *pBlockData)
+SIM_LOGGED(phalMfc_Write, (void *pDataParams, uint8_t bBlockNo, const uint8_t *pBlockData),
+    (pDataParams, bBlockNo, pBlockData))
 {
     return mfc_two_parts(pDataParams, MFC_CMD_WRITE, bBlockNo, pBlockData, SIM_MFC_BLOCK_SIZE);
 }
 
 /* A value block: the value, its inverse and the value again (LSB first), then the address
  * byte, its inverse, the byte and its inverse. */
-SIM_EXPORT uint16_t phalMfc_WriteValue(void *pDataParams, uint8_t bBlockNo, const uint8_t *pValue, uint8_t bAddrData)
+SIM_LOGGED(phalMfc_WriteValue, (void *pDataParams, uint8_t bBlockNo, const uint8_t *pValue, uint8_t bAddrData),
+    (pDataParams, bBlockNo, pValue, bAddrData))
 {
     uint8_t aBlock[SIM_MFC_BLOCK_SIZE];
     int i;
@@ -533,24 +536,24 @@ SIM_EXPORT uint16_t phalMfc_WriteValue(void *pDataParams, uint8_t bBlockNo, cons
     return phalMfc_Write(pDataParams, bBlockNo, aBlock);
 }
 
-SIM_EXPORT uint16_t phalMfc_Increment(void *pDataParams, uint8_t bBlockNo, const uint8_t *pValue)
+SIM_LOGGED(phalMfc_Increment, (void *pDataParams, uint8_t bBlockNo, const uint8_t *pValue), (pDataParams, bBlockNo, pValue))
 {
     return mfc_two_parts(pDataParams, MFC_CMD_INCREMENT, bBlockNo, pValue, 4);
 }
 
-SIM_EXPORT uint16_t phalMfc_Decrement(void *pDataParams, uint8_t bBlockNo, const uint8_t *pValue)
+SIM_LOGGED(phalMfc_Decrement, (void *pDataParams, uint8_t bBlockNo, const uint8_t *pValue), (pDataParams, bBlockNo, pValue))
 {
     return mfc_two_parts(pDataParams, MFC_CMD_DECREMENT, bBlockNo, pValue, 4);
 }
 
-SIM_EXPORT uint16_t phalMfc_Restore(void *pDataParams, uint8_t bBlockNo)
+SIM_LOGGED(phalMfc_Restore, (void *pDataParams, uint8_t bBlockNo), (pDataParams, bBlockNo))
 {
     static const uint8_t aNone[4] = { 0 };
 
     return mfc_two_parts(pDataParams, MFC_CMD_RESTORE, bBlockNo, aNone, 4);
 }
 
-SIM_EXPORT uint16_t phalMfc_Transfer(void *pDataParams, uint8_t bBlockNo)
+SIM_LOGGED(phalMfc_Transfer, (void *pDataParams, uint8_t bBlockNo), (pDataParams, bBlockNo))
 {
     uint8_t aTx[2];
 
@@ -559,7 +562,7 @@ SIM_EXPORT uint16_t phalMfc_Transfer(void *pDataParams, uint8_t bBlockNo)
     return mfc_acked(pDataParams, aTx, 2);
 }
 
-SIM_EXPORT uint16_t phalMfc_PersonalizeUid(void *pDataParams, uint8_t bUidType)
+SIM_LOGGED(phalMfc_PersonalizeUid, (void *pDataParams, uint8_t bUidType), (pDataParams, bUidType))
 {
     uint8_t aTx[2];
 

@@ -1734,4 +1734,14 @@ static void mfdf_create(sim_card_t *pCard)
     mfdf_power_on(pCard);
 }
 
+void sim_mfdf_reset_auth(void)
+{
+    sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
+
+    if (pCard != NULL && pCard->pMfdf != NULL)
+    {
+        pCard->pMfdf->bAuthKey = DF_NO_KEY;
+    }
+}
+
 const sim_card_ops_t sim_mfdf_ops = { mfdf_create, mfdf_power_on, NULL, mfdf_l4, NULL };

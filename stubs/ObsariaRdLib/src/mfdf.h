@@ -117,6 +117,9 @@
 #define ND_SDM_ENC_FILE             0x10
 #define ND_SDM_TT_STATUS            0x08
 
+/* The DESFire in the field forgets its authentication (mfdf.c). */
+void sim_mfdf_reset_auth(void);
+
 /* Counters and offsets: 3 bytes, least significant first. */
 static inline uint32_t get24(const uint8_t *p)
 {

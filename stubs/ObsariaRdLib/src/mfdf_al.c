@@ -620,7 +620,7 @@ static void caps_out(uint8_t *pPcdCapsOut, uint8_t *pPdCapsOut)
 /* TMI collection                                                                             */
 /* ------------------------------------------------------------------------------------------ */
 
-SIM_EXPORT uint16_t phTMIUtils_ActivateTMICollection(void *pDataParams, uint8_t bOption)
+SIM_LOGGED(phTMIUtils_ActivateTMICollection, (void *pDataParams, uint8_t bOption), (pDataParams, bOption))
 {
     tmi_t *pTmi = tmi_state(pDataParams);
 
@@ -647,7 +647,8 @@ SIM_EXPORT uint16_t phTMIUtils_ActivateTMICollection(void *pDataParams, uint8_t 
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phTMIUtils_GetTMI(void *pDataParams, uint8_t **ppTMIBuffer, uint32_t *pdwTMILen)
+SIM_LOGGED(phTMIUtils_GetTMI, (void *pDataParams, uint8_t **ppTMIBuffer, uint32_t *pdwTMILen),
+    (pDataParams, ppTMIBuffer, pdwTMILen))
 {
     tmi_t *pTmi = tmi_state(pDataParams);
 
@@ -664,73 +665,80 @@ SIM_EXPORT uint16_t phTMIUtils_GetTMI(void *pDataParams, uint8_t **ppTMIBuffer, 
 /* DESFire EV1                                                                                */
 /* ------------------------------------------------------------------------------------------ */
 
-SIM_EXPORT uint16_t phalMfdf_Authenticate(void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
-    uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+SIM_LOGGED(phalMfdf_Authenticate, (void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
+    uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen),
+    (pDataParams, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen))
 {
     (void)wOption; (void)pDivInput; (void)bDivLen;
     return al_auth(pDataParams, DF_CMD_AUTH_NATIVE, wKeyNo, wKeyVer, bKeyNoCard);
 }
 
-SIM_EXPORT uint16_t phalMfdf_AuthenticateISO(void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
-    uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+SIM_LOGGED(phalMfdf_AuthenticateISO, (void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
+    uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen),
+    (pDataParams, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen))
 {
     (void)wOption; (void)pDivInput; (void)bDivLen;
     return al_auth(pDataParams, DF_CMD_AUTH_ISO, wKeyNo, wKeyVer, bKeyNoCard);
 }
 
-SIM_EXPORT uint16_t phalMfdf_AuthenticateAES(void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
-    uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+SIM_LOGGED(phalMfdf_AuthenticateAES, (void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
+    uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen),
+    (pDataParams, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen))
 {
     (void)wOption; (void)pDivInput; (void)bDivLen;
     return al_auth(pDataParams, DF_CMD_AUTH_AES, wKeyNo, wKeyVer, bKeyNoCard);
 }
 
-SIM_EXPORT uint16_t phalMfdf_IsoAuthenticate(void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVer, uint8_t bKeyNoCard,
-    uint8_t bIsPICCkey)
+SIM_LOGGED(phalMfdf_IsoAuthenticate, (void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVer, uint8_t bKeyNoCard,
+    uint8_t bIsPICCkey), (pDataParams, wKeyNo, wKeyVer, bKeyNoCard, bIsPICCkey))
 {
     (void)bIsPICCkey;
     return al_auth(pDataParams, DF_CMD_AUTH_ISO, wKeyNo, wKeyVer, bKeyNoCard);
 }
 
-SIM_EXPORT uint16_t phalMfdf_ChangeKeySettings(void *pDataParams, uint8_t bKeySettings)
+SIM_LOGGED(phalMfdf_ChangeKeySettings, (void *pDataParams, uint8_t bKeySettings), (pDataParams, bKeySettings))
 {
     return al_cmd(pDataParams, DF_CMD_CHANGE_KEY_SETTINGS, &bKeySettings, 1, NULL, 0);
 }
 
-SIM_EXPORT uint16_t phalMfdf_GetKeySettings(void *pDataParams, uint8_t *pResponse)
+SIM_LOGGED(phalMfdf_GetKeySettings, (void *pDataParams, uint8_t *pResponse), (pDataParams, pResponse))
 {
     uint16_t wOut;
 
     return al_copy(al_cmd(pDataParams, DF_CMD_GET_KEY_SETTINGS, NULL, 0, &wOut, 0), pResponse, wOut, 2);
 }
 
-SIM_EXPORT uint16_t phalMfdf_ChangeKey(void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
-    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+SIM_LOGGED(phalMfdf_ChangeKey, (void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
+    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen),
+    (pDataParams, wOption, wKeyNo, wKeyVer, wNewKeyNo, wNewKeyVer, bKeyNoCard, pDivInput, bDivLen))
 {
     (void)wOption; (void)wKeyNo; (void)wKeyVer; (void)pDivInput; (void)bDivLen;
     return al_change_key(pDataParams, 0, 0, wNewKeyNo, wNewKeyVer, bKeyNoCard);
 }
 
-SIM_EXPORT uint16_t phalMfdf_GetKeyVersion(void *pDataParams, uint8_t bKeyNo, uint8_t *pResponse)
+SIM_LOGGED(phalMfdf_GetKeyVersion, (void *pDataParams, uint8_t bKeyNo, uint8_t *pResponse),
+    (pDataParams, bKeyNo, pResponse))
 {
     uint16_t wOut;
 
     return al_copy(al_cmd(pDataParams, DF_CMD_GET_KEY_VERSION, &bKeyNo, 1, &wOut, 0), pResponse, wOut, 1);
 }
 
-SIM_EXPORT uint16_t phalMfdf_CreateApplication(void *pDataParams, uint8_t bOption, const uint8_t *pAid, uint8_t bKeySettings1,
-    uint8_t bKeySettings2, const uint8_t *pISOFileId, const uint8_t *pISODFName, uint8_t bISODFNameLen)
+SIM_LOGGED(phalMfdf_CreateApplication, (void *pDataParams, uint8_t bOption, const uint8_t *pAid, uint8_t bKeySettings1,
+    uint8_t bKeySettings2, const uint8_t *pISOFileId, const uint8_t *pISODFName, uint8_t bISODFNameLen),
+    (pDataParams, bOption, pAid, bKeySettings1, bKeySettings2, pISOFileId, pISODFName, bISODFNameLen))
 {
     return create_app(pDataParams, bOption, pAid, bKeySettings1, (uint8_t)(bKeySettings2 & ~0x10), NULL, pISOFileId,
         pISODFName, bISODFNameLen);
 }
 
-SIM_EXPORT uint16_t phalMfdf_DeleteApplication(void *pDataParams, const uint8_t *pAid)
+SIM_LOGGED(phalMfdf_DeleteApplication, (void *pDataParams, const uint8_t *pAid), (pDataParams, pAid))
 {
     return al_cmd(pDataParams, DF_CMD_DELETE_APP, pAid, 3, NULL, 0);
 }
 
-SIM_EXPORT uint16_t phalMfdf_GetApplicationIDs(void *pDataParams, uint8_t *pAidBuff, uint8_t *pNumAIDs)
+SIM_LOGGED(phalMfdf_GetApplicationIDs, (void *pDataParams, uint8_t *pAidBuff, uint8_t *pNumAIDs),
+    (pDataParams, pAidBuff, pNumAIDs))
 {
     return get_ids(pDataParams, DF_CMD_GET_APP_IDS, pAidBuff, pNumAIDs, 96, 3);
 }
@@ -746,29 +754,30 @@ static uint16_t get_df_names(void *pDataParams, uint8_t bOption, uint8_t *pDFBuf
     return al_copy(wStatus, pDFBuffer, wOut, 21);
 }
 
-SIM_EXPORT uint16_t phalMfdf_GetDFNames(void *pDataParams, uint8_t bOption, uint8_t *pDFBuffer, uint8_t *pbSize)
+SIM_LOGGED(phalMfdf_GetDFNames, (void *pDataParams, uint8_t bOption, uint8_t *pDFBuffer, uint8_t *pbSize),
+    (pDataParams, bOption, pDFBuffer, pbSize))
 {
     return get_df_names(pDataParams, bOption, pDFBuffer, pbSize);
 }
 
-SIM_EXPORT uint16_t phalMfdf_SelectApplication(void *pDataParams, const uint8_t *pAppId)
+SIM_LOGGED(phalMfdf_SelectApplication, (void *pDataParams, const uint8_t *pAppId), (pDataParams, pAppId))
 {
     return al_cmd(pDataParams, DF_CMD_SELECT_APP, pAppId, 3, NULL, 0);
 }
 
-SIM_EXPORT uint16_t phalMfdf_FormatPICC(void *pDataParams)
+SIM_LOGGED(phalMfdf_FormatPICC, (void *pDataParams), (pDataParams))
 {
     return al_cmd(pDataParams, DF_CMD_FORMAT, NULL, 0, NULL, 0);
 }
 
-SIM_EXPORT uint16_t phalMfdf_GetVersion(void *pDataParams, uint8_t *pVerInfo)
+SIM_LOGGED(phalMfdf_GetVersion, (void *pDataParams, uint8_t *pVerInfo), (pDataParams, pVerInfo))
 {
     uint16_t wOut;
 
     return al_copy(al_cmd(pDataParams, DF_CMD_GET_VERSION, NULL, 0, &wOut, 0), pVerInfo, wOut, 28);
 }
 
-SIM_EXPORT uint16_t phalMfdf_FreeMem(void *pDataParams, uint8_t *pMemInfo)
+SIM_LOGGED(phalMfdf_FreeMem, (void *pDataParams, uint8_t *pMemInfo), (pDataParams, pMemInfo))
 {
     uint16_t wOut;
 
@@ -785,232 +794,261 @@ static uint16_t set_configuration(void *pDataParams, uint8_t bOption, const uint
     return al_run(pDataParams, (uint16_t)(2 + bDataSize), &wOut, 0);
 }
 
-SIM_EXPORT uint16_t phalMfdf_SetConfiguration(void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataSize)
+SIM_LOGGED(phalMfdf_SetConfiguration, (void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataSize),
+    (pDataParams, bOption, pData, bDataSize))
 {
     return set_configuration(pDataParams, bOption, pData, bDataSize);
 }
 
-SIM_EXPORT uint16_t phalMfdf_GetCardUID(void *pDataParams, uint8_t *pUid)
+SIM_LOGGED(phalMfdf_GetCardUID, (void *pDataParams, uint8_t *pUid), (pDataParams, pUid))
 {
     uint16_t wOut;
 
     return al_copy(al_cmd(pDataParams, DF_CMD_GET_CARD_UID, NULL, 0, &wOut, 0), pUid, wOut, DF_UID_LEN);
 }
 
-SIM_EXPORT uint16_t phalMfdf_GetFileIDs(void *pDataParams, uint8_t *pFid, uint8_t *pbNumFIDs)
+SIM_LOGGED(phalMfdf_GetFileIDs, (void *pDataParams, uint8_t *pFid, uint8_t *pbNumFIDs), (pDataParams, pFid, pbNumFIDs))
 {
     return get_ids(pDataParams, DF_CMD_GET_FILE_IDS, pFid, pbNumFIDs, 32, 1);
 }
 
-SIM_EXPORT uint16_t phalMfdf_GetISOFileIDs(void *pDataParams, uint8_t *pFidBuffer, uint8_t *pbNumFIDs)
+SIM_LOGGED(phalMfdf_GetISOFileIDs, (void *pDataParams, uint8_t *pFidBuffer, uint8_t *pbNumFIDs),
+    (pDataParams, pFidBuffer, pbNumFIDs))
 {
     return get_ids(pDataParams, DF_CMD_GET_ISO_FILE_IDS, pFidBuffer, pbNumFIDs, 64, 2);
 }
 
-SIM_EXPORT uint16_t phalMfdf_GetFileSettings(void *pDataParams, uint8_t bFileNo, uint8_t *pFSBuffer, uint8_t *pbBufferLen)
+SIM_LOGGED(phalMfdf_GetFileSettings, (void *pDataParams, uint8_t bFileNo, uint8_t *pFSBuffer, uint8_t *pbBufferLen),
+    (pDataParams, bFileNo, pFSBuffer, pbBufferLen))
 {
     return get_file_settings(pDataParams, bFileNo, pFSBuffer, pbBufferLen, 17);
 }
 
-SIM_EXPORT uint16_t phalMfdf_ChangeFileSettings(void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t bCommSett,
-    const uint8_t *pAccessRights)
+SIM_LOGGED(phalMfdf_ChangeFileSettings, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t bCommSett,
+    const uint8_t *pAccessRights), (pDataParams, bOption, bFileNo, bCommSett, pAccessRights))
 {
     (void)bOption;
     return change_file_settings(pDataParams, bFileNo, bCommSett, pAccessRights, 0, NULL);
 }
 
-SIM_EXPORT uint16_t phalMfdf_CreateStdDataFile(void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pISOFileId,
-    uint8_t bCommSett, const uint8_t *pAccessRights, const uint8_t *pFileSize)
+SIM_LOGGED(phalMfdf_CreateStdDataFile, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pISOFileId,
+    uint8_t bCommSett, const uint8_t *pAccessRights, const uint8_t *pFileSize),
+    (pDataParams, bOption, bFileNo, pISOFileId, bCommSett, pAccessRights, pFileSize))
 {
     return create_file(pDataParams, DF_CMD_CREATE_STD_FILE, bOption, bFileNo, pISOFileId, bCommSett, pAccessRights, pFileSize, NULL);
 }
 
-SIM_EXPORT uint16_t phalMfdf_CreateBackupDataFile(void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pISOFileId,
-    uint8_t bCommSett, const uint8_t *pAccessRights, const uint8_t *pFileSize)
+SIM_LOGGED(phalMfdf_CreateBackupDataFile, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pISOFileId,
+    uint8_t bCommSett, const uint8_t *pAccessRights, const uint8_t *pFileSize),
+    (pDataParams, bOption, bFileNo, pISOFileId, bCommSett, pAccessRights, pFileSize))
 {
     return create_file(pDataParams, DF_CMD_CREATE_BACKUP_FILE, bOption, bFileNo, pISOFileId, bCommSett, pAccessRights, pFileSize, NULL);
 }
 
-SIM_EXPORT uint16_t phalMfdf_CreateValueFile(void *pDataParams, uint8_t bFileNo, uint8_t bCommSett, const uint8_t *pAccessRights,
-    const uint8_t *pLowerLimit, const uint8_t *pUpperLimit, const uint8_t *pValue, uint8_t bLimitedCredit)
+SIM_LOGGED(phalMfdf_CreateValueFile, (void *pDataParams, uint8_t bFileNo, uint8_t bCommSett, const uint8_t *pAccessRights,
+    const uint8_t *pLowerLimit, const uint8_t *pUpperLimit, const uint8_t *pValue, uint8_t bLimitedCredit),
+    (pDataParams, bFileNo, bCommSett, pAccessRights, pLowerLimit, pUpperLimit, pValue, bLimitedCredit))
 {
     return create_value(pDataParams, bFileNo, bCommSett, pAccessRights, pLowerLimit, pUpperLimit, pValue, bLimitedCredit);
 }
 
-SIM_EXPORT uint16_t phalMfdf_CreateLinearRecordFile(void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pIsoFileId,
-    uint8_t bCommSett, const uint8_t *pAccessRights, const uint8_t *pRecordSize, const uint8_t *pMaxNoOfRec)
+SIM_LOGGED(phalMfdf_CreateLinearRecordFile, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pIsoFileId,
+    uint8_t bCommSett, const uint8_t *pAccessRights, const uint8_t *pRecordSize, const uint8_t *pMaxNoOfRec),
+    (pDataParams, bOption, bFileNo, pIsoFileId, bCommSett, pAccessRights, pRecordSize, pMaxNoOfRec))
 {
     return create_file(pDataParams, DF_CMD_CREATE_LINEAR_FILE, bOption, bFileNo, pIsoFileId, bCommSett, pAccessRights, pRecordSize, pMaxNoOfRec);
 }
 
-SIM_EXPORT uint16_t phalMfdf_CreateCyclicRecordFile(void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pIsoFileId,
-    uint8_t bCommSett, const uint8_t *pAccessRights, const uint8_t *pRecordSize, const uint8_t *pMaxNoOfRec)
+SIM_LOGGED(phalMfdf_CreateCyclicRecordFile, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pIsoFileId,
+    uint8_t bCommSett, const uint8_t *pAccessRights, const uint8_t *pRecordSize, const uint8_t *pMaxNoOfRec),
+    (pDataParams, bOption, bFileNo, pIsoFileId, bCommSett, pAccessRights, pRecordSize, pMaxNoOfRec))
 {
     return create_file(pDataParams, DF_CMD_CREATE_CYCLIC_FILE, bOption, bFileNo, pIsoFileId, bCommSett, pAccessRights, pRecordSize, pMaxNoOfRec);
 }
 
-SIM_EXPORT uint16_t phalMfdf_DeleteFile(void *pDataParams, uint8_t bFileNo)
+SIM_LOGGED(phalMfdf_DeleteFile, (void *pDataParams, uint8_t bFileNo), (pDataParams, bFileNo))
 {
     return file_no_cmd(pDataParams, DF_CMD_DELETE_FILE, bFileNo, 0);
 }
 
-SIM_EXPORT uint16_t phalMfdf_ReadData(void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pOffset,
-    const uint8_t *pLength, uint8_t **ppRxdata, uint16_t *pRxdataLen)
+SIM_LOGGED(phalMfdf_ReadData, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pOffset,
+    const uint8_t *pLength, uint8_t **ppRxdata, uint16_t *pRxdataLen),
+    (pDataParams, bOption, bFileNo, pOffset, pLength, ppRxdata, pRxdataLen))
 {
     (void)bOption;
     return read_data(pDataParams, bFileNo, pOffset, pLength, ppRxdata, pRxdataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdf_WriteData(void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pOffset,
-    const uint8_t *pTxData, const uint8_t *pTxDataLen)
+SIM_LOGGED(phalMfdf_WriteData, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pOffset,
+    const uint8_t *pTxData, const uint8_t *pTxDataLen), (pDataParams, bOption, bFileNo, pOffset, pTxData, pTxDataLen))
 {
     (void)bOption;
     return write_data(pDataParams, DF_CMD_WRITE_DATA, bFileNo, NULL, pOffset, pTxData, pTxDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdf_GetValue(void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue)
+SIM_LOGGED(phalMfdf_GetValue, (void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue),
+    (pDataParams, bCommOption, bFileNo, pValue))
 {
     (void)bCommOption;
     return value_cmd(pDataParams, DF_CMD_GET_VALUE, bFileNo, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfdf_Credit(void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue)
+SIM_LOGGED(phalMfdf_Credit, (void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue),
+    (pDataParams, bCommOption, bFileNo, pValue))
 {
     (void)bCommOption;
     return value_cmd(pDataParams, DF_CMD_CREDIT, bFileNo, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfdf_Debit(void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue)
+SIM_LOGGED(phalMfdf_Debit, (void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue),
+    (pDataParams, bCommOption, bFileNo, pValue))
 {
     (void)bCommOption;
     return value_cmd(pDataParams, DF_CMD_DEBIT, bFileNo, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfdf_LimitedCredit(void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue)
+SIM_LOGGED(phalMfdf_LimitedCredit, (void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue),
+    (pDataParams, bCommOption, bFileNo, pValue))
 {
     (void)bCommOption;
     return value_cmd(pDataParams, DF_CMD_LIMITED_CREDIT, bFileNo, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfdf_WriteRecord(void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, const uint8_t *pOffset,
-    const uint8_t *pData, const uint8_t *pDataLen)
+SIM_LOGGED(phalMfdf_WriteRecord, (void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, const uint8_t *pOffset,
+    const uint8_t *pData, const uint8_t *pDataLen), (pDataParams, bCommOption, bFileNo, pOffset, pData, pDataLen))
 {
     (void)bCommOption;
     return write_data(pDataParams, DF_CMD_WRITE_RECORD, bFileNo, NULL, pOffset, pData, pDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdf_ReadRecords(void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pOffset,
-    const uint8_t *pNumRec, const uint8_t *pRecSize, uint8_t **ppRxdata, uint16_t *pRxdataLen)
+SIM_LOGGED(phalMfdf_ReadRecords, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pOffset,
+    const uint8_t *pNumRec, const uint8_t *pRecSize, uint8_t **ppRxdata, uint16_t *pRxdataLen),
+    (pDataParams, bOption, bFileNo, pOffset, pNumRec, pRecSize, ppRxdata, pRxdataLen))
 {
     (void)bOption; (void)pRecSize;
     return read_records(pDataParams, bFileNo, pOffset, pNumRec, ppRxdata, pRxdataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdf_ClearRecordFile(void *pDataParams, uint8_t bFileNo)
+SIM_LOGGED(phalMfdf_ClearRecordFile, (void *pDataParams, uint8_t bFileNo), (pDataParams, bFileNo))
 {
     return file_no_cmd(pDataParams, DF_CMD_CLEAR_RECORD_FILE, bFileNo, 0);
 }
 
-SIM_EXPORT uint16_t phalMfdf_CommitTransaction(void *pDataParams)
+SIM_LOGGED(phalMfdf_CommitTransaction, (void *pDataParams), (pDataParams))
 {
     return al_cmd(pDataParams, DF_CMD_COMMIT, NULL, 0, NULL, 0);
 }
 
-SIM_EXPORT uint16_t phalMfdf_AbortTransaction(void *pDataParams)
+SIM_LOGGED(phalMfdf_AbortTransaction, (void *pDataParams), (pDataParams))
 {
     return al_cmd(pDataParams, DF_CMD_ABORT, NULL, 0, NULL, 0);
 }
 
-SIM_EXPORT uint16_t phalMfdf_IsoSelectFile(void *pDataParams, uint8_t bOption, uint8_t bSelector, const uint8_t *pFid,
-    const uint8_t *pDFname, uint8_t bDFnameLen, uint8_t **ppFCI, uint16_t *pwFCILen)
+SIM_LOGGED(phalMfdf_IsoSelectFile, (void *pDataParams, uint8_t bOption, uint8_t bSelector, const uint8_t *pFid,
+    const uint8_t *pDFname, uint8_t bDFnameLen, uint8_t **ppFCI, uint16_t *pwFCILen),
+    (pDataParams, bOption, bSelector, pFid, pDFname, bDFnameLen, ppFCI, pwFCILen))
 {
     return iso_select(pDataParams, bOption, bSelector, pFid, pDFname, bDFnameLen, ppFCI, pwFCILen);
 }
 
-SIM_EXPORT uint16_t phalMfdf_IsoReadBinary(void *pDataParams, uint16_t wOption, uint8_t bOffset, uint8_t bSfid,
-    uint8_t bBytesToRead, uint8_t **ppRxBuffer, uint16_t *pwBytesRead)
+SIM_LOGGED(phalMfdf_IsoReadBinary, (void *pDataParams, uint16_t wOption, uint8_t bOffset, uint8_t bSfid,
+    uint8_t bBytesToRead, uint8_t **ppRxBuffer, uint16_t *pwBytesRead),
+    (pDataParams, wOption, bOffset, bSfid, bBytesToRead, ppRxBuffer, pwBytesRead))
 {
     (void)wOption;
     return iso_read_binary(pDataParams, bOffset, bSfid, bBytesToRead, ppRxBuffer, pwBytesRead);
 }
 
-SIM_EXPORT uint16_t phalMfdf_IsoUpdateBinary(void *pDataParams, uint8_t bOffset, uint8_t bSfid, const uint8_t *pData, uint8_t bDataLen)
+SIM_LOGGED(phalMfdf_IsoUpdateBinary, (void *pDataParams, uint8_t bOffset, uint8_t bSfid, const uint8_t *pData, uint8_t bDataLen),
+    (pDataParams, bOffset, bSfid, pData, bDataLen))
 {
     return iso_write(pDataParams, 0xD6, bSfid, bOffset, pData, bDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdf_IsoReadRecords(void *pDataParams, uint16_t wOption, uint8_t bRecNo, uint8_t bReadAllFromP1,
-    uint8_t bSfid, uint8_t bBytesToRead, uint8_t **ppRxBuffer, uint16_t *pwBytesRead)
+SIM_LOGGED(phalMfdf_IsoReadRecords, (void *pDataParams, uint16_t wOption, uint8_t bRecNo, uint8_t bReadAllFromP1,
+    uint8_t bSfid, uint8_t bBytesToRead, uint8_t **ppRxBuffer, uint16_t *pwBytesRead),
+    (pDataParams, wOption, bRecNo, bReadAllFromP1, bSfid, bBytesToRead, ppRxBuffer, pwBytesRead))
 {
     (void)wOption;
     return iso_read_records(pDataParams, bRecNo, bReadAllFromP1, bSfid, bBytesToRead, ppRxBuffer, pwBytesRead);
 }
 
-SIM_EXPORT uint16_t phalMfdf_IsoAppendRecord(void *pDataParams, uint8_t bSfid, const uint8_t *pData, uint8_t bDataLen)
+SIM_LOGGED(phalMfdf_IsoAppendRecord, (void *pDataParams, uint8_t bSfid, const uint8_t *pData, uint8_t bDataLen),
+    (pDataParams, bSfid, pData, bDataLen))
 {
     return iso_write(pDataParams, 0xE2, 0x00, (uint8_t)(bSfid << 3), pData, bDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdf_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pwValue)
+SIM_LOGGED(phalMfdf_GetConfig, (void *pDataParams, uint16_t wConfig, uint16_t *pwValue), (pDataParams, wConfig, pwValue))
 {
     return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pwValue);
 }
 
-SIM_EXPORT uint16_t phalMfdf_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+SIM_LOGGED(phalMfdf_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wValue), (pDataParams, wConfig, wValue))
 {
     return sim_obj_set_config(pDataParams, COMP_AL_MFDF, wConfig, wValue);
 }
 
-/* Forgets the session on the reader's side; the card keeps it until the next authentication,
- * selection or field reset. */
-SIM_EXPORT uint16_t phalMfdf_ResetAuthStatus(void *pDataParams)
+/* Ends the session. With no secure messaging here the session is the card's: the card in the
+ * field forgets its authentication. */
+SIM_LOGGED(phalMfdf_ResetAuthStatus, (void *pDataParams), (pDataParams))
 {
-    return (sim_obj_find(pDataParams) != NULL) ? ERR_SUCCESS : AL_STATUS(ERR_INVALID_DATA_PARAMS);
+    if (sim_obj_find(pDataParams) == NULL)
+    {
+        return AL_STATUS(ERR_INVALID_DATA_PARAMS);
+    }
+    sim_mfdf_reset_auth();
+    return ERR_SUCCESS;
 }
 
 /* ------------------------------------------------------------------------------------------ */
 /* DESFire EV2                                                                                */
 /* ------------------------------------------------------------------------------------------ */
 
-SIM_EXPORT uint16_t phalMfdfEv2_Authenticate(void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
-    uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+SIM_LOGGED(phalMfdfEv2_Authenticate, (void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
+    uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen),
+    (pDataParams, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen))
 {
     return phalMfdf_Authenticate(pDataParams, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_AuthenticateISO(void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
-    uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+SIM_LOGGED(phalMfdfEv2_AuthenticateISO, (void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
+    uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen),
+    (pDataParams, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen))
 {
     return phalMfdf_AuthenticateISO(pDataParams, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_AuthenticateAES(void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
-    uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+SIM_LOGGED(phalMfdfEv2_AuthenticateAES, (void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
+    uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen),
+    (pDataParams, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen))
 {
     return phalMfdf_AuthenticateAES(pDataParams, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_AuthenticateEv2(void *pDataParams, uint8_t bFirstAuth, uint16_t wOption, uint16_t wKeyNo,
+SIM_LOGGED(phalMfdfEv2_AuthenticateEv2, (void *pDataParams, uint8_t bFirstAuth, uint16_t wOption, uint16_t wKeyNo,
     uint16_t wKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen, uint8_t bLenPcdCapsIn,
-    const uint8_t *pPcdCapsIn, uint8_t *pPcdCapsOut, uint8_t *pPdCapsOut)
+    const uint8_t *pPcdCapsIn, uint8_t *pPcdCapsOut, uint8_t *pPdCapsOut),
+    (pDataParams, bFirstAuth, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen, bLenPcdCapsIn, pPcdCapsIn, pPcdCapsOut, pPdCapsOut))
 {
     (void)wOption; (void)pDivInput; (void)bDivLen; (void)bLenPcdCapsIn; (void)pPcdCapsIn;
     caps_out(pPcdCapsOut, pPdCapsOut);
     return al_auth(pDataParams, bFirstAuth ? DF_CMD_AUTH_EV2_FIRST : DF_CMD_AUTH_EV2_NONFIRST, wKeyNo, wKeyVer, bKeyNoCard);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_IsoAuthenticate(void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVer, uint8_t bKeyNoCard,
-    uint8_t bIsPICCkey)
+SIM_LOGGED(phalMfdfEv2_IsoAuthenticate, (void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVer, uint8_t bKeyNoCard,
+    uint8_t bIsPICCkey), (pDataParams, wKeyNo, wKeyVer, bKeyNoCard, bIsPICCkey))
 {
     return phalMfdf_IsoAuthenticate(pDataParams, wKeyNo, wKeyVer, bKeyNoCard, bIsPICCkey);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_ChangeKeySettings(void *pDataParams, uint8_t bKeySettings)
+SIM_LOGGED(phalMfdfEv2_ChangeKeySettings, (void *pDataParams, uint8_t bKeySettings), (pDataParams, bKeySettings))
 {
     return phalMfdf_ChangeKeySettings(pDataParams, bKeySettings);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_GetKeySettings(void *pDataParams, uint8_t *pResponse, uint8_t *pbRespLen)
+SIM_LOGGED(phalMfdfEv2_GetKeySettings, (void *pDataParams, uint8_t *pResponse, uint8_t *pbRespLen),
+    (pDataParams, pResponse, pbRespLen))
 {
     uint16_t wOut, wStatus = al_cmd(pDataParams, DF_CMD_GET_KEY_SETTINGS, NULL, 0, &wOut, 0);
 
@@ -1018,14 +1056,16 @@ SIM_EXPORT uint16_t phalMfdfEv2_GetKeySettings(void *pDataParams, uint8_t *pResp
     return al_copy(wStatus, pResponse, wOut, 6);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_ChangeKey(void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
-    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+SIM_LOGGED(phalMfdfEv2_ChangeKey, (void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
+    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen),
+    (pDataParams, wOption, wKeyNo, wKeyVer, wNewKeyNo, wNewKeyVer, bKeyNoCard, pDivInput, bDivLen))
 {
     return phalMfdf_ChangeKey(pDataParams, wOption, wKeyNo, wKeyVer, wNewKeyNo, wNewKeyVer, bKeyNoCard, pDivInput, bDivLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_ChangeKeyEv2(void *pDataParams, uint16_t wOption, uint16_t wOldKeyNo, uint16_t wOldKeyVer,
-    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeySetNo, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+SIM_LOGGED(phalMfdfEv2_ChangeKeyEv2, (void *pDataParams, uint16_t wOption, uint16_t wOldKeyNo, uint16_t wOldKeyVer,
+    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeySetNo, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen),
+    (pDataParams, wOption, wOldKeyNo, wOldKeyVer, wNewKeyNo, wNewKeyVer, bKeySetNo, bKeyNoCard, pDivInput, bDivLen))
 {
     (void)wOption; (void)wOldKeyNo; (void)wOldKeyVer; (void)pDivInput; (void)bDivLen;
     return al_change_key(pDataParams, 1, bKeySetNo, wNewKeyNo, wNewKeyVer, bKeyNoCard);
@@ -1039,218 +1079,245 @@ static uint16_t get_key_version(void *pDataParams, uint8_t bKeyNo, uint8_t *pRes
     return al_copy(wStatus, pResponse, wOut, 16);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_GetKeyVersion(void *pDataParams, uint8_t bKeyNo, uint8_t bKeySetNo, uint8_t *pResponse, uint8_t *pbRxLen)
+SIM_LOGGED(phalMfdfEv2_GetKeyVersion, (void *pDataParams, uint8_t bKeyNo, uint8_t bKeySetNo, uint8_t *pResponse, uint8_t *pbRxLen),
+    (pDataParams, bKeyNo, bKeySetNo, pResponse, pbRxLen))
 {
     (void)bKeySetNo;
     return get_key_version(pDataParams, bKeyNo, pResponse, pbRxLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_CreateApplication(void *pDataParams, uint8_t bOption, const uint8_t *pAid, uint8_t bKeySettings1,
+SIM_LOGGED(phalMfdfEv2_CreateApplication, (void *pDataParams, uint8_t bOption, const uint8_t *pAid, uint8_t bKeySettings1,
     uint8_t bKeySettings2, uint8_t bKeySettings3, const uint8_t *pKeySetValues, const uint8_t *pISOFileId,
-    const uint8_t *pISODFName, uint8_t bISODFNameLen)
+    const uint8_t *pISODFName, uint8_t bISODFNameLen),
+    (pDataParams, bOption, pAid, bKeySettings1, bKeySettings2, bKeySettings3, pKeySetValues, pISOFileId, pISODFName, bISODFNameLen))
 {
     (void)pKeySetValues;
     return create_app(pDataParams, bOption, pAid, bKeySettings1, bKeySettings2, &bKeySettings3, pISOFileId, pISODFName, bISODFNameLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_DeleteApplication(void *pDataParams, const uint8_t *pAid)
+SIM_LOGGED(phalMfdfEv2_DeleteApplication, (void *pDataParams, const uint8_t *pAid), (pDataParams, pAid))
 {
     return phalMfdf_DeleteApplication(pDataParams, pAid);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_GetApplicationIDs(void *pDataParams, uint8_t bOption, uint8_t **ppAidBuff, uint8_t *pNumAIDs)
+SIM_LOGGED(phalMfdfEv2_GetApplicationIDs, (void *pDataParams, uint8_t bOption, uint8_t **ppAidBuff, uint8_t *pNumAIDs),
+    (pDataParams, bOption, ppAidBuff, pNumAIDs))
 {
     (void)bOption;
     *ppAidBuff = s_aOut;
     return get_ids(pDataParams, DF_CMD_GET_APP_IDS, NULL, pNumAIDs, AL_BUF, 3);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_GetDFNames(void *pDataParams, uint8_t bOption, uint8_t *pDFBuffer, uint8_t *pbSize)
+SIM_LOGGED(phalMfdfEv2_GetDFNames, (void *pDataParams, uint8_t bOption, uint8_t *pDFBuffer, uint8_t *pbSize),
+    (pDataParams, bOption, pDFBuffer, pbSize))
 {
     return get_df_names(pDataParams, bOption, pDFBuffer, pbSize);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_SelectApplication(void *pDataParams, uint8_t bOption, const uint8_t *pAid, const uint8_t *pAid2)
+SIM_LOGGED(phalMfdfEv2_SelectApplication, (void *pDataParams, uint8_t bOption, const uint8_t *pAid, const uint8_t *pAid2),
+    (pDataParams, bOption, pAid, pAid2))
 {
     (void)bOption; (void)pAid2;
     return phalMfdf_SelectApplication(pDataParams, pAid);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_Format(void *pDataParams)
+SIM_LOGGED(phalMfdfEv2_Format, (void *pDataParams), (pDataParams))
 {
     return phalMfdf_FormatPICC(pDataParams);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_GetVersion(void *pDataParams, uint8_t *pVerInfo)
+SIM_LOGGED(phalMfdfEv2_GetVersion, (void *pDataParams, uint8_t *pVerInfo), (pDataParams, pVerInfo))
 {
     return phalMfdf_GetVersion(pDataParams, pVerInfo);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_FreeMem(void *pDataParams, uint8_t *pMemInfo)
+SIM_LOGGED(phalMfdfEv2_FreeMem, (void *pDataParams, uint8_t *pMemInfo), (pDataParams, pMemInfo))
 {
     return phalMfdf_FreeMem(pDataParams, pMemInfo);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_SetConfiguration(void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataSize)
+SIM_LOGGED(phalMfdfEv2_SetConfiguration, (void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataSize),
+    (pDataParams, bOption, pData, bDataSize))
 {
     return set_configuration(pDataParams, bOption, pData, bDataSize);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_GetCardUID(void *pDataParams, uint8_t *pUid)
+SIM_LOGGED(phalMfdfEv2_GetCardUID, (void *pDataParams, uint8_t *pUid), (pDataParams, pUid))
 {
     return phalMfdf_GetCardUID(pDataParams, pUid);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_GetFileIDs(void *pDataParams, uint8_t *pFid, uint8_t *pbNumFIDs)
+SIM_LOGGED(phalMfdfEv2_GetFileIDs, (void *pDataParams, uint8_t *pFid, uint8_t *pbNumFIDs), (pDataParams, pFid, pbNumFIDs))
 {
     return phalMfdf_GetFileIDs(pDataParams, pFid, pbNumFIDs);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_GetISOFileIDs(void *pDataParams, uint8_t *pFidBuffer, uint8_t *pbNumFIDs)
+SIM_LOGGED(phalMfdfEv2_GetISOFileIDs, (void *pDataParams, uint8_t *pFidBuffer, uint8_t *pbNumFIDs),
+    (pDataParams, pFidBuffer, pbNumFIDs))
 {
     return phalMfdf_GetISOFileIDs(pDataParams, pFidBuffer, pbNumFIDs);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_GetFileSettings(void *pDataParams, uint8_t bFileNo, uint8_t *pFSBuffer, uint8_t *pbBufferLen)
+SIM_LOGGED(phalMfdfEv2_GetFileSettings, (void *pDataParams, uint8_t bFileNo, uint8_t *pFSBuffer, uint8_t *pbBufferLen),
+    (pDataParams, bFileNo, pFSBuffer, pbBufferLen))
 {
     return get_file_settings(pDataParams, bFileNo, pFSBuffer, pbBufferLen, 35);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_ChangeFileSettings(void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t bFileOption,
-    const uint8_t *pAccessRights, uint8_t bAddInfoLen, const uint8_t *pAddInfo)
+SIM_LOGGED(phalMfdfEv2_ChangeFileSettings, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t bFileOption,
+    const uint8_t *pAccessRights, uint8_t bAddInfoLen, const uint8_t *pAddInfo),
+    (pDataParams, bOption, bFileNo, bFileOption, pAccessRights, bAddInfoLen, pAddInfo))
 {
     (void)bOption;
     return change_file_settings(pDataParams, bFileNo, bFileOption, pAccessRights, bAddInfoLen, pAddInfo);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_CreateStdDataFile(void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pISOFileId,
-    uint8_t bFileOption, const uint8_t *pAccessRights, const uint8_t *pFileSize)
+SIM_LOGGED(phalMfdfEv2_CreateStdDataFile, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pISOFileId,
+    uint8_t bFileOption, const uint8_t *pAccessRights, const uint8_t *pFileSize),
+    (pDataParams, bOption, bFileNo, pISOFileId, bFileOption, pAccessRights, pFileSize))
 {
     return create_file(pDataParams, DF_CMD_CREATE_STD_FILE, bOption, bFileNo, pISOFileId, bFileOption, pAccessRights, pFileSize, NULL);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_CreateBackupDataFile(void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pISOFileId,
-    uint8_t bFileOption, const uint8_t *pAccessRights, const uint8_t *pFileSize)
+SIM_LOGGED(phalMfdfEv2_CreateBackupDataFile, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pISOFileId,
+    uint8_t bFileOption, const uint8_t *pAccessRights, const uint8_t *pFileSize),
+    (pDataParams, bOption, bFileNo, pISOFileId, bFileOption, pAccessRights, pFileSize))
 {
     return create_file(pDataParams, DF_CMD_CREATE_BACKUP_FILE, bOption, bFileNo, pISOFileId, bFileOption, pAccessRights, pFileSize, NULL);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_CreateValueFile(void *pDataParams, uint8_t bFileNo, uint8_t bCommSett, const uint8_t *pAccessRights,
-    const uint8_t *pLowerLimit, const uint8_t *pUpperLimit, const uint8_t *pValue, uint8_t bLimitedCredit)
+SIM_LOGGED(phalMfdfEv2_CreateValueFile, (void *pDataParams, uint8_t bFileNo, uint8_t bCommSett, const uint8_t *pAccessRights,
+    const uint8_t *pLowerLimit, const uint8_t *pUpperLimit, const uint8_t *pValue, uint8_t bLimitedCredit),
+    (pDataParams, bFileNo, bCommSett, pAccessRights, pLowerLimit, pUpperLimit, pValue, bLimitedCredit))
 {
     return create_value(pDataParams, bFileNo, bCommSett, pAccessRights, pLowerLimit, pUpperLimit, pValue, bLimitedCredit);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_CreateLinearRecordFile(void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pIsoFileId,
-    uint8_t bCommSett, const uint8_t *pAccessRights, const uint8_t *pRecordSize, const uint8_t *pMaxNoOfRec)
+SIM_LOGGED(phalMfdfEv2_CreateLinearRecordFile, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pIsoFileId,
+    uint8_t bCommSett, const uint8_t *pAccessRights, const uint8_t *pRecordSize, const uint8_t *pMaxNoOfRec),
+    (pDataParams, bOption, bFileNo, pIsoFileId, bCommSett, pAccessRights, pRecordSize, pMaxNoOfRec))
 {
     return create_file(pDataParams, DF_CMD_CREATE_LINEAR_FILE, bOption, bFileNo, pIsoFileId, bCommSett, pAccessRights, pRecordSize, pMaxNoOfRec);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_CreateCyclicRecordFile(void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pIsoFileId,
-    uint8_t bCommSett, const uint8_t *pAccessRights, const uint8_t *pRecordSize, const uint8_t *pMaxNoOfRec)
+SIM_LOGGED(phalMfdfEv2_CreateCyclicRecordFile, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, const uint8_t *pIsoFileId,
+    uint8_t bCommSett, const uint8_t *pAccessRights, const uint8_t *pRecordSize, const uint8_t *pMaxNoOfRec),
+    (pDataParams, bOption, bFileNo, pIsoFileId, bCommSett, pAccessRights, pRecordSize, pMaxNoOfRec))
 {
     return create_file(pDataParams, DF_CMD_CREATE_CYCLIC_FILE, bOption, bFileNo, pIsoFileId, bCommSett, pAccessRights, pRecordSize, pMaxNoOfRec);
 }
 
 /* The key is given, or (no key) taken from the key store entry wKeyNo. */
-SIM_EXPORT uint16_t phalMfdfEv2_CreateTransactionMacFile(void *pDataParams, uint16_t wOption, uint8_t bFileNo, uint8_t bCommSett,
+SIM_LOGGED(phalMfdfEv2_CreateTransactionMacFile, (void *pDataParams, uint16_t wOption, uint8_t bFileNo, uint8_t bCommSett,
     const uint8_t *pAccessRights, uint16_t wKeyNo, uint8_t bKeyType, const uint8_t *pTMKey, uint8_t bTMKeyVer,
-    const uint8_t *pDivInput, uint8_t bDivInputLength)
+    const uint8_t *pDivInput, uint8_t bDivInputLength),
+    (pDataParams, wOption, bFileNo, bCommSett, pAccessRights, wKeyNo, bKeyType, pTMKey, bTMKeyVer, pDivInput, bDivInputLength))
 {
     (void)wOption; (void)pDivInput; (void)bDivInputLength;
     return create_tmac(pDataParams, bFileNo, bCommSett, pAccessRights, bKeyType, pTMKey, wKeyNo, bTMKeyVer);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_DeleteFile(void *pDataParams, uint8_t bFileNo)
+SIM_LOGGED(phalMfdfEv2_DeleteFile, (void *pDataParams, uint8_t bFileNo), (pDataParams, bFileNo))
 {
     return phalMfdf_DeleteFile(pDataParams, bFileNo);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_ReadData(void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo, const uint8_t *pOffset,
-    const uint8_t *pLength, uint8_t **ppRxdata, uint16_t *pRxdataLen)
+SIM_LOGGED(phalMfdfEv2_ReadData, (void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo, const uint8_t *pOffset,
+    const uint8_t *pLength, uint8_t **ppRxdata, uint16_t *pRxdataLen),
+    (pDataParams, bOption, bIns, bFileNo, pOffset, pLength, ppRxdata, pRxdataLen))
 {
     (void)bOption; (void)bIns;
     return read_data(pDataParams, bFileNo, pOffset, pLength, ppRxdata, pRxdataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_WriteData(void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo, const uint8_t *pOffset,
-    const uint8_t *pTxData, const uint8_t *pTxDataLen)
+SIM_LOGGED(phalMfdfEv2_WriteData, (void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo, const uint8_t *pOffset,
+    const uint8_t *pTxData, const uint8_t *pTxDataLen), (pDataParams, bOption, bIns, bFileNo, pOffset, pTxData, pTxDataLen))
 {
     (void)bOption; (void)bIns;
     return write_data(pDataParams, DF_CMD_WRITE_DATA, bFileNo, NULL, pOffset, pTxData, pTxDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_GetValue(void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue)
+SIM_LOGGED(phalMfdfEv2_GetValue, (void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue),
+    (pDataParams, bCommOption, bFileNo, pValue))
 {
     return phalMfdf_GetValue(pDataParams, bCommOption, bFileNo, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_Credit(void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue)
+SIM_LOGGED(phalMfdfEv2_Credit, (void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue),
+    (pDataParams, bCommOption, bFileNo, pValue))
 {
     return phalMfdf_Credit(pDataParams, bCommOption, bFileNo, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_Debit(void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue)
+SIM_LOGGED(phalMfdfEv2_Debit, (void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue),
+    (pDataParams, bCommOption, bFileNo, pValue))
 {
     return phalMfdf_Debit(pDataParams, bCommOption, bFileNo, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_LimitedCredit(void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue)
+SIM_LOGGED(phalMfdfEv2_LimitedCredit, (void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue),
+    (pDataParams, bCommOption, bFileNo, pValue))
 {
     return phalMfdf_LimitedCredit(pDataParams, bCommOption, bFileNo, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_WriteRecord(void *pDataParams, uint8_t bCommOption, uint8_t bIns, uint8_t bFileNo,
-    const uint8_t *pOffset, const uint8_t *pData, const uint8_t *pDataLen)
+SIM_LOGGED(phalMfdfEv2_WriteRecord, (void *pDataParams, uint8_t bCommOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pOffset, const uint8_t *pData, const uint8_t *pDataLen),
+    (pDataParams, bCommOption, bIns, bFileNo, pOffset, pData, pDataLen))
 {
     (void)bCommOption; (void)bIns;
     return write_data(pDataParams, DF_CMD_WRITE_RECORD, bFileNo, NULL, pOffset, pData, pDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_ReadRecords(void *pDataParams, uint8_t bCommOption, uint8_t bIns, uint8_t bFileNo,
-    const uint8_t *pRecNo, const uint8_t *pRecCount, const uint8_t *pRecSize, uint8_t **ppRxdata, uint16_t *pRxdataLen)
+SIM_LOGGED(phalMfdfEv2_ReadRecords, (void *pDataParams, uint8_t bCommOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pRecNo, const uint8_t *pRecCount, const uint8_t *pRecSize, uint8_t **ppRxdata, uint16_t *pRxdataLen),
+    (pDataParams, bCommOption, bIns, bFileNo, pRecNo, pRecCount, pRecSize, ppRxdata, pRxdataLen))
 {
     (void)bCommOption; (void)bIns; (void)pRecSize;
     return read_records(pDataParams, bFileNo, pRecNo, pRecCount, ppRxdata, pRxdataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_UpdateRecord(void *pDataParams, uint8_t bCommOption, uint8_t bIns, uint8_t bFileNo,
-    const uint8_t *pRecNo, const uint8_t *pOffset, const uint8_t *pData, const uint8_t *pDataLen)
+SIM_LOGGED(phalMfdfEv2_UpdateRecord, (void *pDataParams, uint8_t bCommOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pRecNo, const uint8_t *pOffset, const uint8_t *pData, const uint8_t *pDataLen),
+    (pDataParams, bCommOption, bIns, bFileNo, pRecNo, pOffset, pData, pDataLen))
 {
     (void)bCommOption; (void)bIns;
     return write_data(pDataParams, DF_CMD_UPDATE_RECORD, bFileNo, pRecNo, pOffset, pData, pDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_ClearRecordFile(void *pDataParams, uint8_t bFileNo)
+SIM_LOGGED(phalMfdfEv2_ClearRecordFile, (void *pDataParams, uint8_t bFileNo), (pDataParams, bFileNo))
 {
     return file_no_cmd(pDataParams, DF_CMD_CLEAR_RECORD_FILE, bFileNo, AL_TMI);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_CommitReaderID(void *pDataParams, const uint8_t *pTMRI, uint8_t *pEncTMRI)
+SIM_LOGGED(phalMfdfEv2_CommitReaderID, (void *pDataParams, const uint8_t *pTMRI, uint8_t *pEncTMRI),
+    (pDataParams, pTMRI, pEncTMRI))
 {
     return commit_reader_id(pDataParams, pTMRI, pEncTMRI);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_CommitTransaction(void *pDataParams, uint8_t bOption, uint8_t *pTMC, uint8_t *pTMV)
+SIM_LOGGED(phalMfdfEv2_CommitTransaction, (void *pDataParams, uint8_t bOption, uint8_t *pTMC, uint8_t *pTMV),
+    (pDataParams, bOption, pTMC, pTMV))
 {
     return commit(pDataParams, bOption, pTMC, pTMV);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_AbortTransaction(void *pDataParams)
+SIM_LOGGED(phalMfdfEv2_AbortTransaction, (void *pDataParams), (pDataParams))
 {
     return phalMfdf_AbortTransaction(pDataParams);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_IsoSelectFile(void *pDataParams, uint8_t bOption, uint8_t bSelector, const uint8_t *pFid,
-    const uint8_t *pDFname, uint8_t bDFnameLen, uint8_t bExtendedLenApdu, uint8_t **ppFCI, uint16_t *pwFCILen)
+SIM_LOGGED(phalMfdfEv2_IsoSelectFile, (void *pDataParams, uint8_t bOption, uint8_t bSelector, const uint8_t *pFid,
+    const uint8_t *pDFname, uint8_t bDFnameLen, uint8_t bExtendedLenApdu, uint8_t **ppFCI, uint16_t *pwFCILen),
+    (pDataParams, bOption, bSelector, pFid, pDFname, bDFnameLen, bExtendedLenApdu, ppFCI, pwFCILen))
 {
     (void)bExtendedLenApdu;
     return iso_select(pDataParams, bOption, bSelector, pFid, pDFname, bDFnameLen, ppFCI, pwFCILen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_IsoReadBinary(void *pDataParams, uint16_t wOption, uint8_t bOffset, uint8_t bSfid,
-    uint32_t dwBytesToRead, uint8_t bExtendedLenApdu, uint8_t **ppRxBuffer, uint32_t *pdwBytesRead)
+SIM_LOGGED(phalMfdfEv2_IsoReadBinary, (void *pDataParams, uint16_t wOption, uint8_t bOffset, uint8_t bSfid,
+    uint32_t dwBytesToRead, uint8_t bExtendedLenApdu, uint8_t **ppRxBuffer, uint32_t *pdwBytesRead),
+    (pDataParams, wOption, bOffset, bSfid, dwBytesToRead, bExtendedLenApdu, ppRxBuffer, pdwBytesRead))
 {
     uint16_t wRead = 0, wStatus;
 
@@ -1260,15 +1327,16 @@ SIM_EXPORT uint16_t phalMfdfEv2_IsoReadBinary(void *pDataParams, uint16_t wOptio
     return wStatus;
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_IsoUpdateBinary(void *pDataParams, uint8_t bOffset, uint8_t bSfid, uint8_t bExtendedLenApdu,
-    const uint8_t *pData, uint32_t dwDataLen)
+SIM_LOGGED(phalMfdfEv2_IsoUpdateBinary, (void *pDataParams, uint8_t bOffset, uint8_t bSfid, uint8_t bExtendedLenApdu,
+    const uint8_t *pData, uint32_t dwDataLen), (pDataParams, bOffset, bSfid, bExtendedLenApdu, pData, dwDataLen))
 {
     (void)bExtendedLenApdu;
     return iso_write(pDataParams, 0xD6, bSfid, bOffset, pData, dwDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_IsoReadRecords(void *pDataParams, uint16_t wOption, uint8_t bRecNo, uint8_t bReadAllFromP1,
-    uint8_t bSfid, uint32_t dwBytesToRead, uint8_t bExtendedLenApdu, uint8_t **ppRxBuffer, uint32_t *pdwBytesRead)
+SIM_LOGGED(phalMfdfEv2_IsoReadRecords, (void *pDataParams, uint16_t wOption, uint8_t bRecNo, uint8_t bReadAllFromP1,
+    uint8_t bSfid, uint32_t dwBytesToRead, uint8_t bExtendedLenApdu, uint8_t **ppRxBuffer, uint32_t *pdwBytesRead),
+    (pDataParams, wOption, bRecNo, bReadAllFromP1, bSfid, dwBytesToRead, bExtendedLenApdu, ppRxBuffer, pdwBytesRead))
 {
     uint16_t wRead = 0, wStatus;
 
@@ -1278,41 +1346,43 @@ SIM_EXPORT uint16_t phalMfdfEv2_IsoReadRecords(void *pDataParams, uint16_t wOpti
     return wStatus;
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_IsoAppendRecord(void *pDataParams, uint8_t bSfid, const uint8_t *pData, uint32_t dwDataLen,
-    uint8_t bExtendedLenApdu)
+SIM_LOGGED(phalMfdfEv2_IsoAppendRecord, (void *pDataParams, uint8_t bSfid, const uint8_t *pData, uint32_t dwDataLen,
+    uint8_t bExtendedLenApdu), (pDataParams, bSfid, pData, dwDataLen, bExtendedLenApdu))
 {
     (void)bExtendedLenApdu;
     return iso_write(pDataParams, 0xE2, 0x00, (uint8_t)(bSfid << 3), pData, dwDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_IsoUpdateRecord(void *pDataParams, uint8_t bIns, uint8_t bRecNo, uint8_t bSfid, uint8_t bRefCtrl,
-    const uint8_t *pData, uint8_t bDataLen)
+SIM_LOGGED(phalMfdfEv2_IsoUpdateRecord, (void *pDataParams, uint8_t bIns, uint8_t bRecNo, uint8_t bSfid, uint8_t bRefCtrl,
+    const uint8_t *pData, uint8_t bDataLen), (pDataParams, bIns, bRecNo, bSfid, bRefCtrl, pData, bDataLen))
 {
     (void)bIns; (void)bRefCtrl;
     return iso_write(pDataParams, 0xDC, bRecNo, (uint8_t)((bSfid << 3) | 0x04), pData, bDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pwValue)
+SIM_LOGGED(phalMfdfEv2_GetConfig, (void *pDataParams, uint16_t wConfig, uint16_t *pwValue), (pDataParams, wConfig, pwValue))
 {
     return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pwValue);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_ResetAuthentication(void *pDataParams)
+SIM_LOGGED(phalMfdfEv2_ResetAuthentication, (void *pDataParams), (pDataParams))
 {
     return phalMfdf_ResetAuthStatus(pDataParams);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_CalculateTMV(void *pDataParams, uint16_t wOption, uint16_t wKeyNoTMACKey, uint16_t wKeyVerTMACKey,
+SIM_LOGGED(phalMfdfEv2_CalculateTMV, (void *pDataParams, uint16_t wOption, uint16_t wKeyNoTMACKey, uint16_t wKeyVerTMACKey,
     uint16_t wRamKeyNo, uint16_t wRamKeyVer, const uint8_t *pDivInput, uint8_t bDivInputLen, const uint8_t *pTMC,
-    const uint8_t *pUid, uint8_t bUidLen, const uint8_t *pTMI, uint32_t dwTMILen, uint8_t *pTMV)
+    const uint8_t *pUid, uint8_t bUidLen, const uint8_t *pTMI, uint32_t dwTMILen, uint8_t *pTMV),
+    (pDataParams, wOption, wKeyNoTMACKey, wKeyVerTMACKey, wRamKeyNo, wRamKeyVer, pDivInput, bDivInputLen, pTMC, pUid, bUidLen, pTMI, dwTMILen, pTMV))
 {
     (void)wOption; (void)wRamKeyNo; (void)wRamKeyVer; (void)pDivInput; (void)bDivInputLen;
     return calculate_tmv(pDataParams, wKeyNoTMACKey, wKeyVerTMACKey, pTMC, pUid, bUidLen, pTMI, dwTMILen, pTMV);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_DecryptReaderID(void *pDataParams, uint16_t wOption, uint16_t wKeyNoTMACKey, uint16_t wKeyVerTMACKey,
+SIM_LOGGED(phalMfdfEv2_DecryptReaderID, (void *pDataParams, uint16_t wOption, uint16_t wKeyNoTMACKey, uint16_t wKeyVerTMACKey,
     uint16_t wRamKeyNo, uint16_t wRamKeyVer, const uint8_t *pDivInput, uint8_t bDivInputLen, const uint8_t *pTMC,
-    const uint8_t *pUid, uint8_t bUidLen, const uint8_t *pEncTMRI, uint8_t *pTMRIPrev)
+    const uint8_t *pUid, uint8_t bUidLen, const uint8_t *pEncTMRI, uint8_t *pTMRIPrev),
+    (pDataParams, wOption, wKeyNoTMACKey, wKeyVerTMACKey, wRamKeyNo, wRamKeyVer, pDivInput, bDivInputLen, pTMC, pUid, bUidLen, pEncTMRI, pTMRIPrev))
 {
     (void)wOption; (void)wRamKeyNo; (void)wRamKeyVer; (void)pDivInput; (void)bDivInputLen; (void)pTMC; (void)pUid; (void)bUidLen;
     return decrypt_reader_id(pDataParams, wKeyNoTMACKey, wKeyVerTMACKey, pEncTMRI, pTMRIPrev);
@@ -1320,8 +1390,9 @@ SIM_EXPORT uint16_t phalMfdfEv2_DecryptReaderID(void *pDataParams, uint16_t wOpt
 
 /* The DAM slot's version, quota, free blocks and AID: [69, slot no(2)] answers them in that
  * order. */
-SIM_EXPORT uint16_t phalMfdfEv2_GetDelegatedInfo(void *pDataParams, const uint8_t *pDAMSlot, uint8_t *pDamSlotVer,
-    uint8_t *pQuotaLimit, uint8_t *pFreeBlocks, uint8_t *pAid)
+SIM_LOGGED(phalMfdfEv2_GetDelegatedInfo, (void *pDataParams, const uint8_t *pDAMSlot, uint8_t *pDamSlotVer,
+    uint8_t *pQuotaLimit, uint8_t *pFreeBlocks, uint8_t *pAid),
+    (pDataParams, pDAMSlot, pDamSlotVer, pQuotaLimit, pFreeBlocks, pAid))
 {
     uint16_t wOut, wStatus = al_cmd(pDataParams, DF_CMD_GET_DELEGATED_INFO, pDAMSlot, 2, &wOut, 0);
 
@@ -1341,7 +1412,8 @@ static uint16_t read_sign(void *pDataParams, uint8_t bAddr, uint8_t **ppSignatur
     return al_cmd(pDataParams, DF_CMD_READ_SIG, &bAddr, 1, NULL, 0);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_ReadSign(void *pDataParams, uint8_t bAddr, uint8_t **ppSignature)
+SIM_LOGGED(phalMfdfEv2_ReadSign, (void *pDataParams, uint8_t bAddr, uint8_t **ppSignature),
+    (pDataParams, bAddr, ppSignature))
 {
     return read_sign(pDataParams, bAddr, ppSignature);
 }
@@ -1350,192 +1422,216 @@ SIM_EXPORT uint16_t phalMfdfEv2_ReadSign(void *pDataParams, uint8_t bAddr, uint8
 /* DESFire Light                                                                              */
 /* ------------------------------------------------------------------------------------------ */
 
-SIM_EXPORT uint16_t phalMfdfLight_AuthenticateEv2(void *pDataParams, uint8_t bFirstAuth, uint16_t wOption, uint16_t wKeyNo,
+SIM_LOGGED(phalMfdfLight_AuthenticateEv2, (void *pDataParams, uint8_t bFirstAuth, uint16_t wOption, uint16_t wKeyNo,
     uint16_t wKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen, uint8_t bLenPcdCapsIn,
-    const uint8_t *pPcdCapsIn, uint8_t *pPcdCapsOut, uint8_t *pPdCapsOut)
+    const uint8_t *pPcdCapsIn, uint8_t *pPcdCapsOut, uint8_t *pPdCapsOut),
+    (pDataParams, bFirstAuth, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen, bLenPcdCapsIn, pPcdCapsIn, pPcdCapsOut, pPdCapsOut))
 {
     return phalMfdfEv2_AuthenticateEv2(pDataParams, bFirstAuth, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen,
         bLenPcdCapsIn, pPcdCapsIn, pPcdCapsOut, pPdCapsOut);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_ChangeKey(void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
-    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+SIM_LOGGED(phalMfdfLight_ChangeKey, (void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
+    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen),
+    (pDataParams, wOption, wKeyNo, wKeyVer, wNewKeyNo, wNewKeyVer, bKeyNoCard, pDivInput, bDivLen))
 {
     return phalMfdf_ChangeKey(pDataParams, wOption, wKeyNo, wKeyVer, wNewKeyNo, wNewKeyVer, bKeyNoCard, pDivInput, bDivLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_GetKeyVersion(void *pDataParams, uint8_t bKeyNo, uint8_t bKeySetNo, uint8_t *pResponse, uint8_t *pbRxLen)
+SIM_LOGGED(phalMfdfLight_GetKeyVersion, (void *pDataParams, uint8_t bKeyNo, uint8_t bKeySetNo, uint8_t *pResponse, uint8_t *pbRxLen),
+    (pDataParams, bKeyNo, bKeySetNo, pResponse, pbRxLen))
 {
     (void)bKeySetNo;
     return get_key_version(pDataParams, bKeyNo, pResponse, pbRxLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_GetVersion(void *pDataParams, uint8_t *pVerInfo)
+SIM_LOGGED(phalMfdfLight_GetVersion, (void *pDataParams, uint8_t *pVerInfo), (pDataParams, pVerInfo))
 {
     return phalMfdf_GetVersion(pDataParams, pVerInfo);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_SetConfiguration(void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataSize)
+SIM_LOGGED(phalMfdfLight_SetConfiguration, (void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataSize),
+    (pDataParams, bOption, pData, bDataSize))
 {
     return set_configuration(pDataParams, bOption, pData, bDataSize);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_GetCardUID(void *pDataParams, uint8_t *pUid)
+SIM_LOGGED(phalMfdfLight_GetCardUID, (void *pDataParams, uint8_t *pUid), (pDataParams, pUid))
 {
     return phalMfdf_GetCardUID(pDataParams, pUid);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_GetFileIDs(void *pDataParams, uint8_t *pFid, uint8_t *pbNumFIDs)
+SIM_LOGGED(phalMfdfLight_GetFileIDs, (void *pDataParams, uint8_t *pFid, uint8_t *pbNumFIDs), (pDataParams, pFid, pbNumFIDs))
 {
     return phalMfdf_GetFileIDs(pDataParams, pFid, pbNumFIDs);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_GetISOFileIDs(void *pDataParams, uint8_t *pFidBuffer, uint8_t *pbNumFIDs)
+SIM_LOGGED(phalMfdfLight_GetISOFileIDs, (void *pDataParams, uint8_t *pFidBuffer, uint8_t *pbNumFIDs),
+    (pDataParams, pFidBuffer, pbNumFIDs))
 {
     return phalMfdf_GetISOFileIDs(pDataParams, pFidBuffer, pbNumFIDs);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_GetFileSettings(void *pDataParams, uint8_t bFileNo, uint8_t *pFSBuffer, uint8_t *pbBufferLen)
+SIM_LOGGED(phalMfdfLight_GetFileSettings, (void *pDataParams, uint8_t bFileNo, uint8_t *pFSBuffer, uint8_t *pbBufferLen),
+    (pDataParams, bFileNo, pFSBuffer, pbBufferLen))
 {
     return get_file_settings(pDataParams, bFileNo, pFSBuffer, pbBufferLen, 35);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_ChangeFileSettings(void *pDataParams, uint8_t bCommMode, uint8_t bFileNo, uint8_t bFileOption,
-    const uint8_t *pAccessRights, uint8_t bAddInfoLen, const uint8_t *pAddInfo)
+SIM_LOGGED(phalMfdfLight_ChangeFileSettings, (void *pDataParams, uint8_t bCommMode, uint8_t bFileNo, uint8_t bFileOption,
+    const uint8_t *pAccessRights, uint8_t bAddInfoLen, const uint8_t *pAddInfo),
+    (pDataParams, bCommMode, bFileNo, bFileOption, pAccessRights, bAddInfoLen, pAddInfo))
 {
     (void)bCommMode;
     return change_file_settings(pDataParams, bFileNo, bFileOption, pAccessRights, bAddInfoLen, pAddInfo);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_CreateTransactionMacFile(void *pDataParams, uint8_t bFileNo, uint8_t bCommMode,
+SIM_LOGGED(phalMfdfLight_CreateTransactionMacFile, (void *pDataParams, uint8_t bFileNo, uint8_t bCommMode,
     const uint8_t *pAccessRights, uint8_t bKeyType, const uint8_t *pTMKey, uint16_t wKeyNo, uint8_t bTMKeyVer,
-    const uint8_t *pDivInput, uint8_t bDivInputLen)
+    const uint8_t *pDivInput, uint8_t bDivInputLen),
+    (pDataParams, bFileNo, bCommMode, pAccessRights, bKeyType, pTMKey, wKeyNo, bTMKeyVer, pDivInput, bDivInputLen))
 {
     (void)pDivInput; (void)bDivInputLen;
     return create_tmac(pDataParams, bFileNo, bCommMode, pAccessRights, bKeyType, pTMKey, wKeyNo, bTMKeyVer);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_DeleteFile(void *pDataParams, uint8_t bFileNo)
+SIM_LOGGED(phalMfdfLight_DeleteFile, (void *pDataParams, uint8_t bFileNo), (pDataParams, bFileNo))
 {
     return phalMfdf_DeleteFile(pDataParams, bFileNo);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_ReadData(void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo, const uint8_t *pOffset,
-    const uint8_t *pLength, uint8_t **ppRxdata, uint16_t *pRxdataLen)
+SIM_LOGGED(phalMfdfLight_ReadData, (void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo, const uint8_t *pOffset,
+    const uint8_t *pLength, uint8_t **ppRxdata, uint16_t *pRxdataLen),
+    (pDataParams, bOption, bIns, bFileNo, pOffset, pLength, ppRxdata, pRxdataLen))
 {
     return phalMfdfEv2_ReadData(pDataParams, bOption, bIns, bFileNo, pOffset, pLength, ppRxdata, pRxdataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_WriteData(void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo, const uint8_t *pOffset,
-    const uint8_t *pTxData, const uint8_t *pTxDataLen)
+SIM_LOGGED(phalMfdfLight_WriteData, (void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo, const uint8_t *pOffset,
+    const uint8_t *pTxData, const uint8_t *pTxDataLen), (pDataParams, bOption, bIns, bFileNo, pOffset, pTxData, pTxDataLen))
 {
     return phalMfdfEv2_WriteData(pDataParams, bOption, bIns, bFileNo, pOffset, pTxData, pTxDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_GetValue(void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue)
+SIM_LOGGED(phalMfdfLight_GetValue, (void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue),
+    (pDataParams, bCommOption, bFileNo, pValue))
 {
     return phalMfdf_GetValue(pDataParams, bCommOption, bFileNo, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_Credit(void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue)
+SIM_LOGGED(phalMfdfLight_Credit, (void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue),
+    (pDataParams, bCommOption, bFileNo, pValue))
 {
     return phalMfdf_Credit(pDataParams, bCommOption, bFileNo, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_Debit(void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue)
+SIM_LOGGED(phalMfdfLight_Debit, (void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue),
+    (pDataParams, bCommOption, bFileNo, pValue))
 {
     return phalMfdf_Debit(pDataParams, bCommOption, bFileNo, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_LimitedCredit(void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue)
+SIM_LOGGED(phalMfdfLight_LimitedCredit, (void *pDataParams, uint8_t bCommOption, uint8_t bFileNo, uint8_t *pValue),
+    (pDataParams, bCommOption, bFileNo, pValue))
 {
     return phalMfdf_LimitedCredit(pDataParams, bCommOption, bFileNo, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_WriteRecord(void *pDataParams, uint8_t bCommOption, uint8_t bIns, uint8_t bFileNo,
-    const uint8_t *pOffset, const uint8_t *pData, const uint8_t *pDataLen)
+SIM_LOGGED(phalMfdfLight_WriteRecord, (void *pDataParams, uint8_t bCommOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pOffset, const uint8_t *pData, const uint8_t *pDataLen),
+    (pDataParams, bCommOption, bIns, bFileNo, pOffset, pData, pDataLen))
 {
     return phalMfdfEv2_WriteRecord(pDataParams, bCommOption, bIns, bFileNo, pOffset, pData, pDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_ReadRecords(void *pDataParams, uint8_t bCommOption, uint8_t bIns, uint8_t bFileNo,
-    const uint8_t *pRecNo, const uint8_t *pRecCount, const uint8_t *pRecSize, uint8_t **ppRxdata, uint16_t *pRxdataLen)
+SIM_LOGGED(phalMfdfLight_ReadRecords, (void *pDataParams, uint8_t bCommOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pRecNo, const uint8_t *pRecCount, const uint8_t *pRecSize, uint8_t **ppRxdata, uint16_t *pRxdataLen),
+    (pDataParams, bCommOption, bIns, bFileNo, pRecNo, pRecCount, pRecSize, ppRxdata, pRxdataLen))
 {
     return phalMfdfEv2_ReadRecords(pDataParams, bCommOption, bIns, bFileNo, pRecNo, pRecCount, pRecSize, ppRxdata, pRxdataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_UpdateRecord(void *pDataParams, uint8_t bCommOption, uint8_t bIns, uint8_t bFileNo,
-    const uint8_t *pRecNo, const uint8_t *pOffset, const uint8_t *pData, const uint8_t *pDataLen)
+SIM_LOGGED(phalMfdfLight_UpdateRecord, (void *pDataParams, uint8_t bCommOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pRecNo, const uint8_t *pOffset, const uint8_t *pData, const uint8_t *pDataLen),
+    (pDataParams, bCommOption, bIns, bFileNo, pRecNo, pOffset, pData, pDataLen))
 {
     return phalMfdfEv2_UpdateRecord(pDataParams, bCommOption, bIns, bFileNo, pRecNo, pOffset, pData, pDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_ClearRecordFile(void *pDataParams, uint8_t bFileNo)
+SIM_LOGGED(phalMfdfLight_ClearRecordFile, (void *pDataParams, uint8_t bFileNo), (pDataParams, bFileNo))
 {
     return phalMfdfEv2_ClearRecordFile(pDataParams, bFileNo);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_CommitReaderID(void *pDataParams, const uint8_t *pTMRI, uint8_t *pEncTMRI)
+SIM_LOGGED(phalMfdfLight_CommitReaderID, (void *pDataParams, const uint8_t *pTMRI, uint8_t *pEncTMRI),
+    (pDataParams, pTMRI, pEncTMRI))
 {
     return commit_reader_id(pDataParams, pTMRI, pEncTMRI);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_CommitTransaction(void *pDataParams, uint8_t bOption, uint8_t *pTMC, uint8_t *pTMV)
+SIM_LOGGED(phalMfdfLight_CommitTransaction, (void *pDataParams, uint8_t bOption, uint8_t *pTMC, uint8_t *pTMV),
+    (pDataParams, bOption, pTMC, pTMV))
 {
     return commit(pDataParams, bOption, pTMC, pTMV);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_AbortTransaction(void *pDataParams)
+SIM_LOGGED(phalMfdfLight_AbortTransaction, (void *pDataParams), (pDataParams))
 {
     return phalMfdf_AbortTransaction(pDataParams);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_IsoSelectFile(void *pDataParams, uint8_t bOption, uint8_t bSelector, const uint8_t *pFid,
-    const uint8_t *pDFname, uint8_t bDFnameLen, uint8_t bExtendedLenApdu, uint8_t **ppFCI, uint16_t *pwFCILen)
+SIM_LOGGED(phalMfdfLight_IsoSelectFile, (void *pDataParams, uint8_t bOption, uint8_t bSelector, const uint8_t *pFid,
+    const uint8_t *pDFname, uint8_t bDFnameLen, uint8_t bExtendedLenApdu, uint8_t **ppFCI, uint16_t *pwFCILen),
+    (pDataParams, bOption, bSelector, pFid, pDFname, bDFnameLen, bExtendedLenApdu, ppFCI, pwFCILen))
 {
     (void)bExtendedLenApdu;
     return iso_select(pDataParams, bOption, bSelector, pFid, pDFname, bDFnameLen, ppFCI, pwFCILen);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_IsoReadBinary(void *pDataParams, uint16_t wOption, uint8_t bOffset, uint8_t bSfid,
-    uint32_t dwBytesToRead, uint8_t bExtendedLenApdu, uint8_t **ppRxBuffer, uint32_t *pdwBytesRead)
+SIM_LOGGED(phalMfdfLight_IsoReadBinary, (void *pDataParams, uint16_t wOption, uint8_t bOffset, uint8_t bSfid,
+    uint32_t dwBytesToRead, uint8_t bExtendedLenApdu, uint8_t **ppRxBuffer, uint32_t *pdwBytesRead),
+    (pDataParams, wOption, bOffset, bSfid, dwBytesToRead, bExtendedLenApdu, ppRxBuffer, pdwBytesRead))
 {
     return phalMfdfEv2_IsoReadBinary(pDataParams, wOption, bOffset, bSfid, dwBytesToRead, bExtendedLenApdu, ppRxBuffer, pdwBytesRead);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_IsoUpdateBinary(void *pDataParams, uint8_t bOffset, uint8_t bSfid, uint8_t bExtendedLenApdu,
-    const uint8_t *pData, uint32_t dwDataLen)
+SIM_LOGGED(phalMfdfLight_IsoUpdateBinary, (void *pDataParams, uint8_t bOffset, uint8_t bSfid, uint8_t bExtendedLenApdu,
+    const uint8_t *pData, uint32_t dwDataLen), (pDataParams, bOffset, bSfid, bExtendedLenApdu, pData, dwDataLen))
 {
     return phalMfdfEv2_IsoUpdateBinary(pDataParams, bOffset, bSfid, bExtendedLenApdu, pData, dwDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pwValue)
+SIM_LOGGED(phalMfdfLight_GetConfig, (void *pDataParams, uint16_t wConfig, uint16_t *pwValue),
+    (pDataParams, wConfig, pwValue))
 {
     return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pwValue);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_ResetAuthentication(void *pDataParams)
+SIM_LOGGED(phalMfdfLight_ResetAuthentication, (void *pDataParams), (pDataParams))
 {
     return phalMfdf_ResetAuthStatus(pDataParams);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_CalculateTMV(void *pDataParams, uint16_t wOption, uint16_t wKeyNoTMACKey, uint16_t wKeyVerTMACKey,
+SIM_LOGGED(phalMfdfLight_CalculateTMV, (void *pDataParams, uint16_t wOption, uint16_t wKeyNoTMACKey, uint16_t wKeyVerTMACKey,
     uint16_t wRamKeyNo, uint16_t wRamKeyVer, const uint8_t *pDivInput, uint8_t bDivInputLen, const uint8_t *pTMC,
-    const uint8_t *pUid, uint8_t bUidLen, const uint8_t *pTMI, uint32_t dwTMILen, uint8_t *pTMV)
+    const uint8_t *pUid, uint8_t bUidLen, const uint8_t *pTMI, uint32_t dwTMILen, uint8_t *pTMV),
+    (pDataParams, wOption, wKeyNoTMACKey, wKeyVerTMACKey, wRamKeyNo, wRamKeyVer, pDivInput, bDivInputLen, pTMC, pUid, bUidLen, pTMI, dwTMILen, pTMV))
 {
     return phalMfdfEv2_CalculateTMV(pDataParams, wOption, wKeyNoTMACKey, wKeyVerTMACKey, wRamKeyNo, wRamKeyVer, pDivInput,
         bDivInputLen, pTMC, pUid, bUidLen, pTMI, dwTMILen, pTMV);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_DecryptReaderID(void *pDataParams, uint16_t wOption, uint16_t wKeyNoTMACKey, uint16_t wKeyVerTMACKey,
+SIM_LOGGED(phalMfdfLight_DecryptReaderID, (void *pDataParams, uint16_t wOption, uint16_t wKeyNoTMACKey, uint16_t wKeyVerTMACKey,
     uint16_t wRamKeyNo, uint16_t wRamKeyVer, const uint8_t *pDivInput, uint8_t bDivInputLen, const uint8_t *pTMC,
-    const uint8_t *pUid, uint8_t bUidLen, const uint8_t *pEncTMRI, uint8_t *pTMRIPrev)
+    const uint8_t *pUid, uint8_t bUidLen, const uint8_t *pEncTMRI, uint8_t *pTMRIPrev),
+    (pDataParams, wOption, wKeyNoTMACKey, wKeyVerTMACKey, wRamKeyNo, wRamKeyVer, pDivInput, bDivInputLen, pTMC, pUid, bUidLen, pEncTMRI, pTMRIPrev))
 {
     return phalMfdfEv2_DecryptReaderID(pDataParams, wOption, wKeyNoTMACKey, wKeyVerTMACKey, wRamKeyNo, wRamKeyVer, pDivInput,
         bDivInputLen, pTMC, pUid, bUidLen, pEncTMRI, pTMRIPrev);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_ReadSign(void *pDataParams, uint8_t bAddr, uint8_t **ppSignature)
+SIM_LOGGED(phalMfdfLight_ReadSign, (void *pDataParams, uint8_t bAddr, uint8_t **ppSignature),
+    (pDataParams, bAddr, ppSignature))
 {
     return read_sign(pDataParams, bAddr, ppSignature);
 }
@@ -1646,9 +1742,10 @@ static uint8_t nd_sfid(uint8_t bSfid)
     return (uint8_t)((bSfid != 0) ? (0x80 | bSfid) : 0x00);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_AuthenticateEv2(void *pDataParams, uint8_t bFirstAuth, uint16_t wOption, uint16_t wKeyNo,
+SIM_LOGGED(phalMfNtag42XDna_AuthenticateEv2, (void *pDataParams, uint8_t bFirstAuth, uint16_t wOption, uint16_t wKeyNo,
     uint16_t wKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen, uint8_t bLenPcdCapsIn,
-    const uint8_t *pPcdCapsIn, uint8_t *pPcdCapsOut, uint8_t *pPdCapsOut)
+    const uint8_t *pPcdCapsIn, uint8_t *pPcdCapsOut, uint8_t *pPdCapsOut),
+    (pDataParams, bFirstAuth, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen, bLenPcdCapsIn, pPcdCapsIn, pPcdCapsOut, pPdCapsOut))
 {
     uint16_t wStatus, wOut;
 
@@ -1666,59 +1763,64 @@ SIM_EXPORT uint16_t phalMfNtag42XDna_AuthenticateEv2(void *pDataParams, uint8_t 
 }
 
 /* At most 32 bytes of data go to the card. */
-SIM_EXPORT uint16_t phalMfNtag42XDna_SetConfiguration(void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataLen)
+SIM_LOGGED(phalMfNtag42XDna_SetConfiguration, (void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataLen),
+    (pDataParams, bOption, pData, bDataLen))
 {
     return set_configuration(pDataParams, bOption, pData, (uint8_t)((pData == NULL) ? 0 : (bDataLen < 32) ? bDataLen : 32));
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_GetVersion(void *pDataParams, uint8_t *pVerInfo)
+SIM_LOGGED(phalMfNtag42XDna_GetVersion, (void *pDataParams, uint8_t *pVerInfo), (pDataParams, pVerInfo))
 {
     return phalMfdf_GetVersion(pDataParams, pVerInfo);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_GetCardUID(void *pDataParams, uint8_t *pUid)
+SIM_LOGGED(phalMfNtag42XDna_GetCardUID, (void *pDataParams, uint8_t *pUid), (pDataParams, pUid))
 {
     return phalMfdf_GetCardUID(pDataParams, pUid);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_ChangeKey(void *pDataParams, uint16_t wOption, uint16_t wOldKeyNo, uint16_t wOldKeyVer,
-    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+SIM_LOGGED(phalMfNtag42XDna_ChangeKey, (void *pDataParams, uint16_t wOption, uint16_t wOldKeyNo, uint16_t wOldKeyVer,
+    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen),
+    (pDataParams, wOption, wOldKeyNo, wOldKeyVer, wNewKeyNo, wNewKeyVer, bKeyNoCard, pDivInput, bDivLen))
 {
     (void)wOption; (void)pDivInput; (void)bDivLen;
     return nd_change_key(pDataParams, wOldKeyNo, wOldKeyVer, wNewKeyNo, wNewKeyVer, bKeyNoCard);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_GetKeyVersion(void *pDataParams, uint8_t bKeyNo, uint8_t bKeySetNo, uint8_t *pKeyVersion,
-    uint8_t *pbRxLen)
+SIM_LOGGED(phalMfNtag42XDna_GetKeyVersion, (void *pDataParams, uint8_t bKeyNo, uint8_t bKeySetNo, uint8_t *pKeyVersion,
+    uint8_t *pbRxLen), (pDataParams, bKeyNo, bKeySetNo, pKeyVersion, pbRxLen))
 {
     return phalMfdfEv2_GetKeyVersion(pDataParams, bKeyNo, bKeySetNo, pKeyVersion, pbRxLen);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_GetFileSettings(void *pDataParams, uint8_t bFileNo, uint8_t *pFSBuffer, uint8_t *pbBufferLen)
+SIM_LOGGED(phalMfNtag42XDna_GetFileSettings, (void *pDataParams, uint8_t bFileNo, uint8_t *pFSBuffer, uint8_t *pbBufferLen),
+    (pDataParams, bFileNo, pFSBuffer, pbBufferLen))
 {
     return phalMfdfEv2_GetFileSettings(pDataParams, bFileNo, pFSBuffer, pbBufferLen);
 }
 
 /* The counter only: the card's two reserved bytes are dropped. */
-SIM_EXPORT uint16_t phalMfNtag42XDna_GetFileCounters(void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t *pFileCounters,
-    uint8_t *pRxLen)
+SIM_LOGGED(phalMfNtag42XDna_GetFileCounters, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t *pFileCounters,
+    uint8_t *pRxLen), (pDataParams, bOption, bFileNo, pFileCounters, pRxLen))
 {
     (void)bOption;
     return nd_cmd(pDataParams, ND_CMD_GET_FILE_CTRS, &bFileNo, 1, pFileCounters, 3, pRxLen);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_ChangeFileSettings(void *pDataParams, uint8_t bCommMode, uint8_t bFileNo, uint8_t bFileOption,
-    const uint8_t *pAccessRights, uint8_t bAdditionalInfoLen, const uint8_t *pAdditionalInfo)
+SIM_LOGGED(phalMfNtag42XDna_ChangeFileSettings, (void *pDataParams, uint8_t bCommMode, uint8_t bFileNo, uint8_t bFileOption,
+    const uint8_t *pAccessRights, uint8_t bAdditionalInfoLen, const uint8_t *pAdditionalInfo),
+    (pDataParams, bCommMode, bFileNo, bFileOption, pAccessRights, bAdditionalInfoLen, pAdditionalInfo))
 {
     (void)bCommMode; (void)bAdditionalInfoLen; (void)pAdditionalInfo;
     return nd_change_file_settings(pDataParams, bFileNo, (uint8_t)(bFileOption & ~ND_FO_SDM), pAccessRights, 0, NULL, NULL, 0);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_ChangeFileSettingsSDM(void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t bFileOption,
+SIM_LOGGED(phalMfNtag42XDna_ChangeFileSettingsSDM, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t bFileOption,
     const uint8_t *pAccessRights, uint8_t bSdmOptions, const uint8_t *pSdmAccessRights, const uint8_t *pVCUIDOffset,
     const uint8_t *pSDMReadCtrOffset, const uint8_t *pPICCDataOffset, const uint8_t *pTTPermStatusOffset,
     const uint8_t *pSDMMACInputOffset, const uint8_t *pSDMENCOffset, const uint8_t *pSDMENCLen, const uint8_t *pSDMMACOffset,
-    const uint8_t *pSDMReadCtrLimit)
+    const uint8_t *pSDMReadCtrLimit),
+    (pDataParams, bOption, bFileNo, bFileOption, pAccessRights, bSdmOptions, pSdmAccessRights, pVCUIDOffset, pSDMReadCtrOffset, pPICCDataOffset, pTTPermStatusOffset, pSDMMACInputOffset, pSDMENCOffset, pSDMENCLen, pSDMMACOffset, pSDMReadCtrLimit))
 {
     const uint8_t *apOffsets[] = { pVCUIDOffset, pSDMReadCtrOffset, pPICCDataOffset, pTTPermStatusOffset, pSDMMACInputOffset,
         pSDMENCOffset, pSDMENCLen, pSDMMACOffset, pSDMReadCtrLimit };
@@ -1727,27 +1829,31 @@ SIM_EXPORT uint16_t phalMfNtag42XDna_ChangeFileSettingsSDM(void *pDataParams, ui
     return nd_change_file_settings(pDataParams, bFileNo, bFileOption, pAccessRights, bSdmOptions, pSdmAccessRights, apOffsets, 9);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_ReadData(void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo,
-    const uint8_t *pOffset, const uint8_t *pLength, uint8_t **ppRxdata, uint16_t *pRxdataLen)
+SIM_LOGGED(phalMfNtag42XDna_ReadData, (void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pOffset, const uint8_t *pLength, uint8_t **ppRxdata, uint16_t *pRxdataLen),
+    (pDataParams, bOption, bIns, bFileNo, pOffset, pLength, ppRxdata, pRxdataLen))
 {
     return phalMfdfEv2_ReadData(pDataParams, bOption, bIns, bFileNo, pOffset, pLength, ppRxdata, pRxdataLen);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_WriteData(void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo,
-    const uint8_t *pOffset, const uint8_t *pTxData, const uint8_t *pTxDataLen)
+SIM_LOGGED(phalMfNtag42XDna_WriteData, (void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pOffset, const uint8_t *pTxData, const uint8_t *pTxDataLen),
+    (pDataParams, bOption, bIns, bFileNo, pOffset, pTxData, pTxDataLen))
 {
     (void)bOption; (void)bIns;
     return write_data(pDataParams, ND_CMD_WRITE_DATA, bFileNo, NULL, pOffset, pTxData, pTxDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_IsoSelectFile(void *pDataParams, uint8_t bOption, uint8_t bSelector, const uint8_t *pFid,
-    const uint8_t *pDFname, uint8_t bDFnameLen, uint8_t bExtendedLenApdu, uint8_t **ppFCI, uint16_t *pwFCILen)
+SIM_LOGGED(phalMfNtag42XDna_IsoSelectFile, (void *pDataParams, uint8_t bOption, uint8_t bSelector, const uint8_t *pFid,
+    const uint8_t *pDFname, uint8_t bDFnameLen, uint8_t bExtendedLenApdu, uint8_t **ppFCI, uint16_t *pwFCILen),
+    (pDataParams, bOption, bSelector, pFid, pDFname, bDFnameLen, bExtendedLenApdu, ppFCI, pwFCILen))
 {
     return phalMfdfEv2_IsoSelectFile(pDataParams, bOption, bSelector, pFid, pDFname, bDFnameLen, bExtendedLenApdu, ppFCI, pwFCILen);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_IsoReadBinary(void *pDataParams, uint16_t wOption, uint8_t bOffset, uint8_t bSfid,
-    uint32_t dwBytesToRead, uint8_t bExtendedLenApdu, uint8_t **ppRxBuffer, uint32_t *pBytesRead)
+SIM_LOGGED(phalMfNtag42XDna_IsoReadBinary, (void *pDataParams, uint16_t wOption, uint8_t bOffset, uint8_t bSfid,
+    uint32_t dwBytesToRead, uint8_t bExtendedLenApdu, uint8_t **ppRxBuffer, uint32_t *pBytesRead),
+    (pDataParams, wOption, bOffset, bSfid, dwBytesToRead, bExtendedLenApdu, ppRxBuffer, pBytesRead))
 {
     if ((wOption & EXCHANGE_MODE_MASK) == EXCHANGE_RXCHAINING)
     {
@@ -1759,57 +1865,64 @@ SIM_EXPORT uint16_t phalMfNtag42XDna_IsoReadBinary(void *pDataParams, uint16_t w
         pBytesRead);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_IsoUpdateBinary(void *pDataParams, uint8_t bOffset, uint8_t bSfid, uint8_t bExtendedLenApdu,
-    const uint8_t *pData, uint32_t dwDataLen)
+SIM_LOGGED(phalMfNtag42XDna_IsoUpdateBinary, (void *pDataParams, uint8_t bOffset, uint8_t bSfid, uint8_t bExtendedLenApdu,
+    const uint8_t *pData, uint32_t dwDataLen), (pDataParams, bOffset, bSfid, bExtendedLenApdu, pData, dwDataLen))
 {
     return phalMfdfEv2_IsoUpdateBinary(pDataParams, bOffset, nd_sfid(bSfid), bExtendedLenApdu, pData, dwDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_ReadSign(void *pDataParams, uint8_t bAddr, uint8_t **ppSignature)
+SIM_LOGGED(phalMfNtag42XDna_ReadSign, (void *pDataParams, uint8_t bAddr, uint8_t **ppSignature),
+    (pDataParams, bAddr, ppSignature))
 {
     return read_sign(pDataParams, bAddr, ppSignature);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_GetTagTamperStatus(void *pDataParams, uint8_t *pRxBuffer, uint8_t *pRxLen)
+SIM_LOGGED(phalMfNtag42XDna_GetTagTamperStatus, (void *pDataParams, uint8_t *pRxBuffer, uint8_t *pRxLen),
+    (pDataParams, pRxBuffer, pRxLen))
 {
     return nd_cmd(pDataParams, ND_CMD_GET_TT_STATUS, NULL, 0, pRxBuffer, 2, pRxLen);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pValue)
+SIM_LOGGED(phalMfNtag42XDna_GetConfig, (void *pDataParams, uint16_t wConfig, uint16_t *pValue),
+    (pDataParams, wConfig, pValue))
 {
     return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+SIM_LOGGED(phalMfNtag42XDna_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wValue),
+    (pDataParams, wConfig, wValue))
 {
     return phalMfdf_SetConfig(pDataParams, wConfig, wValue);
 }
 
 /* The card forgets its authentication with the next selection; the layer keeps no session. */
-SIM_EXPORT uint16_t phalMfNtag42XDna_ResetAuthentication(void *pDataParams)
+SIM_LOGGED(phalMfNtag42XDna_ResetAuthentication, (void *pDataParams), (pDataParams))
 {
     return phalMfdf_ResetAuthStatus(pDataParams);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_CalculateMACSDM(void *pDataParams, uint8_t bSdmOption, uint16_t wSDMMacKeyNo,
+SIM_LOGGED(phalMfNtag42XDna_CalculateMACSDM, (void *pDataParams, uint8_t bSdmOption, uint16_t wSDMMacKeyNo,
     uint16_t wSDMMacKeyVer, uint16_t wRamKeyNo, uint16_t wRamKeyVer, const uint8_t *pUid, uint8_t bUidLen,
-    const uint8_t *pSDMReadCtr, const uint8_t *pIndata, uint16_t wInDataLen, uint8_t *pRespMac)
+    const uint8_t *pSDMReadCtr, const uint8_t *pIndata, uint16_t wInDataLen, uint8_t *pRespMac),
+    (pDataParams, bSdmOption, wSDMMacKeyNo, wSDMMacKeyVer, wRamKeyNo, wRamKeyVer, pUid, bUidLen, pSDMReadCtr, pIndata, wInDataLen, pRespMac))
 {
     (void)wRamKeyNo; (void)wRamKeyVer;
     return nd_calculate_mac(pDataParams, bSdmOption, wSDMMacKeyNo, wSDMMacKeyVer, pUid, bUidLen, pSDMReadCtr, pIndata,
         wInDataLen, pRespMac);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_DecryptSDMENCFileData(void *pDataParams, uint16_t bSdmOption, uint16_t wEncKeyNo,
+SIM_LOGGED(phalMfNtag42XDna_DecryptSDMENCFileData, (void *pDataParams, uint16_t bSdmOption, uint16_t wEncKeyNo,
     uint16_t wEncKeyVer, uint16_t wRamKeyNo, uint16_t wRamKeyVer, const uint8_t *pUid, uint8_t bUidLen,
-    const uint8_t *pSDMReadCtr, const uint8_t *pEncdata, uint16_t wInDataLen, uint8_t *pPlainData)
+    const uint8_t *pSDMReadCtr, const uint8_t *pEncdata, uint16_t wInDataLen, uint8_t *pPlainData),
+    (pDataParams, bSdmOption, wEncKeyNo, wEncKeyVer, wRamKeyNo, wRamKeyVer, pUid, bUidLen, pSDMReadCtr, pEncdata, wInDataLen, pPlainData))
 {
     (void)bSdmOption; (void)wRamKeyNo; (void)wRamKeyVer; (void)pUid; (void)bUidLen;
     return nd_decrypt(pDataParams, wEncKeyNo, wEncKeyVer, pSDMReadCtr, pEncdata, wInDataLen, pPlainData);
 }
 
-SIM_EXPORT uint16_t phalMfNtag42XDna_DecryptSDMPICCData(void *pDataParams, uint16_t wEncKeyNo, uint16_t wEncKeyVer,
-    const uint8_t *pEncdata, uint16_t wEncDataLen, uint8_t *pPlainData)
+SIM_LOGGED(phalMfNtag42XDna_DecryptSDMPICCData, (void *pDataParams, uint16_t wEncKeyNo, uint16_t wEncKeyVer,
+    const uint8_t *pEncdata, uint16_t wEncDataLen, uint8_t *pPlainData),
+    (pDataParams, wEncKeyNo, wEncKeyVer, pEncdata, wEncDataLen, pPlainData))
 {
     return nd_decrypt(pDataParams, wEncKeyNo, wEncKeyVer, NULL, pEncdata, (wEncDataLen < ND_PICC_LEN) ? wEncDataLen : ND_PICC_LEN,
         pPlainData);
@@ -1817,56 +1930,62 @@ SIM_EXPORT uint16_t phalMfNtag42XDna_DecryptSDMPICCData(void *pDataParams, uint1
 
 /* NTAG 413 DNA */
 
-SIM_EXPORT uint16_t phalMfprimeNtag_AuthenticateEv2(void *pDataParams, uint8_t bFirstAuth, uint16_t wOption, uint16_t wKeyNo,
+SIM_LOGGED(phalMfprimeNtag_AuthenticateEv2, (void *pDataParams, uint8_t bFirstAuth, uint16_t wOption, uint16_t wKeyNo,
     uint16_t wKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen, uint8_t bLenPcdCapsIn,
-    const uint8_t *pPcdCapsIn, uint8_t *pPcdCapsOut, uint8_t *pPdCapsOut)
+    const uint8_t *pPcdCapsIn, uint8_t *pPcdCapsOut, uint8_t *pPdCapsOut),
+    (pDataParams, bFirstAuth, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen, bLenPcdCapsIn, pPcdCapsIn, pPcdCapsOut, pPdCapsOut))
 {
     return phalMfNtag42XDna_AuthenticateEv2(pDataParams, bFirstAuth, wOption, wKeyNo, wKeyVer, bKeyNoCard, pDivInput, bDivLen,
         bLenPcdCapsIn, pPcdCapsIn, pPcdCapsOut, pPdCapsOut);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_SetConfiguration(void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataLen)
+SIM_LOGGED(phalMfprimeNtag_SetConfiguration, (void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataLen),
+    (pDataParams, bOption, pData, bDataLen))
 {
     return phalMfNtag42XDna_SetConfiguration(pDataParams, bOption, pData, bDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_GetVersion(void *pDataParams, uint8_t *pVerInfo)
+SIM_LOGGED(phalMfprimeNtag_GetVersion, (void *pDataParams, uint8_t *pVerInfo), (pDataParams, pVerInfo))
 {
     return phalMfdf_GetVersion(pDataParams, pVerInfo);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_ChangeKey(void *pDataParams, uint16_t wOption, uint16_t wOldKeyNo, uint16_t wOldKeyVer,
-    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen)
+SIM_LOGGED(phalMfprimeNtag_ChangeKey, (void *pDataParams, uint16_t wOption, uint16_t wOldKeyNo, uint16_t wOldKeyVer,
+    uint16_t wNewKeyNo, uint16_t wNewKeyVer, uint8_t bKeyNoCard, const uint8_t *pDivInput, uint8_t bDivLen),
+    (pDataParams, wOption, wOldKeyNo, wOldKeyVer, wNewKeyNo, wNewKeyVer, bKeyNoCard, pDivInput, bDivLen))
 {
     return phalMfNtag42XDna_ChangeKey(pDataParams, wOption, wOldKeyNo, wOldKeyVer, wNewKeyNo, wNewKeyVer, bKeyNoCard, pDivInput, bDivLen);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_GetKeyVersion(void *pDataParams, uint8_t bKeyNo, uint8_t bKeySetNo, uint8_t *pKeyVersion,
-    uint8_t *pbRxLen)
+SIM_LOGGED(phalMfprimeNtag_GetKeyVersion, (void *pDataParams, uint8_t bKeyNo, uint8_t bKeySetNo, uint8_t *pKeyVersion,
+    uint8_t *pbRxLen), (pDataParams, bKeyNo, bKeySetNo, pKeyVersion, pbRxLen))
 {
     return phalMfNtag42XDna_GetKeyVersion(pDataParams, bKeyNo, bKeySetNo, pKeyVersion, pbRxLen);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_GetFileSettings(void *pDataParams, uint8_t bFileNo, uint8_t *pFSBuffer, uint8_t *pbBufferLen)
+SIM_LOGGED(phalMfprimeNtag_GetFileSettings, (void *pDataParams, uint8_t bFileNo, uint8_t *pFSBuffer, uint8_t *pbBufferLen),
+    (pDataParams, bFileNo, pFSBuffer, pbBufferLen))
 {
     return phalMfNtag42XDna_GetFileSettings(pDataParams, bFileNo, pFSBuffer, pbBufferLen);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_GetFileCountersSDM(void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t *pFSBuffer,
-    uint8_t *pbBufferLen)
+SIM_LOGGED(phalMfprimeNtag_GetFileCountersSDM, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t *pFSBuffer,
+    uint8_t *pbBufferLen), (pDataParams, bOption, bFileNo, pFSBuffer, pbBufferLen))
 {
     return phalMfNtag42XDna_GetFileCounters(pDataParams, bOption, bFileNo, pFSBuffer, pbBufferLen);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_ChangeFileSettings(void *pDataParams, uint8_t bCommMode, uint8_t bFileNo, uint8_t bFileOption,
-    const uint8_t *pAccessRights, uint8_t bNumAddARs, const uint8_t *pAddARs)
+SIM_LOGGED(phalMfprimeNtag_ChangeFileSettings, (void *pDataParams, uint8_t bCommMode, uint8_t bFileNo, uint8_t bFileOption,
+    const uint8_t *pAccessRights, uint8_t bNumAddARs, const uint8_t *pAddARs),
+    (pDataParams, bCommMode, bFileNo, bFileOption, pAccessRights, bNumAddARs, pAddARs))
 {
     return phalMfNtag42XDna_ChangeFileSettings(pDataParams, bCommMode, bFileNo, bFileOption, pAccessRights, bNumAddARs, pAddARs);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_ChangeFileSettingsSDM(void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t bFileOption,
+SIM_LOGGED(phalMfprimeNtag_ChangeFileSettingsSDM, (void *pDataParams, uint8_t bOption, uint8_t bFileNo, uint8_t bFileOption,
     const uint8_t *pAccessRights, uint8_t bSdmOptions, const uint8_t *pSdmAccessRights, const uint8_t *pVCUIDOffset,
-    const uint8_t *pSDMReadCtrOffset, const uint8_t *pSDMMACInputOffset, const uint8_t *pSDMMACOffset)
+    const uint8_t *pSDMReadCtrOffset, const uint8_t *pSDMMACInputOffset, const uint8_t *pSDMMACOffset),
+    (pDataParams, bOption, bFileNo, bFileOption, pAccessRights, bSdmOptions, pSdmAccessRights, pVCUIDOffset, pSDMReadCtrOffset, pSDMMACInputOffset, pSDMMACOffset))
 {
     const uint8_t *apOffsets[] = { pVCUIDOffset, pSDMReadCtrOffset, pSDMMACInputOffset, pSDMMACOffset };
 
@@ -1874,55 +1993,62 @@ SIM_EXPORT uint16_t phalMfprimeNtag_ChangeFileSettingsSDM(void *pDataParams, uin
     return nd_change_file_settings(pDataParams, bFileNo, bFileOption, pAccessRights, bSdmOptions, pSdmAccessRights, apOffsets, 4);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_ReadData(void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo,
-    const uint8_t *pOffset, const uint8_t *pLength, uint8_t **ppRxdata, uint16_t *pRxdataLen)
+SIM_LOGGED(phalMfprimeNtag_ReadData, (void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pOffset, const uint8_t *pLength, uint8_t **ppRxdata, uint16_t *pRxdataLen),
+    (pDataParams, bOption, bIns, bFileNo, pOffset, pLength, ppRxdata, pRxdataLen))
 {
     return phalMfNtag42XDna_ReadData(pDataParams, bOption, bIns, bFileNo, pOffset, pLength, ppRxdata, pRxdataLen);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_WriteData(void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo,
-    const uint8_t *pOffset, const uint8_t *pTxData, const uint8_t *pTxDataLen)
+SIM_LOGGED(phalMfprimeNtag_WriteData, (void *pDataParams, uint8_t bOption, uint8_t bIns, uint8_t bFileNo,
+    const uint8_t *pOffset, const uint8_t *pTxData, const uint8_t *pTxDataLen),
+    (pDataParams, bOption, bIns, bFileNo, pOffset, pTxData, pTxDataLen))
 {
     return phalMfNtag42XDna_WriteData(pDataParams, bOption, bIns, bFileNo, pOffset, pTxData, pTxDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_IsoSelectFile(void *pDataParams, uint8_t bOption, uint8_t bSelector, const uint8_t *pFid,
-    const uint8_t *pDFname, uint8_t bDFnameLen, uint8_t bExtendedLenApdu, uint8_t **ppFCI, uint16_t *pwFCILen)
+SIM_LOGGED(phalMfprimeNtag_IsoSelectFile, (void *pDataParams, uint8_t bOption, uint8_t bSelector, const uint8_t *pFid,
+    const uint8_t *pDFname, uint8_t bDFnameLen, uint8_t bExtendedLenApdu, uint8_t **ppFCI, uint16_t *pwFCILen),
+    (pDataParams, bOption, bSelector, pFid, pDFname, bDFnameLen, bExtendedLenApdu, ppFCI, pwFCILen))
 {
     return phalMfNtag42XDna_IsoSelectFile(pDataParams, bOption, bSelector, pFid, pDFname, bDFnameLen, bExtendedLenApdu, ppFCI, pwFCILen);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_IsoReadBinary(void *pDataParams, uint16_t wOption, uint8_t bOffset, uint8_t bSfid,
-    uint32_t dwBytesToRead, uint8_t bExtendedLenApdu, uint8_t **ppRxBuffer, uint32_t *pBytesRead)
+SIM_LOGGED(phalMfprimeNtag_IsoReadBinary, (void *pDataParams, uint16_t wOption, uint8_t bOffset, uint8_t bSfid,
+    uint32_t dwBytesToRead, uint8_t bExtendedLenApdu, uint8_t **ppRxBuffer, uint32_t *pBytesRead),
+    (pDataParams, wOption, bOffset, bSfid, dwBytesToRead, bExtendedLenApdu, ppRxBuffer, pBytesRead))
 {
     return phalMfNtag42XDna_IsoReadBinary(pDataParams, wOption, bOffset, bSfid, dwBytesToRead, bExtendedLenApdu, ppRxBuffer, pBytesRead);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_IsoUpdateBinary(void *pDataParams, uint8_t bOffset, uint8_t bSfid, uint8_t bExtendedLenApdu,
-    const uint8_t *pData, uint32_t dwDataLen)
+SIM_LOGGED(phalMfprimeNtag_IsoUpdateBinary, (void *pDataParams, uint8_t bOffset, uint8_t bSfid, uint8_t bExtendedLenApdu,
+    const uint8_t *pData, uint32_t dwDataLen), (pDataParams, bOffset, bSfid, bExtendedLenApdu, pData, dwDataLen))
 {
     return phalMfNtag42XDna_IsoUpdateBinary(pDataParams, bOffset, bSfid, bExtendedLenApdu, pData, dwDataLen);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_ReadSign(void *pDataParams, uint8_t bAddr, uint8_t **ppSignature)
+SIM_LOGGED(phalMfprimeNtag_ReadSign, (void *pDataParams, uint8_t bAddr, uint8_t **ppSignature),
+    (pDataParams, bAddr, ppSignature))
 {
     return phalMfNtag42XDna_ReadSign(pDataParams, bAddr, ppSignature);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pValue)
+SIM_LOGGED(phalMfprimeNtag_GetConfig, (void *pDataParams, uint16_t wConfig, uint16_t *pValue),
+    (pDataParams, wConfig, pValue))
 {
     return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_ResetAuthentication(void *pDataParams)
+SIM_LOGGED(phalMfprimeNtag_ResetAuthentication, (void *pDataParams), (pDataParams))
 {
     return phalMfNtag42XDna_ResetAuthentication(pDataParams);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_CalculateMACSDM(void *pDataParams, uint16_t wOption, uint8_t bSdmOption,
+SIM_LOGGED(phalMfprimeNtag_CalculateMACSDM, (void *pDataParams, uint16_t wOption, uint8_t bSdmOption,
     uint16_t wSDMFileReadKeyNo, uint16_t wSDMFileReadKeyVer, uint16_t wRamKeyNo, uint16_t wRamKeyVer, const uint8_t *pDivInput,
     uint8_t bDivInputLen, const uint8_t *pUid, uint8_t bUidLen, const uint8_t *pSDMReadCtr, const uint8_t *pIndata,
-    uint16_t wInDataLen, uint8_t *pRespMac)
+    uint16_t wInDataLen, uint8_t *pRespMac),
+    (pDataParams, wOption, bSdmOption, wSDMFileReadKeyNo, wSDMFileReadKeyVer, wRamKeyNo, wRamKeyVer, pDivInput, bDivInputLen, pUid, bUidLen, pSDMReadCtr, pIndata, wInDataLen, pRespMac))
 {
     (void)wOption; (void)wRamKeyNo; (void)wRamKeyVer; (void)pDivInput; (void)bDivInputLen;
     return nd_calculate_mac(pDataParams, bSdmOption, wSDMFileReadKeyNo, wSDMFileReadKeyVer, pUid, bUidLen, pSDMReadCtr, pIndata,

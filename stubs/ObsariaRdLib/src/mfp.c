@@ -2,11 +2,13 @@
  * Stand-in for the native reader library and for the reader and cards behind it (a device: a
  * plain stand-in, not a rebuild).
  *
- * The MIFARE Plus family ("Plus": a Plus X, "PlusEV1": a Plus EV1, both 4 KB) and the MIFARE
- * Plus application layers the program calls for its jobs: SL0 personalization (WritePerso,
- * CommitPerso), the security level the card then runs in, GetVersion, the originality
- * signature, reset of the authentication and the EV1 layer's configuration. No cryptography:
- * nothing is encrypted or MACed.
+ * The MIFARE Plus family ("Plus": a Plus X, "PlusS": a Plus S, "PlusEV1": a Plus EV1, all 4 KB;
+ * the Plus S is here what the Plus X is) and the MIFARE Plus application layers the program
+ * calls for its jobs: SL0 personalization (WritePerso, CommitPerso), the SL0 authentication, the
+ * security level the card then runs in, GetVersion, the originality signature, reset of the
+ * authentication and the EV1 layer's configuration. No cryptography: nothing is encrypted or
+ * MACed, and an authentication is one frame, [0x70 (first) or 0x76 (following), key block LSB
+ * first, key], whose key the card compares with its own.
  *
  * A card leaves the factory in SL0. WritePerso stores data blocks (0x0000..0x00FF, the SL1
  * sectors, kept as sim_mfc_t so that the Classic family serves them in SL1: see mfc.h), AES
@@ -32,6 +34,8 @@
 #define MFP_CMD_RESET_AUTH      0x78
 #define MFP_CMD_WRITE_PERSO     0xA8
 #define MFP_CMD_COMMIT_PERSO    0xAA
+#define MFP_CMD_FIRST_AUTH      0x70
+#define MFP_CMD_FOLLOWING_AUTH  0x76
 
 /* Card status bytes. */
 #define MFP_RSP_OK              0x90
@@ -52,6 +56,7 @@
 #define MFP_NUM_SECTOR_KEYS     80          /* 40 sectors, keys A and B */
 #define MFP_SIG_LENGTH          56
 #define MFP_VERSION_PART        7
+#define MFP_KEY_WRITTEN         0x01        /* the byte after a key block once WritePerso wrote it */
 
 /* Configuration and master key blocks the card knows (0x9000 up); others are refused. */
 static const uint16_t s_awCfgBlocks[] =
@@ -68,8 +73,8 @@ struct sim_mfp
     uint8_t bLevel;                                             /* 0..3, kept when the field goes */
     uint8_t bVersionPart;                                       /* GetVersion: parts given so far */
     uint8_t bAuthenticated;
-    uint8_t aSectorKeys[MFP_NUM_SECTOR_KEYS][MFP_BLOCK_SIZE];
-    uint8_t aCfgBlocks[MFP_NUM_CFG_BLOCKS][MFP_BLOCK_SIZE];
+    uint8_t aSectorKeys[MFP_NUM_SECTOR_KEYS][MFP_BLOCK_SIZE + 1];        /* each block, then MFP_KEY_WRITTEN or not */
+    uint8_t aCfgBlocks[MFP_NUM_CFG_BLOCKS][MFP_BLOCK_SIZE + 1];
     uint8_t aVersion[3][MFP_VERSION_PART * 2];                  /* hardware, software, production data */
     uint8_t aSignature[MFP_SIG_LENGTH];
 };
@@ -238,8 +243,25 @@ static uint16_t mfp_command(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxL
         for (i = 0; i < wBlocks; i++)
         {
             memcpy(apBlock[i], &pTx[3 + i * MFP_BLOCK_SIZE], MFP_BLOCK_SIZE);
+            if (wAddr + i >= 0x4000)
+            {
+                apBlock[i][MFP_BLOCK_SIZE] = MFP_KEY_WRITTEN;
+            }
         }
         return mfp_answer(pRx, pwRxLen, MFP_RSP_OK, NULL, 0);
+
+    case MFP_CMD_FIRST_AUTH:
+    case MFP_CMD_FOLLOWING_AUTH:
+        /* Against a key block (0x4000..0xAFFF); one that WritePerso has not written takes no key. */
+        if (wTxLen != 3 + MFP_BLOCK_SIZE)
+        {
+            return mfp_answer(pRx, pwRxLen, MFP_RSP_LENGTH, NULL, 0);
+        }
+        wAddr = (uint16_t)(pTx[1] | (pTx[2] << 8));
+        apBlock[0] = (wAddr >= 0x4000 && wAddr < 0xB000) ? mfp_perso_block(pCard, wAddr) : NULL;
+        pMfp->bAuthenticated = (uint8_t)(apBlock[0] != NULL && apBlock[0][MFP_BLOCK_SIZE] == MFP_KEY_WRITTEN &&
+            memcmp(apBlock[0], &pTx[3], MFP_BLOCK_SIZE) == 0);
+        return mfp_answer(pRx, pwRxLen, (uint8_t)(pMfp->bAuthenticated ? MFP_RSP_OK : MFP_RSP_AUTH), NULL, 0);
 
     case MFP_CMD_COMMIT_PERSO:
         /* A Plus X goes to SL1; an EV1 takes the level it is given (1 or 3, none = 1). */
@@ -368,39 +390,72 @@ static uint16_t mfp_reset_auth(void *pDataParams)
     return mfp_exchange(pDataParams, 1, &bCmd, 1, aRx, &wRxLen);
 }
 
-SIM_EXPORT uint16_t phalMfp_WritePerso(void *pDataParams, uint8_t bLayer4Comm, uint16_t wBlockNr, const uint8_t *pValue)
+SIM_LOGGED(phalMfp_WritePerso, (void *pDataParams, uint8_t bLayer4Comm, uint16_t wBlockNr, const uint8_t *pValue),
+    (pDataParams, bLayer4Comm, wBlockNr, pValue))
 {
     return mfp_write_perso(pDataParams, bLayer4Comm, wBlockNr, 1, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfp_CommitPerso(void *pDataParams, uint8_t bLayer4Comm)
+SIM_LOGGED(phalMfp_CommitPerso, (void *pDataParams, uint8_t bLayer4Comm), (pDataParams, bLayer4Comm))
 {
     return mfp_commit_perso(pDataParams, 0, bLayer4Comm);
 }
 
-SIM_EXPORT uint16_t phalMfp_ResetAuth(void *pDataParams)
+SIM_LOGGED(phalMfp_ResetAuth, (void *pDataParams), (pDataParams))
 {
     return mfp_reset_auth(pDataParams);
 }
 
-SIM_EXPORT uint16_t phalMfpEv1_WritePerso(void *pDataParams, uint8_t bLayer4Comm, uint16_t wBlockNr, uint8_t bNumBlocks,
-    const uint8_t *pValue)
+/* The key of the layer's key store goes to the card (see the top of this file); the
+ * capabilities are left as the caller gave them. */
+SIM_LOGGED(phalMfp_AuthenticateSL0, (void *pDataParams, uint8_t bLayer4Comm, uint8_t bFirstAuth, uint16_t wBlockNr,
+    uint16_t wKeyNumber, uint16_t wKeyVersion, uint8_t bLenDivInput, const uint8_t *pDivInput, uint8_t bLenPcdCap2,
+    const uint8_t *pPcdCap2In, uint8_t *pPcdCap2Out, uint8_t *pPdCap2), (pDataParams, bLayer4Comm, bFirstAuth, wBlockNr,
+    wKeyNumber, wKeyVersion, bLenDivInput, pDivInput, bLenPcdCap2, pPcdCap2In, pPcdCap2Out, pPdCap2))
+{
+    const sim_obj_t *pObj = sim_obj_find(pDataParams);
+    uint8_t aTx[3 + 24] = { (uint8_t)(bFirstAuth ? MFP_CMD_FIRST_AUTH : MFP_CMD_FOLLOWING_AUTH), (uint8_t)(wBlockNr & 0xFF),
+        (uint8_t)(wBlockNr >> 8) };
+    uint8_t aRx[2], bKeyLen;
+    uint16_t wKeyType, wRxLen, wStatus;
+
+    (void)bLenDivInput; (void)pDivInput; (void)bLenPcdCap2; (void)pPcdCap2In; (void)pPcdCap2Out; (void)pPdCap2;
+    if (pObj == NULL)
+    {
+        return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
+    }
+    wStatus = sim_keystore_get(pObj->apLower[1], wKeyNumber, wKeyVersion, &aTx[3], &bKeyLen, &wKeyType);
+    if (wStatus != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    if (bKeyLen != MFP_BLOCK_SIZE)
+    {
+        return SIM_STATUS(COMP_AL, ERR_KEY);
+    }
+    return mfp_exchange(pDataParams, bLayer4Comm, aTx, 3 + MFP_BLOCK_SIZE, aRx, &wRxLen);
+}
+
+SIM_LOGGED(phalMfpEv1_WritePerso, (void *pDataParams, uint8_t bLayer4Comm, uint16_t wBlockNr, uint8_t bNumBlocks,
+    const uint8_t *pValue), (pDataParams, bLayer4Comm, wBlockNr, bNumBlocks, pValue))
 {
     return mfp_write_perso(pDataParams, bLayer4Comm, wBlockNr, bNumBlocks, pValue);
 }
 
-SIM_EXPORT uint16_t phalMfpEv1_CommitPerso(void *pDataParams, uint8_t bOption, uint8_t bLayer4Comm)
+SIM_LOGGED(phalMfpEv1_CommitPerso, (void *pDataParams, uint8_t bOption, uint8_t bLayer4Comm),
+    (pDataParams, bOption, bLayer4Comm))
 {
     return mfp_commit_perso(pDataParams, bOption, bLayer4Comm);
 }
 
-SIM_EXPORT uint16_t phalMfpEv1_ResetAuth(void *pDataParams)
+SIM_LOGGED(phalMfpEv1_ResetAuth, (void *pDataParams), (pDataParams))
 {
     return mfp_reset_auth(pDataParams);
 }
 
 /* The three parts of the version, joined: 7 + 7 + 14 bytes. */
-SIM_EXPORT uint16_t phalMfpEv1_GetVersion(void *pDataParams, uint8_t *pVerInfo, uint8_t *pVerLength)
+SIM_LOGGED(phalMfpEv1_GetVersion, (void *pDataParams, uint8_t *pVerInfo, uint8_t *pVerLength),
+    (pDataParams, pVerInfo, pVerLength))
 {
     uint8_t bCmd = MFP_CMD_GET_VERSION;
     uint8_t aRx[1 + MFP_VERSION_PART * 2];
@@ -424,7 +479,8 @@ SIM_EXPORT uint16_t phalMfpEv1_GetVersion(void *pDataParams, uint8_t *pVerInfo, 
 }
 
 /* The signature stays in the layer's buffer; *ppSignature points at it. */
-SIM_EXPORT uint16_t phalMfpEv1_ReadSign(void *pDataParams, uint8_t bLayer4Comm, uint8_t bAddr, uint8_t **ppSignature)
+SIM_LOGGED(phalMfpEv1_ReadSign, (void *pDataParams, uint8_t bLayer4Comm, uint8_t bAddr, uint8_t **ppSignature),
+    (pDataParams, bLayer4Comm, bAddr, ppSignature))
 {
     uint8_t aTx[2] = { MFP_CMD_READ_SIG, bAddr };
     uint8_t aRx[1 + MFP_SIG_LENGTH];
@@ -444,7 +500,7 @@ SIM_EXPORT uint16_t phalMfpEv1_ReadSign(void *pDataParams, uint8_t bLayer4Comm, 
 }
 
 /* What SetConfig stored; a setting never set reads 0. */
-SIM_EXPORT uint16_t phalMfpEv1_GetConfig(void *pDataParams, uint16_t wOption, uint16_t *pValue)
+SIM_LOGGED(phalMfpEv1_GetConfig, (void *pDataParams, uint16_t wOption, uint16_t *pValue), (pDataParams, wOption, pValue))
 {
     return sim_obj_get_config(pDataParams, COMP_AL, wOption, pValue);
 }

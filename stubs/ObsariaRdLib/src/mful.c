@@ -569,14 +569,14 @@ static uint16_t mful_command(void *pDataParams, const uint8_t *pTx, uint16_t wTx
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phalMful_Read(void *pDataParams, uint8_t bAddress, uint8_t *pData)
+SIM_LOGGED(phalMful_Read, (void *pDataParams, uint8_t bAddress, uint8_t *pData), (pDataParams, bAddress, pData))
 {
     uint8_t aTx[2] = { MFUL_CMD_READ, bAddress };
 
     return mful_command(pDataParams, aTx, 2, pData, 16);
 }
 
-SIM_EXPORT uint16_t phalMful_Write(void *pDataParams, uint8_t bAddress, const uint8_t *pData)
+SIM_LOGGED(phalMful_Write, (void *pDataParams, uint8_t bAddress, const uint8_t *pData), (pDataParams, bAddress, pData))
 {
     uint8_t aTx[2 + SIM_MFUL_PAGE_SIZE] = { MFUL_CMD_WRITE, bAddress };
 
@@ -584,7 +584,8 @@ SIM_EXPORT uint16_t phalMful_Write(void *pDataParams, uint8_t bAddress, const ui
     return mful_command(pDataParams, aTx, sizeof(aTx), NULL, 0);
 }
 
-SIM_EXPORT uint16_t phalMful_CompatibilityWrite(void *pDataParams, uint8_t bAddress, const uint8_t *pData)
+SIM_LOGGED(phalMful_CompatibilityWrite, (void *pDataParams, uint8_t bAddress, const uint8_t *pData),
+    (pDataParams, bAddress, pData))
 {
     uint8_t aTx[2] = { MFUL_CMD_COMP_WRITE, bAddress };
     uint16_t wStatus = mful_command(pDataParams, aTx, 2, NULL, 0);
@@ -592,7 +593,7 @@ SIM_EXPORT uint16_t phalMful_CompatibilityWrite(void *pDataParams, uint8_t bAddr
     return (wStatus == ERR_SUCCESS) ? mful_command(pDataParams, pData, 16, NULL, 0) : wStatus;
 }
 
-SIM_EXPORT uint16_t phalMful_GetVersion(void *pDataParams, uint8_t *pVersion)
+SIM_LOGGED(phalMful_GetVersion, (void *pDataParams, uint8_t *pVersion), (pDataParams, pVersion))
 {
     uint8_t bCmd = MFUL_CMD_GET_VERSION;
 
@@ -600,7 +601,8 @@ SIM_EXPORT uint16_t phalMful_GetVersion(void *pDataParams, uint8_t *pVersion)
 }
 
 /* The data stays in the layer's buffer; *ppData points at it. */
-SIM_EXPORT uint16_t phalMful_FastRead(void *pDataParams, uint8_t bStartAddr, uint8_t bEndAddr, uint8_t **ppData, uint16_t *pwNumBytes)
+SIM_LOGGED(phalMful_FastRead, (void *pDataParams, uint8_t bStartAddr, uint8_t bEndAddr, uint8_t **ppData, uint16_t *pwNumBytes),
+    (pDataParams, bStartAddr, bEndAddr, ppData, pwNumBytes))
 {
     static uint8_t aData[256 * SIM_MFUL_PAGE_SIZE];
     uint8_t aTx[3] = { MFUL_CMD_FAST_READ, bStartAddr, bEndAddr };
@@ -621,7 +623,7 @@ SIM_EXPORT uint16_t phalMful_FastRead(void *pDataParams, uint8_t bStartAddr, uin
 }
 
 /* pCnt: 3 bytes, LSB first; NULL adds 1. */
-SIM_EXPORT uint16_t phalMful_IncrCnt(void *pDataParams, uint8_t bCntNum, const uint8_t *pCnt)
+SIM_LOGGED(phalMful_IncrCnt, (void *pDataParams, uint8_t bCntNum, const uint8_t *pCnt), (pDataParams, bCntNum, pCnt))
 {
     uint8_t aTx[6] = { MFUL_CMD_INCR_CNT, bCntNum, 0x01, 0x00, 0x00, 0x00 };
 
@@ -632,14 +634,15 @@ SIM_EXPORT uint16_t phalMful_IncrCnt(void *pDataParams, uint8_t bCntNum, const u
     return mful_command(pDataParams, aTx, 6, NULL, 0);
 }
 
-SIM_EXPORT uint16_t phalMful_ReadCnt(void *pDataParams, uint8_t bCntNum, uint8_t *pCntValue)
+SIM_LOGGED(phalMful_ReadCnt, (void *pDataParams, uint8_t bCntNum, uint8_t *pCntValue), (pDataParams, bCntNum, pCntValue))
 {
     uint8_t aTx[2] = { MFUL_CMD_READ_CNT, bCntNum };
 
     return mful_command(pDataParams, aTx, 2, pCntValue, 3);
 }
 
-SIM_EXPORT uint16_t phalMful_ChkTearingEvent(void *pDataParams, uint8_t bCntNum, uint8_t *pValidFlag)
+SIM_LOGGED(phalMful_ChkTearingEvent, (void *pDataParams, uint8_t bCntNum, uint8_t *pValidFlag),
+    (pDataParams, bCntNum, pValidFlag))
 {
     uint8_t aTx[2] = { MFUL_CMD_CHECK_TEARING, bCntNum };
 
@@ -648,8 +651,9 @@ SIM_EXPORT uint16_t phalMful_ChkTearingEvent(void *pDataParams, uint8_t bCntNum,
 
 /* Option 0: the password given; else the first 4 bytes of key bKeyNo/bKeyVer of the layer's
  * key store (no diversification: no cryptography here). */
-SIM_EXPORT uint16_t phalMful_PwdAuth(void *pDataParams, uint8_t bOption, uint8_t bKeyNo, uint8_t bKeyVer,
-    const uint8_t *pDivInput, uint8_t bDivInputLen, const uint8_t *pPwd, uint8_t *pPack)
+SIM_LOGGED(phalMful_PwdAuth, (void *pDataParams, uint8_t bOption, uint8_t bKeyNo, uint8_t bKeyVer,
+    const uint8_t *pDivInput, uint8_t bDivInputLen, const uint8_t *pPwd, uint8_t *pPack),
+    (pDataParams, bOption, bKeyNo, bKeyVer, pDivInput, bDivInputLen, pPwd, pPack))
 {
     sim_obj_t *pObj = sim_obj_find(pDataParams);
     uint8_t aTx[1 + SIM_MFUL_PAGE_SIZE] = { MFUL_CMD_PWD_AUTH };
@@ -678,8 +682,8 @@ SIM_EXPORT uint16_t phalMful_PwdAuth(void *pDataParams, uint8_t bOption, uint8_t
 }
 
 /* The key of the layer's key store compared with the card's (see mful.h). */
-SIM_EXPORT uint16_t phalMful_UlcAuthenticate(void *pDataParams, uint8_t bOption, uint16_t wKeyNo, uint16_t wKeyVer,
-    const uint8_t *pDivInput, uint8_t bDivInputLen)
+SIM_LOGGED(phalMful_UlcAuthenticate, (void *pDataParams, uint8_t bOption, uint16_t wKeyNo, uint16_t wKeyVer,
+    const uint8_t *pDivInput, uint8_t bDivInputLen), (pDataParams, bOption, wKeyNo, wKeyVer, pDivInput, bDivInputLen))
 {
     sim_obj_t *pObj = sim_obj_find(pDataParams);
     uint8_t aTx[2 + 24] = { MFUL_CMD_ULC_AUTH, 0x00 };
@@ -705,7 +709,7 @@ SIM_EXPORT uint16_t phalMful_UlcAuthenticate(void *pDataParams, uint8_t bOption,
 }
 
 /* The signature stays in the layer's buffer; *ppSignature points at it. */
-SIM_EXPORT uint16_t phalMful_ReadSign(void *pDataParams, uint8_t bAddr, uint8_t **ppSignature)
+SIM_LOGGED(phalMful_ReadSign, (void *pDataParams, uint8_t bAddr, uint8_t **ppSignature), (pDataParams, bAddr, ppSignature))
 {
     static uint8_t aSig[SIM_MFUL_SIG_LENGTH];
     uint8_t aTx[2] = { MFUL_CMD_READ_SIG, bAddr };
@@ -719,7 +723,8 @@ SIM_EXPORT uint16_t phalMful_ReadSign(void *pDataParams, uint8_t bAddr, uint8_t 
 }
 
 /* 4 bytes of the signature at its relative address 0..7. */
-SIM_EXPORT uint16_t phalMful_WriteSign(void *pDataParams, uint8_t bAddress, const uint8_t *pSignature)
+SIM_LOGGED(phalMful_WriteSign, (void *pDataParams, uint8_t bAddress, const uint8_t *pSignature),
+    (pDataParams, bAddress, pSignature))
 {
     uint8_t aTx[2 + SIM_MFUL_PAGE_SIZE] = { MFUL_CMD_WRITE_SIG, bAddress };
 
@@ -727,14 +732,15 @@ SIM_EXPORT uint16_t phalMful_WriteSign(void *pDataParams, uint8_t bAddress, cons
     return mful_command(pDataParams, aTx, sizeof(aTx), NULL, 0);
 }
 
-SIM_EXPORT uint16_t phalMful_LockSign(void *pDataParams, uint8_t bLockMode)
+SIM_LOGGED(phalMful_LockSign, (void *pDataParams, uint8_t bLockMode), (pDataParams, bLockMode))
 {
     uint8_t aTx[2] = { MFUL_CMD_LOCK_SIG, bLockMode };
 
     return mful_command(pDataParams, aTx, 2, NULL, 0);
 }
 
-SIM_EXPORT uint16_t phalMful_VirtualCardSelect(void *pDataParams, const uint8_t *pVCIID, uint8_t bVCIIDLen, uint8_t *pVCTID)
+SIM_LOGGED(phalMful_VirtualCardSelect, (void *pDataParams, const uint8_t *pVCIID, uint8_t bVCIIDLen, uint8_t *pVCTID),
+    (pDataParams, pVCIID, bVCIIDLen, pVCTID))
 {
     uint8_t aTx[1 + 255] = { MFUL_CMD_VCSL };
 

@@ -295,7 +295,7 @@ const sim_card_ops_t sim_ntagi2cplus_ops = { ntag_create_i2cp, ntag_power_on, nt
 /* Application layer                                                                          */
 /* ------------------------------------------------------------------------------------------ */
 
-SIM_EXPORT uint16_t phalMful_SectorSelect(void *pDataParams, uint8_t bSecNo)
+SIM_LOGGED(phalMful_SectorSelect, (void *pDataParams, uint8_t bSecNo), (pDataParams, bSecNo))
 {
     uint8_t aTx[4] = { NTAG_CMD_SECTOR_SELECT, 0xFF };
     uint8_t aRx[SIM_MFUL_PAGE_SIZE];
@@ -318,7 +318,7 @@ SIM_EXPORT uint16_t phalMful_SectorSelect(void *pDataParams, uint8_t bSecNo)
 }
 
 /* pData: the 64 bytes of the SRAM (pages F0h to FFh). */
-SIM_EXPORT uint16_t phalMful_FastWrite(void *pDataParams, const uint8_t *pData)
+SIM_LOGGED(phalMful_FastWrite, (void *pDataParams, const uint8_t *pData), (pDataParams, pData))
 {
     uint8_t aTx[3 + NTAG_SRAM_LENGTH] = { NTAG_CMD_FAST_WRITE, NTAG_SRAM_PAGE, 0xFF };
     uint8_t aRx[SIM_MFUL_PAGE_SIZE];
@@ -329,7 +329,7 @@ SIM_EXPORT uint16_t phalMful_FastWrite(void *pDataParams, const uint8_t *pData)
 }
 
 /* pData: 5 bytes, the TT message and the status. */
-SIM_EXPORT uint16_t phalMful_ReadTTStatus(void *pDataParams, uint8_t bAddr, uint8_t *pData)
+SIM_LOGGED(phalMful_ReadTTStatus, (void *pDataParams, uint8_t bAddr, uint8_t *pData), (pDataParams, bAddr, pData))
 {
     uint8_t aTx[2] = { NTAG_CMD_READ_TT_STATUS, bAddr };
     uint8_t aRx[SIM_RX_SIZE];

@@ -306,7 +306,7 @@ uint16_t sim_pcsc_close_port(void *pDataParams)
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phbalReg_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+SIM_LOGGED(phbalReg_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wValue), (pDataParams, wConfig, wValue))
 {
     sim_obj_t *pObj = sim_obj_find(pDataParams);
 
@@ -417,8 +417,9 @@ static uint16_t pcsc_exchange(void *pBalDataParams, uint16_t wOption, const uint
 
 /* The BAL exchange: on the contactless interface's port what the interface sends on, on the
  * other ports of a PC/SC BAL an APDU to the SAM (sam.c). */
-SIM_EXPORT uint16_t phbalReg_Exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer, uint16_t wTxLength,
-    uint16_t wRxBufSize, uint8_t *pRxBuffer, uint16_t *pwRxLength)
+SIM_LOGGED(phbalReg_Exchange, (void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer, uint16_t wTxLength,
+    uint16_t wRxBufSize, uint8_t *pRxBuffer, uint16_t *pwRxLength),
+    (pDataParams, wOption, pTxBuffer, wTxLength, wRxBufSize, pRxBuffer, pwRxLength))
 {
     const sim_obj_t *pObj = sim_obj_find(pDataParams);
     const pcsc_bal_t *pBal = pcsc_bal(pDataParams);
@@ -467,8 +468,8 @@ SIM_EXPORT uint16_t phhalHw_Pcsc_Init(void *pDataParams, uint16_t wSizeOfDataPar
 
 /* Only the PC/SC HAL exchanges bytes as they are; the simulator's HAL is driven through its
  * protocol layers. */
-SIM_EXPORT uint16_t phhalHw_Exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer, uint16_t wTxLength,
-    uint8_t **ppRxBuffer, uint16_t *pRxLength)
+SIM_LOGGED_EXCHANGE(phhalHw_Exchange, (void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer, uint16_t wTxLength,
+    uint8_t **ppRxBuffer, uint16_t *pRxLength), (pDataParams, wOption, pTxBuffer, wTxLength, ppRxBuffer, pRxLength))
 {
     const sim_obj_t *pObj = sim_obj_find(pDataParams);
 
@@ -507,7 +508,7 @@ SIM_EXPORT uint16_t phpalMifare_Pcsc_Init(void *pDataParams, uint16_t wSizeOfDat
 
 /* The MIFARE protocol layer's settings (exchange mode, debug level, direct commands) are kept
  * with the layer. */
-SIM_EXPORT uint16_t phpalMifare_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+SIM_LOGGED(phpalMifare_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wValue), (pDataParams, wConfig, wValue))
 {
     sim_obj_t *pObj = sim_obj_find(pDataParams);
 

@@ -3,8 +3,9 @@
  * plain stand-in, not a rebuild).
  *
  * The core: the object registry, the simulated reader behind the socket BAL (port, open/close,
- * the reader lists), the HAL (configuration, timing, RF field, protocol settings) and the log
- * registration.
+ * the reader lists), the HAL (configuration, timing, RF field, protocol settings) and the log:
+ * the callback the program registered, which each export of a registered component calls with
+ * its name on entry and its status on leave (SIM_LOGGED in sim.h).
  */
 #include <stdlib.h>
 #include <string.h>
@@ -247,7 +248,8 @@ SIM_EXPORT uint16_t phbalReg_Rd70xUsbWin_Init(void *pDataParams, uint16_t wSizeO
 
 /* No USB, serial or PC/SC reader is attached to this machine: every list is empty but for the
  * simulated reader's SAM slot and contactless interface on PC/SC. */
-SIM_EXPORT uint16_t phbalReg_GetPortList(void *pDataParams, uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts)
+SIM_LOGGED(phbalReg_GetPortList, (void *pDataParams, uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts),
+    (pDataParams, wPortBufSize, pPortNames, pwNumOfPorts))
 {
     (void)wPortBufSize;
     if (sim_obj_find(pDataParams) == NULL)
@@ -273,7 +275,7 @@ static void copy_field(char *pDst, const char *pSrc)
 }
 
 /* The socket port is "host\0port\0card": the simulator's address and the card in its field. */
-SIM_EXPORT uint16_t phbalReg_SetPort(void *pDataParams, const char *pPortName)
+SIM_LOGGED(phbalReg_SetPort, (void *pDataParams, const char *pPortName), (pDataParams, pPortName))
 {
     const char *pPort;
     const char *pUser;
@@ -301,7 +303,7 @@ SIM_EXPORT uint16_t phbalReg_SetPort(void *pDataParams, const char *pPortName)
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phbalReg_OpenPort(void *pDataParams)
+SIM_LOGGED(phbalReg_OpenPort, (void *pDataParams), (pDataParams))
 {
     if (bal_is_pcsc(pDataParams))
     {
@@ -322,7 +324,7 @@ SIM_EXPORT uint16_t phbalReg_OpenPort(void *pDataParams)
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phbalReg_ClosePort(void *pDataParams)
+SIM_LOGGED(phbalReg_ClosePort, (void *pDataParams), (pDataParams))
 {
     if (bal_is_pcsc(pDataParams))
     {
@@ -377,7 +379,7 @@ SIM_EXPORT uint16_t phhalHw_MfcCrypto_Init(void *pDataParams, uint16_t wSizeOfDa
     return hal_init(pDataParams, wSizeOfDataParams, pHalDataParams, NULL);
 }
 
-SIM_EXPORT uint16_t phhalHw_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+SIM_LOGGED(phhalHw_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wValue), (pDataParams, wConfig, wValue))
 {
     (void)pDataParams;
     if (wConfig == HAL_CFG_TIMING_MODE)
@@ -391,7 +393,7 @@ SIM_EXPORT uint16_t phhalHw_SetConfig(void *pDataParams, uint16_t wConfig, uint1
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phhalHw_GetConfig(void *pDataParams, uint16_t wConfig, uint16_t *pwValue)
+SIM_LOGGED(phhalHw_GetConfig, (void *pDataParams, uint16_t wConfig, uint16_t *pwValue), (pDataParams, wConfig, pwValue))
 {
     (void)pDataParams;
     switch (wConfig)
@@ -415,7 +417,7 @@ SIM_EXPORT uint16_t phhalHw_GetConfig(void *pDataParams, uint16_t wConfig, uint1
     }
 }
 
-SIM_EXPORT uint16_t phhalHw_ApplyProtocolSettings(void *pDataParams, uint8_t bCardType)
+SIM_LOGGED(phhalHw_ApplyProtocolSettings, (void *pDataParams, uint8_t bCardType), (pDataParams, bCardType))
 {
     (void)pDataParams; (void)bCardType;
     if (!g_sim.bOpen)
@@ -426,7 +428,7 @@ SIM_EXPORT uint16_t phhalHw_ApplyProtocolSettings(void *pDataParams, uint8_t bCa
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phhalHw_FieldOn(void *pDataParams)
+SIM_LOGGED(phhalHw_FieldOn, (void *pDataParams), (pDataParams))
 {
     (void)pDataParams;
     if (!g_sim.bOpen)
@@ -441,7 +443,7 @@ SIM_EXPORT uint16_t phhalHw_FieldOn(void *pDataParams)
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phhalHw_FieldOff(void *pDataParams)
+SIM_LOGGED(phhalHw_FieldOff, (void *pDataParams), (pDataParams))
 {
     (void)pDataParams;
     if (!g_sim.bOpen)
@@ -452,7 +454,7 @@ SIM_EXPORT uint16_t phhalHw_FieldOff(void *pDataParams)
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phhalHw_FieldReset(void *pDataParams)
+SIM_LOGGED(phhalHw_FieldReset, (void *pDataParams), (pDataParams))
 {
     uint16_t wStatus = phhalHw_FieldOff(pDataParams);
 
@@ -460,17 +462,121 @@ SIM_EXPORT uint16_t phhalHw_FieldReset(void *pDataParams)
 }
 
 /* ------------------------------------------------------------------------------------------ */
-/* Log: the program registers its components; the stand-in writes no log entries.             */
+/* Log: the program's callback and the entries it registered per component                    */
 /* ------------------------------------------------------------------------------------------ */
 
+/* The layouts BraviNor.Log marshals with Pack = 1 (LogEntryInt_t, RegisterEntryInt_t): 20 and 22
+ * bytes with 64-bit pointers. */
+typedef struct __attribute__((packed))
+{
+    uint8_t     bLogType;
+    const char *pString;
+    const void *pData;
+    uint16_t    wDataLen;
+    uint8_t     bDataType;
+} log_entry_t;
+
+typedef struct __attribute__((packed))
+{
+    void        *pDataParams;
+    log_entry_t *pLogEntries;
+    uint16_t     wNumEntries;
+    uint16_t     wMaxEntries;
+    uint16_t     wLogEntriesStart;
+} log_register_t;
+
+#define LOG_TYPE_INFO       0x00
+#define LOG_TYPE_DEBUG      0x03
+#define LOG_DATA_BUFFER     0x00
+#define LOG_DATA_VALUE      0x01    /* pData points at a number, least significant byte first */
+
+typedef void (*log_callback_t)(void *pDataParams, uint8_t bOption, log_entry_t *pEntries, uint16_t wEntries);
+
+static log_callback_t  s_pfnLog;
+static log_register_t *s_pLogRegister;
+static uint16_t        s_wLogRegisterMax;
+
+/* The register entry of pDataParams, else the first free one (the table fills from its start);
+ * NULL when the table is full. */
+static log_register_t *log_slot(const void *pDataParams)
+{
+    uint16_t i;
+
+    for (i = 0; i < s_wLogRegisterMax; i++)
+    {
+        if (s_pLogRegister[i].pDataParams == pDataParams || s_pLogRegister[i].pDataParams == NULL)
+        {
+            return &s_pLogRegister[i];
+        }
+    }
+    return NULL;
+}
+
+static void log_add(log_register_t *pReg, uint8_t bLogType, const char *pName, const void *pData, uint16_t wLen,
+    uint8_t bDataType)
+{
+    if (pReg->wNumEntries < pReg->wMaxEntries)
+    {
+        log_entry_t *pEntry = &pReg->pLogEntries[pReg->wNumEntries];
+
+        pEntry->bLogType = bLogType;
+        pEntry->pString = pName;
+        pEntry->pData = pData;
+        pEntry->wDataLen = wLen;
+        pEntry->bDataType = bDataType;
+        pReg->wNumEntries++;
+    }
+}
+
+void sim_log(void *pDataParams, uint8_t bOption, const char *pFunction, const uint16_t *pwValue, const uint8_t *pData,
+    uint16_t wLen)
+{
+    log_register_t *pReg = log_slot(pDataParams);
+
+    if (s_pfnLog == NULL || pDataParams == NULL || pReg == NULL || pReg->pDataParams != pDataParams)
+    {
+        return;
+    }
+    pReg->wNumEntries = 0;
+    log_add(pReg, LOG_TYPE_INFO, pFunction, NULL, 0, LOG_DATA_BUFFER);
+    if (bOption == LOG_ENTER && pwValue != NULL)
+    {
+        log_add(pReg, LOG_TYPE_DEBUG, "wOption", pwValue, 2, LOG_DATA_VALUE);
+    }
+    if (pData != NULL && wLen > 0)
+    {
+        log_add(pReg, LOG_TYPE_DEBUG, (bOption == LOG_ENTER) ? "pTxBuffer" : "ppRxBuffer", pData, wLen, LOG_DATA_BUFFER);
+    }
+    if (bOption == LOG_LEAVE)
+    {
+        log_add(pReg, LOG_TYPE_INFO, "status", pwValue, 2, LOG_DATA_VALUE);
+    }
+    s_pfnLog(pDataParams, bOption, pReg->pLogEntries, pReg->wNumEntries);
+}
+
+/* The callback gets the entries of the component that reports, in the array it registered;
+ * the register table is the program's and holds one entry per component. */
 SIM_EXPORT uint16_t phLog_Init(void *pLogCallback, void *pRegisterEntries, uint16_t wNumRegisterEntries)
 {
-    (void)pLogCallback; (void)pRegisterEntries; (void)wNumRegisterEntries;
+    s_pfnLog = (log_callback_t)pLogCallback;
+    s_pLogRegister = (log_register_t *)pRegisterEntries;
+    s_wLogRegisterMax = (pRegisterEntries != NULL) ? wNumRegisterEntries : 0;
     return ERR_SUCCESS;
 }
 
+/* A component registered again takes its new entries; a full table is refused. */
 SIM_EXPORT uint16_t phLog_Register(void *pDataParams, void *pLogEntries, uint16_t wNumEntries)
 {
-    (void)pDataParams; (void)pLogEntries; (void)wNumEntries;
+    log_register_t *pReg = log_slot(pDataParams);
+
+    if (pReg == NULL)
+    {
+        return ERR_BUFFER_OVERFLOW;
+    }
+    pReg->pDataParams = pDataParams;
+    pReg->pLogEntries = (log_entry_t *)pLogEntries;
+    pReg->wNumEntries = 0;
+    pReg->wMaxEntries = wNumEntries;
+    pReg->wLogEntriesStart = 0;
     return ERR_SUCCESS;
 }

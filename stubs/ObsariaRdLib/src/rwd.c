@@ -38,7 +38,7 @@ static uint16_t rwd_check(void *pDataParams, uint8_t bAddress)
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phhalHw_ReadRegister(void *pDataParams, uint8_t bAddress, uint8_t *pValue)
+SIM_LOGGED(phhalHw_ReadRegister, (void *pDataParams, uint8_t bAddress, uint8_t *pValue), (pDataParams, bAddress, pValue))
 {
     uint16_t wStatus = rwd_check(pDataParams, bAddress);
 
@@ -49,7 +49,7 @@ SIM_EXPORT uint16_t phhalHw_ReadRegister(void *pDataParams, uint8_t bAddress, ui
     return wStatus;
 }
 
-SIM_EXPORT uint16_t phhalHw_WriteRegister(void *pDataParams, uint8_t bAddress, uint8_t bValue)
+SIM_LOGGED(phhalHw_WriteRegister, (void *pDataParams, uint8_t bAddress, uint8_t bValue), (pDataParams, bAddress, bValue))
 {
     uint16_t wStatus = rwd_check(pDataParams, bAddress);
 

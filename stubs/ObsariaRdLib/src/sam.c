@@ -305,7 +305,8 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_Init(void *pDataParams, uint16_t wSizeOfDataP
     return ERR_SUCCESS;
 }
 
-SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_GetVersion(void *pDataParams, uint8_t *pVersion, uint8_t *pVersionLength)
+SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_GetVersion, (void *pDataParams, uint8_t *pVersion, uint8_t *pVersionLength),
+    (pDataParams, pVersion, pVersionLength))
 {
     uint16_t wStatus;
     sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
@@ -328,7 +329,7 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_GetVersion(void *pDataParams, uint8_t
 }
 
 /* The SAM runs in AV2 mode, which its version says; asking it needs the SAM powered. */
-SIM_EXPORT uint16_t phhalHw_SamAV2_DetectMode(void *pDataParams)
+SIM_LOGGED(phhalHw_SamAV2_DetectMode, (void *pDataParams), (pDataParams))
 {
     uint8_t aVersion[SAM_APDU_MAX], bLen;
 
@@ -336,8 +337,9 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_DetectMode(void *pDataParams)
 }
 
 /* A raw APDU on the HAL's logical channel; the answer keeps its status word. */
-SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_7816Exchange(void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer,
-    uint16_t wTxLength, uint8_t **ppRxBuffer, uint16_t *pwRxLength)
+SIM_LOGGED(phhalHw_SamAV2_Cmd_7816Exchange, (void *pDataParams, uint16_t wOption, const uint8_t *pTxBuffer,
+    uint16_t wTxLength, uint8_t **ppRxBuffer, uint16_t *pwRxLength),
+    (pDataParams, wOption, pTxBuffer, wTxLength, ppRxBuffer, pwRxLength))
 {
     uint16_t wStatus;
     sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
@@ -362,8 +364,9 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_7816Exchange(void *pDataParams, uint16_t 
 
 /* Host authentication on the HAL's logical channel: the host key from the HAL's key store
  * against the SAM's key entry. A refused authentication ends the channel's session. */
-SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_AuthenticateHost(void *pDataParams, uint8_t bHostMode, uint16_t wRdKeyNo,
-    uint16_t wRdKeyV, uint8_t bSamKeyNo, uint8_t bSamKeyV, const uint8_t *pDivInput, uint8_t bDivInputLength)
+SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateHost, (void *pDataParams, uint8_t bHostMode, uint16_t wRdKeyNo,
+    uint16_t wRdKeyV, uint8_t bSamKeyNo, uint8_t bSamKeyV, const uint8_t *pDivInput, uint8_t bDivInputLength),
+    (pDataParams, bHostMode, wRdKeyNo, wRdKeyV, bSamKeyNo, bSamKeyV, pDivInput, bDivInputLength))
 {
     uint16_t wStatus;
     sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
@@ -414,7 +417,7 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_AuthenticateHost(void *pDataParams, u
 }
 
 /* Ends the session of the HAL's logical channel; a card-only kill keeps the host session. */
-SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_KillAuthentication(void *pDataParams, uint8_t bOption)
+SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_KillAuthentication, (void *pDataParams, uint8_t bOption), (pDataParams, bOption))
 {
     uint16_t wStatus;
     sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
@@ -428,8 +431,9 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_KillAuthentication(void *pDataParams,
 
 /* The session key of the HAL's logical channel, in plain only (an encrypted dump needs
  * cryptography). */
-SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_DumpSessionKey(void *pDataParams, void *pDataParamsEnc, uint8_t bCrypto,
-    uint8_t *pSessionKey, uint8_t *pSessionKeyLength)
+SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_DumpSessionKey, (void *pDataParams, void *pDataParamsEnc, uint8_t bCrypto,
+    uint8_t *pSessionKey, uint8_t *pSessionKeyLength),
+    (pDataParams, pDataParamsEnc, bCrypto, pSessionKey, pSessionKeyLength))
 {
     uint16_t wStatus;
     sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
@@ -459,7 +463,7 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_SAM_DumpSessionKey(void *pDataParams, voi
 /* X mode: the reader IC of the simulated reader                                               */
 /* ------------------------------------------------------------------------------------------ */
 
-SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_RC_Init(void *pDataParams, uint8_t bLoadReg)
+SIM_LOGGED(phhalHw_SamAV2_Cmd_RC_Init, (void *pDataParams, uint8_t bLoadReg), (pDataParams, bLoadReg))
 {
     uint16_t wStatus;
 
@@ -469,7 +473,7 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_RC_Init(void *pDataParams, uint8_t bLoadR
 }
 
 /* Switches the field off for wTime ms and on again: the card in it powers up anew. */
-SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_RC_RFControl(void *pDataParams, uint16_t wTime)
+SIM_LOGGED(phhalHw_SamAV2_Cmd_RC_RFControl, (void *pDataParams, uint16_t wTime), (pDataParams, wTime))
 {
     uint16_t wStatus;
 
@@ -484,8 +488,9 @@ SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_RC_RFControl(void *pDataParams, uint16_t 
 /* Activates the card in the field (REQA, anticollision, select) when it passes the filters:
  * ATQA mask/value for each byte, SAK mask/value. The answer is ATQA, SAK, UID length and UID,
  * after a count byte when more than one card was asked for. */
-SIM_EXPORT uint16_t phhalHw_SamAV2_Cmd_X_ISO14443_3_ActivateIdle(void *pDataParams, uint8_t bOption, uint8_t bNumCards,
-    uint16_t wTime, const uint8_t *pAtqaIn, const uint8_t *pSakIn, uint8_t **ppRxBuffer, uint16_t *pwRxLength)
+SIM_LOGGED(phhalHw_SamAV2_Cmd_X_ISO14443_3_ActivateIdle, (void *pDataParams, uint8_t bOption, uint8_t bNumCards,
+    uint16_t wTime, const uint8_t *pAtqaIn, const uint8_t *pSakIn, uint8_t **ppRxBuffer, uint16_t *pwRxLength),
+    (pDataParams, bOption, bNumCards, wTime, pAtqaIn, pSakIn, ppRxBuffer, pwRxLength))
 {
     uint16_t wStatus;
     const sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);

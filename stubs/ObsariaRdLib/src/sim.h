@@ -6,8 +6,8 @@
  * compares keys).
  *
  * This header holds what every part shares: the status words, the component and configuration
- * numbers (the same numbers as BraviNor's C# enums), the reader, the object registry and the
- * helpers of the exchange functions.
+ * numbers (the same numbers as BraviNor's C# enums), the reader, the object registry, the
+ * helpers of the exchange functions and the log reporting.
  */
 #ifndef SIM_H
 #define SIM_H
@@ -188,5 +188,36 @@ uint16_t sim_pcsc_close_port(void *pDataParams);
 /* Key store lookup for the card families: copies the key of (wKeyNo, wKeyVersion) from the key
  * store block pKeyStore into pKey (room for 24 bytes) and gives its length and type. */
 uint16_t sim_keystore_get(void *pKeyStore, uint16_t wKeyNo, uint16_t wKeyVersion, uint8_t *pKey, uint8_t *pbKeyLen, uint16_t *pwKeyType);
+
+/* ------------------------------------------------------------------------------------------ */
+/* Log: what a registered component reports to the program's log callback (reader.c).        */
+/* ------------------------------------------------------------------------------------------ */
+
+#define LOG_ENTER                   0x01    /* Log.eLogOption: a function is entered */
+#define LOG_LEAVE                   0x03    /* ... and left */
+
+/* Reports one record of the component registered with pDataParams: the function's name, then
+ * on entry its wOption (*pwValue) and pTxBuffer, on leave its ppRxBuffer and status (*pwValue).
+ * A NULL or empty buffer is left out; a component that is not registered reports nothing. */
+void sim_log(void *pDataParams, uint8_t bOption, const char *pFunction, const uint16_t *pwValue, const uint8_t *pData,
+    uint16_t wLen);
+
+/* Defines an export that reports its name on entry and its status on leave; the body that
+ * follows the macro is the function's own. params is the parameter list, args its names.
+ * SIM_LOGGED_EXCHANGE also reports the frame sent and the answer. */
+#define SIM_LOG_EXPORT(name, params, args, pwOption, pTx, wTxLen, pRx, wRxLen) \
+    static uint16_t name##_Body params; \
+    SIM_EXPORT uint16_t name params \
+    { \
+        uint16_t wStatus; \
+        sim_log(pDataParams, LOG_ENTER, #name, pwOption, pTx, wTxLen); \
+        wStatus = name##_Body args; \
+        sim_log(pDataParams, LOG_LEAVE, #name, &wStatus, pRx, wRxLen); \
+        return wStatus; \
+    } \
+    static uint16_t name##_Body params
+#define SIM_LOGGED(name, params, args) SIM_LOG_EXPORT(name, params, args, NULL, NULL, 0, NULL, 0)
+#define SIM_LOGGED_EXCHANGE(name, params, args) \
+    SIM_LOG_EXPORT(name, params, args, &wOption, pTxBuffer, wTxLength, *ppRxBuffer, *pRxLength)
 
 #endif /* SIM_H */

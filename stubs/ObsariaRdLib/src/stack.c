@@ -51,7 +51,7 @@ SIM_EXPORT uint16_t phCryptoSym_Sw_Init(void *pDataParams, uint16_t wSizeOfDataP
     LAYER_INIT((COMP_CRYPTOSYM << 8) | 1, pKeyStoreDataParams);
 }
 
-SIM_EXPORT uint16_t phCryptoSym_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+SIM_LOGGED(phCryptoSym_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wValue), (pDataParams, wConfig, wValue))
 {
     return sim_obj_set_config(pDataParams, COMP_CRYPTOSYM, wConfig, wValue);
 }
@@ -61,7 +61,8 @@ SIM_EXPORT uint16_t phCryptoRng_Sw_Init(void *pDataParams, uint16_t wSizeOfDataP
     LAYER_INIT((COMP_CRYPTORNG << 8) | 1, pCryptoDataParams);
 }
 
-SIM_EXPORT uint16_t phCryptoRng_Seed(void *pDataParams, const uint8_t *pSeed, uint8_t bSeedLength)
+SIM_LOGGED(phCryptoRng_Seed, (void *pDataParams, const uint8_t *pSeed, uint8_t bSeedLength),
+    (pDataParams, pSeed, bSeedLength))
 {
     (void)pSeed; (void)bSeedLength;
     return (sim_obj_find(pDataParams) != NULL) ? ERR_SUCCESS : SIM_STATUS(COMP_CRYPTORNG, ERR_INVALID_DATA_PARAMS);
@@ -153,12 +154,12 @@ SIM_EXPORT uint16_t phalMfpEv1_Sw_Init(void *pDataParams, uint16_t wSizeOfDataPa
         pCryptoDiversifyDataParams, pTMIDataParams, pVCADataParams);
 }
 
-SIM_EXPORT uint16_t phalMfpEv1_SetVCAParams(void *pDataParams, void *pAlVCADataParams)
+SIM_LOGGED(phalMfpEv1_SetVCAParams, (void *pDataParams, void *pAlVCADataParams), (pDataParams, pAlVCADataParams))
 {
     return obj_link(pDataParams, 7, pAlVCADataParams);
 }
 
-SIM_EXPORT uint16_t phalMfpEv1_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+SIM_LOGGED(phalMfpEv1_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wValue), (pDataParams, wConfig, wValue))
 {
     return sim_obj_set_config(pDataParams, COMP_AL, wConfig, wValue);
 }
@@ -171,7 +172,7 @@ SIM_EXPORT uint16_t phalVca_Sw_Init(void *pDataParams, uint16_t wSizeOfDataParam
 }
 
 /* The application layer the VCA layer serves. */
-SIM_EXPORT uint16_t phalVca_SetApplicationType(void *pDataParams, void *pAlDataParams)
+SIM_LOGGED(phalVca_SetApplicationType, (void *pDataParams, void *pAlDataParams), (pDataParams, pAlDataParams))
 {
     return obj_link(pDataParams, 4, pAlDataParams);
 }
@@ -191,12 +192,12 @@ SIM_EXPORT uint16_t phalMfdfEv2_Sw_Init(void *pDataParams, uint16_t wSizeOfDataP
         pCryptoMACDataParams, pTMIDataParams, pVCADataParams, pHalDataParams);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_SetVCAParams(void *pDataParams, void *pAlVCADataParams)
+SIM_LOGGED(phalMfdfEv2_SetVCAParams, (void *pDataParams, void *pAlVCADataParams), (pDataParams, pAlVCADataParams))
 {
     return obj_link(pDataParams, 6, pAlVCADataParams);
 }
 
-SIM_EXPORT uint16_t phalMfdfEv2_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+SIM_LOGGED(phalMfdfEv2_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wValue), (pDataParams, wConfig, wValue))
 {
     return sim_obj_set_config(pDataParams, COMP_AL, wConfig, wValue);
 }
@@ -209,7 +210,7 @@ SIM_EXPORT uint16_t phalMfdfLight_Sw_Init(void *pDataParams, uint16_t wSizeOfDat
         pCryptoRngDataParams, pTMIDataParams, pHalDataParams);
 }
 
-SIM_EXPORT uint16_t phalMfdfLight_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+SIM_LOGGED(phalMfdfLight_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wValue), (pDataParams, wConfig, wValue))
 {
     return sim_obj_set_config(pDataParams, COMP_AL, wConfig, wValue);
 }
@@ -222,7 +223,8 @@ SIM_EXPORT uint16_t phalMfprimeNtag_Sw_Init(void *pDataParams, uint16_t wSizeOfD
         pCryptoRngDataParams, pTMIDataParams, pHalDataParams);
 }
 
-SIM_EXPORT uint16_t phalMfprimeNtag_SetConfig(void *pDataParams, uint16_t wConfig, uint16_t wValue)
+SIM_LOGGED(phalMfprimeNtag_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wValue),
+    (pDataParams, wConfig, wValue))
 {
     return sim_obj_set_config(pDataParams, COMP_AL, wConfig, wValue);
 }
