@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using ActionService;
+using GALRENIA.Log;
 using GALRENIA.Modules.ModuleISOlayers;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Unity;
@@ -87,6 +89,35 @@ namespace GALRENIA.Tests
                 Assert.Equal(card.Item2, provider.SelectedUid);
                 Dispose();
             }
+        }
+
+        [Fact]
+        public void ActivateIdleGivesTheAtqaAndTheLogFileTheLibraryLinesOfTheCommand()
+        {
+            Open("DESFire");
+            ((IRwdDao)new ActionService.ActionService()).RFReset(new RwdData());
+            // The log file observer and the Debug severity, as the program's start wires them.
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".log");
+            var logger = SingletonLogger.Instance;
+            var severity = logger.Severity;
+            var observer = new ObserverLogToFile(fileName);
+            logger.Attach(observer);
+            logger.Severity = LogSeverity.Debug;
+            try
+            {
+                Assert.Equal("4403", Simulate.Out(m_service.ActivateIdle(new IsoLayersData()), "ATQA"));
+            }
+            finally
+            {
+                logger.Detach(observer);
+                logger.Severity = severity;
+                observer.Dispose();
+            }
+
+            string[] lines = File.ReadAllLines(fileName);
+            File.Delete(fileName);
+            Assert.Contains("phpalI14443p3a_ActivateCard--------ENTRY--------", lines);
+            Assert.Contains("phpalI14443p3a_ActivateCard--------LEAVE-------- [STATUS = SUCCESS]", lines);
         }
 
         [Fact]
