@@ -38,6 +38,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         private ObservableCollection<CardData> m_NdefData;
         private IList m_SelectedNdefData;
         private string m_NdefFilePath;
+        private string m_NdefUri;
         private bool? m_LockTlv;
         
         private RelayCommand m_Cmd_NDEFReadCommand;
@@ -213,6 +214,19 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             {
                 m_NdefFilePath = value;
                 Notify("NdefFilePath");
+            }
+        }
+
+        /// <summary>
+        /// The text Write NDEF encodes, handed over by the view's Write NDEF click.
+        /// </summary>
+        public string NdefUri
+        {
+            get { return m_NdefUri; }
+            set
+            {
+                m_NdefUri = value;
+                Notify("NdefUri");
             }
         }
 
@@ -779,8 +793,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             }
        }
         /// <summary>
-        /// Encodes a fixed URI record and writes it from page 3 in 4-byte pages, zero-padding the
-        /// last page. For example, a 10-byte message fills pages 3, 4 and 5, and page 5 ends in two
+        /// Encodes NdefUri as a URI record in an NDEF message TLV (03, length, message, FE) and
+        /// writes it from page 4, after the capability container, in 4-byte pages, zero-padding the
+        /// last page. For example, a 10-byte TLV fills pages 4, 5 and 6, and page 6 ends in two
         /// zero bytes. Writing stops at the first failed page.
         /// </summary>
         private void ExecuteCmd_NDEFWriteCommand(Object arg)
@@ -793,7 +808,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
                                                                                          var rec = new NdefUriRecord
                                                                                                        {
-                                                                                                           Uri = "http://www.nfc.com"
+                                                                                                           Uri = NdefUri
                                                                                                        };
 
                                                                                          var msg =
@@ -801,6 +816,11 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                                                                                          NdefMessage msg1 = msg;
 
                                                                                          msgBytes = msg1.ToByteArray();
+                                                                                         // A length past FEh takes the three-byte form FF, high, low.
+                                                                                         msgBytes = (msgBytes.Length < 0xFF
+                                                                                                         ? new byte[] {0x03, (byte) msgBytes.Length}
+                                                                                                         : new byte[] {0x03, 0xFF, (byte) (msgBytes.Length >> 8), (byte) msgBytes.Length})
+                                                                                             .Concat(msgBytes).Concat(new byte[] {0xFE}).ToArray();
                                                                                          var msgLen = msgBytes.Length;
 
                                                                                          if (LockTlv == true)
@@ -810,9 +830,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                                                                                                      RemoveLockControlTLV
                                                                                                      (msgBytes);
                                                                                          }
-                                                                                         // Pages start at 3, after the pages before the user
-                                                                                         // area.
-                                                                                         byte pageNr = 0x03;
+                                                                                         // Pages start at 4, after the capability container in
+                                                                                         // page 3.
+                                                                                         byte pageNr = 0x04;
                                                                                          var data = new byte[4];
 
                                                                                          // The loop count comes from msgLen, taken before the

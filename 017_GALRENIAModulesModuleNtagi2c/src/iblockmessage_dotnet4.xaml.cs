@@ -207,6 +207,10 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     else
                         tempvalue = txtUrl.Text;
 
+                    // The click runs before the button's Write NDEF command, which encodes this text.
+                    NTAGI2CMessageModel model = DataContext as NTAGI2CMessageModel;
+                    if (model != null)
+                        model.NdefUri = tempvalue;
                 }
 
         private void btnReadNdef_Click(object sender, RoutedEventArgs e)

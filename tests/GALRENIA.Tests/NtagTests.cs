@@ -158,28 +158,6 @@ namespace GALRENIA.Tests
         #endregion
 
         [Fact]
-        public void NdefMessageWrittenIsReadBackAndParsed()
-        {
-            Open("NTAG216");
-            // The NDEF message TLV from page 4 on, after the capability container.
-            byte[] message = new NdefMessage { new NdefUriRecord { Uri = "http://www.nfc.com" } }.ToByteArray();
-            byte[] tlv = new byte[] { 0x03, (byte)message.Length }.Concat(message).Concat(new byte[] { 0xFE }).ToArray();
-            tlv = tlv.Concat(new byte[(4 - tlv.Length % 4) % 4]).ToArray();
-            for (int i = 0; i < tlv.Length; i += 4)
-                Assert.Equal(0, Write((byte)(4 + i / 4), tlv.Skip(i).Take(4).ToArray()).Status);
-
-            // Read as the NDEF page reads: from page 3, four pages at a time, up to the terminator.
-            List<byte> read = new List<byte>();
-            for (byte page = 0x03; !read.Contains(0xFE); page += 4)
-                read.AddRange(Read(page));
-            NdefURIMessage record = new ParseType2Ndef(read.ToArray()).Msg.Single();
-
-            Assert.Equal("U", record.TypeString);
-            Assert.Equal("http://www.nfc.com", NdefURIMessage.GetUriProtocolString(record.UriId) + Encoding.ASCII.GetString(record.Payload));
-            Assert.Equal(0, Write(0x04, 0x03, 0x00, 0xFE, 0x00).Status);
-        }
-
-        [Fact]
         public void SectorSelectThenReadReachesTheSessionRegistersAndSectorZeroAgain()
         {
             Open("NTAGI2C");
@@ -428,6 +406,34 @@ namespace GALRENIA.Tests
             finally
             {
                 Ok(SdmOff());
+            }
+        }
+
+        [Fact]
+        public void WriteNdefWritesEachAddressTypedAsTheTlvReadNdefReadsAndKeepsTheCapabilityContainer()
+        {
+            foreach (string card in new[] { "NTAG213", "NTAGI2C" })
+            {
+                Open(card);
+                byte[] cc = Read(0x03).Take(4).ToArray();
+                foreach (string address in new[] { "https://www.example.org/ndef/first", "tel:+4930123" })
+                {
+                    // As Write NDEF: the typed text as a URI record in the NDEF message TLV, from page 4.
+                    byte[] message = new NdefMessage { new NdefUriRecord { Uri = address } }.ToByteArray();
+                    byte[] tlv = new byte[] { 0x03, (byte)message.Length }.Concat(message).Concat(new byte[] { 0xFE, 0, 0, 0 }).ToArray();
+                    for (int i = 0; i < message.Length + 3; i += 4)
+                        Assert.Equal(0, Write((byte)(4 + i / 4), tlv.Skip(i).Take(4).ToArray()).Status);
+
+                    // As Read NDEF: from page 3, four pages at a time, up to the terminator.
+                    List<byte> read = new List<byte>();
+                    for (byte page = 0x03; !read.Contains(0xFE); page += 4)
+                        read.AddRange(Read(page));
+                    NdefURIMessage record = new ParseType2Ndef(read.ToArray()).Msg.Single();
+                    Assert.Equal(address, NdefURIMessage.GetUriProtocolString(record.UriId) + Encoding.ASCII.GetString(record.Payload));
+                    Assert.Equal(cc, read.Take(4).ToArray());
+                }
+                Assert.Equal(0, Write(0x04, 0x03, 0x00, 0xFE, 0x00).Status);
+                Dispose();
             }
         }
     }
