@@ -16,7 +16,8 @@ namespace GALRENIA.Modules.ProfileManager
     /// The profile: the readers chosen in the profile manager dialog, opened and closed through the
     /// ActionService reader stacks. A SAM reader is opened alone (X mode) or with the contactless
     /// reader (non-X mode); a contactless reader alone is opened as a no-SAM reader, or as a PC/SC
-    /// reader when it is one of the PC/SC names in the list.
+    /// reader when it is one of the PC/SC names in the list. A PC/SC reader of the contactless list
+    /// chosen as the contact reader is opened with the no-SAM reader.
     /// </summary>
     public class ProfileModel : IProfileModel, INotifyPropertyChanged
     {
@@ -89,8 +90,8 @@ namespace GALRENIA.Modules.ProfileManager
 
         /// <summary>
         /// What the open profile is opened as: "SAM" (a SAM reader alone, in X mode), "Non-X mode",
-        /// "Contactless" or "PC/SC". The card modules whose commands need a contactless reader test
-        /// it for "SAM". Empty while no profile is open.
+        /// "Contactless", "PC/SC" or "PC/SC and Contactless". The card modules whose commands need a
+        /// contactless reader test it for "SAM". Empty while no profile is open.
         /// </summary>
         public static string ReaderType { get; private set; } = string.Empty;
 
@@ -288,7 +289,7 @@ namespace GALRENIA.Modules.ProfileManager
         /// </summary>
         public void OpenPCSC()
         {
-            RwdData result = CommObjects.Instance.ContactReader.OpenReader(NewRwdRequest(m_contactlessReader));
+            RwdData result = CommObjects.Instance.ContactReader.OpenReader(NewRwdRequest(m_contactlessReaderOpen ? m_samReader : m_contactlessReader));
             if (result.Status != 0)
             {
                 ContactlessErrorMessage = result.ErrorMessage;
@@ -300,7 +301,7 @@ namespace GALRENIA.Modules.ProfileManager
         /// </summary>
         public void ClosePCSC()
         {
-            CommObjects.Instance.ContactReader.CloseReader(NewRwdRequest(m_contactlessReader));
+            CommObjects.Instance.ContactReader.CloseReader(NewRwdRequest(m_contactlessReaderOpen ? m_samReader : m_contactlessReader));
         }
 
         #endregion
@@ -327,7 +328,23 @@ namespace GALRENIA.Modules.ProfileManager
             CommObjects.Instance.Reader_IC523 = m_readerIC523 ?? false;
             CommObjects.Instance.Reader_IC663 = m_readerIC663 ?? false;
 
-            if (samReader != null && (m_xMode == true || contactlessReader == null))
+            if (samReader != null && contactlessReader != null && m_contactlessReaderList.Contains(samReader) && IsPcscReader(samReader))
+            {
+                RwdData rwdRequest = NewRwdRequest(contactlessReader);
+                AddTiming(rwdRequest.ArgumentMap);
+                KeyValuePair<RwdData, RwdData> result = CommObjects.Instance.ContactAndContactLessReader.OpenReader(
+                    new KeyValuePair<RwdData, RwdData>(NewRwdRequest(samReader), rwdRequest));
+                if (result.Key.Status != 0 || result.Value.Status != 0)
+                {
+                    ErrorMessage = (result.Key.Status != 0) ? result.Key.ErrorMessage : string.Empty;
+                    ContactlessErrorMessage = (result.Value.Status != 0) ? result.Value.ErrorMessage : string.Empty;
+                    return;
+                }
+                ReaderType = "PC/SC and Contactless";
+                PCSCReaderOpen = true;
+                ContactlessReaderOpen = true;
+            }
+            else if (samReader != null && (m_xMode == true || contactlessReader == null))
             {
                 SamData samRequest = NewSamRequest(samReader, false);
                 AddTiming(samRequest.ArgumentMap);
@@ -367,7 +384,7 @@ namespace GALRENIA.Modules.ProfileManager
             }
             else
             {
-                bool pcsc = Array.TrueForAll(s_noSamReaderPrefixes, p => !contactlessReader.StartsWith(p, StringComparison.InvariantCultureIgnoreCase));
+                bool pcsc = IsPcscReader(contactlessReader);
                 RwdData rwdRequest = NewRwdRequest(contactlessReader);
                 AddTiming(rwdRequest.ArgumentMap);
                 RwdData result = pcsc ? CommObjects.Instance.ContactReader.OpenReader(rwdRequest)
@@ -396,8 +413,8 @@ namespace GALRENIA.Modules.ProfileManager
             CommObjects.Instance.OT_CHECKED = m_overallTime ?? false;
             CommObjects.Instance.FDT_ENABLED = m_fdtEnable ?? false;
             CommObjects.Instance.OT_ENABLED = m_otEnable ?? false;
-            SamReaderFlag = (samReader != null) ? 1 : 0;
-            SetModuleProfiles(samReader != null, true);
+            SamReaderFlag = m_readerOpen ? 1 : 0;
+            SetModuleProfiles(m_readerOpen, true);
             m_eventAggregator.GetEvent<OpenProfileEvent>().Publish(null);
         }
 
@@ -415,7 +432,14 @@ namespace GALRENIA.Modules.ProfileManager
             ErrorMessage = string.Empty;
             ContactlessErrorMessage = string.Empty;
 
-            if (m_readerOpen && m_contactlessReaderOpen)
+            if (m_pcscReaderOpen && m_contactlessReaderOpen)
+            {
+                KeyValuePair<RwdData, RwdData> result = CommObjects.Instance.ContactAndContactLessReader.CloseReader(
+                    new KeyValuePair<RwdData, RwdData>(NewRwdRequest(m_samReader), NewRwdRequest(m_contactlessReader)));
+                ErrorMessage = (result.Key.Status != 0) ? result.Key.ErrorMessage : string.Empty;
+                ContactlessErrorMessage = (result.Value.Status != 0) ? result.Value.ErrorMessage : string.Empty;
+            }
+            else if (m_readerOpen && m_contactlessReaderOpen)
             {
                 KeyValuePair<SamData, RwdData> result = CommObjects.Instance.SamNoX.CloseReader(
                     new KeyValuePair<SamData, RwdData>(NewSamRequest(m_samReader, true), NewRwdRequest(m_contactlessReader)));
@@ -492,6 +516,14 @@ namespace GALRENIA.Modules.ProfileManager
         {
             string name = item as string;
             return (string.IsNullOrEmpty(name) || name == NOT_USED) ? null : name;
+        }
+
+        /// <summary>
+        /// A reader name that no no-SAM prefix starts is a PC/SC reader.
+        /// </summary>
+        private static bool IsPcscReader(string name)
+        {
+            return Array.TrueForAll(s_noSamReaderPrefixes, p => !name.StartsWith(p, StringComparison.InvariantCultureIgnoreCase));
         }
 
         private static RwdData NewRwdRequest(string reader)

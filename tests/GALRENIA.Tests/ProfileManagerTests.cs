@@ -59,6 +59,40 @@ namespace GALRENIA.Tests
         }
 
         /// <summary>
+        /// The simulated reader's PC/SC interface chosen as the contact reader with the Simulate
+        /// reader: both open, a contactless and a PC/SC command answer, and Close Profile closes both.
+        /// </summary>
+        [Fact]
+        public void APcscReaderAndTheSimulateReaderOpenAndCloseTogether()
+        {
+            IRwdDao rwd = new ActionService.ActionService();
+            RwdData getUid = Simulate.Args<RwdData>("TxBuffer", new byte[] { 0xFF, 0xCA, 0x00, 0x00, 0x00 });
+            ProfileModel model = m_dialog.Model;
+            m_dialog.Open(Simulate.Reader("Classic1K"), "Identiv uTrust 4701 F Simulate 0");
+            try
+            {
+                Assert.Equal("PC/SC and Contactless", ProfileModel.ReaderType);
+                Assert.False(model.PCSCReaderOpen || model.ContactlessReaderOpen);
+                Assert.Equal(0, ProfileModel.SamReaderFlag);
+                Assert.Equal(1, m_opened);
+                Simulate.ActivateIdle();
+                Assert.Equal(new byte[] { 0x3A, 0x5C, 0x7E, 0x91, 0x90, 0x00 }, Simulate.Out(rwd.PCSCExchange(getUid), "RxBuffer"));
+                model.ClosePCSC();
+                model.OpenPCSC();
+                Assert.Equal(0, rwd.PCSCExchange(getUid).Status);
+            }
+            finally
+            {
+                m_dialog.Close();
+            }
+
+            Assert.Equal(string.Empty, model.ErrorMessage + model.ContactlessErrorMessage);
+            Assert.False(rwd.CanExecuteCommands() || rwd.CanExecutePCSCCommands());
+            Assert.True(model.PCSCReaderOpen && model.ContactlessReaderOpen);
+            Assert.Equal(1, m_closed);
+        }
+
+        /// <summary>
         /// A contactless reader's error goes to the contactless message, a SAM reader's to the SAM
         /// message; the profile stays closed.
         /// </summary>
