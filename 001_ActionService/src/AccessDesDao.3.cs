@@ -240,9 +240,11 @@ namespace ActionService
                 //optional
                 byte dfname_length = (byte)sendData.ArgumentMap["DFNameLength"][0];
                 byte[] data_out = null;
-                // The file ID and DF name arrays are forwarded as given. No output is added to the
-                // result map by this method.
+                // The file ID and DF name arrays are forwarded as given. The FCI the card returns
+                // goes under "FCI"; with none the map stays empty, as the select model expects.
                 result = CheckSuccess(CommObjects.Instance.m_mfdf.IsoSelectFile(option, selector, fid, dfname, out data_out));
+                if (data_out != null)
+                    result.ArgumentMap.Add("FCI", new List<object> { data_out, typeof(byte[]) });
             }
             catch (DesException e)
             {

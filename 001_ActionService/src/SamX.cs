@@ -423,6 +423,7 @@ namespace ActionService
 
                var str = string.Format("Select AV{0} mode @ Logical channel 0", CommObjects.Instance.m_SelectedSamAVMode);
                status.ArgumentMap.Add("SelectedAVmode: ", new List<object>() { str, typeof(string) });
+               OnInterfaceOpened(new SamInterfaceOpenedEventArgs(true));
 
                 try
                 {

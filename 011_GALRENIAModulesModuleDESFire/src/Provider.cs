@@ -28,9 +28,6 @@ namespace GALRENIA.Modules.ModuleDESFire
         // Constructors.
         public Provider(IUnityContainer container, IEventAggregator eventAggregator)
         {
-            // Every Provider instance attaches another file observer to the shared history
-            // singleton; the container keeps this one as a singleton.
-            SingletonHistory.Instance.Attach(new ObserverHistoryToFile(Strings.APP_DATA_PATH + "\\RFIDDiscover.history"));
             m_container = container;
             m_eventAggregator = eventAggregator;
             m_desService = new ActionService.ActionService();

@@ -952,7 +952,7 @@ namespace GALRENIA.Modules.ModuleICode
                                           StringToByte(MaskType.HexString);
 
                 //Add Params to data string dictionary
-                data.ArgumentMap.Add("PwdIdentified", new List<object>() { passwordIdentifier, typeof(byte) });
+                data.ArgumentMap.Add("PwdId", new List<object>() { passwordIdentifier, typeof(byte) });
 
                 //Execute AES_LockPassword command and return result in data object
                 ICodeData result = m_provider.ExecuteICodeCommand("AES_LockPassword", data);

@@ -692,7 +692,7 @@ namespace GALRENIA.Modules.ModuleICode
                     ICodeData iCodeData = new ICodeData();
 
                     byte param = HexStringConverter.StringToByte(SelectedICODESLIX2passwd.PwdID.Substring(0, SelectedICODESLIX2passwd.PwdID.Length - 1), MaskType.Normal);
-                    iCodeData.ArgumentMap.Add("PwdIdentified", new List<Object> { param, typeof(byte) });
+                    iCodeData.ArgumentMap.Add("PwdId", new List<Object> { param, typeof(byte) });
 
                     m_provider.ExecuteICodeCommand("SLIX2_LockPassword", iCodeData);
                 }));

@@ -364,9 +364,7 @@ namespace GALRENIA.Modules.ModuleICode
                                       {
                                           var data = new ICodeData();
                                           byte PwdID = HexStringConverter.StringToByte(SelectedICODESLIX_S_passwd.PwdID.Substring(0, SelectedICODESLIX_S_passwd.PwdID.Length - 1), MaskType.Hex);
-                                          // This uses the argument key "PwdIdentified", not
-                                          // "PwdId" as in the set and write commands.
-                                          data.ArgumentMap.Add("PwdIdentified", new List<object> { PwdID, typeof(byte) });
+                                          data.ArgumentMap.Add("PwdId", new List<object> { PwdID, typeof(byte) });
                                           m_provider.ExecuteICodeCommand("SLIX_S_LockPassword", data);
                                       }));
         }

@@ -559,7 +559,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         // never sees a duplicate name.
         ntag_props.ArgumentMap.Add("DivOption", new List<object>() { DiversificationOptions, typeof(ushort) });
         ntag_props.ArgumentMap.Add("UseSWKeyStoreOld", new List<object>() { SWKeyStoreOld, typeof(bool) });
-        ntag_props.ArgumentMap.Add("UseSWKeyStoreNew", new List<object>() { SWKeyStoreOld, typeof(bool) });
+        ntag_props.ArgumentMap.Add("UseSWKeyStoreNew", new List<object>() { SWKeyStoreNew, typeof(bool) });
         ntag_props.ArgumentMap.Add("CardKeyNo", new List<object>() { CardKeyNumber, typeof(byte) });
         ntag_props.ArgumentMap.Add("KeyNoOld", new List<object>() { KeyNoOld, typeof(byte) });
         ntag_props.ArgumentMap.Add("KeyVersionOld", new List<object>() { KeyVersionOld, typeof(byte) });

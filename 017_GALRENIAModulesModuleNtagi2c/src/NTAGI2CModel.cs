@@ -426,12 +426,8 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         {
             try
             {
-                // SelectedSector is written only when set. The start, end and grid values follow
-                // in the order Deserialize reads them, so keep both methods in step.
-                if (SelectedSector != null)
-                {
-                    formatter.Serialize(stream, SelectedSector);
-                }
+                // The start, end and grid values are written in the order Deserialize reads
+                // them, so keep both methods in step.
                 formatter.Serialize(stream, SelectedStartAddr);
                 formatter.Serialize(stream, SelectedEndAddr);
                 formatter.Serialize(stream, NtagI2cData);

@@ -808,10 +808,6 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         {
             try
             {
-                if (SelectedSector != null)
-                {
-                    formatter.Serialize(stream, SelectedSector);
-                }
                 formatter.Serialize(stream, SelectedStartAddr);
                 formatter.Serialize(stream, SelectedEndAddr);
                 // The grid is stored as the whole row collection, including each row's data text.

@@ -30,7 +30,7 @@ namespace GALRENIA.Modules.ModuleUlc
         private byte lsb_page40, msb_page40; //lock bytes data
 
         /// <summary>
-        /// Hex string of the edited bytes prefixed with "0000", used as the data list entry.
+        /// Hex string of the edited bytes followed by "0000", used as the data list entry.
         /// </summary>
         public string string_data; //lock bytes data in string
         private readonly IProvider m_provider;
@@ -73,14 +73,14 @@ namespace GALRENIA.Modules.ModuleUlc
         }
 
         /// <summary>
-        /// Removes the space added for display and prefixes "0000"; for example "2A 20" becomes
-        /// "00002A20". This string is what OK compares with and adds to the data list.
+        /// Removes the space added for display and appends "0000"; for example "2A 20" becomes
+        /// "2A200000". This string is what OK compares with and adds to the data list.
         /// </summary>
         void write_to_string_data(string data)
         {
             string temp_data = data; 
             temp_data = temp_data.Replace(" ", ""); 
-            temp_data = "0000" + temp_data; 
+            temp_data = temp_data + "0000"; 
             string_data = temp_data; 
              
         }
@@ -192,8 +192,8 @@ namespace GALRENIA.Modules.ModuleUlc
             UltralightCModel catalog = m_container.Resolve<UltralightCModel>();
             bool existing = false;
             // When the first list entry is 32 characters long, the value is padded with 24 zeros
-            // so it matches that width; with a two-byte array the value is "0000" plus 4 hex
-            // digits, 8 characters, padded to 32. Without this, the equality search below would
+            // so it matches that width; with a two-byte array the value is 4 hex digits plus
+            // "0000", 8 characters, padded to 32. Without this, the equality search below would
             // never find a 32-character entry.
             if (catalog.DataList[0].Length == 32) string_data = string_data + "000000000000000000000000";
             // An equal entry already in the list is selected rather than added, so pressing OK

@@ -95,6 +95,19 @@ namespace GALRENIA.Tests
         }
 
         [Fact]
+        public void IsoSelectFileByDfNameGivesTheFci()
+        {
+            OpenAndActivate("DESFire");
+            byte[] dfName = { 0xD2, 0x76, 0x00, 0x00, 0x85, 0x01, 0x21 };
+            Assert.Equal(0, m_des.CreateApp(Args("Option", (byte)0x03, "AppID", new byte[] { 0x11, 0x22, 0x3B }, "KeySettings1", (byte)0x0F,
+                "KeySettings2", (byte)0x22, "ISOFileID", new byte[] { 0x01, 0xDF }, "ISODFName", dfName, "ISODFNameCount", (byte)7)).Status);
+
+            DesData selected = m_des.ISOSelectFile(Args("Option", (byte)0x00, "Selector", (byte)0x04, "FID", null, "DFName", dfName, "DFNameLength", (byte)7));
+
+            Assert.Equal(new byte[] { 0x6F, 9, 0x84, 7 }.Concat(dfName), (byte[])Simulate.Out(selected, "FCI"));
+        }
+
+        [Fact]
         public void WriteDataThenReadDataGivesTheBytesBack()
         {
             OpenAndActivate("DESFire");

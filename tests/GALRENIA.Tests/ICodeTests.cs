@@ -146,5 +146,20 @@ namespace GALRENIA.Tests
             Assert.True(right.Status == 0, right.ErrorMessage);
         }
 
+        /// <summary>
+        /// Lock Password as the SLIX2 and SLI(X)-S security pages send it: the identifier under
+        /// "PwdId", as Set and Write Password send it. A locked password refuses a write.
+        /// </summary>
+        [Fact]
+        public void LockedPasswordRefusesAWriteOfIt()
+        {
+            SelectTag();
+            byte[] random = (byte[])Simulate.Out(m_service.GetRandomNumber(new ICodeData()), "Data");
+            Assert.Equal(0, m_service.SetPassword(Data("PwdId", (byte)0x02, "PwdData", new byte[] { random[0], random[1], random[0], random[1] })).Status);
+
+            Assert.Equal(0, m_service.LockPassword(Data("PwdId", (byte)0x02)).Status);
+            Assert.Equal(-1, m_service.WritePassword(Data("PwdId", (byte)0x02, "PwdData", new byte[4])).Status);
+        }
+
     }
 }

@@ -379,6 +379,34 @@ namespace GALRENIA.Tests
             }
         }
 
+        /// <summary>
+        /// The 413 DNA page's Change Key with the old key from the key store entry (loaded by the
+        /// authentication) and the new one from the software key store: each choice under its
+        /// own name.
+        /// </summary>
+        [Fact]
+        public void ChangeKeyTakesEachKeyFromTheKeyStoreChosenForIt()
+        {
+            OpenLayer4("NTAG413DNA");
+            byte[] newKey = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+            Func<bool, byte[], byte[], Ntagi2cData> changeKey1 = (swOld, oldKey, key) => Run("Change Key", "DivOption", (ushort)0xFFFF,
+                "UseSWKeyStoreOld", swOld, "UseSWKeyStoreNew", true, "CardKeyNo", (byte)0x01, "KeyNoOld", (byte)0,
+                "KeyVersionOld", (byte)0, "KeyNoNew", (byte)2, "KeyVersionNew", (byte)0, "DivInput", null,
+                "KeyTypeOld", "AES 128", "KeyTypeNew", "AES 128", "SWKeyOld", oldKey, "SWKeyNew", key);
+
+            Ok(Authenticate("Authenticate First/Non-First", 0x00, DefaultKey));
+            Ok(changeKey1(false, null, newKey));
+            try
+            {
+                Ok(Authenticate("Authenticate First/Non-First", 0x01, newKey));
+            }
+            finally
+            {
+                Ok(Authenticate("Authenticate First/Non-First", 0x00, DefaultKey));
+                Ok(changeKey1(true, newKey, DefaultKey));
+            }
+        }
+
         [Fact]
         public void CardUidAndSetConfigurationNeedAnAuthentication()
         {

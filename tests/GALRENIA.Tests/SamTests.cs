@@ -1,6 +1,10 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows.Input;
 using ActionService;
 using GALRENIA.Modules.ModuleSam;
 using GALRENIA.Modules.ProfileManager;
+using GALRENIA.Resources;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Unity;
 using Xunit;
@@ -22,8 +26,39 @@ namespace GALRENIA.Tests
 
         private readonly ProfileDialog m_dialog = new ProfileDialog(new EventAggregator());
         private readonly ISamDao m_service = new ActionService.ActionService();
+        private readonly ToolBar m_toolBar = new ToolBar();
+
+        /// <summary>
+        /// Stands in for the SAM toolbar's model (a WPF control): the channel its combo shows.
+        /// </summary>
+        private class ToolBar : ISamToolBarModel
+        {
+            public bool? AV1ModeChecked { get; set; }
+            public bool? AV2ModeChecked { get; set; }
+            public List<byte> LogicalChannel { get; set; }
+            public byte SelectedLogicalChannel { get; set; }
+            public byte SetLogicalChannelFromLibrary { get { return SelectedLogicalChannel; } set { SelectedLogicalChannel = value; } }
+            public ObservableCollection<string> TimeoutListTB { get; set; }
+            public string SelectedTimeoutTB { get; set; }
+            public MaskType TimeoutMaskTB { get; set; }
+            public ObservableCollection<SamToolBarModel.SamCommandsModel> SelectedSamCommands { get { return null; } set { } }
+            public ICommand ChangeRadioButtonSelectionCommand { get { return null; } }
+            public ICommand ActivateIdleCommand { get { return null; } }
+            public ICommand RCInitCommand { get { return null; } }
+            public ICommand RCRFControlCommand { get { return null; } }
+        }
 
         #region Helpers
+
+        /// <summary>
+        /// The SAM Provider, whose toolbar model the container gives.
+        /// </summary>
+        private IProvider NewProvider()
+        {
+            IUnityContainer container = new UnityContainer();
+            container.RegisterInstance<ISamToolBarModel>(m_toolBar);
+            return new Provider(new EventAggregator(), container);
+        }
 
         /// <summary>
         /// Refresh, choose the SAM reader and OK, as in the dialog.
@@ -70,7 +105,7 @@ namespace GALRENIA.Tests
         public void TheSamReaderOpensThroughTheProfileAndGetVersionGivesTheSimulatedSamsVersion()
         {
             // The SAM models' commands are enabled while the Provider says an AV1/AV2 SAM is open.
-            IProvider provider = new Provider(new EventAggregator(), new UnityContainer());
+            IProvider provider = NewProvider();
             Assert.False(provider.CanExecuteSamAV1AV2Command());
             OpenProfile();
             try
@@ -116,6 +151,22 @@ namespace GALRENIA.Tests
             {
                 m_dialog.Close();
             }
+        }
+
+        [Fact]
+        public void ReopeningTheSamPutsTheToolbarsLogicalChannelBackTo0()
+        {
+            NewProvider();
+            OpenProfile();
+            m_toolBar.SelectedLogicalChannel = 2;
+            SamData switched = SetLogicalChannel(2);
+            m_dialog.Close();
+
+            OpenProfile();
+            m_dialog.Close();
+
+            Assert.Equal(0, switched.Status);
+            Assert.Equal(0, m_toolBar.SelectedLogicalChannel);
         }
 
         [Fact]
