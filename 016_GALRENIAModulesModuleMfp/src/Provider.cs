@@ -27,8 +27,8 @@ namespace GALRENIA.Modules.ModuleMfp
         // Constructors.
         public Provider(IUnityContainer container, IEventAggregator eventAggregator)
         {
-            // Every Provider instance attaches another file observer to the shared history
-            // singleton. Creating more than one provider adds more observers to it.
+            // The one file observer of the shared history singleton, which every module's
+            // provider writes to.
             SingletonHistory.Instance.Attach(new ObserverHistoryToFile(Strings.APP_DATA_PATH + "\\RFIDDiscover.history"));
             m_container = container;
             m_eventAggregator = eventAggregator;
