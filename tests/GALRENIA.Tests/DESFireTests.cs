@@ -175,7 +175,7 @@ namespace GALRENIA.Tests
         public void AfterResetAuthenticationAWriteThatNeedsTheKeyIsRefused()
         {
             OpenAndActivate("DESFire");
-            CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x3B });
+            CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x3C });
             // Read free, write and read/write with key 0 only.
             Assert.Equal(0, CreateDataFile(false, 0x01, 8, new byte[] { 0x00, 0xE0 }).Status);
             Assert.Equal(0, AuthenticateNative(0x00, new byte[16]).Status);
