@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using AvalonDock;
 using Fasterflect;
 using Microsoft.Practices.Unity;
+using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleICode.Core;
 
 namespace GALRENIA.Modules.ModuleICode
@@ -58,13 +59,28 @@ namespace GALRENIA.Modules.ModuleICode
             m_container = container;
             m_menuModel = menuModel;
 
-            // The menu's Close All Documents sets NumberOfDocuments to -1.
+            // The menu's Close All Documents sets NumberOfDocuments to -1; its Key Store item
+            // shows and hides the key store document; Load and Save Key File ask for the file.
             ((INotifyPropertyChanged)m_menuModel).PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName == "NumberOfDocuments" && m_menuModel.NumberOfDocuments < 0)
                 {
                     _documentPane.Items.Clear();
                     m_menuModel.NumberOfDocuments = 0;
+                }
+                else if (e.PropertyName == "KeyStoreEnabled" && m_menuModel.KeyStoreEnabled)
+                {
+                    CreateOrSelectDocument("KeyStore");
+                }
+                else if (e.PropertyName == "KeyStoreEnabled")
+                {
+                    _documentPane.Items.Remove(_documentPane.Items.OfType<IICodeCommand>()
+                        .FirstOrDefault(item => item.CommandName == "KeyStore"));
+                    m_menuModel.NumberOfDocuments = _documentPane.Items.Count;
+                }
+                else if (e.PropertyName == "LoadKeyFile" || e.PropertyName == "SaveKeyFile")
+                {
+                    KeyFileDialog.Ask(m_container, e.PropertyName == "SaveKeyFile");
                 }
             };
         }
@@ -90,7 +106,9 @@ namespace GALRENIA.Modules.ModuleICode
                     { "ICODE SLIX2 Security Settings", Page(typeof(ICodeSLIX2SecuritySettings), m_presenter.ICodeSlix2SecuritySettingsModel) },
                     { "ICODE DNA Memory ", Page(typeof(ICodeDNAMemory), m_presenter.ICodeDNAMemoryModel) },
                     // Opened by the inventory when a DNA tag is selected.
-                    { "ICODE Authenticate ", Page(typeof(ICodeDNAAuthenticate), m_presenter.ICodeDNAAuthenticateModel) }
+                    { "ICODE Authenticate ", Page(typeof(ICodeDNAAuthenticate), m_presenter.ICodeDNAAuthenticateModel) },
+                    // The key store the menu opens; its list takes the key store model itself.
+                    { "KeyStore", Page(typeof(ICodeKeyStore), null) }
                 };
             }
         }

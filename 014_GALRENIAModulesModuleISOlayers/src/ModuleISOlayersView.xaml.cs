@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using AvalonDock;
 using Fasterflect;
 using Microsoft.Practices.Unity;
+using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleISOlayers.Core;
 
 namespace GALRENIA.Modules.ModuleISOlayers
@@ -17,6 +19,7 @@ namespace GALRENIA.Modules.ModuleISOlayers
     public partial class ModuleISOlayersView : UserControl, IModuleISOlayersView
     {
         private readonly IUnityContainer m_container;
+        private readonly IISOlayersMenuModel m_menuModel;
         private ModuleISOlayersPresenterModel m_model;
 
         /// <summary>
@@ -30,10 +33,30 @@ namespace GALRENIA.Modules.ModuleISOlayers
             { "KeyStore", typeof(ISOlayersKeyStore) }
         };
 
-        public ModuleISOlayersView(IUnityContainer container)
+        public ModuleISOlayersView(IUnityContainer container, IISOlayersMenuModel menuModel)
         {
             InitializeComponent();
             m_container = container;
+            m_menuModel = menuModel;
+
+            // The menu's Key Store item shows and hides the key store document; Load and Save Key
+            // File ask for the file.
+            ((INotifyPropertyChanged)m_menuModel).PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == "KeyStoreEnabled" && m_menuModel.KeyStoreEnabled)
+                    {
+                        CreateOrSelectDocument("KeyStore");
+                    }
+                    else if (e.PropertyName == "KeyStoreEnabled")
+                    {
+                        _documentPane.Items.Remove(_documentPane.Items.OfType<IISOlayersCommand>()
+                            .FirstOrDefault(item => item.CommandName == "KeyStore"));
+                    }
+                    else if (e.PropertyName == "LoadKeyFile" || e.PropertyName == "SaveKeyFile")
+                    {
+                        KeyFileDialog.Ask(m_container, e.PropertyName == "SaveKeyFile");
+                    }
+                };
         }
 
         public IModuleISOlayersPresenterModel Model

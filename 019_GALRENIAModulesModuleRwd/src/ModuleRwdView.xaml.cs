@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using AvalonDock;
 using Microsoft.Practices.Unity;
+using GALRENIA.Modules.KeyStore;
 using GALRENIA.Modules.ModuleRwd.Core;
 
 namespace GALRENIA.Modules.ModuleRwd
@@ -26,13 +27,28 @@ namespace GALRENIA.Modules.ModuleRwd
             m_menuModel = menuModel;
             InitializeComponent();
 
-            // The menu's Close All Documents sets NumberOfDocuments to -1.
+            // The menu's Close All Documents sets NumberOfDocuments to -1; its Key Store item
+            // shows and hides the key store document; Load and Save Key File ask for the file.
             ((INotifyPropertyChanged)m_menuModel).PropertyChanged += (sender, e) =>
                 {
                     if (e.PropertyName == "NumberOfDocuments" && m_menuModel.NumberOfDocuments < 0)
                     {
                         documentPane.Items.Clear();
                         m_menuModel.NumberOfDocuments = 0;
+                    }
+                    else if (e.PropertyName == "KeyStoreEnabled" && m_menuModel.KeyStoreEnabled)
+                    {
+                        OpenDocument("KeyStore");
+                    }
+                    else if (e.PropertyName == "KeyStoreEnabled")
+                    {
+                        documentPane.Items.Remove(documentPane.Items.OfType<IRwdCommand>()
+                            .FirstOrDefault(d => d.CommandName == "KeyStore"));
+                        m_menuModel.NumberOfDocuments = documentPane.Items.Count;
+                    }
+                    else if (e.PropertyName == "LoadKeyFile" || e.PropertyName == "SaveKeyFile")
+                    {
+                        KeyFileDialog.Ask(m_container, e.PropertyName == "SaveKeyFile");
                     }
                 };
         }
