@@ -256,5 +256,37 @@ namespace GALRENIA.Tests
             Assert.Equal(0, tmv.Status);
             Assert.Equal((byte[])commit.ArgumentMap["TMV"][0], (byte[])tmv.ArgumentMap["TMV"][0]);
         }
+
+        /// <summary>
+        /// The DESFire EV2 Virtual Card and Proximity Check pages through the DESFire Provider's
+        /// table: Set Configuration option 0x06 gives the card its VC installation identifier, ISO
+        /// Select of that IID answers the FCI and ISO External Auth with the card's VC key passes; the
+        /// proximity check passes with that key and is refused with another. The stand-in's EV2 keeps
+        /// one PICC-level key, its PICC master key (the factory DES zero key here), which stands for
+        /// its VC keys.
+        /// </summary>
+        [Fact]
+        public void VirtualCardOfADESFireEv2IsSelectedByItsIidAndProximityChecked()
+        {
+            var commands = (System.Collections.Generic.Dictionary<string, Func<DesData, DesData>>)typeof(GALRENIA.Modules.ModuleDESFire.Provider)
+                .GetField("m_desCommands", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(new GALRENIA.Modules.ModuleDESFire.Provider(new Microsoft.Practices.Unity.UnityContainer(), new Microsoft.Practices.Composite.Events.EventAggregator()));
+            byte[] iid = Enumerable.Range(0xD0, 16).Select(i => (byte)i).ToArray();
+            byte[] vcKey = new byte[16];
+            OpenAndActivate("DESFireEV2");
+            Assert.Equal(0, commands["EV2AuthenticateNative"](Args("DivOption", (ushort)0x0000, "UseSWKeyStore", true, "CardKeyNo", (byte)0x00,
+                "KeyNo", (byte)0x20, "KeyVersion", (byte)0x00, "DivInput", null, "KeyType", "TDEA - DESFire", "SWKey", vcKey)).Status);
+            Assert.Equal(0, commands["EV2SetConfiguration"](Args("Option", (byte)0x06, "Data", new byte[] { 0x00, 16 }.Concat(iid).ToArray())).Status);
+
+            byte[] fci = (byte[])Simulate.Out(commands["ISO Select"](Args("IsSAMMode", false, "SelectionControl", (byte)0x04, "Option", (byte)0x00, "DFName", iid)), "FCI");
+            Assert.Equal(0, commands["ISO External Auth"](Args("VcFCIKeyNo", (ushort)0x21, "VcFCIKeyVersion", (ushort)0, "plnData", fci,
+                "UseSWKeyStoreISO", true, "KeyType", "AES 128", "SWKey", vcKey)).Status);
+
+            DesData check = Args("GenerateRndC", (byte)1, "RndC", new byte[8], "NumSteps", (byte)1, "ProxKeyNo", (ushort)0x22, "ProxKeyVersion", (ushort)0,
+                "Option", (byte)0, "Pps1", (byte)0, "KeyType", "AES 128", "ProxKey", vcKey, "PCSWKeyStore", true);
+            Assert.Equal(16, ((byte[])Simulate.Out(commands["EV2VcaProximityCheck"](check), "UseRndRC")).Length);
+            check.ArgumentMap["ProxKey"][0] = iid;
+            Assert.Equal(-1, commands["EV2VcaProximityCheck"](check).Status);
+        }
     }
 }

@@ -1745,3 +1745,23 @@ void sim_mfdf_reset_auth(void)
 }
 
 const sim_card_ops_t sim_mfdf_ops = { mfdf_create, mfdf_power_on, NULL, mfdf_l4, NULL };
+
+/* The virtual card (vca.c) of a DESFire EV2: its keys are the PICC master key (returned, in the
+ * card's form, *pbKeyLen bytes), the one PICC-level key the card keeps; its installation
+ * identifier is what Set Configuration option 0x06 stored (data[1] bytes, right-aligned in
+ * data[2..17]), *ppIid NULL for none. NULL for another DESFire. */
+const uint8_t *sim_mfdf_vc(sim_card_t *pCard, const uint8_t **ppIid, uint8_t *pbIidLen, uint8_t *pbKeyLen)
+{
+    sim_mfdf_t *p = pCard->pMfdf;
+    uint8_t bLen;
+
+    if (p == NULL || p->bVariant != DF_EV2)
+    {
+        return NULL;
+    }
+    bLen = p->aCfg[6][1];
+    *ppIid = (p->abCfgLen[6] == 18 && bLen > 0 && bLen <= 16) ? &p->aCfg[6][18 - bLen] : NULL;
+    *pbIidLen = bLen;
+    *pbKeyLen = key_len(p->sPiccKey.bType);
+    return p->sPiccKey.aKey;
+}

@@ -504,3 +504,13 @@ SIM_LOGGED(phalMfpEv1_GetConfig, (void *pDataParams, uint16_t wOption, uint16_t 
 {
     return sim_obj_get_config(pDataParams, COMP_AL, wOption, pValue);
 }
+
+/* The virtual card (vca.c): a configuration block (0xA000.. VC keys, 0xB001 the installation
+ * identifier) of a Plus in SL3, as WritePerso put it; NULL in another level or for a block never
+ * written. */
+const uint8_t *sim_mfp_vc_block(sim_card_t *pCard, uint16_t wAddr)
+{
+    const uint8_t *pBlock = (pCard->pMfp != NULL && pCard->pMfp->bLevel == 3) ? mfp_perso_block(pCard, wAddr) : NULL;
+
+    return (pBlock != NULL && pBlock[MFP_BLOCK_SIZE] == MFP_KEY_WRITTEN) ? pBlock : NULL;
+}
