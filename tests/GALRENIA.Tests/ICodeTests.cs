@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using ActionService;
+using GALRENIA.Modules.ModuleICode;
+using Microsoft.Practices.Composite.Events;
+using Microsoft.Practices.Unity;
 using Xunit;
 
 namespace GALRENIA.Tests
@@ -161,5 +166,150 @@ namespace GALRENIA.Tests
             Assert.Equal(-1, m_service.WritePassword(Data("PwdId", (byte)0x02, "PwdData", new byte[4])).Status);
         }
 
+        #region ICODE Authenticate page and extended inventory reads (the ICODE Provider's command table)
+
+        // The tag's AES keys are 0 until written; the tests load the key store entries below as the
+        // page's software key store does, and use the tag's keys 01 and 02 and config block 3C.
+        private static readonly byte[] TagKey = new byte[16];
+        private static readonly byte[] OtherKey = { 0x0F, 0x1E, 0x2D, 0x3C, 0x4B, 0x5A, 0x69, 0x78, 0x87, 0x96, 0xA5, 0xB4, 0xC3, 0xD2, 0xE1, 0xF0 };
+        private const byte RightKeyNo = 0x30;
+        private const byte WrongKeyNo = 0x31;
+
+        private Dictionary<string, Func<ICodeData, ICodeData>> m_commands;
+
+        /// <summary>
+        /// The ICODE Provider's command for the name the model passes. (The Provider's history
+        /// entry needs the main window, so the tests take its command table.)
+        /// </summary>
+        private ICodeData Run(string command, params object[] nameValue)
+        {
+            if (m_commands == null)
+                m_commands = (Dictionary<string, Func<ICodeData, ICodeData>>)typeof(Provider)
+                    .GetField("m_ICodeCommands", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(new Provider(new UnityContainer(), new EventAggregator()));
+            return m_commands[command](Data(nameValue));
+        }
+
+        private static ICodeData Ok(ICodeData result)
+        {
+            Assert.True(result.Status == 0, result.ErrorMessage);
+            return result;
+        }
+
+        /// <summary>
+        /// The page's Authenticate with the software key store (which loads the key into KeyNo):
+        /// TAM1, or MAM with purpose 0.
+        /// </summary>
+        private ICodeData Authenticate(string command, byte cardKeyNo, byte keyNo, byte[] key)
+        {
+            List<object> args = new List<object> { "CardKeyNo", cardKeyNo, "KeyNo", keyNo, "KeyVersion", (byte)0, "DivInput", null,
+                "DivInputLen", (byte)0, "KeyStore", 0, "KeyType", "AES 128", "SWKey", key };
+            if (command == "Authenticate MAM")
+                args.AddRange(new object[] { "PurposeMAM2", (byte)0 });
+            return Run(command, args.ToArray());
+        }
+
+        private ICodeData ReadConfig(byte blockAddr, int length)
+        {
+            return Run("Read Config", "BlockAddr", blockAddr, "ConfigValue", new byte[length]);
+        }
+
+        /// <summary>
+        /// MAM leaves the tag mutually authenticated: its key blocks (KEY_1 at 24) read back until a
+        /// refused authentication.
+        /// </summary>
+        [Fact]
+        public void Tam1AndMamPassWithTheTagsKeyAndAreRefusedWithAnother()
+        {
+            SelectTag();
+
+            Ok(Authenticate("Authenticate TAM1", 0x01, RightKeyNo, TagKey));
+            Assert.Equal(-1, Authenticate("Authenticate TAM1", 0x01, WrongKeyNo, OtherKey).Status);
+            Ok(Authenticate("Authenticate MAM", 0x01, RightKeyNo, TagKey));
+            Assert.Equal(TagKey, Simulate.Out(ReadConfig(0x24, 16), "ConfigValue"));
+            Assert.Equal(-1, Authenticate("Authenticate MAM", 0x01, WrongKeyNo, OtherKey).Status);
+            Assert.Equal(-1, ReadConfig(0x24, 16).Status);
+        }
+
+        /// <summary>
+        /// As the page: authenticate (which loads the key store), Challenge with the tag's key 02,
+        /// then Read Buffer with Verify: the answer is the one of the tag's key only.
+        /// </summary>
+        [Fact]
+        public void ReadBufferAfterChallengeGivesTheAnswerOfTheTagsKey()
+        {
+            SelectTag();
+            Ok(Authenticate("Authenticate TAM1", 0x02, RightKeyNo, TagKey));
+            Assert.Equal(-1, Authenticate("Authenticate TAM1", 0x02, WrongKeyNo, OtherKey).Status);
+
+            Ok(Run("SetConfig", "ConfigId", 0, "ConfigVal", 2));
+            Ok(Run("Challenge", "CardKeyNo", (byte)0x02));
+            byte[] answer = (byte[])Simulate.Out(Run("Read Buffer", "Verify", (byte)1, "KeyNo", RightKeyNo, "KeyVersion", (byte)0), "BufferVal");
+
+            Assert.Equal(16, answer.Length);
+            Assert.Equal(-1, Run("Read Buffer", "Verify", (byte)1, "KeyNo", WrongKeyNo, "KeyVersion", (byte)0).Status);
+        }
+
+        /// <summary>
+        /// The signature blocks (from 00) are locked, the key blocks (from 20) want MAM first.
+        /// </summary>
+        [Fact]
+        public void WrittenConfigIsReadBackAndLockedOrKeyBlocksRefuseAWrite()
+        {
+            SelectTag();
+            byte[] value = { 0x5A, 0x01, 0x02, 0x03 };
+
+            Ok(Run("Write Config", "BlockAddr", (byte)0x3C, "ConfigValue", value));
+
+            Assert.Equal(value, Simulate.Out(ReadConfig(0x3C, 4), "ConfigValue"));
+            Assert.Equal(-1, Run("Write Config", "BlockAddr", (byte)0x00, "ConfigValue", value).Status);
+            Assert.Equal(-1, Run("Write Config", "BlockAddr", (byte)0x2C, "ConfigValue", value).Status);
+        }
+
+        /// <summary>
+        /// The Inventory page's map with only "UID" ticked (extOption 02). The DAO returns only the
+        /// status, so the UID and blocks are read from the pal call it makes, with its arguments.
+        /// </summary>
+        [Fact]
+        public void InventoryReadExtendedGivesTheUidAndTheBlocks()
+        {
+            SelectTag();
+            Assert.Equal(0, WriteBlock(0x2A, new byte[] { 0xB1, 0xB2, 0xB3, 0xB4 }).Status);
+            Assert.Equal(0, WriteBlock(0x2B, new byte[] { 0xC1, 0xC2, 0xC3, 0xC4 }).Status);
+            byte[] airUid = (byte[])TagUid.Clone();
+            Array.Reverse(airUid);
+
+            Ok(Run("ICode_InventoryReadExtended", "FastInvRead", false, "InvPageRead", false, "InvFirstBlock", (byte)0x2A,
+                "InvNoOfBlock", (byte)2, "AFIVal", (byte)0x00, "iFlags", (byte)0x26, "UID", airUid, "extOption", (byte)0x02));
+            BraviNor.palSli15693.Generic pal = (BraviNor.palSli15693.Generic)typeof(CommObjects)
+                .GetField("m_icode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CommObjects.Instance);
+            byte[] cdid, uid, data;
+            Assert.True(pal.InventoryReadExtended(0x26, 0x00, new byte[4], 0x00, 0x02, new byte[4], 0x2A, 2, out cdid, out uid, out data)
+                .Equals(BraviNor.Error_Gen.SUCCESS));
+
+            Assert.Equal(airUid, uid);
+            Assert.Equal(new byte[] { 0xB1, 0xB2, 0xB3, 0xB4, 0xC1, 0xC2, 0xC3, 0xC4 }, data);
+        }
+
+        /// <summary>
+        /// The inventory finds the tag under a random ID until the field is reset.
+        /// </summary>
+        [Fact]
+        public void PickRandomIdAnswersWithAnotherUidUntilTheFieldIsReset()
+        {
+            SelectTag();
+
+            Ok(Run("Pick_RandomID"));
+            byte[] random = (byte[])((byte[])Simulate.Out(Inventory(), "UID")).Clone();
+            ((IRwdDao)new ActionService.ActionService()).RFReset(new RwdData());
+            byte[] uid = (byte[])((byte[])Simulate.Out(Inventory(), "UID")).Clone();
+
+            Array.Reverse(random);
+            Array.Reverse(uid);
+            Assert.NotEqual(TagUid, random);
+            Assert.Equal(TagUid, uid);
+        }
+
+        #endregion
     }
 }

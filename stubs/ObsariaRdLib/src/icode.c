@@ -4,11 +4,12 @@
  *
  * The ICODE family: the tag side answers the ISO15693 requests the core passes it (blocks and
  * their locks, AFI, DSFID, system information, block security status) and the ICODE custom
- * commands (inventory read, EAS, passwords, page protection, privacy, destroy, signature). The
- * application layer (phalICode_*) builds those requests, sends them through the ISO15693 pal
- * to the tag the pal addresses (the UID of the last inventory or SetSerialNo) and returns the
- * answer. No cryptography: a password is checked by comparing it, once the XOR mask with the
- * tag's last random number is taken off.
+ * commands (inventory read, EAS, passwords, page protection, privacy, destroy, signature, AES
+ * authentication, configuration blocks, random ID). The application layer (phalICode_*) builds
+ * those requests, sends them through the ISO15693 pal to the tag the pal addresses (the UID of
+ * the last inventory or SetSerialNo) and returns the answer. No cryptography: a password is
+ * checked by comparing it, once the XOR mask with the tag's last random number is taken off; an
+ * AES key likewise, and the answer to a challenge is the challenge folded into the key.
  */
 #include <stdlib.h>
 #include <string.h>
@@ -57,6 +58,28 @@
 #define CMD_64BIT_PROTECTION    0xBB
 #define CMD_READ_SIGNATURE      0xBD
 
+/* The stand-in's own numbers for the authentication, configuration, random ID and extended
+ * inventory read commands. */
+#define CMD_AUTHENTICATE        0x35
+#define CMD_CHALLENGE           0x39
+#define CMD_READ_BUFFER         0x3A
+#define CMD_INVENTORY_READ_EXT  0xAC
+#define CMD_FAST_INV_READ_EXT   0xAD
+#define CMD_READ_CONFIG         0xC0
+#define CMD_WRITE_CONFIG        0xC1
+#define CMD_PICK_RANDOM_ID      0xC2
+
+/* Authenticate: the kind, then the tag's key number, the MAM purpose and the key. */
+#define AUTH_TAM1               0x00
+#define AUTH_MAM                0x02
+
+/* Extended inventory read options. */
+#define EXT_EAS                 0x01    /* only a tag with EAS set answers */
+#define EXT_UID                 0x02    /* the answer carries the UID */
+#define EXT_SKIP_DATA           0x10    /* the answer carries no blocks */
+#define EXT_QUIET               0x20    /* the tag stays quiet after answering */
+#define EXT_PERSISTENT_QUIET    0x40    /* ... until it is reset to ready */
+
 /* Error codes of an error answer (flags 01, code). */
 #define TAG_NOT_SUPPORTED       0x01
 #define TAG_NOT_RECOGNIZED      0x02
@@ -95,6 +118,16 @@
 #define ICODE_BLOCK_SIZE        4
 #define ICODE_PAGE_BLOCKS       4
 
+/* Its configuration: 64 blocks of 4 bytes; the signature in the first 8 (locked when the tag was
+ * made), the AES keys KEY_0 to KEY_3 in 4 blocks each from ICODE_CFG_KEYS on (read and written
+ * only while the tag is mutually authenticated; 0 until written). */
+#define ICODE_CFG_BLOCKS        64
+#define ICODE_CFG_KEYS          0x20
+#define ICODE_KEYS              4
+#define ICODE_KEY_LEN           16
+#define ICODE_CHALLENGE_LEN     10
+#define ICODE_ANSWER_LEN        16
+
 /* A tag error, as the application layer reports it: the tag's error code in the low byte. */
 #define ICODE_TAG_ERROR(code)   SIM_STATUS(COMP_PAL_SLI15693, 0x80 | (code))
 #define ICODE_INVALID           SIM_STATUS(COMP_AL, ERR_INVALID_PARAMETER)
@@ -116,6 +149,11 @@ struct sim_icode
     uint8_t  b64Bit;
     uint8_t  bPrivacy, bDestroyed;
     uint8_t  aSignature[32];
+    uint8_t  aCfg[ICODE_CFG_BLOCKS][ICODE_BLOCK_SIZE];
+    uint8_t  aCfgLocked[ICODE_CFG_BLOCKS];
+    uint8_t  bMutual;                       /* MAM passed since the field came up */
+    uint8_t  aBuffer[ICODE_ANSWER_LEN], bBufferValid;   /* the answer to the last challenge */
+    uint8_t  aRandomId[4], bRandomId;       /* the serial bytes of the random ID it answers with */
 };
 
 /* ------------------------------------------------------------------------------------------ */
@@ -143,6 +181,8 @@ static void icode_create(sim_card_t *pCard)
     {
         pIcode->aSignature[i] = (uint8_t)(pCard->pProfile->aUid[i % 8] ^ (i * 0x1D));
     }
+    memcpy(pIcode->aCfg[0], pIcode->aSignature, 32);
+    memset(pIcode->aCfgLocked, 1, 32 / ICODE_BLOCK_SIZE);
     pCard->pIcode = pIcode;
 }
 
@@ -155,6 +195,9 @@ static void icode_power_on(sim_card_t *pCard)
     }
     pCard->pIcode->bPwdOpen = 0;
     pCard->pIcode->bRndValid = 0;
+    pCard->pIcode->bMutual = 0;
+    pCard->pIcode->bBufferValid = 0;
+    pCard->pIcode->bRandomId = 0;
     if (pCard->pIcode->bPrivacy || pCard->pIcode->bDestroyed)
     {
         pCard->eSliState = SLI_QUIET;
@@ -176,6 +219,16 @@ static uint16_t tag_ok(uint8_t *pRx, uint16_t *pwRxLen, uint16_t wLen)
     return ERR_SUCCESS;
 }
 
+/* While the tag answers with a random ID, the serial bytes of its UID (the first four on the
+ * air) are the random ones. The ISO15693 inventory (iso15693.c) asks too. */
+void sim_icode_random_id(const sim_card_t *pCard, uint8_t *pUid)
+{
+    if (pCard->pIcode != NULL && pCard->pIcode->bRandomId)
+    {
+        memcpy(pUid, pCard->pIcode->aRandomId, 4);
+    }
+}
+
 static void card_air_uid(const sim_card_t *pCard, uint8_t *pUid)
 {
     int i;
@@ -183,6 +236,30 @@ static void card_air_uid(const sim_card_t *pCard, uint8_t *pUid)
     for (i = 0; i < 8; i++)
     {
         pUid[i] = pCard->pProfile->aUid[7 - i];
+    }
+    sim_icode_random_id(pCard, pUid);
+}
+
+/* The tag's AES key of that number (ICODE_KEY_LEN bytes in its configuration blocks). */
+static const uint8_t *icode_key(const sim_icode_t *pIcode, uint8_t bKeyNo)
+{
+    return pIcode->aCfg[ICODE_CFG_KEYS + bKeyNo * (ICODE_KEY_LEN / ICODE_BLOCK_SIZE)];
+}
+
+static int cfg_key_block(uint8_t bBlock)
+{
+    return bBlock >= ICODE_CFG_KEYS && bBlock < ICODE_CFG_KEYS + ICODE_KEYS * (ICODE_KEY_LEN / ICODE_BLOCK_SIZE);
+}
+
+/* The answer to a challenge with a key: the challenge folded into the key. The same challenge
+ * and key give the same answer, another key another answer. */
+static void icode_answer(const uint8_t *pKey, const uint8_t *pChallenge, uint8_t *pAnswer)
+{
+    int i;
+
+    for (i = 0; i < ICODE_ANSWER_LEN; i++)
+    {
+        pAnswer[i] = (uint8_t)(pKey[i] ^ pChallenge[i % ICODE_CHALLENGE_LEN]);
     }
 }
 
@@ -261,7 +338,8 @@ static int eas_afi_blocked(const sim_icode_t *pIcode, uint8_t bWhich)
 }
 
 /* Inventory read and inventory page read: answered only by a tag the mask and AFI select. The
- * answer is the UID (air order) and the blocks, or the pages of four blocks. */
+ * answer is the UID (air order) and the blocks, or the pages of four blocks. The extended read
+ * carries its options (EXT_*) after the mask. */
 static uint16_t tag_inventory_read(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen)
 {
     sim_icode_t *pIcode = pCard->pIcode;
@@ -270,6 +348,8 @@ static uint16_t tag_inventory_read(sim_card_t *pCard, const uint8_t *pTx, uint16
     uint8_t bMaskLen;
     uint16_t wFirst, wCount, wOut = 1, j;
     int bPages = (pTx[1] == CMD_INVENTORY_PAGE_READ || pTx[1] == CMD_FAST_INV_PAGE_READ);
+    int bExt = (pTx[1] == CMD_INVENTORY_READ_EXT || pTx[1] == CMD_FAST_INV_READ_EXT);
+    uint8_t bOptions = EXT_UID;
 
     if (pTx[0] & FLAG_AFI)
     {
@@ -285,7 +365,7 @@ static uint16_t tag_inventory_read(sim_card_t *pCard, const uint8_t *pTx, uint16
     }
     bMaskLen = pTx[i++];
     card_air_uid(pCard, aUid);
-    if (bMaskLen > 64 || wTxLen < i + (bMaskLen + 7) / 8 + 2)
+    if (bMaskLen > 64 || wTxLen < i + (bMaskLen + 7) / 8 + 2 + bExt)
     {
         return SLI_TIMEOUT;
     }
@@ -297,15 +377,26 @@ static uint16_t tag_inventory_read(sim_card_t *pCard, const uint8_t *pTx, uint16
         }
     }
     i = (uint16_t)(i + (bMaskLen + 7) / 8);
+    if (bExt)
+    {
+        bOptions = pTx[i++];
+    }
+    if ((bOptions & EXT_EAS) && !pIcode->bEas)
+    {
+        return SLI_TIMEOUT;
+    }
     wFirst = (uint16_t)(pTx[i] * (bPages ? ICODE_PAGE_BLOCKS : 1));
     wCount = (uint16_t)((pTx[i + 1] + 1) * (bPages ? ICODE_PAGE_BLOCKS : 1));
     if (wFirst + wCount > ICODE_BLOCKS)
     {
         return tag_error(pRx, pwRxLen, TAG_NO_BLOCK);
     }
-    memcpy(&pRx[wOut], aUid, 8);
-    wOut += 8;
-    for (j = wFirst; j < wFirst + wCount; j++)
+    if (bOptions & EXT_UID)
+    {
+        memcpy(&pRx[wOut], aUid, 8);
+        wOut += 8;
+    }
+    for (j = wFirst; j < wFirst + wCount && !(bOptions & EXT_SKIP_DATA); j++)
     {
         if (block_read_protected(pIcode, (uint8_t)j))
         {
@@ -313,6 +404,11 @@ static uint16_t tag_inventory_read(sim_card_t *pCard, const uint8_t *pTx, uint16
         }
         memcpy(&pRx[wOut], pIcode->aBlock[j], ICODE_BLOCK_SIZE);
         wOut += ICODE_BLOCK_SIZE;
+    }
+    if (bOptions & (EXT_QUIET | EXT_PERSISTENT_QUIET))
+    {
+        pCard->eSliState = SLI_QUIET;
+        pCard->bQuietPersistent = (uint8_t)((bOptions & EXT_PERSISTENT_QUIET) != 0);
     }
     return tag_ok(pRx, pwRxLen, (uint16_t)(wOut - 1));
 }
@@ -538,6 +634,70 @@ static uint16_t tag_custom(sim_card_t *pCard, uint8_t bCmd, uint8_t bFlags, cons
     case CMD_READ_SIGNATURE:
         memcpy(&pRx[1], pIcode->aSignature, 32);
         return tag_ok(pRx, pwRxLen, 32);
+    case CMD_AUTHENTICATE:
+        /* TAM1 or MAM with one of the tag's keys: the key sent is compared with it. A MAM that
+         * passes leaves the tag mutually authenticated; it takes no other purpose. */
+        if (wLen < 3 + ICODE_KEY_LEN || (p[0] != AUTH_TAM1 && p[0] != AUTH_MAM) || p[1] >= ICODE_KEYS || p[2] != 0)
+        {
+            return tag_error(pRx, pwRxLen, TAG_OPTION);
+        }
+        pIcode->bMutual = 0;
+        if (memcmp(&p[3], icode_key(pIcode, p[1]), ICODE_KEY_LEN) != 0)
+        {
+            return tag_error(pRx, pwRxLen, TAG_UNKNOWN);
+        }
+        pIcode->bMutual = (uint8_t)(p[0] == AUTH_MAM);
+        return tag_ok(pRx, pwRxLen, 0);
+    case CMD_CHALLENGE:
+        /* The tag answers the challenge with its key and keeps the answer for Read Buffer. */
+        if (wLen < 1 + ICODE_CHALLENGE_LEN || p[0] >= ICODE_KEYS)
+        {
+            return tag_error(pRx, pwRxLen, TAG_OPTION);
+        }
+        icode_answer(icode_key(pIcode, p[0]), &p[1], pIcode->aBuffer);
+        pIcode->bBufferValid = 1;
+        return tag_ok(pRx, pwRxLen, 0);
+    case CMD_READ_BUFFER:
+        if (!pIcode->bBufferValid)
+        {
+            return tag_error(pRx, pwRxLen, TAG_UNKNOWN);
+        }
+        memcpy(&pRx[1], pIcode->aBuffer, ICODE_ANSWER_LEN);
+        return tag_ok(pRx, pwRxLen, ICODE_ANSWER_LEN);
+    case CMD_READ_CONFIG:
+        if (wLen < 2 || p[0] + p[1] + 1 > ICODE_CFG_BLOCKS)
+        {
+            return tag_error(pRx, pwRxLen, TAG_NO_BLOCK);
+        }
+        for (j = 0; j <= p[1]; j++)
+        {
+            if (cfg_key_block((uint8_t)(p[0] + j)) && !pIcode->bMutual)
+            {
+                return tag_error(pRx, pwRxLen, TAG_READ_PROTECTED);
+            }
+            memcpy(&pRx[1 + j * ICODE_BLOCK_SIZE], pIcode->aCfg[p[0] + j], ICODE_BLOCK_SIZE);
+        }
+        return tag_ok(pRx, pwRxLen, (uint16_t)((p[1] + 1) * ICODE_BLOCK_SIZE));
+    case CMD_WRITE_CONFIG:
+        if (wLen < 1 + ICODE_BLOCK_SIZE || p[0] >= ICODE_CFG_BLOCKS)
+        {
+            return tag_error(pRx, pwRxLen, TAG_NO_BLOCK);
+        }
+        if (pIcode->aCfgLocked[p[0]] || (cfg_key_block(p[0]) && !pIcode->bMutual))
+        {
+            return tag_error(pRx, pwRxLen, TAG_LOCKED);
+        }
+        memcpy(pIcode->aCfg[p[0]], &p[1], ICODE_BLOCK_SIZE);
+        return tag_ok(pRx, pwRxLen, 0);
+    case CMD_PICK_RANDOM_ID:
+        /* From now on until the field is reset the tag answers with new serial bytes. */
+        for (j = 0; j < 4; j++)
+        {
+            pIcode->wRndSeed = (uint16_t)(pIcode->wRndSeed * 25173u + 13849u);
+            pIcode->aRandomId[j] = (uint8_t)(pIcode->wRndSeed >> 8);
+        }
+        pIcode->bRandomId = 1;
+        return tag_ok(pRx, pwRxLen, 0);
     default:
         return tag_error(pRx, pwRxLen, TAG_NOT_SUPPORTED);
     }
@@ -570,7 +730,8 @@ static uint16_t icode_sli(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen
     if (bFlags & FLAG_INVENTORY)
     {
         if (pIcode->bPrivacy || pCard->eSliState == SLI_QUIET || (bCmd != CMD_INVENTORY_READ && bCmd != CMD_FAST_INVENTORY_READ &&
-            bCmd != CMD_INVENTORY_PAGE_READ && bCmd != CMD_FAST_INV_PAGE_READ))
+            bCmd != CMD_INVENTORY_PAGE_READ && bCmd != CMD_FAST_INV_PAGE_READ && bCmd != CMD_INVENTORY_READ_EXT &&
+            bCmd != CMD_FAST_INV_READ_EXT))
         {
             return SLI_TIMEOUT;
         }
@@ -758,15 +919,18 @@ static uint16_t al_request(uint8_t bCmd, uint8_t bOption, const uint8_t *pParams
 }
 
 /* An inventory read of any kind, unaddressed: the UID and the data come back apart, into the
- * caller's buffers. */
+ * caller's buffers. An extended read sends its options (bExtOptions); without EXT_UID its answer
+ * has no UID. */
 static uint16_t inventory_read(uint8_t bCmd, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask, uint8_t bMaskBitLen,
-    uint8_t bFirst, uint16_t wCount, uint8_t *pUid, uint8_t *pbUidLen, uint8_t *pData, uint16_t *pwDataLen)
+    uint8_t bExtOptions, uint8_t bFirst, uint16_t wCount, uint8_t *pUid, uint8_t *pbUidLen, uint8_t *pData, uint16_t *pwDataLen)
 {
     uint8_t aTx[24];
     uint16_t wLen = 0;
     uint8_t *pRx = NULL;
     uint16_t wRxLen = 0;
     uint16_t wStatus;
+    int bExt = (bCmd == CMD_INVENTORY_READ_EXT || bCmd == CMD_FAST_INV_READ_EXT);
+    uint8_t bUidLen = (uint8_t)((!bExt || (bExtOptions & EXT_UID)) ? 8 : 0);
 
     if (bMaskBitLen > 64 || (bMaskBitLen != 0 && pMask == NULL) || wCount == 0 || wCount > 256)
     {
@@ -783,6 +947,10 @@ static uint16_t inventory_read(uint8_t bCmd, uint8_t bFlags, uint8_t bAfi, const
     aTx[wLen++] = bMaskBitLen;
     memcpy(&aTx[wLen], pMask, (bMaskBitLen + 7) / 8);
     wLen = (uint16_t)(wLen + (bMaskBitLen + 7) / 8);
+    if (bExt)
+    {
+        aTx[wLen++] = bExtOptions;
+    }
     aTx[wLen++] = bFirst;
     aTx[wLen++] = (uint8_t)(wCount - 1);
     wStatus = phpalSli15693_Exchange(NULL, EXCHANGE_DEFAULT, aTx, wLen, &pRx, &wRxLen);
@@ -790,7 +958,7 @@ static uint16_t inventory_read(uint8_t bCmd, uint8_t bFlags, uint8_t bAfi, const
     {
         return wStatus;
     }
-    if (wRxLen < 1 || ((pRx[0] & 0x01) == 0 && wRxLen < 9))
+    if (wRxLen < 1 || ((pRx[0] & 0x01) == 0 && wRxLen < 1 + bUidLen))
     {
         return ICODE_PROTOCOL;
     }
@@ -798,12 +966,15 @@ static uint16_t inventory_read(uint8_t bCmd, uint8_t bFlags, uint8_t bAfi, const
     {
         return ICODE_TAG_ERROR(wRxLen > 1 ? pRx[1] : TAG_UNKNOWN);
     }
-    memcpy(pUid, &pRx[1], 8);
-    *pbUidLen = 8;
-    memcpy(g_sim.aSliUid, &pRx[1], 8);
-    g_sim.bSliUidValid = 1;
-    memcpy(pData, &pRx[9], wRxLen - 9);
-    *pwDataLen = (uint16_t)(wRxLen - 9);
+    memcpy(pUid, &pRx[1], bUidLen);
+    *pbUidLen = bUidLen;
+    if (bUidLen != 0)
+    {
+        memcpy(g_sim.aSliUid, &pRx[1], 8);
+        g_sim.bSliUidValid = 1;
+    }
+    memcpy(pData, &pRx[1 + bUidLen], wRxLen - 1 - bUidLen);
+    *pwDataLen = (uint16_t)(wRxLen - 1 - bUidLen);
     return ERR_SUCCESS;
 }
 
@@ -915,7 +1086,7 @@ SIM_LOGGED(phalICode_InventoryRead, (void *pDataParams, uint8_t bFlags, uint8_t 
     (pDataParams, bFlags, bAfi, pMask, bMaskBitLen, bBlockNo, bNoOfBlocks, pUid, pUidLen, pData, pDataLen))
 {
     (void)pDataParams;
-    return inventory_read(CMD_INVENTORY_READ, bFlags, bAfi, pMask, bMaskBitLen, bBlockNo, bNoOfBlocks, pUid, pUidLen, pData, pDataLen);
+    return inventory_read(CMD_INVENTORY_READ, bFlags, bAfi, pMask, bMaskBitLen, 0, bBlockNo, bNoOfBlocks, pUid, pUidLen, pData, pDataLen);
 }
 
 SIM_LOGGED(phalICode_FastInventoryRead, (void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
@@ -923,7 +1094,7 @@ SIM_LOGGED(phalICode_FastInventoryRead, (void *pDataParams, uint8_t bFlags, uint
     (pDataParams, bFlags, bAfi, pMask, bMaskBitLen, bBlockNo, bNoOfBlocks, pUid, pUidLen, pData, pDataLen))
 {
     (void)pDataParams;
-    return inventory_read(CMD_FAST_INVENTORY_READ, bFlags, bAfi, pMask, bMaskBitLen, bBlockNo, bNoOfBlocks, pUid, pUidLen, pData, pDataLen);
+    return inventory_read(CMD_FAST_INVENTORY_READ, bFlags, bAfi, pMask, bMaskBitLen, 0, bBlockNo, bNoOfBlocks, pUid, pUidLen, pData, pDataLen);
 }
 
 /* The pal's page reads: pages of four blocks. */
@@ -932,7 +1103,7 @@ SIM_LOGGED(phpalSli15693_InventoryPageRead, (void *pDataParams, uint8_t bFlags, 
     (pDataParams, bFlags, bAfi, pMask, bMaskBitLength, bPageNo, wNoOfPages, pUid, pUidLength, pData, pDataLength))
 {
     (void)pDataParams;
-    return inventory_read(CMD_INVENTORY_PAGE_READ, bFlags, bAfi, pMask, bMaskBitLength, bPageNo, wNoOfPages, pUid, pUidLength, pData, pDataLength);
+    return inventory_read(CMD_INVENTORY_PAGE_READ, bFlags, bAfi, pMask, bMaskBitLength, 0, bPageNo, wNoOfPages, pUid, pUidLength, pData, pDataLength);
 }
 
 SIM_LOGGED(phpalSli15693_FastInventoryPageRead, (void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
@@ -940,7 +1111,31 @@ SIM_LOGGED(phpalSli15693_FastInventoryPageRead, (void *pDataParams, uint8_t bFla
     (pDataParams, bFlags, bAfi, pMask, bMaskBitLength, bPageNo, wNoOfPages, pUid, pUidLength, pData, pDataLength))
 {
     (void)pDataParams;
-    return inventory_read(CMD_FAST_INV_PAGE_READ, bFlags, bAfi, pMask, bMaskBitLength, bPageNo, wNoOfPages, pUid, pUidLength, pData, pDataLength);
+    return inventory_read(CMD_FAST_INV_PAGE_READ, bFlags, bAfi, pMask, bMaskBitLength, 0, bPageNo, wNoOfPages, pUid, pUidLength, pData, pDataLength);
+}
+
+/* The pal's extended inventory reads. The tags have no customer ID: pCID is not sent and
+ * pCDIDOut is left as it is. */
+SIM_LOGGED(phpalSli15693_InventoryReadExtended, (void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
+    uint8_t bMaskBitLength, uint8_t bExtendedOptions, const uint8_t *pCID, uint8_t bBlockNo, uint16_t wNumOfBlocks,
+    uint8_t *pCDIDOut, uint8_t *pUid, uint8_t *pUidLength, uint8_t *pData, uint16_t *pDataLength),
+    (pDataParams, bFlags, bAfi, pMask, bMaskBitLength, bExtendedOptions, pCID, bBlockNo, wNumOfBlocks, pCDIDOut, pUid,
+    pUidLength, pData, pDataLength))
+{
+    (void)pDataParams; (void)pCID; (void)pCDIDOut;
+    return inventory_read(CMD_INVENTORY_READ_EXT, bFlags, bAfi, pMask, bMaskBitLength, bExtendedOptions, bBlockNo, wNumOfBlocks,
+        pUid, pUidLength, pData, pDataLength);
+}
+
+SIM_LOGGED(phpalSli15693_FastInventoryReadExtended, (void *pDataParams, uint8_t bFlags, uint8_t bAfi, const uint8_t *pMask,
+    uint8_t bMaskBitLength, uint8_t bExtendedOptions, const uint8_t *pCID, uint8_t bBlockNo, uint16_t wNumOfBlocks,
+    uint8_t *pCDIDOut, uint8_t *pUid, uint8_t *pUidLength, uint8_t *pData, uint16_t *pDataLength),
+    (pDataParams, bFlags, bAfi, pMask, bMaskBitLength, bExtendedOptions, pCID, bBlockNo, wNumOfBlocks, pCDIDOut, pUid,
+    pUidLength, pData, pDataLength))
+{
+    (void)pDataParams; (void)pCID; (void)pCDIDOut;
+    return inventory_read(CMD_FAST_INV_READ_EXT, bFlags, bAfi, pMask, bMaskBitLength, bExtendedOptions, bBlockNo, wNumOfBlocks,
+        pUid, pUidLength, pData, pDataLength);
 }
 
 SIM_LOGGED(phalICode_SetEAS, (void *pDataParams, uint8_t bOption), (pDataParams, bOption))
@@ -1087,6 +1282,123 @@ SIM_LOGGED(phalICode_ReadSignature, (void *pDataParams, uint8_t **ppSign, uint16
 {
     (void)pDataParams;
     return al_request(CMD_READ_SIGNATURE, 0, NULL, 0, ppSign, pSignLen);
+}
+
+/* The AES key of the layer's key store for (bKeyNo, bKeyVer), into pKey (room for 24 bytes). */
+static uint16_t al_key(void *pDataParams, uint8_t bKeyNo, uint8_t bKeyVer, uint8_t *pKey)
+{
+    const sim_obj_t *pObj = sim_obj_find(pDataParams);
+    uint8_t bKeyLen;
+    uint16_t wKeyType, wStatus;
+
+    if (pObj == NULL)
+    {
+        return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
+    }
+    wStatus = sim_keystore_get(pObj->apLower[3], bKeyNo, bKeyVer, pKey, &bKeyLen, &wKeyType);
+    if (wStatus == ERR_SUCCESS && bKeyLen != ICODE_KEY_LEN)
+    {
+        return SIM_STATUS(COMP_AL, ERR_KEY);
+    }
+    return wStatus;
+}
+
+/* TAM1 and MAM: the key of the layer's key store goes to the tag, which compares it with its key
+ * of that number (see the top of this file). The diversification input is not used. */
+static uint16_t al_authenticate(void *pDataParams, uint8_t bKind, uint8_t bKeyNo, uint8_t bKeyVer, uint8_t bKeyNoCard,
+    uint8_t bPurpose)
+{
+    uint8_t aParams[3 + 24] = { bKind, bKeyNoCard, bPurpose };
+    uint16_t wStatus = al_key(pDataParams, bKeyNo, bKeyVer, &aParams[3]);
+
+    return (wStatus != ERR_SUCCESS) ? wStatus : al_request(CMD_AUTHENTICATE, 0, aParams, 3 + ICODE_KEY_LEN, NULL, NULL);
+}
+
+SIM_LOGGED(phalICode_AuthenticateTAM1, (void *pDataParams, uint8_t bOption, uint8_t bKeyNo, uint8_t bKeyVer, uint8_t bKeyNoCard,
+    const uint8_t *pDivInput, uint8_t bDivLen), (pDataParams, bOption, bKeyNo, bKeyVer, bKeyNoCard, pDivInput, bDivLen))
+{
+    (void)bOption; (void)pDivInput; (void)bDivLen;
+    return al_authenticate(pDataParams, AUTH_TAM1, bKeyNo, bKeyVer, bKeyNoCard, 0);
+}
+
+SIM_LOGGED(phalICode_AuthenticateMAM, (void *pDataParams, uint8_t bOption, uint8_t bKeyNo, uint8_t bKeyVer, uint8_t bKeyNoCard,
+    uint8_t bPurposeMAM2, const uint8_t *pDivInput, uint8_t bDivLen),
+    (pDataParams, bOption, bKeyNo, bKeyVer, bKeyNoCard, bPurposeMAM2, pDivInput, bDivLen))
+{
+    (void)bOption; (void)pDivInput; (void)bDivLen;
+    return al_authenticate(pDataParams, AUTH_MAM, bKeyNo, bKeyVer, bKeyNoCard, bPurposeMAM2);
+}
+
+/* The layer's last challenge, drawn from its own generator, which Read Buffer's verification
+ * checks the tag's answer against. */
+static uint8_t s_aChallenge[ICODE_CHALLENGE_LEN];
+static uint16_t s_wChallengeSeed = 0x3C5A;
+
+SIM_LOGGED(phalICode_Challenge, (void *pDataParams, uint8_t bKeyNoCard), (pDataParams, bKeyNoCard))
+{
+    uint8_t aParams[1 + ICODE_CHALLENGE_LEN] = { bKeyNoCard };
+    int i;
+
+    (void)pDataParams;
+    for (i = 0; i < ICODE_CHALLENGE_LEN; i++)
+    {
+        s_wChallengeSeed = (uint16_t)(s_wChallengeSeed * 25173u + 13849u);
+        s_aChallenge[i] = (uint8_t)(s_wChallengeSeed >> 8);
+    }
+    memcpy(&aParams[1], s_aChallenge, ICODE_CHALLENGE_LEN);
+    return al_request(CMD_CHALLENGE, 0, aParams, sizeof(aParams), NULL, NULL);
+}
+
+/* The tag's answer to the last challenge; with bVerify it must be the answer of the key store's
+ * key (bKeyNo, bKeyVer). */
+SIM_LOGGED(phalICode_ReadBuffer, (void *pDataParams, uint8_t bVerify, uint8_t bKeyNo, uint8_t bKeyVer, uint8_t **ppResponse,
+    uint16_t *pRespLen), (pDataParams, bVerify, bKeyNo, bKeyVer, ppResponse, pRespLen))
+{
+    uint8_t aKey[24], aAnswer[ICODE_ANSWER_LEN];
+    uint16_t wStatus = al_request(CMD_READ_BUFFER, 0, NULL, 0, ppResponse, pRespLen);
+
+    if (wStatus != ERR_SUCCESS || !bVerify)
+    {
+        return wStatus;
+    }
+    wStatus = al_key(pDataParams, bKeyNo, bKeyVer, aKey);
+    if (wStatus != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    icode_answer(aKey, s_aChallenge, aAnswer);
+    return (*pRespLen == ICODE_ANSWER_LEN && memcmp(*ppResponse, aAnswer, ICODE_ANSWER_LEN) == 0) ? ERR_SUCCESS :
+        SIM_STATUS(COMP_AL, ERR_AUTH_ERROR);
+}
+
+SIM_LOGGED(phalICode_ReadConfig, (void *pDataParams, uint8_t bBlockAddr, uint8_t bNoOfBlocks, uint8_t **ppData, uint16_t *pDataLen),
+    (pDataParams, bBlockAddr, bNoOfBlocks, ppData, pDataLen))
+{
+    uint8_t aParams[2] = { bBlockAddr, (uint8_t)(bNoOfBlocks - 1) };
+
+    (void)pDataParams;
+    return (bNoOfBlocks == 0) ? ICODE_INVALID : al_request(CMD_READ_CONFIG, 0, aParams, 2, ppData, pDataLen);
+}
+
+SIM_LOGGED(phalICode_WriteConfig, (void *pDataParams, uint8_t bOption, uint8_t bBlockAddr, const uint8_t *pData),
+    (pDataParams, bOption, bBlockAddr, pData))
+{
+    uint8_t aParams[1 + ICODE_BLOCK_SIZE];
+
+    (void)pDataParams;
+    if (pData == NULL)
+    {
+        return ICODE_INVALID;
+    }
+    aParams[0] = bBlockAddr;
+    memcpy(&aParams[1], pData, ICODE_BLOCK_SIZE);
+    return al_request(CMD_WRITE_CONFIG, bOption, aParams, sizeof(aParams), NULL, NULL);
+}
+
+SIM_LOGGED(phalICode_PickRandomID, (void *pDataParams), (pDataParams))
+{
+    (void)pDataParams;
+    return al_request(CMD_PICK_RANDOM_ID, 0, NULL, 0, NULL, NULL);
 }
 
 SIM_LOGGED(phalICode_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wValue), (pDataParams, wConfig, wValue))

@@ -23,6 +23,9 @@
 /* ActivateCard options. */
 #define SLI_ACTIVATE_SELECTED   0x01
 
+/* The random ID an ICODE tag answers with once it picked one (icode.c). */
+void sim_icode_random_id(const sim_card_t *pCard, uint8_t *pUid);
+
 /* The card's UID in air order (LSB first). */
 static void air_uid(const sim_card_t *pCard, uint8_t *pUid)
 {
@@ -32,6 +35,7 @@ static void air_uid(const sim_card_t *pCard, uint8_t *pUid)
     {
         pUid[i] = pCard->pProfile->aUid[7 - i];
     }
+    sim_icode_random_id(pCard, pUid);
 }
 
 /* The card the addressed commands reach: the one whose UID the pal holds. */
