@@ -201,14 +201,18 @@ static void mfc_write(sim_mfc_t *pMfc, uint8_t bBlock, const uint8_t *pData)
     }
 }
 
-/* The data part of INCREMENT, DECREMENT and RESTORE: the result waits for a TRANSFER. */
-static void mfc_value(sim_mfc_t *pMfc, uint8_t bCmd, uint8_t bBlock, const uint8_t *pData)
+/* The data part of INCREMENT, DECREMENT and RESTORE: the result waits for a TRANSFER (mfc.h). */
+int sim_mfc_value(sim_mfc_t *pMfc, uint8_t bCmd, uint8_t bBlock, const uint8_t *pData)
 {
     const uint8_t *pBlock = pMfc->aBlock[bBlock];
     uint32_t dwValue = (uint32_t)pBlock[0] | ((uint32_t)pBlock[1] << 8) | ((uint32_t)pBlock[2] << 16) | ((uint32_t)pBlock[3] << 24);
     uint32_t dwOperand = (uint32_t)pData[0] | ((uint32_t)pData[1] << 8) | ((uint32_t)pData[2] << 16) | ((uint32_t)pData[3] << 24);
     int i;
 
+    if (!mfc_is_value(pBlock))
+    {
+        return 0;
+    }
     if (bCmd == MFC_CMD_INCREMENT)
     {
         dwValue += dwOperand;
@@ -224,6 +228,7 @@ static void mfc_value(sim_mfc_t *pMfc, uint8_t bCmd, uint8_t bBlock, const uint8
         pMfc->aTransfer[i + 4] = (uint8_t)~pMfc->aTransfer[i];
     }
     pMfc->bTransferValid = 1;
+    return 1;
 }
 
 /* The first part of a command on a block: whether the card takes it. */
@@ -285,7 +290,7 @@ static uint16_t mfc_l3(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, u
         {
             return mfc_answer(pRx, pwRxLen, MFC_NAK);
         }
-        mfc_value(pMfc, bPending, pMfc->bPendingBlock, pTx);
+        sim_mfc_value(pMfc, bPending, pMfc->bPendingBlock, pTx);
         return MFC_TIMEOUT;
     }
     if ((pTx[0] == MFC_CMD_AUTH_A || pTx[0] == MFC_CMD_AUTH_B) && wTxLen == 2 + MFC_KEY_LEN + 4)

@@ -35,6 +35,11 @@ struct sim_mfc
     uint8_t  aTransfer[SIM_MFC_BLOCK_SIZE];                 /* value block the last increment, decrement or restore made */
 };
 
+/* What INCREMENT (0xC1), DECREMENT (0xC0) or RESTORE (0xC2) of bBlock with the 4-byte operand
+ * makes, put in the transfer buffer (mfc.c; the MIFARE Plus SL3 value commands use it too);
+ * 0 when the block holds no value. */
+int sim_mfc_value(sim_mfc_t *pMfc, uint8_t bCmd, uint8_t bBlock, const uint8_t *pData);
+
 /* The sector trailer block of the sector that holds bBlock. */
 static inline uint8_t sim_mfc_trailer(uint8_t bBlock)
 {

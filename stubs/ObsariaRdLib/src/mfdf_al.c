@@ -118,14 +118,24 @@ static tmi_t *tmi_state(void *pDataParams)
     return (tmi_t *)pObj->pState;
 }
 
-static void tmi_add(sim_obj_t *pAl, const uint8_t *pData, uint16_t wLen)
+/* Collects into a TMI object while its collection is active (the MIFARE Plus EV1 layer's too,
+ * mfp.c). */
+void sim_tmi_collect(void *pTmiDataParams, const uint8_t *pData, uint16_t wLen)
 {
-    tmi_t *pTmi = (pAl->wComp == AL_MFDF_ID) ? NULL : tmi_state(pAl->apLower[LOWER_TMI]);
+    tmi_t *pTmi = tmi_state(pTmiDataParams);
 
     if (pTmi != NULL && pTmi->bActive && pTmi->dwLen + wLen <= sizeof(pTmi->aBuf))
     {
         memcpy(&pTmi->aBuf[pTmi->dwLen], pData, wLen);
         pTmi->dwLen += wLen;
+    }
+}
+
+static void tmi_add(sim_obj_t *pAl, const uint8_t *pData, uint16_t wLen)
+{
+    if (pAl->wComp != AL_MFDF_ID)
+    {
+        sim_tmi_collect(pAl->apLower[LOWER_TMI], pData, wLen);
     }
 }
 
