@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using ActionService;
+using Microsoft.Practices.Composite.Events;
+using Microsoft.Practices.Unity;
 using Xunit;
 
 namespace GALRENIA.Tests
@@ -256,5 +260,155 @@ namespace GALRENIA.Tests
             Assert.Equal(0, tmv.Status);
             Assert.Equal((byte[])commit.ArgumentMap["TMV"][0], (byte[])tmv.ArgumentMap["TMV"][0]);
         }
+
+        #region ISO authentication, key sets and delegated applications, through the Provider
+
+        private Dictionary<string, Func<DesData, DesData>> m_commands;
+
+        /// <summary>
+        /// The DESFire Provider's command for the name the model passes, with the model's argument
+        /// map. (The Provider's history entry needs the main window, so the tests take its command
+        /// table.)
+        /// </summary>
+        private DesData Run(string command, params object[] nameValue)
+        {
+            if (m_commands == null)
+            {
+                m_commands = (Dictionary<string, Func<DesData, DesData>>)typeof(GALRENIA.Modules.ModuleDESFire.Provider)
+                    .GetField("m_desCommands", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(new GALRENIA.Modules.ModuleDESFire.Provider(new UnityContainer(), new EventAggregator()));
+            }
+            return m_commands[command](Args(nameValue));
+        }
+
+        /// <summary>
+        /// The ISO Authentication page's Input: 2K3DES, an application key, card key 0, 8-byte
+        /// randoms: RPCD (then RPICC1 for External Authenticate), then key store key 1, version 0.
+        /// </summary>
+        private static byte[] IsoInput(byte[] rpcd, byte[] rpicc1)
+        {
+            byte[] input = new byte[40];
+            new byte[] { 0x02, 0x01, 0x00, 0x08 }.Concat(rpcd).Concat(rpicc1 ?? new byte[0]).Concat(new byte[] { 0x01, 0x00, 0x00, 0x00 })
+                .ToArray().CopyTo(input, 0);
+            return input;
+        }
+
+        /// <summary>
+        /// Get Challenge, External and Internal Authenticate as the EV1 or EV2 ("EV2" commands,
+        /// with their extended-length flag) ISO Authentication page sends them, with the key in the
+        /// software key store: the status of the first step that fails, or 0.
+        /// </summary>
+        private int IsoAuthenticate(string ev2, byte[] key)
+        {
+            object[] ext = ev2.Length == 0 ? new object[0] : new object[] { "ExtendedLenAPDU", (byte)0x00 };
+            object[] common = new object[] { "UseSWKeyStoreISO", true, "SWKey", key, "Algo", (byte)0x02, "IsDFKey", (byte)0x00,
+                "CardKeyNo", (byte)0x00, "RndLen", (byte)0x08, "KeyNo", (byte)0x01, "KeyVersion", (byte)0x00 }.Concat(ext).ToArray();
+            byte[] rpicc1 = (byte[])Simulate.Out(Run(ev2 + "ISOGetChallenge", new object[] { "UseSWKeyStoreISO", true, "RPICC1Len", (byte)0x08,
+                "KeyNo", (byte)0x01, "KeyVersion", (byte)0x00, "SWKey", key, "KeyType", "TDEA - DESFire" }.Concat(ext).ToArray()), "RPICC1");
+            byte[] rpcd1 = { 0xA1, 0xA2, 0xA3, 0xA4, 0xA5, 0xA6, 0xA7, 0xA8 }, rpcd2 = { 0xB1, 0xB2, 0xB3, 0xB4, 0xB5, 0xB6, 0xB7, 0xB8 };
+
+            DesData external = Run(ev2 + "ISOExternalAuth", common.Concat(new object[] { "Input", IsoInput(rpcd1, rpicc1.Take(8).ToArray()),
+                "InputLength", (byte)24, "RPICC1", rpicc1, "RPCD1", new byte[16] }).ToArray());
+            if (external.Status != 0)
+            {
+                return external.Status;
+            }
+            DesData intern = Run(ev2 + "ISOInternalAuth", common.Concat(new object[] { "Input", IsoInput(rpcd2, null), "InputLength", (byte)16,
+                "RPCD2", new byte[16] }).ToArray());
+            // The card answers RPICC2 || RPCD2.
+            Assert.Equal(rpcd2, ((byte[])Simulate.Out(intern, "DataOut")).Skip(8));
+            return intern.Status;
+        }
+
+        /// <summary>
+        /// ISO authentication on EV1 and EV2: with another key External Authenticate is refused and
+        /// a write that needs the application key with it; with the application key the three steps
+        /// pass and the write then passes.
+        /// </summary>
+        [Theory]
+        [InlineData("DESFire", "", (byte)0x41)]
+        [InlineData("DESFireEV2", "EV2", (byte)0x42)]
+        public void IsoAuthenticationWithTheApplicationKeyLetsAKeyProtectedWriteThrough(string card, string ev2, byte aidLast)
+        {
+            OpenAndActivate(card);
+            CreateAndSelectApp(new byte[] { 0x11, 0x22, aidLast });
+            // Read free, write and read/write with key 0 only.
+            Assert.Equal(0, CreateDataFile(false, 0x01, 8, new byte[] { 0x00, 0xE0 }).Status);
+
+            Assert.Equal(-1, IsoAuthenticate(ev2, Enumerable.Repeat((byte)0x11, 16).ToArray()));
+            Assert.Equal(-1, WriteData(0x01, 0, new byte[] { 0x01 }).Status);
+
+            Assert.Equal(0, IsoAuthenticate(ev2, new byte[16]));
+            Assert.Equal(0, WriteData(0x01, 0, new byte[] { 0x01 }).Status);
+        }
+
+        /// <summary>EV2 First Authenticate with an AES key of the software key store on card key 0.</summary>
+        private int AuthenticateEv2(byte[] key)
+        {
+            return Run("AuthEV2First", "FirstAuthentication", (byte)0x01, "DivOption", (ushort)0x0000, "UseSWKeyStore", true, "CardKeyNo", (byte)0x00,
+                "KeyNo", (byte)0x02, "KeyVersion", (byte)0x00, "DivInput", null, "PcdCaps", new byte[0], "KeyType", "AES 128", "SWKey", key).Status;
+        }
+
+        /// <summary>
+        /// The KeySet commands page, in an EV2 application authenticated with its master key: key set
+        /// 1 is initialized (AES), its key 0 changed (Change Key EV2 on key set 1), finalized and
+        /// rolled; the application's master key is then the new set's and the old one is refused. A
+        /// set that was never initialized does not roll.
+        /// </summary>
+        [Fact]
+        public void AfterRollKeySetOnlyTheNewSetsKeyAuthenticates()
+        {
+            byte[] aid = { 0x11, 0x22, 0x43 }, newKey = Enumerable.Range(0x50, 16).Select(i => (byte)i).ToArray();
+            OpenAndActivate("DESFireEV2");
+            Assert.Equal(0, Run("EV2CreateApp", "Option", (byte)0x00, "AppID", aid, "KeySettings1", (byte)0x0F, "KeySettings2", (byte)0x82,
+                "KeySettings3", (byte)0x00, "KeySetValues", new byte[4], "ISOFileID", null, "ISODFName", null, "ISODFNameCount", (byte)0x00).Status);
+            Assert.Equal(0, Run("EV2SelectApp", "Option", (byte)0x00, "AppID1", aid, "AppID2", aid).Status);
+            Assert.Equal(0, AuthenticateEv2(new byte[16]));
+
+            Assert.Equal(0, Run("EV2InitKeySet", "KeySetNo", (byte)0x01, "KeySetType", (byte)0x02).Status);
+            Assert.Equal(0, Run("EV2ChangeKeyEV2", "DivOption", (ushort)0xFFFF, "UseSWKeyStoreOld", true, "UseSWKeyStoreNew", true,
+                "CardKeyNo", (byte)0x00, "KeySetNo", (byte)0x01, "KeyNoOld", (byte)0x03, "KeyVersionOld", (byte)0x00, "KeyNoNew", (byte)0x04,
+                "KeyVersionNew", (byte)0x01, "SWKeyOld", new byte[16], "SWKeyNew", newKey, "DivInput", null, "KeyTypeNew", "AES 128",
+                "KeyTypeOld", "AES 128").Status);
+            Assert.Equal(0, Run("EV2FinalizeKeySet", "KeySetNo", (byte)0x01, "KeySetVer", (byte)0x01).Status);
+            Assert.Equal(-1, Run("EV2RollKeySet", "KeySetNo", (byte)0x02).Status);
+            Assert.Equal(0, Run("EV2RollKeySet", "KeySetNo", (byte)0x01).Status);
+
+            Assert.Equal(-1, AuthenticateEv2(new byte[16]));
+            Assert.Equal(0, AuthenticateEv2(newKey));
+        }
+
+        /// <summary>
+        /// The Create Delegated Application page: EncK from Generate DAM ENC Key, the DAM MAC from
+        /// Generate DAM MAC with the card's DAM MAC key (AES, zero as delivered), then Create
+        /// Delegated Application: refused with the MAC changed, taken with the MAC as generated, and
+        /// the application is then listed by Get Application IDs.
+        /// </summary>
+        [Fact]
+        public void DelegatedApplicationIsCreatedOnlyWithItsDamMac()
+        {
+            byte[] aid = { 0x11, 0x22, 0x44 };
+            OpenAndActivate("DESFireEV2");
+            byte[] encK = (byte[])Simulate.Out(Run("EV2GenerateDAMENCKey", "KeyNoDAMEnc", (ushort)0x05, "KeyVerDAMEnc", (ushort)0x00,
+                "KeyTypeEnc", "AES 128", "DAMEncKey", new byte[16], "KeyNoAppDAMDefault", (ushort)0x06, "KeyVerAppDAMDefault", (ushort)0x00,
+                "KeyTypeDefault", "AES 128", "DAMDefaultKey", Enumerable.Range(1, 16).Select(i => (byte)i).ToArray(),
+                "UseDAMEncDefaultSWKeyStore", true), "DAMEncKey");
+            // DAM slot 0001, slot version 01, quota 0010.
+            object[] app = { "Option", (byte)0x00, "AppID", aid, "DamParams", new byte[] { 0x00, 0x01, 0x01, 0x00, 0x10 },
+                "KeySettings1", (byte)0x0F, "KeySettings2", (byte)0x82, "KeySettings3", (byte)0x00, "KeySetValues", new byte[4],
+                "ISOFileID", null, "ISODFName", null, "EncKey", encK };
+            byte[] mac = (byte[])Simulate.Out(Run("EV2GenerateDAMMAC", app.Concat(new object[] { "DAMMACKeyNo", (ushort)0x07,
+                "DAMMACKeyVer", (ushort)0x00, "DAMMACKeyType", "AES 128", "DAMMACKey", new byte[16], "UseDAMSWKeyStore", true }).ToArray()), "DAMMAC");
+            byte[] changed = (byte[])mac.Clone();
+            changed[0] ^= 0x01;
+
+            Assert.Equal(-1, Run("EV2CreateDegatedApp", app.Concat(new object[] { "ISODFNameCount", (byte)0x00, "DAMMAC", changed }).ToArray()).Status);
+            Assert.Equal(0, Run("EV2CreateDegatedApp", app.Concat(new object[] { "ISODFNameCount", (byte)0x00, "DAMMAC", mac }).ToArray()).Status);
+
+            byte[] list = (byte[])Simulate.Out(Run("EV2GetAppIDs", "Option", (byte)0x00), "AppIDs");
+            Assert.Contains(aid, Enumerable.Range(0, list.Length / 3).Select(i => list.Skip(3 * i).Take(3).ToArray()));
+        }
+
+        #endregion
     }
 }

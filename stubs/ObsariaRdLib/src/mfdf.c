@@ -3,11 +3,13 @@
  * plain stand-in, not a rebuild).
  *
  * The DESFire family (EV1, EV2 and Light): the PICC with its master key and configuration, the
- * applications with their key settings and keys, the files (standard and backup data, value,
- * linear and cyclic record, transaction MAC) and the transaction that commit keeps and abort
- * drops. The card answers native commands (plain or wrapped in ISO 7816-4, CLA 0x90) and the
- * ISO 7816-4 file commands (SELECT, READ/UPDATE BINARY, READ/APPEND/UPDATE RECORD) in
- * ISO14443-4 blocks. There is no secure messaging: mfdf.h says what stands in for it.
+ * applications with their key settings and keys (EV2: key sets, and delegated applications),
+ * the files (standard and backup data, value, linear and cyclic record, transaction MAC) and the
+ * transaction that commit keeps and abort drops. The card answers native commands (plain or
+ * wrapped in ISO 7816-4, CLA 0x90), the ISO 7816-4 file commands (SELECT, READ/UPDATE BINARY,
+ * READ/APPEND/UPDATE RECORD) and the ISO authentication (GET CHALLENGE, EXTERNAL and INTERNAL
+ * AUTHENTICATE) in ISO14443-4 blocks. There is no secure messaging: mfdf.h says what stands in
+ * for it.
  */
 #include <stdlib.h>
 #include <string.h>
@@ -19,6 +21,7 @@
 #define DF_MAX_APPS         28
 #define DF_MAX_FILES        32
 #define DF_MAX_KEYS         14
+#define DF_MAX_KEYSETS      16
 #define DF_MAX_DFNAME       16
 #define DF_MAX_CFG          16
 #define DF_FRAME            59      /* data bytes of one response frame; 0xAF asks for the next */
@@ -26,6 +29,9 @@
 #define DF_NO_KEY           0xFF
 
 enum { DF_EV1, DF_EV2, DF_LIGHT };
+
+/* Key set states: Initialize makes a set, Finalize closes it, Roll makes it the active one. */
+enum { KS_NONE, KS_INIT, KS_FINAL };
 
 /* File types, as GetFileSettings reports them. */
 #define FT_STD              0x00
@@ -54,6 +60,13 @@ typedef struct
 
 typedef struct
 {
+    uint8_t  bState;                    /* KS_* */
+    uint8_t  bVersion;
+    df_key_t aKeys[DF_MAX_KEYS];
+} df_keyset_t;
+
+typedef struct
+{
     uint8_t  bUsed, bType, bComm, bHasFid;
     uint8_t  aAccess[2];                /* (RW << 4 | Change), (Read << 4 | Write) */
     uint16_t wFid;
@@ -75,7 +88,9 @@ typedef struct
     uint8_t   bHasFid;
     uint16_t  wFid;
     uint8_t   bDfNameLen, aDfName[DF_MAX_DFNAME];
-    df_key_t  aKeys[DF_MAX_KEYS];
+    df_key_t  aKeys[DF_MAX_KEYS];       /* the active key set */
+    df_keyset_t aKeySets[DF_MAX_KEYSETS];   /* from set 1 on: the sets Initialize made */
+    uint8_t   bDelegated, aDamParams[5];    /* DAM slot no(2), slot version, quota(2) */
     df_file_t aFiles[DF_MAX_FILES];
 } df_app_t;
 
@@ -88,11 +103,16 @@ struct sim_mfdf
     df_app_t *apApps[DF_MAX_APPS];
     uint32_t  dwMemSize;
     uint8_t   aSig[DF_SIG_LEN];
+    uint8_t   aDamMacKey[16], aDamEncKey[16];   /* the PICC's DAM keys (AES), zero as delivered */
+    uint8_t   bDappIdLen, aDappId[16];
+    uint32_t  dwChallenges;             /* ISO randoms given, so that each is new */
 
     /* Session: lost when the field goes off. */
     int       iApp;                     /* -1: PICC level */
     uint8_t   bAuthKey;                 /* DF_NO_KEY: not authenticated */
     int       iEf;                      /* file ISO SELECT made current, -1: none */
+    uint8_t   aChal[16], bChalLen;      /* GET CHALLENGE's RPICC1, 0: none pending */
+    uint8_t   bIsoKey;                  /* the key EXTERNAL AUTHENTICATE passed */
     uint8_t   aTmi[DF_BUF];
     uint32_t  dwTmiLen;
 
@@ -245,24 +265,31 @@ static uint32_t file_bytes(const df_file_t *pFile)
     return (dwBytes + 31) / 32 * 32;
 }
 
+static uint32_t app_bytes(const df_app_t *pApp)
+{
+    uint32_t dwUsed = 64 + 32 * (pApp->bKs2 & 0x0F);
+    int j;
+
+    for (j = 0; j < DF_MAX_FILES; j++)
+    {
+        if (pApp->aFiles[j].bUsed)
+        {
+            dwUsed += file_bytes(&pApp->aFiles[j]);
+        }
+    }
+    return dwUsed;
+}
+
 static uint32_t df_free_mem(sim_mfdf_t *p)
 {
     uint32_t dwUsed = 0;
-    int i, j;
+    int i;
 
     for (i = 0; i < DF_MAX_APPS; i++)
     {
-        if (p->apApps[i] == NULL)
+        if (p->apApps[i] != NULL)
         {
-            continue;
-        }
-        dwUsed += 64 + 32 * (p->apApps[i]->bKs2 & 0x0F);
-        for (j = 0; j < DF_MAX_FILES; j++)
-        {
-            if (p->apApps[i]->aFiles[j].bUsed)
-            {
-                dwUsed += file_bytes(&p->apApps[i]->aFiles[j]);
-            }
+            dwUsed += app_bytes(p->apApps[i]);
         }
     }
     return (dwUsed < p->dwMemSize) ? p->dwMemSize - dwUsed : 0;
@@ -352,6 +379,7 @@ static void df_select(sim_mfdf_t *p, int iApp)
     p->iApp = iApp;
     p->bAuthKey = DF_NO_KEY;
     p->iEf = -1;
+    p->bChalLen = 0;
 }
 
 static int find_app(sim_mfdf_t *p, const uint8_t *pAid)
@@ -455,6 +483,101 @@ static uint8_t df_change_key(sim_mfdf_t *p, const uint8_t *pIn, uint16_t wLen)
     return DF_OK;
 }
 
+/* Key set bSetNo (bit 7, the secondary application, apart) of the selected application; set 0
+ * is the active one, its keys the application's. */
+static df_keyset_t *df_keyset(sim_mfdf_t *p, uint8_t bSetNo)
+{
+    df_app_t *pApp = cur_app(p);
+
+    bSetNo &= 0x7F;
+    return (pApp != NULL && bSetNo > 0 && bSetNo < DF_MAX_KEYSETS) ? &pApp->aKeySets[bSetNo] : NULL;
+}
+
+/* [C6, key set no, then as C4]: the active key set as ChangeKey; a set that Initialize made and
+ * Finalize has not closed takes its keys with the application master key. */
+static uint8_t df_change_key_ev2(sim_mfdf_t *p, const uint8_t *pIn, uint16_t wLen)
+{
+    df_keyset_t *pSet;
+    uint8_t bKeyNo;
+
+    if (wLen >= 2 && pIn[1] == 0)
+    {
+        return df_change_key(p, &pIn[1], (uint16_t)(wLen - 1));
+    }
+    if (wLen < 5 || wLen != 5 + pIn[3])
+    {
+        return DF_LENGTH_ERROR;
+    }
+    bKeyNo = (uint8_t)(pIn[2] & 0x3F);
+    if ((pSet = df_keyset(p, pIn[1])) == NULL || pSet->bState != KS_INIT || bKeyNo >= (cur_app(p)->bKs2 & 0x0F))
+    {
+        return DF_NO_SUCH_KEY;
+    }
+    if (p->bAuthKey != 0)
+    {
+        return DF_PERMISSION_DENIED;
+    }
+    if (!key_from_host(pSet->aKeys[bKeyNo].bType, &pIn[4], pIn[3], pSet->aKeys[bKeyNo].aKey))
+    {
+        return DF_PARAMETER_ERROR;
+    }
+    pSet->aKeys[bKeyNo].bVersion = pIn[4 + pIn[3]];
+    return DF_OK;
+}
+
+/* InitializeKeySet [56, set no, key type (0 2K3DES, 1 3K3DES, 2 AES)], FinalizeKeySet [57, set
+ * no, version] and RollKeySet [55, set no], with the application master key: Initialize makes
+ * the set with zero keys, Finalize closes it, Roll makes its keys the application's. */
+static uint8_t df_key_set(sim_mfdf_t *p, const uint8_t *pIn, uint16_t wLen)
+{
+    static const uint8_t aType[] = { KT_DES, KT_3K3DES, KT_AES };
+    df_app_t *pApp = cur_app(p);
+    df_keyset_t *pSet;
+    uint8_t k;
+
+    if (p->bVariant != DF_EV2)
+    {
+        return DF_ILLEGAL_COMMAND;
+    }
+    if (wLen != ((pIn[0] == DF_CMD_ROLL_KEY_SET) ? 2 : 3))
+    {
+        return DF_LENGTH_ERROR;
+    }
+    if (pApp == NULL || p->bAuthKey != 0)
+    {
+        return DF_PERMISSION_DENIED;
+    }
+    if ((pSet = df_keyset(p, pIn[1])) == NULL || (pIn[0] == DF_CMD_INIT_KEY_SET && pIn[2] >= sizeof(aType)))
+    {
+        return DF_PARAMETER_ERROR;
+    }
+    if (pIn[0] == DF_CMD_INIT_KEY_SET)
+    {
+        memset(pSet, 0, sizeof(*pSet));
+        for (k = 0; k < DF_MAX_KEYS; k++)
+        {
+            key_reset(&pSet->aKeys[k], aType[pIn[2]]);
+        }
+        pSet->bState = KS_INIT;
+        return DF_OK;
+    }
+    if (pSet->bState != ((pIn[0] == DF_CMD_FINALIZE_KEY_SET) ? KS_INIT : KS_FINAL))
+    {
+        return DF_NO_SUCH_KEY;
+    }
+    if (pIn[0] == DF_CMD_FINALIZE_KEY_SET)
+    {
+        pSet->bVersion = pIn[2];
+        pSet->bState = KS_FINAL;
+        return DF_OK;
+    }
+    memcpy(pApp->aKeys, pSet->aKeys, sizeof(pApp->aKeys));
+    pApp->bKs2 = (uint8_t)((pApp->bKs2 & 0x3F) | pSet->aKeys[0].bType);
+    memset(pSet, 0, sizeof(*pSet));
+    p->bAuthKey = DF_NO_KEY;
+    return DF_OK;
+}
+
 /* [CA, AID, KS1, KS2, (KS3 when KS2 bit 4), (ISO FID when KS2 bit 5), (DF name)]. */
 static uint8_t df_create_app(sim_mfdf_t *p, const uint8_t *pIn, uint16_t wLen)
 {
@@ -526,6 +649,75 @@ static uint8_t df_create_app(sim_mfdf_t *p, const uint8_t *pIn, uint16_t wLen)
     }
     p->apApps[iFree] = pApp;
     return DF_OK;
+}
+
+/* [C9, AID, DAM slot no(2), slot version, quota(2), KS1, KS2, (KS3), (ISO FID), (DF name), EncK,
+ * DAM MAC]: the application the card's DAM MAC key vouches for, made as CreateApplication makes
+ * one, with the default key that EncK carries as all its keys (mfdf.h). */
+static uint8_t df_create_deleg_app(sim_mfdf_t *p, const uint8_t *pIn, uint16_t wLen)
+{
+    uint16_t wEncK = (uint16_t)(wLen - DF_ENCK_LEN - DF_TMV_LEN);
+    uint8_t aFrame[DF_BUF], aMac[DF_TMV_LEN], aKey[DF_ENCK_LEN], bStatus, k;
+    df_app_t *pApp;
+
+    if (p->bVariant != DF_EV2)
+    {
+        return DF_ILLEGAL_COMMAND;
+    }
+    if (wLen < 11 + DF_ENCK_LEN + DF_TMV_LEN)
+    {
+        return DF_LENGTH_ERROR;
+    }
+    df_dam_mac(p->aDamMacKey, pIn, (uint32_t)(wEncK + DF_ENCK_LEN), aMac);
+    if (memcmp(aMac, &pIn[wEncK + DF_ENCK_LEN], DF_TMV_LEN) != 0)
+    {
+        return DF_INTEGRITY_ERROR;
+    }
+    aFrame[0] = DF_CMD_CREATE_APP;
+    memcpy(&aFrame[1], &pIn[1], 3);
+    memcpy(&aFrame[4], &pIn[9], (size_t)(wEncK - 9));
+    if ((bStatus = df_create_app(p, aFrame, (uint16_t)(wEncK - 5))) != DF_OK)
+    {
+        return bStatus;
+    }
+    pApp = p->apApps[find_app(p, &pIn[1])];
+    pApp->bDelegated = 1;
+    memcpy(pApp->aDamParams, &pIn[4], sizeof(pApp->aDamParams));
+    df_mask_tmri(p->aDamEncKey, &pIn[wEncK], aKey);
+    df_mask_tmri(p->aDamEncKey, &pIn[wEncK + 16], &aKey[16]);
+    for (k = 0; k < DF_MAX_KEYS; k++)
+    {
+        memcpy(pApp->aKeys[k].aKey, aKey, key_len(pApp->aKeys[k].bType));
+        pApp->aKeys[k].bVersion = aKey[24];
+    }
+    return DF_OK;
+}
+
+/* [69, DAM slot no(2)]: the slot's delegated application: slot version, quota, free blocks (of
+ * 32 bytes) and AID. */
+static uint8_t df_delegated_info(sim_mfdf_t *p, const uint8_t *pSlot, uint8_t *pOut, uint16_t *pwOut)
+{
+    uint32_t dwQuota, dwUsed;
+    df_app_t *pApp;
+    int i;
+
+    for (i = 0; i < DF_MAX_APPS; i++)
+    {
+        pApp = p->apApps[i];
+        if (pApp != NULL && pApp->bDelegated && memcmp(pApp->aDamParams, pSlot, 2) == 0)
+        {
+            dwQuota = (uint32_t)(pApp->aDamParams[3] | (pApp->aDamParams[4] << 8));
+            dwUsed = app_bytes(pApp) / 32;
+            pOut[0] = pApp->aDamParams[2];
+            memcpy(&pOut[1], &pApp->aDamParams[3], 2);
+            pOut[3] = (uint8_t)((dwQuota > dwUsed) ? dwQuota - dwUsed : 0);
+            pOut[4] = (uint8_t)(((dwQuota > dwUsed) ? dwQuota - dwUsed : 0) >> 8);
+            memcpy(&pOut[5], pApp->aAid, 3);
+            *pwOut = 8;
+            return DF_OK;
+        }
+    }
+    return DF_APP_NOT_FOUND;
 }
 
 static uint8_t df_delete_app(sim_mfdf_t *p, const uint8_t *pIn, uint16_t wLen)
@@ -1174,9 +1366,13 @@ static uint8_t df_list(sim_mfdf_t *p, uint8_t bCmd, uint8_t *pOut, uint16_t *pwO
     return DF_OK;
 }
 
-/* [5C, option, data]: the PICC master key (DESFire Light: the application master key). */
+/* [5C, option, data]: the PICC master key (DESFire Light: the application master key). A new
+ * DAPPID (option 6, [00, length, the DAPPID right-aligned in 16 bytes, DAM MAC]) is taken only
+ * with the DAM MAC of the old and the new DAPPID. */
 static uint8_t df_set_configuration(sim_mfdf_t *p, const uint8_t *pIn, uint16_t wLen)
 {
+    uint8_t aIn[32], aMac[DF_TMV_LEN], bLen;
+
     if (wLen < 3 || wLen - 2 > (int)sizeof(p->aCfg[0]) || pIn[1] >= DF_MAX_CFG)
     {
         return (wLen < 3) ? DF_LENGTH_ERROR : DF_PARAMETER_ERROR;
@@ -1184,6 +1380,22 @@ static uint8_t df_set_configuration(sim_mfdf_t *p, const uint8_t *pIn, uint16_t 
     if (p->bAuthKey != 0 || ((cur_app(p) != NULL) != (p->bVariant == DF_LIGHT)))
     {
         return DF_PERMISSION_DENIED;
+    }
+    if (pIn[1] == 0x06 && wLen == 28)
+    {
+        if ((bLen = pIn[3]) > sizeof(p->aDappId))
+        {
+            return DF_PARAMETER_ERROR;
+        }
+        memcpy(aIn, p->aDappId, p->bDappIdLen);
+        memcpy(&aIn[p->bDappIdLen], &pIn[20 - bLen], bLen);
+        df_dam_mac(p->aDamMacKey, aIn, (uint32_t)(p->bDappIdLen + bLen), aMac);
+        if (memcmp(aMac, &pIn[20], DF_TMV_LEN) != 0)
+        {
+            return DF_INTEGRITY_ERROR;
+        }
+        memcpy(p->aDappId, &pIn[20 - bLen], bLen);
+        p->bDappIdLen = bLen;
     }
     memcpy(p->aCfg[pIn[1]], &pIn[2], (size_t)(wLen - 2));
     p->abCfgLen[pIn[1]] = (uint8_t)(wLen - 2);
@@ -1242,12 +1454,11 @@ static uint8_t df_native(sim_card_t *pCard, sim_mfdf_t *p, const uint8_t *pIn, u
     case DF_CMD_CHANGE_KEY:
         return df_change_key(p, pIn, wLen);
     case DF_CMD_CHANGE_KEY_EV2:
-        /* [C6, key set no, then as C4]: only the active key set (0) is kept. */
-        if (wLen < 2 || pIn[1] != 0)
-        {
-            return (wLen < 2) ? DF_LENGTH_ERROR : DF_PARAMETER_ERROR;
-        }
-        return df_change_key(p, &pIn[1], (uint16_t)(wLen - 1));
+        return df_change_key_ev2(p, pIn, wLen);
+    case DF_CMD_INIT_KEY_SET:
+    case DF_CMD_FINALIZE_KEY_SET:
+    case DF_CMD_ROLL_KEY_SET:
+        return df_key_set(p, pIn, wLen);
     case DF_CMD_GET_KEY_VERSION:
         if (wLen < 2 || (pKey = df_key(p, (uint8_t)(pIn[1] & 0x3F))) == NULL)
         {
@@ -1258,6 +1469,8 @@ static uint8_t df_native(sim_card_t *pCard, sim_mfdf_t *p, const uint8_t *pIn, u
         return DF_OK;
     case DF_CMD_CREATE_APP:
         return df_create_app(p, pIn, wLen);
+    case DF_CMD_CREATE_DELEG_APP:
+        return df_create_deleg_app(p, pIn, wLen);
     case DF_CMD_DELETE_APP:
         return df_delete_app(p, pIn, wLen);
     case DF_CMD_GET_APP_IDS:
@@ -1365,13 +1578,11 @@ static uint8_t df_native(sim_card_t *pCard, sim_mfdf_t *p, const uint8_t *pIn, u
         bStatus = (p->bVariant == DF_EV1) ? DF_ILLEGAL_COMMAND : df_commit_reader_id(p, pIn, wLen, pOut, pwOut);
         break;
     case DF_CMD_GET_DELEGATED_INFO:
-        /* [69, DAM slot no(2)]: delegated applications are not created on this card, so no
-         * slot holds one. */
         if (p->bVariant != DF_EV2)
         {
             return DF_ILLEGAL_COMMAND;
         }
-        return (wLen == 3) ? DF_APP_NOT_FOUND : DF_LENGTH_ERROR;
+        return (wLen == 3) ? df_delegated_info(p, &pIn[1], pOut, pwOut) : DF_LENGTH_ERROR;
     case DF_CMD_READ_SIG:
         if (p->bVariant == DF_EV1)
         {
@@ -1453,6 +1664,62 @@ static uint16_t iso_select(sim_mfdf_t *p, uint8_t bP1, uint8_t bP2, const uint8_
     return SW_NOT_FOUND;
 }
 
+/* A random of the card: its signature bytes mixed with the count of randoms it gave. */
+static void df_random(sim_mfdf_t *p, uint8_t *pOut, uint8_t bLen)
+{
+    uint8_t i;
+
+    p->dwChallenges++;
+    for (i = 0; i < bLen; i++)
+    {
+        pOut[i] = (uint8_t)(p->aSig[i] ^ (p->dwChallenges * 0x9D + i * 0x3B));
+    }
+}
+
+/* EXTERNAL AUTHENTICATE [82, algo, key no, RPCD1 || RPICC1 || key] after GET CHALLENGE, then
+ * INTERNAL AUTHENTICATE [88, algo, key no, RPCD2 || key] with the same key, answered RPICC2 ||
+ * RPCD2: the card is then authenticated with that key as after the native Authenticate. The
+ * algorithm (2 2K3DES, 4 3K3DES, 9 AES, 0 the key's own) must be the key's. */
+static uint16_t iso_authenticate(sim_mfdf_t *p, uint8_t bIns, uint8_t bAlgo, uint8_t bKeyNo, const uint8_t *pData, uint8_t bLc,
+    uint8_t *pOut, uint16_t *pwOut)
+{
+    uint8_t bRnd = (uint8_t)((bIns == 0x82) ? 2 * p->bChalLen : p->bChalLen);
+    df_key_t *pKey = df_key(p, bKeyNo);
+
+    df_end_transaction(p, 0);
+    p->bAuthKey = DF_NO_KEY;
+    if (p->bChalLen == 0 || (bIns == 0x88 && p->bIsoKey != bKeyNo))
+    {
+        return SW_CONDITIONS;
+    }
+    if (pKey == NULL)
+    {
+        return SW_KEY_NOT_FOUND;
+    }
+    if (bLc < bRnd)
+    {
+        return SW_WRONG_LENGTH;
+    }
+    if ((bAlgo != 0 && bAlgo != ((pKey->bType == KT_DES) ? 0x02 : (pKey->bType == KT_3K3DES) ? 0x04 : 0x09))
+        || !key_equal(pKey, &pData[bRnd], (uint8_t)(bLc - bRnd))
+        || (bIns == 0x82 && memcmp(&pData[p->bChalLen], p->aChal, p->bChalLen) != 0))
+    {
+        p->bChalLen = 0;
+        return SW_AUTH_FAILED;
+    }
+    if (bIns == 0x82)
+    {
+        p->bIsoKey = bKeyNo;
+        return SW_OK;
+    }
+    df_random(p, pOut, bRnd);
+    memcpy(&pOut[bRnd], pData, bRnd);
+    *pwOut = (uint16_t)(2 * bRnd);
+    p->bAuthKey = bKeyNo;
+    p->bChalLen = 0;
+    return SW_OK;
+}
+
 static uint16_t df_iso(sim_mfdf_t *p, const uint8_t *pIn, uint16_t wLen, uint8_t *pOut, uint16_t *pwOut)
 {
     uint8_t bIns = pIn[1], bP1 = pIn[2], bP2 = pIn[3], bLc = 0;
@@ -1480,6 +1747,21 @@ static uint16_t df_iso(sim_mfdf_t *p, const uint8_t *pIn, uint16_t wLen, uint8_t
     {
     case 0xA4:
         return iso_select(p, bP1, bP2, pData, bLc, pOut, pwOut);
+    case 0x84:
+        /* GET CHALLENGE: RPICC1, 8 or 16 bytes. */
+        if (!bHasLe || (dwLe != 8 && dwLe != 16))
+        {
+            return SW_WRONG_LENGTH;
+        }
+        df_random(p, p->aChal, (uint8_t)dwLe);
+        p->bChalLen = (uint8_t)dwLe;
+        p->bIsoKey = DF_NO_KEY;
+        memcpy(pOut, p->aChal, dwLe);
+        *pwOut = (uint16_t)dwLe;
+        return SW_OK;
+    case 0x82:
+    case 0x88:
+        return iso_authenticate(p, bIns, bP1, bP2, pData, bLc, pOut, pwOut);
     case 0xB0:
     case 0xD6:
         pFile = iso_file(p, (bP1 & 0x80) ? (uint8_t)(bP1 & 0x1F) : 0);
@@ -1704,6 +1986,7 @@ static void mfdf_power_on(sim_card_t *pCard)
     p->iApp = -1;
     p->bAuthKey = DF_NO_KEY;
     p->iEf = -1;
+    p->bChalLen = 0;
     p->wRespLen = p->wRespPos = 0;
     p->bChunks = p->bChunk = 0;
 }
@@ -1722,6 +2005,7 @@ static void mfdf_create(sim_card_t *pCard)
     p->bVariant = (strcasecmp(pName, "DESFireLight") == 0) ? DF_LIGHT : (strcasecmp(pName, "DESFireEV2") == 0) ? DF_EV2 : DF_EV1;
     p->dwMemSize = (p->bVariant == DF_EV1) ? 4096 : 8192;
     p->bPiccKs1 = 0x0F;
+    p->bDappIdLen = sizeof(p->aDappId);
     key_reset(&p->sPiccKey, KT_DES);
     for (i = 0; i < DF_SIG_LEN; i++)
     {
@@ -1741,6 +2025,7 @@ void sim_mfdf_reset_auth(void)
     if (pCard != NULL && pCard->pMfdf != NULL)
     {
         pCard->pMfdf->bAuthKey = DF_NO_KEY;
+        pCard->pMfdf->bChalLen = 0;
     }
 }
 

@@ -10,7 +10,13 @@
  * - the transaction MAC (TMV) and the encrypted reader ID are the plain fold below, which the
  *   card and the host compute alike, so a wrong key gives another value;
  * - the NTAG DNA's SDM MAC is that fold over the read counter, the UID and the MAC input, and
- *   its "encryption" masks the data with the key and the counter.
+ *   its "encryption" masks the data with the key and the counter;
+ * - the ISO authentication's EXTERNAL AUTHENTICATE carries RPCD1 || RPICC1 and INTERNAL
+ *   AUTHENTICATE RPCD2, each followed by the key, which the card compares with its own; the
+ *   card answers INTERNAL AUTHENTICATE with RPICC2 || RPCD2;
+ * - the DAM MAC is the fold below over the command with the DAM MAC key, and EncK, the
+ *   delegated application's default key (24 bytes, zero-padded) and its version, is masked
+ *   with the DAM ENC key as the reader ID is, 16 bytes at a time.
  */
 #ifndef MFDF_H
 #define MFDF_H
@@ -25,10 +31,14 @@
 #define DF_CMD_AUTH_EV2_FIRST       0x71
 #define DF_CMD_AUTH_EV2_NONFIRST    0x77
 #define DF_CMD_CHANGE_KEY_SETTINGS  0x54
+#define DF_CMD_ROLL_KEY_SET         0x55
+#define DF_CMD_INIT_KEY_SET         0x56
+#define DF_CMD_FINALIZE_KEY_SET     0x57
 #define DF_CMD_GET_KEY_SETTINGS     0x45
 #define DF_CMD_CHANGE_KEY           0xC4
 #define DF_CMD_CHANGE_KEY_EV2       0xC6
 #define DF_CMD_GET_KEY_VERSION      0x64
+#define DF_CMD_CREATE_DELEG_APP     0xC9
 #define DF_CMD_CREATE_APP           0xCA
 #define DF_CMD_DELETE_APP           0xDA
 #define DF_CMD_GET_APP_IDS          0x6A
@@ -88,12 +98,15 @@
 
 /* ISO 7816 status words. */
 #define SW_OK                       0x9000
+#define SW_AUTH_FAILED              0x6300
 #define SW_WRONG_LENGTH             0x6700
 #define SW_INCOMPATIBLE             0x6981
 #define SW_SECURITY                 0x6982
+#define SW_CONDITIONS               0x6985
 #define SW_NOT_FOUND                0x6A82
 #define SW_RECORD_NOT_FOUND         0x6A83
 #define SW_WRONG_P1P2               0x6A86
+#define SW_KEY_NOT_FOUND            0x6A88
 #define SW_WRONG_OFFSET             0x6B00
 #define SW_INS_UNKNOWN              0x6D00
 
@@ -101,6 +114,7 @@
 #define DF_SIG_LEN                  56
 #define DF_TMV_LEN                  8
 #define DF_TMRI_LEN                 16
+#define DF_ENCK_LEN                 32
 
 /* The NTAG DNA's own commands. */
 #define ND_CMD_WRITE_DATA           0x8D
@@ -168,6 +182,15 @@ static inline void df_mask_tmri(const uint8_t *pKey, const uint8_t *pIn, uint8_t
     {
         pOut[i] = (uint8_t)(pIn[i] ^ pKey[i]);
     }
+}
+
+/* The DAM MAC: the transaction MAC fold (no counter, no UID) over the bytes with the DAM MAC
+ * key. */
+static inline void df_dam_mac(const uint8_t *pKey, const uint8_t *pIn, uint32_t dwLen, uint8_t *pMac)
+{
+    static const uint8_t aNoTmc[4] = { 0, 0, 0, 0 };
+
+    df_fold_tmv(pKey, aNoTmc, NULL, 0, pIn, dwLen, pMac);
 }
 
 /* The FCI a SELECT by DF name answers: 6F, length, 84, the DF name. Returns its length. */

@@ -604,6 +604,98 @@ static uint16_t iso_read_records(void *pDataParams, uint8_t bRecNo, uint8_t bRea
     return al_iso(pDataParams, 5, pwRxLen);
 }
 
+/* GET CHALLENGE: the card's RPICC1, dwLe bytes (8 or 16). */
+static uint16_t iso_get_challenge(void *pDataParams, uint32_t dwLe, uint8_t *pRPICC1)
+{
+    uint16_t wOut, wStatus;
+
+    s_aTx[0] = 0x00;
+    s_aTx[1] = 0x84;
+    s_aTx[2] = 0x00;
+    s_aTx[3] = 0x00;
+    s_aTx[4] = (uint8_t)dwLe;
+    wStatus = al_iso(pDataParams, 5, &wOut);
+    return al_copy(wStatus, pRPICC1, wOut, 16);
+}
+
+/* EXTERNAL (0x82) and INTERNAL (0x88) AUTHENTICATE from the input the pages build: [algo, PICC
+ * or DF key, card key no, random length, RPCD, (external: RPICC1), key store no(2), version(2)].
+ * The APDU carries the randoms and the key store key (mfdf.h); INTERNAL AUTHENTICATE gives the
+ * card's answer. */
+static uint16_t iso_authenticate(void *pDataParams, uint8_t bIns, const uint8_t *pInput, uint8_t bInputLen, uint8_t *pDataOut,
+    uint8_t *pbOutLen)
+{
+    uint16_t wStatus, wType, wOut, wPos;
+    uint8_t bRnd, bLen;
+
+    *pbOutLen = 0;
+    if (pInput == NULL || bInputLen < 4)
+    {
+        return AL_STATUS(ERR_INVALID_PARAMETER);
+    }
+    bRnd = (uint8_t)((bIns == 0x82) ? 2 * pInput[3] : pInput[3]);
+    if (bInputLen != 8 + bRnd)
+    {
+        return AL_STATUS(ERR_INVALID_PARAMETER);
+    }
+    wStatus = get_key(pDataParams, (uint16_t)(pInput[4 + bRnd] | (pInput[5 + bRnd] << 8)),
+        (uint16_t)(pInput[6 + bRnd] | (pInput[7 + bRnd] << 8)), &s_aTx[5 + bRnd], &bLen, &wType);
+    if (wStatus != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    s_aTx[0] = 0x00;
+    s_aTx[1] = bIns;
+    s_aTx[2] = pInput[0];
+    s_aTx[3] = pInput[2];
+    s_aTx[4] = (uint8_t)(bRnd + bLen);
+    memcpy(&s_aTx[5], &pInput[4], bRnd);
+    wPos = (uint16_t)(5 + bRnd + bLen);
+    if (bIns == 0x88)
+    {
+        s_aTx[wPos++] = 0x00;
+    }
+    wStatus = al_iso(pDataParams, wPos, &wOut);
+    *pbOutLen = (uint8_t)wOut;
+    return al_copy(wStatus, pDataOut, wOut, 0xFF);
+}
+
+/* CreateDelegatedApplication up to the DAM MAC: [C9, AID, DAM slot no(2), slot version,
+ * quota(2), KS1, KS2, (KS3), (ISO FID), (DF name), EncK]. Returns its length. */
+static uint16_t deleg_app_frame(uint8_t bOption, const uint8_t *pAid, const uint8_t *pDamParams, uint8_t bKs1, uint8_t bKs2,
+    const uint8_t *pKs3, const uint8_t *pIsoFid, const uint8_t *pDfName, uint8_t bDfNameLen, const uint8_t *pEncK)
+{
+    uint16_t wPos;
+
+    s_aTx[0] = DF_CMD_CREATE_DELEG_APP;
+    memcpy(&s_aTx[1], pAid, 3);
+    memcpy(&s_aTx[4], pDamParams, 5);
+    s_aTx[9] = bKs1;
+    s_aTx[10] = bKs2;
+    wPos = append(11, (bKs2 & 0x10) ? pKs3 : NULL, 1);
+    wPos = append(wPos, (bOption & 0x01) ? pIsoFid : NULL, 2);
+    wPos = append(wPos, (bOption & 0x02) ? pDfName : NULL, bDfNameLen);
+    return append(wPos, pEncK, DF_ENCK_LEN);
+}
+
+/* The DAM MAC (mfdf.h) of the first wLen bytes of s_aTx, with the key store's DAM MAC key. */
+static uint16_t dam_mac(void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVer, uint16_t wLen, uint8_t *pMac)
+{
+    uint8_t aKey[24], bLen;
+    uint16_t wType, wStatus = get_key(pDataParams, wKeyNo, wKeyVer, aKey, &bLen, &wType);
+
+    if (wStatus != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    if (bLen != 16)
+    {
+        return AL_STATUS(ERR_INVALID_PARAMETER);
+    }
+    df_dam_mac(aKey, s_aTx, wLen, pMac);
+    return ERR_SUCCESS;
+}
+
 static void caps_out(uint8_t *pPcdCapsOut, uint8_t *pPdCapsOut)
 {
     if (pPcdCapsOut != NULL)
@@ -979,6 +1071,27 @@ SIM_LOGGED(phalMfdf_IsoAppendRecord, (void *pDataParams, uint8_t bSfid, const ui
     return iso_write(pDataParams, 0xE2, 0x00, (uint8_t)(bSfid << 3), pData, bDataLen);
 }
 
+/* The ISO authentication: GET CHALLENGE, then EXTERNAL and INTERNAL AUTHENTICATE, whose input
+ * names the key store key (GET CHALLENGE's key number and version are not needed here). */
+SIM_LOGGED(phalMfdf_IsoGetChallenge, (void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVer, uint8_t bLe, uint8_t *pRPICC1),
+    (pDataParams, wKeyNo, wKeyVer, bLe, pRPICC1))
+{
+    (void)wKeyNo; (void)wKeyVer;
+    return iso_get_challenge(pDataParams, bLe, pRPICC1);
+}
+
+SIM_LOGGED(phalMfdf_IsoExternalAuthenticate, (void *pDataParams, const uint8_t *pInput, uint8_t bInputLen, uint8_t *pDataOut,
+    uint8_t *pOutLen), (pDataParams, pInput, bInputLen, pDataOut, pOutLen))
+{
+    return iso_authenticate(pDataParams, 0x82, pInput, bInputLen, pDataOut, pOutLen);
+}
+
+SIM_LOGGED(phalMfdf_IsoInternalAuthenticate, (void *pDataParams, const uint8_t *pInput, uint8_t bInputLen, uint8_t *pDataOut,
+    uint8_t *pOutLen), (pDataParams, pInput, bInputLen, pDataOut, pOutLen))
+{
+    return iso_authenticate(pDataParams, 0x88, pInput, bInputLen, pDataOut, pOutLen);
+}
+
 SIM_LOGGED(phalMfdf_GetConfig, (void *pDataParams, uint16_t wConfig, uint16_t *pwValue), (pDataParams, wConfig, pwValue))
 {
     return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pwValue);
@@ -1086,6 +1199,31 @@ SIM_LOGGED(phalMfdfEv2_GetKeyVersion, (void *pDataParams, uint8_t bKeyNo, uint8_
     return get_key_version(pDataParams, bKeyNo, pResponse, pbRxLen);
 }
 
+SIM_LOGGED(phalMfdfEv2_InitializeKeySet, (void *pDataParams, uint8_t bKeySetNo, uint8_t bKeyType),
+    (pDataParams, bKeySetNo, bKeyType))
+{
+    uint8_t aParams[2];
+
+    aParams[0] = bKeySetNo;
+    aParams[1] = bKeyType;
+    return al_cmd(pDataParams, DF_CMD_INIT_KEY_SET, aParams, 2, NULL, 0);
+}
+
+SIM_LOGGED(phalMfdfEv2_FinalizeKeySet, (void *pDataParams, uint8_t bKeySetNo, uint8_t bKeySetVersion),
+    (pDataParams, bKeySetNo, bKeySetVersion))
+{
+    uint8_t aParams[2];
+
+    aParams[0] = bKeySetNo;
+    aParams[1] = bKeySetVersion;
+    return al_cmd(pDataParams, DF_CMD_FINALIZE_KEY_SET, aParams, 2, NULL, 0);
+}
+
+SIM_LOGGED(phalMfdfEv2_RollKeySet, (void *pDataParams, uint8_t bKeySetNo), (pDataParams, bKeySetNo))
+{
+    return al_cmd(pDataParams, DF_CMD_ROLL_KEY_SET, &bKeySetNo, 1, NULL, 0);
+}
+
 SIM_LOGGED(phalMfdfEv2_CreateApplication, (void *pDataParams, uint8_t bOption, const uint8_t *pAid, uint8_t bKeySettings1,
     uint8_t bKeySettings2, uint8_t bKeySettings3, const uint8_t *pKeySetValues, const uint8_t *pISOFileId,
     const uint8_t *pISODFName, uint8_t bISODFNameLen),
@@ -1093,6 +1231,19 @@ SIM_LOGGED(phalMfdfEv2_CreateApplication, (void *pDataParams, uint8_t bOption, c
 {
     (void)pKeySetValues;
     return create_app(pDataParams, bOption, pAid, bKeySettings1, bKeySettings2, &bKeySettings3, pISOFileId, pISODFName, bISODFNameLen);
+}
+
+SIM_LOGGED(phalMfdfEv2_CreateDelegatedApplication, (void *pDataParams, uint8_t bOption, const uint8_t *pAid,
+    const uint8_t *pDamParams, uint8_t bKeySettings1, uint8_t bKeySettings2, uint8_t bKeySettings3, const uint8_t *pKeySetValues,
+    const uint8_t *pISOFileId, const uint8_t *pISODFName, uint8_t bISODFNameLen, const uint8_t *pEncK, const uint8_t *pDAMMAC),
+    (pDataParams, bOption, pAid, pDamParams, bKeySettings1, bKeySettings2, bKeySettings3, pKeySetValues, pISOFileId, pISODFName, bISODFNameLen, pEncK, pDAMMAC))
+{
+    uint16_t wOut, wPos;
+
+    (void)pKeySetValues;
+    wPos = deleg_app_frame(bOption, pAid, pDamParams, bKeySettings1, bKeySettings2, &bKeySettings3, pISOFileId, pISODFName,
+        bISODFNameLen, pEncK);
+    return al_run(pDataParams, append(wPos, pDAMMAC, DF_TMV_LEN), &wOut, 0);
 }
 
 SIM_LOGGED(phalMfdfEv2_DeleteApplication, (void *pDataParams, const uint8_t *pAid), (pDataParams, pAid))
@@ -1360,6 +1511,29 @@ SIM_LOGGED(phalMfdfEv2_IsoUpdateRecord, (void *pDataParams, uint8_t bIns, uint8_
     return iso_write(pDataParams, 0xDC, bRecNo, (uint8_t)((bSfid << 3) | 0x04), pData, bDataLen);
 }
 
+SIM_LOGGED(phalMfdfEv2_IsoGetChallenge, (void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVer, uint8_t bExtendedLenApdu,
+    uint32_t dwLe, uint8_t *pRPICC1), (pDataParams, wKeyNo, wKeyVer, bExtendedLenApdu, dwLe, pRPICC1))
+{
+    (void)wKeyNo; (void)wKeyVer; (void)bExtendedLenApdu;
+    return iso_get_challenge(pDataParams, dwLe, pRPICC1);
+}
+
+SIM_LOGGED(phalMfdfEv2_IsoExternalAuthenticate, (void *pDataParams, const uint8_t *pInput, uint8_t bInputLen,
+    uint8_t bExtendedLenApdu, uint8_t *pDataOut, uint8_t *pOutLen),
+    (pDataParams, pInput, bInputLen, bExtendedLenApdu, pDataOut, pOutLen))
+{
+    (void)bExtendedLenApdu;
+    return iso_authenticate(pDataParams, 0x82, pInput, bInputLen, pDataOut, pOutLen);
+}
+
+SIM_LOGGED(phalMfdfEv2_IsoInternalAuthenticate, (void *pDataParams, const uint8_t *pInput, uint8_t bInputLen,
+    uint8_t bExtendedLenApdu, uint8_t *pDataOut, uint8_t *pOutLen),
+    (pDataParams, pInput, bInputLen, bExtendedLenApdu, pDataOut, pOutLen))
+{
+    (void)bExtendedLenApdu;
+    return iso_authenticate(pDataParams, 0x88, pInput, bInputLen, pDataOut, pOutLen);
+}
+
 SIM_LOGGED(phalMfdfEv2_GetConfig, (void *pDataParams, uint16_t wConfig, uint16_t *pwValue), (pDataParams, wConfig, pwValue))
 {
     return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pwValue);
@@ -1386,6 +1560,58 @@ SIM_LOGGED(phalMfdfEv2_DecryptReaderID, (void *pDataParams, uint16_t wOption, ui
 {
     (void)wOption; (void)wRamKeyNo; (void)wRamKeyVer; (void)pDivInput; (void)bDivInputLen; (void)pTMC; (void)pUid; (void)bUidLen;
     return decrypt_reader_id(pDataParams, wKeyNoTMACKey, wKeyVerTMACKey, pEncTMRI, pTMRIPrev);
+}
+
+/* EncK: the default key of the key store entry (zero-padded to 24 bytes) and the version,
+ * masked with the DAM ENC key (mfdf.h). */
+SIM_LOGGED(phalMfdfEv2_GenerateDAMEncKey, (void *pDataParams, uint16_t wKeyNoDAMEnc, uint16_t wKeyVerDAMEnc,
+    uint16_t wKeyNoAppDAMDefault, uint16_t wKeyVerAppDAMDefault, uint8_t bAppDAMDefaultKeyVer, uint8_t *pDAMEncKey),
+    (pDataParams, wKeyNoDAMEnc, wKeyVerDAMEnc, wKeyNoAppDAMDefault, wKeyVerAppDAMDefault, bAppDAMDefaultKeyVer, pDAMEncKey))
+{
+    uint8_t aEncKey[24], aPlain[DF_ENCK_LEN], bLen;
+    uint16_t wType, wStatus = get_key(pDataParams, wKeyNoDAMEnc, wKeyVerDAMEnc, aEncKey, &bLen, &wType);
+
+    if (wStatus == ERR_SUCCESS && bLen != 16)
+    {
+        wStatus = AL_STATUS(ERR_INVALID_PARAMETER);
+    }
+    memset(aPlain, 0, sizeof(aPlain));
+    if (wStatus == ERR_SUCCESS)
+    {
+        wStatus = get_key(pDataParams, wKeyNoAppDAMDefault, wKeyVerAppDAMDefault, aPlain, &bLen, &wType);
+    }
+    if (wStatus != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    aPlain[24] = bAppDAMDefaultKeyVer;
+    df_mask_tmri(aEncKey, aPlain, pDAMEncKey);
+    df_mask_tmri(aEncKey, &aPlain[16], &pDAMEncKey[16]);
+    return ERR_SUCCESS;
+}
+
+/* The DAM MAC over the CreateDelegatedApplication command that carries these parameters. */
+SIM_LOGGED(phalMfdfEv2_GenerateDAMMAC, (void *pDataParams, uint8_t bOption, uint16_t wKeyNoDAMMAC, uint16_t wKeyVerDAMMAC,
+    const uint8_t *pAid, const uint8_t *pDamParams, uint8_t bKeySettings1, uint8_t bKeySettings2, uint8_t bKeySettings3,
+    const uint8_t *pKeySetValues, const uint8_t *pISOFileId, const uint8_t *pISODFName, uint8_t bISODFNameLen, const uint8_t *pEncK,
+    uint8_t *pDAMMAC),
+    (pDataParams, bOption, wKeyNoDAMMAC, wKeyVerDAMMAC, pAid, pDamParams, bKeySettings1, bKeySettings2, bKeySettings3, pKeySetValues, pISOFileId, pISODFName, bISODFNameLen, pEncK, pDAMMAC))
+{
+    uint16_t wLen;
+
+    (void)pKeySetValues;
+    wLen = deleg_app_frame(bOption, pAid, pDamParams, bKeySettings1, bKeySettings2, &bKeySettings3, pISOFileId, pISODFName,
+        bISODFNameLen, pEncK);
+    return dam_mac(pDataParams, wKeyNoDAMMAC, wKeyVerDAMMAC, wLen, pDAMMAC);
+}
+
+/* The DAM MAC of the old and the new DAPPID, which Set Configuration sends with the new one. */
+SIM_LOGGED(phalMfdfEv2_GenerateDAMMACSetConfig, (void *pDataParams, uint16_t wKeyNoDAMMAC, uint16_t wKeyVerDAMMAC,
+    uint16_t wOldDFNameLen, const uint8_t *pOldISODFName, uint16_t wNewDFNameLen, const uint8_t *pNewISODFName, uint8_t *pDAMMAC),
+    (pDataParams, wKeyNoDAMMAC, wKeyVerDAMMAC, wOldDFNameLen, pOldISODFName, wNewDFNameLen, pNewISODFName, pDAMMAC))
+{
+    return dam_mac(pDataParams, wKeyNoDAMMAC, wKeyVerDAMMAC, append(append(0, pOldISODFName, wOldDFNameLen), pNewISODFName,
+        wNewDFNameLen), pDAMMAC);
 }
 
 /* The DAM slot's version, quota, free blocks and AID: [69, slot no(2)] answers them in that
