@@ -320,13 +320,14 @@ namespace GALRENIA.Tests
         }
 
         /// <summary>
-        /// The ISO Authentication page's Input: 2K3DES, an application key, card key 0, 8-byte
-        /// randoms: RPCD (then RPICC1 for External Authenticate), then key store key 1, version 0.
+        /// The ISO Authentication page's Input: the algorithm (2 2K3DES, 9 AES128), an application
+        /// key, card key 0, the random length: RPCD (then RPICC1 for External Authenticate), then
+        /// key store key 1, version 0.
         /// </summary>
-        private static byte[] IsoInput(byte[] rpcd, byte[] rpicc1)
+        private static byte[] IsoInput(byte algo, byte[] rpcd, byte[] rpicc1)
         {
             byte[] input = new byte[40];
-            new byte[] { 0x02, 0x01, 0x00, 0x08 }.Concat(rpcd).Concat(rpicc1 ?? new byte[0]).Concat(new byte[] { 0x01, 0x00, 0x00, 0x00 })
+            new byte[] { algo, 0x01, 0x00, (byte)rpcd.Length }.Concat(rpcd).Concat(rpicc1 ?? new byte[0]).Concat(new byte[] { 0x01, 0x00, 0x00, 0x00 })
                 .ToArray().CopyTo(input, 0);
             return input;
         }
@@ -334,49 +335,55 @@ namespace GALRENIA.Tests
         /// <summary>
         /// Get Challenge, External and Internal Authenticate as the EV1 or EV2 ("EV2" commands,
         /// with their extended-length flag) ISO Authentication page sends them, with the key in the
-        /// software key store: the status of the first step that fails, or 0.
+        /// software key store (2K3DES with 8-byte randoms or AES128 with 16-byte ones, as the page
+        /// sets them): the status of the first step that fails, or 0.
         /// </summary>
-        private int IsoAuthenticate(string ev2, byte[] key)
+        private int IsoAuthenticate(string ev2, byte algo, byte[] key)
         {
+            byte rnd = (byte)((algo == 0x02) ? 8 : 16);
             object[] ext = ev2.Length == 0 ? new object[0] : new object[] { "ExtendedLenAPDU", (byte)0x00 };
-            object[] common = new object[] { "UseSWKeyStoreISO", true, "SWKey", key, "Algo", (byte)0x02, "IsDFKey", (byte)0x00,
-                "CardKeyNo", (byte)0x00, "RndLen", (byte)0x08, "KeyNo", (byte)0x01, "KeyVersion", (byte)0x00 }.Concat(ext).ToArray();
-            byte[] rpicc1 = (byte[])Simulate.Out(Run(ev2 + "ISOGetChallenge", new object[] { "UseSWKeyStoreISO", true, "RPICC1Len", (byte)0x08,
-                "KeyNo", (byte)0x01, "KeyVersion", (byte)0x00, "SWKey", key, "KeyType", "TDEA - DESFire" }.Concat(ext).ToArray()), "RPICC1");
-            byte[] rpcd1 = { 0xA1, 0xA2, 0xA3, 0xA4, 0xA5, 0xA6, 0xA7, 0xA8 }, rpcd2 = { 0xB1, 0xB2, 0xB3, 0xB4, 0xB5, 0xB6, 0xB7, 0xB8 };
+            object[] common = new object[] { "UseSWKeyStoreISO", true, "SWKey", key, "Algo", algo, "IsDFKey", (byte)0x00,
+                "CardKeyNo", (byte)0x00, "RndLen", rnd, "KeyNo", (byte)0x01, "KeyVersion", (byte)0x00 }.Concat(ext).ToArray();
+            byte[] rpicc1 = (byte[])Simulate.Out(Run(ev2 + "ISOGetChallenge", new object[] { "UseSWKeyStoreISO", true, "RPICC1Len", rnd,
+                "KeyNo", (byte)0x01, "KeyVersion", (byte)0x00, "SWKey", key, "KeyType", (algo == 0x02) ? "TDEA - DESFire" : "AES 128" }
+                .Concat(ext).ToArray()), "RPICC1");
+            byte[] rpcd1 = Enumerable.Range(0xA1, rnd).Select(i => (byte)i).ToArray(), rpcd2 = Enumerable.Range(0xB1, rnd).Select(i => (byte)i).ToArray();
 
-            DesData external = Run(ev2 + "ISOExternalAuth", common.Concat(new object[] { "Input", IsoInput(rpcd1, rpicc1.Take(8).ToArray()),
-                "InputLength", (byte)24, "RPICC1", rpicc1, "RPCD1", new byte[16] }).ToArray());
+            DesData external = Run(ev2 + "ISOExternalAuth", common.Concat(new object[] { "Input", IsoInput(algo, rpcd1, rpicc1.Take(rnd).ToArray()),
+                "InputLength", (byte)(8 + 2 * rnd), "RPICC1", rpicc1, "RPCD1", new byte[16] }).ToArray());
             if (external.Status != 0)
             {
                 return external.Status;
             }
-            DesData intern = Run(ev2 + "ISOInternalAuth", common.Concat(new object[] { "Input", IsoInput(rpcd2, null), "InputLength", (byte)16,
+            DesData intern = Run(ev2 + "ISOInternalAuth", common.Concat(new object[] { "Input", IsoInput(algo, rpcd2, null), "InputLength", (byte)(8 + rnd),
                 "RPCD2", new byte[16] }).ToArray());
             // The card answers RPICC2 || RPCD2.
-            Assert.Equal(rpcd2, ((byte[])Simulate.Out(intern, "DataOut")).Skip(8));
+            Assert.Equal(rpcd2, ((byte[])Simulate.Out(intern, "DataOut")).Skip(rnd));
             return intern.Status;
         }
 
         /// <summary>
-        /// ISO authentication on EV1 and EV2: with another key External Authenticate is refused and
-        /// a write that needs the application key with it; with the application key the three steps
-        /// pass and the write then passes.
+        /// ISO authentication on EV1 and EV2 (2K3DES, and on EV2 an AES application too): with
+        /// another key External Authenticate is refused and a write that needs the application key
+        /// with it; with the application key the three steps pass and the write then passes.
         /// </summary>
         [Theory]
-        [InlineData("DESFire", "", (byte)0x41)]
-        [InlineData("DESFireEV2", "EV2", (byte)0x42)]
-        public void IsoAuthenticationWithTheApplicationKeyLetsAKeyProtectedWriteThrough(string card, string ev2, byte aidLast)
+        [InlineData("DESFire", "", (byte)0x41, (byte)0x02)]
+        [InlineData("DESFireEV2", "EV2", (byte)0x42, (byte)0x02)]
+        [InlineData("DESFireEV2", "EV2", (byte)0x45, (byte)0x09)]
+        public void IsoAuthenticationWithTheApplicationKeyLetsAKeyProtectedWriteThrough(string card, string ev2, byte aidLast, byte algo)
         {
+            byte[] aid = { 0x11, 0x22, aidLast };
             OpenAndActivate(card);
-            CreateAndSelectApp(new byte[] { 0x11, 0x22, aidLast });
+            Assert.Equal(0, CreateApp(aid, 0x0F, (byte)((algo == 0x09) ? 0x82 : 0x02)).Status);
+            Assert.Equal(0, m_des.SelectApp(Args("AppID", aid)).Status);
             // Read free, write and read/write with key 0 only.
             Assert.Equal(0, CreateDataFile(false, 0x01, 8, new byte[] { 0x00, 0xE0 }).Status);
 
-            Assert.Equal(-1, IsoAuthenticate(ev2, Enumerable.Repeat((byte)0x11, 16).ToArray()));
+            Assert.Equal(-1, IsoAuthenticate(ev2, algo, Enumerable.Repeat((byte)0x11, 16).ToArray()));
             Assert.Equal(-1, WriteData(0x01, 0, new byte[] { 0x01 }).Status);
 
-            Assert.Equal(0, IsoAuthenticate(ev2, new byte[16]));
+            Assert.Equal(0, IsoAuthenticate(ev2, algo, new byte[16]));
             Assert.Equal(0, WriteData(0x01, 0, new byte[] { 0x01 }).Status);
         }
 

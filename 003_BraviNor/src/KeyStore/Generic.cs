@@ -4,43 +4,46 @@ using System.Runtime.InteropServices;
 namespace BraviNor.KeyStore
 {
     /// <summary>
-    /// Key types of a key entry. Names that stand for the same type share its value.
+    /// Key types of a key entry. Names that stand for the same type share its value. The EV2 ISO
+    /// External Authenticate DAO formats entries as (KeyType)4 (two key TDEA, DESFire),
+    /// (KeyType)5 (three key TDEA) and (KeyType)0 (AES-128); the other values keep clear of those,
+    /// and INVALID is the out-of-range 0xFFFF the SAM host authentication model sends for no type.
     /// </summary>
     public enum KeyType
     {
         /// <summary>No key type.</summary>
-        INVALID = 0x0000,
+        INVALID = 0xFFFF,
         /// <summary>MIFARE key: key A (6 bytes) or keys A and B (12 bytes).</summary>
-        MIFARE = 0x0001,
-        KEY_A = 0x0001,
-        KEY_MIFARE_AB = 0x0001,
-        MIFare = 0x0001,
-        MIFARECRYPTO1 = 0x0001,
+        MIFARE = 0x0006,
+        KEY_A = 0x0006,
+        KEY_MIFARE_AB = 0x0006,
+        MIFare = 0x0006,
+        MIFARECRYPTO1 = 0x0006,
         /// <summary>Two key TDEA (16 bytes).</summary>
-        DES2K3 = 0x0002,
-        KT_DES = 0x0002,
-        KT_3DES = 0x0002,
-        KT_TDEA_DESFIRE = 0x0002,
-        KEY_TDEA_DESFIRE = 0x0002,
-        DES = 0x0002,
-        TDEA = 0x0002,
+        DES2K3 = 0x0004,
+        KT_DES = 0x0004,
+        KT_3DES = 0x0004,
+        KT_TDEA_DESFIRE = 0x0004,
+        KEY_TDEA_DESFIRE = 0x0004,
+        DES = 0x0004,
+        TDEA = 0x0004,
         /// <summary>Three key TDEA (24 bytes).</summary>
-        DES3K3 = 0x0003,
-        KT_TKTDEA_ISO10116 = 0x0003,
-        KEY_TDEA_ISO10116_3KEY = 0x0003,
-        TDES = 0x0003,
-        Key3TDEA = 0x0003,
+        DES3K3 = 0x0005,
+        KT_TKTDEA_ISO10116 = 0x0005,
+        KEY_TDEA_ISO10116_3KEY = 0x0005,
+        TDES = 0x0005,
+        Key3TDEA = 0x0005,
         /// <summary>AES-128 (16 bytes).</summary>
-        AES128 = 0x0004,
-        KT_AES128 = 0x0004,
-        KT_AES_ISO10116 = 0x0004,
-        KEY_AES128 = 0x0004,
-        KeyAES128 = 0x0004,
+        AES128 = 0x0000,
+        KT_AES128 = 0x0000,
+        KT_AES_ISO10116 = 0x0000,
+        KEY_AES128 = 0x0000,
+        KeyAES128 = 0x0000,
         /// <summary>AES-192 (24 bytes).</summary>
-        AES192 = 0x0005,
-        KT_AES192 = 0x0005,
-        KEY_AES192 = 0x0005,
-        KeyAES192 = 0x0005
+        AES192 = 0x0001,
+        KT_AES192 = 0x0001,
+        KEY_AES192 = 0x0001,
+        KeyAES192 = 0x0001
     }
 
     /// <summary>

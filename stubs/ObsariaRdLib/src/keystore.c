@@ -13,12 +13,12 @@
 #include "sim.h"
 
 /* KeyStore.KeyType */
-#define KEY_TYPE_INVALID        0x0000
-#define KEY_TYPE_MIFARE         0x0001  /* key A (6 bytes) or keys A and B (12 bytes) */
-#define KEY_TYPE_2K3DES         0x0002  /* also single DES (8 bytes) */
-#define KEY_TYPE_3K3DES         0x0003
-#define KEY_TYPE_AES128         0x0004
-#define KEY_TYPE_AES192         0x0005
+#define KEY_TYPE_INVALID        0xFFFF  /* an entry never formatted */
+#define KEY_TYPE_AES128         0x0000
+#define KEY_TYPE_AES192         0x0001
+#define KEY_TYPE_2K3DES         0x0004  /* also single DES (8 bytes) */
+#define KEY_TYPE_3K3DES         0x0005
+#define KEY_TYPE_MIFARE         0x0006  /* key A (6 bytes) or keys A and B (12 bytes) */
 
 #define KEY_MAX_LEN             24
 
@@ -109,6 +109,7 @@ SIM_EXPORT uint16_t phKeyStore_Sw_Init(void *pDataParams, uint16_t wSizeOfDataPa
     pKs->wNumKucEntries = wNoOfKUCEntries;
     pKs->pwKeyType = (uint16_t *)(pKs + 1);
     pKs->pPos = (ks_pos_t *)(pKs->pwKeyType + wNoOfKeyEntries);
+    memset(pKs->pwKeyType, 0xFF, sizeof(uint16_t) * wNoOfKeyEntries);   /* KEY_TYPE_INVALID */
     pObj->pState = pKs;
     return ERR_SUCCESS;
 }
@@ -122,7 +123,8 @@ SIM_LOGGED(phKeyStore_FormatKeyEntry, (void *pDataParams, uint16_t wKeyNo, uint1
     {
         return SIM_STATUS(COMP_KEYSTORE, ERR_INVALID_DATA_PARAMS);
     }
-    if (wKeyNo >= pKs->wNumEntries || wNewKeyType < KEY_TYPE_MIFARE || wNewKeyType > KEY_TYPE_AES192)
+    if (wKeyNo >= pKs->wNumEntries || wNewKeyType > KEY_TYPE_MIFARE
+        || (wNewKeyType > KEY_TYPE_AES192 && wNewKeyType < KEY_TYPE_2K3DES))
     {
         return SIM_STATUS(COMP_KEYSTORE, ERR_INVALID_PARAMETER);
     }

@@ -38,7 +38,7 @@
 
 /* Application layer. */
 #define MFC_AL                  ((COMP_AL << 8) | 0x01)     /* phalMfc_Sw_Init's id (stack.c) */
-#define MFC_KEY_TYPE_MIFARE     0x0001
+#define MFC_KEY_TYPE_MIFARE     0x0006
 #define MFC_KEYA                0x0A
 #define MFC_KEYB                0x0B
 #define MFC_ERR_NAK             0x82                        /* palMifare.Error NAK4: command not allowed */

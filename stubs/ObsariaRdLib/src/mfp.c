@@ -917,7 +917,7 @@ SIM_LOGGED(phalMfpEv1_ResetAuth, (void *pDataParams), (pDataParams))
 #define MFP_LOWER_TMI           6                           /* its TMI object */
 #define MFP_TMI_CMD             0x01                        /* the EV1 layer puts the command into the TMI */
 #define MFP_TMI_ANSWER          0x02                        /* and the data answered */
-#define MFP_KEY_TYPE_MIFARE     0x0001
+#define MFP_KEY_TYPE_MIFARE     0x0006
 #define MFP_MFC_KEYA            0x0A
 #define MFP_MFC_KEYB            0x0B
 #define MFP_MFC_AUTH_A          0x60                        /* Classic frames (mfc.c) */

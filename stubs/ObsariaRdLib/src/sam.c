@@ -54,7 +54,7 @@
 #define SAM_ACTIVATE_SAK_FILTER     0x02
 
 /* KeyStore.KeyType */
-#define SAM_KEY_TYPE_AES128         0x0004
+#define SAM_KEY_TYPE_AES128         0x0000
 
 /* The reader's field and the ISO14443-3A layer (reader.c, iso14443_3a.c). */
 uint16_t phhalHw_FieldReset(void *pDataParams);
@@ -63,8 +63,8 @@ uint16_t phpalI14443p3a_ActivateCard(void *pDataParams, const uint8_t *pUidIn, u
 
 typedef struct
 {
-    uint16_t wKeyType;                  /* 0: the entry holds no key */
-    uint8_t  bLen;
+    uint16_t wKeyType;
+    uint8_t  bLen;                      /* 0: the entry holds no key */
     uint8_t  abVersion[SAM_NUM_KEY_VERSIONS];
     uint8_t  aKey[SAM_NUM_KEY_VERSIONS][SAM_KEY_MAX_LEN];
 } sam_key_entry_t;
@@ -387,7 +387,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateHost, (void *pDataParams, uint8_t 
     {
         return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
     }
-    if (bSamKeyNo >= SAM_NUM_KEY_ENTRIES || s_sam.aKeys[bSamKeyNo].wKeyType == 0)
+    if (bSamKeyNo >= SAM_NUM_KEY_ENTRIES || s_sam.aKeys[bSamKeyNo].bLen == 0)
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_KEY_REF_NO_INVALID);
     }
