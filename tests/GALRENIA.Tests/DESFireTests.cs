@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using ActionService;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Unity;
@@ -311,9 +310,8 @@ namespace GALRENIA.Tests
             {
                 if (m_commands == null)
                 {
-                    m_commands = (Dictionary<string, Func<DesData, DesData>>)typeof(GALRENIA.Modules.ModuleDESFire.Provider)
-                        .GetField("m_desCommands", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .GetValue(new GALRENIA.Modules.ModuleDESFire.Provider(new UnityContainer(), new EventAggregator()));
+                    m_commands = Simulate.Commands<DesData>(new GALRENIA.Modules.ModuleDESFire.Provider(new UnityContainer(), new EventAggregator()),
+                        "m_desCommands");
                 }
                 return m_commands;
             }

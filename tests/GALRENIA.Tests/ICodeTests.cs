@@ -184,9 +184,7 @@ namespace GALRENIA.Tests
         private ICodeData Run(string command, params object[] nameValue)
         {
             if (m_commands == null)
-                m_commands = (Dictionary<string, Func<ICodeData, ICodeData>>)typeof(Provider)
-                    .GetField("m_ICodeCommands", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .GetValue(new Provider(new UnityContainer(), new EventAggregator()));
+                m_commands = Simulate.Commands<ICodeData>(new Provider(new UnityContainer(), new EventAggregator()), "m_ICodeCommands");
             return m_commands[command](Data(nameValue));
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using ActionService;
 using GALRENIA.Log;
 using GALRENIA.Modules.ModuleISOlayers;
@@ -78,8 +77,7 @@ namespace GALRENIA.Tests
         public void ProvidersActivateIdleKeepsTheSelectedUid()
         {
             Provider provider = new Provider(new EventAggregator(), new UnityContainer());
-            Func<IsoLayersData, IsoLayersData> activateIdle = ((Dictionary<string, Func<IsoLayersData, IsoLayersData>>)typeof(Provider)
-                .GetField("m_isoLayersCommands", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(provider))["ActivateIdle"];
+            Func<IsoLayersData, IsoLayersData> activateIdle = Simulate.Commands<IsoLayersData>(provider, "m_isoLayersCommands")["ActivateIdle"];
 
             foreach (var card in new[] { Tuple.Create("DESFire", DesfireUid), Tuple.Create("Classic1K", new byte[] { 0x3A, 0x5C, 0x7E, 0x91 }),
                 Tuple.Create("", (byte[])null) })

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using ActionService;
 using Microsoft.Practices.Composite.Events;
@@ -30,9 +29,7 @@ namespace GALRENIA.Tests
 
         public NtagTests()
         {
-            Provider provider = new Provider(new UnityContainer(), new EventAggregator());
-            m_commands = (Dictionary<string, Func<Ntagi2cData, Ntagi2cData>>)typeof(Provider)
-                .GetField("m_Ntagi2cCommands", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(provider);
+            m_commands = Simulate.Commands<Ntagi2cData>(new Provider(new UnityContainer(), new EventAggregator()), "m_Ntagi2cCommands");
         }
 
         #region Helpers

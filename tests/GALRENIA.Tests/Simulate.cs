@@ -50,6 +50,16 @@ namespace GALRENIA.Tests
         }
 
         /// <summary>
+        /// A module Provider's command table, the field its InitProvider fills: command name -> the
+        /// ActionService call. (Its history entry needs the main window, so tests take the table.)
+        /// </summary>
+        public static Dictionary<string, Func<T, T>> Commands<T>(object provider, string field)
+        {
+            return (Dictionary<string, Func<T, T>>)provider.GetType()
+                .GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(provider);
+        }
+
+        /// <summary>
         /// The named result of a call that succeeded.
         /// </summary>
         public static object Out(dynamic result, string name)
