@@ -121,7 +121,7 @@ uint16_t sim_obj_get_config(void *pDataParams, uint8_t bComp, uint16_t wConfig, 
 /* ------------------------------------------------------------------------------------------ */
 
 struct sim_card;
-typedef struct sim_sam sim_sam_t;       /* SAM in the reader's slot: defined in sam.c */
+typedef struct sim_sam sim_sam_t;       /* SAM in the reader's slot: defined in sam.h */
 
 #define SIM_PORT_FIELD              64
 #define SIM_RX_SIZE                 4096

@@ -1,0 +1,96 @@
+/*
+ * Stand-in for the native reader library and for the reader and cards behind it (a device: a
+ * plain stand-in, not a rebuild).
+ *
+ * The SAM's state that sam.c and its parts share: key entries, logical channels with their host
+ * sessions, the HAL a SAM command comes through, and the APDU the SAM answers.
+ */
+#ifndef SAM_H
+#define SAM_H
+
+#include "card.h"
+
+#define SAM_PORT_NAME               "Simulate SAM 0"
+
+#define SAM_NUM_LC                  4
+#define SAM_NUM_KEY_ENTRIES         128
+#define SAM_NUM_KEY_VERSIONS        3
+#define SAM_KEY_MAX_LEN             24
+#define SAM_APDU_MAX                261
+
+#define SAM_HAL_ID                  ((COMP_HAL << 8) | 0x20)   /* the SAM HAL's id in its DataParams */
+
+/* ISO 7816-4 */
+#define SAM_CLA                     0x80
+#define SAM_CLA_LC_MASK             0x03
+#define SAM_INS_GET_VERSION         0x60
+#define SW_OK                       0x9000
+#define SW_WRONG_P1P2               0x6B00
+#define SW_INS_NOT_SUPPORTED        0x6D00
+#define SW_CLA_NOT_SUPPORTED        0x6E00
+
+/* Hal.SamAV2.Error */
+#define SAM_ERR_KEY_REF_NO_INVALID  0x83
+#define SAM_ERR_COND_USE            0x8A
+#define SAM_ERR_KEY_VERSION_INVALID 0x8D
+#define SAM_ERR_WRONG_P1P2          0x8F
+#define SAM_ERR_UNKNOWN_INS         0x91
+#define SAM_ERR_UNKNOWN_CLASS       0x92
+
+/* Hal.SamAV2 options */
+#define SAM_KILL_PICC_ONLY          0x01
+#define SAM_DUMP_ENCRYPTED          0x01
+#define SAM_ACTIVATE_ATQA_FILTER    0x01
+#define SAM_ACTIVATE_SAK_FILTER     0x02
+
+/* KeyStore.KeyType */
+#define SAM_KEY_TYPE_AES128         0x0000
+
+/* The reader's field and the ISO14443-3A layer (reader.c, iso14443_3a.c). */
+uint16_t phhalHw_FieldReset(void *pDataParams);
+uint16_t phpalI14443p3a_ActivateCard(void *pDataParams, const uint8_t *pUidIn, uint8_t bLenUidIn,
+    uint8_t *pUidOut, uint8_t *pLenUidOut, uint8_t *pSak, uint8_t *pMoreCardsAvailable);
+
+typedef struct
+{
+    uint16_t wKeyType;
+    uint8_t  bLen;                      /* 0: the entry holds no key */
+    uint8_t  abVersion[SAM_NUM_KEY_VERSIONS];
+    uint8_t  aKey[SAM_NUM_KEY_VERSIONS][SAM_KEY_MAX_LEN];
+} sam_key_entry_t;
+
+typedef struct
+{
+    uint8_t  bAuthenticated;            /* a host session is open on the channel */
+    uint8_t  bSessionKeyLen;
+    uint8_t  aSessionKey[SAM_KEY_MAX_LEN];
+} sam_channel_t;
+
+struct sim_sam
+{
+    uint8_t  bPortSet;
+    uint8_t  bPowered;
+    sam_channel_t aChannel[SAM_NUM_LC];
+    sam_key_entry_t aKeys[SAM_NUM_KEY_ENTRIES];
+    uint8_t  aRx[SAM_APDU_MAX];         /* the answer that ref IntPtr outputs point to */
+};
+
+/* What a SAM HAL was initialised with. */
+typedef struct
+{
+    uint8_t bLogicalChannel;
+} sam_hal_t;
+
+/* The SAM of the reader; its key entry 0 holds the delivery keys: AES-128, all zeros,
+ * versions 0, 1 and 2. */
+sim_sam_t *sam_get(void);
+
+/* The HAL's state, or NULL (with the status in *pwStatus) when it was not initialised or the
+ * SAM is not powered. */
+sam_hal_t *sam_hal(void *pDataParams, uint16_t *pwStatus);
+
+/* Sends an APDU on the HAL's logical channel; the status word becomes the HAL status and the
+ * answer's data is left in pRx. */
+uint16_t sam_hal_apdu(const sam_hal_t *pHal, uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen);
+
+#endif /* SAM_H */
