@@ -14,24 +14,22 @@ using KeyType = BraviNor.KeyStore.KeyType;
 namespace GALRENIA.Tests
 {
     /// <summary>
-    /// The SAM module's jobs on the native stand-in's SAM: the SAM reader opened by the profile
-    /// manager's model as its dialog does, then the SAM commands called through ActionService with
-    /// the arguments the SAM models and toolbar pass to the SAM Provider. The reader is one shared
-    /// singleton, so these tests run in the reader collection.
+    /// What the SAM tests share: the SAM reader opened by the profile manager's model as its
+    /// dialog does, the SAM Provider with its command table, and the SAM commands called with the
+    /// arguments the SAM models and toolbar pass to the SAM Provider.
     /// </summary>
-    [Collection("Reader")]
-    public class SamTests
+    public abstract class SamTest
     {
-        private const string SamReader = "Simulate SAM 0";
+        protected const string SamReader = "Simulate SAM 0";
 
-        private readonly ProfileDialog m_dialog = new ProfileDialog(new EventAggregator());
-        private readonly ISamDao m_service = new ActionService.ActionService();
-        private readonly ToolBar m_toolBar = new ToolBar();
+        internal readonly ProfileDialog m_dialog = new ProfileDialog(new EventAggregator());
+        protected readonly ISamDao m_service = new ActionService.ActionService();
+        protected readonly ToolBar m_toolBar = new ToolBar();
 
         /// <summary>
         /// Stands in for the SAM toolbar's model (a WPF control): the channel its combo shows.
         /// </summary>
-        private class ToolBar : ISamToolBarModel
+        protected class ToolBar : ISamToolBarModel
         {
             public bool? AV1ModeChecked { get; set; }
             public bool? AV2ModeChecked { get; set; }
@@ -53,7 +51,7 @@ namespace GALRENIA.Tests
         /// <summary>
         /// The SAM Provider, whose toolbar model the container gives.
         /// </summary>
-        private IProvider NewProvider()
+        protected IProvider NewProvider()
         {
             IUnityContainer container = new UnityContainer();
             container.RegisterInstance<ISamToolBarModel>(m_toolBar);
@@ -63,7 +61,7 @@ namespace GALRENIA.Tests
         /// <summary>
         /// Refresh, choose the SAM reader and OK, as in the dialog.
         /// </summary>
-        private void OpenProfile()
+        protected void OpenProfile()
         {
             m_dialog.Open(null, SamReader);
             Assert.Contains(SamReader, m_dialog.Model.ReaderList);
@@ -73,7 +71,7 @@ namespace GALRENIA.Tests
         /// <summary>
         /// The toolbar's logical channel combo (SamToolBarModel.ChangeLogicalChannel).
         /// </summary>
-        private SamData SetLogicalChannel(byte channel)
+        protected SamData SetLogicalChannel(byte channel)
         {
             return m_service.Cmd_DESFireSelectLogicalChannel(new SamData { LogicalChannel = channel });
         }
@@ -82,7 +80,7 @@ namespace GALRENIA.Tests
         /// AuthenticateHostModel with the SAM's key entry 0, version 0, and a host key of the key
         /// store's entry 0 in AES 128, plain communication.
         /// </summary>
-        private SamData AuthenticateHost(byte[] hostKey)
+        protected SamData AuthenticateHost(byte[] hostKey)
         {
             SamData data = Simulate.Args<SamData>("AuthMode", new AuthenticateHost_AuthMode(), "HostMode", AuthenticateHost_HostMode.PLAIN,
                 "RdKeyRefNum", (byte)0, "RdKeyRefVer", (byte)0, "SamKeyRefNum", (byte)0, "SamKeyRefVer", (byte)0, "DivInp", null,
@@ -94,13 +92,29 @@ namespace GALRENIA.Tests
         /// <summary>
         /// DumpSessionKeyModel: the plain session key of the channel commands go to.
         /// </summary>
-        private SamData DumpSessionKey()
+        protected SamData DumpSessionKey()
         {
             return m_service.Cmd_SAM_DumpSessionKey(Simulate.Args<SamData>("Crypto", new DumpSessionKey_Crypto()));
         }
 
-        #endregion
+        /// <summary>
+        /// The SAM Provider's command table (InitProvider): command name -> the ActionService call.
+        /// </summary>
+        protected Dictionary<string, System.Func<SamData, SamData>> Commands()
+        {
+            return Simulate.Commands<SamData>(NewProvider(), "m_samCommands");
+        }
 
+        #endregion
+    }
+
+    /// <summary>
+    /// The SAM module's jobs on the native stand-in's SAM. The reader is one shared singleton, so
+    /// these tests run in the reader collection.
+    /// </summary>
+    [Collection("Reader")]
+    public class SamTests : SamTest
+    {
         [Fact]
         public void TheSamReaderOpensThroughTheProfileAndGetVersionGivesTheSimulatedSamsVersion()
         {
