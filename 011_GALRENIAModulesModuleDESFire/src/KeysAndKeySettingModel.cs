@@ -848,6 +848,21 @@ namespace GALRENIA.Modules.ModuleDESFire
                         typeof(System.Byte)
                     });
 
+                // Both keys come from the software key store (SelectedKeyOld, SelectedKeyNew).
+                inputData.ArgumentMap.Add("UseSWKeyStoreOld",
+                    new List<object> 
+                {
+                    true, 
+                    typeof(System.Boolean)
+                });
+
+                inputData.ArgumentMap.Add("UseSWKeyStoreNew",
+                    new List<object> 
+                {
+                    true, 
+                    typeof(System.Boolean)
+                });
+
                 inputData.ArgumentMap.Add("KeyNoOld",
                     new List<object> 
                 {
@@ -1021,6 +1036,21 @@ namespace GALRENIA.Modules.ModuleDESFire
                         typeof(System.Byte)
                     });
 
+
+                // Both keys come from the software key store (SelectedKeyOld, SelectedKeyNew).
+                inputData.ArgumentMap.Add("UseSWKeyStoreOld",
+                    new List<object> 
+                {
+                    true, 
+                    typeof(System.Boolean)
+                });
+
+                inputData.ArgumentMap.Add("UseSWKeyStoreNew",
+                    new List<object> 
+                {
+                    true, 
+                    typeof(System.Boolean)
+                });
 
                 inputData.ArgumentMap.Add("KeyNoOld",
                     new List<object> 

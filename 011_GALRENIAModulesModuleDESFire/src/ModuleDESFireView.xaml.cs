@@ -123,11 +123,16 @@ namespace GALRENIA.Modules.ModuleDESFire
             m_container = container;
             m_menuModel = menuModel;
 
-            // The menu's Key Store item shows and hides the key store document; Load and Save Key
-            // File ask for the file.
+            // The menu's Close All Documents sets NumberOfDocuments to -1; its Key Store item
+            // shows and hides the key store document; Load and Save Key File ask for the file.
             ((INotifyPropertyChanged)m_menuModel).PropertyChanged += (sender, e) =>
                 {
-                    if (e.PropertyName == "KeyStoreEnabled" && m_menuModel.KeyStoreEnabled)
+                    if (e.PropertyName == "NumberOfDocuments" && m_menuModel.NumberOfDocuments < 0)
+                    {
+                        _documentPane.Items.Clear();
+                        m_menuModel.NumberOfDocuments = 0;
+                    }
+                    else if (e.PropertyName == "KeyStoreEnabled" && m_menuModel.KeyStoreEnabled)
                     {
                         CreateOrSelectDocument("KeyStore");
                     }
@@ -135,6 +140,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                     {
                         _documentPane.Items.Remove(_documentPane.Items.OfType<IDESFireCommand>()
                             .FirstOrDefault(item => item.CommandName == "KeyStore"));
+                        m_menuModel.NumberOfDocuments = _documentPane.Items.Count;
                     }
                     else if (e.PropertyName == "LoadKeyFile" || e.PropertyName == "SaveKeyFile")
                     {
@@ -199,6 +205,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 document = viewType.Construct(new Type[] { typeof(IUnityContainer) }, new object[] { m_container }) as DocumentContent;
                 document.DataContext = (commandName == "KeyStore") ? m_model.KeyStoreSwModel : m_model.GetModel(commandName);
                 _documentPane.Items.Add(document);
+                m_menuModel.NumberOfDocuments = _documentPane.Items.Count;
             }
 
             IDesfireProductName product = document as IDesfireProductName;

@@ -39,11 +39,16 @@ namespace GALRENIA.Modules.ModuleISOlayers
             m_container = container;
             m_menuModel = menuModel;
 
-            // The menu's Key Store item shows and hides the key store document; Load and Save Key
-            // File ask for the file.
+            // The menu's Close All Documents sets NumberOfDocuments to -1; its Key Store item
+            // shows and hides the key store document; Load and Save Key File ask for the file.
             ((INotifyPropertyChanged)m_menuModel).PropertyChanged += (sender, e) =>
                 {
-                    if (e.PropertyName == "KeyStoreEnabled" && m_menuModel.KeyStoreEnabled)
+                    if (e.PropertyName == "NumberOfDocuments" && m_menuModel.NumberOfDocuments < 0)
+                    {
+                        _documentPane.Items.Clear();
+                        m_menuModel.NumberOfDocuments = 0;
+                    }
+                    else if (e.PropertyName == "KeyStoreEnabled" && m_menuModel.KeyStoreEnabled)
                     {
                         CreateOrSelectDocument("KeyStore");
                     }
@@ -51,6 +56,7 @@ namespace GALRENIA.Modules.ModuleISOlayers
                     {
                         _documentPane.Items.Remove(_documentPane.Items.OfType<IISOlayersCommand>()
                             .FirstOrDefault(item => item.CommandName == "KeyStore"));
+                        m_menuModel.NumberOfDocuments = _documentPane.Items.Count;
                     }
                     else if (e.PropertyName == "LoadKeyFile" || e.PropertyName == "SaveKeyFile")
                     {
@@ -94,6 +100,7 @@ namespace GALRENIA.Modules.ModuleISOlayers
                 document = viewType.Construct(new Type[] { typeof(IUnityContainer) }, new object[] { m_container }) as DocumentContent;
                 document.DataContext = m_model.GetModel(commandName);
                 _documentPane.Items.Add(document);
+                m_menuModel.NumberOfDocuments = _documentPane.Items.Count;
             }
 
             _documentPane.SelectedItem = document;
