@@ -96,6 +96,7 @@ uint16_t sim_sam_close_port(void)
 
     pSam->bPowered = 0;
     memset(pSam->aChannel, 0, sizeof(pSam->aChannel));
+    sam_pki_power_off();
     return ERR_SUCCESS;
 }
 

@@ -93,4 +93,8 @@ sam_hal_t *sam_hal(void *pDataParams, uint16_t *pwStatus);
  * answer's data is left in pRx. */
 uint16_t sam_hal_apdu(const sam_hal_t *pHal, uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen);
 
+/* PKI (sam_pki.c): ends what the logical channels have under way (a hash, a signature to send,
+ * an export) when the SAM powers off; its PKI key entries stay. */
+void sam_pki_power_off(void);
+
 #endif /* SAM_H */

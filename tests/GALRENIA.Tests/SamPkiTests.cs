@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using ActionService;
+using Xunit;
+using static BraviNor.Hal.SamAV2;
+
+namespace GALRENIA.Tests
+{
+    /// <summary>
+    /// The SAM's PKI pages (Lite-gated: their jobs start behind the gate) through the SAM
+    /// Provider's command table, with the maps GenerateKeyPairModel, ExportKeyModel, ImportKeyModel
+    /// and SignatureModel build.
+    /// </summary>
+    [Collection("Reader")]
+    public class SamPkiTests : SamTest
+    {
+        #region Helpers
+
+        /// <summary>
+        /// GenerateKeyPairModel: a pair of 1024 bits with the e given, no settings ticked.
+        /// </summary>
+        private SamData GenerateKeyPair(Dictionary<string, Func<SamData, SamData>> commands, byte keyNo)
+        {
+            return commands["PKI_CreateKeyPair"](Simulate.Args<SamData>("Option", new PKIGenerateKey_Option(), "KeyNo", keyNo,
+                "PKISet", new PKI_KeyEntry.PKI_Set(), "KeyNoCEK", (byte)0x00, "KeyVerCEK", (byte)0x00, "RefNoKUC", (byte)0xFF,
+                "RSAKeyLengthN", 0x80, "RSAKeyLengthE", 3, "RSAKeyE", new byte[] { 0x01, 0x00, 0x01 }));
+        }
+
+        /// <summary>
+        /// ExportKeyModel's public export: one exchange, no buffering or chaining.
+        /// </summary>
+        private PKI_KeyEntry ExportPublicKey(Dictionary<string, Func<SamData, SamData>> commands, byte keyNo)
+        {
+            return (PKI_KeyEntry)Simulate.Out(commands["PKI_ExportPublicKey"](Simulate.Args<SamData>("Option", new Buffering_Option(),
+                "KeyNo", keyNo)), "KeyEntry");
+        }
+
+        /// <summary>
+        /// SignatureModel's hash: the whole message in a first frame, SHA-256.
+        /// </summary>
+        private byte[] GenerateHash(Dictionary<string, Func<SamData, SamData>> commands, byte[] message)
+        {
+            return (byte[])Simulate.Out(commands["PKI_GenerateHash"](Simulate.Args<SamData>("Option", new PKI_GenerateHash_Option { firstFrame = true },
+                "HashingAlg", PKI_HashAlgorithm.SHA_256, "MsgLength", (long)message.Length, "Message", message)), "Hash");
+        }
+
+        /// <summary>
+        /// SignatureModel's verification.
+        /// </summary>
+        private SamData VerifySignature(Dictionary<string, Func<SamData, SamData>> commands, byte keyNo, byte[] hash, byte[] signature)
+        {
+            return commands["PKI_VerifySignature"](Simulate.Args<SamData>("KeyNo", keyNo, "HashingAlg", PKI_HashAlgorithm.SHA_256,
+                "Hash", hash, "Signature", signature));
+        }
+
+        #endregion
+
+        [Fact]
+        public void ASignatureOfAGeneratedPairVerifiesWithItsPublicKeyImportedElsewhereAndIsRefusedForAChangedMessageOrAnotherKey()
+        {
+            OpenProfile();
+            try
+            {
+                Dictionary<string, Func<SamData, SamData>> commands = Commands();
+                Assert.Equal(0, AuthenticateHost(new byte[16]).Status);
+
+                // A key pair in entry 0 and another in entry 2; entry 0's public key exported.
+                Assert.Equal(0, GenerateKeyPair(commands, 0x00).Status);
+                Assert.Equal(0, GenerateKeyPair(commands, 0x02).Status);
+                PKI_KeyEntry generated = ExportPublicKey(commands, 0x00);
+                Assert.Equal(0x80, generated.N.Length);
+                Assert.Equal(new byte[] { 0x01, 0x00, 0x01 }, generated.e);
+                Assert.True(generated.PKISet.privateKeyIncluded);
+                Assert.Null(generated.P);
+
+                // ImportKeyModel: that public key into entry 1 (its private parts left at 0x00),
+                // exported back as imported.
+                PKI_KeyEntry imported = new PKI_KeyEntry { DP = new byte[] { 0x00 }, DQ = new byte[] { 0x00 }, e = generated.e,
+                    IPQ = new byte[] { 0x00 }, KeyNoCEK = 0x01, KeyVCEK = 0x02, N = generated.N, P = new byte[] { 0x00 },
+                    PKISet = new PKI_KeyEntry.PKI_Set(), Q = new byte[] { 0x00 }, RefNoKUC = 0x03 };
+                Assert.Equal(0, commands["PKI_ImportKey"](Simulate.Args<SamData>("Option", new PKI_ImportKey_Option(), "KeyNo", (byte)0x01,
+                    "PKIKeyEntry", imported)).Status);
+                PKI_KeyEntry exported = ExportPublicKey(commands, 0x01);
+                Assert.Equal(imported.N, exported.N);
+                Assert.Equal(imported.e, exported.e);
+                Assert.Equal(0, (int)exported.PKISet);
+                Assert.Equal(new byte[] { 0x01, 0x02, 0x03 }, new byte[] { exported.KeyNoCEK, exported.KeyVCEK, exported.RefNoKUC });
+
+                // The hash of a message is the same again and differs for another.
+                byte[] hash = GenerateHash(commands, new byte[] { 0x10, 0x20, 0x30, 0x40 });
+                byte[] changed = GenerateHash(commands, new byte[] { 0x10, 0x20, 0x30, 0x41 });
+                Assert.Equal(32, hash.Length);
+                Assert.Equal(hash, GenerateHash(commands, new byte[] { 0x10, 0x20, 0x30, 0x40 }));
+                Assert.NotEqual(hash, changed);
+
+                // Signed with entry 0, sent, verified with entry 1's public key.
+                Assert.Equal(0, commands["PKI_GenerateSignature"](Simulate.Args<SamData>("HashingAlg", PKI_HashAlgorithm.SHA_256,
+                    "KeyNo", (byte)0x00, "Hash", hash)).Status);
+                byte[] signature = (byte[])Simulate.Out(commands["PKI_SendSignature"](new SamData()), "Signature");
+                Assert.Equal(0x80, signature.Length);
+                Assert.Equal(0, VerifySignature(commands, 0x01, hash, signature).Status);
+
+                Assert.Equal(-1, VerifySignature(commands, 0x01, changed, signature).Status);
+                Assert.Equal(-1, VerifySignature(commands, 0x02, hash, signature).Status);
+            }
+            finally
+            {
+                m_dialog.Close();
+            }
+        }
+    }
+}
