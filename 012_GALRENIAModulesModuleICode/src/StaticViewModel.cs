@@ -14,7 +14,8 @@ namespace GALRENIA.Modules.ModuleICode
 
         private readonly List<string> m_SecurityKeyListDNA = new List<string>();
         /// <summary>
-        /// Configuration block address by name; the DNA pages offer no name to choose yet.
+        /// Configuration block address (hex) by name, the blocks of an ICODE DNA tag the DNA pages
+        /// read and write.
         /// </summary>
         private readonly Dictionary<string, string> m_dictConfigDataType = new Dictionary<string, string>();
 
@@ -24,6 +25,22 @@ namespace GALRENIA.Modules.ModuleICode
             for (int i = 0; i <= 3; i++)
             {
                 m_SecurityKeyListDNA.Add(string.Format("{0:X2}", i));
+            }
+
+            // The tag's configuration blocks at the addresses ICodeCommandNames gives: a header and a
+            // privilege block for each key (every other block), and the keys of four blocks each.
+            m_dictConfigDataType.Add("ORIGINALITY_SIGNATURE", string.Format("{0:X2}", ICodeCommandNames.DNA_ORIGINALITY_SIGNATURE));
+            m_dictConfigDataType.Add("GLOBAL_CRYPTO_HEADER", string.Format("{0:X2}", ICodeCommandNames.DNA_GLOBAL_CRYPTO_HEADER));
+            m_dictConfigDataType.Add("CRYPTO_CONFIGURATION_HEADER", string.Format("{0:X2}", ICodeCommandNames.DNA_CRYPTO_CONFIGURATION_HEADER));
+            m_dictConfigDataType.Add("AUTHENTICATION_LIMIT", string.Format("{0:X2}", ICodeCommandNames.DNA_AUTHENTICATION_LIMIT));
+            for (int i = 0; i <= 3; i++)
+            {
+                m_dictConfigDataType.Add("KEY_HEADER_" + i, string.Format("{0:X2}", ICodeCommandNames.DNA_KEY_HEADER_0 + 2 * i));
+                m_dictConfigDataType.Add("KEY_PRIVILEGE_" + i, string.Format("{0:X2}", ICodeCommandNames.DNA_KEY_PREVILAGE_0 + 2 * i));
+            }
+            for (int i = 0; i <= 3; i++)
+            {
+                m_dictConfigDataType.Add("KEY_" + i, string.Format("{0:X2}", ICodeCommandNames.DNA_KEY_0 + 4 * i));
             }
         }
 

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using ActionService;
+using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.ModuleICode;
+using GALRENIA.Resources;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Unity;
 using Xunit;
@@ -10,11 +12,11 @@ using Xunit;
 namespace GALRENIA.Tests
 {
     /// <summary>
-    /// The ICODE jobs on the Simulate reader's ICODE tag: each call goes to the ActionService method
-    /// that the ICODE Provider maps the model's command name to, with the arguments the model
-    /// builds. The inventory's Select addresses the tag (SetSerialNo, then Select) before the
-    /// memory and security pages send their commands. The reader is one shared singleton, so these
-    /// tests run in the reader collection.
+    /// The ICODE jobs on the Simulate reader's ICODE tag (the DNA pages' on its ICODEDNA tag): each
+    /// call goes to the ActionService method that the ICODE Provider maps the model's command name
+    /// to, with the arguments the model builds. The inventory's Select addresses the tag
+    /// (SetSerialNo, then Select) before the memory and security pages send their commands. The
+    /// reader is one shared singleton, so these tests run in the reader collection.
     /// </summary>
     [Collection("Reader")]
     public class ICodeTests : SimulateReaderTest
@@ -50,7 +52,12 @@ namespace GALRENIA.Tests
         /// </summary>
         private void SelectTag()
         {
-            byte[] uid = (byte[])TagUid.Clone();
+            SelectTag(TagUid);
+        }
+
+        private void SelectTag(byte[] tagUid)
+        {
+            byte[] uid = (byte[])tagUid.Clone();
             Array.Reverse(uid);
             ICodeData sendData = Data("UID", uid);
             Assert.Equal(0, m_service.SetSerialNo(sendData).Status);
@@ -196,14 +203,14 @@ namespace GALRENIA.Tests
 
         /// <summary>
         /// The page's Authenticate with the software key store (which loads the key into KeyNo):
-        /// TAM1, or MAM with purpose 0.
+        /// TAM1, or MAM with purpose 0; the privacy and destroy buttons send MAM with theirs.
         /// </summary>
-        private ICodeData Authenticate(string command, byte cardKeyNo, byte keyNo, byte[] key)
+        private ICodeData Authenticate(string command, byte cardKeyNo, byte keyNo, byte[] key, byte purpose = 0)
         {
             List<object> args = new List<object> { "CardKeyNo", cardKeyNo, "KeyNo", keyNo, "KeyVersion", (byte)0, "DivInput", null,
                 "DivInputLen", (byte)0, "KeyStore", 0, "KeyType", "AES 128", "SWKey", key };
             if (command == "Authenticate MAM")
-                args.AddRange(new object[] { "PurposeMAM2", (byte)0 });
+                args.AddRange(new object[] { "PurposeMAM2", purpose });
             return Run(command, args.ToArray());
         }
 
@@ -306,6 +313,125 @@ namespace GALRENIA.Tests
             Array.Reverse(uid);
             Assert.NotEqual(TagUid, random);
             Assert.Equal(TagUid, uid);
+        }
+
+        #endregion
+
+        #region ICODE DNA pages on the DNA tag (the ICODE Provider's command table)
+
+        // The DNA tag's UID as the inventory grid shows it (MSB first).
+        private static readonly byte[] DnaUid = { 0xE0, 0x53, 0x01, 0x18, 0x6E, 0x35, 0xA2, 0x4D };
+
+        /// <summary>
+        /// The reader opened again with the DNA tag in its field, and the pages' ISO15693 settings.
+        /// </summary>
+        private void OpenDna()
+        {
+            Open("ICODEDNA");
+            ((ITypeBDao)m_service).ApplyPrtocolSettings(Simulate.Args<CardTypeBData>("TYPE_ISO15693", true));
+        }
+
+        /// <summary>
+        /// The UID of the inventory's tag as its grid shows it, the text the family label is taken from.
+        /// </summary>
+        private string InventoryUid()
+        {
+            byte[] uid = (byte[])((byte[])Simulate.Out(Inventory(), "UID")).Clone();
+            Array.Reverse(uid);
+            return HexStringConverter.ByteArrayToString2(uid, MaskType.None);
+        }
+
+        /// <summary>
+        /// The block address the Authenticate page sends for the configuration name chosen.
+        /// </summary>
+        private static byte ConfigAddr(string name)
+        {
+            return HexStringConverter.StringToByte(StaticViewModel.Instance.dictConfigDataType[name], MaskType.HexNumericString);
+        }
+
+        private void RFReset()
+        {
+            ((IRwdDao)new ActionService.ActionService()).RFReset(new RwdData());
+        }
+
+        /// <summary>
+        /// Get Random Number, then Set Password of the EAS/AFI password (0 as delivered) XORed with it.
+        /// </summary>
+        private void GiveEasAfiPassword()
+        {
+            byte[] random = (byte[])Simulate.Out(Run("DNA_GetRandomNumber"), "Data");
+            Ok(Run("DNA_SetPassword", "PwdId", (byte)0x10, "PwdData", new byte[] { random[0], random[1], random[0], random[1] }));
+        }
+
+        /// <summary>
+        /// The inventory names the tag ICODE DNA (which opens the DNA pages). On the Authenticate
+        /// page: TAM1 and MAM with the tag's key 00, refused with another; Write and Read Config by
+        /// name (a key once mutually authenticated); Enable Privacy hides the tag from the inventory,
+        /// Disable Privacy until HF Reset shows it until the field is reset, Disable Privacy for good;
+        /// Pick Random ID.
+        /// </summary>
+        [Fact]
+        public void DnaAuthenticatePageAuthenticatesConfiguresAndSwitchesPrivacy()
+        {
+            OpenDna();
+            Assert.Equal("ICODE DNA", StaticViewModel.GetCardFamilyLabel(InventoryUid()));
+            SelectTag(DnaUid);
+
+            Ok(Authenticate("Authenticate TAM1", 0x00, RightKeyNo, TagKey));
+            Assert.Equal(-1, Authenticate("Authenticate TAM1", 0x00, WrongKeyNo, OtherKey).Status);
+            Assert.Equal(-1, Authenticate("Authenticate MAM", 0x00, WrongKeyNo, OtherKey).Status);
+            Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey));
+            byte[] limit = { 0x0A, 0x00, 0x00, 0x00 };
+            Ok(Run("Write Config", "BlockAddr", ConfigAddr("AUTHENTICATION_LIMIT"), "ConfigValue", limit));
+            Ok(Run("Write Config", "BlockAddr", ConfigAddr("KEY_3"), "ConfigValue", OtherKey));
+            Assert.Equal(limit, Simulate.Out(ReadConfig(ConfigAddr("AUTHENTICATION_LIMIT"), 4), "ConfigValue"));
+            Assert.Equal(OtherKey, Simulate.Out(ReadConfig(ConfigAddr("KEY_3"), 16), "ConfigValue"));
+            Ok(Authenticate("Authenticate TAM1", 0x03, RightKeyNo, OtherKey));
+
+            Assert.Equal(-1, Authenticate("Authenticate MAM", 0x00, RightKeyNo, OtherKey, 9).Status);
+            Assert.Equal(0, Inventory().Status);
+            Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 9));
+            Assert.Equal(-1, Inventory().Status);
+            Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 8));
+            Assert.Equal(0, Inventory().Status);
+            RFReset();
+            Assert.Equal(-1, Inventory().Status);
+            Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 10));
+            RFReset();
+            Assert.Equal(HexStringConverter.ByteArrayToString2(DnaUid, MaskType.None), InventoryUid());
+
+            Ok(Run("Pick_RandomID"));
+            Assert.NotEqual(HexStringConverter.ByteArrayToString2(DnaUid, MaskType.None), InventoryUid());
+        }
+
+        /// <summary>
+        /// The EAS/AFI password given (Get Random Number, then Set Password with the map the security
+        /// pages build; the DNA page has no Set Password, the Provider's DNA entry takes it). Password
+        /// Protect with the EAS box, then with the AFI box (the layer's flags set to 62 first): after a
+        /// field reset the EAS and the AFI want the password again. With it, an EAS alarm with the ID
+        /// mask answers the EAS ID alone, as the memory page shows it.
+        /// </summary>
+        [Fact]
+        public void PasswordProtectWithTheAfiBoxProtectsTheAfiAndWithTheEasBoxTheEas()
+        {
+            OpenDna();
+            SelectTag(DnaUid);
+            GiveEasAfiPassword();
+
+            Ok(Run("DNA_PasswordProtect"));
+            Ok(Run("SetConfig", "ConfigId", 0x00, "ConfigVal", 0x62));
+            Ok(Run("DNA_PasswordProtect"));
+            RFReset();
+            SelectTag(DnaUid);
+
+            Assert.Equal(-1, Run("DNA_WriteAFI", "Option", (byte)0, "AFI", (byte)0x07).Status);
+            Assert.Equal(-1, Run("DNA_SetEAS").Status);
+            GiveEasAfiPassword();
+            Ok(Run("DNA_WriteAFI", "Option", (byte)0, "AFI", (byte)0x07));
+            Ok(Run("DNA_SetEAS"));
+            Ok(Run("DNA_WriteEASID", "EASID", new byte[] { 0x34, 0x12 }));
+            Assert.Equal(new byte[] { 0x34, 0x12 }, Simulate.Out(Run("DNA_EASAlarm", "EASMaskLength", (byte)16,
+                "EASMask", new byte[] { 0x34, 0x12 }, "EASOption", true), "Data"));
         }
 
         #endregion

@@ -9,7 +9,8 @@
  * those requests, sends them through the ISO15693 pal to the tag the pal addresses (the UID of
  * the last inventory or SetSerialNo) and returns the answer. No cryptography: a password is
  * checked by comparing it, once the XOR mask with the tag's last random number is taken off; an
- * AES key likewise, and the answer to a challenge is the challenge folded into the key.
+ * AES key likewise, and the answer to a challenge is the challenge folded into the key. A MAM
+ * with a purpose also switches privacy or destroys the tag once the key matches.
  */
 #include <stdlib.h>
 #include <string.h>
@@ -23,6 +24,9 @@
 #define FLAG_ADDRESS            0x20
 #define FLAG_OPTION             0x40
 #define FLAG_DATARATE           0x02
+
+/* The ISO15693 layer's configuration that holds the request flags. */
+#define SLI_CONFIG_FLAGS        0x0000
 
 /* Commands. */
 #define CMD_READ_BLOCK          0x20
@@ -72,6 +76,12 @@
 /* Authenticate: the kind, then the tag's key number, the MAM purpose and the key. */
 #define AUTH_TAM1               0x00
 #define AUTH_MAM                0x02
+
+/* MAM purposes besides 0 (authentication only). */
+#define MAM_PRIVACY_OFF_HF      0x08    /* privacy off until the field is reset */
+#define MAM_PRIVACY_ON          0x09
+#define MAM_PRIVACY_OFF         0x0A
+#define MAM_DESTROY             0x0B
 
 /* Extended inventory read options. */
 #define EXT_EAS                 0x01    /* only a tag with EAS set answers */
@@ -148,6 +158,7 @@ struct sim_icode
     uint8_t  bPpPointer, bPpCondition;      /* page protection: first block of the high area */
     uint8_t  b64Bit;
     uint8_t  bPrivacy, bDestroyed;
+    uint8_t  bPrivacyAtReset;               /* privacy is back when the field comes up again */
     uint8_t  aSignature[32];
     uint8_t  aCfg[ICODE_CFG_BLOCKS][ICODE_BLOCK_SIZE];
     uint8_t  aCfgLocked[ICODE_CFG_BLOCKS];
@@ -198,6 +209,11 @@ static void icode_power_on(sim_card_t *pCard)
     pCard->pIcode->bMutual = 0;
     pCard->pIcode->bBufferValid = 0;
     pCard->pIcode->bRandomId = 0;
+    if (pCard->pIcode->bPrivacyAtReset)
+    {
+        pCard->pIcode->bPrivacy = 1;
+        pCard->pIcode->bPrivacyAtReset = 0;
+    }
     if (pCard->pIcode->bPrivacy || pCard->pIcode->bDestroyed)
     {
         pCard->eSliState = SLI_QUIET;
@@ -469,7 +485,8 @@ static uint16_t tag_custom(sim_card_t *pCard, uint8_t bCmd, uint8_t bFlags, cons
         return tag_ok(pRx, pwRxLen, 0);
     case CMD_EAS_ALARM:
         /* Only a tag with EAS set answers: its EAS ID and its 32-byte EAS sequence. With the
-         * option the request carries an EAS ID mask (length in bits, then the mask). */
+         * option the request carries an EAS ID mask (length in bits, then the mask) and the tag
+         * answers its EAS ID alone. */
         if (!pIcode->bEas)
         {
             return SLI_TIMEOUT;
@@ -492,6 +509,10 @@ static uint16_t tag_custom(sim_card_t *pCard, uint8_t bCmd, uint8_t bFlags, cons
         }
         pRx[1] = pIcode->abEasId[0];
         pRx[2] = pIcode->abEasId[1];
+        if (bFlags & FLAG_OPTION)
+        {
+            return tag_ok(pRx, pwRxLen, 2);
+        }
         for (j = 0; j < 32; j++)
         {
             pRx[3 + j] = pIcode->aSignature[31 - j];
@@ -636,8 +657,9 @@ static uint16_t tag_custom(sim_card_t *pCard, uint8_t bCmd, uint8_t bFlags, cons
         return tag_ok(pRx, pwRxLen, 32);
     case CMD_AUTHENTICATE:
         /* TAM1 or MAM with one of the tag's keys: the key sent is compared with it. A MAM that
-         * passes leaves the tag mutually authenticated; it takes no other purpose. */
-        if (wLen < 3 + ICODE_KEY_LEN || (p[0] != AUTH_TAM1 && p[0] != AUTH_MAM) || p[1] >= ICODE_KEYS || p[2] != 0)
+         * passes leaves the tag mutually authenticated, and does what its purpose names. */
+        if (wLen < 3 + ICODE_KEY_LEN || (p[0] != AUTH_TAM1 && p[0] != AUTH_MAM) || p[1] >= ICODE_KEYS ||
+            (p[2] != 0 && (p[0] != AUTH_MAM || p[2] < MAM_PRIVACY_OFF_HF || p[2] > MAM_DESTROY)))
         {
             return tag_error(pRx, pwRxLen, TAG_OPTION);
         }
@@ -647,6 +669,19 @@ static uint16_t tag_custom(sim_card_t *pCard, uint8_t bCmd, uint8_t bFlags, cons
             return tag_error(pRx, pwRxLen, TAG_UNKNOWN);
         }
         pIcode->bMutual = (uint8_t)(p[0] == AUTH_MAM);
+        if (p[2] == MAM_PRIVACY_ON || p[2] == MAM_DESTROY)
+        {
+            /* As Enable Privacy and Destroy do: the tag leaves every inventory. */
+            *(p[2] == MAM_DESTROY ? &pIcode->bDestroyed : &pIcode->bPrivacy) = 1;
+            pCard->eSliState = SLI_QUIET;
+        }
+        else if (p[2] != 0)
+        {
+            /* Privacy off: the tag takes part in the inventory again. */
+            pIcode->bPrivacy = 0;
+            pIcode->bPrivacyAtReset = (uint8_t)(p[2] == MAM_PRIVACY_OFF_HF);
+            pCard->eSliState = SLI_READY;
+        }
         return tag_ok(pRx, pwRxLen, 0);
     case CMD_CHALLENGE:
         /* The tag answers the challenge with its key and keeps the answer for Read Buffer. */
@@ -750,8 +785,8 @@ static uint16_t icode_sli(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen
     {
         return SLI_TIMEOUT;
     }
-    /* In privacy mode the tag only hands out a random number and takes a password. */
-    if (pIcode->bPrivacy && bCmd != CMD_GET_RANDOM && bCmd != CMD_SET_PASSWORD)
+    /* In privacy mode the tag only hands out a random number and takes a password or a MAM. */
+    if (pIcode->bPrivacy && bCmd != CMD_GET_RANDOM && bCmd != CMD_SET_PASSWORD && bCmd != CMD_AUTHENTICATE)
     {
         return SLI_TIMEOUT;
     }
@@ -1174,10 +1209,15 @@ SIM_LOGGED(phalICode_EASAlarm, (void *pDataParams, uint8_t bOption, const uint8_
     return al_request(CMD_EAS_ALARM, bOption, aParams, (uint16_t)(bOption ? 1 + (bEasIdMaskLen + 7) / 8 : 0), ppEas, pEasLen);
 }
 
+/* The pages ask for the AFI with the same call: the option flag set in the flags the ISO15693
+ * layer holds (its SetConfig FLAGS, 0x62) protects the AFI, else the EAS. */
 SIM_LOGGED(phalICode_PasswordProtectEAS, (void *pDataParams), (pDataParams))
 {
+    uint16_t wFlags = 0;
+
     (void)pDataParams;
-    return al_request(CMD_PROTECT_EAS_AFI, 0, NULL, 0, NULL, NULL);
+    (void)sim_cfg_get(&g_sim.sSliCfg, SLI_CONFIG_FLAGS, &wFlags);
+    return al_request(CMD_PROTECT_EAS_AFI, (uint8_t)((wFlags & FLAG_OPTION) != 0), NULL, 0, NULL, NULL);
 }
 
 SIM_LOGGED(phalICode_PasswordProtectAFI, (void *pDataParams), (pDataParams))
