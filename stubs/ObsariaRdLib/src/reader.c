@@ -395,7 +395,10 @@ SIM_LOGGED(phhalHw_SetConfig, (void *pDataParams, uint16_t wConfig, uint16_t wVa
 
 SIM_LOGGED(phhalHw_GetConfig, (void *pDataParams, uint16_t wConfig, uint16_t *pwValue), (pDataParams, wConfig, pwValue))
 {
-    (void)pDataParams;
+    if (sim_sam_hal_config(pDataParams, wConfig, pwValue))
+    {
+        return ERR_SUCCESS;
+    }
     switch (wConfig)
     {
     case HAL_CFG_TIMING_US:

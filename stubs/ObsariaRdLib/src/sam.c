@@ -87,6 +87,7 @@ uint16_t sim_sam_open_port(void)
     }
     pSam->bPowered = 1;
     memset(pSam->aChannel, 0, sizeof(pSam->aChannel));
+    sam_host_power_on();    /* sam_host.c */
     return ERR_SUCCESS;
 }
 

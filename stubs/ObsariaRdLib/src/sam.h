@@ -93,4 +93,10 @@ sam_hal_t *sam_hal(void *pDataParams, uint16_t *pwStatus);
  * answer's data is left in pRx. */
 uint16_t sam_hal_apdu(const sam_hal_t *pHal, uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen);
 
+/* ---- The SAM's own commands (sam_host.c) ---- */
+
+/* Powering the SAM on starts it unlocked, with no crypto disabled, and with nothing kept of what
+ * its own commands keep between commands (sam.c's port open calls it). */
+void sam_host_power_on(void);
+
 #endif /* SAM_H */

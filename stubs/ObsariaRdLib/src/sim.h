@@ -177,6 +177,9 @@ uint16_t sim_sam_open_port(void);
 uint16_t sim_sam_close_port(void);
 uint16_t sim_sam_exchange(const uint8_t *pTxBuffer, uint16_t wTxLength, uint16_t wRxBufSize, uint8_t *pRxBuffer,
     uint16_t *pwRxLength);
+/* The SAM HAL's own settings (sam_host.c), which the HAL's GetConfig asks first: 1 with the
+ * value when pDataParams is a SAM HAL and wConfig one of them. */
+int sim_sam_hal_config(const void *pDataParams, uint16_t wConfig, uint16_t *pwValue);
 
 /* The PC/SC bus (pcsc.c): the SAM slot and the reader's contactless interface. The core hands
  * it the port calls of a PC/SC BAL. */
