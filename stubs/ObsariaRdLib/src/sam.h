@@ -97,4 +97,10 @@ uint16_t sam_hal_apdu(const sam_hal_t *pHal, uint8_t *pTx, uint16_t wTxLen, uint
  * an export) when the SAM powers off; its PKI key entries stay. */
 void sam_pki_power_off(void);
 
+/* ---- The SAM's own commands (sam_host.c) ---- */
+
+/* Powering the SAM on starts it unlocked, with no crypto disabled, and with nothing kept of what
+ * its own commands keep between commands (sam.c's port open calls it). */
+void sam_host_power_on(void);
+
 #endif /* SAM_H */
