@@ -3,9 +3,10 @@
  * plain stand-in, not a rebuild).
  *
  * The reader IC's registers: the 64 addresses (0x00..0x3F) of the register table that the
- * reader module reads and writes. They are stored as written and read back as stored; they
- * steer nothing (the RF field is switched by FieldOn/FieldOff). They keep their values for the
- * whole process, as the reader keeps them while it stays powered.
+ * reader module reads and writes, and the SAM in X mode through its RC commands (sam_x.c). They
+ * are stored as written and read back as stored; they steer nothing (the RF field is switched by
+ * FieldOn/FieldOff). They keep their values for the whole process, as the reader keeps them
+ * while it stays powered.
  *
  * The MIFARE keys that the reader module downloads go to the key store (keystore.c), the one
  * the simulated reader's HAL and its Classic application layer were given at Init, so Classic
@@ -58,4 +59,10 @@ SIM_LOGGED(phhalHw_WriteRegister, (void *pDataParams, uint8_t bAddress, uint8_t 
         s_aRegisters[bAddress] = bValue;
     }
     return wStatus;
+}
+
+/* The register at bAddress, or NULL for an address the IC lacks (the SAM's RC commands). */
+uint8_t *sim_rwd_register(uint8_t bAddress)
+{
+    return (bAddress < RWD_NUM_REGISTERS) ? &s_aRegisters[bAddress] : NULL;
 }
