@@ -230,8 +230,9 @@ namespace GALRENIA.Modules.ModuleSam
                 data.ArgumentMap.Add("DivInput", new List<object>() { divInput, typeof(byte[]) });
                 data.ArgumentMap.Add("RndB", new List<object>() { HexStringConverter.StringToByteArray(SelectedRndB, RndBMask), typeof(byte[]) });
 
+                // Part 1 answers chaining (Status 1): the SAM waits for part 2.
                 SamData result = m_provider.ExecuteSamCommand("SAM_AuthenticateMfpPart1", data);
-                if (result != null && result.Status == 0)
+                if (result != null && result.Status == 1)
                 {
                     RndABList.Add(HexStringConverter.ByteArrayToString((byte[])result.ArgumentMap["pRndARndB"][0]));
                     SelectedRndAB = RndABList.Last();
