@@ -66,12 +66,11 @@ typedef struct
     uint8_t  aSessionKey[SAM_KEY_MAX_LEN];
 
     /* The card commands in non-X mode (sam_card.c): the part 1 that waits for its part 2, the
-     * card authentication that holds, what part 2 checks, and Select Application's AID. */
+     * card authentication that holds and what part 2 checks. */
     uint8_t  bCardPart1;
     uint8_t  bCardSession;
     uint8_t  bCardDataLen;
     uint8_t  aCardData[16];
-    uint8_t  aCardAid[3];
 } sam_channel_t;
 
 struct sim_sam

@@ -238,20 +238,6 @@ static uint16_t card_part2(sam_channel_t *pChannel, uint8_t bPart1, int bCardOk,
 /* DESFire                                                                                    */
 /* ------------------------------------------------------------------------------------------ */
 
-/* The DESFire application the channel works on; the key entries keep no DESFire application or
- * key number, so keys are chosen by entry number. */
-SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_SelectApplication, (void *pDataParams, const uint8_t *pDF_Aid), (pDataParams, pDF_Aid))
-{
-    uint16_t wStatus;
-    sam_channel_t *pChannel = card_channel(pDataParams, &wStatus);
-
-    if (pChannel != NULL)
-    {
-        memcpy(pChannel->aCardAid, pDF_Aid, sizeof(pChannel->aCardAid));
-    }
-    return wStatus;
-}
-
 /* A card authentication ends the one before it; diversification and selection by DESFire key
  * number are refused. */
 static uint16_t picc_part1(sam_channel_t *pChannel, uint8_t bAuthMode, uint8_t bKeyNo, uint8_t bKeyV, uint8_t bDivLength,
