@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using ActionService;
 using Microsoft.Practices.Composite.Events;
@@ -12,24 +11,25 @@ namespace GALRENIA.Tests
     /// <summary>
     /// The SAM pages that authenticate or change the keys of a card in the contactless reader's
     /// field in non-X mode, through the SAM Provider's table with the maps the SAM models build:
-    /// the SAM takes the key from its key entry 0 (AES 128, all zeros, versions 0, 1 and 2) and
-    /// the host carries the SAM's answer to the card and the card's answer back, as the user does
-    /// through the protocol page's ISO14443-4 exchange and the Change Key MIFARE page's raw
-    /// exchange. A key version the entry lacks is refused by the SAM, a key the card lacks by the
-    /// card. The reader is one shared singleton, so these tests run in the reader collection.
+    /// the SAM takes the key from its key entry (entry 0: AES 128, all zeros, versions 0, 1 and 2;
+    /// the DESFire application's PICC entry 0x70 and the MIFARE entry 0x71, which the tests write
+    /// through Change Key Entry) and the host carries the SAM's answer to the card and the card's
+    /// answer back, as the user does through the protocol page's ISO14443-4 exchange and the Change
+    /// Key MIFARE page's raw exchange. A key version the entry lacks is refused by the SAM, a key the
+    /// card lacks by the card. The reader is one shared singleton, so these tests run in the reader
+    /// collection.
     /// </summary>
     [Collection("Reader")]
     public class SamCardTests : SamTest, IDisposable
     {
+        private const byte PiccKeys = 0x70, MifareKeys = 0x71;
         private static readonly byte[] s_zeroKey = new byte[16];
 
-        private readonly Dictionary<string, Func<SamData, SamData>> m_commands;
         private readonly Func<IsoLayersData, IsoLayersData> m_exchangeL4;
         private RwdData m_reader;
 
         public SamCardTests()
         {
-            m_commands = Commands();
             m_exchangeL4 = Simulate.Commands<IsoLayersData>(new GALRENIA.Modules.ModuleISOlayers.Provider(new EventAggregator(),
                 new UnityContainer()), "m_isoLayersCommands")["ExchangeL4"];
         }
@@ -43,11 +43,6 @@ namespace GALRENIA.Tests
         }
 
         #region Helpers
-
-        private static SamData Args(params object[] nameValue)
-        {
-            return Simulate.Args<SamData>(nameValue);
-        }
 
         private static byte[] Bytes(int first, int count)
         {
@@ -71,11 +66,6 @@ namespace GALRENIA.Tests
             if (layer4)
                 Simulate.ActivateCard();
             return uid;
-        }
-
-        private SamData Run(string command, params object[] nameValue)
-        {
-            return m_commands[command](Args(nameValue));
         }
 
         /// <summary>The protocol page's ISO14443-4 exchange: the card's answer.</summary>
@@ -105,19 +95,19 @@ namespace GALRENIA.Tests
         }
 
         /// <summary>AuthenticatePICCModel part 1 (native, or ISO with the card's challenge) with the entry's key.</summary>
-        private SamData AuthenticatePicc(bool iso, byte keyVersion, byte[] challenge)
+        private SamData AuthenticatePicc(bool iso, byte keyNo, byte keyVersion, byte[] challenge)
         {
             return Run(iso ? "SAM_IsoAuthenticatePICC_Part1" : "SAM_AuthenticatePICC_Part1", "AuthMode", new AuthenticatePICC_AuthMode(),
-                "KeyNo", (byte)0, "KeyVer", keyVersion, "DivInp", null, iso ? "RndCardNo" : "EncRndB", challenge);
+                "KeyNo", keyNo, "KeyVer", keyVersion, "DivInp", null, iso ? "RndCardNo" : "EncRndB", challenge);
         }
 
         /// <summary>
-        /// The native AES authentication of the card's key through the SAM: [AA, key no] and part
-        /// 1's answer to the card, then part 2 with the card's answer.
+        /// The native AES authentication of the card's key through the SAM with the PICC entry:
+        /// [AA, key no] and part 1's answer to the card, then part 2 with the card's answer.
         /// </summary>
         private SamData AuthenticatePiccNative(byte cardKeyNo, byte keyVersion)
         {
-            byte[] recData = (byte[])Simulate.Out(AuthenticatePicc(false, keyVersion, new byte[16]), "RecData");
+            byte[] recData = (byte[])Simulate.Out(AuthenticatePicc(false, PiccKeys, keyVersion, new byte[16]), "RecData");
             return Run("SAM_AuthenticatePICC_Part2", "InpData", ToCard(new byte[] { 0xAA, cardKeyNo }, recData));
         }
 
@@ -151,11 +141,13 @@ namespace GALRENIA.Tests
         #endregion
 
         /// <summary>
-        /// Authenticate PICC and Change Key PICC on an AES application of a DESFire: the SAM's
-        /// entry passes for the card's zero key 0 and is refused by the card for key 1 (another
-        /// key) and by the SAM in a version it lacks; Change Key PICC needs the authentication and
-        /// then puts the entry's key on key 1, whose old key the card then refuses; the file that
-        /// only key 1 may read and write is written and read back.
+        /// Authenticate PICC and Change Key PICC on an AES application of a DESFire, for which the
+        /// user writes a PICC key entry naming it (zero key in version 1, 0xBB bytes in version 2)
+        /// and selects it: the entry passes for the card's zero key 0 and is refused by the card for
+        /// key 1 (another key) and by the SAM in a version it lacks; Change Key PICC needs the
+        /// authentication, which a card-only Kill Authentication ends while the host session stays,
+        /// and then puts the entry's version 2 key on key 1, whose old key the card then refuses; the
+        /// file that only key 1 may read and write is written and read back.
         /// </summary>
         [Fact]
         public void DesfireKeysAuthenticateAndChangeThroughTheSam()
@@ -164,23 +156,31 @@ namespace GALRENIA.Tests
             Open("DESFire", true);
             Assert.Equal(new byte[] { 0x00 }, ToCard(new byte[] { 0xCA }, aid, new byte[] { 0x0F, 0x82 }));
             Assert.Equal(new byte[] { 0x00 }, ToCard(new byte[] { 0x5A }, aid));
+            KeyEntry picc = Entry(s_zeroKey, KeyEntry.KeyClass.PICC, 0, 0, 0xFF);
+            picc.DF_AID = aid;
+            Assert.Equal(0, AuthenticateHost(s_zeroKey).Status);
+            Assert.Equal(0, ChangeKeyEntry(PiccKeys, picc).Status);
             Assert.Equal(0, Run("SAM_SelectApplication", "DF_AID", aid).Status);
 
-            Assert.Equal(-1, AuthenticatePicc(false, 3, new byte[16]).Status);
-            Assert.Equal(0, AuthenticatePiccNative(0x00, 0).Status);
+            Assert.Equal(-1, AuthenticatePicc(false, PiccKeys, 0, new byte[16]).Status);
+            Assert.Equal(0, AuthenticatePiccNative(0x00, 1).Status);
             Assert.Equal(new byte[] { 0x00 }, ToCard(new byte[] { 0xCD, 0x01, 0x00, 0x10, 0x11, 0x10, 0x00, 0x00 }));
             Assert.Equal(new byte[] { 0x00 }, ToCard(new byte[] { 0xC4, 0x01, 0x10 }, oldKey, new byte[] { 0x00 }));
-            Assert.Equal(-1, AuthenticatePiccNative(0x01, 0).Status);
+            Assert.Equal(-1, AuthenticatePiccNative(0x01, 1).Status);
 
             SamData changeKey = Args("KeyCompMeth", new ChangeKeyPICC_KeyCompMeth(), "Cfg", new ChangeKeyPICC_Cfg { desfireKeyNo = 1 },
-                "KeyNoCurrent", (byte)0, "KeyVCurrent", (byte)0, "KeyNoNew", (byte)0, "KeyVNew", (byte)1, "DivInp", null);
+                "KeyNoCurrent", PiccKeys, "KeyVCurrent", (byte)1, "KeyNoNew", PiccKeys, "KeyVNew", (byte)2, "DivInp", null);
             Assert.Equal(-1, m_commands["SAM_ChangeKeyPICC"](changeKey).Status);
-            Assert.Equal(0, AuthenticatePiccNative(0x00, 0).Status);
+            Assert.Equal(0, AuthenticatePiccNative(0x00, 1).Status);
+            Assert.Equal(0, Run("SAM_KillAuthentication", "Option", new KillAuthentication_Option { killPICCAuthOnly = true }).Status);
+            Assert.Equal(-1, m_commands["SAM_ChangeKeyPICC"](changeKey).Status);
+            Assert.Equal(0, DumpSessionKey().Status);
+            Assert.Equal(0, AuthenticatePiccNative(0x00, 1).Status);
             byte[] encStream = (byte[])Simulate.Out(m_commands["SAM_ChangeKeyPICC"](changeKey), "EncStream");
             Assert.Equal(new byte[] { 0x00 }, ToCard(new byte[] { 0xC4, 0x01 }, encStream));
 
             Assert.Equal(new byte[] { 0xAE }, ToCard(new byte[] { 0xAA, 0x01, 0x10 }, oldKey));
-            Assert.Equal(0, AuthenticatePiccNative(0x01, 1).Status);
+            Assert.Equal(0, AuthenticatePiccNative(0x01, 2).Status);
             Assert.Equal(new byte[] { 0x00 }, ToCard(new byte[] { 0x3D, 0x01, 0, 0, 0, 4, 0, 0, 0xDE, 0xAD, 0xBE, 0xEF }));
             Assert.Equal(new byte[] { 0x00, 0xDE, 0xAD, 0xBE, 0xEF }, ToCard(new byte[] { 0xBD, 0x01, 0, 0, 0, 4, 0, 0 }));
         }
@@ -202,7 +202,7 @@ namespace GALRENIA.Tests
             Func<byte[]> cardsAnswer = () =>
             {
                 byte[] rpicc1 = ToCard(new byte[] { 0x00, 0x84, 0x00, 0x00, 0x10 })[..16];
-                byte[] recData = (byte[])Simulate.Out(AuthenticatePicc(true, 0, rpicc1), "RecData");
+                byte[] recData = (byte[])Simulate.Out(AuthenticatePicc(true, 0, 0, rpicc1), "RecData");
                 Assert.Equal(48, recData.Length);
                 Assert.Equal(new byte[] { 0x90, 0x00 }, ToCard(new byte[] { 0x00, 0x82, 0x00, 0x00, 0x30 }, recData[..16], rpicc1, recData[32..]));
                 byte[] answer = ToCard(new byte[] { 0x00, 0x88, 0x00, 0x00, 0x20 }, recData[16..], new byte[] { 0x00 });
@@ -210,7 +210,7 @@ namespace GALRENIA.Tests
                 return answer[..32];
             };
 
-            Assert.Equal(-1, AuthenticatePicc(true, 3, new byte[16]).Status);
+            Assert.Equal(-1, AuthenticatePicc(true, 0, 3, new byte[16]).Status);
             byte[] altered = cardsAnswer();
             altered[31] ^= 0xFF;
             Assert.Equal(-1, Run("SAM_IsoAuthenticatePICC_Part2", "InpData", altered).Status);
@@ -221,42 +221,50 @@ namespace GALRENIA.Tests
         }
 
         /// <summary>
-        /// Authenticate MIFARE and Change Key MIFARE on a Classic sector: the entry's keys (zero)
-        /// are refused by the card while it keeps its transport keys, and a version the entry lacks
-        /// by the SAM; after the trailer Change Key MIFARE gives is written with the transport key,
-        /// the transport key is refused and the SAM's token authenticates the sector, whose block
-        /// is then written and read back.
+        /// Authenticate MIFARE and Change Key MIFARE on a Classic sector with the MIFARE key entry
+        /// the user writes: entry 0 (no MIFARE entry) is refused by the SAM, and so is a version the
+        /// entry lacks; the entry's keys are refused by the card while it keeps its transport keys;
+        /// after the trailer Change Key MIFARE gives is written with the transport key, the
+        /// transport key is refused and the SAM's token authenticates the sector, whose block is
+        /// then written and read back. Once disabled, the entry is refused.
         /// </summary>
         [Fact]
         public void ClassicSectorAuthenticatesThroughTheSamAfterChangeKeyMifare()
         {
-            byte[] transportKey = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF }, data = Bytes(0x40, 16);
+            byte[] transportKey = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF }, keyA = Bytes(0xA0, 6), keyB = Bytes(0xB0, 6), data = Bytes(0x40, 16);
             byte[] uid = Open("Classic4K", false);
-            Func<byte, SamData> part1 = keyVersion => Run("SAM_AuthenticateMifarePart1", "Option", new AuthenticateMifare_Option(), "Uid", uid,
-                "KeyNoM", (byte)0, "KeyVM", keyVersion, "KeyType", (byte)0x0A, "BlockNr", (byte)0x24, "RndB", new byte[5], "DivBlockNr", (byte)0);
+            Assert.Equal(0, AuthenticateHost(s_zeroKey).Status);
+            Assert.Equal(0, ChangeKeyEntry(MifareKeys, MifareEntry(keyA, keyB)).Status);
+            Func<byte, byte, SamData> part1 = (keyNo, keyVersion) => Run("SAM_AuthenticateMifarePart1", "Option", new AuthenticateMifare_Option(),
+                "Uid", uid, "KeyNoM", keyNo, "KeyVM", keyVersion, "KeyType", (byte)0x0A, "BlockNr", (byte)0x24, "RndB", new byte[5],
+                "DivBlockNr", (byte)0);
 
-            Assert.Equal(-1, part1(3).Status);
-            SamData token = part1(0);
+            Assert.Equal(-1, part1(0, 0).Status);
+            Assert.Equal(-1, part1(MifareKeys, 0).Status);
+            SamData token = part1(MifareKeys, 1);
             Assert.Equal(1, token.Status);
             byte[] frame = ((byte[])token.ArgumentMap["TokenAB"][0])[..8];
             Assert.Equal(-1, RawExchange(frame, uid).Status);
 
             Activate(false);
             Assert.Equal(new byte[] { 0x0A }, Simulate.Out(RawExchange(new byte[] { 0x60, 0x24 }, transportKey, uid), "outData"));
-            byte[] trailer = (byte[])Simulate.Out(Run("SAM_ChangeKeyMIFARE", "Option", new ChangeKeyMifare_Option(), "KeyNoM", (byte)0,
-                "KeyVM_KeyA", (byte)0, "KeyVM_KeyB", (byte)0, "AccessConditions", new byte[] { 0xFF, 0x07, 0x80, 0x69 }, "MifareUID", uid,
+            byte[] trailer = (byte[])Simulate.Out(Run("SAM_ChangeKeyMIFARE", "Option", new ChangeKeyMifare_Option(), "KeyNoM", MifareKeys,
+                "KeyVM_KeyA", (byte)1, "KeyVM_KeyB", (byte)1, "AccessConditions", new byte[] { 0xFF, 0x07, 0x80, 0x69 }, "MifareUID", uid,
                 "DivBlockNum", (byte)0), "KeyData");
-            Assert.Equal(new byte[6].Concat(new byte[] { 0xFF, 0x07, 0x80, 0x69 }).Concat(new byte[6]), trailer);
+            Assert.Equal(keyA.Concat(new byte[] { 0xFF, 0x07, 0x80, 0x69 }).Concat(keyB), trailer);
             Assert.Equal(0, RawExchange(new byte[] { 0xA0, 0x27 }).Status);
             Assert.Equal(0, RawExchange(trailer).Status);
 
             Assert.Equal(-1, RawExchange(new byte[] { 0x60, 0x24 }, transportKey, uid).Status);
             Activate(false);
-            byte[] ack = (byte[])Simulate.Out(RawExchange(((byte[])part1(0).ArgumentMap["TokenAB"][0])[..8], uid), "outData");
+            byte[] ack = (byte[])Simulate.Out(RawExchange(((byte[])part1(MifareKeys, 1).ArgumentMap["TokenAB"][0])[..8], uid), "outData");
             Assert.Equal(0, Run("SAM_AuthenticateMifarePart2", "TokenAB", ack).Status);
             Assert.Equal(0, RawExchange(new byte[] { 0xA0, 0x25 }).Status);
             Assert.Equal(0, RawExchange(data).Status);
             Assert.Equal(data, Simulate.Out(RawExchange(new byte[] { 0x30, 0x25 }), "outData"));
+
+            Assert.Equal(0, Run("SAM_DisableKeyEntry", "KeyNo", MifareKeys, "OfflineCryptogram", null).Status);
+            Assert.Equal(-1, part1(MifareKeys, 1).Status);
         }
 
         /// <summary>

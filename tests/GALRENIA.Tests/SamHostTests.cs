@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using ActionService;
 using Xunit;
@@ -11,7 +10,7 @@ namespace GALRENIA.Tests
     /// <summary>
     /// The SAM's own commands on the native stand-in's SAM, opened through the profile's SAM reader:
     /// each command goes through the SAM Provider's command table with the map its model builds. The
-    /// key entries the tests write are their own (0x40 and up); entry 0 stays the delivery key, with
+    /// key entries the tests write are their own (0x40 to 0x4C); entry 0 stays the delivery key, with
     /// which the host session is opened.
     /// </summary>
     [Collection("Reader")]
@@ -19,11 +18,8 @@ namespace GALRENIA.Tests
     {
         private static readonly byte[] SamUid = { 0x53, 0x5A, 0x4D, 0x10, 0x22, 0x3B, 0x80 };
 
-        private readonly Dictionary<string, Func<SamData, SamData>> m_commands;
-
         public SamHostTests()
         {
-            m_commands = Commands();
             OpenProfile();
         }
 
@@ -33,62 +29,6 @@ namespace GALRENIA.Tests
         }
 
         #region Helpers
-
-        private SamData Run(string command, params object[] nameValue)
-        {
-            return m_commands[command](Simulate.Args<SamData>(nameValue));
-        }
-
-        private static byte[] Key(byte value)
-        {
-            return Enumerable.Repeat(value, 16).ToArray();
-        }
-
-        /// <summary>
-        /// The key entry ChangeKeyEntryModel builds: AES-128, keys A, B and C with versions 1, 2
-        /// and 3, the DF AID 11 22 33 with DF key 5, the given change entry key, KUC number and
-        /// key class.
-        /// </summary>
-        private static KeyEntry Entry(byte[] key, KeyEntry.KeyClass keyClass, byte keyNoCek, byte keyVCek, byte refNoKuc,
-            bool allowDumpSecret = false)
-        {
-            KeyEntry entry = new KeyEntry();
-            entry.DF_AID = new byte[] { 0x11, 0x22, 0x33 };
-            entry.DF_KeyNo = 5;
-            entry.ExtSET = new KeyEntry.KeyExtSet { keyClass = keyClass, allowDumpSecret = allowDumpSecret };
-            entry.KeyA = key;
-            entry.KeyB = Key(0xBB);
-            entry.KeyC = Key(0xCC);
-            entry.KeyNoCEK = keyNoCek;
-            entry.KeyVCEK = keyVCek;
-            entry.RefNoKUC = refNoKuc;
-            entry.SET = new KeyEntry.KeySet { keyType = KeyEntry.KeyType.AES_128 };
-            entry.VersionA = 1;
-            entry.VersionB = 2;
-            entry.VersionC = 3;
-            return entry;
-        }
-
-        /// <summary>
-        /// Every part of the entry, versions sent separately.
-        /// </summary>
-        private static ChangeKeyEntry_ProMas AllOfTheEntry()
-        {
-            return new ChangeKeyEntry_ProMas
-            {
-                keyVersionsSentSeparately = true, updateDFAid_DFKeyNo = true, updateKeyNoCEK_KeyVCEK = true, updateKeyVa = true,
-                updateKeyVb = true, updateKeyVc = true, updateRefNoKUC = true, updateSET_ExtSET = true
-            };
-        }
-
-        /// <summary>
-        /// ChangeKeyEntryModel's Change Key Entry, not plain.
-        /// </summary>
-        private SamData ChangeKeyEntry(byte keyNo, KeyEntry entry)
-        {
-            return Run("SAM_ChangeKeyEntry", "Option", new ChangeKeyEntry_Option { sentPlain = false }, "KeyNo", keyNo,
-                "ProMas", AllOfTheEntry(), "KeyEntry", entry, "SamUid", null);
-        }
 
         /// <summary>
         /// ActivateOfflineKeyModel, key version A, no diversification.

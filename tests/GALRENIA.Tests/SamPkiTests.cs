@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ActionService;
 using Xunit;
 using static BraviNor.Hal.SamAV2;
@@ -102,6 +103,44 @@ namespace GALRENIA.Tests
 
                 Assert.Equal(-1, VerifySignature(commands, 0x01, changed, signature).Status);
                 Assert.Equal(-1, VerifySignature(commands, 0x02, hash, signature).Status);
+            }
+            finally
+            {
+                m_dialog.Close();
+            }
+        }
+
+        /// <summary>
+        /// KeyManagementModel's Update Key Entries with a key frame of one symmetric key entry (its
+        /// number, then the entry in the AV2 layout) signed with a pair that allows the update: a
+        /// frame whose signature is not the pair's is refused, the signed one is taken, and the
+        /// entry then reads back with the frame's key type, class and versions.
+        /// </summary>
+        [Fact]
+        public void UpdateKeyEntriesTakesASignedFrameAndTheEntryReadsBackAsTheFrameGaveIt()
+        {
+            OpenProfile();
+            try
+            {
+                Assert.Equal(0, AuthenticateHost(new byte[16]).Status);
+                Assert.Equal(0, Run("PKI_CreateKeyPair", "Option", new PKIGenerateKey_Option(), "KeyNo", (byte)0x02,
+                    "PKISet", new PKI_KeyEntry.PKI_Set { enabledUpdateKeyEntries = true }, "KeyNoCEK", (byte)0x00, "KeyVerCEK", (byte)0x00,
+                    "RefNoKUC", (byte)0xFF, "RSAKeyLengthN", 0x80, "RSAKeyLengthE", 3, "RSAKeyE", new byte[] { 0x01, 0x00, 0x01 }).Status);
+                byte[] entries = new byte[] { 0x50 }.Concat(Entry(Key(0x50), KeyEntry.KeyClass.PICC, 0, 0, 0xFF).ToByteArray(true, true))
+                    .ToArray();
+                Assert.Equal(0, Run("PKI_GenerateSignature", "HashingAlg", PKI_HashAlgorithm.SHA_256, "KeyNo", (byte)0x02,
+                    "Hash", GenerateHash(m_commands, entries)).Status);
+                byte[] signature = (byte[])Simulate.Out(Run("PKI_SendSignature"), "Signature");
+                Func<byte[], SamData> update = frame => Run("PKI_UpdateKeyEntries", "NumberOfKeyEntries", (byte)1,
+                    "HashingAlg", PKI_HashAlgorithm.SHA_256, "PKI_KeyNoEnc", (byte)0x02, "PKI_KeyNoSign", (byte)0x02, "KeyFrame", frame);
+
+                Assert.Equal(-1, update(entries.Concat(new byte[0x80]).ToArray()).Status);
+                Assert.Equal(0, update(entries.Concat(signature).ToArray()).Status);
+
+                KeyEntry entry = (KeyEntry)Simulate.Out(Run("SAM_GetKeyEntry", "KeyNo", (byte)0x50), "KeyEntry");
+                Assert.Equal(KeyEntry.KeyType.AES_128, entry.SET.keyType);
+                Assert.Equal(KeyEntry.KeyClass.PICC, entry.ExtSET.keyClass);
+                Assert.Equal(new byte[] { 1, 2, 3 }, new[] { entry.VersionA, entry.VersionB, entry.VersionC });
             }
             finally
             {

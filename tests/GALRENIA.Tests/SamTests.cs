@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows.Input;
 using ActionService;
 using GALRENIA.Modules.ModuleSam;
@@ -16,7 +17,9 @@ namespace GALRENIA.Tests
     /// <summary>
     /// What the SAM tests share: the SAM reader opened by the profile manager's model as its
     /// dialog does, the SAM Provider with its command table, and the SAM commands called with the
-    /// arguments the SAM models and toolbar pass to the SAM Provider.
+    /// arguments the SAM models and toolbar pass to the SAM Provider. The SAM's key entries stay
+    /// written for the whole run: each test class writes its own (SamHostTests 0x40 to 0x4C,
+    /// SamPkiTests 0x50, SamXTests 0x60 and up, SamCardTests 0x70 and up).
     /// </summary>
     public abstract class SamTest
     {
@@ -25,6 +28,12 @@ namespace GALRENIA.Tests
         internal readonly ProfileDialog m_dialog = new ProfileDialog(new EventAggregator());
         protected readonly ISamDao m_service = new ActionService.ActionService();
         protected readonly ToolBar m_toolBar = new ToolBar();
+        protected readonly Dictionary<string, System.Func<SamData, SamData>> m_commands;
+
+        protected SamTest()
+        {
+            m_commands = Commands();
+        }
 
         /// <summary>
         /// Stands in for the SAM toolbar's model (a WPF control): the channel its combo shows.
@@ -103,6 +112,82 @@ namespace GALRENIA.Tests
         protected Dictionary<string, System.Func<SamData, SamData>> Commands()
         {
             return Simulate.Commands<SamData>(NewProvider(), "m_samCommands");
+        }
+
+        protected static SamData Args(params object[] nameValue)
+        {
+            return Simulate.Args<SamData>(nameValue);
+        }
+
+        /// <summary>
+        /// A command of the SAM Provider's table with the map its model builds.
+        /// </summary>
+        protected SamData Run(string command, params object[] nameValue)
+        {
+            return m_commands[command](Args(nameValue));
+        }
+
+        protected static byte[] Key(byte value)
+        {
+            return Enumerable.Repeat(value, 16).ToArray();
+        }
+
+        /// <summary>
+        /// The key entry ChangeKeyEntryModel builds: AES-128, keys A, B and C with versions 1, 2
+        /// and 3, the DF AID 11 22 33 with DF key 5, the given change entry key, KUC number and
+        /// key class.
+        /// </summary>
+        protected static KeyEntry Entry(byte[] key, KeyEntry.KeyClass keyClass, byte keyNoCek, byte keyVCek, byte refNoKuc,
+            bool allowDumpSecret = false)
+        {
+            KeyEntry entry = new KeyEntry();
+            entry.DF_AID = new byte[] { 0x11, 0x22, 0x33 };
+            entry.DF_KeyNo = 5;
+            entry.ExtSET = new KeyEntry.KeyExtSet { keyClass = keyClass, allowDumpSecret = allowDumpSecret };
+            entry.KeyA = key;
+            entry.KeyB = Key(0xBB);
+            entry.KeyC = Key(0xCC);
+            entry.KeyNoCEK = keyNoCek;
+            entry.KeyVCEK = keyVCek;
+            entry.RefNoKUC = refNoKuc;
+            entry.SET = new KeyEntry.KeySet { keyType = KeyEntry.KeyType.AES_128 };
+            entry.VersionA = 1;
+            entry.VersionB = 2;
+            entry.VersionC = 3;
+            return entry;
+        }
+
+        /// <summary>
+        /// The same for MIFARE keys, the type a Classic's keys come from: key A then key B in
+        /// version 1's 16 bytes (versions 2 and 3 hold Entry's 0xBB and 0xCC bytes as their keys).
+        /// </summary>
+        protected static KeyEntry MifareEntry(byte[] keyA, byte[] keyB)
+        {
+            KeyEntry entry = Entry(keyA.Concat(keyB).Concat(new byte[4]).ToArray(), KeyEntry.KeyClass.Host, 0, 0, 0xFF);
+            entry.SET = new KeyEntry.KeySet { keyType = KeyEntry.KeyType.MIFARE };
+            return entry;
+        }
+
+        /// <summary>
+        /// Every part of the entry, versions sent separately.
+        /// </summary>
+        protected static ChangeKeyEntry_ProMas AllOfTheEntry()
+        {
+            return new ChangeKeyEntry_ProMas
+            {
+                keyVersionsSentSeparately = true, updateDFAid_DFKeyNo = true, updateKeyNoCEK_KeyVCEK = true, updateKeyVa = true,
+                updateKeyVb = true, updateKeyVc = true, updateRefNoKUC = true, updateSET_ExtSET = true
+            };
+        }
+
+        /// <summary>
+        /// ChangeKeyEntryModel's Change Key Entry, not plain: with a host session of the entry's
+        /// change key (entry 0 for a new entry).
+        /// </summary>
+        protected SamData ChangeKeyEntry(byte keyNo, KeyEntry entry)
+        {
+            return Run("SAM_ChangeKeyEntry", "Option", new ChangeKeyEntry_Option { sentPlain = false }, "KeyNo", keyNo,
+                "ProMas", AllOfTheEntry(), "KeyEntry", entry, "SamUid", null);
         }
 
         #endregion

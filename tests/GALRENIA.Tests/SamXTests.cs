@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using ActionService;
 using Xunit;
@@ -11,27 +10,17 @@ namespace GALRENIA.Tests
     /// The X-mode SAM pages (behind the Lite gate): the SAM opened in X mode through the profile,
     /// the card in the field of the simulated reader whose reader IC the SAM drives, and the SAM
     /// Provider's command table with the maps the pages' models build. The keys are the SAM's:
-    /// entry 0 (AES 128, zero, versions 0 to 2) and entry 0x40 (a Classic's transport keys).
+    /// entry 0 (AES 128, zero, versions 0 to 2), and the MIFARE entry 0x60 the Classic test writes
+    /// through Change Key Entry.
     /// </summary>
     [Collection("Reader")]
     public class SamXTests : SamTest, IDisposable
     {
-        private const byte MifareEntry = 0x40;
+        private const byte MifareKeys = 0x60;
 
-        private readonly Dictionary<string, Func<SamData, SamData>> m_commands;
         private RwdData m_reader;
 
-        public SamXTests()
-        {
-            m_commands = Commands();
-        }
-
         #region Helpers
-
-        private static SamData Args(params object[] nameValue)
-        {
-            return Simulate.Args<SamData>(nameValue);
-        }
 
         private static SamData Ok(SamData result)
         {
@@ -176,15 +165,17 @@ namespace GALRENIA.Tests
         public void ClassicAuthenticationWithTheSamsMifareKeyLetsBlocksBeWrittenIncrementedAndReadBack()
         {
             OpenX("Classic4K");
-            byte[] uid = { 0x3B, 0x6D, 0x8F, 0xA2 };
+            byte[] uid = { 0x3B, 0x6D, 0x8F, 0xA2 }, transportKey = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF };
             Func<byte, SamData> authenticate = keyNo => m_commands["MFAuthenticate"](Args("Option", new MfAuthenticate_Option(),
-                "Uid", uid, "KeyNoM", keyNo, "KeyVM", (byte)0x00, "KeyType", (byte)0x0A, "AuthBlockNo", (byte)0x04, "DivBlockNo", (byte)0x00));
+                "Uid", uid, "KeyNoM", keyNo, "KeyVM", (byte)0x01, "KeyType", (byte)0x0A, "AuthBlockNo", (byte)0x04, "DivBlockNo", (byte)0x00));
             byte[] data = Enumerable.Range(0x60, 16).Select(i => (byte)i).ToArray();
+            Ok(AuthenticateHost(new byte[16]));
+            Ok(ChangeKeyEntry(MifareKeys, MifareEntry(transportKey, transportKey)));
             Activate();
 
             // Entry 0 holds an AES key, no MIFARE key.
             Assert.Equal(-1, authenticate(0x00).Status);
-            Ok(authenticate(MifareEntry));
+            Ok(authenticate(MifareKeys));
             Ok(m_commands["MFWrite"](Args("Option", new MfWrite_Option(), "Blocks", new byte[] { 0x05 }.Concat(data).ToArray())));
             // Value block 6 holds 100, then 5 more.
             Ok(m_commands["MFValueWrite"](Args("Blocks", new byte[] { 0x06, 100, 0, 0, 0, 0x06, 0xF9, 0x06, 0xF9 })));
@@ -193,7 +184,7 @@ namespace GALRENIA.Tests
             MfAuthenticateReadWrite_CmdSetting settings = new MfAuthenticateReadWrite_CmdSetting();
             settings.keyInformationProvided = true;
             SamData read = m_commands["MFAuthenticateRead"](Args("Option", new Buffering_Option(), "Uid", uid, "CmdSettings", settings,
-                "KeyNoM", MifareEntry, "KeyVM", (byte)0x00, "KeyType", (byte)0x0A, "AuthBlockNo", (byte)0x04, "DivBlockNo", (byte)0x00,
+                "KeyNoM", MifareKeys, "KeyVM", (byte)0x01, "KeyType", (byte)0x0A, "AuthBlockNo", (byte)0x04, "DivBlockNo", (byte)0x00,
                 "Blocks", new byte[] { 0x05, 0x06 }));
 
             Assert.Equal(data.Concat(new byte[] { 105, 0, 0, 0, 0x96, 0xFF, 0xFF, 0xFF, 105, 0, 0, 0, 0x06, 0xF9, 0x06, 0xF9 }).ToArray(),

@@ -11,6 +11,10 @@
  * Each logical channel keeps its own host session. There is no cryptography: host
  * authentication compares the host's key (from the key store the HAL was given) with the SAM's
  * key entry, and the session key of a channel is the key it authenticated with.
+ * The key of an entry's version is found here for every part of the SAM (sam_key(), and
+ * sam_mifare_key() for key A or B of a MIFARE entry): a disabled entry is refused. Kill
+ * Authentication ends a channel's host session and card authentication, or with the card-only
+ * option the card authentication alone.
  *
  * In X mode the SAM drives the reader IC of the simulated reader: RC commands and card
  * activation act on the simulated reader's RF field and the card in it.
@@ -49,6 +53,50 @@ sim_sam_t *sam_get(void)
         g_sim.pSam = &s_sam;
     }
     return g_sim.pSam;
+}
+
+/* The key of a key entry's version (sam.h). */
+uint16_t sam_key(uint8_t bKeyNo, uint8_t bKeyV, const uint8_t **ppKey, uint8_t *pbLen)
+{
+    const sam_key_entry_t *pEntry;
+    int i;
+
+    if (bKeyNo >= SAM_NUM_KEY_ENTRIES || sam_get()->aKeys[bKeyNo].bLen == 0)
+    {
+        return SIM_STATUS(COMP_HAL, SAM_ERR_KEY_REF_NO_INVALID);
+    }
+    if (sam_host_disabled(bKeyNo))
+    {
+        return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
+    }
+    pEntry = &s_sam.aKeys[bKeyNo];
+    for (i = 0; i < SAM_NUM_KEY_VERSIONS && pEntry->abVersion[i] != bKeyV; i++)
+    {
+    }
+    if (i == SAM_NUM_KEY_VERSIONS)
+    {
+        return SIM_STATUS(COMP_HAL, SAM_ERR_KEY_VERSION_INVALID);
+    }
+    *ppKey = pEntry->aKey[i];
+    *pbLen = pEntry->bLen;
+    return ERR_SUCCESS;
+}
+
+/* Key A or key B of a MIFARE key entry's version (sam.h). */
+uint16_t sam_mifare_key(uint8_t bKeyNo, uint8_t bKeyV, uint8_t bKeyType, const uint8_t **ppKey)
+{
+    uint8_t bLen;
+    uint16_t wStatus = sam_key(bKeyNo, bKeyV, ppKey, &bLen);
+
+    if (wStatus == ERR_SUCCESS && s_sam.aKeys[bKeyNo].wKeyType != SAM_KEY_TYPE_MIFARE)
+    {
+        return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
+    }
+    if (bKeyType == SAM_MIFARE_KEY_B)
+    {
+        *ppKey += SAM_MIFARE_KEY_LEN;
+    }
+    return wStatus;
 }
 
 /* ------------------------------------------------------------------------------------------ */
@@ -97,6 +145,7 @@ uint16_t sim_sam_close_port(void)
 
     pSam->bPowered = 0;
     memset(pSam->aChannel, 0, sizeof(pSam->aChannel));
+    sam_x_power_off();
     sam_pki_power_off();
     return ERR_SUCCESS;
 }
@@ -298,12 +347,11 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateHost, (void *pDataParams, uint8_t 
 {
     uint16_t wStatus;
     sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
-    const sam_key_entry_t *pEntry;
+    const uint8_t *pSamKey;
     sam_channel_t *pChannel;
     uint8_t aKey[SAM_KEY_MAX_LEN];
-    uint8_t bKeyLen;
+    uint8_t bKeyLen, bSamKeyLen;
     uint16_t wKeyType;
-    int i;
 
     (void)bHostMode; (void)pDivInput;
     if (pHal == NULL)
@@ -315,17 +363,10 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateHost, (void *pDataParams, uint8_t 
     {
         return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
     }
-    if (bSamKeyNo >= SAM_NUM_KEY_ENTRIES || s_sam.aKeys[bSamKeyNo].bLen == 0)
+    wStatus = sam_key(bSamKeyNo, bSamKeyV, &pSamKey, &bSamKeyLen);
+    if (wStatus != ERR_SUCCESS)
     {
-        return SIM_STATUS(COMP_HAL, SAM_ERR_KEY_REF_NO_INVALID);
-    }
-    pEntry = &s_sam.aKeys[bSamKeyNo];
-    for (i = 0; i < SAM_NUM_KEY_VERSIONS && pEntry->abVersion[i] != bSamKeyV; i++)
-    {
-    }
-    if (i == SAM_NUM_KEY_VERSIONS)
-    {
-        return SIM_STATUS(COMP_HAL, SAM_ERR_KEY_VERSION_INVALID);
+        return wStatus;
     }
     wStatus = sim_keystore_get(sim_obj_find(pDataParams)->apLower[2], wRdKeyNo, wRdKeyV, aKey, &bKeyLen, &wKeyType);
     if (wStatus != ERR_SUCCESS)
@@ -334,7 +375,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateHost, (void *pDataParams, uint8_t 
     }
     pChannel = &s_sam.aChannel[pHal->bLogicalChannel];
     memset(pChannel, 0, sizeof(*pChannel));
-    if (wKeyType != pEntry->wKeyType || bKeyLen != pEntry->bLen || memcmp(aKey, pEntry->aKey[i], bKeyLen) != 0)
+    if (wKeyType != s_sam.aKeys[bSamKeyNo].wKeyType || bKeyLen != bSamKeyLen || memcmp(aKey, pSamKey, bKeyLen) != 0)
     {
         return SIM_STATUS(COMP_HAL, ERR_AUTH_ERROR);
     }
@@ -344,15 +385,22 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateHost, (void *pDataParams, uint8_t 
     return ERR_SUCCESS;
 }
 
-/* Ends the session of the HAL's logical channel; a card-only kill keeps the host session. */
+/* Ends the host session and the card authentication of the HAL's logical channel; a card-only
+ * kill ends the card authentication alone. */
 SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_KillAuthentication, (void *pDataParams, uint8_t bOption), (pDataParams, bOption))
 {
     uint16_t wStatus;
     sam_hal_t *pHal = sam_hal(pDataParams, &wStatus);
+    sam_channel_t *pChannel = (pHal != NULL) ? &s_sam.aChannel[pHal->bLogicalChannel] : NULL;
 
-    if (pHal != NULL && !(bOption & SAM_KILL_PICC_ONLY))
+    if (pChannel != NULL && (bOption & SAM_KILL_PICC_ONLY))
     {
-        memset(&s_sam.aChannel[pHal->bLogicalChannel], 0, sizeof(sam_channel_t));
+        pChannel->bCardPart1 = 0;
+        pChannel->bCardSession = 0;
+    }
+    else if (pChannel != NULL)
+    {
+        memset(pChannel, 0, sizeof(sam_channel_t));
     }
     return wStatus;
 }

@@ -45,6 +45,10 @@
 
 /* KeyStore.KeyType */
 #define SAM_KEY_TYPE_AES128         0x0000
+#define SAM_KEY_TYPE_MIFARE         0x0006  /* key A, then key B (6 bytes each) */
+
+#define SAM_MIFARE_KEY_B            0x0B    /* 0x0A: key A */
+#define SAM_MIFARE_KEY_LEN          6
 
 /* The reader's field and the ISO14443-3A layer (reader.c, iso14443_3a.c). */
 uint16_t phhalHw_FieldReset(void *pDataParams);
@@ -96,9 +100,21 @@ sim_sam_t *sam_get(void);
  * SAM is not powered. */
 sam_hal_t *sam_hal(void *pDataParams, uint16_t *pwStatus);
 
+/* The key of version bKeyV in key entry bKeyNo and its length, or the SAM's refusal: no such
+ * entry or version, or the entry is disabled. */
+uint16_t sam_key(uint8_t bKeyNo, uint8_t bKeyV, const uint8_t **ppKey, uint8_t *pbLen);
+
+/* Key A or key B (bKeyType 0x0A or 0x0B) of version bKeyV in a MIFARE key entry, as sam_key()
+ * finds it; an entry of another type is refused. */
+uint16_t sam_mifare_key(uint8_t bKeyNo, uint8_t bKeyV, uint8_t bKeyType, const uint8_t **ppKey);
+
 /* Sends an APDU on the HAL's logical channel; the status word becomes the HAL status and the
  * answer's data is left in pRx. */
 uint16_t sam_hal_apdu(const sam_hal_t *pHal, uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen);
+
+/* X mode (sam_x.c): ends what the SAM holds of the card in the field (its ISO14443-4 context, a
+ * virtual card support round) when the SAM powers off. */
+void sam_x_power_off(void);
 
 /* PKI (sam_pki.c): ends what the logical channels have under way (a hash, a signature to send,
  * an export) when the SAM powers off; its PKI key entries stay. */
@@ -109,5 +125,12 @@ void sam_pki_power_off(void);
 /* Powering the SAM on starts it unlocked, with no crypto disabled, and with nothing kept of what
  * its own commands keep between commands (sam.c's port open calls it). */
 void sam_host_power_on(void);
+
+/* A key entry disabled by Disable Key Entry (its SET says so). */
+int sam_host_disabled(uint8_t bKeyNo);
+
+/* Key entry bKeyNo written whole from the AV2 layout, as Change Key Entry writes it with every
+ * part named; with bCheckOnly nothing is written, only the SAM's refusal given. */
+uint16_t sam_host_write_entry(uint8_t bKeyNo, const uint8_t *pEntry, int bCheckOnly);
 
 #endif /* SAM_H */

@@ -3,11 +3,12 @@
  * plain stand-in, not a rebuild).
  *
  * The SAM's card commands in non-X mode: the SAM takes a key from its key entry (entry number and
- * version) for a DESFire, MIFARE Classic or MIFARE Plus card in the contactless reader's field,
- * and the host carries the SAM's answer to the card and the card's answer back to the SAM. There
- * is no cryptography: where a real SAM gives a cryptogram, this one gives the plain frame the card
- * families (mfdf.c, mfc.c, mfp.c) and the software layers already use, the key in it; where it
- * checks the card's cryptogram, it checks the card's answer.
+ * version, as sam.c's sam_key() finds it: a disabled entry is refused) for a DESFire, MIFARE
+ * Classic or MIFARE Plus card in the contactless reader's field, and the host carries the SAM's
+ * answer to the card and the card's answer back to the SAM. There is no cryptography: where a
+ * real SAM gives a cryptogram, this one gives the plain frame the card families (mfdf.c, mfc.c,
+ * mfp.c) and the software layers already use, the key in it; where it checks the card's
+ * cryptogram, it checks the card's answer.
  * - DESFire: Authenticate PICC part 1 gives [key length, key], the rest of the card's native
  *   authentication after the command and the card's key number; part 2 takes the card's answer
  *   (status 0x00: authenticated). ISO Authenticate PICC part 1 takes the card's GET CHALLENGE
@@ -15,20 +16,21 @@
  *   RPCD1 || RPICC1 || key, INTERNAL AUTHENTICATE RPCD2 || key; part 2 takes the card's answer
  *   RPICC2 || RPCD2 and checks RPCD2. Change Key PICC, after either authentication, gives
  *   [key length, new key, new key version], the rest of the card's Change Key after the command
- *   and the key number. Select Application keeps the channel's DESFire application; the key
- *   entries keep no DESFire application or key number, so keys are chosen by entry number only.
- * - MIFARE Classic: a key entry holds key A in bytes 0..5 and key B in bytes 6..11 of each
- *   version (entry 0's zeros serve as both). Authenticate MIFARE part 1 gives the token [0x60 or
- *   0x61, block, key (6), 0], whose first 8 bytes and the card's UID make the card's
- *   authentication frame (part 1 answers chaining, as the page expects); part 2 takes the card's
- *   answer (its ACK). Change Key MIFARE gives the sector trailer: key A, the access conditions
- *   (4 bytes), key B; or the key alone when it is retrieved. The raw exchange of the Change Key
- *   MIFARE page (palMifare ExchangeRaw) carries the frames to the card.
- * - MIFARE Plus: Authenticate MFP part 1 gives the AES key, the rest of the card's
- *   authentication after the command and the key block (part 1 answers chaining); part 2 takes
- *   the card's answer (0x90). Then Change Key MFP gives the card's write of the key block [A3,
- *   block, key] and checks the card's answer, and the combined read and write give the card's
- *   command back and take the data out of its answer.
+ *   and the key number. Keys are chosen by entry number only: the DESFire application of Select
+ *   Application (sam_host.c) and the entry's DF AID and DF key number are not read here.
+ * - MIFARE Classic: the keys come from a MIFARE key entry (key A, then key B, in each version;
+ *   sam.c's sam_mifare_key(), as in X mode); an entry of another type is refused. Authenticate
+ *   MIFARE part 1 gives the token [0x60 or 0x61, block, key (6), 0], whose first 8 bytes and the
+ *   card's UID make the card's authentication frame (part 1 answers chaining, as the page
+ *   expects); part 2 takes the card's answer (its ACK). Change Key MIFARE gives the sector
+ *   trailer: key A, the access conditions (4 bytes), key B; or the key alone when it is
+ *   retrieved. The raw exchange of the Change Key MIFARE page (palMifare ExchangeRaw) carries the
+ *   frames to the card.
+ * - MIFARE Plus: Authenticate MFP part 1 gives the AES key (of an AES-128 entry, as the virtual
+ *   card's keys below), the rest of the card's authentication after the command and the key block
+ *   (part 1 answers chaining); part 2 takes the card's answer (0x90). Then Change Key MFP gives
+ *   the card's write of the key block [A3, block, key] and checks the card's answer, and the
+ *   combined read and write give the card's command back and take the data out of its answer.
  * - The virtual card of a Plus in SL3: it has no frames of its own in the stand-in (vca.c answers
  *   from the card's WritePerso blocks), so the SAM reads the card in the field the same way:
  *   Virtual Card Support finds which IID is the card's, with its polling keys in the entries
@@ -113,53 +115,14 @@ static sam_channel_t *card_channel(void *pDataParams, uint16_t *pwStatus)
     return (pHal != NULL) ? &sam_get()->aChannel[pHal->bLogicalChannel] : NULL;
 }
 
-/* The key of a key entry's version and its length, or the SAM's error. */
-static uint16_t card_key(uint8_t bKeyNo, uint8_t bKeyV, const uint8_t **ppKey, uint8_t *pbLen)
-{
-    const sam_key_entry_t *pEntry;
-    int i;
-
-    if (bKeyNo >= SAM_NUM_KEY_ENTRIES || sam_get()->aKeys[bKeyNo].bLen == 0)
-    {
-        return SAM_STATUS(SAM_ERR_KEY_REF_NO_INVALID);
-    }
-    pEntry = &sam_get()->aKeys[bKeyNo];
-    for (i = 0; i < SAM_NUM_KEY_VERSIONS && pEntry->abVersion[i] != bKeyV; i++)
-    {
-    }
-    if (i == SAM_NUM_KEY_VERSIONS)
-    {
-        return SAM_STATUS(SAM_ERR_KEY_VERSION_INVALID);
-    }
-    *ppKey = pEntry->aKey[i];
-    *pbLen = pEntry->bLen;
-    return ERR_SUCCESS;
-}
-
 /* An AES key (MIFARE Plus, virtual card) of a key entry's version. */
 static uint16_t card_aes_key(uint8_t bKeyNo, uint8_t bKeyV, const uint8_t **ppKey)
 {
     uint8_t bLen;
-    uint16_t wStatus = card_key(bKeyNo, bKeyV, ppKey, &bLen);
+    uint16_t wStatus = sam_key(bKeyNo, bKeyV, ppKey, &bLen);
 
-    return (wStatus == ERR_SUCCESS && bLen != KEY_AES_LEN) ? SAM_STATUS(SAM_ERR_COND_USE) : wStatus;
-}
-
-/* Key A or key B (MIFARE Classic) of a key entry's version. */
-static uint16_t card_mifare_key(uint8_t bKeyNo, uint8_t bKeyV, uint8_t bKeyType, const uint8_t **ppKey)
-{
-    uint8_t bLen;
-    uint16_t wStatus = card_key(bKeyNo, bKeyV, ppKey, &bLen);
-
-    if (wStatus == ERR_SUCCESS && bLen < 2 * MFC_KEY_LEN)
-    {
-        return SAM_STATUS(SAM_ERR_COND_USE);
-    }
-    if (bKeyType == MFC_KEY_B)
-    {
-        *ppKey += MFC_KEY_LEN;
-    }
-    return wStatus;
+    return (wStatus == ERR_SUCCESS && sam_get()->aKeys[bKeyNo].wKeyType != SAM_KEY_TYPE_AES128)
+        ? SAM_STATUS(SAM_ERR_COND_USE) : wStatus;
 }
 
 static void card_random(uint8_t *pOut, uint8_t bLen)
@@ -249,7 +212,7 @@ static uint16_t picc_part1(sam_channel_t *pChannel, uint8_t bAuthMode, uint8_t b
     {
         return SAM_STATUS(ERR_UNSUPPORTED_PARAMETER);
     }
-    return card_key(bKeyNo, bKeyV, ppKey, pbLen);
+    return sam_key(bKeyNo, bKeyV, ppKey, pbLen);
 }
 
 /* The card's challenge is not used: the stand-in's DESFire takes its key in one frame. */
@@ -368,7 +331,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ChangeKeyPICC, (void *pDataParams, uint8_t bKe
     {
         return SAM_STATUS(SAM_ERR_COND_USE);
     }
-    wStatus = card_key(bKeyNoNew, bKeyVNew, &pKey, &bLen);
+    wStatus = sam_key(bKeyNoNew, bKeyVNew, &pKey, &bLen);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
@@ -408,7 +371,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateMifare_Part1, (void *pDataParams, 
     {
         return SAM_STATUS(ERR_INVALID_PARAMETER);
     }
-    wStatus = card_mifare_key(bKeyNoM, bKeyVM, bKeyType, &pKey);
+    wStatus = sam_mifare_key(bKeyNoM, bKeyVM, bKeyType, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
@@ -459,7 +422,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ChangeKeyMifare, (void *pDataParams, uint8_t b
         {
             return SAM_STATUS(ERR_INVALID_PARAMETER);
         }
-        wStatus = card_mifare_key(bKeyNoM, bKeyVM_KeyVMA, bKeyAorB_KeyVMB, &pKeyA);
+        wStatus = sam_mifare_key(bKeyNoM, bKeyVM_KeyVMA, bKeyAorB_KeyVMB, &pKeyA);
         if (wStatus == ERR_SUCCESS)
         {
             memcpy(pKeyData, pKeyA, MFC_KEY_LEN);
@@ -471,10 +434,10 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ChangeKeyMifare, (void *pDataParams, uint8_t b
     {
         return SAM_STATUS(ERR_INVALID_PARAMETER);
     }
-    wStatus = card_mifare_key(bKeyNoM, bKeyVM_KeyVMA, MFC_KEY_A, &pKeyA);
+    wStatus = sam_mifare_key(bKeyNoM, bKeyVM_KeyVMA, MFC_KEY_A, &pKeyA);
     if (wStatus == ERR_SUCCESS)
     {
-        wStatus = card_mifare_key(bKeyNoM, bKeyAorB_KeyVMB, MFC_KEY_B, &pKeyB);
+        wStatus = sam_mifare_key(bKeyNoM, bKeyAorB_KeyVMB, MFC_KEY_B, &pKeyB);
     }
     if (wStatus != ERR_SUCCESS)
     {

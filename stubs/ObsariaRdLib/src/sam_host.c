@@ -73,7 +73,6 @@
 #define KS_TYPE_AES192              0x0001
 #define KS_TYPE_2K3DES              0x0004
 #define KS_TYPE_3K3DES              0x0005
-#define KS_TYPE_MIFARE              0x0006
 
 /* The key entry's AV2 layout */
 #define ENTRY_LEN                   61
@@ -93,6 +92,7 @@
 #define PROMAS_KUC                  0x04
 #define PROMAS_SET                  0x02
 #define PROMAS_VERSIONS             0x01
+#define PROMAS_ALL                  0xFF
 #define PROMAS_KUC_LIMIT            0x80
 #define PROMAS_KUC_KEY_NO           0x40
 #define PROMAS_KUC_KEY_V            0x20
@@ -273,7 +273,7 @@ static uint8_t host_key_type(uint8_t bSamType, uint16_t *pwKeyType, uint8_t *pbV
         *pbVersions = 2;
         return 24;
     case SAM_TYPE_MIFARE:
-        *pwKeyType = KS_TYPE_MIFARE;
+        *pwKeyType = SAM_KEY_TYPE_MIFARE;
         return 12;                      /* key A and key B of a 16-byte key */
     case SAM_TYPE_DESFIRE:
     case SAM_TYPE_ISO10116:
@@ -312,6 +312,12 @@ static int host_key(uint8_t bKeyNo, uint8_t bKeyV, uint16_t *pwStatus)
     }
     *pwStatus = SIM_STATUS(COMP_HAL, SAM_ERR_KEY_VERSION_INVALID);
     return -1;
+}
+
+/* A key entry disabled by Disable Key Entry (sam.h). */
+int sam_host_disabled(uint8_t bKeyNo)
+{
+    return (host_info(bKeyNo)->wSet & SET_DISABLED) != 0;
 }
 
 /* One use of key entry bKeyNo: its KUC counts it, unless the limit is reached. */
@@ -438,9 +444,10 @@ static uint16_t host_may_change(const sam_hal_t *pHal, uint8_t bOption, uint8_t 
 /* Key entries                                                                                 */
 /* ------------------------------------------------------------------------------------------ */
 
-/* Writes the parts of key entry bKeyNo that ProMas names from the AV2 layout. The keys are laid
- * out for the SET's key type; an entry that takes another type loses the keys not given. */
-static uint16_t host_write_entry(uint8_t bKeyNo, uint8_t bProMas, const uint8_t *p)
+/* Writes the parts of key entry bKeyNo that ProMas names from the AV2 layout (with bCheckOnly
+ * none, only the refusal). The keys are laid out for the SET's key type; an entry that takes
+ * another type loses the keys not given. */
+static uint16_t host_write_entry(uint8_t bKeyNo, uint8_t bProMas, const uint8_t *p, int bCheckOnly)
 {
     sam_key_entry_t *pEntry = &sam_get()->aKeys[bKeyNo];
     host_info_t *pInfo = host_info(bKeyNo);
@@ -466,6 +473,10 @@ static uint16_t host_write_entry(uint8_t bKeyNo, uint8_t bProMas, const uint8_t 
     if ((bProMas & PROMAS_KUC) && p[ENTRY_REF_NO_KUC] >= HOST_NUM_KUC && p[ENTRY_REF_NO_KUC] != HOST_NO_KUC)
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_KEY_KUC_NO_INVALID);
+    }
+    if (bCheckOnly)
+    {
+        return ERR_SUCCESS;
     }
     if (pEntry->bLen == 0 || bType != bOldType)
     {
@@ -540,7 +551,13 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ChangeKeyEntry, (void *pDataParams, uint8_t bO
     {
         return wStatus;
     }
-    return host_write_entry(bKeyNo, bProMas, pKeyData);
+    return host_write_entry(bKeyNo, bProMas, pKeyData, 0);
+}
+
+/* Key entry bKeyNo written whole from the AV2 layout, or checked (sam.h). */
+uint16_t sam_host_write_entry(uint8_t bKeyNo, const uint8_t *pEntry, int bCheckOnly)
+{
+    return host_write_entry(bKeyNo, PROMAS_ALL, pEntry, bCheckOnly);
 }
 
 /* A key entry without its keys: versions (two for the 24-byte types), DF AID, DF key number,

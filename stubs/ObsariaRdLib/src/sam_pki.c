@@ -4,9 +4,9 @@
  *
  * The PKI commands of the SAM in the reader's slot (sam.c): its three PKI key entries (RSA key
  * pairs or public keys with their settings, kept while the SAM is off), key pair generation,
- * import and export, hashes, signatures and Update Key Entries, which changes the SAM's
- * symmetric key entries (sam.h). A hash, a signature to send and an export under way belong to
- * the logical channel of the HAL and end when the SAM powers off.
+ * import and export, hashes, signatures and Update Key Entries, which writes the SAM's
+ * symmetric key entries as Change Key Entry does (sam_host.c). A hash, a signature to send and an
+ * export under way belong to the logical channel of the HAL and end when the SAM powers off.
  *
  * No cryptography: a generated key pair has P and Q computed from its inputs (key number,
  * lengths, e, and a count of the pairs the SAM generated), N = P * Q, and dP, dQ, iPQ folded from
@@ -46,12 +46,9 @@
 #define SAM_ERR_INTEGRITY           0x88
 
 /* Update Key Entries: each entry of the frame is its key number and the entry as
- * Hal.SamAV2.KeyEntry.ToByteArray(AV2, key versions sent separately) lays it out: keys at 0
- * (A, B, C of 16 bytes, or A, B of 24), SET at 55 (little-endian), versions A, B, C at 57. */
+ * Hal.SamAV2.KeyEntry.ToByteArray(AV2, key versions sent separately) lays it out, the AV2 layout
+ * that Change Key Entry (sam_host.c) takes. */
 #define SAM_KEY_FRAME_ENTRY_LEN     (1 + 61)
-#define SAM_KEY_FRAME_SET           (1 + 55)
-#define SAM_KEY_FRAME_VERSIONS      (1 + 57)
-#define SAM_KEY_SET_TYPE_MASK       0x0038  /* Hal.SamAV2.KeyEntry.KeyType in SET */
 
 typedef struct
 {
@@ -493,34 +490,6 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_PKI_ExportPrivateKey, (void *pDataParams, uint16_t
     return pki_export_cmd(pDataParams, wOption, bPKI_KeyNo, 1, ppRxBuffer, pwRxLength);
 }
 
-/* The symmetric key entry's type and key length from the frame entry's SET, 0 when the SAM
- * holds no such key. */
-static uint8_t pki_key_type(const uint8_t *pFrameEntry, uint16_t *pwKeyType)
-{
-    switch ((pFrameEntry[SAM_KEY_FRAME_SET] | pFrameEntry[SAM_KEY_FRAME_SET + 1] << 8) & SAM_KEY_SET_TYPE_MASK)
-    {
-    case 0x00:                          /* DESFire DES/2K3DES */
-    case 0x08:                          /* ISO 10116 DES/2K3DES */
-    case 0x30:                          /* DES/2K3DES ISO 10116 with CRC32 */
-        *pwKeyType = 0x0004;
-        return 16;
-    case 0x10:                          /* MIFARE keys A and B */
-        *pwKeyType = 0x0006;
-        return 12;
-    case 0x20:
-        *pwKeyType = SAM_KEY_TYPE_AES128;
-        return 16;
-    case 0x18:                          /* 3K3DES */
-        *pwKeyType = 0x0005;
-        return 24;
-    case 0x28:                          /* AES-192 */
-        *pwKeyType = 0x0001;
-        return 24;
-    default:
-        return 0;
-    }
-}
-
 /* Symmetric key entries from a key frame: the entries, then the signature of their hash made
  * with the signing entry's key. The frame comes in plain (no cryptography); the entry named to
  * decipher it must hold a private key and allow encryption handling, and both PKI entries must
@@ -533,14 +502,11 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_PKI_UpdateKeyEntries, (void *pDataParams, uint8_t 
     uint16_t wStatus;
     const pki_entry_t *pEnc;
     const pki_entry_t *pSign;
-    sam_key_entry_t *pKey;
     const uint8_t *pFrameEntry;
     uint16_t wEntriesLen = (uint16_t)(bNumberOfKeyEntries * SAM_KEY_FRAME_ENTRY_LEN);
-    uint16_t wKeyType;
     uint8_t aHash[SAM_PKI_HASH_MAX];
     uint8_t aSig[SAM_PKI_N_MAX];
-    uint8_t bKeyLen;
-    int i, v;
+    int i;
 
     if (pki_channel(pDataParams, 1, &wStatus) == NULL)
     {
@@ -581,34 +547,16 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_PKI_UpdateKeyEntries, (void *pDataParams, uint8_t 
         {
             return SIM_STATUS(COMP_HAL, SAM_ERR_KEY_REF_NO_INVALID);
         }
-        if (pki_key_type(pFrameEntry, &wKeyType) == 0)
+        wStatus = sam_host_write_entry(pFrameEntry[0], &pFrameEntry[1], 1);
+        if (wStatus != ERR_SUCCESS)
         {
-            return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_P1P2);
+            return wStatus;
         }
     }
-
-    /* Keys of 24 bytes come as A and B with two versions: the third version repeats B. */
     for (i = 0; i < bNumberOfKeyEntries; i++)
     {
         pFrameEntry = &pKeyFrame[i * SAM_KEY_FRAME_ENTRY_LEN];
-        pKey = &sam_get()->aKeys[pFrameEntry[0]];
-        bKeyLen = pki_key_type(pFrameEntry, &wKeyType);
-        memset(pKey, 0, sizeof(*pKey));
-        pKey->wKeyType = wKeyType;
-        pKey->bLen = bKeyLen;
-        for (v = 0; v < SAM_NUM_KEY_VERSIONS; v++)
-        {
-            if (bKeyLen == 24 && v == 2)
-            {
-                pKey->abVersion[v] = pKey->abVersion[1];
-                memcpy(pKey->aKey[v], pKey->aKey[1], bKeyLen);
-            }
-            else
-            {
-                pKey->abVersion[v] = pFrameEntry[SAM_KEY_FRAME_VERSIONS + v];
-                memcpy(pKey->aKey[v], &pFrameEntry[1 + v * (bKeyLen == 24 ? 24 : 16)], bKeyLen);
-            }
-        }
+        sam_host_write_entry(pFrameEntry[0], &pFrameEntry[1], 0);
     }
     return ERR_SUCCESS;
 }

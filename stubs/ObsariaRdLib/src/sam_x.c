@@ -10,7 +10,7 @@
  *   of a named UID, HLTA and transparent frames;
  * - ISO14443-4 (iso14443_4.c): RATS, or PPS once the SAM holds the card in layer 4; the SAM's
  *   layer-4 context (the card and its CID) comes with RATS or Init and ends with Deselect, Free
- *   CID or the card leaving layer 4; exchange and presence check;
+ *   CID, the card leaving layer 4 or the SAM powering off; exchange and presence check;
  * - DESFire (mfdf.c), Classic (mfc.c) and Plus (mfp.c, and the virtual card as vca.c's families
  *   hand it over) commands, their keys from the SAM's key entries.
  * A card the SAM holds in layer 4 gets the commands in ISO14443-4 blocks, any other active card as
@@ -20,9 +20,10 @@
  * it takes (0x33, 0xA3, the even value command). Key diversification derives a key: without
  * cryptography it is refused.
  *
- * The SAM's MIFARE entries hold key A, then key B (12 bytes). Besides the delivery keys of entry 0
- * the SAM comes with a Classic's transport keys (A and B all 0xFF, versions 0, 1 and 2) in entry
- * 0x40; its first X-mode command puts them there unless the entry holds a key by then.
+ * The keys come from the SAM's key entries as sam.c's sam_key() finds them (a disabled entry is
+ * refused); a Classic's keys A and B from a MIFARE entry (sam_mifare_key(), as in non-X mode), a
+ * Plus's from an AES-128 entry. The SAM comes with the delivery keys of entry 0 alone: a MIFARE
+ * entry is one that Change Key Entry (sam_host.c) or Update Key Entries (sam_pki.c) wrote.
  */
 #include <string.h>
 
@@ -39,9 +40,7 @@
 /* KeyStore.KeyType, as the SAM's key entries keep it. */
 #define SAMX_KEY_TYPE_2K3DES        0x0004
 #define SAMX_KEY_TYPE_3K3DES        0x0005
-#define SAMX_KEY_TYPE_MIFARE        0x0006
 
-#define SAMX_MIFARE_ENTRY           0x40
 #define SAMX_MIFARE_KEY_LEN         6
 #define SAMX_FSDI                   8       /* the SAM takes frames of 256 bytes */
 #define SAMX_MAX_CID                14
@@ -136,35 +135,17 @@ static uint8_t s_aData[SAMX_DATA_MAX];
 /* Helpers                                                                                    */
 /* ------------------------------------------------------------------------------------------ */
 
-/* The MIFARE transport keys the SAM comes with (see the top of this file). */
-static void x_deliver(void)
+/* The SAM's ISO14443-4 context and virtual card support round end when it powers off (sam.h). */
+void sam_x_power_off(void)
 {
-    static uint8_t bDone;
-    sam_key_entry_t *pEntry = &sam_get()->aKeys[SAMX_MIFARE_ENTRY];
-    uint8_t i;
-
-    if (bDone)
-    {
-        return;
-    }
-    bDone = 1;
-    if (pEntry->bLen != 0)
-    {
-        return;
-    }
-    pEntry->wKeyType = SAMX_KEY_TYPE_MIFARE;
-    pEntry->bLen = 2 * SAMX_MIFARE_KEY_LEN;
-    for (i = 0; i < SAM_NUM_KEY_VERSIONS; i++)
-    {
-        pEntry->abVersion[i] = i;
-        memset(pEntry->aKey[i], 0xFF, pEntry->bLen);
-    }
+    s_pL4Card = NULL;
+    s_wVcOffered = 0;
+    s_iVcTaken = -1;
 }
 
 /* The SAM HAL can take the command (sam.h); its status in *pwStatus. */
 static int x_hal(void *pDataParams, uint16_t *pwStatus)
 {
-    x_deliver();
     return sam_hal(pDataParams, pwStatus) != NULL;
 }
 
@@ -178,25 +159,15 @@ static uint16_t x_status(uint16_t wStatus)
  * refusal. */
 static uint16_t x_key(uint8_t bKeyNo, uint8_t bKeyV, uint8_t *pKey, uint8_t *pbLen, uint16_t *pwKeyType)
 {
-    const sam_key_entry_t *pEntry;
-    int i;
+    const uint8_t *pEntryKey;
+    uint16_t wStatus = sam_key(bKeyNo, bKeyV, &pEntryKey, pbLen);
 
-    if (bKeyNo >= SAM_NUM_KEY_ENTRIES || sam_get()->aKeys[bKeyNo].bLen == 0)
+    if (wStatus == ERR_SUCCESS)
     {
-        return SIM_STATUS(COMP_HAL, SAM_ERR_KEY_REF_NO_INVALID);
+        memcpy(pKey, pEntryKey, *pbLen);
+        *pwKeyType = sam_get()->aKeys[bKeyNo].wKeyType;
     }
-    pEntry = &sam_get()->aKeys[bKeyNo];
-    for (i = 0; i < SAM_NUM_KEY_VERSIONS && pEntry->abVersion[i] != bKeyV; i++)
-    {
-    }
-    if (i == SAM_NUM_KEY_VERSIONS)
-    {
-        return SIM_STATUS(COMP_HAL, SAM_ERR_KEY_VERSION_INVALID);
-    }
-    memcpy(pKey, pEntry->aKey[i], pEntry->bLen);
-    *pbLen = pEntry->bLen;
-    *pwKeyType = pEntry->wKeyType;
-    return ERR_SUCCESS;
+    return wStatus;
 }
 
 /* A 16-byte AES key of the SAM (the Plus's keys). */
@@ -843,8 +814,9 @@ static uint16_t x_mfc_value(uint8_t bCmd, uint8_t bSource, uint8_t bDest, const 
  * the UID's 4 bytes; a card that goes silent refused the key. */
 static uint16_t x_mfc_auth(int bDiversify, const uint8_t *pUid, uint8_t bKeyNo, uint8_t bKeyV, uint8_t bKeyType, uint8_t bBlock)
 {
-    uint8_t aKey[SAM_KEY_MAX_LEN], aTx[2 + SAMX_MIFARE_KEY_LEN + 4], bLen;
-    uint16_t wKeyType, wStatus;
+    uint8_t aTx[2 + SAMX_MIFARE_KEY_LEN + 4];
+    uint16_t wStatus;
+    const uint8_t *pKey;
     const sim_card_t *pCard;
 
     if (bDiversify)
@@ -855,18 +827,14 @@ static uint16_t x_mfc_auth(int bDiversify, const uint8_t *pUid, uint8_t bKeyNo, 
     {
         return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
     }
-    wStatus = x_key(bKeyNo, bKeyV, aKey, &bLen, &wKeyType);
+    wStatus = sam_mifare_key(bKeyNo, bKeyV, bKeyType, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
-    if (wKeyType != SAMX_KEY_TYPE_MIFARE || (bKeyType == MFC_KEYB && bLen < 2 * SAMX_MIFARE_KEY_LEN))
-    {
-        return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
-    }
     aTx[0] = (uint8_t)((bKeyType == MFC_KEYA) ? MFC_CMD_AUTH_A : MFC_CMD_AUTH_B);
     aTx[1] = bBlock;
-    memcpy(&aTx[2], &aKey[(bKeyType == MFC_KEYB) ? SAMX_MIFARE_KEY_LEN : 0], SAMX_MIFARE_KEY_LEN);
+    memcpy(&aTx[2], pKey, SAMX_MIFARE_KEY_LEN);
     memcpy(&aTx[2 + SAMX_MIFARE_KEY_LEN], pUid, 4);
     pCard = sim_field_card(SIM_TECH_14443A);
     if (pCard == NULL || pCard->eState != CARD_ACTIVE)
@@ -1109,8 +1077,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfChangeKey, (void *pDataParams, uint8_t bKeyCompM
     uint8_t bKeyVMB, uint8_t bBlockNo, const uint8_t *pAccessConditions, const uint8_t *pUid, uint8_t bDivBlockNo),
     (pDataParams, bKeyCompMeth, bKeyNoM, bKeyVMA, bKeyVMB, bBlockNo, pAccessConditions, pUid, bDivBlockNo))
 {
-    uint16_t wStatus, wKeyTypeA, wKeyTypeB;
-    uint8_t aKeyA[SAM_KEY_MAX_LEN], aKeyB[SAM_KEY_MAX_LEN], bLenA, bLenB;
+    uint16_t wStatus;
+    const uint8_t *pKeyA, *pKeyB;
     uint8_t aTrailer[MFC_BLOCK_SIZE];
 
     (void)pUid; (void)bDivBlockNo;
@@ -1126,22 +1094,18 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfChangeKey, (void *pDataParams, uint8_t bKeyCompM
     {
         return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
     }
-    wStatus = x_key(bKeyNoM, bKeyVMA, aKeyA, &bLenA, &wKeyTypeA);
+    wStatus = sam_mifare_key(bKeyNoM, bKeyVMA, MFC_KEYA, &pKeyA);
     if (wStatus == ERR_SUCCESS)
     {
-        wStatus = x_key(bKeyNoM, bKeyVMB, aKeyB, &bLenB, &wKeyTypeB);
+        wStatus = sam_mifare_key(bKeyNoM, bKeyVMB, MFC_KEYB, &pKeyB);
     }
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
-    if (wKeyTypeA != SAMX_KEY_TYPE_MIFARE || bLenB < 2 * SAMX_MIFARE_KEY_LEN)
-    {
-        return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
-    }
-    memcpy(aTrailer, aKeyA, SAMX_MIFARE_KEY_LEN);
+    memcpy(aTrailer, pKeyA, SAMX_MIFARE_KEY_LEN);
     memcpy(&aTrailer[SAMX_MIFARE_KEY_LEN], pAccessConditions, 4);
-    memcpy(&aTrailer[SAMX_MIFARE_KEY_LEN + 4], &aKeyB[SAMX_MIFARE_KEY_LEN], SAMX_MIFARE_KEY_LEN);
+    memcpy(&aTrailer[SAMX_MIFARE_KEY_LEN + 4], pKeyB, SAMX_MIFARE_KEY_LEN);
     return x_mfc_write(bBlockNo, aTrailer, 0);
 }
 
