@@ -48,9 +48,8 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             INTAG210UModel NTAG210UModel,
             INTAG213TTModel NTAG213TTModel,
             IICodeInventoryModel ICodeInventoryModel,
-            INATG5VerifySignatureModel NATG5VerifySignatureModel
-            , INTAG5EditConfigurationModel NTAG5StatusRegisterModel
-            )
+            INATG5VerifySignatureModel NATG5VerifySignatureModel,
+            INTAG5EditConfigurationModel NTAG5StatusRegisterModel)
         {
             m_container = container;
             m_eventAggregator = eventAggregator;
