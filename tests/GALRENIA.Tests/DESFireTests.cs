@@ -194,7 +194,7 @@ namespace GALRENIA.Tests
         {
             OpenAndActivate("DESFire");
             CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x39 });
-            byte[] newKey = Enumerable.Range(0x30, 16).Select(i => (byte)i).ToArray();
+            byte[] newKey = Simulate.Bytes(0x30, 16);
             Assert.Equal(0, AuthenticateNative(0x00, new byte[16]).Status);
 
             // Key 1 is changed with the master key (change key access 0, the KS1 0x0F default).
@@ -232,7 +232,7 @@ namespace GALRENIA.Tests
         [Fact]
         public void LightCommitGivesTheTransactionMacTheReaderCalculatesFromTheCollectedTmi()
         {
-            byte[] tmKey = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+            byte[] tmKey = Simulate.Bytes(1, 16);
             OpenAndActivate("DESFireLight");
             // The Light's application, selected by its DF name, and its master key (AES, zero).
             Assert.Equal(0, m_des.LightISOSelectFile(Args("Option", (byte)0x0C, "Selector", (byte)0x04, "FID", new byte[2],
@@ -272,7 +272,7 @@ namespace GALRENIA.Tests
         public void VirtualCardOfADESFireEv2IsSelectedByItsIidAndProximityChecked()
         {
             Dictionary<string, Func<DesData, DesData>> commands = Commands;
-            byte[] iid = Enumerable.Range(0xD0, 16).Select(i => (byte)i).ToArray();
+            byte[] iid = Simulate.Bytes(0xD0, 16);
             byte[] vcKey = new byte[16];
             OpenAndActivate("DESFireEV2");
             Assert.Equal(0, commands["EV2AuthenticateNative"](Args("DivOption", (ushort)0x0000, "UseSWKeyStore", true, "CardKeyNo", (byte)0x00,
@@ -345,7 +345,7 @@ namespace GALRENIA.Tests
             byte[] rpicc1 = (byte[])Simulate.Out(Run(ev2 + "ISOGetChallenge", new object[] { "UseSWKeyStoreISO", true, "RPICC1Len", rnd,
                 "KeyNo", (byte)0x01, "KeyVersion", (byte)0x00, "SWKey", key, "KeyType", (algo == 0x02) ? "TDEA - DESFire" : "AES 128" }
                 .Concat(ext).ToArray()), "RPICC1");
-            byte[] rpcd1 = Enumerable.Range(0xA1, rnd).Select(i => (byte)i).ToArray(), rpcd2 = Enumerable.Range(0xB1, rnd).Select(i => (byte)i).ToArray();
+            byte[] rpcd1 = Simulate.Bytes(0xA1, rnd), rpcd2 = Simulate.Bytes(0xB1, rnd);
 
             DesData external = Run(ev2 + "ISOExternalAuth", common.Concat(new object[] { "Input", IsoInput(algo, rpcd1, rpicc1.Take(rnd).ToArray()),
                 "InputLength", (byte)(8 + 2 * rnd), "RPICC1", rpicc1, "RPCD1", new byte[16] }).ToArray());
@@ -401,7 +401,7 @@ namespace GALRENIA.Tests
         [Fact]
         public void AfterRollKeySetOnlyTheNewSetsKeyAuthenticates()
         {
-            byte[] aid = { 0x11, 0x22, 0x43 }, newKey = Enumerable.Range(0x50, 16).Select(i => (byte)i).ToArray();
+            byte[] aid = { 0x11, 0x22, 0x43 }, newKey = Simulate.Bytes(0x50, 16);
             OpenAndActivate("DESFireEV2");
             Assert.Equal(0, Run("EV2CreateApp", "Option", (byte)0x00, "AppID", aid, "KeySettings1", (byte)0x0F, "KeySettings2", (byte)0x82,
                 "KeySettings3", (byte)0x00, "KeySetValues", new byte[4], "ISOFileID", null, "ISODFName", null, "ISODFNameCount", (byte)0x00).Status);
@@ -434,7 +434,7 @@ namespace GALRENIA.Tests
             OpenAndActivate("DESFireEV2");
             byte[] encK = (byte[])Simulate.Out(Run("EV2GenerateDAMENCKey", "KeyNoDAMEnc", (ushort)0x05, "KeyVerDAMEnc", (ushort)0x00,
                 "KeyTypeEnc", "AES 128", "DAMEncKey", new byte[16], "KeyNoAppDAMDefault", (ushort)0x06, "KeyVerAppDAMDefault", (ushort)0x00,
-                "KeyTypeDefault", "AES 128", "DAMDefaultKey", Enumerable.Range(1, 16).Select(i => (byte)i).ToArray(),
+                "KeyTypeDefault", "AES 128", "DAMDefaultKey", Simulate.Bytes(1, 16),
                 "UseDAMEncDefaultSWKeyStore", true), "DAMEncKey");
             // DAM slot 0001, slot version 01, quota 0010.
             object[] app = { "Option", (byte)0x00, "AppID", aid, "DamParams", new byte[] { 0x00, 0x01, 0x01, 0x00, 0x10 },

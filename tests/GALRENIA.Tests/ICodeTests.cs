@@ -195,12 +195,6 @@ namespace GALRENIA.Tests
             return m_commands[command](Data(nameValue));
         }
 
-        private static ICodeData Ok(ICodeData result)
-        {
-            Assert.True(result.Status == 0, result.ErrorMessage);
-            return result;
-        }
-
         /// <summary>
         /// The page's Authenticate with the software key store (which loads the key into KeyNo):
         /// TAM1, or MAM with purpose 0; the privacy and destroy buttons send MAM with theirs.
@@ -228,9 +222,9 @@ namespace GALRENIA.Tests
         {
             SelectTag();
 
-            Ok(Authenticate("Authenticate TAM1", 0x01, RightKeyNo, TagKey));
+            Simulate.Ok(Authenticate("Authenticate TAM1", 0x01, RightKeyNo, TagKey));
             Assert.Equal(-1, Authenticate("Authenticate TAM1", 0x01, WrongKeyNo, OtherKey).Status);
-            Ok(Authenticate("Authenticate MAM", 0x01, RightKeyNo, TagKey));
+            Simulate.Ok(Authenticate("Authenticate MAM", 0x01, RightKeyNo, TagKey));
             Assert.Equal(TagKey, Simulate.Out(ReadConfig(0x24, 16), "ConfigValue"));
             Assert.Equal(-1, Authenticate("Authenticate MAM", 0x01, WrongKeyNo, OtherKey).Status);
             Assert.Equal(-1, ReadConfig(0x24, 16).Status);
@@ -244,11 +238,11 @@ namespace GALRENIA.Tests
         public void ReadBufferAfterChallengeGivesTheAnswerOfTheTagsKey()
         {
             SelectTag();
-            Ok(Authenticate("Authenticate TAM1", 0x02, RightKeyNo, TagKey));
+            Simulate.Ok(Authenticate("Authenticate TAM1", 0x02, RightKeyNo, TagKey));
             Assert.Equal(-1, Authenticate("Authenticate TAM1", 0x02, WrongKeyNo, OtherKey).Status);
 
-            Ok(Run("SetConfig", "ConfigId", 0, "ConfigVal", 2));
-            Ok(Run("Challenge", "CardKeyNo", (byte)0x02));
+            Simulate.Ok(Run("SetConfig", "ConfigId", 0, "ConfigVal", 2));
+            Simulate.Ok(Run("Challenge", "CardKeyNo", (byte)0x02));
             byte[] answer = (byte[])Simulate.Out(Run("Read Buffer", "Verify", (byte)1, "KeyNo", RightKeyNo, "KeyVersion", (byte)0), "BufferVal");
 
             Assert.Equal(16, answer.Length);
@@ -264,7 +258,7 @@ namespace GALRENIA.Tests
             SelectTag();
             byte[] value = { 0x5A, 0x01, 0x02, 0x03 };
 
-            Ok(Run("Write Config", "BlockAddr", (byte)0x3C, "ConfigValue", value));
+            Simulate.Ok(Run("Write Config", "BlockAddr", (byte)0x3C, "ConfigValue", value));
 
             Assert.Equal(value, Simulate.Out(ReadConfig(0x3C, 4), "ConfigValue"));
             Assert.Equal(-1, Run("Write Config", "BlockAddr", (byte)0x00, "ConfigValue", value).Status);
@@ -284,7 +278,7 @@ namespace GALRENIA.Tests
             byte[] airUid = (byte[])TagUid.Clone();
             Array.Reverse(airUid);
 
-            Ok(Run("ICode_InventoryReadExtended", "FastInvRead", false, "InvPageRead", false, "InvFirstBlock", (byte)0x2A,
+            Simulate.Ok(Run("ICode_InventoryReadExtended", "FastInvRead", false, "InvPageRead", false, "InvFirstBlock", (byte)0x2A,
                 "InvNoOfBlock", (byte)2, "AFIVal", (byte)0x00, "iFlags", (byte)0x26, "UID", airUid, "extOption", (byte)0x02));
             BraviNor.palSli15693.Generic pal = (BraviNor.palSli15693.Generic)typeof(CommObjects)
                 .GetField("m_icode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CommObjects.Instance);
@@ -304,9 +298,9 @@ namespace GALRENIA.Tests
         {
             SelectTag();
 
-            Ok(Run("Pick_RandomID"));
+            Simulate.Ok(Run("Pick_RandomID"));
             byte[] random = (byte[])((byte[])Simulate.Out(Inventory(), "UID")).Clone();
-            ((IRwdDao)new ActionService.ActionService()).RFReset(new RwdData());
+            Simulate.RFReset();
             byte[] uid = (byte[])((byte[])Simulate.Out(Inventory(), "UID")).Clone();
 
             Array.Reverse(random);
@@ -349,18 +343,13 @@ namespace GALRENIA.Tests
             return HexStringConverter.StringToByte(StaticViewModel.Instance.dictConfigDataType[name], MaskType.HexNumericString);
         }
 
-        private void RFReset()
-        {
-            ((IRwdDao)new ActionService.ActionService()).RFReset(new RwdData());
-        }
-
         /// <summary>
         /// Get Random Number, then Set Password of the EAS/AFI password (0 as delivered) XORed with it.
         /// </summary>
         private void GiveEasAfiPassword()
         {
             byte[] random = (byte[])Simulate.Out(Run("DNA_GetRandomNumber"), "Data");
-            Ok(Run("DNA_SetPassword", "PwdId", (byte)0x10, "PwdData", new byte[] { random[0], random[1], random[0], random[1] }));
+            Simulate.Ok(Run("DNA_SetPassword", "PwdId", (byte)0x10, "PwdData", new byte[] { random[0], random[1], random[0], random[1] }));
         }
 
         /// <summary>
@@ -377,30 +366,30 @@ namespace GALRENIA.Tests
             Assert.Equal("ICODE DNA", StaticViewModel.GetCardFamilyLabel(InventoryUid()));
             SelectTag(DnaUid);
 
-            Ok(Authenticate("Authenticate TAM1", 0x00, RightKeyNo, TagKey));
+            Simulate.Ok(Authenticate("Authenticate TAM1", 0x00, RightKeyNo, TagKey));
             Assert.Equal(-1, Authenticate("Authenticate TAM1", 0x00, WrongKeyNo, OtherKey).Status);
             Assert.Equal(-1, Authenticate("Authenticate MAM", 0x00, WrongKeyNo, OtherKey).Status);
-            Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey));
+            Simulate.Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey));
             byte[] limit = { 0x0A, 0x00, 0x00, 0x00 };
-            Ok(Run("Write Config", "BlockAddr", ConfigAddr("AUTHENTICATION_LIMIT"), "ConfigValue", limit));
-            Ok(Run("Write Config", "BlockAddr", ConfigAddr("KEY_3"), "ConfigValue", OtherKey));
+            Simulate.Ok(Run("Write Config", "BlockAddr", ConfigAddr("AUTHENTICATION_LIMIT"), "ConfigValue", limit));
+            Simulate.Ok(Run("Write Config", "BlockAddr", ConfigAddr("KEY_3"), "ConfigValue", OtherKey));
             Assert.Equal(limit, Simulate.Out(ReadConfig(ConfigAddr("AUTHENTICATION_LIMIT"), 4), "ConfigValue"));
             Assert.Equal(OtherKey, Simulate.Out(ReadConfig(ConfigAddr("KEY_3"), 16), "ConfigValue"));
-            Ok(Authenticate("Authenticate TAM1", 0x03, RightKeyNo, OtherKey));
+            Simulate.Ok(Authenticate("Authenticate TAM1", 0x03, RightKeyNo, OtherKey));
 
             Assert.Equal(-1, Authenticate("Authenticate MAM", 0x00, RightKeyNo, OtherKey, 9).Status);
             Assert.Equal(0, Inventory().Status);
-            Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 9));
+            Simulate.Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 9));
             Assert.Equal(-1, Inventory().Status);
-            Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 8));
+            Simulate.Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 8));
             Assert.Equal(0, Inventory().Status);
-            RFReset();
+            Simulate.RFReset();
             Assert.Equal(-1, Inventory().Status);
-            Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 10));
-            RFReset();
+            Simulate.Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 10));
+            Simulate.RFReset();
             Assert.Equal(HexStringConverter.ByteArrayToString2(DnaUid, MaskType.None), InventoryUid());
 
-            Ok(Run("Pick_RandomID"));
+            Simulate.Ok(Run("Pick_RandomID"));
             Assert.NotEqual(HexStringConverter.ByteArrayToString2(DnaUid, MaskType.None), InventoryUid());
         }
 
@@ -418,18 +407,18 @@ namespace GALRENIA.Tests
             SelectTag(DnaUid);
             GiveEasAfiPassword();
 
-            Ok(Run("DNA_PasswordProtect"));
-            Ok(Run("SetConfig", "ConfigId", 0x00, "ConfigVal", 0x62));
-            Ok(Run("DNA_PasswordProtect"));
-            RFReset();
+            Simulate.Ok(Run("DNA_PasswordProtect"));
+            Simulate.Ok(Run("SetConfig", "ConfigId", 0x00, "ConfigVal", 0x62));
+            Simulate.Ok(Run("DNA_PasswordProtect"));
+            Simulate.RFReset();
             SelectTag(DnaUid);
 
             Assert.Equal(-1, Run("DNA_WriteAFI", "Option", (byte)0, "AFI", (byte)0x07).Status);
             Assert.Equal(-1, Run("DNA_SetEAS").Status);
             GiveEasAfiPassword();
-            Ok(Run("DNA_WriteAFI", "Option", (byte)0, "AFI", (byte)0x07));
-            Ok(Run("DNA_SetEAS"));
-            Ok(Run("DNA_WriteEASID", "EASID", new byte[] { 0x34, 0x12 }));
+            Simulate.Ok(Run("DNA_WriteAFI", "Option", (byte)0, "AFI", (byte)0x07));
+            Simulate.Ok(Run("DNA_SetEAS"));
+            Simulate.Ok(Run("DNA_WriteEASID", "EASID", new byte[] { 0x34, 0x12 }));
             Assert.Equal(new byte[] { 0x34, 0x12 }, Simulate.Out(Run("DNA_EASAlarm", "EASMaskLength", (byte)16,
                 "EASMask", new byte[] { 0x34, 0x12 }, "EASOption", true), "Data"));
         }

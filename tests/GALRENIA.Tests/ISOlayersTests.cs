@@ -93,7 +93,7 @@ namespace GALRENIA.Tests
         public void ActivateIdleGivesTheAtqaAndTheLogFileTheLibraryLinesOfTheCommand()
         {
             Open("DESFire");
-            ((IRwdDao)new ActionService.ActionService()).RFReset(new RwdData());
+            Simulate.RFReset();
             // The log file observer and the Debug severity, as the program's start wires them.
             string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".log");
             var logger = SingletonLogger.Instance;

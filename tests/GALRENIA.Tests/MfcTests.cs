@@ -57,7 +57,7 @@ namespace GALRENIA.Tests
         [Fact]
         public void BlockWrittenAfterAuthenticationWithTheKeyStoreKeyIsReadBack()
         {
-            var data = Enumerable.Range(0x30, 16).Select(b => (byte)b).ToArray();
+            var data = Simulate.Bytes(0x30, 16);
 
             Assert.Equal(0, Authenticate(8, 0x0A, s_transportKey).Status);
             Assert.Equal(0, Write(9, data).Status);

@@ -50,8 +50,8 @@ namespace GALRENIA.Tests
         private void OpenLayer4(string card)
         {
             Open(card);
-            Ok(Run("RATS", "Fsdi", (byte)8, "Cid", (byte)0));
-            Ok(Select(card.StartsWith("NTAG413") ? "ISO Select" : "NTAG424DNA ISO Select", 0x04, null, NdefAppName));
+            Simulate.Ok(Run("RATS", "Fsdi", (byte)8, "Cid", (byte)0));
+            Simulate.Ok(Select(card.StartsWith("NTAG413") ? "ISO Select" : "NTAG424DNA ISO Select", 0x04, null, NdefAppName));
         }
 
         /// <summary>
@@ -59,18 +59,12 @@ namespace GALRENIA.Tests
         /// </summary>
         private void Activate()
         {
-            Ok(Run("ActivateIdle"));
+            Simulate.Ok(Run("ActivateIdle"));
         }
 
         private Ntagi2cData Run(string command, params object[] nameValue)
         {
             return m_commands[command](Simulate.Args<Ntagi2cData>(nameValue));
-        }
-
-        private static Ntagi2cData Ok(Ntagi2cData result)
-        {
-            Assert.True(result.Status == 0, result.ErrorMessage);
-            return result;
         }
 
         private static byte[] Out(Ntagi2cData result, string name)
@@ -148,7 +142,7 @@ namespace GALRENIA.Tests
 
         private Ntagi2cData SdmOff()
         {
-            Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+            Simulate.Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
             return ChangeNdefFileSettings(0x00, 0x00, new byte[] { 0xFF, 0xFF });
         }
 
@@ -205,7 +199,7 @@ namespace GALRENIA.Tests
             Open("NTAG213TT");
             // ACCESS NFC_CNT_EN.
             Assert.Equal(0, Write(0x2A, 0x10, 0x05, 0x00, 0x00).Status);
-            ((IRwdDao)new ActionService.ActionService()).RFReset(new RwdData());
+            Simulate.RFReset();
             Activate();
             byte[] before = Data(Run("Read Counter "));
 
@@ -231,7 +225,7 @@ namespace GALRENIA.Tests
         public void FastWriteFillsTheSramThatReadShows()
         {
             Open("NTAGI2CPlus");
-            byte[] sram = Enumerable.Range(0, 64).Select(i => (byte)i).ToArray();
+            byte[] sram = Simulate.Bytes(0, 64);
 
             Assert.Equal(0, Run("Fast Write", "Data", sram).Status);
 
@@ -245,8 +239,8 @@ namespace GALRENIA.Tests
             byte[] wrongKey = Enumerable.Repeat((byte)0x5A, 16).ToArray();
 
             Assert.NotEqual(0, Authenticate("Authenticate EV2 First/Non-First", 0x00, wrongKey).Status);
-            Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
-            Ok(Authenticate("Authenticate LRP First/Non-First", 0x00, DefaultKey));
+            Simulate.Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+            Simulate.Ok(Authenticate("Authenticate LRP First/Non-First", 0x00, DefaultKey));
         }
 
         [Fact]
@@ -254,11 +248,11 @@ namespace GALRENIA.Tests
         {
             OpenLayer4("NTAG424DNA");
             // NDEF file E104, as typed on the Select page.
-            Ok(Select("NTAG424DNA ISO Select", 0x00, new byte[] { 0xE1, 0x04 }, null));
+            Simulate.Ok(Select("NTAG424DNA ISO Select", 0x00, new byte[] { 0xE1, 0x04 }, null));
             byte[] message = { 0x00, 0x05, 0xD1, 0x01, 0x01, 0x54, 0x41 };
             try
             {
-                Ok(IsoUpdateBinary(0x00, 0x00, message));
+                Simulate.Ok(IsoUpdateBinary(0x00, 0x00, message));
 
                 Assert.Equal(message, IsoReadBinary(0x00, 0x00, (byte)message.Length));
                 // The same file by its short file ID.
@@ -266,7 +260,7 @@ namespace GALRENIA.Tests
             }
             finally
             {
-                Ok(IsoUpdateBinary(0x00, 0x00, new byte[message.Length]));
+                Simulate.Ok(IsoUpdateBinary(0x00, 0x00, new byte[message.Length]));
             }
         }
 
@@ -282,24 +276,24 @@ namespace GALRENIA.Tests
 
             // Read with key 2, write with key 3.
             Assert.NotEqual(0, read().Status);
-            Ok(Authenticate("Authenticate First/Non-First", 0x03, DefaultKey));
-            Ok(write(new byte[] { 0x11, 0x22, 0x33, 0x44 }));
-            Ok(Authenticate("Authenticate First/Non-First", 0x02, DefaultKey));
+            Simulate.Ok(Authenticate("Authenticate First/Non-First", 0x03, DefaultKey));
+            Simulate.Ok(write(new byte[] { 0x11, 0x22, 0x33, 0x44 }));
+            Simulate.Ok(Authenticate("Authenticate First/Non-First", 0x02, DefaultKey));
             Assert.Equal(new byte[] { 0x11, 0x22, 0x33, 0x44 }, Out(read(), "RxData"));
             Assert.NotEqual(0, write(new byte[4]).Status);
 
-            Ok(Authenticate("Authenticate First/Non-First", 0x03, DefaultKey));
-            Ok(write(new byte[4]));
+            Simulate.Ok(Authenticate("Authenticate First/Non-First", 0x03, DefaultKey));
+            Simulate.Ok(write(new byte[4]));
         }
 
         [Fact]
         public void FileSettingsWithSdmCountReadsAndMirrorTheMacTheKeyCalculates()
         {
             OpenLayer4("NTAG424DNA");
-            Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+            Simulate.Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
             // Meta data in plain, file read key 1, counter free: UID at 10, counter at 30, MAC
             // input from 10, MAC at 40, in ASCII.
-            Ok(ChangeNdefFileSettings(0x40, 0xC1, new byte[] { 0xFE, 0xE1 }, "VCUIDOffset", 10, "SDMReadCtrOffset", 30,
+            Simulate.Ok(ChangeNdefFileSettings(0x40, 0xC1, new byte[] { 0xFE, 0xE1 }, "VCUIDOffset", 10, "SDMReadCtrOffset", 30,
                 "SDMMACInputOffset", 10, "SDMMACOffset", 40));
             try
             {
@@ -307,7 +301,7 @@ namespace GALRENIA.Tests
                 Assert.Equal(new byte[] { 0x00, 0x40, 0xE0, 0xEE, 0x00, 0x01, 0x00, 0xC1, 0xFE, 0xE1, 10, 0, 0, 30, 0, 0, 10, 0, 0, 40, 0, 0 }, settings);
                 byte[] before = Out(Run("NTAG424DNA Get File Counters", "Option", (byte)0x30, "FileID", (byte)0x02), "FileCounter");
 
-                Ok(Select("NTAG424DNA ISO Select", 0x00, new byte[] { 0xE1, 0x04 }, null));
+                Simulate.Ok(Select("NTAG424DNA ISO Select", 0x00, new byte[] { 0xE1, 0x04 }, null));
                 string read = Encoding.ASCII.GetString(IsoReadBinary(0x00, 0x00, 56));
 
                 byte[] after = Out(Run("NTAG424DNA Get File Counters", "Option", (byte)0x30, "FileID", (byte)0x02), "FileCounter");
@@ -324,7 +318,7 @@ namespace GALRENIA.Tests
             }
             finally
             {
-                Ok(SdmOff());
+                Simulate.Ok(SdmOff());
             }
         }
 
@@ -332,25 +326,25 @@ namespace GALRENIA.Tests
         public void ChangeKeyNeedsTheOldKeyAndTheNewOneAuthenticates()
         {
             OpenLayer4("NTAG424DNA");
-            byte[] newKey = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+            byte[] newKey = Simulate.Bytes(1, 16);
             Func<byte[], byte[], Ntagi2cData> changeKey1 = (oldKey, key) => Run("NTAG424DNA Change Key", "DivOption", (ushort)0xFFFF,
                 "UseSWKeyStoreOld", true, "UseSWKeyStoreNew", true, "CardKeyNo", (byte)0x01,
                 "KeyNoOld", (byte)1, "KeyVersionOld", (byte)0, "KeyNoNew", (byte)2,
                 "KeyVersionNew", (byte)0, "DivInput", null, "KeyTypeOld", "AES 128",
                 "KeyTypeNew", "AES 128", "SWKeyOld", oldKey, "SWKeyNew", key);
 
-            Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+            Simulate.Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
             Assert.NotEqual(0, changeKey1(newKey, newKey).Status);
-            Ok(changeKey1(DefaultKey, newKey));
+            Simulate.Ok(changeKey1(DefaultKey, newKey));
             try
             {
                 Assert.NotEqual(0, Authenticate("Authenticate EV2 First/Non-First", 0x01, DefaultKey).Status);
-                Ok(Authenticate("Authenticate EV2 First/Non-First", 0x01, newKey));
+                Simulate.Ok(Authenticate("Authenticate EV2 First/Non-First", 0x01, newKey));
             }
             finally
             {
-                Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
-                Ok(changeKey1(newKey, DefaultKey));
+                Simulate.Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+                Simulate.Ok(changeKey1(newKey, DefaultKey));
             }
         }
 
@@ -363,22 +357,22 @@ namespace GALRENIA.Tests
         public void ChangeKeyTakesEachKeyFromTheKeyStoreChosenForIt()
         {
             OpenLayer4("NTAG413DNA");
-            byte[] newKey = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+            byte[] newKey = Simulate.Bytes(1, 16);
             Func<bool, byte[], byte[], Ntagi2cData> changeKey1 = (swOld, oldKey, key) => Run("Change Key", "DivOption", (ushort)0xFFFF,
                 "UseSWKeyStoreOld", swOld, "UseSWKeyStoreNew", true, "CardKeyNo", (byte)0x01, "KeyNoOld", (byte)0,
                 "KeyVersionOld", (byte)0, "KeyNoNew", (byte)2, "KeyVersionNew", (byte)0, "DivInput", null,
                 "KeyTypeOld", "AES 128", "KeyTypeNew", "AES 128", "SWKeyOld", oldKey, "SWKeyNew", key);
 
-            Ok(Authenticate("Authenticate First/Non-First", 0x00, DefaultKey));
-            Ok(changeKey1(false, null, newKey));
+            Simulate.Ok(Authenticate("Authenticate First/Non-First", 0x00, DefaultKey));
+            Simulate.Ok(changeKey1(false, null, newKey));
             try
             {
-                Ok(Authenticate("Authenticate First/Non-First", 0x01, newKey));
+                Simulate.Ok(Authenticate("Authenticate First/Non-First", 0x01, newKey));
             }
             finally
             {
-                Ok(Authenticate("Authenticate First/Non-First", 0x00, DefaultKey));
-                Ok(changeKey1(true, newKey, DefaultKey));
+                Simulate.Ok(Authenticate("Authenticate First/Non-First", 0x00, DefaultKey));
+                Simulate.Ok(changeKey1(true, newKey, DefaultKey));
             }
         }
 
@@ -391,9 +385,9 @@ namespace GALRENIA.Tests
             Assert.NotEqual(0, Run("NTAG424DNA Get CardUID").Status);
             Assert.NotEqual(0, setConfiguration().Status);
 
-            Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+            Simulate.Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
             Assert.Equal(new byte[] { 0x53, 0x4F, 0x13, 0xB6, 0x8D, 0x07, 0x93 }, Out(Run("NTAG424DNA Get CardUID"), "CardUID"));
-            Ok(setConfiguration());
+            Simulate.Ok(setConfiguration());
         }
 
         [Fact]
@@ -410,12 +404,12 @@ namespace GALRENIA.Tests
         public void EncryptedPiccDataMirroredOnReadDecryptsToTheUidAndCounter()
         {
             OpenLayer4("NTAG424DNA");
-            Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
+            Simulate.Ok(Authenticate("Authenticate EV2 First/Non-First", 0x00, DefaultKey));
             // Meta data read with key 2: the encrypted PICC data at 20, no MAC.
-            Ok(ChangeNdefFileSettings(0x40, 0xC1, new byte[] { 0xFE, 0x2F }, "EncryptedPICCDataOffset", 20));
+            Simulate.Ok(ChangeNdefFileSettings(0x40, 0xC1, new byte[] { 0xFE, 0x2F }, "EncryptedPICCDataOffset", 20));
             try
             {
-                Ok(Select("NTAG424DNA ISO Select", 0x00, new byte[] { 0xE1, 0x04 }, null));
+                Simulate.Ok(Select("NTAG424DNA ISO Select", 0x00, new byte[] { 0xE1, 0x04 }, null));
                 string read = Encoding.ASCII.GetString(IsoReadBinary(0x00, 0x00, 52));
                 byte[] counter = Out(Run("NTAG424DNA Get File Counters", "Option", (byte)0x30, "FileID", (byte)0x02), "FileCounter");
                 Func<byte[], Ntagi2cData> decrypt = key => Run("NTAG424DNA Decrypt SDM PICC Data", "AuthMode", (ushort)0,
@@ -430,7 +424,7 @@ namespace GALRENIA.Tests
             }
             finally
             {
-                Ok(SdmOff());
+                Simulate.Ok(SdmOff());
             }
         }
 

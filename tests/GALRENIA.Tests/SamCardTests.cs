@@ -20,13 +20,12 @@ namespace GALRENIA.Tests
     /// collection.
     /// </summary>
     [Collection("Reader")]
-    public class SamCardTests : SamTest, IDisposable
+    public class SamCardTests : SamTest
     {
         private const byte PiccKeys = 0x70, MifareKeys = 0x71;
         private static readonly byte[] s_zeroKey = new byte[16];
 
         private readonly Func<IsoLayersData, IsoLayersData> m_exchangeL4;
-        private RwdData m_reader;
 
         public SamCardTests()
         {
@@ -34,20 +33,7 @@ namespace GALRENIA.Tests
                 new UnityContainer()), "m_isoLayersCommands")["ExchangeL4"];
         }
 
-        public void Dispose()
-        {
-            if (m_dialog.SamProfile.ReaderOpen)
-                m_dialog.Close();
-            if (m_reader != null)
-                CommObjects.Instance.NoSam.CloseReader(m_reader);
-        }
-
         #region Helpers
-
-        private static byte[] Bytes(int first, int count)
-        {
-            return Enumerable.Range(first, count).Select(b => (byte)b).ToArray();
-        }
 
         /// <summary>
         /// The Simulate reader with the card, then the SAM through the profile; the card activated
@@ -55,7 +41,7 @@ namespace GALRENIA.Tests
         /// </summary>
         private byte[] Open(string card, bool layer4)
         {
-            m_reader = Simulate.Open(card);
+            Open(card);
             OpenProfile();
             return Activate(layer4);
         }
@@ -152,7 +138,7 @@ namespace GALRENIA.Tests
         [Fact]
         public void DesfireKeysAuthenticateAndChangeThroughTheSam()
         {
-            byte[] aid = { 0x5A, 0x3C, 0x01 }, oldKey = Bytes(0x10, 16);
+            byte[] aid = { 0x5A, 0x3C, 0x01 }, oldKey = Simulate.Bytes(0x10, 16);
             Open("DESFire", true);
             Assert.Equal(new byte[] { 0x00 }, ToCard(new byte[] { 0xCA }, aid, new byte[] { 0x0F, 0x82 }));
             Assert.Equal(new byte[] { 0x00 }, ToCard(new byte[] { 0x5A }, aid));
@@ -231,7 +217,8 @@ namespace GALRENIA.Tests
         [Fact]
         public void ClassicSectorAuthenticatesThroughTheSamAfterChangeKeyMifare()
         {
-            byte[] transportKey = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF }, keyA = Bytes(0xA0, 6), keyB = Bytes(0xB0, 6), data = Bytes(0x40, 16);
+            byte[] transportKey = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF }, keyA = Simulate.Bytes(0xA0, 6), keyB = Simulate.Bytes(0xB0, 6);
+            byte[] data = Simulate.Bytes(0x40, 16);
             byte[] uid = Open("Classic4K", false);
             Assert.Equal(0, AuthenticateHost(s_zeroKey).Status);
             Assert.Equal(0, ChangeKeyEntry(MifareKeys, MifareEntry(keyA, keyB)).Status);
@@ -277,7 +264,7 @@ namespace GALRENIA.Tests
         [Fact]
         public void PlusSL3AuthenticatesChangesKeyAndWritesThroughTheSam()
         {
-            byte[] keyB = Bytes(0x20, 16), data = Bytes(0x60, 16);
+            byte[] keyB = Simulate.Bytes(0x20, 16), data = Simulate.Bytes(0x60, 16);
             Open("PlusEV1e", true);
             PersonalizeInSL3((0x4002, s_zeroKey.Concat(keyB).ToArray()));
 
@@ -309,12 +296,12 @@ namespace GALRENIA.Tests
         [Fact]
         public void PlusVirtualCardIsSelectedAndProximityCheckedThroughTheSam()
         {
-            byte[] iid = Bytes(0xC0, 16), keyRefs = { 0, 0, 0, 0 };
+            byte[] iid = Simulate.Bytes(0xC0, 16), keyRefs = { 0, 0, 0, 0 };
             Open("PlusEV1f", true);
             byte[] uid = PersonalizeInSL3((0xA000, new byte[32]), (0xA080, new byte[32]), (0xB001, iid));
 
             byte[] found = (byte[])Simulate.Out(Run("SAM_VirtualCardSupportMfp", "Option", new Buffering_Option(),
-                "Data", Bytes(0xD0, 16).Concat(keyRefs).Concat(iid).Concat(keyRefs).ToArray(), "PcdCapabilities", null), "SupportedCardInfo");
+                "Data", Simulate.Bytes(0xD0, 16).Concat(keyRefs).Concat(iid).Concat(keyRefs).ToArray(), "PcdCapabilities", null), "SupportedCardInfo");
             Assert.Equal(new byte[] { 0x01 }.Concat(uid), found);
 
             Func<byte, SamData> select = keyVersion => Run("SAM_SelectVirtualCardMfp", "KeyNo", (byte)0, "KeyVersion", keyVersion,
@@ -323,7 +310,7 @@ namespace GALRENIA.Tests
             Assert.Equal(-1, select(3).Status);
 
             Func<byte[]> part1 = () => (byte[])Simulate.Out(Run("SAM_ProximityCheckMfp_Part1", "KeyNo", (byte)0, "KeyVersion", (byte)0,
-                "Ppse", (byte)0, "DivInput", null, "RndRC", Bytes(0x01, 16)), "Mac");
+                "Ppse", (byte)0, "DivInput", null, "RndRC", Simulate.Bytes(0x01, 16)), "Mac");
             byte[] altered = part1();
             altered[0] ^= 0xFF;
             Assert.Equal(-1, Run("SAM_ProximityCheckMfp_Part2", "Mac", altered).Status);

@@ -14,18 +14,13 @@ namespace GALRENIA.Tests
     /// which the host session is opened.
     /// </summary>
     [Collection("Reader")]
-    public class SamHostTests : SamTest, IDisposable
+    public class SamHostTests : SamTest
     {
         private static readonly byte[] SamUid = { 0x53, 0x5A, 0x4D, 0x10, 0x22, 0x3B, 0x80 };
 
         public SamHostTests()
         {
             OpenProfile();
-        }
-
-        public void Dispose()
-        {
-            m_dialog.Close();
         }
 
         #region Helpers
@@ -218,7 +213,7 @@ namespace GALRENIA.Tests
             Assert.Equal(0, AuthenticateHost(new byte[16]).Status);
             Assert.Equal(0, ChangeKeyEntry(0x49, Entry(Key(0x49), KeyEntry.KeyClass.OfflineCrypto, 0, 0, 0xFF)).Status);
             Assert.Equal(0, ActivateOfflineKey(0x49).Status);
-            byte[] data = Enumerable.Range(0, 20).Select(i => (byte)i).ToArray();
+            byte[] data = Simulate.Bytes(0, 20);
 
             byte[] mac = (byte[])Simulate.Out(GenerateMac(data), "RxBuffer");
             Assert.Equal(8, mac.Length);

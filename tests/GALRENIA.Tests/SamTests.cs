@@ -21,18 +21,19 @@ namespace GALRENIA.Tests
     /// written for the whole run: each test class writes its own (SamHostTests 0x40 to 0x4C,
     /// SamPkiTests 0x50, SamXTests 0x60 and up, SamCardTests 0x70 and up).
     /// </summary>
-    public abstract class SamTest
+    public abstract class SamTest : SimulateReaderTest
     {
         protected const string SamReader = "Simulate SAM 0";
 
         internal readonly ProfileDialog m_dialog = new ProfileDialog(new EventAggregator());
         protected readonly ISamDao m_service = new ActionService.ActionService();
         protected readonly ToolBar m_toolBar = new ToolBar();
+        // The SAM Provider's command table (InitProvider): command name -> the ActionService call.
         protected readonly Dictionary<string, System.Func<SamData, SamData>> m_commands;
 
         protected SamTest()
         {
-            m_commands = Commands();
+            m_commands = Simulate.Commands<SamData>(NewProvider(), "m_samCommands");
         }
 
         /// <summary>
@@ -78,6 +79,16 @@ namespace GALRENIA.Tests
         }
 
         /// <summary>
+        /// The SAM's profile closed if it is open, then the Simulate reader if a test opened it.
+        /// </summary>
+        public override void Dispose()
+        {
+            if (m_dialog.SamProfile.ReaderOpen)
+                m_dialog.Close();
+            base.Dispose();
+        }
+
+        /// <summary>
         /// The toolbar's logical channel combo (SamToolBarModel.ChangeLogicalChannel).
         /// </summary>
         protected SamData SetLogicalChannel(byte channel)
@@ -104,14 +115,6 @@ namespace GALRENIA.Tests
         protected SamData DumpSessionKey()
         {
             return m_service.Cmd_SAM_DumpSessionKey(Simulate.Args<SamData>("Crypto", new DumpSessionKey_Crypto()));
-        }
-
-        /// <summary>
-        /// The SAM Provider's command table (InitProvider): command name -> the ActionService call.
-        /// </summary>
-        protected Dictionary<string, System.Func<SamData, SamData>> Commands()
-        {
-            return Simulate.Commands<SamData>(NewProvider(), "m_samCommands");
         }
 
         protected static SamData Args(params object[] nameValue)
@@ -207,24 +210,19 @@ namespace GALRENIA.Tests
             IProvider provider = NewProvider();
             Assert.False(provider.CanExecuteSamAV1AV2Command());
             OpenProfile();
-            try
-            {
-                Assert.Equal("SAM", ProfileModel.ReaderType);
-                Assert.True(m_dialog.SamProfile.ReaderOpen);
-                Assert.True(provider.CanExecuteSamAV1AV2Command());
+            Assert.Equal("SAM", ProfileModel.ReaderType);
+            Assert.True(m_dialog.SamProfile.ReaderOpen);
+            Assert.True(provider.CanExecuteSamAV1AV2Command());
 
-                SamData version = m_service.Cmd_SAM_GetVersion(new SamData());
+            SamData version = m_service.Cmd_SAM_GetVersion(new SamData());
 
-                Assert.Equal(0, version.Status);
-                byte[] info = (byte[])version.ArgumentMap["VersionInfo"][0];
-                Assert.Equal(31, info.Length);
-                Assert.Equal(new byte[] { 0x53, 0x5A, 0x4D, 0x10, 0x22, 0x3B, 0x80 }, info[14..21]);
-                Assert.Equal(0xA2, info[30]);
-            }
-            finally
-            {
-                m_dialog.Close();
-            }
+            Assert.Equal(0, version.Status);
+            byte[] info = (byte[])version.ArgumentMap["VersionInfo"][0];
+            Assert.Equal(31, info.Length);
+            Assert.Equal(new byte[] { 0x53, 0x5A, 0x4D, 0x10, 0x22, 0x3B, 0x80 }, info[14..21]);
+            Assert.Equal(0xA2, info[30]);
+
+            m_dialog.Close();
             Assert.False(provider.CanExecuteSamAV1AV2Command());
             Assert.Equal(-1, m_service.Cmd_SAM_GetVersion(new SamData()).Status);
         }
@@ -233,23 +231,16 @@ namespace GALRENIA.Tests
         public void ALogicalChannelSwitchTakesEffectOnTheNextCommand()
         {
             OpenProfile();
-            try
-            {
-                Assert.Equal(0, AuthenticateHost(new byte[16]).Status);
-                Assert.Equal(0, DumpSessionKey().Status);
+            Assert.Equal(0, AuthenticateHost(new byte[16]).Status);
+            Assert.Equal(0, DumpSessionKey().Status);
 
-                Assert.Equal(0, SetLogicalChannel(1).Status);
-                Assert.Equal(-1, DumpSessionKey().Status);
+            Assert.Equal(0, SetLogicalChannel(1).Status);
+            Assert.Equal(-1, DumpSessionKey().Status);
 
-                Assert.Equal(0, SetLogicalChannel(0).Status);
-                SamData dumped = DumpSessionKey();
-                Assert.Equal(0, dumped.Status);
-                Assert.Equal(new byte[16], (byte[])dumped.ArgumentMap["SessionKey"][0]);
-            }
-            finally
-            {
-                m_dialog.Close();
-            }
+            Assert.Equal(0, SetLogicalChannel(0).Status);
+            SamData dumped = DumpSessionKey();
+            Assert.Equal(0, dumped.Status);
+            Assert.Equal(new byte[16], (byte[])dumped.ArgumentMap["SessionKey"][0]);
         }
 
         [Fact]
@@ -272,19 +263,12 @@ namespace GALRENIA.Tests
         public void ResettingTheSamReaderReopensItWithItsSessionsEnded()
         {
             OpenProfile();
-            try
-            {
-                Assert.Equal(0, AuthenticateHost(new byte[16]).Status);
+            Assert.Equal(0, AuthenticateHost(new byte[16]).Status);
 
-                Assert.Equal(0, m_service.Cmd_DESFireResetReader(Simulate.Args<SamData>("SelectedReader", SamReader)).Status);
+            Assert.Equal(0, m_service.Cmd_DESFireResetReader(Simulate.Args<SamData>("SelectedReader", SamReader)).Status);
 
-                Assert.Equal(0, m_service.Cmd_SAM_GetVersion(new SamData()).Status);
-                Assert.Equal(-1, DumpSessionKey().Status);
-            }
-            finally
-            {
-                m_dialog.Close();
-            }
+            Assert.Equal(0, m_service.Cmd_SAM_GetVersion(new SamData()).Status);
+            Assert.Equal(-1, DumpSessionKey().Status);
         }
 
         [Fact]
@@ -292,25 +276,17 @@ namespace GALRENIA.Tests
         {
             // The card lies in the field of the simulated reader whose reader IC the SAM drives in
             // X mode; the reader is opened as the profile manager opens a contactless reader.
-            RwdData reader = Simulate.Open("Classic1K");
+            Open("Classic1K");
             OpenProfile();
-            try
-            {
-                SamData data = Simulate.Args<SamData>("Option", new ActivateIdle_Option(), "NumCardsToActivate", (byte)1, "Time", 0,
-                    "AtqaIn", null, "SakIn", null);
+            SamData data = Simulate.Args<SamData>("Option", new ActivateIdle_Option(), "NumCardsToActivate", (byte)1, "Time", 0,
+                "AtqaIn", null, "SakIn", null);
 
-                SamData active = m_service.Cmd_X_ISO14443_3_ActivateIdle(data);
+            SamData active = m_service.Cmd_X_ISO14443_3_ActivateIdle(data);
 
-                Assert.Equal(0, active.Status);
-                ActivateIdleParams card = ((ActivateIdleParams[])active.ArgumentMap["ActivateIdleParams"][0])[0];
-                Assert.Equal(new byte[] { 0x3A, 0x5C, 0x7E, 0x91 }, card.Uid);
-                Assert.Equal((byte)0x08, card.Sak);
-            }
-            finally
-            {
-                m_dialog.Close();
-                CommObjects.Instance.NoSam.CloseReader(reader);
-            }
+            Assert.Equal(0, active.Status);
+            ActivateIdleParams card = ((ActivateIdleParams[])active.ArgumentMap["ActivateIdleParams"][0])[0];
+            Assert.Equal(new byte[] { 0x3A, 0x5C, 0x7E, 0x91 }, card.Uid);
+            Assert.Equal((byte)0x08, card.Sak);
         }
     }
 }

@@ -14,49 +14,33 @@ namespace GALRENIA.Tests
     /// through Change Key Entry.
     /// </summary>
     [Collection("Reader")]
-    public class SamXTests : SamTest, IDisposable
+    public class SamXTests : SamTest
     {
         private const byte MifareKeys = 0x60;
 
-        private RwdData m_reader;
-
         #region Helpers
-
-        private static SamData Ok(SamData result)
-        {
-            Assert.True(result.Status == 0, result.ErrorMessage);
-            return result;
-        }
 
         /// <summary>
         /// The card in the simulated reader's field, then the profile with the SAM reader in X mode.
         /// </summary>
         private void OpenX(string card)
         {
-            m_reader = Simulate.Open(card);
+            Open(card);
             m_dialog.Model.XMode = true;
             OpenProfile();
-        }
-
-        public void Dispose()
-        {
-            if (m_dialog.SamProfile.ReaderOpen)
-                m_dialog.Close();
-            if (m_reader != null)
-                CommObjects.Instance.NoSam.CloseReader(m_reader);
         }
 
         /// <summary>ISO14443_3Model's Activate Idle with no filters.</summary>
         private void Activate()
         {
-            Ok(m_commands["X_ISO14443_3_Activate_Card"](Args("Option", new ActivateIdle_Option(), "NumCardsToActivate", (byte)1,
+            Simulate.Ok(m_commands["X_ISO14443_3_Activate_Card"](Args("Option", new ActivateIdle_Option(), "NumCardsToActivate", (byte)1,
                 "Time", 0, "AtqaIn", null, "SakIn", null)));
         }
 
         /// <summary>ISO14443_4Model's RATS/PPS with CID 0 and no bit rate change.</summary>
         private SamData Rats()
         {
-            return Ok(m_commands["X_ISO14443_4_RATS_PPS"](Args("Cid", (byte)0, "Dsi", (byte)0, "Dri", (byte)0)));
+            return Simulate.Ok(m_commands["X_ISO14443_4_RATS_PPS"](Args("Cid", (byte)0, "Dsi", (byte)0, "Dri", (byte)0)));
         }
 
         /// <summary>ISO14443_4Model's exchange of up to 255 bytes.</summary>
@@ -86,10 +70,10 @@ namespace GALRENIA.Tests
             Assert.Equal(new byte[] { 0x06, 0x75, 0x77, 0x81, 0x02, 0x80 }, (byte[])Simulate.Out(
                 m_commands["X_ISO14443_3_TransparentExchange"](Args("TxBuffer", new byte[] { 0xE0, 0x80 }, "TxBitLength", (byte)0)), "RxBuffer"));
 
-            Ok(m_commands["X_ISO14443_3_HaltA"](new SamData()));
+            Simulate.Ok(m_commands["X_ISO14443_3_HaltA"](new SamData()));
 
             Assert.Equal(-1, m_commands["X_ISO14443_3_RequestA_Wakeup"](Args("ReqaWakeupCode", (byte)0x26)).Status);
-            Ok(m_commands["X_ISO14443_3_ActivateWakeUp"](Args("UidIn", uid)));
+            Simulate.Ok(m_commands["X_ISO14443_3_ActivateWakeUp"](Args("UidIn", uid)));
         }
 
         [Fact]
@@ -102,9 +86,9 @@ namespace GALRENIA.Tests
             // GetVersion wrapped in ISO 7816-4: the first part of the version, more to come.
             byte[] version = ExchangeOk(new byte[] { 0x90, 0x60, 0x00, 0x00, 0x00 });
             Assert.Equal(new byte[] { 0x91, 0xAF }, version[^2..]);
-            Ok(m_commands["X_ISO14443_4_PresenceCheck"](new SamData()));
+            Simulate.Ok(m_commands["X_ISO14443_4_PresenceCheck"](new SamData()));
 
-            Ok(m_commands["X_ISO14443_4_Deselect"](Args("FreeCid", new Deselect_FreeCid())));
+            Simulate.Ok(m_commands["X_ISO14443_4_Deselect"](Args("FreeCid", new Deselect_FreeCid())));
 
             Assert.Equal(-1, m_commands["X_ISO14443_4_PresenceCheck"](new SamData()).Status);
             Assert.Equal(-1, Exchange(new byte[] { 0x90, 0x60, 0x00, 0x00, 0x00 }).Status);
@@ -114,8 +98,8 @@ namespace GALRENIA.Tests
         public void ReaderIcRegistersWrittenThroughTheSamReadBackAndAnAddressOutsideTheIcChangesNone()
         {
             OpenX("Classic1K");
-            Ok(m_commands["RC_WriteRegister"](Args("Data", new byte[] { 0x12, 0x5A, 0x13, 0xA5 })));
-            Ok(m_commands["RC_LoadRegisterValueSet"](Args("StoreReg", (byte)0x00, "Value", new byte[] { 0x14, 0x3C })));
+            Simulate.Ok(m_commands["RC_WriteRegister"](Args("Data", new byte[] { 0x12, 0x5A, 0x13, 0xA5 })));
+            Simulate.Ok(m_commands["RC_LoadRegisterValueSet"](Args("StoreReg", (byte)0x00, "Value", new byte[] { 0x14, 0x3C })));
 
             Assert.Equal(new byte[] { 0xA5, 0x5A, 0x3C },
                 (byte[])Simulate.Out(m_commands["RC_ReadRegister"](Args("Address", new byte[] { 0x13, 0x12, 0x14 })), "Value"));
@@ -133,7 +117,7 @@ namespace GALRENIA.Tests
             Func<byte, SamData> authenticate = samKeyVersion => m_commands["DESFireAuthenticatePICC"](Args(
                 "AuthMode", new AuthenticatePICC_AuthMode(), "ISOMode", AuthenticatePICC_ISOMode.PICC_MF3_MODE_NATIVE,
                 "DESFireKeyNo", (byte)0x00, "SamKeyRefNum", (byte)0x00, "SamKeyRefVer", samKeyVersion, "DivInp", null));
-            byte[] data = Enumerable.Range(0x40, 16).Select(i => (byte)i).ToArray();
+            byte[] data = Simulate.Bytes(0x40, 16);
             Activate();
             Rats();
 
@@ -143,10 +127,10 @@ namespace GALRENIA.Tests
             Assert.Equal(new byte[] { 0x00 }, ExchangeOk(new byte[] { 0xCA, 0x58, 0x53, 0x01, 0x0F, 0x81 }));
             Assert.Equal(new byte[] { 0x00 }, ExchangeOk(new byte[] { 0x5A, 0x58, 0x53, 0x01 }));
             Assert.Equal(-1, authenticate(0x05).Status);
-            Ok(authenticate(0x00));
+            Simulate.Ok(authenticate(0x00));
             Assert.Equal(new byte[] { 0x00 }, ExchangeOk(new byte[] { 0xCD, 0x01, 0x00, 0x00, 0x00, 0x20, 0x00, 0x00 }));
 
-            Ok(m_commands["DESFireWriteX"](Args("Option", new Buffering_Option(), "Crypto", new DESFireReadWriteX_Crypto(),
+            Simulate.Ok(m_commands["DESFireWriteX"](Args("Option", new Buffering_Option(), "Crypto", new DESFireReadWriteX_Crypto(),
                 "Data", new byte[] { 0x3D, 0x01, 0x04, 0x00, 0x00, 0x10, 0x00, 0x00 }.Concat(data).ToArray())));
             SamData read = m_commands["DESFireReadX"](Args("Option", new Buffering_Option(), "Crypto", new DESFireReadWriteX_Crypto(),
                 "Data", new byte[] { 0xBD, 0x01, 0x00, 0x00, 0x00, 0x14, 0x00, 0x00 }));
@@ -156,7 +140,7 @@ namespace GALRENIA.Tests
             // Change Key: the card's key 0 takes the SAM's key of version 1, and that version.
             DESFireChangeKeyPICC_Cfg cfg = new DESFireChangeKeyPICC_Cfg();
             cfg.desfireKeyNo = 0x00;
-            Ok(m_commands["DESFireChangeKeyPICC"](Args("KeyCompMeth", new ChangeKeyPICC_KeyCompMeth(), "Cfg", cfg, "KeyNoCurrent", (byte)0x00,
+            Simulate.Ok(m_commands["DESFireChangeKeyPICC"](Args("KeyCompMeth", new ChangeKeyPICC_KeyCompMeth(), "Cfg", cfg, "KeyNoCurrent", (byte)0x00,
                 "KeyVCurrent", (byte)0x00, "KeyNoNew", (byte)0x00, "KeyVNew", (byte)0x01, "DivInp", null)));
             Assert.Equal(new byte[] { 0x00, 0x01 }, ExchangeOk(new byte[] { 0x64, 0x00 }));
         }
@@ -168,18 +152,18 @@ namespace GALRENIA.Tests
             byte[] uid = { 0x3B, 0x6D, 0x8F, 0xA2 }, transportKey = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF };
             Func<byte, SamData> authenticate = keyNo => m_commands["MFAuthenticate"](Args("Option", new MfAuthenticate_Option(),
                 "Uid", uid, "KeyNoM", keyNo, "KeyVM", (byte)0x01, "KeyType", (byte)0x0A, "AuthBlockNo", (byte)0x04, "DivBlockNo", (byte)0x00));
-            byte[] data = Enumerable.Range(0x60, 16).Select(i => (byte)i).ToArray();
-            Ok(AuthenticateHost(new byte[16]));
-            Ok(ChangeKeyEntry(MifareKeys, MifareEntry(transportKey, transportKey)));
+            byte[] data = Simulate.Bytes(0x60, 16);
+            Simulate.Ok(AuthenticateHost(new byte[16]));
+            Simulate.Ok(ChangeKeyEntry(MifareKeys, MifareEntry(transportKey, transportKey)));
             Activate();
 
             // Entry 0 holds an AES key, no MIFARE key.
             Assert.Equal(-1, authenticate(0x00).Status);
-            Ok(authenticate(MifareKeys));
-            Ok(m_commands["MFWrite"](Args("Option", new MfWrite_Option(), "Blocks", new byte[] { 0x05 }.Concat(data).ToArray())));
+            Simulate.Ok(authenticate(MifareKeys));
+            Simulate.Ok(m_commands["MFWrite"](Args("Option", new MfWrite_Option(), "Blocks", new byte[] { 0x05 }.Concat(data).ToArray())));
             // Value block 6 holds 100, then 5 more.
-            Ok(m_commands["MFValueWrite"](Args("Blocks", new byte[] { 0x06, 100, 0, 0, 0, 0x06, 0xF9, 0x06, 0xF9 })));
-            Ok(m_commands["MFIncrement"](Args("Blocks", new byte[] { 0x06, 0x06, 5, 0, 0, 0 })));
+            Simulate.Ok(m_commands["MFValueWrite"](Args("Blocks", new byte[] { 0x06, 100, 0, 0, 0, 0x06, 0xF9, 0x06, 0xF9 })));
+            Simulate.Ok(m_commands["MFIncrement"](Args("Blocks", new byte[] { 0x06, 0x06, 5, 0, 0, 0 })));
 
             MfAuthenticateReadWrite_CmdSetting settings = new MfAuthenticateReadWrite_CmdSetting();
             settings.keyInformationProvided = true;
@@ -195,8 +179,8 @@ namespace GALRENIA.Tests
         public void PlusWrittenInSL0ThroughTheSamAuthenticatesWithItsKeyWritesReadsBackAndSelectsItsVirtualCard()
         {
             OpenX("PlusEV1d");
-            byte[] iid = Enumerable.Range(0xC0, 16).Select(i => (byte)i).ToArray();
-            byte[] data = Enumerable.Range(0x20, 16).Select(i => (byte)i).ToArray();
+            byte[] iid = Simulate.Bytes(0xC0, 16);
+            byte[] data = Simulate.Bytes(0x20, 16);
             Func<ushort, byte, SamData> authenticate = (block, keyVersion) =>
             {
                 AuthenticateMFP_Option option = new AuthenticateMFP_Option();
@@ -219,22 +203,22 @@ namespace GALRENIA.Tests
             // The SAM has no key version 5; the card no key at sector 0's key B until Change Key puts it there.
             Assert.Equal(-1, authenticate(0x4000, 0x05).Status);
             Assert.Equal(-1, authenticate(0x4001, 0x00).Status);
-            Ok(authenticate(0x4000, 0x00));
-            Ok(m_commands["MFPCombinedWrite"](Args("Option", new Buffering_Option(),
+            Simulate.Ok(authenticate(0x4000, 0x00));
+            Simulate.Ok(m_commands["MFPCombinedWrite"](Args("Option", new Buffering_Option(),
                 "Data", new byte[] { 0xA1, 0x01, 0x00 }.Concat(data).ToArray())));
             SamData read = m_commands["MFPCombinedRead"](Args("Option", new Buffering_Option(), "PlainCommand", new byte[] { 0x31, 0x01, 0x00, 0x01 }));
             Assert.Equal(data, (byte[])Simulate.Out(read, "Data"));
-            Ok(m_commands["MFPChangeKey"](Args("Cmd", (byte)0xA0, "BlockNr", (ushort)0x4001, "KeyNo", (byte)0x00, "KeyVersion", (byte)0x00,
+            Simulate.Ok(m_commands["MFPChangeKey"](Args("Cmd", (byte)0xA0, "BlockNr", (ushort)0x4001, "KeyNo", (byte)0x00, "KeyVersion", (byte)0x00,
                 "DivInput", null)));
-            Ok(authenticate(0x4001, 0x00));
+            Simulate.Ok(authenticate(0x4001, 0x00));
 
             // The virtual card page: the card takes its IID and the SAM's keys.
             SamData support = m_commands["MFPVirtualCardSupport"](Args("Option", new Buffering_Option(),
                 "Data", new byte[16].Concat(iid).ToArray(), "PcdCapabilities", null));
             Assert.Equal(new byte[] { 0x01, 0x53, 0x2A, 0x6F, 0xD3, 0x48, 0xB7, 0x9C }, (byte[])Simulate.Out(support, "SupportedCardInfo"));
             Assert.Equal(-1, selectVc(new byte[16]).Status);
-            Ok(selectVc(iid));
-            Ok(m_commands["MFPProximityCheck"](Args("Option", new MfpProximityCheck_Option(), "KeyNo", (byte)0x00, "KeyV", (byte)0x00,
+            Simulate.Ok(selectVc(iid));
+            Simulate.Ok(m_commands["MFPProximityCheck"](Args("Option", new MfpProximityCheck_Option(), "KeyNo", (byte)0x00, "KeyV", (byte)0x00,
                 "BlCnt", (byte)0x00, "DivInput", null)));
         }
     }

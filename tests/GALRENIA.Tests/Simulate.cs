@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ActionService;
 using GALRENIA.Modules.Menu;
 using GALRENIA.Modules.ProfileManager;
@@ -60,12 +61,37 @@ namespace GALRENIA.Tests
         }
 
         /// <summary>
+        /// A call that succeeded.
+        /// </summary>
+        public static T Ok<T>(T result)
+        {
+            dynamic data = result;
+            Assert.True((int)data.Status == 0, (string)data.ErrorMessage);
+            return result;
+        }
+
+        /// <summary>
         /// The named result of a call that succeeded.
         /// </summary>
         public static object Out(dynamic result, string name)
         {
-            Assert.True((int)result.Status == 0, (string)result.ErrorMessage);
-            return result.ArgumentMap[name][0];
+            return Ok(result).ArgumentMap[name][0];
+        }
+
+        /// <summary>
+        /// The bytes first, first + 1, ... (count of them).
+        /// </summary>
+        public static byte[] Bytes(int first, int count)
+        {
+            return Enumerable.Range(first, count).Select(b => (byte)b).ToArray();
+        }
+
+        /// <summary>
+        /// The reader module's Field Reset.
+        /// </summary>
+        public static void RFReset()
+        {
+            ((IRwdDao)new ActionService.ActionService()).RFReset(new RwdData());
         }
 
         /// <summary>
@@ -73,7 +99,7 @@ namespace GALRENIA.Tests
         /// </summary>
         public static IsoLayersData ActivateIdle()
         {
-            ((IRwdDao)new ActionService.ActionService()).RFReset(new RwdData());
+            RFReset();
             IsoLayersData idle = ((IIsoLayersDao)new ActionService.ActionService()).ActivateIdle(Args<IsoLayersData>("DisableLoging", false));
             Assert.True(idle.Status == 0, idle.ErrorMessage);
             return idle;
@@ -106,7 +132,7 @@ namespace GALRENIA.Tests
             m_reader = Simulate.Open(card);
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             if (m_reader != null)
                 CommObjects.Instance.NoSam.CloseReader(m_reader);
