@@ -163,18 +163,6 @@ namespace GALRENIA.Tests
         }
 
         [Fact]
-        public void AuthenticationWithAWrongKeyIsRefusedAndWithTheCardKeyAccepted()
-        {
-            OpenAndActivate("DESFire");
-
-            DesData wrong = AuthenticateNative(0x00, Enumerable.Repeat((byte)0x11, 16).ToArray());
-            Assert.Equal(-1, wrong.Status);
-            Assert.NotEmpty(wrong.ErrorMessage);
-
-            Assert.Equal(0, AuthenticateNative(0x00, new byte[16]).Status);
-        }
-
-        [Fact]
         public void AfterResetAuthenticationAWriteThatNeedsTheKeyIsRefused()
         {
             OpenAndActivate("DESFire");
@@ -203,7 +191,9 @@ namespace GALRENIA.Tests
                 "DivInput", null, "KeyTypeOld", "TDEA - DESFire", "KeyTypeNew", "TDEA - DESFire", "SWKeyOld", new byte[16], "SWKeyNew", newKey));
             Assert.Equal(0, change.Status);
 
-            Assert.Equal(-1, AuthenticateNative(0x01, new byte[16]).Status);
+            DesData wrong = AuthenticateNative(0x01, new byte[16]);
+            Assert.Equal(-1, wrong.Status);
+            Assert.NotEmpty(wrong.ErrorMessage);
             Assert.Equal(0, AuthenticateNative(0x01, newKey).Status);
             DesData version = m_des.GetKeyVer(Args("KeyNo", (byte)0x01));
             Assert.Equal(new byte[] { 0x01 }, (byte[])version.ArgumentMap["Value"][0]);

@@ -290,25 +290,6 @@ namespace GALRENIA.Tests
             Assert.Equal(new byte[] { 0xB1, 0xB2, 0xB3, 0xB4, 0xC1, 0xC2, 0xC3, 0xC4 }, data);
         }
 
-        /// <summary>
-        /// The inventory finds the tag under a random ID until the field is reset.
-        /// </summary>
-        [Fact]
-        public void PickRandomIdAnswersWithAnotherUidUntilTheFieldIsReset()
-        {
-            SelectTag();
-
-            Simulate.Ok(Run("Pick_RandomID"));
-            byte[] random = (byte[])((byte[])Simulate.Out(Inventory(), "UID")).Clone();
-            Simulate.RFReset();
-            byte[] uid = (byte[])((byte[])Simulate.Out(Inventory(), "UID")).Clone();
-
-            Array.Reverse(random);
-            Array.Reverse(uid);
-            Assert.NotEqual(TagUid, random);
-            Assert.Equal(TagUid, uid);
-        }
-
         #endregion
 
         #region ICODE DNA pages on the DNA tag (the ICODE Provider's command table)
@@ -357,7 +338,7 @@ namespace GALRENIA.Tests
         /// page: TAM1 and MAM with the tag's key 00, refused with another; Write and Read Config by
         /// name (a key once mutually authenticated); Enable Privacy hides the tag from the inventory,
         /// Disable Privacy until HF Reset shows it until the field is reset, Disable Privacy for good;
-        /// Pick Random ID.
+        /// Pick Random ID gives another UID until the field is reset.
         /// </summary>
         [Fact]
         public void DnaAuthenticatePageAuthenticatesConfiguresAndSwitchesPrivacy()
@@ -391,6 +372,8 @@ namespace GALRENIA.Tests
 
             Simulate.Ok(Run("Pick_RandomID"));
             Assert.NotEqual(HexStringConverter.ByteArrayToString2(DnaUid, MaskType.None), InventoryUid());
+            Simulate.RFReset();
+            Assert.Equal(HexStringConverter.ByteArrayToString2(DnaUid, MaskType.None), InventoryUid());
         }
 
         /// <summary>

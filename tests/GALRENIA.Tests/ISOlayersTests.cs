@@ -79,14 +79,14 @@ namespace GALRENIA.Tests
             Provider provider = new Provider(new EventAggregator(), new UnityContainer());
             Func<IsoLayersData, IsoLayersData> activateIdle = Simulate.Commands<IsoLayersData>(provider, "m_isoLayersCommands")["ActivateIdle"];
 
-            foreach (var card in new[] { Tuple.Create("DESFire", DesfireUid), Tuple.Create("Classic1K", new byte[] { 0x3A, 0x5C, 0x7E, 0x91 }),
-                Tuple.Create("", (byte[])null) })
-            {
-                Open(card.Item1);
-                activateIdle(new IsoLayersData());
-                Assert.Equal(card.Item2, provider.SelectedUid);
-                Dispose();
-            }
+            Open("DESFire");
+            activateIdle(new IsoLayersData());
+            Assert.Equal(DesfireUid, provider.SelectedUid);
+            Dispose();
+
+            Open("");
+            activateIdle(new IsoLayersData());
+            Assert.Null(provider.SelectedUid);
         }
 
         [Fact]

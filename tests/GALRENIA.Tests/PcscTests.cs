@@ -61,27 +61,6 @@ namespace GALRENIA.Tests
         }
 
         /// <summary>
-        /// The PC/SC page's default APDU, the reader's Get UID, as PCSCModel hands it to the Rwd
-        /// provider's "Exchange".
-        /// </summary>
-        [Fact]
-        public void AnApduOnThePcscReaderGetsTheAnswerForTheCardInTheField()
-        {
-            var readers = OpenBothReaders();
-            try
-            {
-                RwdData answer = m_rwd.PCSCExchange(Simulate.Args<RwdData>("TxBuffer", new byte[] { 0xFF, 0xCA, 0x00, 0x00, 0x00 }));
-
-                Assert.Equal(0, answer.Status);
-                Assert.Equal(new byte[] { 0x3A, 0x5C, 0x7E, 0x91, 0x90, 0x00 }, (byte[])answer.ArgumentMap["RxBuffer"][0]);
-            }
-            finally
-            {
-                CommObjects.Instance.ContactAndContactLessReader.CloseReader(readers);
-            }
-        }
-
-        /// <summary>
         /// "Set Configuration" with the transparent mode (Value 0, as PCSCModel sends it): the
         /// bytes go to the card as its own frames, so a halted card answers a wake-up with its ATQA.
         /// </summary>

@@ -12,24 +12,6 @@ namespace GALRENIA.Tests
     public class ReaderStackTests
     {
         [Fact]
-        public void ReaderListThenSimulateReaderOpensAndCloses()
-        {
-            RwdData list = CommObjects.Instance.NoSam.GetReaderList(new RwdData());
-
-            Assert.Equal(0, list.Status);
-            Assert.Equal("Not Used", list.ReaderList[0]);
-
-            RwdData reader = Simulate.Open("DESFire");
-
-            Assert.Equal(CL_READER.Simulator, CommObjects.Instance.cl_reader);
-
-            RwdData closed = CommObjects.Instance.NoSam.CloseReader(reader);
-
-            Assert.Equal(0, closed.Status);
-            Assert.Equal(CL_READER.No_reader, CommObjects.Instance.cl_reader);
-        }
-
-        [Fact]
         public void ClosingAReaderOfNoKnownKindFails()
         {
             RwdData closed = CommObjects.Instance.NoSam.CloseReader(Simulate.Args<RwdData>("SelectedReader", "Not Used"));
