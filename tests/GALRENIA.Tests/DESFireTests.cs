@@ -261,28 +261,28 @@ namespace GALRENIA.Tests
         [Fact]
         public void VirtualCardOfADESFireEv2IsSelectedByItsIidAndProximityChecked()
         {
-            Dictionary<string, Func<DesData, DesData>> commands = Commands;
             byte[] iid = Simulate.Bytes(0xD0, 16);
             byte[] vcKey = new byte[16];
             OpenAndActivate("DESFireEV2");
-            Assert.Equal(0, commands["EV2AuthenticateNative"](Args("DivOption", (ushort)0x0000, "UseSWKeyStore", true, "CardKeyNo", (byte)0x00,
-                "KeyNo", (byte)0x20, "KeyVersion", (byte)0x00, "DivInput", null, "KeyType", "TDEA - DESFire", "SWKey", vcKey)).Status);
-            Assert.Equal(0, commands["EV2SetConfiguration"](Args("Option", (byte)0x06, "Data", new byte[] { 0x00, 16 }.Concat(iid).ToArray())).Status);
+            Assert.Equal(0, Run("EV2AuthenticateNative", "DivOption", (ushort)0x0000, "UseSWKeyStore", true, "CardKeyNo", (byte)0x00,
+                "KeyNo", (byte)0x20, "KeyVersion", (byte)0x00, "DivInput", null, "KeyType", "TDEA - DESFire", "SWKey", vcKey).Status);
+            Assert.Equal(0, Run("EV2SetConfiguration", "Option", (byte)0x06, "Data", new byte[] { 0x00, 16 }.Concat(iid).ToArray()).Status);
 
-            byte[] fci = (byte[])Simulate.Out(commands["ISO Select"](Args("IsSAMMode", false, "SelectionControl", (byte)0x04, "Option", (byte)0x00, "DFName", iid)), "FCI");
-            Assert.Equal(0, commands["ISO External Auth"](Args("VcFCIKeyNo", (ushort)0x21, "VcFCIKeyVersion", (ushort)0, "plnData", fci,
-                "UseSWKeyStoreISO", true, "KeyType", "AES 128", "SWKey", vcKey)).Status);
+            byte[] fci = (byte[])Simulate.Out(Run("ISO Select", "IsSAMMode", false, "SelectionControl", (byte)0x04, "Option", (byte)0x00, "DFName", iid), "FCI");
+            Assert.Equal(0, Run("ISO External Auth", "VcFCIKeyNo", (ushort)0x21, "VcFCIKeyVersion", (ushort)0, "plnData", fci,
+                "UseSWKeyStoreISO", true, "KeyType", "AES 128", "SWKey", vcKey).Status);
 
             DesData check = Args("GenerateRndC", (byte)1, "RndC", new byte[8], "NumSteps", (byte)1, "ProxKeyNo", (ushort)0x22, "ProxKeyVersion", (ushort)0,
                 "Option", (byte)0, "Pps1", (byte)0, "KeyType", "AES 128", "ProxKey", vcKey, "PCSWKeyStore", true);
-            Assert.Equal(16, ((byte[])Simulate.Out(commands["EV2VcaProximityCheck"](check), "UseRndRC")).Length);
+            Assert.Equal(16, ((byte[])Simulate.Out(m_commands["EV2VcaProximityCheck"](check), "UseRndRC")).Length);
             check.ArgumentMap["ProxKey"][0] = iid;
-            Assert.Equal(-1, commands["EV2VcaProximityCheck"](check).Status);
+            Assert.Equal(-1, m_commands["EV2VcaProximityCheck"](check).Status);
         }
 
         #region ISO authentication, key sets and delegated applications, through the Provider
 
-        private Dictionary<string, Func<DesData, DesData>> m_commands;
+        private readonly Dictionary<string, Func<DesData, DesData>> m_commands =
+            Simulate.Commands<DesData>(new GALRENIA.Modules.ModuleDESFire.Provider(new UnityContainer(), new EventAggregator()), "m_desCommands");
 
         /// <summary>
         /// The DESFire Provider's command for the name the model passes, with the model's argument
@@ -291,20 +291,7 @@ namespace GALRENIA.Tests
         /// </summary>
         private DesData Run(string command, params object[] nameValue)
         {
-            return Commands[command](Args(nameValue));
-        }
-
-        private Dictionary<string, Func<DesData, DesData>> Commands
-        {
-            get
-            {
-                if (m_commands == null)
-                {
-                    m_commands = Simulate.Commands<DesData>(new GALRENIA.Modules.ModuleDESFire.Provider(new UnityContainer(), new EventAggregator()),
-                        "m_desCommands");
-                }
-                return m_commands;
-            }
+            return m_commands[command](Args(nameValue));
         }
 
         /// <summary>

@@ -26,13 +26,18 @@ namespace GALRENIA.Tests
 
         private readonly IICodeDao m_service = new ActionService.ActionService();
 
+        public ICodeTests()
+        {
+            Open("ICODE");
+        }
+
         /// <summary>
         /// As the profile manager opens the reader, then as the pages prepare it: ISO15693
         /// protocol settings, and the inventory's "Inventory" (flags 26, AFI 00).
         /// </summary>
-        public ICodeTests()
+        protected override void Open(string card)
         {
-            Open("ICODE");
+            base.Open(card);
             ((ITypeBDao)m_service).ApplyPrtocolSettings(Simulate.Args<CardTypeBData>("TYPE_ISO15693", true));
         }
 
@@ -182,7 +187,8 @@ namespace GALRENIA.Tests
         private const byte RightKeyNo = 0x30;
         private const byte WrongKeyNo = 0x31;
 
-        private Dictionary<string, Func<ICodeData, ICodeData>> m_commands;
+        private readonly Dictionary<string, Func<ICodeData, ICodeData>> m_commands =
+            Simulate.Commands<ICodeData>(new Provider(new UnityContainer(), new EventAggregator()), "m_ICodeCommands");
 
         /// <summary>
         /// The ICODE Provider's command for the name the model passes. (The Provider's history
@@ -190,8 +196,6 @@ namespace GALRENIA.Tests
         /// </summary>
         private ICodeData Run(string command, params object[] nameValue)
         {
-            if (m_commands == null)
-                m_commands = Simulate.Commands<ICodeData>(new Provider(new UnityContainer(), new EventAggregator()), "m_ICodeCommands");
             return m_commands[command](Data(nameValue));
         }
 
@@ -298,15 +302,6 @@ namespace GALRENIA.Tests
         private static readonly byte[] DnaUid = { 0xE0, 0x53, 0x01, 0x18, 0x6E, 0x35, 0xA2, 0x4D };
 
         /// <summary>
-        /// The reader opened again with the DNA tag in its field, and the pages' ISO15693 settings.
-        /// </summary>
-        private void OpenDna()
-        {
-            Open("ICODEDNA");
-            ((ITypeBDao)m_service).ApplyPrtocolSettings(Simulate.Args<CardTypeBData>("TYPE_ISO15693", true));
-        }
-
-        /// <summary>
         /// The UID of the inventory's tag as its grid shows it, the text the family label is taken from.
         /// </summary>
         private string InventoryUid()
@@ -343,7 +338,7 @@ namespace GALRENIA.Tests
         [Fact]
         public void DnaAuthenticatePageAuthenticatesConfiguresAndSwitchesPrivacy()
         {
-            OpenDna();
+            Open("ICODEDNA");
             Assert.Equal("ICODE DNA", StaticViewModel.GetCardFamilyLabel(InventoryUid()));
             SelectTag(DnaUid);
 
@@ -386,7 +381,7 @@ namespace GALRENIA.Tests
         [Fact]
         public void PasswordProtectWithTheAfiBoxProtectsTheAfiAndWithTheEasBoxTheEas()
         {
-            OpenDna();
+            Open("ICODEDNA");
             SelectTag(DnaUid);
             GiveEasAfiPassword();
 

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using ActionService;
 using Xunit;
@@ -16,8 +15,6 @@ namespace GALRENIA.Tests
     [Collection("Reader")]
     public class SamHostTests : SamTest
     {
-        private static readonly byte[] SamUid = { 0x53, 0x5A, 0x4D, 0x10, 0x22, 0x3B, 0x80 };
-
         public SamHostTests()
         {
             OpenProfile();
