@@ -163,18 +163,6 @@ namespace GALRENIA.Tests
         }
 
         [Fact]
-        public void AuthenticationWithAWrongKeyIsRefusedAndWithTheCardKeyAccepted()
-        {
-            OpenAndActivate("DESFire");
-
-            DesData wrong = AuthenticateNative(0x00, Enumerable.Repeat((byte)0x11, 16).ToArray());
-            Assert.Equal(-1, wrong.Status);
-            Assert.NotEmpty(wrong.ErrorMessage);
-
-            Assert.Equal(0, AuthenticateNative(0x00, new byte[16]).Status);
-        }
-
-        [Fact]
         public void AfterResetAuthenticationAWriteThatNeedsTheKeyIsRefused()
         {
             OpenAndActivate("DESFire");
@@ -194,7 +182,7 @@ namespace GALRENIA.Tests
         {
             OpenAndActivate("DESFire");
             CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x39 });
-            byte[] newKey = Enumerable.Range(0x30, 16).Select(i => (byte)i).ToArray();
+            byte[] newKey = Simulate.Bytes(0x30, 16);
             Assert.Equal(0, AuthenticateNative(0x00, new byte[16]).Status);
 
             // Key 1 is changed with the master key (change key access 0, the KS1 0x0F default).
@@ -203,7 +191,9 @@ namespace GALRENIA.Tests
                 "DivInput", null, "KeyTypeOld", "TDEA - DESFire", "KeyTypeNew", "TDEA - DESFire", "SWKeyOld", new byte[16], "SWKeyNew", newKey));
             Assert.Equal(0, change.Status);
 
-            Assert.Equal(-1, AuthenticateNative(0x01, new byte[16]).Status);
+            DesData wrong = AuthenticateNative(0x01, new byte[16]);
+            Assert.Equal(-1, wrong.Status);
+            Assert.NotEmpty(wrong.ErrorMessage);
             Assert.Equal(0, AuthenticateNative(0x01, newKey).Status);
             DesData version = m_des.GetKeyVer(Args("KeyNo", (byte)0x01));
             Assert.Equal(new byte[] { 0x01 }, (byte[])version.ArgumentMap["Value"][0]);
@@ -232,7 +222,7 @@ namespace GALRENIA.Tests
         [Fact]
         public void LightCommitGivesTheTransactionMacTheReaderCalculatesFromTheCollectedTmi()
         {
-            byte[] tmKey = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+            byte[] tmKey = Simulate.Bytes(1, 16);
             OpenAndActivate("DESFireLight");
             // The Light's application, selected by its DF name, and its master key (AES, zero).
             Assert.Equal(0, m_des.LightISOSelectFile(Args("Option", (byte)0x0C, "Selector", (byte)0x04, "FID", new byte[2],
@@ -271,28 +261,28 @@ namespace GALRENIA.Tests
         [Fact]
         public void VirtualCardOfADESFireEv2IsSelectedByItsIidAndProximityChecked()
         {
-            Dictionary<string, Func<DesData, DesData>> commands = Commands;
-            byte[] iid = Enumerable.Range(0xD0, 16).Select(i => (byte)i).ToArray();
+            byte[] iid = Simulate.Bytes(0xD0, 16);
             byte[] vcKey = new byte[16];
             OpenAndActivate("DESFireEV2");
-            Assert.Equal(0, commands["EV2AuthenticateNative"](Args("DivOption", (ushort)0x0000, "UseSWKeyStore", true, "CardKeyNo", (byte)0x00,
-                "KeyNo", (byte)0x20, "KeyVersion", (byte)0x00, "DivInput", null, "KeyType", "TDEA - DESFire", "SWKey", vcKey)).Status);
-            Assert.Equal(0, commands["EV2SetConfiguration"](Args("Option", (byte)0x06, "Data", new byte[] { 0x00, 16 }.Concat(iid).ToArray())).Status);
+            Assert.Equal(0, Run("EV2AuthenticateNative", "DivOption", (ushort)0x0000, "UseSWKeyStore", true, "CardKeyNo", (byte)0x00,
+                "KeyNo", (byte)0x20, "KeyVersion", (byte)0x00, "DivInput", null, "KeyType", "TDEA - DESFire", "SWKey", vcKey).Status);
+            Assert.Equal(0, Run("EV2SetConfiguration", "Option", (byte)0x06, "Data", new byte[] { 0x00, 16 }.Concat(iid).ToArray()).Status);
 
-            byte[] fci = (byte[])Simulate.Out(commands["ISO Select"](Args("IsSAMMode", false, "SelectionControl", (byte)0x04, "Option", (byte)0x00, "DFName", iid)), "FCI");
-            Assert.Equal(0, commands["ISO External Auth"](Args("VcFCIKeyNo", (ushort)0x21, "VcFCIKeyVersion", (ushort)0, "plnData", fci,
-                "UseSWKeyStoreISO", true, "KeyType", "AES 128", "SWKey", vcKey)).Status);
+            byte[] fci = (byte[])Simulate.Out(Run("ISO Select", "IsSAMMode", false, "SelectionControl", (byte)0x04, "Option", (byte)0x00, "DFName", iid), "FCI");
+            Assert.Equal(0, Run("ISO External Auth", "VcFCIKeyNo", (ushort)0x21, "VcFCIKeyVersion", (ushort)0, "plnData", fci,
+                "UseSWKeyStoreISO", true, "KeyType", "AES 128", "SWKey", vcKey).Status);
 
             DesData check = Args("GenerateRndC", (byte)1, "RndC", new byte[8], "NumSteps", (byte)1, "ProxKeyNo", (ushort)0x22, "ProxKeyVersion", (ushort)0,
                 "Option", (byte)0, "Pps1", (byte)0, "KeyType", "AES 128", "ProxKey", vcKey, "PCSWKeyStore", true);
-            Assert.Equal(16, ((byte[])Simulate.Out(commands["EV2VcaProximityCheck"](check), "UseRndRC")).Length);
+            Assert.Equal(16, ((byte[])Simulate.Out(m_commands["EV2VcaProximityCheck"](check), "UseRndRC")).Length);
             check.ArgumentMap["ProxKey"][0] = iid;
-            Assert.Equal(-1, commands["EV2VcaProximityCheck"](check).Status);
+            Assert.Equal(-1, m_commands["EV2VcaProximityCheck"](check).Status);
         }
 
         #region ISO authentication, key sets and delegated applications, through the Provider
 
-        private Dictionary<string, Func<DesData, DesData>> m_commands;
+        private readonly Dictionary<string, Func<DesData, DesData>> m_commands =
+            Simulate.Commands<DesData>(new GALRENIA.Modules.ModuleDESFire.Provider(new UnityContainer(), new EventAggregator()), "m_desCommands");
 
         /// <summary>
         /// The DESFire Provider's command for the name the model passes, with the model's argument
@@ -301,20 +291,7 @@ namespace GALRENIA.Tests
         /// </summary>
         private DesData Run(string command, params object[] nameValue)
         {
-            return Commands[command](Args(nameValue));
-        }
-
-        private Dictionary<string, Func<DesData, DesData>> Commands
-        {
-            get
-            {
-                if (m_commands == null)
-                {
-                    m_commands = Simulate.Commands<DesData>(new GALRENIA.Modules.ModuleDESFire.Provider(new UnityContainer(), new EventAggregator()),
-                        "m_desCommands");
-                }
-                return m_commands;
-            }
+            return m_commands[command](Args(nameValue));
         }
 
         /// <summary>
@@ -345,7 +322,7 @@ namespace GALRENIA.Tests
             byte[] rpicc1 = (byte[])Simulate.Out(Run(ev2 + "ISOGetChallenge", new object[] { "UseSWKeyStoreISO", true, "RPICC1Len", rnd,
                 "KeyNo", (byte)0x01, "KeyVersion", (byte)0x00, "SWKey", key, "KeyType", (algo == 0x02) ? "TDEA - DESFire" : "AES 128" }
                 .Concat(ext).ToArray()), "RPICC1");
-            byte[] rpcd1 = Enumerable.Range(0xA1, rnd).Select(i => (byte)i).ToArray(), rpcd2 = Enumerable.Range(0xB1, rnd).Select(i => (byte)i).ToArray();
+            byte[] rpcd1 = Simulate.Bytes(0xA1, rnd), rpcd2 = Simulate.Bytes(0xB1, rnd);
 
             DesData external = Run(ev2 + "ISOExternalAuth", common.Concat(new object[] { "Input", IsoInput(algo, rpcd1, rpicc1.Take(rnd).ToArray()),
                 "InputLength", (byte)(8 + 2 * rnd), "RPICC1", rpicc1, "RPCD1", new byte[16] }).ToArray());
@@ -401,7 +378,7 @@ namespace GALRENIA.Tests
         [Fact]
         public void AfterRollKeySetOnlyTheNewSetsKeyAuthenticates()
         {
-            byte[] aid = { 0x11, 0x22, 0x43 }, newKey = Enumerable.Range(0x50, 16).Select(i => (byte)i).ToArray();
+            byte[] aid = { 0x11, 0x22, 0x43 }, newKey = Simulate.Bytes(0x50, 16);
             OpenAndActivate("DESFireEV2");
             Assert.Equal(0, Run("EV2CreateApp", "Option", (byte)0x00, "AppID", aid, "KeySettings1", (byte)0x0F, "KeySettings2", (byte)0x82,
                 "KeySettings3", (byte)0x00, "KeySetValues", new byte[4], "ISOFileID", null, "ISODFName", null, "ISODFNameCount", (byte)0x00).Status);
@@ -434,7 +411,7 @@ namespace GALRENIA.Tests
             OpenAndActivate("DESFireEV2");
             byte[] encK = (byte[])Simulate.Out(Run("EV2GenerateDAMENCKey", "KeyNoDAMEnc", (ushort)0x05, "KeyVerDAMEnc", (ushort)0x00,
                 "KeyTypeEnc", "AES 128", "DAMEncKey", new byte[16], "KeyNoAppDAMDefault", (ushort)0x06, "KeyVerAppDAMDefault", (ushort)0x00,
-                "KeyTypeDefault", "AES 128", "DAMDefaultKey", Enumerable.Range(1, 16).Select(i => (byte)i).ToArray(),
+                "KeyTypeDefault", "AES 128", "DAMDefaultKey", Simulate.Bytes(1, 16),
                 "UseDAMEncDefaultSWKeyStore", true), "DAMEncKey");
             // DAM slot 0001, slot version 01, quota 0010.
             object[] app = { "Option", (byte)0x00, "AppID", aid, "DamParams", new byte[] { 0x00, 0x01, 0x01, 0x00, 0x10 },

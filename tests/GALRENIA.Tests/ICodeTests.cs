@@ -26,13 +26,18 @@ namespace GALRENIA.Tests
 
         private readonly IICodeDao m_service = new ActionService.ActionService();
 
+        public ICodeTests()
+        {
+            Open("ICODE");
+        }
+
         /// <summary>
         /// As the profile manager opens the reader, then as the pages prepare it: ISO15693
         /// protocol settings, and the inventory's "Inventory" (flags 26, AFI 00).
         /// </summary>
-        public ICodeTests()
+        protected override void Open(string card)
         {
-            Open("ICODE");
+            base.Open(card);
             ((ITypeBDao)m_service).ApplyPrtocolSettings(Simulate.Args<CardTypeBData>("TYPE_ISO15693", true));
         }
 
@@ -182,7 +187,8 @@ namespace GALRENIA.Tests
         private const byte RightKeyNo = 0x30;
         private const byte WrongKeyNo = 0x31;
 
-        private Dictionary<string, Func<ICodeData, ICodeData>> m_commands;
+        private readonly Dictionary<string, Func<ICodeData, ICodeData>> m_commands =
+            Simulate.Commands<ICodeData>(new Provider(new UnityContainer(), new EventAggregator()), "m_ICodeCommands");
 
         /// <summary>
         /// The ICODE Provider's command for the name the model passes. (The Provider's history
@@ -190,15 +196,7 @@ namespace GALRENIA.Tests
         /// </summary>
         private ICodeData Run(string command, params object[] nameValue)
         {
-            if (m_commands == null)
-                m_commands = Simulate.Commands<ICodeData>(new Provider(new UnityContainer(), new EventAggregator()), "m_ICodeCommands");
             return m_commands[command](Data(nameValue));
-        }
-
-        private static ICodeData Ok(ICodeData result)
-        {
-            Assert.True(result.Status == 0, result.ErrorMessage);
-            return result;
         }
 
         /// <summary>
@@ -228,9 +226,9 @@ namespace GALRENIA.Tests
         {
             SelectTag();
 
-            Ok(Authenticate("Authenticate TAM1", 0x01, RightKeyNo, TagKey));
+            Simulate.Ok(Authenticate("Authenticate TAM1", 0x01, RightKeyNo, TagKey));
             Assert.Equal(-1, Authenticate("Authenticate TAM1", 0x01, WrongKeyNo, OtherKey).Status);
-            Ok(Authenticate("Authenticate MAM", 0x01, RightKeyNo, TagKey));
+            Simulate.Ok(Authenticate("Authenticate MAM", 0x01, RightKeyNo, TagKey));
             Assert.Equal(TagKey, Simulate.Out(ReadConfig(0x24, 16), "ConfigValue"));
             Assert.Equal(-1, Authenticate("Authenticate MAM", 0x01, WrongKeyNo, OtherKey).Status);
             Assert.Equal(-1, ReadConfig(0x24, 16).Status);
@@ -244,11 +242,11 @@ namespace GALRENIA.Tests
         public void ReadBufferAfterChallengeGivesTheAnswerOfTheTagsKey()
         {
             SelectTag();
-            Ok(Authenticate("Authenticate TAM1", 0x02, RightKeyNo, TagKey));
+            Simulate.Ok(Authenticate("Authenticate TAM1", 0x02, RightKeyNo, TagKey));
             Assert.Equal(-1, Authenticate("Authenticate TAM1", 0x02, WrongKeyNo, OtherKey).Status);
 
-            Ok(Run("SetConfig", "ConfigId", 0, "ConfigVal", 2));
-            Ok(Run("Challenge", "CardKeyNo", (byte)0x02));
+            Simulate.Ok(Run("SetConfig", "ConfigId", 0, "ConfigVal", 2));
+            Simulate.Ok(Run("Challenge", "CardKeyNo", (byte)0x02));
             byte[] answer = (byte[])Simulate.Out(Run("Read Buffer", "Verify", (byte)1, "KeyNo", RightKeyNo, "KeyVersion", (byte)0), "BufferVal");
 
             Assert.Equal(16, answer.Length);
@@ -264,7 +262,7 @@ namespace GALRENIA.Tests
             SelectTag();
             byte[] value = { 0x5A, 0x01, 0x02, 0x03 };
 
-            Ok(Run("Write Config", "BlockAddr", (byte)0x3C, "ConfigValue", value));
+            Simulate.Ok(Run("Write Config", "BlockAddr", (byte)0x3C, "ConfigValue", value));
 
             Assert.Equal(value, Simulate.Out(ReadConfig(0x3C, 4), "ConfigValue"));
             Assert.Equal(-1, Run("Write Config", "BlockAddr", (byte)0x00, "ConfigValue", value).Status);
@@ -284,7 +282,7 @@ namespace GALRENIA.Tests
             byte[] airUid = (byte[])TagUid.Clone();
             Array.Reverse(airUid);
 
-            Ok(Run("ICode_InventoryReadExtended", "FastInvRead", false, "InvPageRead", false, "InvFirstBlock", (byte)0x2A,
+            Simulate.Ok(Run("ICode_InventoryReadExtended", "FastInvRead", false, "InvPageRead", false, "InvFirstBlock", (byte)0x2A,
                 "InvNoOfBlock", (byte)2, "AFIVal", (byte)0x00, "iFlags", (byte)0x26, "UID", airUid, "extOption", (byte)0x02));
             BraviNor.palSli15693.Generic pal = (BraviNor.palSli15693.Generic)typeof(CommObjects)
                 .GetField("m_icode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CommObjects.Instance);
@@ -296,40 +294,12 @@ namespace GALRENIA.Tests
             Assert.Equal(new byte[] { 0xB1, 0xB2, 0xB3, 0xB4, 0xC1, 0xC2, 0xC3, 0xC4 }, data);
         }
 
-        /// <summary>
-        /// The inventory finds the tag under a random ID until the field is reset.
-        /// </summary>
-        [Fact]
-        public void PickRandomIdAnswersWithAnotherUidUntilTheFieldIsReset()
-        {
-            SelectTag();
-
-            Ok(Run("Pick_RandomID"));
-            byte[] random = (byte[])((byte[])Simulate.Out(Inventory(), "UID")).Clone();
-            ((IRwdDao)new ActionService.ActionService()).RFReset(new RwdData());
-            byte[] uid = (byte[])((byte[])Simulate.Out(Inventory(), "UID")).Clone();
-
-            Array.Reverse(random);
-            Array.Reverse(uid);
-            Assert.NotEqual(TagUid, random);
-            Assert.Equal(TagUid, uid);
-        }
-
         #endregion
 
         #region ICODE DNA pages on the DNA tag (the ICODE Provider's command table)
 
         // The DNA tag's UID as the inventory grid shows it (MSB first).
         private static readonly byte[] DnaUid = { 0xE0, 0x53, 0x01, 0x18, 0x6E, 0x35, 0xA2, 0x4D };
-
-        /// <summary>
-        /// The reader opened again with the DNA tag in its field, and the pages' ISO15693 settings.
-        /// </summary>
-        private void OpenDna()
-        {
-            Open("ICODEDNA");
-            ((ITypeBDao)m_service).ApplyPrtocolSettings(Simulate.Args<CardTypeBData>("TYPE_ISO15693", true));
-        }
 
         /// <summary>
         /// The UID of the inventory's tag as its grid shows it, the text the family label is taken from.
@@ -349,18 +319,13 @@ namespace GALRENIA.Tests
             return HexStringConverter.StringToByte(StaticViewModel.Instance.dictConfigDataType[name], MaskType.HexNumericString);
         }
 
-        private void RFReset()
-        {
-            ((IRwdDao)new ActionService.ActionService()).RFReset(new RwdData());
-        }
-
         /// <summary>
         /// Get Random Number, then Set Password of the EAS/AFI password (0 as delivered) XORed with it.
         /// </summary>
         private void GiveEasAfiPassword()
         {
             byte[] random = (byte[])Simulate.Out(Run("DNA_GetRandomNumber"), "Data");
-            Ok(Run("DNA_SetPassword", "PwdId", (byte)0x10, "PwdData", new byte[] { random[0], random[1], random[0], random[1] }));
+            Simulate.Ok(Run("DNA_SetPassword", "PwdId", (byte)0x10, "PwdData", new byte[] { random[0], random[1], random[0], random[1] }));
         }
 
         /// <summary>
@@ -368,40 +333,42 @@ namespace GALRENIA.Tests
         /// page: TAM1 and MAM with the tag's key 00, refused with another; Write and Read Config by
         /// name (a key once mutually authenticated); Enable Privacy hides the tag from the inventory,
         /// Disable Privacy until HF Reset shows it until the field is reset, Disable Privacy for good;
-        /// Pick Random ID.
+        /// Pick Random ID gives another UID until the field is reset.
         /// </summary>
         [Fact]
         public void DnaAuthenticatePageAuthenticatesConfiguresAndSwitchesPrivacy()
         {
-            OpenDna();
+            Open("ICODEDNA");
             Assert.Equal("ICODE DNA", StaticViewModel.GetCardFamilyLabel(InventoryUid()));
             SelectTag(DnaUid);
 
-            Ok(Authenticate("Authenticate TAM1", 0x00, RightKeyNo, TagKey));
+            Simulate.Ok(Authenticate("Authenticate TAM1", 0x00, RightKeyNo, TagKey));
             Assert.Equal(-1, Authenticate("Authenticate TAM1", 0x00, WrongKeyNo, OtherKey).Status);
             Assert.Equal(-1, Authenticate("Authenticate MAM", 0x00, WrongKeyNo, OtherKey).Status);
-            Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey));
+            Simulate.Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey));
             byte[] limit = { 0x0A, 0x00, 0x00, 0x00 };
-            Ok(Run("Write Config", "BlockAddr", ConfigAddr("AUTHENTICATION_LIMIT"), "ConfigValue", limit));
-            Ok(Run("Write Config", "BlockAddr", ConfigAddr("KEY_3"), "ConfigValue", OtherKey));
+            Simulate.Ok(Run("Write Config", "BlockAddr", ConfigAddr("AUTHENTICATION_LIMIT"), "ConfigValue", limit));
+            Simulate.Ok(Run("Write Config", "BlockAddr", ConfigAddr("KEY_3"), "ConfigValue", OtherKey));
             Assert.Equal(limit, Simulate.Out(ReadConfig(ConfigAddr("AUTHENTICATION_LIMIT"), 4), "ConfigValue"));
             Assert.Equal(OtherKey, Simulate.Out(ReadConfig(ConfigAddr("KEY_3"), 16), "ConfigValue"));
-            Ok(Authenticate("Authenticate TAM1", 0x03, RightKeyNo, OtherKey));
+            Simulate.Ok(Authenticate("Authenticate TAM1", 0x03, RightKeyNo, OtherKey));
 
             Assert.Equal(-1, Authenticate("Authenticate MAM", 0x00, RightKeyNo, OtherKey, 9).Status);
             Assert.Equal(0, Inventory().Status);
-            Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 9));
+            Simulate.Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 9));
             Assert.Equal(-1, Inventory().Status);
-            Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 8));
+            Simulate.Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 8));
             Assert.Equal(0, Inventory().Status);
-            RFReset();
+            Simulate.RFReset();
             Assert.Equal(-1, Inventory().Status);
-            Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 10));
-            RFReset();
+            Simulate.Ok(Authenticate("Authenticate MAM", 0x00, RightKeyNo, TagKey, 10));
+            Simulate.RFReset();
             Assert.Equal(HexStringConverter.ByteArrayToString2(DnaUid, MaskType.None), InventoryUid());
 
-            Ok(Run("Pick_RandomID"));
+            Simulate.Ok(Run("Pick_RandomID"));
             Assert.NotEqual(HexStringConverter.ByteArrayToString2(DnaUid, MaskType.None), InventoryUid());
+            Simulate.RFReset();
+            Assert.Equal(HexStringConverter.ByteArrayToString2(DnaUid, MaskType.None), InventoryUid());
         }
 
         /// <summary>
@@ -414,22 +381,22 @@ namespace GALRENIA.Tests
         [Fact]
         public void PasswordProtectWithTheAfiBoxProtectsTheAfiAndWithTheEasBoxTheEas()
         {
-            OpenDna();
+            Open("ICODEDNA");
             SelectTag(DnaUid);
             GiveEasAfiPassword();
 
-            Ok(Run("DNA_PasswordProtect"));
-            Ok(Run("SetConfig", "ConfigId", 0x00, "ConfigVal", 0x62));
-            Ok(Run("DNA_PasswordProtect"));
-            RFReset();
+            Simulate.Ok(Run("DNA_PasswordProtect"));
+            Simulate.Ok(Run("SetConfig", "ConfigId", 0x00, "ConfigVal", 0x62));
+            Simulate.Ok(Run("DNA_PasswordProtect"));
+            Simulate.RFReset();
             SelectTag(DnaUid);
 
             Assert.Equal(-1, Run("DNA_WriteAFI", "Option", (byte)0, "AFI", (byte)0x07).Status);
             Assert.Equal(-1, Run("DNA_SetEAS").Status);
             GiveEasAfiPassword();
-            Ok(Run("DNA_WriteAFI", "Option", (byte)0, "AFI", (byte)0x07));
-            Ok(Run("DNA_SetEAS"));
-            Ok(Run("DNA_WriteEASID", "EASID", new byte[] { 0x34, 0x12 }));
+            Simulate.Ok(Run("DNA_WriteAFI", "Option", (byte)0, "AFI", (byte)0x07));
+            Simulate.Ok(Run("DNA_SetEAS"));
+            Simulate.Ok(Run("DNA_WriteEASID", "EASID", new byte[] { 0x34, 0x12 }));
             Assert.Equal(new byte[] { 0x34, 0x12 }, Simulate.Out(Run("DNA_EASAlarm", "EASMaskLength", (byte)16,
                 "EASMask", new byte[] { 0x34, 0x12 }, "EASOption", true), "Data"));
         }
