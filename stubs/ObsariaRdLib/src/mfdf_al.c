@@ -2131,12 +2131,6 @@ SIM_LOGGED(phalMfNtag42XDna_SetConfig, (void *pDataParams, uint16_t wConfig, uin
     return phalMfdf_SetConfig(pDataParams, wConfig, wValue);
 }
 
-/* The card forgets its authentication with the next selection; the layer keeps no session. */
-SIM_LOGGED(phalMfNtag42XDna_ResetAuthentication, (void *pDataParams), (pDataParams))
-{
-    return phalMfdf_ResetAuthStatus(pDataParams);
-}
-
 SIM_LOGGED(phalMfNtag42XDna_CalculateMACSDM, (void *pDataParams, uint8_t bSdmOption, uint16_t wSDMMacKeyNo,
     uint16_t wSDMMacKeyVer, uint16_t wRamKeyNo, uint16_t wRamKeyVer, const uint8_t *pUid, uint8_t bUidLen,
     const uint8_t *pSDMReadCtr, const uint8_t *pIndata, uint16_t wInDataLen, uint8_t *pRespMac),
@@ -2267,17 +2261,6 @@ SIM_LOGGED(phalMfprimeNtag_ReadSign, (void *pDataParams, uint8_t bAddr, uint8_t 
     (pDataParams, bAddr, ppSignature))
 {
     return phalMfNtag42XDna_ReadSign(pDataParams, bAddr, ppSignature);
-}
-
-SIM_LOGGED(phalMfprimeNtag_GetConfig, (void *pDataParams, uint16_t wConfig, uint16_t *pValue),
-    (pDataParams, wConfig, pValue))
-{
-    return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pValue);
-}
-
-SIM_LOGGED(phalMfprimeNtag_ResetAuthentication, (void *pDataParams), (pDataParams))
-{
-    return phalMfNtag42XDna_ResetAuthentication(pDataParams);
 }
 
 SIM_LOGGED(phalMfprimeNtag_CalculateMACSDM, (void *pDataParams, uint16_t wOption, uint8_t bSdmOption,
