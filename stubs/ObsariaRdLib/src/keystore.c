@@ -12,13 +12,8 @@
 
 #include "sim.h"
 
-/* KeyStore.KeyType */
-#define KEY_TYPE_INVALID        0xFFFF  /* an entry never formatted */
-#define KEY_TYPE_AES128         0x0000
-#define KEY_TYPE_AES192         0x0001
-#define KEY_TYPE_2K3DES         0x0004  /* also single DES (8 bytes) */
-#define KEY_TYPE_3K3DES         0x0005
-#define KEY_TYPE_MIFARE         0x0006  /* key A (6 bytes) or keys A and B (12 bytes) */
+/* KeyStore.KeyType (sim.h) of an entry never formatted. */
+#define KEY_TYPE_INVALID        0xFFFF
 
 #define KEY_MAX_LEN             24
 

@@ -19,28 +19,11 @@
  */
 #include "mfc.h"
 
-/* Card commands and answers. */
-#define MFC_CMD_AUTH_A          0x60
-#define MFC_CMD_AUTH_B          0x61
-#define MFC_CMD_READ            0x30
-#define MFC_CMD_WRITE           0xA0
-#define MFC_CMD_DECREMENT       0xC0
-#define MFC_CMD_INCREMENT       0xC1
-#define MFC_CMD_RESTORE         0xC2
-#define MFC_CMD_TRANSFER        0xB0
-#define MFC_CMD_PERSO_UID       0x40
-#define MFC_ACK                 0x0A
-#define MFC_NAK                 0x04
-
-#define MFC_KEY_LEN             6
 #define MFC_SAK_4K              0x10
 #define MFC_SIG_SECTOR          17          /* blocks 0x44..0x47: signature in 0x45 and 0x46 */
 
 /* Application layer. */
 #define MFC_AL                  ((COMP_AL << 8) | 0x01)     /* phalMfc_Sw_Init's id (stack.c) */
-#define MFC_KEY_TYPE_MIFARE     0x0006
-#define MFC_KEYA                0x0A
-#define MFC_KEYB                0x0B
 #define MFC_ERR_NAK             0x82                        /* palMifare.Error NAK4: command not allowed */
 #define MFC_TIMEOUT             SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT)
 
@@ -480,7 +463,7 @@ SIM_LOGGED(phalMfc_Authenticate, (void *pDataParams, uint8_t bBlockNo, uint8_t b
     {
         return wStatus;
     }
-    if (wKeyType != MFC_KEY_TYPE_MIFARE || (bKeyType == MFC_KEYB && bKeyLen < 2 * MFC_KEY_LEN))
+    if (wKeyType != KEY_TYPE_MIFARE || (bKeyType == MFC_KEYB && bKeyLen < 2 * MFC_KEY_LEN))
     {
         return SIM_STATUS(COMP_AL, ERR_KEY);
     }

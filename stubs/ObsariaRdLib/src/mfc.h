@@ -20,6 +20,23 @@
 #define SIM_MFC_BLOCK_SIZE          16
 #define SIM_MFC_MAX_BLOCKS          256
 
+/* The card's commands and answers (mfc.c), which the Plus in SL1 and the SAM send it too. */
+#define MFC_CMD_AUTH_A              0x60
+#define MFC_CMD_AUTH_B              0x61
+#define MFC_CMD_READ                0x30
+#define MFC_CMD_WRITE               0xA0
+#define MFC_CMD_DECREMENT           0xC0
+#define MFC_CMD_INCREMENT           0xC1
+#define MFC_CMD_RESTORE             0xC2
+#define MFC_CMD_TRANSFER            0xB0
+#define MFC_CMD_PERSO_UID           0x40
+#define MFC_ACK                     0x0A
+#define MFC_NAK                     0x04
+
+#define MFC_KEY_LEN                 6
+#define MFC_KEYA                    0x0A    /* key A or key B, as the layers and the SAM name them */
+#define MFC_KEYB                    0x0B
+
 struct sim_mfc
 {
     uint16_t wNumBlocks;                                    /* 64 (1K), 128 (2K), 256 (4K) */

@@ -261,7 +261,7 @@ static uint16_t al_change_key(void *pDataParams, int bEv2, uint8_t bKeySetNo, ui
     }
     s_aTx[0] = bEv2 ? DF_CMD_CHANGE_KEY_EV2 : DF_CMD_CHANGE_KEY;
     s_aTx[1] = bKeySetNo;
-    p[0] = (uint8_t)((bKeyNoCard & 0x3F) | ((wType == 0x0005) ? 0x40 : (wType == 0x0000) ? 0x80 : 0x00));
+    p[0] = (uint8_t)((bKeyNoCard & 0x3F) | ((wType == KEY_TYPE_3K3DES) ? 0x40 : (wType == KEY_TYPE_AES128) ? 0x80 : 0x00));
     p[1] = bLen;
     p[2 + bLen] = (uint8_t)wNewKeyVer;
     return al_run(pDataParams, (uint16_t)((p - s_aTx) + 3 + bLen), &wOut, 0);

@@ -42,45 +42,7 @@
 
 #include "mfc.h"
 #include "mfdf.h"
-
-/* Native commands. */
-#define MFP_CMD_GET_VERSION     0x60
-#define MFP_CMD_ADDITIONAL      0xAF
-#define MFP_CMD_READ_SIG        0x3C
-#define MFP_CMD_VC_SUPPORT      0x42
-#define MFP_CMD_RESET_AUTH      0x78
-#define MFP_CMD_WRITE_PERSO     0xA8
-#define MFP_CMD_COMMIT_PERSO    0xAA
-#define MFP_CMD_FIRST_AUTH      0x70
-#define MFP_CMD_FOLLOWING_AUTH  0x76
-#define MFP_CMD_SS_AUTH         0x7A        /* [7A, SS key block, key, count, (key B block, key) each] */
-#define MFP_CMD_READ            0x33        /* [33, block, count] */
-#define MFP_CMD_READ_TM         0x3A        /* [3A, block]: EV1 in SL1 */
-#define MFP_CMD_MB_READ         0x38        /* SL2: [38, block (1 byte), count] */
-#define MFP_CMD_MB_WRITE        0xA8        /* SL2: [A8, block (1 byte), count, data] (WRITE PERSO in SL0) */
-#define MFP_CMD_WRITE           0xA3        /* [A3, block, data] */
-#define MFP_CMD_INCREMENT       0xB0        /* [B0, block, value] */
-#define MFP_CMD_DECREMENT       0xB2
-#define MFP_CMD_TRANSFER        0xB4        /* [B4, block] */
-#define MFP_CMD_INCR_TRANSFER   0xB6        /* [B6, source block, destination block, value] */
-#define MFP_CMD_DECR_TRANSFER   0xB8
-#define MFP_CMD_RESTORE         0xC2        /* [C2, block] */
-#define MFP_CMD_COMMIT_READER_ID 0xC8       /* [C8, block, TMRI] */
-#define MFP_CMD_SET_CONFIG_SL1  0x44        /* [44, option]: EV1 in SL1 */
-#define MFP_CMD_VC_SUPPORT_L3   0x4B        /* [4B, IID, PCD capabilities (4)]: EV1 in SL1 */
-
-/* The Classic value operations (sim_mfc_value, mfc.h). */
-#define MFC_INCREMENT           0xC1
-#define MFC_DECREMENT           0xC0
-#define MFC_RESTORE             0xC2
-
-/* Card status bytes. */
-#define MFP_RSP_OK              0x90
-#define MFP_RSP_ACK             0x0A        /* a Classic frame's ACK (SL1, SL2) */
-#define MFP_RSP_AUTH            0x06
-#define MFP_RSP_BNR             0x09
-#define MFP_RSP_NOT_ALLOWED     0x0B
-#define MFP_RSP_LENGTH          0x0C
+#include "mfp.h"
 
 /* Application layer errors (BraviNor alMfp.Error / alMfpEv1.Error). */
 #define MFP_ERR_AUTH            0x80
@@ -89,7 +51,6 @@
 #define MFP_ERR_FORMAT          0x86
 #define MFP_ERR_GEN_FAILURE     0x87
 
-#define MFP_BLOCK_SIZE          16
 #define MFP_NUM_BLOCKS          256
 #define MFP_NUM_SECTOR_KEYS     80          /* 40 sectors, keys A and B */
 #define MFP_SIG_LENGTH          56
@@ -100,7 +61,6 @@
 #define MFP_L2_SWITCH_KEY       0x9002
 #define MFP_L3_SWITCH_KEY       0x9003
 #define MFP_MFP_CONFIGURATION   0xB000      /* byte 0: what SetConfigSL1 sets, VC Support Last ISO L3 answers */
-#define MFP_INSTALLATION_ID     0xB001
 
 /* Configuration and master key blocks the card knows (0x9000 up); others are refused. */
 static const uint16_t s_awCfgBlocks[] =
@@ -440,14 +400,14 @@ static uint16_t mfp_value(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen
         return mfp_answer_tm(pCard, pTx, wTxLen, pRx, pwRxLen);
     case MFP_CMD_INCR_TRANSFER:
     case MFP_CMD_DECR_TRANSFER:
-        if (!sim_mfc_value(pMfc, (pTx[0] == MFP_CMD_INCR_TRANSFER) ? MFC_INCREMENT : MFC_DECREMENT, (uint8_t)wAddr, &pTx[5]))
+        if (!sim_mfc_value(pMfc, (pTx[0] == MFP_CMD_INCR_TRANSFER) ? MFC_CMD_INCREMENT : MFC_CMD_DECREMENT, (uint8_t)wAddr, &pTx[5]))
         {
             return mfp_answer(pRx, pwRxLen, MFP_RSP_NOT_ALLOWED, NULL, 0);
         }
         memcpy(pMfc->aBlock[wDest], pMfc->aTransfer, MFP_BLOCK_SIZE);
         return mfp_answer_tm(pCard, pTx, wTxLen, pRx, pwRxLen);
     default:
-        if (!sim_mfc_value(pMfc, (pTx[0] == MFP_CMD_INCREMENT) ? MFC_INCREMENT : ((pTx[0] == MFP_CMD_DECREMENT) ? MFC_DECREMENT : MFC_RESTORE),
+        if (!sim_mfc_value(pMfc, (pTx[0] == MFP_CMD_INCREMENT) ? MFC_CMD_INCREMENT : ((pTx[0] == MFP_CMD_DECREMENT) ? MFC_CMD_DECREMENT : MFC_CMD_RESTORE),
             (uint8_t)wAddr, (pTx[0] == MFP_CMD_RESTORE) ? aNone : &pTx[3]))
         {
             return mfp_answer(pRx, pwRxLen, MFP_RSP_NOT_ALLOWED, NULL, 0);
@@ -774,7 +734,7 @@ static uint16_t mfp_exchange(const void *pDataParams, uint8_t bLayer4Comm, const
     {
     case MFP_RSP_OK:
     case MFP_CMD_ADDITIONAL:
-    case MFP_RSP_ACK:
+    case MFC_ACK:
         return ERR_SUCCESS;
     case MFP_RSP_AUTH:
         return SIM_STATUS(COMP_AL, MFP_ERR_AUTH);
@@ -917,13 +877,6 @@ SIM_LOGGED(phalMfpEv1_ResetAuth, (void *pDataParams), (pDataParams))
 #define MFP_LOWER_TMI           6                           /* its TMI object */
 #define MFP_TMI_CMD             0x01                        /* the EV1 layer puts the command into the TMI */
 #define MFP_TMI_ANSWER          0x02                        /* and the data answered */
-#define MFP_KEY_TYPE_MIFARE     0x0006
-#define MFP_MFC_KEYA            0x0A
-#define MFP_MFC_KEYB            0x0B
-#define MFP_MFC_AUTH_A          0x60                        /* Classic frames (mfc.c) */
-#define MFP_MFC_AUTH_B          0x61
-#define MFP_MFC_PERSO_UID       0x40
-#define MFP_MFC_KEY_LEN         6
 
 /* The TMI collection (mfdf_al.c). */
 void sim_tmi_collect(void *pTmiDataParams, const uint8_t *pData, uint16_t wLen);
@@ -1019,7 +972,7 @@ static uint16_t mfp_classic_auth(void *pDataParams, uint8_t bBlockNo, uint8_t bK
 {
     const sim_obj_t *pObj = sim_obj_find(pDataParams);
     sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
-    uint8_t aKey[24], aTx[2 + MFP_MFC_KEY_LEN + 4], aRx[2], bKeyLen;
+    uint8_t aKey[24], aTx[2 + MFC_KEY_LEN + 4], aRx[2], bKeyLen;
     uint16_t wKeyType, wRxLen, wStatus;
     int bPresent = pCard != NULL && pCard->pMfp != NULL && pCard->eState == CARD_ACTIVE;
 
@@ -1027,7 +980,7 @@ static uint16_t mfp_classic_auth(void *pDataParams, uint8_t bBlockNo, uint8_t bK
     {
         return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
     }
-    if ((bKeyType != MFP_MFC_KEYA && bKeyType != MFP_MFC_KEYB) || pUid == NULL || bUidLength < 4)
+    if ((bKeyType != MFC_KEYA && bKeyType != MFC_KEYB) || pUid == NULL || bUidLength < 4)
     {
         return SIM_STATUS(COMP_AL, ERR_INVALID_PARAMETER);
     }
@@ -1036,14 +989,14 @@ static uint16_t mfp_classic_auth(void *pDataParams, uint8_t bBlockNo, uint8_t bK
     {
         return wStatus;
     }
-    if (wKeyType != MFP_KEY_TYPE_MIFARE || (bKeyType == MFP_MFC_KEYB && bKeyLen < 2 * MFP_MFC_KEY_LEN))
+    if (wKeyType != KEY_TYPE_MIFARE || (bKeyType == MFC_KEYB && bKeyLen < 2 * MFC_KEY_LEN))
     {
         return SIM_STATUS(COMP_AL, ERR_KEY);
     }
-    aTx[0] = (uint8_t)((bKeyType == MFP_MFC_KEYA) ? MFP_MFC_AUTH_A : MFP_MFC_AUTH_B);
+    aTx[0] = (uint8_t)((bKeyType == MFC_KEYA) ? MFC_CMD_AUTH_A : MFC_CMD_AUTH_B);
     aTx[1] = bBlockNo;
-    memcpy(&aTx[2], &aKey[(bKeyType == MFP_MFC_KEYB) ? MFP_MFC_KEY_LEN : 0], MFP_MFC_KEY_LEN);
-    memcpy(&aTx[2 + MFP_MFC_KEY_LEN], &pUid[bUidLength - 4], 4);
+    memcpy(&aTx[2], &aKey[(bKeyType == MFC_KEYB) ? MFC_KEY_LEN : 0], MFC_KEY_LEN);
+    memcpy(&aTx[2 + MFC_KEY_LEN], &pUid[bUidLength - 4], 4);
     wStatus = mfp_exchange(pDataParams, 0, aTx, sizeof(aTx), aRx, &wRxLen);
     return (wStatus == SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT) && bPresent) ? SIM_STATUS(COMP_AL, MFP_ERR_AUTH) : wStatus;
 }
@@ -1346,7 +1299,7 @@ SIM_LOGGED(phalMfpEv1_ChangeKey, (void *pDataParams, uint8_t bChangeKeyMaced, ui
 /* The Classic UID personalization frame (mfc.c: after authentication in sector 0). */
 SIM_LOGGED(phalMfpEv1_PersonalizeUid, (void *pDataParams, uint8_t bUidType), (pDataParams, bUidType))
 {
-    uint8_t aTx[2] = { MFP_MFC_PERSO_UID, bUidType };
+    uint8_t aTx[2] = { MFC_CMD_PERSO_UID, bUidType };
     uint8_t aRx[2];
     uint16_t wRxLen;
 
@@ -1507,9 +1460,7 @@ SIM_LOGGED(phalMfpEv1_GetConfig, (void *pDataParams, uint16_t wOption, uint16_t 
     return sim_obj_get_config(pDataParams, COMP_AL, wOption, pValue);
 }
 
-/* The virtual card (vca.c): a configuration block (0xA000.. VC keys, 0xB001 the installation
- * identifier) of a Plus in SL3, as WritePerso put it; NULL in another level or for a block never
- * written. */
+/* The virtual card's blocks (mfp.h). */
 const uint8_t *sim_mfp_vc_block(sim_card_t *pCard, uint16_t wAddr)
 {
     const uint8_t *pBlock = (pCard->pMfp != NULL && pCard->pMfp->bLevel == 3) ? mfp_perso_block(pCard, wAddr) : NULL;

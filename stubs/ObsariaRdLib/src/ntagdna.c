@@ -29,14 +29,6 @@
 #define ND_NO_KEY               0xFF
 #define ND_AR_FREE              0x0E
 
-#define SW_OK                   0x9000
-#define SW_WRONG_LENGTH         0x6700
-#define SW_SECURITY             0x6982
-#define SW_NOT_FOUND            0x6A82
-#define SW_WRONG_P1P2           0x6A86
-#define SW_WRONG_OFFSET         0x6B00
-#define SW_INS_UNKNOWN          0x6D00
-
 enum { ND_413, ND_424, ND_424TT };
 
 static const uint8_t s_aDfName[] = { 0xD2, 0x76, 0x00, 0x00, 0x85, 0x01, 0x01 };

@@ -24,6 +24,12 @@
 
 #include "sam.h"
 
+/* The SAM's ISO 7816-4 status words. */
+#define SW_OK                   0x9000
+#define SW_WRONG_P1P2           0x6B00
+#define SW_INS_NOT_SUPPORTED    0x6D00
+#define SW_CLA_NOT_SUPPORTED    0x6E00
+
 /* Version: hardware (vendor, type, subtype, major, minor, storage size, protocol), software
  * (the same fields), UID (7), batch number (5), production day, month, year, crypto settings,
  * and the mode the SAM runs in (0xA2: AV2). */
@@ -45,7 +51,7 @@ sim_sam_t *sam_get(void)
 {
     if (g_sim.pSam == NULL)
     {
-        s_sam.aKeys[0].wKeyType = SAM_KEY_TYPE_AES128;
+        s_sam.aKeys[0].wKeyType = KEY_TYPE_AES128;
         s_sam.aKeys[0].bLen = 16;
         s_sam.aKeys[0].abVersion[0] = 0;
         s_sam.aKeys[0].abVersion[1] = 1;
@@ -88,13 +94,13 @@ uint16_t sam_mifare_key(uint8_t bKeyNo, uint8_t bKeyV, uint8_t bKeyType, const u
     uint8_t bLen;
     uint16_t wStatus = sam_key(bKeyNo, bKeyV, ppKey, &bLen);
 
-    if (wStatus == ERR_SUCCESS && s_sam.aKeys[bKeyNo].wKeyType != SAM_KEY_TYPE_MIFARE)
+    if (wStatus == ERR_SUCCESS && s_sam.aKeys[bKeyNo].wKeyType != KEY_TYPE_MIFARE)
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
     }
-    if (bKeyType == SAM_MIFARE_KEY_B)
+    if (bKeyType == MFC_KEYB)
     {
-        *ppKey += SAM_MIFARE_KEY_LEN;
+        *ppKey += MFC_KEY_LEN;
     }
     return wStatus;
 }

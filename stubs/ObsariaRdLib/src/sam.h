@@ -8,7 +8,7 @@
 #ifndef SAM_H
 #define SAM_H
 
-#include "card.h"
+#include "mfc.h"
 
 #define SAM_PORT_NAME               "Simulate SAM 0"
 
@@ -24,31 +24,23 @@
 #define SAM_CLA                     0x80
 #define SAM_CLA_LC_MASK             0x03
 #define SAM_INS_GET_VERSION         0x60
-#define SW_OK                       0x9000
-#define SW_WRONG_P1P2               0x6B00
-#define SW_INS_NOT_SUPPORTED        0x6D00
-#define SW_CLA_NOT_SUPPORTED        0x6E00
 
 /* Hal.SamAV2.Error */
 #define SAM_ERR_KEY_REF_NO_INVALID  0x83
+#define SAM_ERR_WRONG_LENGTH        0x86
+#define SAM_ERR_INTEGRITY           0x88
 #define SAM_ERR_COND_USE            0x8A
 #define SAM_ERR_KEY_VERSION_INVALID 0x8D
 #define SAM_ERR_WRONG_P1P2          0x8F
 #define SAM_ERR_UNKNOWN_INS         0x91
 #define SAM_ERR_UNKNOWN_CLASS       0x92
+#define SAM_ERR_MFP_GEN             0x95    /* the Plus answered an error */
 
 /* Hal.SamAV2 options */
 #define SAM_KILL_PICC_ONLY          0x01
 #define SAM_DUMP_ENCRYPTED          0x01
 #define SAM_ACTIVATE_ATQA_FILTER    0x01
 #define SAM_ACTIVATE_SAK_FILTER     0x02
-
-/* KeyStore.KeyType */
-#define SAM_KEY_TYPE_AES128         0x0000
-#define SAM_KEY_TYPE_MIFARE         0x0006  /* key A, then key B (6 bytes each) */
-
-#define SAM_MIFARE_KEY_B            0x0B    /* 0x0A: key A */
-#define SAM_MIFARE_KEY_LEN          6
 
 /* The reader's field and the ISO14443-3A layer (reader.c, iso14443_3a.c). */
 uint16_t phhalHw_FieldReset(void *pDataParams);

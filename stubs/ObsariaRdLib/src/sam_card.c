@@ -41,6 +41,8 @@
  */
 #include <string.h>
 
+#include "mfdf.h"
+#include "mfp.h"
 #include "sam.h"
 
 /* What a channel's part 1 waits for (bCardPart1) and which card authentication holds
@@ -55,8 +57,6 @@
 #define SESSION_MFP             2
 
 /* Hal.SamAV2.Error */
-#define SAM_ERR_LENGTH_LC       0x86
-#define SAM_ERR_MIFARE_PLUS_GEN 0x95
 #define SAM_STATUS(err)         SIM_STATUS(COMP_HAL, (err))
 
 /* Option bits the pages set. */
@@ -69,17 +69,6 @@
 #define CHANGE_MIFARE_ENCRYPTED 0x08
 #define COMBINED_RESPONSE       0x04    /* CombinedReadWriteMfp_Option: command 0, response 4 */
 #define COMBINED_CMD_RESP_MASK  0x0C
-
-/* The cards' answers. */
-#define DF_OK                   0x00
-#define MFC_ACK                 0x0A
-#define MFC_KEY_A               0x0A
-#define MFC_KEY_B               0x0B
-#define MFC_CMD_AUTH_A          0x60
-#define MFC_CMD_AUTH_B          0x61
-#define MFC_KEY_LEN             6
-#define MFP_OK                  0x90
-#define MFP_CMD_WRITE           0xA3
 #define MFP_CHANGE_KEY          0xA0    /* ChangeKeyMfp_Cmd: A0, or A1 with the response MAC */
 #define MFP_CHANGE_KEY_MAC      0xA1
 
@@ -92,14 +81,6 @@
 #define VC_ENTRY_LEN            (VC_IID_LEN + 4)    /* IID, ENC key no and version, MAC key no and version */
 #define VC_RNDQ_LEN             12
 #define VC_RNDRC_LEN            16
-#define MFP_IID_BLOCK           0xB001
-#define MFP_SELECT_VC_KEY       0xA000
-#define MFP_PROXIMITY_KEY       0xA001
-#define MFP_POLL_ENC_KEY        0xA080
-#define MFP_POLL_MAC_KEY        0xA081
-
-/* The Plus family's virtual card blocks (mfp.c). */
-const uint8_t *sim_mfp_vc_block(sim_card_t *pCard, uint16_t wAddr);
 
 static uint32_t s_dwSeed = 0x53414D31u;
 
@@ -121,7 +102,7 @@ static uint16_t card_aes_key(uint8_t bKeyNo, uint8_t bKeyV, const uint8_t **ppKe
     uint8_t bLen;
     uint16_t wStatus = sam_key(bKeyNo, bKeyV, ppKey, &bLen);
 
-    return (wStatus == ERR_SUCCESS && sam_get()->aKeys[bKeyNo].wKeyType != SAM_KEY_TYPE_AES128)
+    return (wStatus == ERR_SUCCESS && sam_get()->aKeys[bKeyNo].wKeyType != KEY_TYPE_AES128)
         ? SAM_STATUS(SAM_ERR_COND_USE) : wStatus;
 }
 
@@ -280,7 +261,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_IsoAuthenticatePICC_Part1, (void *pDataParams,
     }
     if ((bRndCardLength != 8 && bRndCardLength != 16) || 2 * bRndCardLength + bLen > ISO_DATA_MAX)
     {
-        return SAM_STATUS(SAM_ERR_LENGTH_LC);
+        return SAM_STATUS(SAM_ERR_WRONG_LENGTH);
     }
     card_random(pEncData, (uint8_t)(2 * bRndCardLength));
     memcpy(&pEncData[2 * bRndCardLength], pKey, bLen);
@@ -367,7 +348,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateMifare_Part1, (void *pDataParams, 
     {
         return SAM_STATUS(ERR_UNSUPPORTED_PARAMETER);
     }
-    if (bKeyType != MFC_KEY_A && bKeyType != MFC_KEY_B)
+    if (bKeyType != MFC_KEYA && bKeyType != MFC_KEYB)
     {
         return SAM_STATUS(ERR_INVALID_PARAMETER);
     }
@@ -376,7 +357,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateMifare_Part1, (void *pDataParams, 
     {
         return wStatus;
     }
-    pTokenAB[0] = (uint8_t)((bKeyType == MFC_KEY_A) ? MFC_CMD_AUTH_A : MFC_CMD_AUTH_B);
+    pTokenAB[0] = (uint8_t)((bKeyType == MFC_KEYA) ? MFC_CMD_AUTH_A : MFC_CMD_AUTH_B);
     pTokenAB[1] = bBlockNo;
     memcpy(&pTokenAB[2], pKey, MFC_KEY_LEN);
     pTokenAB[TOKEN_LEN - 1] = 0x00;
@@ -418,7 +399,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ChangeKeyMifare, (void *pDataParams, uint8_t b
     }
     if (bOption & CHANGE_MIFARE_RETRIEVE)
     {
-        if (bKeyAorB_KeyVMB != MFC_KEY_A && bKeyAorB_KeyVMB != MFC_KEY_B)
+        if (bKeyAorB_KeyVMB != MFC_KEYA && bKeyAorB_KeyVMB != MFC_KEYB)
         {
             return SAM_STATUS(ERR_INVALID_PARAMETER);
         }
@@ -434,10 +415,10 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ChangeKeyMifare, (void *pDataParams, uint8_t b
     {
         return SAM_STATUS(ERR_INVALID_PARAMETER);
     }
-    wStatus = sam_mifare_key(bKeyNoM, bKeyVM_KeyVMA, MFC_KEY_A, &pKeyA);
+    wStatus = sam_mifare_key(bKeyNoM, bKeyVM_KeyVMA, MFC_KEYA, &pKeyA);
     if (wStatus == ERR_SUCCESS)
     {
-        wStatus = sam_mifare_key(bKeyNoM, bKeyAorB_KeyVMB, MFC_KEY_B, &pKeyB);
+        wStatus = sam_mifare_key(bKeyNoM, bKeyAorB_KeyVMB, MFC_KEYB, &pKeyB);
     }
     if (wStatus != ERR_SUCCESS)
     {
@@ -529,7 +510,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateMfp_Part2, (void *pDataParams, con
     {
         return wStatus;
     }
-    wStatus = card_part2(pChannel, PART1_MFP, pEncData != NULL && bEncDataLength > 0 && pEncData[0] == MFP_OK, SESSION_MFP);
+    wStatus = card_part2(pChannel, PART1_MFP, pEncData != NULL && bEncDataLength > 0 && pEncData[0] == MFP_RSP_OK, SESSION_MFP);
     if (wStatus == ERR_SUCCESS)
     {
         memset(pPdCap, 0, CAP_LEN);
@@ -591,8 +572,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ChangeKeyMfp_Part2, (void *pDataParams, const 
     {
         return wStatus;
     }
-    wStatus = card_part2(pChannel, PART1_MFP_CHANGE_KEY, pDataIn != NULL && bDataInLength > 0 && pDataIn[0] == MFP_OK, 0);
-    return (wStatus == SAM_STATUS(ERR_AUTH_ERROR)) ? SAM_STATUS(SAM_ERR_MIFARE_PLUS_GEN) : wStatus;
+    wStatus = card_part2(pChannel, PART1_MFP_CHANGE_KEY, pDataIn != NULL && bDataInLength > 0 && pDataIn[0] == MFP_RSP_OK, 0);
+    return (wStatus == SAM_STATUS(ERR_AUTH_ERROR)) ? SAM_STATUS(SAM_ERR_MFP_GEN) : wStatus;
 }
 
 /* Combined read and write after an MFP authentication: the command comes back as the frame for
@@ -619,13 +600,13 @@ static uint16_t mfp_combined(void *pDataParams, uint16_t wOption, const uint8_t 
     }
     if (pData == NULL || bDataLength == 0)
     {
-        return SAM_STATUS(SAM_ERR_LENGTH_LC);
+        return SAM_STATUS(SAM_ERR_WRONG_LENGTH);
     }
     if ((wOption & COMBINED_CMD_RESP_MASK) == COMBINED_RESPONSE)
     {
-        if (pData[0] != MFP_OK)
+        if (pData[0] != MFP_RSP_OK)
         {
-            return SAM_STATUS(SAM_ERR_MIFARE_PLUS_GEN);
+            return SAM_STATUS(SAM_ERR_MFP_GEN);
         }
         pData++;
         bDataLength--;
@@ -662,7 +643,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_VirtualCardSupportMfp, (void *pDataParams, uin
 {
     uint16_t wStatus;
     const sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
-    const uint8_t *pIid = card_vc_block(MFP_IID_BLOCK);
+    const uint8_t *pIid = card_vc_block(MFP_INSTALLATION_ID);
     const uint8_t *pEntry, *pKey;
     uint8_t *pOut = sam_get()->aRx;
     uint8_t i;
@@ -675,7 +656,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_VirtualCardSupportMfp, (void *pDataParams, uin
     }
     if (pData == NULL || bDataLength == 0 || bDataLength % VC_ENTRY_LEN != 0)
     {
-        return SAM_STATUS(SAM_ERR_LENGTH_LC);
+        return SAM_STATUS(SAM_ERR_WRONG_LENGTH);
     }
     for (i = 0; i < bDataLength / VC_ENTRY_LEN; i++)
     {
@@ -684,10 +665,10 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_VirtualCardSupportMfp, (void *pDataParams, uin
         {
             continue;
         }
-        wStatus = card_vc_key(pEntry[VC_IID_LEN], pEntry[VC_IID_LEN + 1], MFP_POLL_ENC_KEY, &pKey);
+        wStatus = card_vc_key(pEntry[VC_IID_LEN], pEntry[VC_IID_LEN + 1], MFP_VC_POLL_ENC_KEY, &pKey);
         if (wStatus == ERR_SUCCESS)
         {
-            wStatus = card_vc_key(pEntry[VC_IID_LEN + 2], pEntry[VC_IID_LEN + 3], MFP_POLL_MAC_KEY, &pKey);
+            wStatus = card_vc_key(pEntry[VC_IID_LEN + 2], pEntry[VC_IID_LEN + 3], MFP_VC_POLL_MAC_KEY, &pKey);
         }
         if (wStatus == SAM_STATUS(ERR_AUTH_ERROR))
         {
@@ -727,7 +708,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_SelectVirtualCardMfp, (void *pDataParams, uint
     {
         return SAM_STATUS(ERR_INVALID_PARAMETER);
     }
-    wStatus = card_vc_key(bKeyNo, bKeyV, MFP_SELECT_VC_KEY, &pKey);
+    wStatus = card_vc_key(bKeyNo, bKeyV, MFP_VC_SELECT_KEY, &pKey);
     if (wStatus == ERR_SUCCESS)
     {
         card_mac(pKey, pRndQ, VC_RNDQ_LEN, pMac);
@@ -760,7 +741,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ProximityCheckMfp_Part1, (void *pDataParams, u
     {
         return SAM_STATUS(ERR_INVALID_PARAMETER);
     }
-    wStatus = card_vc_key(bKeyNo, bKeyV, MFP_PROXIMITY_KEY, &pKey);
+    wStatus = card_vc_key(bKeyNo, bKeyV, MFP_VC_PROXIMITY_KEY, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;

@@ -35,8 +35,6 @@
 
 /* Hal.SamAV2.Error */
 #define SAM_ERR_KEY_KUC_NO_INVALID  0x84
-#define SAM_ERR_WRONG_LENGTH_LC     0x86
-#define SAM_ERR_INTEGRITY           0x88
 #define SAM_ERR_WRONG_PARAMS        0x8C
 #define SAM_ERR_WRONG_LE            0x90
 
@@ -68,11 +66,6 @@
 #define SAM_TYPE_AES128             0x20
 #define SAM_TYPE_AES192             0x28
 #define SAM_TYPE_DES_CRC32          0x30
-
-/* KeyStore.KeyType of the other key types */
-#define KS_TYPE_AES192              0x0001
-#define KS_TYPE_2K3DES              0x0004
-#define KS_TYPE_3K3DES              0x0005
 
 /* The key entry's AV2 layout */
 #define ENTRY_LEN                   61
@@ -262,23 +255,23 @@ static uint8_t host_key_type(uint8_t bSamType, uint16_t *pwKeyType, uint8_t *pbV
     switch (bSamType)
     {
     case SAM_TYPE_AES128:
-        *pwKeyType = SAM_KEY_TYPE_AES128;
+        *pwKeyType = KEY_TYPE_AES128;
         return 16;
     case SAM_TYPE_AES192:
-        *pwKeyType = KS_TYPE_AES192;
+        *pwKeyType = KEY_TYPE_AES192;
         *pbVersions = 2;
         return 24;
     case SAM_TYPE_3K3DES:
-        *pwKeyType = KS_TYPE_3K3DES;
+        *pwKeyType = KEY_TYPE_3K3DES;
         *pbVersions = 2;
         return 24;
     case SAM_TYPE_MIFARE:
-        *pwKeyType = SAM_KEY_TYPE_MIFARE;
+        *pwKeyType = KEY_TYPE_MIFARE;
         return 12;                      /* key A and key B of a 16-byte key */
     case SAM_TYPE_DESFIRE:
     case SAM_TYPE_ISO10116:
     case SAM_TYPE_DES_CRC32:
-        *pwKeyType = KS_TYPE_2K3DES;
+        *pwKeyType = KEY_TYPE_2K3DES;
         return 16;
     default:
         return 0;
@@ -416,7 +409,7 @@ static uint16_t host_may_change(const sam_hal_t *pHal, uint8_t bOption, uint8_t 
     {
         if (bLen != bDataLen + SAM_UID_LEN)
         {
-            return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH_LC);
+            return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
         }
         wStatus = sam_hal_apdu(pHal, aTx, sizeof(aTx), aRx, &wRxLen);
         if (wStatus != ERR_SUCCESS)
@@ -437,7 +430,7 @@ static uint16_t host_may_change(const sam_hal_t *pHal, uint8_t bOption, uint8_t 
     {
         return host_offline(pHal, bKeyNoC, bKeyVC, pData, bDataLen, &pData[bDataLen]);
     }
-    return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH_LC);
+    return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
 }
 
 /* ------------------------------------------------------------------------------------------ */
@@ -627,7 +620,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_DisableKeyEntry, (void *pDataParams, uint8_t b
     }
     else
     {
-        wStatus = SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH_LC);
+        wStatus = SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
     }
     if (wStatus == ERR_SUCCESS)
     {
@@ -853,7 +846,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_VerifyMAC, (void *pDataParams, uint16_t wOptio
     bLen = host_mac_len(bNum);
     if (bLen == 0 || pTxBuffer == NULL || bTxLength < bLen)
     {
-        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH_LC);
+        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
     }
     host_mac(pLc->aKey, pLc->bKeyLen, pTxBuffer, (uint16_t)(bTxLength - bLen), aMac);
     host_mac_num(bNum, aMac, aExpected);
@@ -957,7 +950,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_LoadInitVector, (void *pDataParams, const uint
     }
     if (pInitVector == NULL || (bInitVectorLength != 8 && bInitVectorLength != 16))
     {
-        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH_LC);
+        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
     }
     pLc = host_lc(pHal);
     memcpy(pLc->aIv, pInitVector, bInitVectorLength);
@@ -1240,7 +1233,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_IsoInternalAuthenticate, (void *pDataParams, c
     }
     if (pRPcd2 == NULL || bRPcd2Length != bRnd)
     {
-        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH_LC);
+        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
     }
     host_random(pRx, bRnd);
     memcpy(&pRx[bRnd], pRPcd2, bRnd);

@@ -41,10 +41,6 @@
 #define PKI_HASH_TX_CHAINING        0x0001  /* PKI_GenerateHash_Option: more of the message follows */
 #define PKI_HASH_FIRST_FRAME        0x0004  /* ... the message starts here */
 
-/* Hal.SamAV2.Error */
-#define SAM_ERR_WRONG_LENGTH        0x86
-#define SAM_ERR_INTEGRITY           0x88
-
 /* Update Key Entries: each entry of the frame is its key number and the entry as
  * Hal.SamAV2.KeyEntry.ToByteArray(AV2, key versions sent separately) lays it out, the AV2 layout
  * that Change Key Entry (sam_host.c) takes. */

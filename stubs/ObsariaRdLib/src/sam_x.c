@@ -27,21 +27,16 @@
  */
 #include <string.h>
 
+#include "mfdf.h"
+#include "mfp.h"
 #include "sam.h"
 
 /* Hal.SamAV2.Error */
-#define SAMX_ERR_WRONG_LENGTH       0x86
-#define SAMX_ERR_MFP_GEN            0x95    /* the Plus answered an error: its status in the PICC return code */
 #define SAMX_ERR_UID_INCOMPLETE     0x96
 #define SAMX_ERR_DESFIRE_GEN        0x97
 #define SAMX_ERR_MIFARE_GEN         0x9C
 #define SAMX_ERR_MIFARE_NAK4        0x9F
 
-/* KeyStore.KeyType, as the SAM's key entries keep it. */
-#define SAMX_KEY_TYPE_2K3DES        0x0004
-#define SAMX_KEY_TYPE_3K3DES        0x0005
-
-#define SAMX_MIFARE_KEY_LEN         6
 #define SAMX_FSDI                   8       /* the SAM takes frames of 256 bytes */
 #define SAMX_MAX_CID                14
 #define SAMX_DATA_MAX               4096
@@ -63,40 +58,9 @@
 #define SAMX_MFP_FIRST_AUTH         0x01
 
 /* Card commands and answers. */
-#define DF_CMD_AUTH_NATIVE          0x0A
-#define DF_CMD_AUTH_ISO             0x1A
-#define DF_CMD_AUTH_AES             0xAA
-#define DF_CMD_CHANGE_KEY           0xC4
-#define DF_CMD_MORE                 0xAF
-#define DF_OK                       0x00
 #define DF_ISO_STATUS               0x91
-#define MFC_CMD_AUTH_A              0x60
-#define MFC_CMD_AUTH_B              0x61
-#define MFC_CMD_READ                0x30
-#define MFC_CMD_WRITE               0xA0
-#define MFC_CMD_DECREMENT           0xC0
-#define MFC_CMD_INCREMENT           0xC1
-#define MFC_CMD_RESTORE             0xC2
-#define MFC_CMD_TRANSFER            0xB0
 #define MFC_CMD_UL_WRITE            0xA2
-#define MFC_ACK                     0x0A
-#define MFC_NAK4                    0x04
-#define MFC_KEYA                    0x0A
-#define MFC_KEYB                    0x0B
-#define MFC_BLOCK_SIZE              16
-#define MFP_CMD_WRITE_PERSO         0xA8
-#define MFP_CMD_FIRST_AUTH          0x70
-#define MFP_CMD_FOLLOWING_AUTH      0x76
-#define MFP_CMD_READ                0x33
-#define MFP_CMD_WRITE               0xA3
-#define MFP_RSP_OK                  0x90
-#define MFP_RSP_AUTH                0x06
-#define MFP_RSP_NOT_ALLOWED         0x0B
-#define MFP_BLOCK_SIZE              16
 #define MFP_IID_LEN                 16
-#define MFP_VC_SELECT_KEY           0xA000
-#define MFP_VC_PROXIMITY_KEY        0xA001
-#define MFP_VC_IID                  0xB001
 
 /* The protocol layers (iso14443_3a.c, iso14443_4.c), called without a layer of their own. */
 uint16_t phpalI14443p3a_RequestA(void *pDataParams, uint8_t *pAtqA);
@@ -117,7 +81,6 @@ uint16_t phpalI14443p4_Deselect(void *pDataParams);
 
 /* What the reader IC and the families hand over (rwd.c, mfp.c, mfdf.c). */
 uint8_t *sim_rwd_register(uint8_t bAddress);
-const uint8_t *sim_mfp_vc_block(sim_card_t *pCard, uint16_t wAddr);
 const uint8_t *sim_mfdf_vc(sim_card_t *pCard, const uint8_t **ppIid, uint8_t *pbIidLen, uint8_t *pbKeyLen);
 
 /* The SAM's ISO14443-4 context: the card it activated in layer 4 and its CID. */
@@ -177,7 +140,7 @@ static uint16_t x_aes_key(uint8_t bKeyNo, uint8_t bKeyV, uint8_t *pKey)
     uint16_t wKeyType;
     uint16_t wStatus = x_key(bKeyNo, bKeyV, pKey, &bLen, &wKeyType);
 
-    if (wStatus == ERR_SUCCESS && (wKeyType != SAM_KEY_TYPE_AES128 || bLen != MFP_BLOCK_SIZE))
+    if (wStatus == ERR_SUCCESS && (wKeyType != KEY_TYPE_AES128 || bLen != MFP_BLOCK_SIZE))
     {
         wStatus = SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
     }
@@ -625,13 +588,13 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_DESFireAuthenticatePICC, (void *pDataParams, uint8
     }
     switch (wKeyType)
     {
-    case SAM_KEY_TYPE_AES128:
+    case KEY_TYPE_AES128:
         aCmd[0] = DF_CMD_AUTH_AES;
         break;
-    case SAMX_KEY_TYPE_2K3DES:
+    case KEY_TYPE_2K3DES:
         aCmd[0] = (bISOMode & SAMX_DF_ISO_COMPLIANT) ? DF_CMD_AUTH_ISO : DF_CMD_AUTH_NATIVE;
         break;
-    case SAMX_KEY_TYPE_3K3DES:
+    case KEY_TYPE_3K3DES:
         aCmd[0] = DF_CMD_AUTH_ISO;
         break;
     default:
@@ -676,7 +639,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_DESFireChangeKeyPICC, (void *pDataParams, uint8_t 
     aCmd[1] = (uint8_t)(bCfg & SAMX_DF_CFG_KEY_NO);
     if (bCfg & SAMX_DF_CFG_MASTER_KEY)
     {
-        aCmd[1] |= (wKeyType == SAM_KEY_TYPE_AES128) ? 0x80 : ((wKeyType == SAMX_KEY_TYPE_3K3DES) ? 0x40 : 0x00);
+        aCmd[1] |= (wKeyType == KEY_TYPE_AES128) ? 0x80 : ((wKeyType == KEY_TYPE_3K3DES) ? 0x40 : 0x00);
     }
     aCmd[3 + aCmd[2]] = bKeyVNew;
     return x_desfire(aCmd, (uint8_t)(4 + aCmd[2]), (bCfg & SAMX_DF_ISO_APDU) != 0);
@@ -767,7 +730,7 @@ static uint16_t x_mfc_acked(const uint8_t *pTx, uint16_t wTxLen)
 
     if (wStatus == ERR_SUCCESS && (wRxLen != 1 || g_sim.aRx[0] != MFC_ACK))
     {
-        wStatus = SIM_STATUS(COMP_HAL, (wRxLen == 1 && g_sim.aRx[0] == MFC_NAK4) ? SAMX_ERR_MIFARE_NAK4 : SAMX_ERR_MIFARE_GEN);
+        wStatus = SIM_STATUS(COMP_HAL, (wRxLen == 1 && g_sim.aRx[0] == MFC_NAK) ? SAMX_ERR_MIFARE_NAK4 : SAMX_ERR_MIFARE_GEN);
     }
     return wStatus;
 }
@@ -785,7 +748,7 @@ static uint16_t x_mfc_write(uint8_t bBlock, const uint8_t *pData, int bUltraligh
     }
     aTx[0] = MFC_CMD_WRITE;
     wStatus = x_mfc_acked(aTx, 2);
-    return (wStatus == ERR_SUCCESS) ? x_mfc_acked(pData, MFC_BLOCK_SIZE) : wStatus;
+    return (wStatus == ERR_SUCCESS) ? x_mfc_acked(pData, SIM_MFC_BLOCK_SIZE) : wStatus;
 }
 
 /* INCREMENT, DECREMENT or RESTORE of bSource with the 4-byte operand (no answer when the card
@@ -814,7 +777,7 @@ static uint16_t x_mfc_value(uint8_t bCmd, uint8_t bSource, uint8_t bDest, const 
  * the UID's 4 bytes; a card that goes silent refused the key. */
 static uint16_t x_mfc_auth(int bDiversify, const uint8_t *pUid, uint8_t bKeyNo, uint8_t bKeyV, uint8_t bKeyType, uint8_t bBlock)
 {
-    uint8_t aTx[2 + SAMX_MIFARE_KEY_LEN + 4];
+    uint8_t aTx[2 + MFC_KEY_LEN + 4];
     uint16_t wStatus;
     const uint8_t *pKey;
     const sim_card_t *pCard;
@@ -834,8 +797,8 @@ static uint16_t x_mfc_auth(int bDiversify, const uint8_t *pUid, uint8_t bKeyNo, 
     }
     aTx[0] = (uint8_t)((bKeyType == MFC_KEYA) ? MFC_CMD_AUTH_A : MFC_CMD_AUTH_B);
     aTx[1] = bBlock;
-    memcpy(&aTx[2], pKey, SAMX_MIFARE_KEY_LEN);
-    memcpy(&aTx[2 + SAMX_MIFARE_KEY_LEN], pUid, 4);
+    memcpy(&aTx[2], pKey, MFC_KEY_LEN);
+    memcpy(&aTx[2 + MFC_KEY_LEN], pUid, 4);
     pCard = sim_field_card(SIM_TECH_14443A);
     if (pCard == NULL || pCard->eState != CARD_ACTIVE)
     {
@@ -864,21 +827,21 @@ static uint16_t x_mfc_read(const uint8_t *pBlocks, uint8_t bBlocksLength, uint8_
         {
             return wStatus;
         }
-        if (wRxLen != MFC_BLOCK_SIZE)
+        if (wRxLen != SIM_MFC_BLOCK_SIZE)
         {
-            return SIM_STATUS(COMP_HAL, (wRxLen == 1 && g_sim.aRx[0] == MFC_NAK4) ? SAMX_ERR_MIFARE_NAK4 : SAMX_ERR_MIFARE_GEN);
+            return SIM_STATUS(COMP_HAL, (wRxLen == 1 && g_sim.aRx[0] == MFC_NAK) ? SAMX_ERR_MIFARE_NAK4 : SAMX_ERR_MIFARE_GEN);
         }
-        memcpy(&s_aData[i * MFC_BLOCK_SIZE], g_sim.aRx, MFC_BLOCK_SIZE);
+        memcpy(&s_aData[i * SIM_MFC_BLOCK_SIZE], g_sim.aRx, SIM_MFC_BLOCK_SIZE);
     }
     *ppData = s_aData;
-    *pDataLength = (uint16_t)(bBlocksLength * MFC_BLOCK_SIZE);
+    *pDataLength = (uint16_t)(bBlocksLength * SIM_MFC_BLOCK_SIZE);
     return ERR_SUCCESS;
 }
 
 /* [block, 16 bytes] (Ultralight: [page, 4 bytes]) each. */
 static uint16_t x_mfc_write_blocks(const uint8_t *pData, uint8_t bDataLength, int bUltralight)
 {
-    uint8_t bRecord = (uint8_t)(bUltralight ? 5 : 1 + MFC_BLOCK_SIZE);
+    uint8_t bRecord = (uint8_t)(bUltralight ? 5 : 1 + SIM_MFC_BLOCK_SIZE);
     uint16_t wStatus = ERR_SUCCESS;
     uint8_t i;
 
@@ -956,7 +919,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfValueWrite, (void *pDataParams, const uint8_t *p
     (pDataParams, pBlocks, bBlockLength))
 {
     uint16_t wStatus = ERR_SUCCESS;
-    uint8_t aBlock[MFC_BLOCK_SIZE];
+    uint8_t aBlock[SIM_MFC_BLOCK_SIZE];
     uint8_t i, k;
 
     if (!x_hal(pDataParams, &wStatus))
@@ -1079,7 +1042,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfChangeKey, (void *pDataParams, uint8_t bKeyCompM
 {
     uint16_t wStatus;
     const uint8_t *pKeyA, *pKeyB;
-    uint8_t aTrailer[MFC_BLOCK_SIZE];
+    uint8_t aTrailer[SIM_MFC_BLOCK_SIZE];
 
     (void)pUid; (void)bDivBlockNo;
     if (!x_hal(pDataParams, &wStatus))
@@ -1103,9 +1066,9 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfChangeKey, (void *pDataParams, uint8_t bKeyCompM
     {
         return wStatus;
     }
-    memcpy(aTrailer, pKeyA, SAMX_MIFARE_KEY_LEN);
-    memcpy(&aTrailer[SAMX_MIFARE_KEY_LEN], pAccessConditions, 4);
-    memcpy(&aTrailer[SAMX_MIFARE_KEY_LEN + 4], pKeyB, SAMX_MIFARE_KEY_LEN);
+    memcpy(aTrailer, pKeyA, MFC_KEY_LEN);
+    memcpy(&aTrailer[MFC_KEY_LEN], pAccessConditions, 4);
+    memcpy(&aTrailer[MFC_KEY_LEN + 4], pKeyB, MFC_KEY_LEN);
     return x_mfc_write(bBlockNo, aTrailer, 0);
 }
 
@@ -1125,10 +1088,10 @@ static uint16_t x_mfp(const uint8_t *pTx, uint16_t wTxLen, uint8_t *pbReturn, ui
     }
     if (*pwRxLen == 0)
     {
-        return SIM_STATUS(COMP_HAL, SAMX_ERR_MFP_GEN);
+        return SIM_STATUS(COMP_HAL, SAM_ERR_MFP_GEN);
     }
     *pbReturn = g_sim.aRx[0];
-    return (g_sim.aRx[0] == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAMX_ERR_MFP_GEN);
+    return (g_sim.aRx[0] == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAM_ERR_MFP_GEN);
 }
 
 /* The plain command the Plus takes for a read (0x30..0x37), a write (0xA0..0xA3) or a MACed
@@ -1155,7 +1118,7 @@ static const uint8_t *x_vc_key(sim_card_t *pCard, uint16_t wKeyBlock, uint8_t *p
     *pbIidLen = 0;
     if (pCard->pMfp != NULL)
     {
-        *ppIid = sim_mfp_vc_block(pCard, MFP_VC_IID);
+        *ppIid = sim_mfp_vc_block(pCard, MFP_INSTALLATION_ID);
         *pbIidLen = MFP_IID_LEN;
         *pbKeyLen = MFP_BLOCK_SIZE;
         return sim_mfp_vc_block(pCard, wKeyBlock);
@@ -1339,7 +1302,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpProximityCheck, (void *pDataParams, uint8_t bOp
     pCardKey = x_vc_key(pCard, MFP_VC_PROXIMITY_KEY, &bKeyLen, &pIid, &bIidLen);
     *pPiccReturnCode = (pCardKey != NULL && bKeyLen == MFP_BLOCK_SIZE && memcmp(pCardKey, aKey, MFP_BLOCK_SIZE) == 0)
         ? MFP_RSP_OK : MFP_RSP_AUTH;
-    return (*pPiccReturnCode == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAMX_ERR_MFP_GEN);
+    return (*pPiccReturnCode == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAM_ERR_MFP_GEN);
 }
 
 /* IIDs (16 bytes each) offered to the card the SAM holds in layer 4; with TX chaining more
@@ -1364,7 +1327,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpVirtualCardSupport, (void *pDataParams, uint16_
     }
     if (pData == NULL || bDataLength == 0 || bDataLength % MFP_IID_LEN != 0)
     {
-        return SIM_STATUS(COMP_HAL, SAMX_ERR_WRONG_LENGTH);
+        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
     }
     if ((pCard = x_l4_card()) == NULL)
     {
@@ -1440,5 +1403,5 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpSelectVirtualCard, (void *pDataParams, uint8_t 
         *pPiccReturnCode = (pCardKey != NULL && bKeyLen == MFP_BLOCK_SIZE && memcmp(pCardKey, aKey, MFP_BLOCK_SIZE) == 0)
             ? MFP_RSP_OK : MFP_RSP_AUTH;
     }
-    return (*pPiccReturnCode == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAMX_ERR_MFP_GEN);
+    return (*pPiccReturnCode == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAM_ERR_MFP_GEN);
 }

@@ -192,6 +192,13 @@ uint16_t sim_pcsc_close_port(void *pDataParams);
  * store block pKeyStore into pKey (room for 24 bytes) and gives its length and type. */
 uint16_t sim_keystore_get(void *pKeyStore, uint16_t wKeyNo, uint16_t wKeyVersion, uint8_t *pKey, uint8_t *pbKeyLen, uint16_t *pwKeyType);
 
+/* KeyStore.KeyType: the key store's key types, which the SAM's key entries keep too. */
+#define KEY_TYPE_AES128             0x0000
+#define KEY_TYPE_AES192             0x0001
+#define KEY_TYPE_2K3DES             0x0004  /* also single DES (8 bytes) */
+#define KEY_TYPE_3K3DES             0x0005
+#define KEY_TYPE_MIFARE             0x0006  /* key A (6 bytes) or keys A and B (12 bytes) */
+
 /* ------------------------------------------------------------------------------------------ */
 /* Log: what a registered component reports to the program's log callback (reader.c).        */
 /* ------------------------------------------------------------------------------------------ */

@@ -18,7 +18,7 @@
 #include <stdlib.h>
 #include <string.h>
 
-#include "card.h"
+#include "mfp.h"
 
 #define VCA_ID                  ((COMP_AL << 8) | 0x05)     /* the layer's id (stack.c) */
 
@@ -34,8 +34,7 @@
 
 enum { VC_KEY_SELECT, VC_KEY_PROXIMITY, VC_KEY_POLL_ENC, VC_KEY_POLL_MAC, VC_NUM_KEYS };
 
-/* What the families hand over (mfp.c, mfdf.c). */
-const uint8_t *sim_mfp_vc_block(sim_card_t *pCard, uint16_t wAddr);
+/* What the DESFire family hands over (mfdf.c). */
 const uint8_t *sim_mfdf_vc(sim_card_t *pCard, const uint8_t **ppIid, uint8_t *pbIidLen, uint8_t *pbKeyLen);
 
 /* The virtual card of the card in the field. */
@@ -82,7 +81,7 @@ static void vc_random(uint8_t *pOut, uint8_t bLen)
  * bytes answered with wRxLen. A card that is not there gives no answer. */
 static uint16_t vc_card(vc_card_t *pVc, uint16_t wTxLen, uint16_t wRxLen)
 {
-    static const uint16_t awBlock[VC_NUM_KEYS] = { 0xA000, 0xA001, 0xA080, 0xA081 };
+    static const uint16_t awBlock[VC_NUM_KEYS] = { MFP_VC_SELECT_KEY, MFP_VC_PROXIMITY_KEY, MFP_VC_POLL_ENC_KEY, MFP_VC_POLL_MAC_KEY };
     sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
     const uint8_t *pKey;
     uint8_t bKeyLen = 0;
@@ -98,7 +97,7 @@ static uint16_t vc_card(vc_card_t *pVc, uint16_t wTxLen, uint16_t wRxLen)
     pVc->pCard = pCard;
     if (pCard->pMfp != NULL)
     {
-        pVc->pIid = sim_mfp_vc_block(pCard, 0xB001);
+        pVc->pIid = sim_mfp_vc_block(pCard, MFP_INSTALLATION_ID);
         pVc->bIidLen = VCA_IID_LEN;
         for (i = 0; i < VC_NUM_KEYS; i++)
         {
