@@ -162,3 +162,18 @@ int sim_card_cln(const sim_card_t *pCard, uint8_t bLevel, uint8_t *pCln)
     memcpy(&pCln[1], &pUid[bLevel * 3], 3);
     return 0;
 }
+
+uint16_t sim_card_l3(const uint8_t *pTx, uint16_t wTxLen, uint16_t *pwRxLen)
+{
+    sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
+    uint16_t wStatus = SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
+
+    *pwRxLen = 0;
+    if (pCard != NULL && pCard->eState == CARD_ACTIVE && !pCard->bLayer4 && pCard->pProfile->pOps != NULL
+        && pCard->pProfile->pOps->pfnL3 != NULL)
+    {
+        wStatus = pCard->pProfile->pOps->pfnL3(pCard, pTx, wTxLen, g_sim.aRx, pwRxLen);
+    }
+    sim_clock(SIM_TECH_14443A, (uint16_t)(wTxLen + 2), *pwRxLen);
+    return wStatus;
+}

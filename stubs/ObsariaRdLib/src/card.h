@@ -119,4 +119,12 @@ void sim_card_unexpected(sim_card_t *pCard);
  * 1 when the UID is complete at that level. */
 int sim_card_cln(const sim_card_t *pCard, uint8_t bLevel, uint8_t *pCln);
 
+/* One ISO14443-3 frame (CRC removed) to the card of the field that is active and not in layer 4,
+ * as its family takes it; the answer is left in g_sim.aRx. No such card: HAL IO_TIMEOUT. */
+uint16_t sim_card_l3(const uint8_t *pTx, uint16_t wTxLen, uint16_t *pwRxLen);
+
+/* The virtual card of a card (vca.c): the key at the Plus's block wKeyBlock (mfp.h; a DESFire
+ * EV2's keys are all its PICC master key) and its length, and the card's IID; NULL for none. */
+const uint8_t *sim_vc_key(sim_card_t *pCard, uint16_t wKeyBlock, uint8_t *pbKeyLen, const uint8_t **ppIid, uint8_t *pbIidLen);
+
 #endif /* CARD_H */

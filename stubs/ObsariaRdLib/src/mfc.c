@@ -380,21 +380,13 @@ const sim_card_ops_t sim_mfc_ops = { mfc_create, mfc_power_on, mfc_l3, NULL, NUL
 static uint16_t mfc_frame(const void *pDataParams, const uint8_t *pTx, uint16_t wTxLen, uint16_t *pwRxLen)
 {
     const sim_obj_t *pObj = sim_obj_find(pDataParams);
-    sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
-    uint16_t wStatus = MFC_TIMEOUT;
 
     *pwRxLen = 0;
     if (pObj == NULL || pObj->wComp != MFC_AL)
     {
         return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
     }
-    if (pCard != NULL && pCard->eState == CARD_ACTIVE && !pCard->bLayer4 && pCard->pProfile->pOps != NULL
-        && pCard->pProfile->pOps->pfnL3 != NULL)
-    {
-        wStatus = pCard->pProfile->pOps->pfnL3(pCard, pTx, wTxLen, g_sim.aRx, pwRxLen);
-    }
-    sim_clock(SIM_TECH_14443A, (uint16_t)(wTxLen + 2), *pwRxLen);
-    return wStatus;
+    return sim_card_l3(pTx, wTxLen, pwRxLen);
 }
 
 /* A frame the card acknowledges; a NAK or another answer is refused. */
@@ -437,28 +429,20 @@ static uint16_t mfc_two_parts(const void *pDataParams, uint8_t bCmd, uint8_t bBl
 }
 
 /* The key comes from the key store the layer was given: a MIFARE entry holds key A, or keys A
- * and B one after the other. */
-SIM_LOGGED(phalMfc_Authenticate, (void *pDataParams, uint8_t bBlockNo, uint8_t bKeyType, uint16_t wKeyNumber,
-    uint16_t wKeyVersion, const uint8_t *pUid, uint8_t bUidLength),
-    (pDataParams, bBlockNo, bKeyType, wKeyNumber, wKeyVersion, pUid, bUidLength))
+ * and B one after the other (mfc.h). */
+uint16_t sim_mfc_auth_frame(void *pKeyStore, uint8_t bBlockNo, uint8_t bKeyType, uint16_t wKeyNumber, uint16_t wKeyVersion,
+    const uint8_t *pUid, uint8_t bUidLength, uint8_t *pTx)
 {
-    const sim_obj_t *pObj = sim_obj_find(pDataParams);
-    sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
     uint8_t aKey[24];
-    uint8_t aTx[2 + MFC_KEY_LEN + 4];
     uint8_t bKeyLen;
     uint16_t wKeyType;
     uint16_t wStatus;
 
-    if (pObj == NULL || pObj->wComp != MFC_AL)
-    {
-        return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
-    }
     if ((bKeyType != MFC_KEYA && bKeyType != MFC_KEYB) || pUid == NULL || bUidLength < 4)
     {
         return SIM_STATUS(COMP_AL, ERR_INVALID_PARAMETER);
     }
-    wStatus = sim_keystore_get(pObj->apLower[1], wKeyNumber, wKeyVersion, aKey, &bKeyLen, &wKeyType);
+    wStatus = sim_keystore_get(pKeyStore, wKeyNumber, wKeyVersion, aKey, &bKeyLen, &wKeyType);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
@@ -467,10 +451,31 @@ SIM_LOGGED(phalMfc_Authenticate, (void *pDataParams, uint8_t bBlockNo, uint8_t b
     {
         return SIM_STATUS(COMP_AL, ERR_KEY);
     }
-    aTx[0] = (uint8_t)((bKeyType == MFC_KEYA) ? MFC_CMD_AUTH_A : MFC_CMD_AUTH_B);
-    aTx[1] = bBlockNo;
-    memcpy(&aTx[2], &aKey[(bKeyType == MFC_KEYB) ? MFC_KEY_LEN : 0], MFC_KEY_LEN);
-    memcpy(&aTx[2 + MFC_KEY_LEN], &pUid[bUidLength - 4], 4);
+    pTx[0] = (uint8_t)((bKeyType == MFC_KEYA) ? MFC_CMD_AUTH_A : MFC_CMD_AUTH_B);
+    pTx[1] = bBlockNo;
+    memcpy(&pTx[2], &aKey[(bKeyType == MFC_KEYB) ? MFC_KEY_LEN : 0], MFC_KEY_LEN);
+    memcpy(&pTx[2 + MFC_KEY_LEN], &pUid[bUidLength - 4], 4);
+    return ERR_SUCCESS;
+}
+
+SIM_LOGGED(phalMfc_Authenticate, (void *pDataParams, uint8_t bBlockNo, uint8_t bKeyType, uint16_t wKeyNumber,
+    uint16_t wKeyVersion, const uint8_t *pUid, uint8_t bUidLength),
+    (pDataParams, bBlockNo, bKeyType, wKeyNumber, wKeyVersion, pUid, bUidLength))
+{
+    const sim_obj_t *pObj = sim_obj_find(pDataParams);
+    sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
+    uint8_t aTx[2 + MFC_KEY_LEN + 4];
+    uint16_t wStatus;
+
+    if (pObj == NULL || pObj->wComp != MFC_AL)
+    {
+        return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
+    }
+    wStatus = sim_mfc_auth_frame(pObj->apLower[1], bBlockNo, bKeyType, wKeyNumber, wKeyVersion, pUid, bUidLength, aTx);
+    if (wStatus != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
     /* A card that was there and goes silent refused the key. */
     if (pCard == NULL || pCard->eState != CARD_ACTIVE)
     {

@@ -57,6 +57,12 @@ struct sim_mfc
  * 0 when the block holds no value. */
 int sim_mfc_value(sim_mfc_t *pMfc, uint8_t bCmd, uint8_t bBlock, const uint8_t *pData);
 
+/* The AUTHENTICATE frame the application layers send (mfc.c; mfp.c in SL1 and SL2): 60 or 61,
+ * the block, key A or B of the key store's MIFARE entry and the UID's last 4 bytes, 12 bytes in
+ * pTx; the layer's refusal of a wrong key type or UID, or of a key that is no MIFARE key. */
+uint16_t sim_mfc_auth_frame(void *pKeyStore, uint8_t bBlockNo, uint8_t bKeyType, uint16_t wKeyNumber, uint16_t wKeyVersion,
+    const uint8_t *pUid, uint8_t bUidLength, uint8_t *pTx);
+
 /* The sector trailer block of the sector that holds bBlock. */
 static inline uint8_t sim_mfc_trailer(uint8_t bBlock)
 {

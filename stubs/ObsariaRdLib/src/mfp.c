@@ -965,38 +965,25 @@ static uint16_t mfp_value_cmd(void *pDataParams, uint8_t bCmd, uint16_t wBlockNr
 }
 
 /* The Classic authentication of a card in SL1 or SL2 through ISO14443-3, in the frame mfc.c
- * takes: key A or B of the key store's MIFARE entry and the UID's last 4 bytes. A card that
- * goes silent refused the key. */
+ * takes (mfc.h). A card that goes silent refused the key. */
 static uint16_t mfp_classic_auth(void *pDataParams, uint8_t bBlockNo, uint8_t bKeyType, uint16_t wKeyNumber,
     uint16_t wKeyVersion, const uint8_t *pUid, uint8_t bUidLength)
 {
     const sim_obj_t *pObj = sim_obj_find(pDataParams);
     sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
-    uint8_t aKey[24], aTx[2 + MFC_KEY_LEN + 4], aRx[2], bKeyLen;
-    uint16_t wKeyType, wRxLen, wStatus;
+    uint8_t aTx[2 + MFC_KEY_LEN + 4], aRx[2];
+    uint16_t wRxLen, wStatus;
     int bPresent = pCard != NULL && pCard->pMfp != NULL && pCard->eState == CARD_ACTIVE;
 
     if (pObj == NULL)
     {
         return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
     }
-    if ((bKeyType != MFC_KEYA && bKeyType != MFC_KEYB) || pUid == NULL || bUidLength < 4)
-    {
-        return SIM_STATUS(COMP_AL, ERR_INVALID_PARAMETER);
-    }
-    wStatus = sim_keystore_get(pObj->apLower[1], wKeyNumber, wKeyVersion, aKey, &bKeyLen, &wKeyType);
+    wStatus = sim_mfc_auth_frame(pObj->apLower[1], bBlockNo, bKeyType, wKeyNumber, wKeyVersion, pUid, bUidLength, aTx);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
-    if (wKeyType != KEY_TYPE_MIFARE || (bKeyType == MFC_KEYB && bKeyLen < 2 * MFC_KEY_LEN))
-    {
-        return SIM_STATUS(COMP_AL, ERR_KEY);
-    }
-    aTx[0] = (uint8_t)((bKeyType == MFC_KEYA) ? MFC_CMD_AUTH_A : MFC_CMD_AUTH_B);
-    aTx[1] = bBlockNo;
-    memcpy(&aTx[2], &aKey[(bKeyType == MFC_KEYB) ? MFC_KEY_LEN : 0], MFC_KEY_LEN);
-    memcpy(&aTx[2 + MFC_KEY_LEN], &pUid[bUidLength - 4], 4);
     wStatus = mfp_exchange(pDataParams, 0, aTx, sizeof(aTx), aRx, &wRxLen);
     return (wStatus == SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT) && bPresent) ? SIM_STATUS(COMP_AL, MFP_ERR_AUTH) : wStatus;
 }

@@ -201,6 +201,15 @@ uint16_t sim_crc_a(const uint8_t *pData, uint16_t wLen)
     return wCrc;
 }
 
+void sim_random(uint32_t *pdwSeed, uint8_t *pOut, uint8_t bLen)
+{
+    while (bLen-- > 0)
+    {
+        *pdwSeed = *pdwSeed * 1103515245u + 12345u;
+        *pOut++ = (uint8_t)(*pdwSeed >> 16);
+    }
+}
+
 /* ------------------------------------------------------------------------------------------ */
 /* BAL: the socket the simulator is reached by, and the lists of the other readers            */
 /* ------------------------------------------------------------------------------------------ */

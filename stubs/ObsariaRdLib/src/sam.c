@@ -12,7 +12,8 @@
  * authentication compares the host's key (from the key store the HAL was given) with the SAM's
  * key entry, and the session key of a channel is the key it authenticated with.
  * The key of an entry's version is found here for every part of the SAM (sam_key(), and
- * sam_mifare_key() for key A or B of a MIFARE entry): a disabled entry is refused. Kill
+ * sam_mifare_key() for key A or B of a MIFARE entry, sam_aes_key() for the key of an AES-128
+ * entry): a disabled entry is refused. Kill
  * Authentication ends a channel's host session and card authentication, or with the card-only
  * option the card authentication alone.
  *
@@ -103,6 +104,16 @@ uint16_t sam_mifare_key(uint8_t bKeyNo, uint8_t bKeyV, uint8_t bKeyType, const u
         *ppKey += MFC_KEY_LEN;
     }
     return wStatus;
+}
+
+/* The key of an AES-128 key entry's version (sam.h). */
+uint16_t sam_aes_key(uint8_t bKeyNo, uint8_t bKeyV, const uint8_t **ppKey)
+{
+    uint8_t bLen;
+    uint16_t wStatus = sam_key(bKeyNo, bKeyV, ppKey, &bLen);
+
+    return (wStatus == ERR_SUCCESS && s_sam.aKeys[bKeyNo].wKeyType != KEY_TYPE_AES128)
+        ? SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE) : wStatus;
 }
 
 /* ------------------------------------------------------------------------------------------ */

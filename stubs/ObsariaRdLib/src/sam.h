@@ -100,6 +100,10 @@ uint16_t sam_key(uint8_t bKeyNo, uint8_t bKeyV, const uint8_t **ppKey, uint8_t *
  * finds it; an entry of another type is refused. */
 uint16_t sam_mifare_key(uint8_t bKeyNo, uint8_t bKeyV, uint8_t bKeyType, const uint8_t **ppKey);
 
+/* The key of version bKeyV in an AES-128 key entry (a Plus's keys), as sam_key() finds it; an
+ * entry of another type is refused. */
+uint16_t sam_aes_key(uint8_t bKeyNo, uint8_t bKeyV, const uint8_t **ppKey);
+
 /* Sends an APDU on the HAL's logical channel; the status word becomes the HAL status and the
  * answer's data is left in pRx. */
 uint16_t sam_hal_apdu(const sam_hal_t *pHal, uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen);

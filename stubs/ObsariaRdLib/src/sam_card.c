@@ -96,25 +96,6 @@ static sam_channel_t *card_channel(void *pDataParams, uint16_t *pwStatus)
     return (pHal != NULL) ? &sam_get()->aChannel[pHal->bLogicalChannel] : NULL;
 }
 
-/* An AES key (MIFARE Plus, virtual card) of a key entry's version. */
-static uint16_t card_aes_key(uint8_t bKeyNo, uint8_t bKeyV, const uint8_t **ppKey)
-{
-    uint8_t bLen;
-    uint16_t wStatus = sam_key(bKeyNo, bKeyV, ppKey, &bLen);
-
-    return (wStatus == ERR_SUCCESS && sam_get()->aKeys[bKeyNo].wKeyType != KEY_TYPE_AES128)
-        ? SAM_STATUS(SAM_ERR_COND_USE) : wStatus;
-}
-
-static void card_random(uint8_t *pOut, uint8_t bLen)
-{
-    while (bLen-- > 0)
-    {
-        s_dwSeed = s_dwSeed * 1103515245u + 12345u;
-        *pOut++ = (uint8_t)(s_dwSeed >> 16);
-    }
-}
-
 /* The stand-in's MAC: the data folded into 8 bytes, then mixed with the 16-byte key. */
 static void card_mac(const uint8_t *pKey, const uint8_t *pData, uint16_t wLen, uint8_t *pMac)
 {
@@ -148,7 +129,7 @@ static const uint8_t *card_vc_block(uint16_t wAddr)
 static uint16_t card_vc_key(uint8_t bKeyNo, uint8_t bKeyV, uint16_t wAddr, const uint8_t **ppKey)
 {
     const uint8_t *pCardKey = card_vc_block(wAddr);
-    uint16_t wStatus = card_aes_key(bKeyNo, bKeyV, ppKey);
+    uint16_t wStatus = sam_aes_key(bKeyNo, bKeyV, ppKey);
 
     if (wStatus == ERR_SUCCESS && (pCardKey == NULL || memcmp(*ppKey, pCardKey, KEY_AES_LEN) != 0))
     {
@@ -263,7 +244,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_IsoAuthenticatePICC_Part1, (void *pDataParams,
     {
         return SAM_STATUS(SAM_ERR_WRONG_LENGTH);
     }
-    card_random(pEncData, (uint8_t)(2 * bRndCardLength));
+    sim_random(&s_dwSeed, pEncData, (uint8_t)(2 * bRndCardLength));
     memcpy(&pEncData[2 * bRndCardLength], pKey, bLen);
     *pEncDataLength = (uint8_t)(2 * bRndCardLength + bLen);
     memcpy(pChannel->aCardData, &pEncData[bRndCardLength], bRndCardLength);
@@ -438,8 +419,6 @@ SIM_LOGGED_EXCHANGE(phpalMifare_ExchangeRaw, (void *pDataParams, uint16_t wOptio
     (pDataParams, wOption, pTxBuffer, wTxLength, bTxLastBits, ppRxBuffer, pRxLength, pRxLastBits))
 {
     const sim_obj_t *pObj = sim_obj_find(pDataParams);
-    sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
-    uint16_t wStatus = SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
 
     (void)bTxLastBits;
     *ppRxBuffer = g_sim.aRx;
@@ -453,13 +432,7 @@ SIM_LOGGED_EXCHANGE(phpalMifare_ExchangeRaw, (void *pDataParams, uint16_t wOptio
     {
         return SIM_STATUS(COMP_PAL_MIFARE, ERR_INVALID_PARAMETER);
     }
-    if (pCard != NULL && pCard->eState == CARD_ACTIVE && !pCard->bLayer4 && pCard->pProfile->pOps != NULL
-        && pCard->pProfile->pOps->pfnL3 != NULL)
-    {
-        wStatus = pCard->pProfile->pOps->pfnL3(pCard, pTxBuffer, wTxLength, g_sim.aRx, pRxLength);
-    }
-    sim_clock(SIM_TECH_14443A, wTxLength, *pRxLength);
-    return wStatus;
+    return sim_card_l3(pTxBuffer, wTxLength, pRxLength);
 }
 
 /* ------------------------------------------------------------------------------------------ */
@@ -488,7 +461,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateMfp_Part1, (void *pDataParams, uin
     {
         return SAM_STATUS(ERR_UNSUPPORTED_PARAMETER);
     }
-    wStatus = card_aes_key(bKeyNo, bKeyV, &pKey);
+    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
@@ -547,7 +520,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ChangeKeyMfp_Part1, (void *pDataParams, uint8_
     {
         return SAM_STATUS(SAM_ERR_COND_USE);
     }
-    wStatus = card_aes_key(bKeyNo, bKeyV, &pKey);
+    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;

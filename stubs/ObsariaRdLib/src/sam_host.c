@@ -236,18 +236,6 @@ static host_lc_t *host_lc(const sam_hal_t *pHal)
     return &s_state.aLc[pHal->bLogicalChannel];
 }
 
-/* Random bytes of the SAM. */
-static void host_random(uint8_t *pOut, uint8_t bLen)
-{
-    uint8_t i;
-
-    for (i = 0; i < bLen; i++)
-    {
-        s_dwRandom = s_dwRandom * 1103515245u + 12345u;
-        pOut[i] = (uint8_t)(s_dwRandom >> 16);
-    }
-}
-
 /* The key store's key type, key length and number of versions of a SAM key type; 0 for none. */
 static uint8_t host_key_type(uint8_t bSamType, uint16_t *pwKeyType, uint8_t *pbVersions)
 {
@@ -276,35 +264,6 @@ static uint8_t host_key_type(uint8_t bSamType, uint16_t *pwKeyType, uint8_t *pbV
     default:
         return 0;
     }
-}
-
-/* The position of version bKeyV in key entry bKeyNo, or -1 with the status: no such entry or
- * version, or the entry is disabled. */
-static int host_key(uint8_t bKeyNo, uint8_t bKeyV, uint16_t *pwStatus)
-{
-    const sam_key_entry_t *pEntry;
-    int i;
-
-    if (bKeyNo >= SAM_NUM_KEY_ENTRIES || sam_get()->aKeys[bKeyNo].bLen == 0)
-    {
-        *pwStatus = SIM_STATUS(COMP_HAL, SAM_ERR_KEY_REF_NO_INVALID);
-        return -1;
-    }
-    if (host_info(bKeyNo)->wSet & SET_DISABLED)
-    {
-        *pwStatus = SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
-        return -1;
-    }
-    pEntry = &sam_get()->aKeys[bKeyNo];
-    for (i = 0; i < SAM_NUM_KEY_VERSIONS; i++)
-    {
-        if (pEntry->abVersion[i] == bKeyV)
-        {
-            return i;
-        }
-    }
-    *pwStatus = SIM_STATUS(COMP_HAL, SAM_ERR_KEY_VERSION_INVALID);
-    return -1;
 }
 
 /* A key entry disabled by Disable Key Entry (sam.h). */
@@ -355,16 +314,15 @@ static void host_mac(const uint8_t *pKey, uint8_t bKeyLen, const uint8_t *pData,
 static uint16_t host_session_with(const sam_hal_t *pHal, uint8_t bKeyNo, uint8_t bKeyV)
 {
     const sam_channel_t *pChannel = &sam_get()->aChannel[pHal->bLogicalChannel];
-    const sam_key_entry_t *pEntry = &sam_get()->aKeys[bKeyNo];
-    uint16_t wStatus;
-    int i = host_key(bKeyNo, bKeyV, &wStatus);
+    const uint8_t *pKey;
+    uint8_t bLen;
+    uint16_t wStatus = sam_key(bKeyNo, bKeyV, &pKey, &bLen);
 
-    if (i < 0)
+    if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
-    if (!pChannel->bAuthenticated || pChannel->bSessionKeyLen != pEntry->bLen
-        || memcmp(pChannel->aSessionKey, pEntry->aKey[i], pEntry->bLen) != 0)
+    if (!pChannel->bAuthenticated || pChannel->bSessionKeyLen != bLen || memcmp(pChannel->aSessionKey, pKey, bLen) != 0)
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
     }
@@ -711,10 +669,9 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ActivateOfflineKey, (void *pDataParams, uint8_
 {
     uint16_t wStatus;
     sam_hal_t *pHal = host_hal(pDataParams, &wStatus);
-    const sam_key_entry_t *pEntry;
+    const uint8_t *pKey;
     host_lc_t *pLc;
-    uint8_t bClass;
-    int i;
+    uint8_t bLen, bClass;
 
     (void)pDivInput;
     if (pHal == NULL)
@@ -728,8 +685,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ActivateOfflineKey, (void *pDataParams, uint8_
     {
         return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
     }
-    i = host_key(bKeyNo, bKeyV, &wStatus);
-    if (i < 0)
+    wStatus = sam_key(bKeyNo, bKeyV, &pKey, &bLen);
+    if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
@@ -743,9 +700,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ActivateOfflineKey, (void *pDataParams, uint8_
     {
         return wStatus;
     }
-    pEntry = &sam_get()->aKeys[bKeyNo];
-    memcpy(pLc->aKey, pEntry->aKey[i], pEntry->bLen);
-    pLc->bKeyLen = pEntry->bLen;
+    memcpy(pLc->aKey, pKey, bLen);
+    pLc->bKeyLen = bLen;
     pLc->bKeyNo = bKeyNo;
     pLc->bKeyV = bKeyV;
     pLc->bKeyClass = bClass;
@@ -970,11 +926,10 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_LockUnlock, (void *pDataParams, uint8_t bMode,
     (pDataParams, bMode, wRdKeyNo, wRdKeyV, bSamKeyNo, bSamKeyV, bUnlockKeyNo, bUnlockKeyV, dwMaxChainBlocks))
 {
     uint16_t wStatus;
-    const sam_key_entry_t *pEntry;
+    const uint8_t *pSamKey, *pUnlockKey;
     uint8_t aKey[SAM_KEY_MAX_LEN];
-    uint8_t bKeyLen;
+    uint8_t bKeyLen, bSamKeyLen, bUnlockKeyLen;
     uint16_t wKeyType;
-    int i;
 
     (void)dwMaxChainBlocks;
     if (sam_hal(pDataParams, &wStatus) == NULL)
@@ -990,12 +945,12 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_LockUnlock, (void *pDataParams, uint8_t bMode,
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
     }
-    i = host_key(bSamKeyNo, bSamKeyV, &wStatus);
-    if (i < 0)
+    wStatus = sam_key(bSamKeyNo, bSamKeyV, &pSamKey, &bSamKeyLen);
+    if (wStatus == ERR_SUCCESS && bMode == LOCK_WITH_UNLOCK_KEY)
     {
-        return wStatus;
+        wStatus = sam_key(bUnlockKeyNo, bUnlockKeyV, &pUnlockKey, &bUnlockKeyLen);
     }
-    if (bMode == LOCK_WITH_UNLOCK_KEY && host_key(bUnlockKeyNo, bUnlockKeyV, &wStatus) < 0)
+    if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
@@ -1004,8 +959,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_LockUnlock, (void *pDataParams, uint8_t bMode,
     {
         return wStatus;
     }
-    pEntry = &sam_get()->aKeys[bSamKeyNo];
-    if (wKeyType != pEntry->wKeyType || bKeyLen != pEntry->bLen || memcmp(aKey, pEntry->aKey[i], bKeyLen) != 0)
+    if (wKeyType != sam_get()->aKeys[bSamKeyNo].wKeyType || bKeyLen != bSamKeyLen || memcmp(aKey, pSamKey, bKeyLen) != 0)
     {
         return SIM_STATUS(COMP_HAL, ERR_AUTH_ERROR);
     }
@@ -1102,8 +1056,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_DumpSecretKey, (void *pDataParams, uint8_t bCr
     (pDataParams, bCrypto, bKeyNo, bKeyV, pDivInput, bDivInputLength, pSecretKey, pSecretKeyLength))
 {
     uint16_t wStatus;
-    const sam_key_entry_t *pEntry;
-    int i;
+    const uint8_t *pKey;
+    uint8_t bLen;
 
     (void)pDivInput;
     *pSecretKeyLength = 0;
@@ -1115,8 +1069,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_DumpSecretKey, (void *pDataParams, uint8_t bCr
     {
         return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
     }
-    i = host_key(bKeyNo, bKeyV, &wStatus);
-    if (i < 0)
+    wStatus = sam_key(bKeyNo, bKeyV, &pKey, &bLen);
+    if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
@@ -1129,9 +1083,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_DumpSecretKey, (void *pDataParams, uint8_t bCr
     {
         return wStatus;
     }
-    pEntry = &sam_get()->aKeys[bKeyNo];
-    memcpy(pSecretKey, pEntry->aKey[i], pEntry->bLen);
-    *pSecretKeyLength = pEntry->bLen;
+    memcpy(pSecretKey, pKey, bLen);
+    *pSecretKeyLength = bLen;
     return ERR_SUCCESS;
 }
 
@@ -1157,7 +1110,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_GetChallenge, (void *pDataParams, uint8_t bExp
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LE);
     }
-    host_random(pLc->aChal, bExpL);
+    sim_random(&s_dwRandom, pLc->aChal, bExpL);
     pLc->bChalLen = bExpL;
     memcpy(pRnd, pLc->aChal, bExpL);
     return ERR_SUCCESS;
@@ -1170,10 +1123,9 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_IsoExternalAuthenticate, (void *pDataParams, u
 {
     uint16_t wStatus;
     sam_hal_t *pHal = host_hal(pDataParams, &wStatus);
-    const sam_key_entry_t *pEntry;
+    const uint8_t *pKey;
     host_lc_t *pLc;
-    uint8_t bRnd;
-    int i;
+    uint8_t bRnd, bLen;
 
     if (pHal == NULL)
     {
@@ -1186,15 +1138,14 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_IsoExternalAuthenticate, (void *pDataParams, u
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
     }
-    i = host_key(bKeyNo, bKeyV, &wStatus);
-    if (i < 0)
+    wStatus = sam_key(bKeyNo, bKeyV, &pKey, &bLen);
+    if (wStatus != ERR_SUCCESS)
     {
         pLc->bChalLen = 0;
         return wStatus;
     }
-    pEntry = &sam_get()->aKeys[bKeyNo];
-    if (pEncRnd == NULL || bEncRndLength != 2 * bRnd + pEntry->bLen || memcmp(&pEncRnd[bRnd], pLc->aChal, bRnd) != 0
-        || memcmp(&pEncRnd[2 * bRnd], pEntry->aKey[i], pEntry->bLen) != 0)
+    if (pEncRnd == NULL || bEncRndLength != 2 * bRnd + bLen || memcmp(&pEncRnd[bRnd], pLc->aChal, bRnd) != 0
+        || memcmp(&pEncRnd[2 * bRnd], pKey, bLen) != 0)
     {
         pLc->bChalLen = 0;
         return SIM_STATUS(COMP_HAL, ERR_AUTH_ERROR);
@@ -1235,7 +1186,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_IsoInternalAuthenticate, (void *pDataParams, c
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
     }
-    host_random(pRx, bRnd);
+    sim_random(&s_dwRandom, pRx, bRnd);
     memcpy(&pRx[bRnd], pRPcd2, bRnd);
     pLc->bIsoAuth = 0;
     pLc->bChalLen = 0;

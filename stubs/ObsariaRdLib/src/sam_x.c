@@ -22,7 +22,7 @@
  *
  * The keys come from the SAM's key entries as sam.c's sam_key() finds them (a disabled entry is
  * refused); a Classic's keys A and B from a MIFARE entry (sam_mifare_key(), as in non-X mode), a
- * Plus's from an AES-128 entry. The SAM comes with the delivery keys of entry 0 alone: a MIFARE
+ * Plus's from an AES-128 entry (sam_aes_key()). The SAM comes with the delivery keys of entry 0 alone: a MIFARE
  * entry is one that Change Key Entry (sam_host.c) or Update Key Entries (sam_pki.c) wrote.
  */
 #include <string.h>
@@ -79,9 +79,8 @@ uint16_t phpalI14443p4_Exchange(void *pDataParams, uint16_t wOption, const uint8
     uint8_t **ppRxBuffer, uint16_t *pRxLength);
 uint16_t phpalI14443p4_Deselect(void *pDataParams);
 
-/* What the reader IC and the families hand over (rwd.c, mfp.c, mfdf.c). */
+/* The reader IC's registers (rwd.c). */
 uint8_t *sim_rwd_register(uint8_t bAddress);
-const uint8_t *sim_mfdf_vc(sim_card_t *pCard, const uint8_t **ppIid, uint8_t *pbIidLen, uint8_t *pbKeyLen);
 
 /* The SAM's ISO14443-4 context: the card it activated in layer 4 and its CID. */
 static sim_card_t *s_pL4Card;
@@ -133,20 +132,6 @@ static uint16_t x_key(uint8_t bKeyNo, uint8_t bKeyV, uint8_t *pKey, uint8_t *pbL
     return wStatus;
 }
 
-/* A 16-byte AES key of the SAM (the Plus's keys). */
-static uint16_t x_aes_key(uint8_t bKeyNo, uint8_t bKeyV, uint8_t *pKey)
-{
-    uint8_t bLen;
-    uint16_t wKeyType;
-    uint16_t wStatus = x_key(bKeyNo, bKeyV, pKey, &bLen, &wKeyType);
-
-    if (wStatus == ERR_SUCCESS && (wKeyType != KEY_TYPE_AES128 || bLen != MFP_BLOCK_SIZE))
-    {
-        wStatus = SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
-    }
-    return wStatus;
-}
-
 /* The card the SAM holds in layer 4, or NULL (none, or it left layer 4). */
 static sim_card_t *x_l4_card(void)
 {
@@ -160,24 +145,14 @@ static sim_card_t *x_l4_card(void)
  * is left in g_sim.aRx. */
 static uint16_t x_card(uint16_t wOption, const uint8_t *pTx, uint16_t wTxLen, uint16_t *pwRxLen)
 {
-    sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
     uint8_t *pRx;
-    uint16_t wStatus;
 
     *pwRxLen = 0;
     if (x_l4_card() != NULL)
     {
         return x_status(phpalI14443p4_Exchange(NULL, wOption, pTx, wTxLen, &pRx, pwRxLen));
     }
-    if (pCard == NULL || pCard->eState != CARD_ACTIVE || pCard->bLayer4 || pCard->pProfile->pOps == NULL
-        || pCard->pProfile->pOps->pfnL3 == NULL)
-    {
-        sim_clock(SIM_TECH_14443A, (uint16_t)(wTxLen + 2), 0);
-        return SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
-    }
-    wStatus = pCard->pProfile->pOps->pfnL3(pCard, pTx, wTxLen, g_sim.aRx, pwRxLen);
-    sim_clock(SIM_TECH_14443A, (uint16_t)(wTxLen + 2), *pwRxLen);
-    return wStatus;
+    return sim_card_l3(pTx, wTxLen, pwRxLen);
 }
 
 /* ------------------------------------------------------------------------------------------ */
@@ -1109,23 +1084,6 @@ static uint8_t x_mfp_plain(uint8_t bCmd)
     return (uint8_t)((bCmd >= 0xB1 && bCmd <= 0xB9 && (bCmd & 1)) ? bCmd - 1 : bCmd);
 }
 
-/* The virtual card of the card the SAM holds in layer 4: its IID and the key of the Plus's
- * block wKeyBlock (a DESFire EV2's keys are all its PICC master key); NULL for none. */
-static const uint8_t *x_vc_key(sim_card_t *pCard, uint16_t wKeyBlock, uint8_t *pbKeyLen, const uint8_t **ppIid,
-    uint8_t *pbIidLen)
-{
-    *ppIid = NULL;
-    *pbIidLen = 0;
-    if (pCard->pMfp != NULL)
-    {
-        *ppIid = sim_mfp_vc_block(pCard, MFP_INSTALLATION_ID);
-        *pbIidLen = MFP_IID_LEN;
-        *pbKeyLen = MFP_BLOCK_SIZE;
-        return sim_mfp_vc_block(pCard, wKeyBlock);
-    }
-    return (pCard->pMfdf != NULL) ? sim_mfdf_vc(pCard, ppIid, pbIidLen, pbKeyLen) : NULL;
-}
-
 /* [block (2, LSB first), 16 bytes] each, written in personalization (SL0). */
 SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpWritePerso, (void *pDataParams, const uint8_t *pValues, uint8_t bValuesLength,
     uint8_t *pPiccReturnCode), (pDataParams, pValues, bValuesLength, pPiccReturnCode))
@@ -1160,6 +1118,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpAuthenticate, (void *pDataParams, uint8_t bOpti
 {
     uint16_t wStatus;
     uint8_t aTx[3 + MFP_BLOCK_SIZE];
+    const uint8_t *pKey;
     uint16_t wRxLen;
 
     (void)pPcdCapsIn; (void)bPcdCapsInLength; (void)pDivInput;
@@ -1171,11 +1130,12 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpAuthenticate, (void *pDataParams, uint8_t bOpti
     {
         return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
     }
-    wStatus = x_aes_key(bKeyNo, bKeyV, &aTx[3]);
+    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
+    memcpy(&aTx[3], pKey, MFP_BLOCK_SIZE);
     aTx[0] = (uint8_t)((bOption & SAMX_MFP_FIRST_AUTH) ? MFP_CMD_FIRST_AUTH : MFP_CMD_FOLLOWING_AUTH);
     aTx[1] = (uint8_t)(wBlockNo & 0xFF);
     aTx[2] = (uint8_t)(wBlockNo >> 8);
@@ -1247,6 +1207,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpChangeKey, (void *pDataParams, uint8_t bCmd, ui
 {
     uint16_t wStatus;
     uint8_t aTx[3 + MFP_BLOCK_SIZE];
+    const uint8_t *pKey;
     uint16_t wRxLen;
 
     (void)pDivInput;
@@ -1258,11 +1219,12 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpChangeKey, (void *pDataParams, uint8_t bCmd, ui
     {
         return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
     }
-    wStatus = x_aes_key(bKeyNo, bKeyV, &aTx[3]);
+    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
+    memcpy(&aTx[3], pKey, MFP_BLOCK_SIZE);
     aTx[0] = x_mfp_plain(bCmd);
     aTx[1] = (uint8_t)(wBlockNo & 0xFF);
     aTx[2] = (uint8_t)(wBlockNo >> 8);
@@ -1276,8 +1238,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpProximityCheck, (void *pDataParams, uint8_t bOp
     (pDataParams, bOption, bKeyNo, bKeyV, bBlCnt, pDivInput, bDivInputLength, pPiccReturnCode))
 {
     uint16_t wStatus;
-    uint8_t aKey[MFP_BLOCK_SIZE], bKeyLen, bIidLen;
-    const uint8_t *pCardKey, *pIid;
+    uint8_t bKeyLen, bIidLen;
+    const uint8_t *pKey, *pCardKey, *pIid;
     sim_card_t *pCard;
 
     (void)bOption; (void)bBlCnt; (void)pDivInput;
@@ -1289,7 +1251,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpProximityCheck, (void *pDataParams, uint8_t bOp
     {
         return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
     }
-    wStatus = x_aes_key(bKeyNo, bKeyV, aKey);
+    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
@@ -1299,8 +1261,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpProximityCheck, (void *pDataParams, uint8_t bOp
         return SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
     }
     sim_clock(SIM_TECH_14443A, 16, 16);
-    pCardKey = x_vc_key(pCard, MFP_VC_PROXIMITY_KEY, &bKeyLen, &pIid, &bIidLen);
-    *pPiccReturnCode = (pCardKey != NULL && bKeyLen == MFP_BLOCK_SIZE && memcmp(pCardKey, aKey, MFP_BLOCK_SIZE) == 0)
+    pCardKey = sim_vc_key(pCard, MFP_VC_PROXIMITY_KEY, &bKeyLen, &pIid, &bIidLen);
+    *pPiccReturnCode = (pCardKey != NULL && bKeyLen == MFP_BLOCK_SIZE && memcmp(pCardKey, pKey, MFP_BLOCK_SIZE) == 0)
         ? MFP_RSP_OK : MFP_RSP_AUTH;
     return (*pPiccReturnCode == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAM_ERR_MFP_GEN);
 }
@@ -1333,7 +1295,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpVirtualCardSupport, (void *pDataParams, uint16_
     {
         return SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
     }
-    x_vc_key(pCard, MFP_VC_SELECT_KEY, &bKeyLen, &pIid, &bIidLen);
+    sim_vc_key(pCard, MFP_VC_SELECT_KEY, &bKeyLen, &pIid, &bIidLen);
     for (i = 0; i < bDataLength; i = (uint8_t)(i + MFP_IID_LEN), s_wVcOffered++)
     {
         sim_clock(SIM_TECH_14443A, 1 + MFP_IID_LEN, 1);
@@ -1366,8 +1328,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpSelectVirtualCard, (void *pDataParams, uint8_t 
     (pDataParams, bKeyNo, bKeyV, pIid, pDivInput, bDivInputLength, pPiccReturnCode))
 {
     uint16_t wStatus;
-    uint8_t aKey[MFP_BLOCK_SIZE], bKeyLen, bIidLen;
-    const uint8_t *pCardKey, *pCardIid;
+    uint8_t bKeyLen, bIidLen;
+    const uint8_t *pKey, *pCardKey, *pCardIid;
     sim_card_t *pCard;
 
     (void)pDivInput;
@@ -1383,7 +1345,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpSelectVirtualCard, (void *pDataParams, uint8_t 
     {
         return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
     }
-    wStatus = x_aes_key(bKeyNo, bKeyV, aKey);
+    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
@@ -1393,14 +1355,14 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpSelectVirtualCard, (void *pDataParams, uint8_t 
         return SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
     }
     sim_clock(SIM_TECH_14443A, 1 + MFP_IID_LEN + 8, 1);
-    pCardKey = x_vc_key(pCard, MFP_VC_SELECT_KEY, &bKeyLen, &pCardIid, &bIidLen);
+    pCardKey = sim_vc_key(pCard, MFP_VC_SELECT_KEY, &bKeyLen, &pCardIid, &bIidLen);
     if (pCardIid == NULL || bIidLen != MFP_IID_LEN || memcmp(pIid, pCardIid, MFP_IID_LEN) != 0)
     {
         *pPiccReturnCode = MFP_RSP_NOT_ALLOWED;
     }
     else
     {
-        *pPiccReturnCode = (pCardKey != NULL && bKeyLen == MFP_BLOCK_SIZE && memcmp(pCardKey, aKey, MFP_BLOCK_SIZE) == 0)
+        *pPiccReturnCode = (pCardKey != NULL && bKeyLen == MFP_BLOCK_SIZE && memcmp(pCardKey, pKey, MFP_BLOCK_SIZE) == 0)
             ? MFP_RSP_OK : MFP_RSP_AUTH;
     }
     return (*pPiccReturnCode == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAM_ERR_MFP_GEN);

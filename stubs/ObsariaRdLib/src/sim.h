@@ -169,6 +169,9 @@ int sim_buffer_tx(uint16_t wOption, const uint8_t *pTx, uint16_t wTxLen, uint16_
 /* ISO14443-3 CRC_A of a frame. */
 uint16_t sim_crc_a(const uint8_t *pData, uint16_t wLen);
 
+/* bLen random bytes from the seed *pdwSeed, which each part that hands out random numbers keeps. */
+void sim_random(uint32_t *pdwSeed, uint8_t *pOut, uint8_t bLen);
+
 /* The SAM in the reader's slot (sam.c), reached through the PC/SC BAL: its port in the PC/SC
  * port list, and the port calls and the exchange of the PC/SC BAL. */
 uint16_t sim_sam_port_list(uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts);

@@ -68,13 +68,20 @@ static uint32_t s_dwSeed = 0x5EED2F6Eu;
 /* Helpers                                                                                    */
 /* ------------------------------------------------------------------------------------------ */
 
-static void vc_random(uint8_t *pOut, uint8_t bLen)
+/* The virtual card of a card (card.h): a Plus's blocks, or a DESFire EV2's IID and PICC master
+ * key. */
+const uint8_t *sim_vc_key(sim_card_t *pCard, uint16_t wKeyBlock, uint8_t *pbKeyLen, const uint8_t **ppIid, uint8_t *pbIidLen)
 {
-    while (bLen-- > 0)
+    *ppIid = NULL;
+    *pbIidLen = 0;
+    if (pCard->pMfp != NULL)
     {
-        s_dwSeed = s_dwSeed * 1103515245u + 12345u;
-        *pOut++ = (uint8_t)(s_dwSeed >> 16);
+        *ppIid = sim_mfp_vc_block(pCard, MFP_INSTALLATION_ID);
+        *pbIidLen = VCA_IID_LEN;
+        *pbKeyLen = MFP_BLOCK_SIZE;
+        return sim_mfp_vc_block(pCard, wKeyBlock);
     }
+    return (pCard->pMfdf != NULL) ? sim_mfdf_vc(pCard, ppIid, pbIidLen, pbKeyLen) : NULL;
 }
 
 /* The card in the field, active in ISO14443-4, and its virtual card; one command of wTxLen
@@ -83,8 +90,6 @@ static uint16_t vc_card(vc_card_t *pVc, uint16_t wTxLen, uint16_t wRxLen)
 {
     static const uint16_t awBlock[VC_NUM_KEYS] = { MFP_VC_SELECT_KEY, MFP_VC_PROXIMITY_KEY, MFP_VC_POLL_ENC_KEY, MFP_VC_POLL_MAC_KEY };
     sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
-    const uint8_t *pKey;
-    uint8_t bKeyLen = 0;
     int i;
 
     memset(pVc, 0, sizeof(*pVc));
@@ -95,24 +100,9 @@ static uint16_t vc_card(vc_card_t *pVc, uint16_t wTxLen, uint16_t wRxLen)
     }
     sim_clock(SIM_TECH_14443A, (uint16_t)(wTxLen + 3), (uint16_t)(wRxLen + 3));
     pVc->pCard = pCard;
-    if (pCard->pMfp != NULL)
+    for (i = 0; i < VC_NUM_KEYS; i++)
     {
-        pVc->pIid = sim_mfp_vc_block(pCard, MFP_INSTALLATION_ID);
-        pVc->bIidLen = VCA_IID_LEN;
-        for (i = 0; i < VC_NUM_KEYS; i++)
-        {
-            pVc->apKey[i] = sim_mfp_vc_block(pCard, awBlock[i]);
-            pVc->abKeyLen[i] = 16;
-        }
-    }
-    else if (pCard->pMfdf != NULL)
-    {
-        pKey = sim_mfdf_vc(pCard, &pVc->pIid, &pVc->bIidLen, &bKeyLen);
-        for (i = 0; i < VC_NUM_KEYS; i++)
-        {
-            pVc->apKey[i] = pKey;
-            pVc->abKeyLen[i] = bKeyLen;
-        }
+        pVc->apKey[i] = sim_vc_key(pCard, awBlock[i], &pVc->abKeyLen[i], &pVc->pIid, &pVc->bIidLen);
     }
     return ERR_SUCCESS;
 }
@@ -221,13 +211,13 @@ static uint16_t vc_proximity_check(void *pDataParams, uint8_t bGenerateRndC, con
     }
     if (bGenerateRndC)
     {
-        vc_random(pRndRC, bLen);
+        sim_random(&s_dwSeed, pRndRC, bLen);
     }
     else
     {
         memcpy(pRndRC, pRndC, bLen);
     }
-    vc_random(&pRndRC[bLen], bLen);
+    sim_random(&s_dwSeed, &pRndRC[bLen], bLen);
     return ERR_SUCCESS;
 }
 
@@ -437,7 +427,7 @@ SIM_LOGGED(phalVca_IsoSelect, (void *pDataParams, uint8_t bSelectionControl, uin
     {
         return SIM_STATUS(COMP_AL, VCA_ERR_ISO7816);
     }
-    vc_random(s_aChal, 16);
+    sim_random(&s_dwSeed, s_aChal, 16);
     memset(&s_aChal[16], 0, 16);
     memcpy(&s_aChal[16], sVc.pCard->pProfile->aUid, sVc.pCard->pProfile->bUidLen);
     s_pChalCard = sVc.pCard;
