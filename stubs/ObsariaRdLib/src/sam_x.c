@@ -1084,6 +1084,41 @@ static uint8_t x_mfp_plain(uint8_t bCmd)
     return (uint8_t)((bCmd >= 0xB1 && bCmd <= 0xB9 && (bCmd & 1)) ? bCmd - 1 : bCmd);
 }
 
+/* [bCmd, block (2, LSB first), the SAM's AES key]: an authentication or a key change. */
+static uint16_t x_mfp_key(uint8_t bCmd, uint16_t wBlockNo, uint8_t bKeyNo, uint8_t bKeyV, uint8_t bDivInputLength,
+    uint8_t *pPiccReturnCode)
+{
+    uint8_t aTx[3 + MFP_BLOCK_SIZE] = { bCmd, (uint8_t)(wBlockNo & 0xFF), (uint8_t)(wBlockNo >> 8) };
+    const uint8_t *pKey;
+    uint16_t wRxLen, wStatus;
+
+    if (bDivInputLength != 0)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
+    }
+    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
+    if (wStatus != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    memcpy(&aTx[3], pKey, MFP_BLOCK_SIZE);
+    return x_mfp(aTx, sizeof(aTx), pPiccReturnCode, &wRxLen);
+}
+
+/* A command as given, its first byte the plain command the Plus takes. */
+static uint16_t x_mfp_combined(const uint8_t *pCmd, uint8_t bLen, uint8_t *pPiccReturnCode, uint16_t *pwRxLen)
+{
+    uint8_t aTx[256];
+
+    if (pCmd == NULL || bLen == 0)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
+    }
+    memcpy(aTx, pCmd, bLen);
+    aTx[0] = x_mfp_plain(aTx[0]);
+    return x_mfp(aTx, bLen, pPiccReturnCode, pwRxLen);
+}
+
 /* [block (2, LSB first), 16 bytes] each, written in personalization (SL0). */
 SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpWritePerso, (void *pDataParams, const uint8_t *pValues, uint8_t bValuesLength,
     uint8_t *pPiccReturnCode), (pDataParams, pValues, bValuesLength, pPiccReturnCode))
@@ -1117,29 +1152,14 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpAuthenticate, (void *pDataParams, uint8_t bOpti
     pPcdCapsIn, bPcdCapsInLength, pDivInput, bDivInputLength, pPcdCapsOut, pPdCaps, pPiccReturnCode))
 {
     uint16_t wStatus;
-    uint8_t aTx[3 + MFP_BLOCK_SIZE];
-    const uint8_t *pKey;
-    uint16_t wRxLen;
 
     (void)pPcdCapsIn; (void)bPcdCapsInLength; (void)pDivInput;
     if (!x_hal(pDataParams, &wStatus))
     {
         return wStatus;
     }
-    if (bDivInputLength != 0)
-    {
-        return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
-    }
-    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
-    if (wStatus != ERR_SUCCESS)
-    {
-        return wStatus;
-    }
-    memcpy(&aTx[3], pKey, MFP_BLOCK_SIZE);
-    aTx[0] = (uint8_t)((bOption & SAMX_MFP_FIRST_AUTH) ? MFP_CMD_FIRST_AUTH : MFP_CMD_FOLLOWING_AUTH);
-    aTx[1] = (uint8_t)(wBlockNo & 0xFF);
-    aTx[2] = (uint8_t)(wBlockNo >> 8);
-    wStatus = x_mfp(aTx, sizeof(aTx), pPiccReturnCode, &wRxLen);
+    wStatus = x_mfp_key((uint8_t)((bOption & SAMX_MFP_FIRST_AUTH) ? MFP_CMD_FIRST_AUTH : MFP_CMD_FOLLOWING_AUTH), wBlockNo,
+        bKeyNo, bKeyV, bDivInputLength, pPiccReturnCode);
     if (wStatus == ERR_SUCCESS)
     {
         memset(pPcdCapsOut, 0, 6);
@@ -1154,7 +1174,6 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpCombinedRead, (void *pDataParams, uint16_t wOpt
     (pDataParams, wOption, pPlainCommand, bPlainCommandLength, ppData, pDataLength, pPiccReturnCode))
 {
     uint16_t wStatus;
-    uint8_t aTx[256];
     uint16_t wRxLen;
 
     (void)wOption;
@@ -1163,13 +1182,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpCombinedRead, (void *pDataParams, uint16_t wOpt
     {
         return wStatus;
     }
-    if (pPlainCommand == NULL || bPlainCommandLength == 0)
-    {
-        return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
-    }
-    memcpy(aTx, pPlainCommand, bPlainCommandLength);
-    aTx[0] = x_mfp_plain(aTx[0]);
-    wStatus = x_mfp(aTx, bPlainCommandLength, pPiccReturnCode, &wRxLen);
+    wStatus = x_mfp_combined(pPlainCommand, bPlainCommandLength, pPiccReturnCode, &wRxLen);
     if (wStatus == ERR_SUCCESS)
     {
         *ppData = &g_sim.aRx[1];
@@ -1183,21 +1196,10 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpCombinedWrite, (void *pDataParams, uint16_t wOp
     uint8_t bDataLength, uint8_t *pPiccReturnCode), (pDataParams, wOption, pData, bDataLength, pPiccReturnCode))
 {
     uint16_t wStatus;
-    uint8_t aTx[256];
     uint16_t wRxLen;
 
     (void)wOption;
-    if (!x_hal(pDataParams, &wStatus))
-    {
-        return wStatus;
-    }
-    if (pData == NULL || bDataLength == 0)
-    {
-        return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
-    }
-    memcpy(aTx, pData, bDataLength);
-    aTx[0] = x_mfp_plain(aTx[0]);
-    return x_mfp(aTx, bDataLength, pPiccReturnCode, &wRxLen);
+    return x_hal(pDataParams, &wStatus) ? x_mfp_combined(pData, bDataLength, pPiccReturnCode, &wRxLen) : wStatus;
 }
 
 /* The key block wBlockNo (0xA0, MACed 0xA1) gets the SAM's AES key. */
@@ -1206,29 +1208,10 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpChangeKey, (void *pDataParams, uint8_t bCmd, ui
     (pDataParams, bCmd, wBlockNo, bKeyNo, bKeyV, pDivInput, bDivInputLength, pPiccReturnCode))
 {
     uint16_t wStatus;
-    uint8_t aTx[3 + MFP_BLOCK_SIZE];
-    const uint8_t *pKey;
-    uint16_t wRxLen;
 
     (void)pDivInput;
-    if (!x_hal(pDataParams, &wStatus))
-    {
-        return wStatus;
-    }
-    if (bDivInputLength != 0)
-    {
-        return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
-    }
-    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
-    if (wStatus != ERR_SUCCESS)
-    {
-        return wStatus;
-    }
-    memcpy(&aTx[3], pKey, MFP_BLOCK_SIZE);
-    aTx[0] = x_mfp_plain(bCmd);
-    aTx[1] = (uint8_t)(wBlockNo & 0xFF);
-    aTx[2] = (uint8_t)(wBlockNo >> 8);
-    return x_mfp(aTx, sizeof(aTx), pPiccReturnCode, &wRxLen);
+    return x_hal(pDataParams, &wStatus)
+        ? x_mfp_key(x_mfp_plain(bCmd), wBlockNo, bKeyNo, bKeyV, bDivInputLength, pPiccReturnCode) : wStatus;
 }
 
 /* The proximity check of the card the SAM holds in layer 4: its proximity check key (a Plus's
