@@ -19,28 +19,11 @@
  */
 #include "mfc.h"
 
-/* Card commands and answers. */
-#define MFC_CMD_AUTH_A          0x60
-#define MFC_CMD_AUTH_B          0x61
-#define MFC_CMD_READ            0x30
-#define MFC_CMD_WRITE           0xA0
-#define MFC_CMD_DECREMENT       0xC0
-#define MFC_CMD_INCREMENT       0xC1
-#define MFC_CMD_RESTORE         0xC2
-#define MFC_CMD_TRANSFER        0xB0
-#define MFC_CMD_PERSO_UID       0x40
-#define MFC_ACK                 0x0A
-#define MFC_NAK                 0x04
-
-#define MFC_KEY_LEN             6
 #define MFC_SAK_4K              0x10
 #define MFC_SIG_SECTOR          17          /* blocks 0x44..0x47: signature in 0x45 and 0x46 */
 
 /* Application layer. */
 #define MFC_AL                  ((COMP_AL << 8) | 0x01)     /* phalMfc_Sw_Init's id (stack.c) */
-#define MFC_KEY_TYPE_MIFARE     0x0006
-#define MFC_KEYA                0x0A
-#define MFC_KEYB                0x0B
 #define MFC_ERR_NAK             0x82                        /* palMifare.Error NAK4: command not allowed */
 #define MFC_TIMEOUT             SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT)
 
@@ -397,21 +380,13 @@ const sim_card_ops_t sim_mfc_ops = { mfc_create, mfc_power_on, mfc_l3, NULL, NUL
 static uint16_t mfc_frame(const void *pDataParams, const uint8_t *pTx, uint16_t wTxLen, uint16_t *pwRxLen)
 {
     const sim_obj_t *pObj = sim_obj_find(pDataParams);
-    sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
-    uint16_t wStatus = MFC_TIMEOUT;
 
     *pwRxLen = 0;
     if (pObj == NULL || pObj->wComp != MFC_AL)
     {
         return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
     }
-    if (pCard != NULL && pCard->eState == CARD_ACTIVE && !pCard->bLayer4 && pCard->pProfile->pOps != NULL
-        && pCard->pProfile->pOps->pfnL3 != NULL)
-    {
-        wStatus = pCard->pProfile->pOps->pfnL3(pCard, pTx, wTxLen, g_sim.aRx, pwRxLen);
-    }
-    sim_clock(SIM_TECH_14443A, (uint16_t)(wTxLen + 2), *pwRxLen);
-    return wStatus;
+    return sim_card_l3(pTx, wTxLen, pwRxLen);
 }
 
 /* A frame the card acknowledges; a NAK or another answer is refused. */
@@ -454,40 +429,53 @@ static uint16_t mfc_two_parts(const void *pDataParams, uint8_t bCmd, uint8_t bBl
 }
 
 /* The key comes from the key store the layer was given: a MIFARE entry holds key A, or keys A
- * and B one after the other. */
+ * and B one after the other (mfc.h). */
+uint16_t sim_mfc_auth_frame(void *pKeyStore, uint8_t bBlockNo, uint8_t bKeyType, uint16_t wKeyNumber, uint16_t wKeyVersion,
+    const uint8_t *pUid, uint8_t bUidLength, uint8_t *pTx)
+{
+    uint8_t aKey[24];
+    uint8_t bKeyLen;
+    uint16_t wKeyType;
+    uint16_t wStatus;
+
+    if ((bKeyType != MFC_KEYA && bKeyType != MFC_KEYB) || pUid == NULL || bUidLength < 4)
+    {
+        return SIM_STATUS(COMP_AL, ERR_INVALID_PARAMETER);
+    }
+    wStatus = sim_keystore_get(pKeyStore, wKeyNumber, wKeyVersion, aKey, &bKeyLen, &wKeyType);
+    if (wStatus != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    if (wKeyType != KEY_TYPE_MIFARE || (bKeyType == MFC_KEYB && bKeyLen < 2 * MFC_KEY_LEN))
+    {
+        return SIM_STATUS(COMP_AL, ERR_KEY);
+    }
+    pTx[0] = (uint8_t)((bKeyType == MFC_KEYA) ? MFC_CMD_AUTH_A : MFC_CMD_AUTH_B);
+    pTx[1] = bBlockNo;
+    memcpy(&pTx[2], &aKey[(bKeyType == MFC_KEYB) ? MFC_KEY_LEN : 0], MFC_KEY_LEN);
+    memcpy(&pTx[2 + MFC_KEY_LEN], &pUid[bUidLength - 4], 4);
+    return ERR_SUCCESS;
+}
+
 SIM_LOGGED(phalMfc_Authenticate, (void *pDataParams, uint8_t bBlockNo, uint8_t bKeyType, uint16_t wKeyNumber,
     uint16_t wKeyVersion, const uint8_t *pUid, uint8_t bUidLength),
     (pDataParams, bBlockNo, bKeyType, wKeyNumber, wKeyVersion, pUid, bUidLength))
 {
     const sim_obj_t *pObj = sim_obj_find(pDataParams);
     sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
-    uint8_t aKey[24];
     uint8_t aTx[2 + MFC_KEY_LEN + 4];
-    uint8_t bKeyLen;
-    uint16_t wKeyType;
     uint16_t wStatus;
 
     if (pObj == NULL || pObj->wComp != MFC_AL)
     {
         return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
     }
-    if ((bKeyType != MFC_KEYA && bKeyType != MFC_KEYB) || pUid == NULL || bUidLength < 4)
-    {
-        return SIM_STATUS(COMP_AL, ERR_INVALID_PARAMETER);
-    }
-    wStatus = sim_keystore_get(pObj->apLower[1], wKeyNumber, wKeyVersion, aKey, &bKeyLen, &wKeyType);
+    wStatus = sim_mfc_auth_frame(pObj->apLower[1], bBlockNo, bKeyType, wKeyNumber, wKeyVersion, pUid, bUidLength, aTx);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
-    if (wKeyType != MFC_KEY_TYPE_MIFARE || (bKeyType == MFC_KEYB && bKeyLen < 2 * MFC_KEY_LEN))
-    {
-        return SIM_STATUS(COMP_AL, ERR_KEY);
-    }
-    aTx[0] = (uint8_t)((bKeyType == MFC_KEYA) ? MFC_CMD_AUTH_A : MFC_CMD_AUTH_B);
-    aTx[1] = bBlockNo;
-    memcpy(&aTx[2], &aKey[(bKeyType == MFC_KEYB) ? MFC_KEY_LEN : 0], MFC_KEY_LEN);
-    memcpy(&aTx[2 + MFC_KEY_LEN], &pUid[bUidLength - 4], 4);
     /* A card that was there and goes silent refused the key. */
     if (pCard == NULL || pCard->eState != CARD_ACTIVE)
     {

@@ -20,6 +20,23 @@
 #define SIM_MFC_BLOCK_SIZE          16
 #define SIM_MFC_MAX_BLOCKS          256
 
+/* The card's commands and answers (mfc.c), which the Plus in SL1 and the SAM send it too. */
+#define MFC_CMD_AUTH_A              0x60
+#define MFC_CMD_AUTH_B              0x61
+#define MFC_CMD_READ                0x30
+#define MFC_CMD_WRITE               0xA0
+#define MFC_CMD_DECREMENT           0xC0
+#define MFC_CMD_INCREMENT           0xC1
+#define MFC_CMD_RESTORE             0xC2
+#define MFC_CMD_TRANSFER            0xB0
+#define MFC_CMD_PERSO_UID           0x40
+#define MFC_ACK                     0x0A
+#define MFC_NAK                     0x04
+
+#define MFC_KEY_LEN                 6
+#define MFC_KEYA                    0x0A    /* key A or key B, as the layers and the SAM name them */
+#define MFC_KEYB                    0x0B
+
 struct sim_mfc
 {
     uint16_t wNumBlocks;                                    /* 64 (1K), 128 (2K), 256 (4K) */
@@ -39,6 +56,12 @@ struct sim_mfc
  * makes, put in the transfer buffer (mfc.c; the MIFARE Plus SL3 value commands use it too);
  * 0 when the block holds no value. */
 int sim_mfc_value(sim_mfc_t *pMfc, uint8_t bCmd, uint8_t bBlock, const uint8_t *pData);
+
+/* The AUTHENTICATE frame the application layers send (mfc.c; mfp.c in SL1 and SL2): 60 or 61,
+ * the block, key A or B of the key store's MIFARE entry and the UID's last 4 bytes, 12 bytes in
+ * pTx; the layer's refusal of a wrong key type or UID, or of a key that is no MIFARE key. */
+uint16_t sim_mfc_auth_frame(void *pKeyStore, uint8_t bBlockNo, uint8_t bKeyType, uint16_t wKeyNumber, uint16_t wKeyVersion,
+    const uint8_t *pUid, uint8_t bUidLength, uint8_t *pTx);
 
 /* The sector trailer block of the sector that holds bBlock. */
 static inline uint8_t sim_mfc_trailer(uint8_t bBlock)

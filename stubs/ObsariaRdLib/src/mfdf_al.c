@@ -261,7 +261,7 @@ static uint16_t al_change_key(void *pDataParams, int bEv2, uint8_t bKeySetNo, ui
     }
     s_aTx[0] = bEv2 ? DF_CMD_CHANGE_KEY_EV2 : DF_CMD_CHANGE_KEY;
     s_aTx[1] = bKeySetNo;
-    p[0] = (uint8_t)((bKeyNoCard & 0x3F) | ((wType == 0x0005) ? 0x40 : (wType == 0x0000) ? 0x80 : 0x00));
+    p[0] = (uint8_t)((bKeyNoCard & 0x3F) | ((wType == KEY_TYPE_3K3DES) ? 0x40 : (wType == KEY_TYPE_AES128) ? 0x80 : 0x00));
     p[1] = bLen;
     p[2 + bLen] = (uint8_t)wNewKeyVer;
     return al_run(pDataParams, (uint16_t)((p - s_aTx) + 3 + bLen), &wOut, 0);
@@ -2131,12 +2131,6 @@ SIM_LOGGED(phalMfNtag42XDna_SetConfig, (void *pDataParams, uint16_t wConfig, uin
     return phalMfdf_SetConfig(pDataParams, wConfig, wValue);
 }
 
-/* The card forgets its authentication with the next selection; the layer keeps no session. */
-SIM_LOGGED(phalMfNtag42XDna_ResetAuthentication, (void *pDataParams), (pDataParams))
-{
-    return phalMfdf_ResetAuthStatus(pDataParams);
-}
-
 SIM_LOGGED(phalMfNtag42XDna_CalculateMACSDM, (void *pDataParams, uint8_t bSdmOption, uint16_t wSDMMacKeyNo,
     uint16_t wSDMMacKeyVer, uint16_t wRamKeyNo, uint16_t wRamKeyVer, const uint8_t *pUid, uint8_t bUidLen,
     const uint8_t *pSDMReadCtr, const uint8_t *pIndata, uint16_t wInDataLen, uint8_t *pRespMac),
@@ -2267,17 +2261,6 @@ SIM_LOGGED(phalMfprimeNtag_ReadSign, (void *pDataParams, uint8_t bAddr, uint8_t 
     (pDataParams, bAddr, ppSignature))
 {
     return phalMfNtag42XDna_ReadSign(pDataParams, bAddr, ppSignature);
-}
-
-SIM_LOGGED(phalMfprimeNtag_GetConfig, (void *pDataParams, uint16_t wConfig, uint16_t *pValue),
-    (pDataParams, wConfig, pValue))
-{
-    return sim_obj_get_config(pDataParams, COMP_AL_MFDF, wConfig, pValue);
-}
-
-SIM_LOGGED(phalMfprimeNtag_ResetAuthentication, (void *pDataParams), (pDataParams))
-{
-    return phalMfNtag42XDna_ResetAuthentication(pDataParams);
 }
 
 SIM_LOGGED(phalMfprimeNtag_CalculateMACSDM, (void *pDataParams, uint16_t wOption, uint8_t bSdmOption,

@@ -12,7 +12,8 @@
  * authentication compares the host's key (from the key store the HAL was given) with the SAM's
  * key entry, and the session key of a channel is the key it authenticated with.
  * The key of an entry's version is found here for every part of the SAM (sam_key(), and
- * sam_mifare_key() for key A or B of a MIFARE entry): a disabled entry is refused. Kill
+ * sam_mifare_key() for key A or B of a MIFARE entry, sam_aes_key() for the key of an AES-128
+ * entry): a disabled entry is refused. Kill
  * Authentication ends a channel's host session and card authentication, or with the card-only
  * option the card authentication alone.
  *
@@ -23,6 +24,12 @@
 #include <string.h>
 
 #include "sam.h"
+
+/* The SAM's ISO 7816-4 status words. */
+#define SW_OK                   0x9000
+#define SW_WRONG_P1P2           0x6B00
+#define SW_INS_NOT_SUPPORTED    0x6D00
+#define SW_CLA_NOT_SUPPORTED    0x6E00
 
 /* Version: hardware (vendor, type, subtype, major, minor, storage size, protocol), software
  * (the same fields), UID (7), batch number (5), production day, month, year, crypto settings,
@@ -45,7 +52,7 @@ sim_sam_t *sam_get(void)
 {
     if (g_sim.pSam == NULL)
     {
-        s_sam.aKeys[0].wKeyType = SAM_KEY_TYPE_AES128;
+        s_sam.aKeys[0].wKeyType = KEY_TYPE_AES128;
         s_sam.aKeys[0].bLen = 16;
         s_sam.aKeys[0].abVersion[0] = 0;
         s_sam.aKeys[0].abVersion[1] = 1;
@@ -88,15 +95,25 @@ uint16_t sam_mifare_key(uint8_t bKeyNo, uint8_t bKeyV, uint8_t bKeyType, const u
     uint8_t bLen;
     uint16_t wStatus = sam_key(bKeyNo, bKeyV, ppKey, &bLen);
 
-    if (wStatus == ERR_SUCCESS && s_sam.aKeys[bKeyNo].wKeyType != SAM_KEY_TYPE_MIFARE)
+    if (wStatus == ERR_SUCCESS && s_sam.aKeys[bKeyNo].wKeyType != KEY_TYPE_MIFARE)
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
     }
-    if (bKeyType == SAM_MIFARE_KEY_B)
+    if (bKeyType == MFC_KEYB)
     {
-        *ppKey += SAM_MIFARE_KEY_LEN;
+        *ppKey += MFC_KEY_LEN;
     }
     return wStatus;
+}
+
+/* The key of an AES-128 key entry's version (sam.h). */
+uint16_t sam_aes_key(uint8_t bKeyNo, uint8_t bKeyV, const uint8_t **ppKey)
+{
+    uint8_t bLen;
+    uint16_t wStatus = sam_key(bKeyNo, bKeyV, ppKey, &bLen);
+
+    return (wStatus == ERR_SUCCESS && s_sam.aKeys[bKeyNo].wKeyType != KEY_TYPE_AES128)
+        ? SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE) : wStatus;
 }
 
 /* ------------------------------------------------------------------------------------------ */

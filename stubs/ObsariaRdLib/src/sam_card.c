@@ -41,6 +41,8 @@
  */
 #include <string.h>
 
+#include "mfdf.h"
+#include "mfp.h"
 #include "sam.h"
 
 /* What a channel's part 1 waits for (bCardPart1) and which card authentication holds
@@ -55,8 +57,6 @@
 #define SESSION_MFP             2
 
 /* Hal.SamAV2.Error */
-#define SAM_ERR_LENGTH_LC       0x86
-#define SAM_ERR_MIFARE_PLUS_GEN 0x95
 #define SAM_STATUS(err)         SIM_STATUS(COMP_HAL, (err))
 
 /* Option bits the pages set. */
@@ -69,17 +69,6 @@
 #define CHANGE_MIFARE_ENCRYPTED 0x08
 #define COMBINED_RESPONSE       0x04    /* CombinedReadWriteMfp_Option: command 0, response 4 */
 #define COMBINED_CMD_RESP_MASK  0x0C
-
-/* The cards' answers. */
-#define DF_OK                   0x00
-#define MFC_ACK                 0x0A
-#define MFC_KEY_A               0x0A
-#define MFC_KEY_B               0x0B
-#define MFC_CMD_AUTH_A          0x60
-#define MFC_CMD_AUTH_B          0x61
-#define MFC_KEY_LEN             6
-#define MFP_OK                  0x90
-#define MFP_CMD_WRITE           0xA3
 #define MFP_CHANGE_KEY          0xA0    /* ChangeKeyMfp_Cmd: A0, or A1 with the response MAC */
 #define MFP_CHANGE_KEY_MAC      0xA1
 
@@ -92,14 +81,6 @@
 #define VC_ENTRY_LEN            (VC_IID_LEN + 4)    /* IID, ENC key no and version, MAC key no and version */
 #define VC_RNDQ_LEN             12
 #define VC_RNDRC_LEN            16
-#define MFP_IID_BLOCK           0xB001
-#define MFP_SELECT_VC_KEY       0xA000
-#define MFP_PROXIMITY_KEY       0xA001
-#define MFP_POLL_ENC_KEY        0xA080
-#define MFP_POLL_MAC_KEY        0xA081
-
-/* The Plus family's virtual card blocks (mfp.c). */
-const uint8_t *sim_mfp_vc_block(sim_card_t *pCard, uint16_t wAddr);
 
 static uint32_t s_dwSeed = 0x53414D31u;
 
@@ -113,25 +94,6 @@ static sam_channel_t *card_channel(void *pDataParams, uint16_t *pwStatus)
     sam_hal_t *pHal = sam_hal(pDataParams, pwStatus);
 
     return (pHal != NULL) ? &sam_get()->aChannel[pHal->bLogicalChannel] : NULL;
-}
-
-/* An AES key (MIFARE Plus, virtual card) of a key entry's version. */
-static uint16_t card_aes_key(uint8_t bKeyNo, uint8_t bKeyV, const uint8_t **ppKey)
-{
-    uint8_t bLen;
-    uint16_t wStatus = sam_key(bKeyNo, bKeyV, ppKey, &bLen);
-
-    return (wStatus == ERR_SUCCESS && sam_get()->aKeys[bKeyNo].wKeyType != SAM_KEY_TYPE_AES128)
-        ? SAM_STATUS(SAM_ERR_COND_USE) : wStatus;
-}
-
-static void card_random(uint8_t *pOut, uint8_t bLen)
-{
-    while (bLen-- > 0)
-    {
-        s_dwSeed = s_dwSeed * 1103515245u + 12345u;
-        *pOut++ = (uint8_t)(s_dwSeed >> 16);
-    }
 }
 
 /* The stand-in's MAC: the data folded into 8 bytes, then mixed with the 16-byte key. */
@@ -167,7 +129,7 @@ static const uint8_t *card_vc_block(uint16_t wAddr)
 static uint16_t card_vc_key(uint8_t bKeyNo, uint8_t bKeyV, uint16_t wAddr, const uint8_t **ppKey)
 {
     const uint8_t *pCardKey = card_vc_block(wAddr);
-    uint16_t wStatus = card_aes_key(bKeyNo, bKeyV, ppKey);
+    uint16_t wStatus = sam_aes_key(bKeyNo, bKeyV, ppKey);
 
     if (wStatus == ERR_SUCCESS && (pCardKey == NULL || memcmp(*ppKey, pCardKey, KEY_AES_LEN) != 0))
     {
@@ -280,9 +242,9 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_IsoAuthenticatePICC_Part1, (void *pDataParams,
     }
     if ((bRndCardLength != 8 && bRndCardLength != 16) || 2 * bRndCardLength + bLen > ISO_DATA_MAX)
     {
-        return SAM_STATUS(SAM_ERR_LENGTH_LC);
+        return SAM_STATUS(SAM_ERR_WRONG_LENGTH);
     }
-    card_random(pEncData, (uint8_t)(2 * bRndCardLength));
+    sim_random(&s_dwSeed, pEncData, (uint8_t)(2 * bRndCardLength));
     memcpy(&pEncData[2 * bRndCardLength], pKey, bLen);
     *pEncDataLength = (uint8_t)(2 * bRndCardLength + bLen);
     memcpy(pChannel->aCardData, &pEncData[bRndCardLength], bRndCardLength);
@@ -367,7 +329,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateMifare_Part1, (void *pDataParams, 
     {
         return SAM_STATUS(ERR_UNSUPPORTED_PARAMETER);
     }
-    if (bKeyType != MFC_KEY_A && bKeyType != MFC_KEY_B)
+    if (bKeyType != MFC_KEYA && bKeyType != MFC_KEYB)
     {
         return SAM_STATUS(ERR_INVALID_PARAMETER);
     }
@@ -376,7 +338,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateMifare_Part1, (void *pDataParams, 
     {
         return wStatus;
     }
-    pTokenAB[0] = (uint8_t)((bKeyType == MFC_KEY_A) ? MFC_CMD_AUTH_A : MFC_CMD_AUTH_B);
+    pTokenAB[0] = (uint8_t)((bKeyType == MFC_KEYA) ? MFC_CMD_AUTH_A : MFC_CMD_AUTH_B);
     pTokenAB[1] = bBlockNo;
     memcpy(&pTokenAB[2], pKey, MFC_KEY_LEN);
     pTokenAB[TOKEN_LEN - 1] = 0x00;
@@ -418,7 +380,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ChangeKeyMifare, (void *pDataParams, uint8_t b
     }
     if (bOption & CHANGE_MIFARE_RETRIEVE)
     {
-        if (bKeyAorB_KeyVMB != MFC_KEY_A && bKeyAorB_KeyVMB != MFC_KEY_B)
+        if (bKeyAorB_KeyVMB != MFC_KEYA && bKeyAorB_KeyVMB != MFC_KEYB)
         {
             return SAM_STATUS(ERR_INVALID_PARAMETER);
         }
@@ -434,10 +396,10 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ChangeKeyMifare, (void *pDataParams, uint8_t b
     {
         return SAM_STATUS(ERR_INVALID_PARAMETER);
     }
-    wStatus = sam_mifare_key(bKeyNoM, bKeyVM_KeyVMA, MFC_KEY_A, &pKeyA);
+    wStatus = sam_mifare_key(bKeyNoM, bKeyVM_KeyVMA, MFC_KEYA, &pKeyA);
     if (wStatus == ERR_SUCCESS)
     {
-        wStatus = sam_mifare_key(bKeyNoM, bKeyAorB_KeyVMB, MFC_KEY_B, &pKeyB);
+        wStatus = sam_mifare_key(bKeyNoM, bKeyAorB_KeyVMB, MFC_KEYB, &pKeyB);
     }
     if (wStatus != ERR_SUCCESS)
     {
@@ -457,8 +419,6 @@ SIM_LOGGED_EXCHANGE(phpalMifare_ExchangeRaw, (void *pDataParams, uint16_t wOptio
     (pDataParams, wOption, pTxBuffer, wTxLength, bTxLastBits, ppRxBuffer, pRxLength, pRxLastBits))
 {
     const sim_obj_t *pObj = sim_obj_find(pDataParams);
-    sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
-    uint16_t wStatus = SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
 
     (void)bTxLastBits;
     *ppRxBuffer = g_sim.aRx;
@@ -472,13 +432,7 @@ SIM_LOGGED_EXCHANGE(phpalMifare_ExchangeRaw, (void *pDataParams, uint16_t wOptio
     {
         return SIM_STATUS(COMP_PAL_MIFARE, ERR_INVALID_PARAMETER);
     }
-    if (pCard != NULL && pCard->eState == CARD_ACTIVE && !pCard->bLayer4 && pCard->pProfile->pOps != NULL
-        && pCard->pProfile->pOps->pfnL3 != NULL)
-    {
-        wStatus = pCard->pProfile->pOps->pfnL3(pCard, pTxBuffer, wTxLength, g_sim.aRx, pRxLength);
-    }
-    sim_clock(SIM_TECH_14443A, wTxLength, *pRxLength);
-    return wStatus;
+    return sim_card_l3(pTxBuffer, wTxLength, pRxLength);
 }
 
 /* ------------------------------------------------------------------------------------------ */
@@ -507,7 +461,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateMfp_Part1, (void *pDataParams, uin
     {
         return SAM_STATUS(ERR_UNSUPPORTED_PARAMETER);
     }
-    wStatus = card_aes_key(bKeyNo, bKeyV, &pKey);
+    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
@@ -529,7 +483,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_AuthenticateMfp_Part2, (void *pDataParams, con
     {
         return wStatus;
     }
-    wStatus = card_part2(pChannel, PART1_MFP, pEncData != NULL && bEncDataLength > 0 && pEncData[0] == MFP_OK, SESSION_MFP);
+    wStatus = card_part2(pChannel, PART1_MFP, pEncData != NULL && bEncDataLength > 0 && pEncData[0] == MFP_RSP_OK, SESSION_MFP);
     if (wStatus == ERR_SUCCESS)
     {
         memset(pPdCap, 0, CAP_LEN);
@@ -566,7 +520,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ChangeKeyMfp_Part1, (void *pDataParams, uint8_
     {
         return SAM_STATUS(SAM_ERR_COND_USE);
     }
-    wStatus = card_aes_key(bKeyNo, bKeyV, &pKey);
+    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
@@ -591,8 +545,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ChangeKeyMfp_Part2, (void *pDataParams, const 
     {
         return wStatus;
     }
-    wStatus = card_part2(pChannel, PART1_MFP_CHANGE_KEY, pDataIn != NULL && bDataInLength > 0 && pDataIn[0] == MFP_OK, 0);
-    return (wStatus == SAM_STATUS(ERR_AUTH_ERROR)) ? SAM_STATUS(SAM_ERR_MIFARE_PLUS_GEN) : wStatus;
+    wStatus = card_part2(pChannel, PART1_MFP_CHANGE_KEY, pDataIn != NULL && bDataInLength > 0 && pDataIn[0] == MFP_RSP_OK, 0);
+    return (wStatus == SAM_STATUS(ERR_AUTH_ERROR)) ? SAM_STATUS(SAM_ERR_MFP_GEN) : wStatus;
 }
 
 /* Combined read and write after an MFP authentication: the command comes back as the frame for
@@ -619,13 +573,13 @@ static uint16_t mfp_combined(void *pDataParams, uint16_t wOption, const uint8_t 
     }
     if (pData == NULL || bDataLength == 0)
     {
-        return SAM_STATUS(SAM_ERR_LENGTH_LC);
+        return SAM_STATUS(SAM_ERR_WRONG_LENGTH);
     }
     if ((wOption & COMBINED_CMD_RESP_MASK) == COMBINED_RESPONSE)
     {
-        if (pData[0] != MFP_OK)
+        if (pData[0] != MFP_RSP_OK)
         {
-            return SAM_STATUS(SAM_ERR_MIFARE_PLUS_GEN);
+            return SAM_STATUS(SAM_ERR_MFP_GEN);
         }
         pData++;
         bDataLength--;
@@ -662,7 +616,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_VirtualCardSupportMfp, (void *pDataParams, uin
 {
     uint16_t wStatus;
     const sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
-    const uint8_t *pIid = card_vc_block(MFP_IID_BLOCK);
+    const uint8_t *pIid = card_vc_block(MFP_INSTALLATION_ID);
     const uint8_t *pEntry, *pKey;
     uint8_t *pOut = sam_get()->aRx;
     uint8_t i;
@@ -675,7 +629,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_VirtualCardSupportMfp, (void *pDataParams, uin
     }
     if (pData == NULL || bDataLength == 0 || bDataLength % VC_ENTRY_LEN != 0)
     {
-        return SAM_STATUS(SAM_ERR_LENGTH_LC);
+        return SAM_STATUS(SAM_ERR_WRONG_LENGTH);
     }
     for (i = 0; i < bDataLength / VC_ENTRY_LEN; i++)
     {
@@ -684,10 +638,10 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_VirtualCardSupportMfp, (void *pDataParams, uin
         {
             continue;
         }
-        wStatus = card_vc_key(pEntry[VC_IID_LEN], pEntry[VC_IID_LEN + 1], MFP_POLL_ENC_KEY, &pKey);
+        wStatus = card_vc_key(pEntry[VC_IID_LEN], pEntry[VC_IID_LEN + 1], MFP_VC_POLL_ENC_KEY, &pKey);
         if (wStatus == ERR_SUCCESS)
         {
-            wStatus = card_vc_key(pEntry[VC_IID_LEN + 2], pEntry[VC_IID_LEN + 3], MFP_POLL_MAC_KEY, &pKey);
+            wStatus = card_vc_key(pEntry[VC_IID_LEN + 2], pEntry[VC_IID_LEN + 3], MFP_VC_POLL_MAC_KEY, &pKey);
         }
         if (wStatus == SAM_STATUS(ERR_AUTH_ERROR))
         {
@@ -727,7 +681,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_SelectVirtualCardMfp, (void *pDataParams, uint
     {
         return SAM_STATUS(ERR_INVALID_PARAMETER);
     }
-    wStatus = card_vc_key(bKeyNo, bKeyV, MFP_SELECT_VC_KEY, &pKey);
+    wStatus = card_vc_key(bKeyNo, bKeyV, MFP_VC_SELECT_KEY, &pKey);
     if (wStatus == ERR_SUCCESS)
     {
         card_mac(pKey, pRndQ, VC_RNDQ_LEN, pMac);
@@ -760,7 +714,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ProximityCheckMfp_Part1, (void *pDataParams, u
     {
         return SAM_STATUS(ERR_INVALID_PARAMETER);
     }
-    wStatus = card_vc_key(bKeyNo, bKeyV, MFP_PROXIMITY_KEY, &pKey);
+    wStatus = card_vc_key(bKeyNo, bKeyV, MFP_VC_PROXIMITY_KEY, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;

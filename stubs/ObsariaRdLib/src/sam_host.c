@@ -35,8 +35,6 @@
 
 /* Hal.SamAV2.Error */
 #define SAM_ERR_KEY_KUC_NO_INVALID  0x84
-#define SAM_ERR_WRONG_LENGTH_LC     0x86
-#define SAM_ERR_INTEGRITY           0x88
 #define SAM_ERR_WRONG_PARAMS        0x8C
 #define SAM_ERR_WRONG_LE            0x90
 
@@ -68,11 +66,6 @@
 #define SAM_TYPE_AES128             0x20
 #define SAM_TYPE_AES192             0x28
 #define SAM_TYPE_DES_CRC32          0x30
-
-/* KeyStore.KeyType of the other key types */
-#define KS_TYPE_AES192              0x0001
-#define KS_TYPE_2K3DES              0x0004
-#define KS_TYPE_3K3DES              0x0005
 
 /* The key entry's AV2 layout */
 #define ENTRY_LEN                   61
@@ -243,18 +236,6 @@ static host_lc_t *host_lc(const sam_hal_t *pHal)
     return &s_state.aLc[pHal->bLogicalChannel];
 }
 
-/* Random bytes of the SAM. */
-static void host_random(uint8_t *pOut, uint8_t bLen)
-{
-    uint8_t i;
-
-    for (i = 0; i < bLen; i++)
-    {
-        s_dwRandom = s_dwRandom * 1103515245u + 12345u;
-        pOut[i] = (uint8_t)(s_dwRandom >> 16);
-    }
-}
-
 /* The key store's key type, key length and number of versions of a SAM key type; 0 for none. */
 static uint8_t host_key_type(uint8_t bSamType, uint16_t *pwKeyType, uint8_t *pbVersions)
 {
@@ -262,56 +243,27 @@ static uint8_t host_key_type(uint8_t bSamType, uint16_t *pwKeyType, uint8_t *pbV
     switch (bSamType)
     {
     case SAM_TYPE_AES128:
-        *pwKeyType = SAM_KEY_TYPE_AES128;
+        *pwKeyType = KEY_TYPE_AES128;
         return 16;
     case SAM_TYPE_AES192:
-        *pwKeyType = KS_TYPE_AES192;
+        *pwKeyType = KEY_TYPE_AES192;
         *pbVersions = 2;
         return 24;
     case SAM_TYPE_3K3DES:
-        *pwKeyType = KS_TYPE_3K3DES;
+        *pwKeyType = KEY_TYPE_3K3DES;
         *pbVersions = 2;
         return 24;
     case SAM_TYPE_MIFARE:
-        *pwKeyType = SAM_KEY_TYPE_MIFARE;
+        *pwKeyType = KEY_TYPE_MIFARE;
         return 12;                      /* key A and key B of a 16-byte key */
     case SAM_TYPE_DESFIRE:
     case SAM_TYPE_ISO10116:
     case SAM_TYPE_DES_CRC32:
-        *pwKeyType = KS_TYPE_2K3DES;
+        *pwKeyType = KEY_TYPE_2K3DES;
         return 16;
     default:
         return 0;
     }
-}
-
-/* The position of version bKeyV in key entry bKeyNo, or -1 with the status: no such entry or
- * version, or the entry is disabled. */
-static int host_key(uint8_t bKeyNo, uint8_t bKeyV, uint16_t *pwStatus)
-{
-    const sam_key_entry_t *pEntry;
-    int i;
-
-    if (bKeyNo >= SAM_NUM_KEY_ENTRIES || sam_get()->aKeys[bKeyNo].bLen == 0)
-    {
-        *pwStatus = SIM_STATUS(COMP_HAL, SAM_ERR_KEY_REF_NO_INVALID);
-        return -1;
-    }
-    if (host_info(bKeyNo)->wSet & SET_DISABLED)
-    {
-        *pwStatus = SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
-        return -1;
-    }
-    pEntry = &sam_get()->aKeys[bKeyNo];
-    for (i = 0; i < SAM_NUM_KEY_VERSIONS; i++)
-    {
-        if (pEntry->abVersion[i] == bKeyV)
-        {
-            return i;
-        }
-    }
-    *pwStatus = SIM_STATUS(COMP_HAL, SAM_ERR_KEY_VERSION_INVALID);
-    return -1;
 }
 
 /* A key entry disabled by Disable Key Entry (sam.h). */
@@ -362,16 +314,15 @@ static void host_mac(const uint8_t *pKey, uint8_t bKeyLen, const uint8_t *pData,
 static uint16_t host_session_with(const sam_hal_t *pHal, uint8_t bKeyNo, uint8_t bKeyV)
 {
     const sam_channel_t *pChannel = &sam_get()->aChannel[pHal->bLogicalChannel];
-    const sam_key_entry_t *pEntry = &sam_get()->aKeys[bKeyNo];
-    uint16_t wStatus;
-    int i = host_key(bKeyNo, bKeyV, &wStatus);
+    const uint8_t *pKey;
+    uint8_t bLen;
+    uint16_t wStatus = sam_key(bKeyNo, bKeyV, &pKey, &bLen);
 
-    if (i < 0)
+    if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
-    if (!pChannel->bAuthenticated || pChannel->bSessionKeyLen != pEntry->bLen
-        || memcmp(pChannel->aSessionKey, pEntry->aKey[i], pEntry->bLen) != 0)
+    if (!pChannel->bAuthenticated || pChannel->bSessionKeyLen != bLen || memcmp(pChannel->aSessionKey, pKey, bLen) != 0)
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
     }
@@ -416,7 +367,7 @@ static uint16_t host_may_change(const sam_hal_t *pHal, uint8_t bOption, uint8_t 
     {
         if (bLen != bDataLen + SAM_UID_LEN)
         {
-            return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH_LC);
+            return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
         }
         wStatus = sam_hal_apdu(pHal, aTx, sizeof(aTx), aRx, &wRxLen);
         if (wStatus != ERR_SUCCESS)
@@ -437,7 +388,7 @@ static uint16_t host_may_change(const sam_hal_t *pHal, uint8_t bOption, uint8_t 
     {
         return host_offline(pHal, bKeyNoC, bKeyVC, pData, bDataLen, &pData[bDataLen]);
     }
-    return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH_LC);
+    return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
 }
 
 /* ------------------------------------------------------------------------------------------ */
@@ -627,7 +578,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_DisableKeyEntry, (void *pDataParams, uint8_t b
     }
     else
     {
-        wStatus = SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH_LC);
+        wStatus = SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
     }
     if (wStatus == ERR_SUCCESS)
     {
@@ -718,10 +669,9 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ActivateOfflineKey, (void *pDataParams, uint8_
 {
     uint16_t wStatus;
     sam_hal_t *pHal = host_hal(pDataParams, &wStatus);
-    const sam_key_entry_t *pEntry;
+    const uint8_t *pKey;
     host_lc_t *pLc;
-    uint8_t bClass;
-    int i;
+    uint8_t bLen, bClass;
 
     (void)pDivInput;
     if (pHal == NULL)
@@ -735,8 +685,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ActivateOfflineKey, (void *pDataParams, uint8_
     {
         return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
     }
-    i = host_key(bKeyNo, bKeyV, &wStatus);
-    if (i < 0)
+    wStatus = sam_key(bKeyNo, bKeyV, &pKey, &bLen);
+    if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
@@ -750,9 +700,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_ActivateOfflineKey, (void *pDataParams, uint8_
     {
         return wStatus;
     }
-    pEntry = &sam_get()->aKeys[bKeyNo];
-    memcpy(pLc->aKey, pEntry->aKey[i], pEntry->bLen);
-    pLc->bKeyLen = pEntry->bLen;
+    memcpy(pLc->aKey, pKey, bLen);
+    pLc->bKeyLen = bLen;
     pLc->bKeyNo = bKeyNo;
     pLc->bKeyV = bKeyV;
     pLc->bKeyClass = bClass;
@@ -853,7 +802,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_VerifyMAC, (void *pDataParams, uint16_t wOptio
     bLen = host_mac_len(bNum);
     if (bLen == 0 || pTxBuffer == NULL || bTxLength < bLen)
     {
-        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH_LC);
+        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
     }
     host_mac(pLc->aKey, pLc->bKeyLen, pTxBuffer, (uint16_t)(bTxLength - bLen), aMac);
     host_mac_num(bNum, aMac, aExpected);
@@ -957,7 +906,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_LoadInitVector, (void *pDataParams, const uint
     }
     if (pInitVector == NULL || (bInitVectorLength != 8 && bInitVectorLength != 16))
     {
-        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH_LC);
+        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
     }
     pLc = host_lc(pHal);
     memcpy(pLc->aIv, pInitVector, bInitVectorLength);
@@ -977,11 +926,10 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_LockUnlock, (void *pDataParams, uint8_t bMode,
     (pDataParams, bMode, wRdKeyNo, wRdKeyV, bSamKeyNo, bSamKeyV, bUnlockKeyNo, bUnlockKeyV, dwMaxChainBlocks))
 {
     uint16_t wStatus;
-    const sam_key_entry_t *pEntry;
+    const uint8_t *pSamKey, *pUnlockKey;
     uint8_t aKey[SAM_KEY_MAX_LEN];
-    uint8_t bKeyLen;
+    uint8_t bKeyLen, bSamKeyLen, bUnlockKeyLen;
     uint16_t wKeyType;
-    int i;
 
     (void)dwMaxChainBlocks;
     if (sam_hal(pDataParams, &wStatus) == NULL)
@@ -997,12 +945,12 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_LockUnlock, (void *pDataParams, uint8_t bMode,
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
     }
-    i = host_key(bSamKeyNo, bSamKeyV, &wStatus);
-    if (i < 0)
+    wStatus = sam_key(bSamKeyNo, bSamKeyV, &pSamKey, &bSamKeyLen);
+    if (wStatus == ERR_SUCCESS && bMode == LOCK_WITH_UNLOCK_KEY)
     {
-        return wStatus;
+        wStatus = sam_key(bUnlockKeyNo, bUnlockKeyV, &pUnlockKey, &bUnlockKeyLen);
     }
-    if (bMode == LOCK_WITH_UNLOCK_KEY && host_key(bUnlockKeyNo, bUnlockKeyV, &wStatus) < 0)
+    if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
@@ -1011,8 +959,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_LockUnlock, (void *pDataParams, uint8_t bMode,
     {
         return wStatus;
     }
-    pEntry = &sam_get()->aKeys[bSamKeyNo];
-    if (wKeyType != pEntry->wKeyType || bKeyLen != pEntry->bLen || memcmp(aKey, pEntry->aKey[i], bKeyLen) != 0)
+    if (wKeyType != sam_get()->aKeys[bSamKeyNo].wKeyType || bKeyLen != bSamKeyLen || memcmp(aKey, pSamKey, bKeyLen) != 0)
     {
         return SIM_STATUS(COMP_HAL, ERR_AUTH_ERROR);
     }
@@ -1109,8 +1056,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_DumpSecretKey, (void *pDataParams, uint8_t bCr
     (pDataParams, bCrypto, bKeyNo, bKeyV, pDivInput, bDivInputLength, pSecretKey, pSecretKeyLength))
 {
     uint16_t wStatus;
-    const sam_key_entry_t *pEntry;
-    int i;
+    const uint8_t *pKey;
+    uint8_t bLen;
 
     (void)pDivInput;
     *pSecretKeyLength = 0;
@@ -1122,8 +1069,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_DumpSecretKey, (void *pDataParams, uint8_t bCr
     {
         return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
     }
-    i = host_key(bKeyNo, bKeyV, &wStatus);
-    if (i < 0)
+    wStatus = sam_key(bKeyNo, bKeyV, &pKey, &bLen);
+    if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
     }
@@ -1136,9 +1083,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_DumpSecretKey, (void *pDataParams, uint8_t bCr
     {
         return wStatus;
     }
-    pEntry = &sam_get()->aKeys[bKeyNo];
-    memcpy(pSecretKey, pEntry->aKey[i], pEntry->bLen);
-    *pSecretKeyLength = pEntry->bLen;
+    memcpy(pSecretKey, pKey, bLen);
+    *pSecretKeyLength = bLen;
     return ERR_SUCCESS;
 }
 
@@ -1164,7 +1110,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_GetChallenge, (void *pDataParams, uint8_t bExp
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LE);
     }
-    host_random(pLc->aChal, bExpL);
+    sim_random(&s_dwRandom, pLc->aChal, bExpL);
     pLc->bChalLen = bExpL;
     memcpy(pRnd, pLc->aChal, bExpL);
     return ERR_SUCCESS;
@@ -1177,10 +1123,9 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_IsoExternalAuthenticate, (void *pDataParams, u
 {
     uint16_t wStatus;
     sam_hal_t *pHal = host_hal(pDataParams, &wStatus);
-    const sam_key_entry_t *pEntry;
+    const uint8_t *pKey;
     host_lc_t *pLc;
-    uint8_t bRnd;
-    int i;
+    uint8_t bRnd, bLen;
 
     if (pHal == NULL)
     {
@@ -1193,15 +1138,14 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_IsoExternalAuthenticate, (void *pDataParams, u
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
     }
-    i = host_key(bKeyNo, bKeyV, &wStatus);
-    if (i < 0)
+    wStatus = sam_key(bKeyNo, bKeyV, &pKey, &bLen);
+    if (wStatus != ERR_SUCCESS)
     {
         pLc->bChalLen = 0;
         return wStatus;
     }
-    pEntry = &sam_get()->aKeys[bKeyNo];
-    if (pEncRnd == NULL || bEncRndLength != 2 * bRnd + pEntry->bLen || memcmp(&pEncRnd[bRnd], pLc->aChal, bRnd) != 0
-        || memcmp(&pEncRnd[2 * bRnd], pEntry->aKey[i], pEntry->bLen) != 0)
+    if (pEncRnd == NULL || bEncRndLength != 2 * bRnd + bLen || memcmp(&pEncRnd[bRnd], pLc->aChal, bRnd) != 0
+        || memcmp(&pEncRnd[2 * bRnd], pKey, bLen) != 0)
     {
         pLc->bChalLen = 0;
         return SIM_STATUS(COMP_HAL, ERR_AUTH_ERROR);
@@ -1240,9 +1184,9 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_SAM_IsoInternalAuthenticate, (void *pDataParams, c
     }
     if (pRPcd2 == NULL || bRPcd2Length != bRnd)
     {
-        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH_LC);
+        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
     }
-    host_random(pRx, bRnd);
+    sim_random(&s_dwRandom, pRx, bRnd);
     memcpy(&pRx[bRnd], pRPcd2, bRnd);
     pLc->bIsoAuth = 0;
     pLc->bChalLen = 0;

@@ -22,26 +22,21 @@
  *
  * The keys come from the SAM's key entries as sam.c's sam_key() finds them (a disabled entry is
  * refused); a Classic's keys A and B from a MIFARE entry (sam_mifare_key(), as in non-X mode), a
- * Plus's from an AES-128 entry. The SAM comes with the delivery keys of entry 0 alone: a MIFARE
+ * Plus's from an AES-128 entry (sam_aes_key()). The SAM comes with the delivery keys of entry 0 alone: a MIFARE
  * entry is one that Change Key Entry (sam_host.c) or Update Key Entries (sam_pki.c) wrote.
  */
 #include <string.h>
 
+#include "mfdf.h"
+#include "mfp.h"
 #include "sam.h"
 
 /* Hal.SamAV2.Error */
-#define SAMX_ERR_WRONG_LENGTH       0x86
-#define SAMX_ERR_MFP_GEN            0x95    /* the Plus answered an error: its status in the PICC return code */
 #define SAMX_ERR_UID_INCOMPLETE     0x96
 #define SAMX_ERR_DESFIRE_GEN        0x97
 #define SAMX_ERR_MIFARE_GEN         0x9C
 #define SAMX_ERR_MIFARE_NAK4        0x9F
 
-/* KeyStore.KeyType, as the SAM's key entries keep it. */
-#define SAMX_KEY_TYPE_2K3DES        0x0004
-#define SAMX_KEY_TYPE_3K3DES        0x0005
-
-#define SAMX_MIFARE_KEY_LEN         6
 #define SAMX_FSDI                   8       /* the SAM takes frames of 256 bytes */
 #define SAMX_MAX_CID                14
 #define SAMX_DATA_MAX               4096
@@ -63,40 +58,9 @@
 #define SAMX_MFP_FIRST_AUTH         0x01
 
 /* Card commands and answers. */
-#define DF_CMD_AUTH_NATIVE          0x0A
-#define DF_CMD_AUTH_ISO             0x1A
-#define DF_CMD_AUTH_AES             0xAA
-#define DF_CMD_CHANGE_KEY           0xC4
-#define DF_CMD_MORE                 0xAF
-#define DF_OK                       0x00
 #define DF_ISO_STATUS               0x91
-#define MFC_CMD_AUTH_A              0x60
-#define MFC_CMD_AUTH_B              0x61
-#define MFC_CMD_READ                0x30
-#define MFC_CMD_WRITE               0xA0
-#define MFC_CMD_DECREMENT           0xC0
-#define MFC_CMD_INCREMENT           0xC1
-#define MFC_CMD_RESTORE             0xC2
-#define MFC_CMD_TRANSFER            0xB0
 #define MFC_CMD_UL_WRITE            0xA2
-#define MFC_ACK                     0x0A
-#define MFC_NAK4                    0x04
-#define MFC_KEYA                    0x0A
-#define MFC_KEYB                    0x0B
-#define MFC_BLOCK_SIZE              16
-#define MFP_CMD_WRITE_PERSO         0xA8
-#define MFP_CMD_FIRST_AUTH          0x70
-#define MFP_CMD_FOLLOWING_AUTH      0x76
-#define MFP_CMD_READ                0x33
-#define MFP_CMD_WRITE               0xA3
-#define MFP_RSP_OK                  0x90
-#define MFP_RSP_AUTH                0x06
-#define MFP_RSP_NOT_ALLOWED         0x0B
-#define MFP_BLOCK_SIZE              16
 #define MFP_IID_LEN                 16
-#define MFP_VC_SELECT_KEY           0xA000
-#define MFP_VC_PROXIMITY_KEY        0xA001
-#define MFP_VC_IID                  0xB001
 
 /* The protocol layers (iso14443_3a.c, iso14443_4.c), called without a layer of their own. */
 uint16_t phpalI14443p3a_RequestA(void *pDataParams, uint8_t *pAtqA);
@@ -115,10 +79,8 @@ uint16_t phpalI14443p4_Exchange(void *pDataParams, uint16_t wOption, const uint8
     uint8_t **ppRxBuffer, uint16_t *pRxLength);
 uint16_t phpalI14443p4_Deselect(void *pDataParams);
 
-/* What the reader IC and the families hand over (rwd.c, mfp.c, mfdf.c). */
+/* The reader IC's registers (rwd.c). */
 uint8_t *sim_rwd_register(uint8_t bAddress);
-const uint8_t *sim_mfp_vc_block(sim_card_t *pCard, uint16_t wAddr);
-const uint8_t *sim_mfdf_vc(sim_card_t *pCard, const uint8_t **ppIid, uint8_t *pbIidLen, uint8_t *pbKeyLen);
 
 /* The SAM's ISO14443-4 context: the card it activated in layer 4 and its CID. */
 static sim_card_t *s_pL4Card;
@@ -170,20 +132,6 @@ static uint16_t x_key(uint8_t bKeyNo, uint8_t bKeyV, uint8_t *pKey, uint8_t *pbL
     return wStatus;
 }
 
-/* A 16-byte AES key of the SAM (the Plus's keys). */
-static uint16_t x_aes_key(uint8_t bKeyNo, uint8_t bKeyV, uint8_t *pKey)
-{
-    uint8_t bLen;
-    uint16_t wKeyType;
-    uint16_t wStatus = x_key(bKeyNo, bKeyV, pKey, &bLen, &wKeyType);
-
-    if (wStatus == ERR_SUCCESS && (wKeyType != SAM_KEY_TYPE_AES128 || bLen != MFP_BLOCK_SIZE))
-    {
-        wStatus = SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
-    }
-    return wStatus;
-}
-
 /* The card the SAM holds in layer 4, or NULL (none, or it left layer 4). */
 static sim_card_t *x_l4_card(void)
 {
@@ -197,24 +145,14 @@ static sim_card_t *x_l4_card(void)
  * is left in g_sim.aRx. */
 static uint16_t x_card(uint16_t wOption, const uint8_t *pTx, uint16_t wTxLen, uint16_t *pwRxLen)
 {
-    sim_card_t *pCard = sim_field_card(SIM_TECH_14443A);
     uint8_t *pRx;
-    uint16_t wStatus;
 
     *pwRxLen = 0;
     if (x_l4_card() != NULL)
     {
         return x_status(phpalI14443p4_Exchange(NULL, wOption, pTx, wTxLen, &pRx, pwRxLen));
     }
-    if (pCard == NULL || pCard->eState != CARD_ACTIVE || pCard->bLayer4 || pCard->pProfile->pOps == NULL
-        || pCard->pProfile->pOps->pfnL3 == NULL)
-    {
-        sim_clock(SIM_TECH_14443A, (uint16_t)(wTxLen + 2), 0);
-        return SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
-    }
-    wStatus = pCard->pProfile->pOps->pfnL3(pCard, pTx, wTxLen, g_sim.aRx, pwRxLen);
-    sim_clock(SIM_TECH_14443A, (uint16_t)(wTxLen + 2), *pwRxLen);
-    return wStatus;
+    return sim_card_l3(pTx, wTxLen, pwRxLen);
 }
 
 /* ------------------------------------------------------------------------------------------ */
@@ -625,13 +563,13 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_DESFireAuthenticatePICC, (void *pDataParams, uint8
     }
     switch (wKeyType)
     {
-    case SAM_KEY_TYPE_AES128:
+    case KEY_TYPE_AES128:
         aCmd[0] = DF_CMD_AUTH_AES;
         break;
-    case SAMX_KEY_TYPE_2K3DES:
+    case KEY_TYPE_2K3DES:
         aCmd[0] = (bISOMode & SAMX_DF_ISO_COMPLIANT) ? DF_CMD_AUTH_ISO : DF_CMD_AUTH_NATIVE;
         break;
-    case SAMX_KEY_TYPE_3K3DES:
+    case KEY_TYPE_3K3DES:
         aCmd[0] = DF_CMD_AUTH_ISO;
         break;
     default:
@@ -676,7 +614,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_DESFireChangeKeyPICC, (void *pDataParams, uint8_t 
     aCmd[1] = (uint8_t)(bCfg & SAMX_DF_CFG_KEY_NO);
     if (bCfg & SAMX_DF_CFG_MASTER_KEY)
     {
-        aCmd[1] |= (wKeyType == SAM_KEY_TYPE_AES128) ? 0x80 : ((wKeyType == SAMX_KEY_TYPE_3K3DES) ? 0x40 : 0x00);
+        aCmd[1] |= (wKeyType == KEY_TYPE_AES128) ? 0x80 : ((wKeyType == KEY_TYPE_3K3DES) ? 0x40 : 0x00);
     }
     aCmd[3 + aCmd[2]] = bKeyVNew;
     return x_desfire(aCmd, (uint8_t)(4 + aCmd[2]), (bCfg & SAMX_DF_ISO_APDU) != 0);
@@ -767,7 +705,7 @@ static uint16_t x_mfc_acked(const uint8_t *pTx, uint16_t wTxLen)
 
     if (wStatus == ERR_SUCCESS && (wRxLen != 1 || g_sim.aRx[0] != MFC_ACK))
     {
-        wStatus = SIM_STATUS(COMP_HAL, (wRxLen == 1 && g_sim.aRx[0] == MFC_NAK4) ? SAMX_ERR_MIFARE_NAK4 : SAMX_ERR_MIFARE_GEN);
+        wStatus = SIM_STATUS(COMP_HAL, (wRxLen == 1 && g_sim.aRx[0] == MFC_NAK) ? SAMX_ERR_MIFARE_NAK4 : SAMX_ERR_MIFARE_GEN);
     }
     return wStatus;
 }
@@ -785,7 +723,7 @@ static uint16_t x_mfc_write(uint8_t bBlock, const uint8_t *pData, int bUltraligh
     }
     aTx[0] = MFC_CMD_WRITE;
     wStatus = x_mfc_acked(aTx, 2);
-    return (wStatus == ERR_SUCCESS) ? x_mfc_acked(pData, MFC_BLOCK_SIZE) : wStatus;
+    return (wStatus == ERR_SUCCESS) ? x_mfc_acked(pData, SIM_MFC_BLOCK_SIZE) : wStatus;
 }
 
 /* INCREMENT, DECREMENT or RESTORE of bSource with the 4-byte operand (no answer when the card
@@ -814,7 +752,7 @@ static uint16_t x_mfc_value(uint8_t bCmd, uint8_t bSource, uint8_t bDest, const 
  * the UID's 4 bytes; a card that goes silent refused the key. */
 static uint16_t x_mfc_auth(int bDiversify, const uint8_t *pUid, uint8_t bKeyNo, uint8_t bKeyV, uint8_t bKeyType, uint8_t bBlock)
 {
-    uint8_t aTx[2 + SAMX_MIFARE_KEY_LEN + 4];
+    uint8_t aTx[2 + MFC_KEY_LEN + 4];
     uint16_t wStatus;
     const uint8_t *pKey;
     const sim_card_t *pCard;
@@ -834,8 +772,8 @@ static uint16_t x_mfc_auth(int bDiversify, const uint8_t *pUid, uint8_t bKeyNo, 
     }
     aTx[0] = (uint8_t)((bKeyType == MFC_KEYA) ? MFC_CMD_AUTH_A : MFC_CMD_AUTH_B);
     aTx[1] = bBlock;
-    memcpy(&aTx[2], pKey, SAMX_MIFARE_KEY_LEN);
-    memcpy(&aTx[2 + SAMX_MIFARE_KEY_LEN], pUid, 4);
+    memcpy(&aTx[2], pKey, MFC_KEY_LEN);
+    memcpy(&aTx[2 + MFC_KEY_LEN], pUid, 4);
     pCard = sim_field_card(SIM_TECH_14443A);
     if (pCard == NULL || pCard->eState != CARD_ACTIVE)
     {
@@ -864,21 +802,21 @@ static uint16_t x_mfc_read(const uint8_t *pBlocks, uint8_t bBlocksLength, uint8_
         {
             return wStatus;
         }
-        if (wRxLen != MFC_BLOCK_SIZE)
+        if (wRxLen != SIM_MFC_BLOCK_SIZE)
         {
-            return SIM_STATUS(COMP_HAL, (wRxLen == 1 && g_sim.aRx[0] == MFC_NAK4) ? SAMX_ERR_MIFARE_NAK4 : SAMX_ERR_MIFARE_GEN);
+            return SIM_STATUS(COMP_HAL, (wRxLen == 1 && g_sim.aRx[0] == MFC_NAK) ? SAMX_ERR_MIFARE_NAK4 : SAMX_ERR_MIFARE_GEN);
         }
-        memcpy(&s_aData[i * MFC_BLOCK_SIZE], g_sim.aRx, MFC_BLOCK_SIZE);
+        memcpy(&s_aData[i * SIM_MFC_BLOCK_SIZE], g_sim.aRx, SIM_MFC_BLOCK_SIZE);
     }
     *ppData = s_aData;
-    *pDataLength = (uint16_t)(bBlocksLength * MFC_BLOCK_SIZE);
+    *pDataLength = (uint16_t)(bBlocksLength * SIM_MFC_BLOCK_SIZE);
     return ERR_SUCCESS;
 }
 
 /* [block, 16 bytes] (Ultralight: [page, 4 bytes]) each. */
 static uint16_t x_mfc_write_blocks(const uint8_t *pData, uint8_t bDataLength, int bUltralight)
 {
-    uint8_t bRecord = (uint8_t)(bUltralight ? 5 : 1 + MFC_BLOCK_SIZE);
+    uint8_t bRecord = (uint8_t)(bUltralight ? 5 : 1 + SIM_MFC_BLOCK_SIZE);
     uint16_t wStatus = ERR_SUCCESS;
     uint8_t i;
 
@@ -956,7 +894,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfValueWrite, (void *pDataParams, const uint8_t *p
     (pDataParams, pBlocks, bBlockLength))
 {
     uint16_t wStatus = ERR_SUCCESS;
-    uint8_t aBlock[MFC_BLOCK_SIZE];
+    uint8_t aBlock[SIM_MFC_BLOCK_SIZE];
     uint8_t i, k;
 
     if (!x_hal(pDataParams, &wStatus))
@@ -1079,7 +1017,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfChangeKey, (void *pDataParams, uint8_t bKeyCompM
 {
     uint16_t wStatus;
     const uint8_t *pKeyA, *pKeyB;
-    uint8_t aTrailer[MFC_BLOCK_SIZE];
+    uint8_t aTrailer[SIM_MFC_BLOCK_SIZE];
 
     (void)pUid; (void)bDivBlockNo;
     if (!x_hal(pDataParams, &wStatus))
@@ -1103,9 +1041,9 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfChangeKey, (void *pDataParams, uint8_t bKeyCompM
     {
         return wStatus;
     }
-    memcpy(aTrailer, pKeyA, SAMX_MIFARE_KEY_LEN);
-    memcpy(&aTrailer[SAMX_MIFARE_KEY_LEN], pAccessConditions, 4);
-    memcpy(&aTrailer[SAMX_MIFARE_KEY_LEN + 4], pKeyB, SAMX_MIFARE_KEY_LEN);
+    memcpy(aTrailer, pKeyA, MFC_KEY_LEN);
+    memcpy(&aTrailer[MFC_KEY_LEN], pAccessConditions, 4);
+    memcpy(&aTrailer[MFC_KEY_LEN + 4], pKeyB, MFC_KEY_LEN);
     return x_mfc_write(bBlockNo, aTrailer, 0);
 }
 
@@ -1125,10 +1063,10 @@ static uint16_t x_mfp(const uint8_t *pTx, uint16_t wTxLen, uint8_t *pbReturn, ui
     }
     if (*pwRxLen == 0)
     {
-        return SIM_STATUS(COMP_HAL, SAMX_ERR_MFP_GEN);
+        return SIM_STATUS(COMP_HAL, SAM_ERR_MFP_GEN);
     }
     *pbReturn = g_sim.aRx[0];
-    return (g_sim.aRx[0] == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAMX_ERR_MFP_GEN);
+    return (g_sim.aRx[0] == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAM_ERR_MFP_GEN);
 }
 
 /* The plain command the Plus takes for a read (0x30..0x37), a write (0xA0..0xA3) or a MACed
@@ -1146,21 +1084,39 @@ static uint8_t x_mfp_plain(uint8_t bCmd)
     return (uint8_t)((bCmd >= 0xB1 && bCmd <= 0xB9 && (bCmd & 1)) ? bCmd - 1 : bCmd);
 }
 
-/* The virtual card of the card the SAM holds in layer 4: its IID and the key of the Plus's
- * block wKeyBlock (a DESFire EV2's keys are all its PICC master key); NULL for none. */
-static const uint8_t *x_vc_key(sim_card_t *pCard, uint16_t wKeyBlock, uint8_t *pbKeyLen, const uint8_t **ppIid,
-    uint8_t *pbIidLen)
+/* [bCmd, block (2, LSB first), the SAM's AES key]: an authentication or a key change. */
+static uint16_t x_mfp_key(uint8_t bCmd, uint16_t wBlockNo, uint8_t bKeyNo, uint8_t bKeyV, uint8_t bDivInputLength,
+    uint8_t *pPiccReturnCode)
 {
-    *ppIid = NULL;
-    *pbIidLen = 0;
-    if (pCard->pMfp != NULL)
+    uint8_t aTx[3 + MFP_BLOCK_SIZE] = { bCmd, (uint8_t)(wBlockNo & 0xFF), (uint8_t)(wBlockNo >> 8) };
+    const uint8_t *pKey;
+    uint16_t wRxLen, wStatus;
+
+    if (bDivInputLength != 0)
     {
-        *ppIid = sim_mfp_vc_block(pCard, MFP_VC_IID);
-        *pbIidLen = MFP_IID_LEN;
-        *pbKeyLen = MFP_BLOCK_SIZE;
-        return sim_mfp_vc_block(pCard, wKeyBlock);
+        return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
     }
-    return (pCard->pMfdf != NULL) ? sim_mfdf_vc(pCard, ppIid, pbIidLen, pbKeyLen) : NULL;
+    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
+    if (wStatus != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    memcpy(&aTx[3], pKey, MFP_BLOCK_SIZE);
+    return x_mfp(aTx, sizeof(aTx), pPiccReturnCode, &wRxLen);
+}
+
+/* A command as given, its first byte the plain command the Plus takes. */
+static uint16_t x_mfp_combined(const uint8_t *pCmd, uint8_t bLen, uint8_t *pPiccReturnCode, uint16_t *pwRxLen)
+{
+    uint8_t aTx[256];
+
+    if (pCmd == NULL || bLen == 0)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
+    }
+    memcpy(aTx, pCmd, bLen);
+    aTx[0] = x_mfp_plain(aTx[0]);
+    return x_mfp(aTx, bLen, pPiccReturnCode, pwRxLen);
 }
 
 /* [block (2, LSB first), 16 bytes] each, written in personalization (SL0). */
@@ -1196,27 +1152,14 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpAuthenticate, (void *pDataParams, uint8_t bOpti
     pPcdCapsIn, bPcdCapsInLength, pDivInput, bDivInputLength, pPcdCapsOut, pPdCaps, pPiccReturnCode))
 {
     uint16_t wStatus;
-    uint8_t aTx[3 + MFP_BLOCK_SIZE];
-    uint16_t wRxLen;
 
     (void)pPcdCapsIn; (void)bPcdCapsInLength; (void)pDivInput;
     if (!x_hal(pDataParams, &wStatus))
     {
         return wStatus;
     }
-    if (bDivInputLength != 0)
-    {
-        return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
-    }
-    wStatus = x_aes_key(bKeyNo, bKeyV, &aTx[3]);
-    if (wStatus != ERR_SUCCESS)
-    {
-        return wStatus;
-    }
-    aTx[0] = (uint8_t)((bOption & SAMX_MFP_FIRST_AUTH) ? MFP_CMD_FIRST_AUTH : MFP_CMD_FOLLOWING_AUTH);
-    aTx[1] = (uint8_t)(wBlockNo & 0xFF);
-    aTx[2] = (uint8_t)(wBlockNo >> 8);
-    wStatus = x_mfp(aTx, sizeof(aTx), pPiccReturnCode, &wRxLen);
+    wStatus = x_mfp_key((uint8_t)((bOption & SAMX_MFP_FIRST_AUTH) ? MFP_CMD_FIRST_AUTH : MFP_CMD_FOLLOWING_AUTH), wBlockNo,
+        bKeyNo, bKeyV, bDivInputLength, pPiccReturnCode);
     if (wStatus == ERR_SUCCESS)
     {
         memset(pPcdCapsOut, 0, 6);
@@ -1231,7 +1174,6 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpCombinedRead, (void *pDataParams, uint16_t wOpt
     (pDataParams, wOption, pPlainCommand, bPlainCommandLength, ppData, pDataLength, pPiccReturnCode))
 {
     uint16_t wStatus;
-    uint8_t aTx[256];
     uint16_t wRxLen;
 
     (void)wOption;
@@ -1240,13 +1182,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpCombinedRead, (void *pDataParams, uint16_t wOpt
     {
         return wStatus;
     }
-    if (pPlainCommand == NULL || bPlainCommandLength == 0)
-    {
-        return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
-    }
-    memcpy(aTx, pPlainCommand, bPlainCommandLength);
-    aTx[0] = x_mfp_plain(aTx[0]);
-    wStatus = x_mfp(aTx, bPlainCommandLength, pPiccReturnCode, &wRxLen);
+    wStatus = x_mfp_combined(pPlainCommand, bPlainCommandLength, pPiccReturnCode, &wRxLen);
     if (wStatus == ERR_SUCCESS)
     {
         *ppData = &g_sim.aRx[1];
@@ -1260,21 +1196,10 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpCombinedWrite, (void *pDataParams, uint16_t wOp
     uint8_t bDataLength, uint8_t *pPiccReturnCode), (pDataParams, wOption, pData, bDataLength, pPiccReturnCode))
 {
     uint16_t wStatus;
-    uint8_t aTx[256];
     uint16_t wRxLen;
 
     (void)wOption;
-    if (!x_hal(pDataParams, &wStatus))
-    {
-        return wStatus;
-    }
-    if (pData == NULL || bDataLength == 0)
-    {
-        return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
-    }
-    memcpy(aTx, pData, bDataLength);
-    aTx[0] = x_mfp_plain(aTx[0]);
-    return x_mfp(aTx, bDataLength, pPiccReturnCode, &wRxLen);
+    return x_hal(pDataParams, &wStatus) ? x_mfp_combined(pData, bDataLength, pPiccReturnCode, &wRxLen) : wStatus;
 }
 
 /* The key block wBlockNo (0xA0, MACed 0xA1) gets the SAM's AES key. */
@@ -1283,27 +1208,10 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpChangeKey, (void *pDataParams, uint8_t bCmd, ui
     (pDataParams, bCmd, wBlockNo, bKeyNo, bKeyV, pDivInput, bDivInputLength, pPiccReturnCode))
 {
     uint16_t wStatus;
-    uint8_t aTx[3 + MFP_BLOCK_SIZE];
-    uint16_t wRxLen;
 
     (void)pDivInput;
-    if (!x_hal(pDataParams, &wStatus))
-    {
-        return wStatus;
-    }
-    if (bDivInputLength != 0)
-    {
-        return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
-    }
-    wStatus = x_aes_key(bKeyNo, bKeyV, &aTx[3]);
-    if (wStatus != ERR_SUCCESS)
-    {
-        return wStatus;
-    }
-    aTx[0] = x_mfp_plain(bCmd);
-    aTx[1] = (uint8_t)(wBlockNo & 0xFF);
-    aTx[2] = (uint8_t)(wBlockNo >> 8);
-    return x_mfp(aTx, sizeof(aTx), pPiccReturnCode, &wRxLen);
+    return x_hal(pDataParams, &wStatus)
+        ? x_mfp_key(x_mfp_plain(bCmd), wBlockNo, bKeyNo, bKeyV, bDivInputLength, pPiccReturnCode) : wStatus;
 }
 
 /* The proximity check of the card the SAM holds in layer 4: its proximity check key (a Plus's
@@ -1313,8 +1221,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpProximityCheck, (void *pDataParams, uint8_t bOp
     (pDataParams, bOption, bKeyNo, bKeyV, bBlCnt, pDivInput, bDivInputLength, pPiccReturnCode))
 {
     uint16_t wStatus;
-    uint8_t aKey[MFP_BLOCK_SIZE], bKeyLen, bIidLen;
-    const uint8_t *pCardKey, *pIid;
+    uint8_t bKeyLen, bIidLen;
+    const uint8_t *pKey, *pCardKey, *pIid;
     sim_card_t *pCard;
 
     (void)bOption; (void)bBlCnt; (void)pDivInput;
@@ -1326,7 +1234,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpProximityCheck, (void *pDataParams, uint8_t bOp
     {
         return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
     }
-    wStatus = x_aes_key(bKeyNo, bKeyV, aKey);
+    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
@@ -1336,10 +1244,10 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpProximityCheck, (void *pDataParams, uint8_t bOp
         return SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
     }
     sim_clock(SIM_TECH_14443A, 16, 16);
-    pCardKey = x_vc_key(pCard, MFP_VC_PROXIMITY_KEY, &bKeyLen, &pIid, &bIidLen);
-    *pPiccReturnCode = (pCardKey != NULL && bKeyLen == MFP_BLOCK_SIZE && memcmp(pCardKey, aKey, MFP_BLOCK_SIZE) == 0)
+    pCardKey = sim_vc_key(pCard, MFP_VC_PROXIMITY_KEY, &bKeyLen, &pIid, &bIidLen);
+    *pPiccReturnCode = (pCardKey != NULL && bKeyLen == MFP_BLOCK_SIZE && memcmp(pCardKey, pKey, MFP_BLOCK_SIZE) == 0)
         ? MFP_RSP_OK : MFP_RSP_AUTH;
-    return (*pPiccReturnCode == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAMX_ERR_MFP_GEN);
+    return (*pPiccReturnCode == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAM_ERR_MFP_GEN);
 }
 
 /* IIDs (16 bytes each) offered to the card the SAM holds in layer 4; with TX chaining more
@@ -1364,13 +1272,13 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpVirtualCardSupport, (void *pDataParams, uint16_
     }
     if (pData == NULL || bDataLength == 0 || bDataLength % MFP_IID_LEN != 0)
     {
-        return SIM_STATUS(COMP_HAL, SAMX_ERR_WRONG_LENGTH);
+        return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
     }
     if ((pCard = x_l4_card()) == NULL)
     {
         return SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
     }
-    x_vc_key(pCard, MFP_VC_SELECT_KEY, &bKeyLen, &pIid, &bIidLen);
+    sim_vc_key(pCard, MFP_VC_SELECT_KEY, &bKeyLen, &pIid, &bIidLen);
     for (i = 0; i < bDataLength; i = (uint8_t)(i + MFP_IID_LEN), s_wVcOffered++)
     {
         sim_clock(SIM_TECH_14443A, 1 + MFP_IID_LEN, 1);
@@ -1403,8 +1311,8 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpSelectVirtualCard, (void *pDataParams, uint8_t 
     (pDataParams, bKeyNo, bKeyV, pIid, pDivInput, bDivInputLength, pPiccReturnCode))
 {
     uint16_t wStatus;
-    uint8_t aKey[MFP_BLOCK_SIZE], bKeyLen, bIidLen;
-    const uint8_t *pCardKey, *pCardIid;
+    uint8_t bKeyLen, bIidLen;
+    const uint8_t *pKey, *pCardKey, *pCardIid;
     sim_card_t *pCard;
 
     (void)pDivInput;
@@ -1420,7 +1328,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpSelectVirtualCard, (void *pDataParams, uint8_t 
     {
         return SIM_STATUS(COMP_HAL, ERR_INVALID_PARAMETER);
     }
-    wStatus = x_aes_key(bKeyNo, bKeyV, aKey);
+    wStatus = sam_aes_key(bKeyNo, bKeyV, &pKey);
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
@@ -1430,15 +1338,15 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfpSelectVirtualCard, (void *pDataParams, uint8_t 
         return SIM_STATUS(COMP_HAL, ERR_IO_TIMEOUT);
     }
     sim_clock(SIM_TECH_14443A, 1 + MFP_IID_LEN + 8, 1);
-    pCardKey = x_vc_key(pCard, MFP_VC_SELECT_KEY, &bKeyLen, &pCardIid, &bIidLen);
+    pCardKey = sim_vc_key(pCard, MFP_VC_SELECT_KEY, &bKeyLen, &pCardIid, &bIidLen);
     if (pCardIid == NULL || bIidLen != MFP_IID_LEN || memcmp(pIid, pCardIid, MFP_IID_LEN) != 0)
     {
         *pPiccReturnCode = MFP_RSP_NOT_ALLOWED;
     }
     else
     {
-        *pPiccReturnCode = (pCardKey != NULL && bKeyLen == MFP_BLOCK_SIZE && memcmp(pCardKey, aKey, MFP_BLOCK_SIZE) == 0)
+        *pPiccReturnCode = (pCardKey != NULL && bKeyLen == MFP_BLOCK_SIZE && memcmp(pCardKey, pKey, MFP_BLOCK_SIZE) == 0)
             ? MFP_RSP_OK : MFP_RSP_AUTH;
     }
-    return (*pPiccReturnCode == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAMX_ERR_MFP_GEN);
+    return (*pPiccReturnCode == MFP_RSP_OK) ? ERR_SUCCESS : SIM_STATUS(COMP_HAL, SAM_ERR_MFP_GEN);
 }

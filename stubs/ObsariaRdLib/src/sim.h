@@ -169,6 +169,9 @@ int sim_buffer_tx(uint16_t wOption, const uint8_t *pTx, uint16_t wTxLen, uint16_
 /* ISO14443-3 CRC_A of a frame. */
 uint16_t sim_crc_a(const uint8_t *pData, uint16_t wLen);
 
+/* bLen random bytes from the seed *pdwSeed, which each part that hands out random numbers keeps. */
+void sim_random(uint32_t *pdwSeed, uint8_t *pOut, uint8_t bLen);
+
 /* The SAM in the reader's slot (sam.c), reached through the PC/SC BAL: its port in the PC/SC
  * port list, and the port calls and the exchange of the PC/SC BAL. */
 uint16_t sim_sam_port_list(uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts);
@@ -191,6 +194,13 @@ uint16_t sim_pcsc_close_port(void *pDataParams);
 /* Key store lookup for the card families: copies the key of (wKeyNo, wKeyVersion) from the key
  * store block pKeyStore into pKey (room for 24 bytes) and gives its length and type. */
 uint16_t sim_keystore_get(void *pKeyStore, uint16_t wKeyNo, uint16_t wKeyVersion, uint8_t *pKey, uint8_t *pbKeyLen, uint16_t *pwKeyType);
+
+/* KeyStore.KeyType: the key store's key types, which the SAM's key entries keep too. */
+#define KEY_TYPE_AES128             0x0000
+#define KEY_TYPE_AES192             0x0001
+#define KEY_TYPE_2K3DES             0x0004  /* also single DES (8 bytes) */
+#define KEY_TYPE_3K3DES             0x0005
+#define KEY_TYPE_MIFARE             0x0006  /* key A (6 bytes) or keys A and B (12 bytes) */
 
 /* ------------------------------------------------------------------------------------------ */
 /* Log: what a registered component reports to the program's log callback (reader.c).        */
