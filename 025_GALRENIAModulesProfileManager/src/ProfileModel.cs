@@ -370,6 +370,9 @@ namespace GALRENIA.Modules.ProfileManager
                 SamData samRequest = NewSamRequest(samReader, true);
                 RwdData rwdRequest = NewRwdRequest(contactlessReader);
                 AddTiming(rwdRequest.ArgumentMap);
+                // The non-X open builds only the reader's HAL and sets up the card layers a full
+                // open builds, so the contactless reader is opened fully first.
+                CommObjects.Instance.NoSam.OpenReader(NewRwdRequest(contactlessReader));
                 KeyValuePair<SamData, RwdData> result = CommObjects.Instance.SamNoX.OpenReader(
                     new KeyValuePair<SamData, RwdData>(samRequest, rwdRequest));
                 if (result.Key.Status != 0 || result.Value.Status != 0)
