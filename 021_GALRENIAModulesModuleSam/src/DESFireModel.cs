@@ -1076,9 +1076,9 @@ namespace GALRENIA.Modules.ModuleSam
                             while (flag == true)
                             {
                                 // A full chunk is sent only while payload bytes remain past this
-                                // chunk's end. Example, plain mode with 100 bytes: chunks go out
-                                // at offsets 0 and 48 with 48 bytes each. Then 143 < 99 fails, and
-                                // the tail of 4 bytes goes out at offset 96.
+                                // chunk's end. Example, plain mode with 100 bytes at offset 0: chunks
+                                // go out at offsets 0 and 48 with 48 bytes each. Then 143 < 99 fails,
+                                // and the tail of 4 bytes goes out at offset 96.
                                 if (lowerSlice < (payload.Length - 1))
                                 {
 
@@ -1086,10 +1086,9 @@ namespace GALRENIA.Modules.ModuleSam
                                     {
                                         DESFireWriteXData[i] = payload[DESFireWriteXBufferSize * counter + i];
                                     }
-                                    // Each chunk's header offset is rebuilt as a multiple of the
-                                    // chunk size, counted from zero, so the offset typed in the
-                                    // template's header is not carried over.
-                                    offset = DESFireWriteXBufferSize * counter;
+                                    // Each chunk's header offset is the offset typed in the
+                                    // template's header (bytes 2..4) plus a multiple of the chunk size.
+                                    offset = (writeXPayload[2] | writeXPayload[3] << 8 | writeXPayload[4] << 16) + DESFireWriteXBufferSize * counter;
                                     DESFireWriteXTempOffsetByte = BitConverter.GetBytes(offset);
                                     DESFireWriteXheader[2] = DESFireWriteXTempOffsetByte[0];
                                     DESFireWriteXheader[3] = DESFireWriteXTempOffsetByte[1];

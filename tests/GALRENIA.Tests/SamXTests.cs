@@ -146,6 +146,30 @@ namespace GALRENIA.Tests
         }
 
         [Fact]
+        public void AnEncryptedWriteXLongerThanOneChunkLandsAtTheTypedOffset()
+        {
+            OpenX("DESFire");
+            byte[] data = Simulate.Bytes(0x40, 40);
+            DESFireReadWriteX_Crypto crypto = new DESFireReadWriteX_Crypto();
+            crypto.writeMode = DESFireReadWriteX_Crypto.WriteMode.DESFIRE_READWRITEX_WRITE_ENC;
+            Activate();
+            Rats();
+            Assert.Equal(new byte[] { 0x00 }, ExchangeOk(new byte[] { 0xCA, 0x58, 0x53, 0x02, 0x0F, 0x81 }));
+            Assert.Equal(new byte[] { 0x00 }, ExchangeOk(new byte[] { 0x5A, 0x58, 0x53, 0x02 }));
+            Simulate.Ok(m_commands["DESFireAuthenticatePICC"](Args("AuthMode", new AuthenticatePICC_AuthMode(), "ISOMode", AuthenticatePICC_ISOMode.PICC_MF3_MODE_NATIVE,
+                "DESFireKeyNo", (byte)0x00, "SamKeyRefNum", (byte)0x00, "SamKeyRefVer", (byte)0x00, "DivInp", null)));
+            Assert.Equal(new byte[] { 0x00 }, ExchangeOk(new byte[] { 0xCD, 0x01, 0x00, 0x00, 0x00, 0x40, 0x00, 0x00 }));
+
+            // WriteData of 40 bytes at 0x10 as DESFireModel sends it encrypted: 32 bytes at 0x10, the tail at 0x30.
+            foreach (int chunk in new[] { 0, 32 })
+                Simulate.Ok(m_commands["DESFireWriteX"](Args("Option", new Buffering_Option(), "Crypto", crypto, "Data",
+                    new byte[] { 0x3D, 0x01, (byte)(0x10 + chunk), 0x00, 0x00, (byte)Math.Min(32, 40 - chunk), 0x00, 0x00 }.Concat(data.Skip(chunk).Take(32)).ToArray())));
+
+            Assert.Equal(new byte[16].Concat(data).ToArray(), (byte[])Simulate.Out(m_commands["DESFireReadX"](Args("Option", new Buffering_Option(),
+                "Crypto", new DESFireReadWriteX_Crypto(), "Data", new byte[] { 0xBD, 0x01, 0x00, 0x00, 0x00, 0x38, 0x00, 0x00 })), "ReceiveBuffer"));
+        }
+
+        [Fact]
         public void ClassicAuthenticationWithTheSamsMifareKeyLetsBlocksBeWrittenIncrementedAndReadBack()
         {
             OpenX("Classic4K");
