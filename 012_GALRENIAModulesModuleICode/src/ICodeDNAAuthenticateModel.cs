@@ -796,8 +796,8 @@ namespace GALRENIA.Modules.ModuleICode
                 if (SelectedSecurityKey != null)
                 {
                     byte cardKeyNo = HexStringConverter.StringToByte(SelectedSecurityKey, MaskType.HexString);
-                    byte KeyNr = SelectedKeyNumber.Value;
-                    byte KeyVersion = SelectedKeyVersion.Value;
+                    byte KeyNr = SelectedKey.KeyNr;
+                    byte KeyVersion = SelectedKey.SelectedKeyVersion;
                     byte[] Key = null;
                     string KeyType = SelectedKey.KeyType;
                     // This parse of DiversificationValue is overwritten on the next line. The

@@ -331,7 +331,8 @@ namespace GALRENIA.Tests
         /// <summary>
         /// The inventory names the tag ICODE DNA (which opens the DNA pages). On the Authenticate
         /// page: TAM1 and MAM with the tag's key 00, refused with another; Write and Read Config by
-        /// name (a key once mutually authenticated); Enable Privacy hides the tag from the inventory,
+        /// name (a key once mutually authenticated); Read Buffer after Challenge verifies with the key
+        /// store entry Authenticate loaded, not another; Enable Privacy hides the tag from the inventory,
         /// Disable Privacy until HF Reset shows it until the field is reset, Disable Privacy for good;
         /// Pick Random ID gives another UID until the field is reset.
         /// </summary>
@@ -352,6 +353,11 @@ namespace GALRENIA.Tests
             Assert.Equal(limit, Simulate.Out(ReadConfig(ConfigAddr("AUTHENTICATION_LIMIT"), 4), "ConfigValue"));
             Assert.Equal(OtherKey, Simulate.Out(ReadConfig(ConfigAddr("KEY_3"), 16), "ConfigValue"));
             Simulate.Ok(Authenticate("Authenticate TAM1", 0x03, RightKeyNo, OtherKey));
+            Simulate.Ok(Run("SetConfig", "ConfigId", 0, "ConfigVal", 2));
+            Simulate.Ok(Run("Challenge", "CardKeyNo", (byte)0x03));
+            Simulate.Ok(Run("Read Buffer", "Verify", (byte)1, "KeyNo", RightKeyNo, "KeyVersion", (byte)0));
+            Simulate.Ok(Run("Challenge", "CardKeyNo", (byte)0x00));
+            Assert.Equal(-1, Run("Read Buffer", "Verify", (byte)1, "KeyNo", RightKeyNo, "KeyVersion", (byte)0).Status);
 
             Assert.Equal(-1, Authenticate("Authenticate MAM", 0x00, RightKeyNo, OtherKey, 9).Status);
             Assert.Equal(0, Inventory().Status);
