@@ -997,6 +997,15 @@ namespace GALRENIA.Modules.ModuleSam
                                  }
                         },
 
+                        {SamCommandNames.Cmd_ULCAuthenticatePICC, (sendData) =>
+                                 {
+                                     SamData sam = null;
+
+                                     sam = m_samService.Cmd_ULCAuthenticatePICC(sendData);
+                                     return sam;
+                                 }
+                        },
+
                         {"X_ISO14443_3_Activate_Card", (sendData) =>
                                  {
                                      SamData sam = null;

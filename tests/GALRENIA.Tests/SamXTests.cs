@@ -10,13 +10,14 @@ namespace GALRENIA.Tests
     /// The X-mode SAM pages (behind the Lite gate): the SAM opened in X mode through the profile,
     /// the card in the field of the simulated reader whose reader IC the SAM drives, and the SAM
     /// Provider's command table with the maps the pages' models build. The keys are the SAM's:
-    /// entry 0 (AES 128, zero, versions 0 to 2), and the MIFARE entry 0x60 the Classic test writes
-    /// through Change Key Entry.
+    /// entry 0 (AES 128, zero, versions 0 to 2), the MIFARE entry 0x60 the Classic test writes
+    /// through Change Key Entry, and the 2K3DES entry 0x61 the Ultralight C test writes so.
     /// </summary>
     [Collection("Reader")]
     public class SamXTests : SamTest
     {
         private const byte MifareKeys = 0x60;
+        private const byte UltralightCKeys = 0x61;
 
         #region Helpers
 
@@ -220,6 +221,24 @@ namespace GALRENIA.Tests
             Simulate.Ok(selectVc(iid));
             Simulate.Ok(m_commands["MFPProximityCheck"](Args("Option", new MfpProximityCheck_Option(), "KeyNo", (byte)0x00, "KeyV", (byte)0x00,
                 "BlCnt", (byte)0x00, "DivInput", null)));
+        }
+
+        [Fact]
+        public void XUltralightAuthenticatesTheUltralightCWithTheEntrysVersionHoldingItsKeyAndNoOther()
+        {
+            OpenX("UltralightC");
+            Func<byte, SamData> authenticate = keyVersion => Run("ULCAuthenticatePICC", "KeyNo", UltralightCKeys, "KeyV", keyVersion,
+                "DivInp", null);
+            KeyEntry entry = Entry(new byte[16], KeyEntry.KeyClass.Host, 0, 0, 0xFF);
+            entry.SET = new KeyEntry.KeySet { keyType = KeyEntry.KeyType.ISO_10116 };
+            Simulate.Ok(AuthenticateHost(new byte[16]));
+            Simulate.Ok(ChangeKeyEntry(UltralightCKeys, entry));
+            Activate();
+
+            // Version 1 holds the card's key (zero as made), version 2 Entry's 0xBB bytes; there is no version 5.
+            Assert.Equal(-1, authenticate(0x05).Status);
+            Simulate.Ok(authenticate(0x01));
+            Assert.Equal(-1, authenticate(0x02).Status);
         }
     }
 }

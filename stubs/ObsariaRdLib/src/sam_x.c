@@ -12,7 +12,8 @@
  *   layer-4 context (the card and its CID) comes with RATS or Init and ends with Deselect, Free
  *   CID, the card leaving layer 4 or the SAM powering off; exchange and presence check;
  * - DESFire (mfdf.c), Classic (mfc.c) and Plus (mfp.c, and the virtual card as vca.c's families
- *   hand it over) commands, their keys from the SAM's key entries.
+ *   hand it over) commands, their keys from the SAM's key entries;
+ * - the Ultralight C authentication (mful.c) with a 2K3DES key entry's key.
  * A card the SAM holds in layer 4 gets the commands in ISO14443-4 blocks, any other active card as
  * ISO14443-3 frames. No cryptography: the SAM puts its key into the card family's authentication
  * frame and the card compares it (mfdf.h, mfc.c, mfp.c); a MACed or encrypted DESFire read or
@@ -29,6 +30,7 @@
 
 #include "mfdf.h"
 #include "mfp.h"
+#include "mful.h"
 #include "sam.h"
 
 /* Hal.SamAV2.Error */
@@ -1045,6 +1047,43 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfChangeKey, (void *pDataParams, uint8_t bKeyCompM
     memcpy(&aTrailer[MFC_KEY_LEN], pAccessConditions, 4);
     memcpy(&aTrailer[MFC_KEY_LEN + 4], pKeyB, MFC_KEY_LEN);
     return x_mfc_write(bBlockNo, aTrailer, 0);
+}
+
+/* ------------------------------------------------------------------------------------------ */
+/* MIFARE Ultralight C                                                                         */
+/* ------------------------------------------------------------------------------------------ */
+
+/* The Ultralight C's authentication in the stand-in's form (mful.h): the SAM's key in the
+ * card's frame, which the card compares with its key and, when they match, stays authenticated
+ * until the field goes down; a card that answers NAK refused the key. */
+SIM_LOGGED(phhalHw_SamAV2_Cmd_ULCAuthenticatePICC, (void *pDataParams, uint8_t bKeyNo, uint8_t bKeyV,
+    const uint8_t *pDivInput, uint8_t bDivInputLength), (pDataParams, bKeyNo, bKeyV, pDivInput, bDivInputLength))
+{
+    uint16_t wStatus;
+    uint8_t aTx[2 + SAM_KEY_MAX_LEN] = { MFUL_CMD_ULC_AUTH, 0x00 };
+    uint8_t bLen;
+    uint16_t wKeyType, wRxLen;
+
+    (void)pDivInput;
+    if (!x_hal(pDataParams, &wStatus))
+    {
+        return wStatus;
+    }
+    if (bDivInputLength != 0)
+    {
+        return SIM_STATUS(COMP_HAL, ERR_UNSUPPORTED_PARAMETER);
+    }
+    wStatus = x_key(bKeyNo, bKeyV, &aTx[2], &bLen, &wKeyType);
+    if (wStatus != ERR_SUCCESS)
+    {
+        return wStatus;
+    }
+    if (wKeyType != KEY_TYPE_2K3DES)
+    {
+        return SIM_STATUS(COMP_HAL, SAM_ERR_COND_USE);
+    }
+    wStatus = sim_mful_exchange(pDataParams, aTx, (uint16_t)(2 + bLen), g_sim.aRx, &wRxLen);
+    return (wStatus == SIM_STATUS(COMP_PAL_MIFARE, 0x80)) ? SIM_STATUS(COMP_HAL, ERR_AUTH_ERROR) : x_status(wStatus);
 }
 
 /* ------------------------------------------------------------------------------------------ */
