@@ -152,9 +152,24 @@ namespace GALRENIA.Tests
             byte[] uid = { 0x3B, 0x6D, 0x8F, 0xA2 }, transportKey = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF };
             Func<byte, SamData> authenticate = keyNo => m_commands["MFAuthenticate"](Args("Option", new MfAuthenticate_Option(),
                 "Uid", uid, "KeyNoM", keyNo, "KeyVM", (byte)0x01, "KeyType", (byte)0x0A, "AuthBlockNo", (byte)0x04, "DivBlockNo", (byte)0x00));
-            byte[] data = Simulate.Bytes(0x60, 16);
+            byte[] data = Simulate.Bytes(0x60, 16), data89 = Simulate.Bytes(0x80, 32);
+            MfAuthenticateReadWrite_CmdSetting settings = new MfAuthenticateReadWrite_CmdSetting();
+            settings.keyInformationProvided = true;
+            Func<string, byte, byte[], SamData> authenticated = (command, keyVersion, blocks) => m_commands[command](Args("Option",
+                new Buffering_Option(), "Uid", uid, "CmdSettings", settings, "KeyNoM", MifareKeys, "KeyVM", keyVersion, "KeyType", (byte)0x0A,
+                "AuthBlockNo", blocks[0], "DivBlockNo", (byte)0x00, "Blocks", blocks));
             Simulate.Ok(AuthenticateHost(new byte[16]));
             Simulate.Ok(ChangeKeyEntry(MifareKeys, MifareEntry(transportKey, transportKey)));
+            Activate();
+
+            // Authenticate-write and -read in one command on the freshly activated card; the entry's
+            // version 2 holds another key A, which the card refuses.
+            Simulate.Ok(authenticated("MFAuthenticateWrite", 0x01,
+                new byte[] { 0x08 }.Concat(data89[..16]).Concat(new byte[] { 0x09 }).Concat(data89[16..]).ToArray()));
+            Assert.Equal(data89, (byte[])Simulate.Out(authenticated("MFAuthenticateRead", 0x01, new byte[] { 0x08, 0x09 }), "Data"));
+            Assert.Equal(-1, authenticated("MFAuthenticateWrite", 0x02, new byte[] { 0x08 }.Concat(data).ToArray()).Status);
+            Activate();
+            Assert.Equal(-1, authenticated("MFAuthenticateRead", 0x02, new byte[] { 0x08, 0x09 }).Status);
             Activate();
 
             // Entry 0 holds an AES key, no MIFARE key.
@@ -165,11 +180,7 @@ namespace GALRENIA.Tests
             Simulate.Ok(m_commands["MFValueWrite"](Args("Blocks", new byte[] { 0x06, 100, 0, 0, 0, 0x06, 0xF9, 0x06, 0xF9 })));
             Simulate.Ok(m_commands["MFIncrement"](Args("Blocks", new byte[] { 0x06, 0x06, 5, 0, 0, 0 })));
 
-            MfAuthenticateReadWrite_CmdSetting settings = new MfAuthenticateReadWrite_CmdSetting();
-            settings.keyInformationProvided = true;
-            SamData read = m_commands["MFAuthenticateRead"](Args("Option", new Buffering_Option(), "Uid", uid, "CmdSettings", settings,
-                "KeyNoM", MifareKeys, "KeyVM", (byte)0x01, "KeyType", (byte)0x0A, "AuthBlockNo", (byte)0x04, "DivBlockNo", (byte)0x00,
-                "Blocks", new byte[] { 0x05, 0x06 }));
+            SamData read = authenticated("MFAuthenticateRead", 0x01, new byte[] { 0x05, 0x06 });
 
             Assert.Equal(data.Concat(new byte[] { 105, 0, 0, 0, 0x96, 0xFF, 0xFF, 0xFF, 105, 0, 0, 0, 0x06, 0xF9, 0x06, 0xF9 }).ToArray(),
                 (byte[])Simulate.Out(read, "Data"));

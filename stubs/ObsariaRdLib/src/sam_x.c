@@ -29,6 +29,7 @@
 
 #include "mfdf.h"
 #include "mfp.h"
+#include "mful.h"
 #include "sam.h"
 
 /* Hal.SamAV2.Error */
@@ -44,7 +45,7 @@
 /* Options */
 #define SAMX_DESELECT_FORCE_FREE    0x01
 #define SAMX_MF_DIVERSIFY           0x01    /* MfAuthenticate */
-#define SAMX_MF_KEY_INFO            0x01    /* MfAuthenticateRead / Write command settings */
+#define SAMX_MF_KEY_INFO            0x01    /* MfAuthenticateRead / Write command settings: clear when the key is given */
 #define SAMX_MF_RW_DIVERSIFY        0x02
 #define SAMX_MF_CHANGE_DIVERSIFY    0x06    /* MfChangeKey: key A or key B diversified */
 #define SAMX_MF_UL_WRITE            0x01    /* MfWrite: 4-byte pages */
@@ -697,12 +698,17 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_DESFireWriteX, (void *pDataParams, uint16_t wOptio
 /* MIFARE Classic                                                                              */
 /* ------------------------------------------------------------------------------------------ */
 
-/* A Classic frame the card acknowledges; a NAK is refused. */
+/* A Classic frame the card acknowledges (an Ultralight with its 4-bit answer, mful.h); a NAK is
+ * refused. */
 static uint16_t x_mfc_acked(const uint8_t *pTx, uint16_t wTxLen)
 {
     uint16_t wRxLen;
     uint16_t wStatus = x_card(EXCHANGE_DEFAULT, pTx, wTxLen, &wRxLen);
 
+    if (wStatus == MFUL_STATUS_4BIT)
+    {
+        wStatus = ERR_SUCCESS;
+    }
     if (wStatus == ERR_SUCCESS && (wRxLen != 1 || g_sim.aRx[0] != MFC_ACK))
     {
         wStatus = SIM_STATUS(COMP_HAL, (wRxLen == 1 && g_sim.aRx[0] == MFC_NAK) ? SAMX_ERR_MIFARE_NAK4 : SAMX_ERR_MIFARE_GEN);
@@ -972,7 +978,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfAuthenticateRead, (void *pDataParams, uint16_t w
     {
         return wStatus;
     }
-    if (bCmdSettings & SAMX_MF_KEY_INFO)
+    if (!(bCmdSettings & SAMX_MF_KEY_INFO))
     {
         wStatus = x_mfc_auth(bCmdSettings & SAMX_MF_RW_DIVERSIFY, pUid, bKeyNoM, bKeyVM, bKeyType, bAuthBlockNo);
         if (wStatus != ERR_SUCCESS)
@@ -997,7 +1003,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_MfAuthenticateWrite, (void *pDataParams, uint16_t 
     {
         return wStatus;
     }
-    if (bCmdSettings & SAMX_MF_KEY_INFO)
+    if (!(bCmdSettings & SAMX_MF_KEY_INFO))
     {
         wStatus = x_mfc_auth(bCmdSettings & SAMX_MF_RW_DIVERSIFY, pUid, bKeyNoM, bKeyVM, bKeyType, bAuthBlockNo);
         if (wStatus != ERR_SUCCESS)
