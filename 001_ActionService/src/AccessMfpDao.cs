@@ -1602,9 +1602,10 @@ namespace ActionService
         }
 
         /// <summary>
-        /// Runs a full virtual-card selection round: start, one VcSupportLast, then finalize. It
-        /// then copies the details of each valid IID into the result under keys that end with the
-        /// index, for example "VCUID0" and "VCUID1" for two cards.
+        /// Ends the virtual-card selection round with VcSupportLast, after the IIDs that Virtual
+        /// Card Support offered, then finalizes it. It then copies the details of each valid IID
+        /// into the result under keys that end with the index, for example "VCUID0" and "VCUID1"
+        /// for two cards.
         /// </summary>
         public MfpData MfpVcaVCSL(MfpData sendData)
         {

@@ -795,7 +795,7 @@ namespace GALRENIA.Modules.ModuleMfp
                     data.ArgumentMap.Add("BlockNo", new List<object>() { item.Block.StringToByte(MaskType.HexString), typeof(byte) });
                     if (withValue)
                     {
-                        int value = HexStringConverter.StringToInt(SelectedValue, MaskType.DecimalString);
+                        int value = HexStringConverter.StringToInt(SelectedValue, MaskType.Number);
                         data.ArgumentMap.Add("Data", new List<object>() { BitConverter.GetBytes(value), typeof(byte[]) });
                     }
                     m_provider.ExecuteMfpCommand(commandName, data);

@@ -1393,7 +1393,7 @@ namespace GALRENIA.Modules.ModuleMfp
                     byte blockNr = item.Block.StringToByte(MaskType.HexString);
 
                     // value to store
-                    int value4Store = HexStringConverter.StringToInt(SelectedValue, MaskType.DecimalString);
+                    int value4Store = HexStringConverter.StringToInt(SelectedValue, MaskType.Number);
 
                     // convert into 4 bytes
                     byte[] value4StoreByteArray = new byte[4];
@@ -1424,7 +1424,7 @@ namespace GALRENIA.Modules.ModuleMfp
                     byte blockNr = item.Block.StringToByte(MaskType.HexString);
 
                     // value to store
-                    int value4Store = HexStringConverter.StringToInt(SelectedValue, MaskType.DecimalString);
+                    int value4Store = HexStringConverter.StringToInt(SelectedValue, MaskType.Number);
 
                     // convert into 4 bytes
                     byte[] value4StoreByteArray = new byte[4];

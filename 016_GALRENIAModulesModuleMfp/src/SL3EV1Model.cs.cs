@@ -1605,7 +1605,7 @@ namespace GALRENIA.Modules.ModuleMfp
                     ushort BlockNo = HexStringConverter.StringToUShort(item.Block, MaskType.Mask_All_Digits);
                     // The value is parsed as decimal and sent as 4 bytes, little-endian. Example:
                     // 300 gives 2C 01 00 00.
-                    int Increment = HexStringConverter.StringToInt(SelectedValue, MaskType.Mask_Decimal_Digits);
+                    int Increment = HexStringConverter.StringToInt(SelectedValue, MaskType.Number);
                     byte[] increvalue = new byte[4];
                     increvalue[0] = (byte)Increment;
                     increvalue[1] = (byte)(Increment >> 8);
@@ -1633,7 +1633,7 @@ namespace GALRENIA.Modules.ModuleMfp
                     byte maced = (MAConResponse == true) ? (byte)1 : (byte)0;
                     ushort BlockNo = HexStringConverter.StringToUShort(item.Block, MaskType.Mask_All_Digits);
                     // Same encoding as the increment: the decimal value as 4 little-endian bytes.
-                    int Decrement = HexStringConverter.StringToInt(SelectedValue, MaskType.Mask_Decimal_Digits);
+                    int Decrement = HexStringConverter.StringToInt(SelectedValue, MaskType.Number);
                     byte[] decvalue = new byte[4];
                     decvalue[0] = (byte)Decrement;
                     decvalue[1] = (byte)(Decrement >> 8);
@@ -1662,7 +1662,7 @@ namespace GALRENIA.Modules.ModuleMfp
                     // equal to the block, so by default the source is also the target.
                     ushort dstBlockNo = HexStringConverter.StringToUShort(item.DestBlock, MaskType.Mask_All_Digits);
                     // Decimal value, 4 bytes, little-endian. Example: 1 gives 01 00 00 00.
-                    int Increment = HexStringConverter.StringToInt(SelectedValue, MaskType.Mask_Decimal_Digits);
+                    int Increment = HexStringConverter.StringToInt(SelectedValue, MaskType.Number);
                     byte[] increvalue = new byte[4];
                     increvalue[0] = (byte)Increment;
                     increvalue[1] = (byte)(Increment >> 8);
@@ -1703,7 +1703,7 @@ namespace GALRENIA.Modules.ModuleMfp
                     byte maced = (MAConResponse == true) ? (byte)1 : (byte)0;
                     ushort srcBlockNo = HexStringConverter.StringToUShort(item.Block, MaskType.Mask_All_Digits);
                     ushort dstBlockNo = HexStringConverter.StringToUShort(item.DestBlock, MaskType.Mask_All_Digits);
-                    int Decrement = HexStringConverter.StringToInt(SelectedValue, MaskType.Mask_Decimal_Digits);
+                    int Decrement = HexStringConverter.StringToInt(SelectedValue, MaskType.Number);
                     byte[] decrevalue = new byte[4];
                     decrevalue[0] = (byte)Decrement;
                     decrevalue[1] = (byte)(Decrement >> 8);

@@ -2000,12 +2000,12 @@ namespace GALRENIA.Modules.ModuleMfp
                     var blockNo = item.Block.StringToUShort(MaskType.GuessFormat | MaskType.Numbers);
 
                     // Add arguments
-                    var value = SelectedValue.StringToInt(MaskType.Int | MaskType.Numbers);
+                    var value = SelectedValue.StringToInt(MaskType.Number);
 
                     var data = new byte[4];
 
-                    // Four bytes, least significant first. Example: 0x01020304 gives 04 03 02 01,
-                    // and -1 gives FF FF FF FF.
+                    // The decimal value as four bytes, least significant first. Example: 300 gives
+                    // 2C 01 00 00, and -1 gives FF FF FF FF.
                     data[0] = (byte)value;
                     data[1] = (byte)(value >> 8);
                     data[2] = (byte)(value >> 16);
@@ -2048,7 +2048,7 @@ namespace GALRENIA.Modules.ModuleMfp
                     var blockNo = item.Block.StringToUShort(MaskType.GuessFormat | MaskType.Numbers);
 
                     // Add arguments
-                    var value = SelectedValue.StringToInt(MaskType.Int | MaskType.Numbers);
+                    var value = SelectedValue.StringToInt(MaskType.Number);
 
                     var data = new byte[4];
 
@@ -2098,7 +2098,7 @@ namespace GALRENIA.Modules.ModuleMfp
                     var destBlockNo = item.DestBlock.StringToUShort(MaskType.GuessFormat | MaskType.Numbers);
 
                     // Add arguments
-                    var value =SelectedValue.StringToInt( MaskType.Int | MaskType.Numbers);
+                    var value =SelectedValue.StringToInt(MaskType.Number);
 
                     var data = new byte[4];
 
@@ -2153,7 +2153,7 @@ namespace GALRENIA.Modules.ModuleMfp
                     var destBlockNo = item.DestBlock.StringToUShort(MaskType.GuessFormat | MaskType.Numbers);
 
                     // Add arguments
-                    var value = SelectedValue.StringToInt(MaskType.Int | MaskType.Numbers);
+                    var value = SelectedValue.StringToInt(MaskType.Number);
 
                     var data = new byte[4];
 

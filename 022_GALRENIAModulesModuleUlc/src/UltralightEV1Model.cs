@@ -1219,7 +1219,7 @@ namespace GALRENIA.Modules.ModuleUlc
 
                    UlcData Input = new UlcData();
 
-                   int data = HexStringConverter.StringToInt(IncrSelectedValue, MaskType.Decimal);
+                   int data = HexStringConverter.StringToInt(IncrSelectedValue, MaskType.Number);
                    byte[] bytevalue=new byte[4];
                    byte counter = SelectedCounter.Value;
                    bytevalue[0] = (byte)(data);

@@ -50,7 +50,7 @@ typedef struct
 /* The layer's card selection. */
 typedef struct
 {
-    uint16_t wOffered;                  /* IIDs offered since StartCardSelection */
+    uint16_t wOffered;                  /* IIDs offered in this round */
     int16_t  iMatch;                    /* the one the card took (its IID, with its polling keys), -1: none */
     uint8_t  bAnswered;                 /* VcSupportLast ended the round: the card answered */
     uint16_t wNumValid;                 /* what FinalizeCardSelection found: 0, or 1 (one card in the field) */
@@ -151,7 +151,7 @@ static vca_t *vca_state(void *pDataParams, sim_obj_t **ppObj)
 }
 
 /* One IID offered to the card (VC support): the card takes the first that is its own, when the
- * polling keys of that IID are its keys. */
+ * polling keys of that IID are its keys. The first offer after a VcSupportLast starts a new round. */
 static uint16_t vc_offer(void *pDataParams, const uint8_t *pIid, uint16_t wKeyEncNumber, uint16_t wKeyEncVersion,
     uint16_t wKeyMacNumber, uint16_t wKeyMacVersion, vca_t **ppVca, vc_card_t *pVc)
 {
@@ -171,6 +171,12 @@ static uint16_t vc_offer(void *pDataParams, const uint8_t *pIid, uint16_t wKeyEn
     if (wStatus != ERR_SUCCESS)
     {
         return wStatus;
+    }
+    if (pVca->bAnswered)
+    {
+        pVca->wOffered = 0;
+        pVca->iMatch = -1;
+        pVca->bAnswered = 0;
     }
     if (pVca->iMatch < 0 && pVc->pIid != NULL && pVc->bIidLen == VCA_IID_LEN && memcmp(pIid, pVc->pIid, VCA_IID_LEN) == 0
         && vc_key_ok(pObj, wKeyEncNumber, wKeyEncVersion, pVc, VC_KEY_POLL_ENC)
@@ -225,18 +231,15 @@ static uint16_t vc_proximity_check(void *pDataParams, uint8_t bGenerateRndC, con
 /* Card selection                                                                             */
 /* ------------------------------------------------------------------------------------------ */
 
+/* The card keeps the IIDs of a round that has not ended with VcSupportLast. */
 SIM_LOGGED(phalVca_StartCardSelection, (void *pDataParams), (pDataParams))
 {
     sim_obj_t *pObj;
-    vca_t *pVca = vca_state(pDataParams, &pObj);
 
-    if (pVca == NULL)
+    if (vca_state(pDataParams, &pObj) == NULL)
     {
         return SIM_STATUS(COMP_AL, ERR_INVALID_DATA_PARAMS);
     }
-    pVca->wOffered = 0;
-    pVca->iMatch = -1;
-    pVca->bAnswered = 0;
     return ERR_SUCCESS;
 }
 
