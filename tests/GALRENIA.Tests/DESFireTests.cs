@@ -429,6 +429,45 @@ namespace GALRENIA.Tests
             Assert.Contains(aid, Enumerable.Range(0, list.Length / 3).Select(i => list.Skip(3 * i).Take(3).ToArray()));
         }
 
+        /// <summary>
+        /// The Light Authentication page's LRP Non-First (0x02) within a transaction: a credit made
+        /// before it is kept by the commit that follows.
+        /// </summary>
+        [Fact]
+        public void LightLrpNonFirstAuthenticationKeepsTheOpenTransaction()
+        {
+            OpenAndActivate("DESFireLight");
+            Assert.Equal(0, Run("DESLightISOSelectFile", "Option", (byte)0x0C, "Selector", (byte)0x04, "FID", new byte[2],
+                "DFName", new byte[] { 0xA0, 0x00, 0x00, 0x03, 0x96, 0x56, 0x43, 0x41, 0x03, 0xF0, 0x15, 0x40, 0x00, 0x00, 0x00, 0x0B },
+                "DFNameLength", (byte)16, "ExtendedLenAPDU", (byte)0x00).Status);
+            object[] auth = { "DivOption", (ushort)0xFFFF, "UseSWKeyStore", true, "CardKeyNo", (byte)0x00, "KeyNo", (byte)0x02,
+                "KeyVersion", (byte)0x00, "SWKey", new byte[16], "DivInput", null, "PcdCaps", null, "KeyType", "AES 128" };
+            Assert.Equal(0, Run("DESLightAuthLRPFirst", auth.Concat(new object[] { "FirstAuthentication", (byte)0x03 }).ToArray()).Status);
+            Func<int> value = () => BitConverter.ToInt32((byte[])Simulate.Out(Run("DESLightGetValue", "CommMode", (byte)0x00, "FileID", (byte)0x03), "Value"), 0);
+            int before = value();
+
+            Assert.Equal(0, Run("DESLightCredit", "CommMode", (byte)0x00, "FileID", (byte)0x03, "Value", BitConverter.GetBytes(5)).Status);
+            Assert.Equal(0, Run("DESLightAuthLRPNonFirst", auth.Concat(new object[] { "FirstAuthentication", (byte)0x02 }).ToArray()).Status);
+            Assert.Equal(0, Run("DESLightCommit", "Option", (byte)0x00).Status);
+
+            Assert.Equal(before + 5, value());
+        }
+
+        /// <summary>
+        /// The Create File page's "Fully Encipherd" (0x30): Get File Settings gives the card's 0x03,
+        /// which the Get File Settings page names.
+        /// </summary>
+        [Fact]
+        public void FileCreatedFullyEncipheredHasTheCardsCommunicationSetting()
+        {
+            OpenAndActivate("DESFire");
+            CreateAndSelectApp(new byte[] { 0x11, 0x22, 0x3D });
+            Assert.Equal(0, Run("CreateStdDataFile", "ISOOption", (byte)0x00, "FileID", (byte)0x01, "ISOFileID", null, "CommMode", (byte)0x30,
+                "AccessBytes", FreeAccess, "FileSize", new byte[] { 0x20, 0, 0 }).Status);
+
+            Assert.Equal(0x03, ((byte[])Simulate.Out(Run("GetFileSettings", "FileID", (byte)0x01), "FileSettings"))[1]);
+        }
+
         #endregion
     }
 }

@@ -320,6 +320,13 @@ static uint16_t create_app(void *pDataParams, uint8_t bOption, const uint8_t *pA
     return al_run(pDataParams, wPos, &wOut, 0);
 }
 
+/* A file's communication setting as the pages give it, 0x10 (MACed) or 0x30 (enciphered), goes to
+ * the card as 0x01 or 0x03; one already in the card's form stays. */
+static uint8_t card_comm(uint8_t bComm)
+{
+    return (uint8_t)(((bComm & 0x13) == 0x10) ? ((bComm & 0xCC) | ((bComm >> 4) & 0x03)) : bComm);
+}
+
 static uint16_t create_file(void *pDataParams, uint8_t bCmd, uint8_t bOption, uint8_t bFileNo, const uint8_t *pIsoFid,
     uint8_t bComm, const uint8_t *pAccess, const uint8_t *pSize, const uint8_t *pMaxRec)
 {
@@ -328,7 +335,7 @@ static uint16_t create_file(void *pDataParams, uint8_t bCmd, uint8_t bOption, ui
     s_aTx[0] = bCmd;
     s_aTx[1] = bFileNo;
     wPos = append(wPos, (bOption & 0x01) ? pIsoFid : NULL, 2);
-    s_aTx[wPos++] = bComm;
+    s_aTx[wPos++] = card_comm(bComm);
     wPos = append(wPos, pAccess, 2);
     wPos = append(wPos, pSize, 3);
     wPos = append(wPos, pMaxRec, 3);
@@ -342,7 +349,7 @@ static uint16_t create_value(void *pDataParams, uint8_t bFileNo, uint8_t bComm, 
 
     s_aTx[0] = DF_CMD_CREATE_VALUE_FILE;
     s_aTx[1] = bFileNo;
-    s_aTx[2] = bComm;
+    s_aTx[2] = card_comm(bComm);
     memcpy(&s_aTx[3], pAccess, 2);
     memcpy(&s_aTx[5], pLower, 4);
     memcpy(&s_aTx[9], pUpper, 4);
@@ -359,7 +366,7 @@ static uint16_t create_tmac(void *pDataParams, uint8_t bFileNo, uint8_t bComm, c
 
     s_aTx[0] = DF_CMD_CREATE_TMAC_FILE;
     s_aTx[1] = bFileNo;
-    s_aTx[2] = bComm;
+    s_aTx[2] = card_comm(bComm);
     memcpy(&s_aTx[3], pAccess, 2);
     s_aTx[5] = bKeyType;
     if (pTmKey != NULL)
@@ -467,7 +474,7 @@ static uint16_t change_file_settings(void *pDataParams, uint8_t bFileNo, uint8_t
 
     s_aTx[0] = DF_CMD_CHANGE_FILE_SETTINGS;
     s_aTx[1] = bFileNo;
-    s_aTx[2] = bFileOption;
+    s_aTx[2] = card_comm(bFileOption);
     wPos = append(wPos, pAccess, 2);
     wPos = append(wPos, pAdd, bAddLen);
     return al_run(pDataParams, wPos, &wOut, 0);
@@ -1156,7 +1163,7 @@ SIM_LOGGED(phalMfdfEv2_AuthenticateEv2, (void *pDataParams, uint8_t bFirstAuth, 
 {
     (void)wOption; (void)pDivInput; (void)bDivLen; (void)bLenPcdCapsIn; (void)pPcdCapsIn;
     caps_out(pPcdCapsOut, pPdCapsOut);
-    return al_auth(pDataParams, bFirstAuth ? DF_CMD_AUTH_EV2_FIRST : DF_CMD_AUTH_EV2_NONFIRST, wKeyNo, wKeyVer, bKeyNoCard);
+    return al_auth(pDataParams, (bFirstAuth & 0x01) ? DF_CMD_AUTH_EV2_FIRST : DF_CMD_AUTH_EV2_NONFIRST, wKeyNo, wKeyVer, bKeyNoCard);
 }
 
 SIM_LOGGED(phalMfdfEv2_IsoAuthenticate, (void *pDataParams, uint16_t wKeyNo, uint16_t wKeyVer, uint8_t bKeyNoCard,
