@@ -1083,9 +1083,9 @@ namespace GALRENIA.Modules.ModuleICode
 
                 ActionService.ICodeData returnData = m_provider.ExecuteICodeCommand("DNA_EASAlarm", data);
 
-                // A reply with no arguments changes no display fields. Otherwise any status other
+                // A success with no arguments changes no display fields. Otherwise any status other
                 // than 0, or a null payload, is shown as no alarm in green.
-                if (returnData.ArgumentMap.Count() > 0)
+                if (returnData.ArgumentMap.Count() > 0 || returnData.Status != 0)
                 {
                     if ((returnData.Status == 0) && (returnData.ArgumentMap["Data"][0] != null))
                     {

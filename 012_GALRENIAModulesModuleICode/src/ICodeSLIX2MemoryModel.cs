@@ -1240,10 +1240,9 @@ namespace GALRENIA.Modules.ModuleICode
                 data.ArgumentMap.Add("EASMask", new List<object>() { EASMask, typeof(byte[]) });
                 data.ArgumentMap.Add("EASOption", new List<object>() { EASOption, typeof(bool) });
                 ICodeData retData = m_provider.ExecuteICodeCommand("SLIX2_EASAlarm", data);
-                // An empty result map means no answer came back, and then neither the colour nor
-                // the alarm ID is changed. Red means the tag answered with data; green means it
-                // did not.
-                if (retData.ArgumentMap.Count() > 0)
+                // A success with an empty result map changes neither the colour nor the alarm ID.
+                // Red means the tag answered with data; green means it did not.
+                if (retData.ArgumentMap.Count() > 0 || retData.Status != 0)
                 {
                     if (retData.Status == 0 && retData.ArgumentMap["Data"][0] != null)
                     {

@@ -1114,8 +1114,8 @@ namespace GALRENIA.Modules.ModuleICode
 
                     var commandresult = m_provider.ExecuteICodeCommand("SLIX_EASAlarm", argumentcollection);
 
-                    // An empty result map leaves the alarm colour and text as they were.
-                    if (commandresult.ArgumentMap.Count() > 0)
+                    // An empty result map of a success leaves the alarm colour and text as they were.
+                    if (commandresult.ArgumentMap.Count() > 0 || commandresult.Status != 0)
                     {
                         if (commandresult.Status == 0 &&
                             commandresult.ArgumentMap["Data"][0] != null)

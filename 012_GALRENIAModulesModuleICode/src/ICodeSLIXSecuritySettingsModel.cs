@@ -440,7 +440,7 @@ namespace GALRENIA.Modules.ModuleICode
                             // SetConfig is sent only while no UID is shown (see
                             // ChkUnaddressed_SetConfig_Command), and it always runs before the
                             // protect call.
-                            ChkUnaddressed_SetConfig_Command(0x00, 0x3E);
+                            ChkUnaddressed_SetConfig_Command(0x00, 0x62);
                             m_provider.ExecuteICodeCommand("SLIX_PasswordProtect", data);
                         }
 

@@ -937,8 +937,9 @@ namespace GALRENIA.Modules.ModuleICode
                     arguments.ArgumentMap.Add(@"EASOption", new List<object>() { chk, typeof(Boolean) });
 
                     ICodeData icodeData = m_provider.ExecuteICodeCommand("SLIX_L_EASAlarm", arguments);
-                    // An empty reply map leaves the indicator and the alarm ID as they were.
-                    if (icodeData.ArgumentMap.Count() > 0)
+                    // A success with an empty reply map leaves the indicator and the alarm ID as
+                    // they were.
+                    if (icodeData.ArgumentMap.Count() > 0 || icodeData.Status != Status.SUCCESS)
                     {
                         if (icodeData.Status == Status.SUCCESS && icodeData.ArgumentMap["Data"][0] != null)
                         {

@@ -664,10 +664,10 @@ namespace GALRENIA.Modules.ModuleICode
 
                 ICodeData dataMap = m_provider.ExecuteICodeCommand("SLIX_S_EASAlarm", argumentMap1);
 
-                // An empty reply map leaves the alarm colour and the last EAS ID unchanged. Only a
-                // reply that has entries turns the indicator red (alarm data present) or green (no
-                // data, with the ID cleared).
-                if (dataMap.ArgumentMap.Count() > 0) {
+                // A success with an empty reply map leaves the alarm colour and the last EAS ID
+                // unchanged. Alarm data turns the indicator red; a failed status or no data turns it
+                // green, with the ID cleared.
+                if (dataMap.ArgumentMap.Count() > 0 || dataMap.Status != 0) {
                     if (dataMap.Status == 0 && dataMap.ArgumentMap["Data"][0] != null) {
                         byte[] blockData = (byte[])(dataMap.ArgumentMap["Data"][0] as byte[]).Clone();
                         SLIX_S_EASAlarmColor = Brushes.Red;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using ActionService;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
@@ -12,11 +13,12 @@ using Xunit;
 namespace GALRENIA.Tests
 {
     /// <summary>
-    /// The ICODE jobs on the Simulate reader's ICODE tag (the DNA pages' on its ICODEDNA tag): each
-    /// call goes to the ActionService method that the ICODE Provider maps the model's command name
-    /// to, with the arguments the model builds. The inventory's Select addresses the tag
-    /// (SetSerialNo, then Select) before the memory and security pages send their commands. The
-    /// reader is one shared singleton, so these tests run in the reader collection.
+    /// The ICODE jobs on the Simulate reader's ICODE tag (the DNA pages' on its ICODEDNA tag, the
+    /// SLIX-S pages' on its ICODESLIXS tag): each call goes to the ActionService method that the
+    /// ICODE Provider maps the model's command name to, with the arguments the model builds. The
+    /// inventory's Select addresses the tag (SetSerialNo, then Select) before the memory and
+    /// security pages send their commands. The reader is one shared singleton, so these tests run
+    /// in the reader collection.
     /// </summary>
     [Collection("Reader")]
     public class ICodeTests : SimulateReaderTest
@@ -292,6 +294,47 @@ namespace GALRENIA.Tests
 
             Assert.Equal(airUid, uid);
             Assert.Equal(new byte[] { 0xB1, 0xB2, 0xB3, 0xB4, 0xC1, 0xC2, 0xC3, 0xC4 }, data);
+        }
+
+        #endregion
+
+        #region ICODE SLIX-S tag (the ICODE Provider's command table)
+
+        /// <summary>
+        /// The SLIX-S tag, named so by the inventory: Inventory Page Read of pages 1-2 gives each
+        /// page's protection status and its four blocks, the 17-byte pages the inventory page
+        /// unpacks. With the read and write passwords given, Protect Page 02 with the read
+        /// protection (0x01) makes blocks 08-0B want the read password after a field reset; the
+        /// pages around it read freely.
+        /// </summary>
+        [Fact]
+        public void SlixSPageReadGivesEachPageAfterItsStatusAndProtectPageProtectsThatPage()
+        {
+            byte[] slixSUid = { 0xE0, 0x53, 0x02, 0x93, 0x5E, 0x1C, 0x7A, 0x26 };
+            Open("ICODESLIXS");
+            Assert.Equal("ICODE SLIX-S", StaticViewModel.GetCardFamilyLabel(InventoryUid()));
+            SelectTag(slixSUid);
+            for (byte block = 0x04; block < 0x0C; block++)
+                Simulate.Ok(Run("SLIX_S_WriteBlock", "Data", Simulate.Bytes(block * 4, 4), "PageNo", block, "NoofBlocks", (ushort)1));
+
+            byte[] pages = (byte[])Simulate.Out(Run("ICode_InventoryPageRead", "iFlags", (byte)0x26, "AFIVal", (byte)0x00,
+                "InvFirstBlock", (byte)0x01, "InvNoOfBlock", (byte)0x02), "mData");
+
+            Assert.Equal(34, pages.Length);
+            Assert.Equal(Simulate.Bytes(0x10, 16), pages.Skip(1).Take(16).ToArray());
+            Assert.Equal(Simulate.Bytes(0x20, 16), pages.Skip(18).ToArray());
+            foreach (byte pwdId in new byte[] { 0x01, 0x02 })
+            {
+                byte[] random = (byte[])Simulate.Out(Run("SLIX_S_GetRandomNumber"), "Data");
+                Simulate.Ok(Run("SLIX_S_SetPassword", "PwdId", pwdId, "PwdData", new byte[] { random[0], random[1], random[0], random[1] }));
+            }
+            Simulate.Ok(Run("SLIX_S_ProtectPage", "PageNo", (byte)0x02, "PStatus", (byte)0x01));
+            Simulate.RFReset();
+            SelectTag(slixSUid);
+
+            Assert.Equal(-1, Run("SLIX_S_ReadBlock", "Option", (byte)0, "FirstBlock", (byte)0x08).Status);
+            Assert.Equal(Simulate.Bytes(0x1C, 4), Simulate.Out(Run("SLIX_S_ReadBlock", "Option", (byte)0, "FirstBlock", (byte)0x07), "Data"));
+            Simulate.Ok(Run("SLIX_S_ReadBlock", "Option", (byte)0, "FirstBlock", (byte)0x0C));
         }
 
         #endregion

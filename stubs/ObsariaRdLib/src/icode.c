@@ -10,7 +10,8 @@
  * the last inventory or SetSerialNo) and returns the answer. No cryptography: a password is
  * checked by comparing it, once the XOR mask with the tag's last random number is taken off; an
  * AES key likewise, and the answer to a challenge is the challenge folded into the key. A MAM
- * with a purpose also switches privacy or destroys the tag once the key matches.
+ * with a purpose also switches privacy or destroys the tag once the key matches. The SLIX-S and
+ * SLIX-L (the IC type in the UID's third byte) have fewer blocks and protect page by page.
  */
 #include <stdlib.h>
 #include <string.h>
@@ -113,6 +114,11 @@
 #define PROT_READ_HIGH          0x10
 #define PROT_WRITE_HIGH         0x20
 
+/* The SLIX-S's page protection status (Protect Page, the page reads): the page wants the read
+ * password to be read, the write password to be written. */
+#define PAGE_READ               0x01
+#define PAGE_WRITE              0x10
+
 /* Lock bits of the extended system information. */
 #define LOCK_AFI                0x01
 #define LOCK_EAS                0x02
@@ -123,10 +129,12 @@
  * the custom commands carry. */
 #define ICODE_MFR_CODE          0x53
 
-/* The tag: 80 blocks of 4 bytes. */
+/* The tag: 80 blocks of 4 bytes; the SLIX-S (IC type 02) 40, the SLIX-L (IC type 03) 8. */
 #define ICODE_BLOCKS            80
 #define ICODE_BLOCK_SIZE        4
 #define ICODE_PAGE_BLOCKS       4
+#define ICODE_IC_SLIX_S         0x02
+#define ICODE_IC_SLIX_L         0x03
 
 /* Its configuration: 64 blocks of 4 bytes; the signature in the first 8 (locked when the tag was
  * made), the AES keys KEY_0 to KEY_3 in 4 blocks each from ICODE_CFG_KEYS on (read and written
@@ -148,6 +156,10 @@ struct sim_icode
 {
     uint8_t  aBlock[ICODE_BLOCKS][ICODE_BLOCK_SIZE];
     uint8_t  aLocked[ICODE_BLOCKS];
+    uint8_t  bBlocks;                       /* the blocks the product has */
+    uint8_t  bByPage;                       /* SLIX-S, SLIX-L: protection by page, not by pointer */
+    uint8_t  aPageProt[ICODE_BLOCKS / ICODE_PAGE_BLOCKS];   /* PAGE_* of each page */
+    uint8_t  aPageLocked[ICODE_BLOCKS / ICODE_PAGE_BLOCKS];
     uint8_t  bAfi, bDsfid, bLocks;          /* LOCK_* */
     uint8_t  bEas, abEasId[2], bEasAfiProtected;  /* bEasAfiProtected: bit 0 EAS, bit 1 AFI */
     uint8_t  aPwd[5][4];                    /* by the bit number of the identifier */
@@ -174,6 +186,7 @@ struct sim_icode
 static void icode_create(sim_card_t *pCard)
 {
     sim_icode_t *pIcode = (sim_icode_t *)calloc(1, sizeof(sim_icode_t));
+    uint8_t bIcType = pCard->pProfile->aUid[2];
     int i;
 
     if (pIcode == NULL)
@@ -182,7 +195,9 @@ static void icode_create(sim_card_t *pCard)
     }
     pIcode->bAfi = pCard->pProfile->bAfi;
     pIcode->bDsfid = pCard->pProfile->bDsfid;
-    pIcode->bPpPointer = ICODE_BLOCKS;
+    pIcode->bByPage = (uint8_t)(bIcType == ICODE_IC_SLIX_S || bIcType == ICODE_IC_SLIX_L);
+    pIcode->bBlocks = (uint8_t)(bIcType == ICODE_IC_SLIX_S ? 40 : (bIcType == ICODE_IC_SLIX_L ? 8 : ICODE_BLOCKS));
+    pIcode->bPpPointer = pIcode->bBlocks;
     /* The passwords the security pages start with: privacy and destroy 0F0F0F0F, the others 0. */
     memset(pIcode->aPwd[2], 0x0F, 4);
     memset(pIcode->aPwd[3], 0x0F, 4);
@@ -289,6 +304,10 @@ static int block_read_protected(const sim_icode_t *pIcode, uint8_t bBlock)
 {
     uint8_t bProt = block_high(pIcode, bBlock) ? PROT_READ_HIGH : PROT_READ_LOW;
 
+    if (pIcode->bByPage)
+    {
+        return (pIcode->aPageProt[bBlock / ICODE_PAGE_BLOCKS] & PAGE_READ) && !(pIcode->bPwdOpen & PWD_READ);
+    }
     return (pIcode->bPpCondition & bProt) && !(pIcode->bPwdOpen & PWD_READ);
 }
 
@@ -296,6 +315,10 @@ static int block_write_protected(const sim_icode_t *pIcode, uint8_t bBlock)
 {
     uint8_t bProt = block_high(pIcode, bBlock) ? PROT_WRITE_HIGH : PROT_WRITE_LOW;
 
+    if (pIcode->bByPage)
+    {
+        return (pIcode->aPageProt[bBlock / ICODE_PAGE_BLOCKS] & PAGE_WRITE) && !(pIcode->bPwdOpen & PWD_WRITE);
+    }
     return (pIcode->bPpCondition & bProt) && !(pIcode->bPwdOpen & PWD_WRITE);
 }
 
@@ -305,11 +328,16 @@ static uint8_t block_security(const sim_icode_t *pIcode, uint8_t bBlock)
     return pIcode->aLocked[bBlock] ? 0x01 : 0x00;
 }
 
-/* The protection status byte of a block: bit 0 read, bit 1 write protected. */
+/* The protection status byte of a block: bit 0 read, bit 1 write protected; on the SLIX-S and
+ * SLIX-L bit 0 locked, as their memory pages read it. */
 static uint8_t block_protection(const sim_icode_t *pIcode, uint8_t bBlock)
 {
     uint8_t bHigh = (uint8_t)(block_high(pIcode, bBlock) ? 4 : 0);
 
+    if (pIcode->bByPage)
+    {
+        return block_security(pIcode, bBlock);
+    }
     return (uint8_t)((pIcode->bPpCondition >> bHigh) & 0x03);
 }
 
@@ -354,8 +382,9 @@ static int eas_afi_blocked(const sim_icode_t *pIcode, uint8_t bWhich)
 }
 
 /* Inventory read and inventory page read: answered only by a tag the mask and AFI select. The
- * answer is the UID (air order) and the blocks, or the pages of four blocks. The extended read
- * carries its options (EXT_*) after the mask. */
+ * answer is the UID (air order) and the blocks, or the pages of four blocks (on the SLIX-S and
+ * SLIX-L each after its protection status). The extended read carries its options (EXT_*) after
+ * the mask. */
 static uint16_t tag_inventory_read(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen, uint8_t *pRx, uint16_t *pwRxLen)
 {
     sim_icode_t *pIcode = pCard->pIcode;
@@ -403,7 +432,7 @@ static uint16_t tag_inventory_read(sim_card_t *pCard, const uint8_t *pTx, uint16
     }
     wFirst = (uint16_t)(pTx[i] * (bPages ? ICODE_PAGE_BLOCKS : 1));
     wCount = (uint16_t)((pTx[i + 1] + 1) * (bPages ? ICODE_PAGE_BLOCKS : 1));
-    if (wFirst + wCount > ICODE_BLOCKS)
+    if (wFirst + wCount > pIcode->bBlocks)
     {
         return tag_error(pRx, pwRxLen, TAG_NO_BLOCK);
     }
@@ -417,6 +446,10 @@ static uint16_t tag_inventory_read(sim_card_t *pCard, const uint8_t *pTx, uint16
         if (block_read_protected(pIcode, (uint8_t)j))
         {
             return tag_error(pRx, pwRxLen, TAG_READ_PROTECTED);
+        }
+        if (bPages && pIcode->bByPage && j % ICODE_PAGE_BLOCKS == 0)
+        {
+            pRx[wOut++] = pIcode->aPageProt[j / ICODE_PAGE_BLOCKS];
         }
         memcpy(&pRx[wOut], pIcode->aBlock[j], ICODE_BLOCK_SIZE);
         wOut += ICODE_BLOCK_SIZE;
@@ -435,7 +468,7 @@ static uint16_t tag_read_blocks(sim_icode_t *pIcode, uint16_t wFirst, uint16_t w
 {
     uint16_t wOut = 1, j;
 
-    if (wCount == 0 || wFirst + wCount > ICODE_BLOCKS)
+    if (wCount == 0 || wFirst + wCount > pIcode->bBlocks)
     {
         return tag_error(pRx, pwRxLen, TAG_NO_BLOCK);
     }
@@ -594,21 +627,33 @@ static uint16_t tag_custom(sim_card_t *pCard, uint8_t bCmd, uint8_t bFlags, cons
         pIcode->bPwdLocked |= p[0];
         return tag_ok(pRx, pwRxLen, 0);
     case CMD_PROTECT_PAGE:
-        /* The first block of the high area and the protection of both areas; it needs the read
-         * and write passwords given, and a protection that is not locked. */
-        if (wLen < 2 || p[0] > ICODE_BLOCKS)
+        /* The first block of the high area and the protection of both areas (SLIX-S, SLIX-L: a page
+         * and its protection); it needs the read and write passwords given, and a protection that
+         * is not locked. */
+        if (wLen < 2 || p[0] > (pIcode->bByPage ? pIcode->bBlocks / ICODE_PAGE_BLOCKS - 1 : pIcode->bBlocks))
         {
             return tag_error(pRx, pwRxLen, TAG_NO_BLOCK);
         }
-        if ((pIcode->bLocks & LOCK_PROTECTION) || (pIcode->bPwdOpen & (PWD_READ | PWD_WRITE)) != (PWD_READ | PWD_WRITE))
+        if ((pIcode->bLocks & LOCK_PROTECTION) || (pIcode->bByPage && pIcode->aPageLocked[p[0]]) ||
+            (pIcode->bPwdOpen & (PWD_READ | PWD_WRITE)) != (PWD_READ | PWD_WRITE))
         {
             return tag_error(pRx, pwRxLen, TAG_LOCKED);
+        }
+        if (pIcode->bByPage)
+        {
+            pIcode->aPageProt[p[0]] = (uint8_t)(p[1] & (PAGE_READ | PAGE_WRITE));
+            return tag_ok(pRx, pwRxLen, 0);
         }
         pIcode->bPpPointer = p[0];
         pIcode->bPpCondition = (uint8_t)(p[1] & (PROT_READ_LOW | PROT_WRITE_LOW | PROT_READ_HIGH | PROT_WRITE_HIGH));
         return tag_ok(pRx, pwRxLen, 0);
     case CMD_LOCK_PAGE_PROT:
-        if (pIcode->bLocks & LOCK_PROTECTION)
+        /* The page protection as a whole (SLIX-S, SLIX-L: the given page's). */
+        if (pIcode->bByPage && (wLen < 1 || p[0] >= pIcode->bBlocks / ICODE_PAGE_BLOCKS))
+        {
+            return tag_error(pRx, pwRxLen, TAG_NO_BLOCK);
+        }
+        if (pIcode->bByPage ? pIcode->aPageLocked[p[0]] : (pIcode->bLocks & LOCK_PROTECTION))
         {
             return tag_error(pRx, pwRxLen, TAG_ALREADY_LOCKED);
         }
@@ -616,10 +661,15 @@ static uint16_t tag_custom(sim_card_t *pCard, uint8_t bCmd, uint8_t bFlags, cons
         {
             return tag_error(pRx, pwRxLen, TAG_LOCKED);
         }
+        if (pIcode->bByPage)
+        {
+            pIcode->aPageLocked[p[0]] = 1;
+            return tag_ok(pRx, pwRxLen, 0);
+        }
         pIcode->bLocks |= LOCK_PROTECTION;
         return tag_ok(pRx, pwRxLen, 0);
     case CMD_PROTECTION_STATUS:
-        if (wLen < 2 || p[0] + p[1] + 1 > ICODE_BLOCKS)
+        if (wLen < 2 || p[0] + p[1] + 1 > pIcode->bBlocks)
         {
             return tag_error(pRx, pwRxLen, TAG_NO_BLOCK);
         }
@@ -812,7 +862,7 @@ static uint16_t icode_sli(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen
         {
             return tag_error(pRx, pwRxLen, TAG_NOT_RECOGNIZED);
         }
-        if (p[0] >= ICODE_BLOCKS)
+        if (p[0] >= pIcode->bBlocks)
         {
             return tag_error(pRx, pwRxLen, TAG_NO_BLOCK);
         }
@@ -823,7 +873,7 @@ static uint16_t icode_sli(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen
         memcpy(pIcode->aBlock[p[0]], &p[1], ICODE_BLOCK_SIZE);
         return tag_ok(pRx, pwRxLen, 0);
     case CMD_LOCK_BLOCK:
-        if (wLen < 1 || p[0] >= ICODE_BLOCKS)
+        if (wLen < 1 || p[0] >= pIcode->bBlocks)
         {
             return tag_error(pRx, pwRxLen, TAG_NO_BLOCK);
         }
@@ -869,12 +919,12 @@ static uint16_t icode_sli(sim_card_t *pCard, const uint8_t *pTx, uint16_t wTxLen
         card_air_uid(pCard, &pRx[2]);
         pRx[10] = pIcode->bDsfid;
         pRx[11] = pIcode->bAfi;
-        pRx[12] = ICODE_BLOCKS - 1;
+        pRx[12] = (uint8_t)(pIcode->bBlocks - 1);
         pRx[13] = ICODE_BLOCK_SIZE - 1;
         pRx[14] = pCard->pProfile->aUid[2];
         return tag_ok(pRx, pwRxLen, 14);
     case CMD_SECURITY_STATUS:
-        if (wLen < 2 || p[0] + p[1] + 1 > ICODE_BLOCKS)
+        if (wLen < 2 || p[0] + p[1] + 1 > pIcode->bBlocks)
         {
             return tag_error(pRx, pwRxLen, TAG_NO_BLOCK);
         }
