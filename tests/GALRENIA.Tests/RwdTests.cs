@@ -1,11 +1,15 @@
+using System.Linq;
 using ActionService;
+using GALRENIA.Modules.ModuleRwd;
+using Microsoft.Practices.Composite.Events;
+using Microsoft.Practices.Unity;
 using Xunit;
 
 namespace GALRENIA.Tests
 {
     /// <summary>
-    /// The reader jobs on the Simulate reader, through ActionService as the reader module's
-    /// provider calls it ("Read Register", "Field Off", "Write Key to reader", ...).
+    /// The reader jobs on the Simulate reader (the EEPROM ones on the RD70x reader), through
+    /// ActionService as the reader module's provider calls it ("Read Register", "Field Off", ...).
     /// </summary>
     [Collection("Reader")]
     public class RwdTests : SimulateReaderTest
@@ -40,6 +44,32 @@ namespace GALRENIA.Tests
 
             Assert.Equal(-1, read.Status);
             Assert.False(read.ArgumentMap.ContainsKey("Value"));
+        }
+
+        /// <summary>
+        /// The RD70x reader chosen from the reader list, and the RD701 page's rows sent through the
+        /// reader Provider: the EEPROM keeps what Store Register put there when the register
+        /// itself is written over, and Load Register brings it back.
+        /// </summary>
+        [Fact]
+        public void RegisterStoredInTheRd70xEepromIsLoadedBack()
+        {
+            var commands = Simulate.Commands<RwdData>(new Provider(new EventAggregator(), new UnityContainer()), "m_rwdCommands");
+            var list = CommObjects.Instance.NoSam.GetReaderList(new RwdData()).ReaderList;
+            RwdData reader = Args("SelectedReader", list.FirstOrDefault(r => r.StartsWith("RD70x: ")));
+            Simulate.Ok(CommObjects.Instance.NoSam.OpenReader(reader));
+            try
+            {
+                Simulate.Ok(commands["Store Register"](Args("Address", (byte)0x11, "Value", (byte)0x5B)));
+                Simulate.Ok(commands["Write Register"](Args("Address", (byte)0x11, "Value", (byte)0x00)));
+
+                Assert.Equal((byte)0x5B, (byte)Simulate.Out(commands["Load Register"](Args("Address", (byte)0x11)), "Value"));
+                Assert.Equal((byte)0x00, (byte)Simulate.Out(commands["Read Register"](Args("Address", (byte)0x11)), "Value"));
+            }
+            finally
+            {
+                CommObjects.Instance.NoSam.CloseReader(reader);
+            }
         }
 
         /// <summary>

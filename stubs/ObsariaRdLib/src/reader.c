@@ -238,6 +238,14 @@ static int bal_is_pcsc(const void *pDataParams)
     return pObj != NULL && pObj->wComp == ((COMP_BAL << 8) | BAL_PCSCWIN);
 }
 
+/* The RD70x BAL reaches the RD70x reader (rd70x.c). */
+static int bal_is_rd70x(const void *pDataParams)
+{
+    const sim_obj_t *pObj = sim_obj_find(pDataParams);
+
+    return pObj != NULL && pObj->wComp == ((COMP_BAL << 8) | BAL_RD70XUSBWIN);
+}
+
 SIM_EXPORT uint16_t phbalReg_SocketWin_Init(void *pDataParams, uint16_t wSizeOfDataParams, uint8_t bMode,
     uint16_t wTxBufSize, uint8_t *pTxBuffer, uint16_t wWsaBufferSize, uint8_t *pWsaBuffer)
 {
@@ -255,8 +263,8 @@ SIM_EXPORT uint16_t phbalReg_Rd70xUsbWin_Init(void *pDataParams, uint16_t wSizeO
     return bal_init(pDataParams, wSizeOfDataParams, BAL_RD70XUSBWIN);
 }
 
-/* No USB, serial or PC/SC reader is attached to this machine: every list is empty but for the
- * simulated reader's SAM slot and contactless interface on PC/SC. */
+/* No serial reader is attached to this machine: its list is empty. PC/SC lists the simulated
+ * reader's SAM slot and contactless interface, the RD70x BAL the RD70x reader's port. */
 SIM_LOGGED(phbalReg_GetPortList, (void *pDataParams, uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts),
     (pDataParams, wPortBufSize, pPortNames, pwNumOfPorts))
 {
@@ -268,6 +276,10 @@ SIM_LOGGED(phbalReg_GetPortList, (void *pDataParams, uint16_t wPortBufSize, uint
     if (bal_is_pcsc(pDataParams))
     {
         return sim_pcsc_port_list(wPortBufSize, pPortNames, pwNumOfPorts);
+    }
+    if (bal_is_rd70x(pDataParams))
+    {
+        return sim_rd70x_port_list(wPortBufSize, pPortNames, pwNumOfPorts);
     }
     if (pPortNames != NULL && wPortBufSize > 0)
     {
@@ -292,6 +304,10 @@ SIM_LOGGED(phbalReg_SetPort, (void *pDataParams, const char *pPortName), (pDataP
     if (bal_is_pcsc(pDataParams))
     {
         return sim_pcsc_set_port(pDataParams, pPortName);
+    }
+    if (bal_is_rd70x(pDataParams))
+    {
+        return sim_rd70x_set_port(pPortName);
     }
     if (!bal_is_socket(pDataParams))
     {
@@ -318,6 +334,10 @@ SIM_LOGGED(phbalReg_OpenPort, (void *pDataParams), (pDataParams))
     {
         return sim_pcsc_open_port(pDataParams);
     }
+    if (bal_is_rd70x(pDataParams))
+    {
+        return sim_rd70x_open_port();
+    }
     if (!bal_is_socket(pDataParams) || !g_sim.bPortSet)
     {
         return SIM_STATUS(COMP_BAL, ERR_INTERFACE_ERROR);
@@ -338,6 +358,10 @@ SIM_LOGGED(phbalReg_ClosePort, (void *pDataParams), (pDataParams))
     if (bal_is_pcsc(pDataParams))
     {
         return sim_pcsc_close_port(pDataParams);
+    }
+    if (bal_is_rd70x(pDataParams))
+    {
+        return sim_rd70x_close_port();
     }
     if (!bal_is_socket(pDataParams))
     {

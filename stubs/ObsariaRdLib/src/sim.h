@@ -49,6 +49,7 @@
 #define COMP_PAL_ISO14443P3A        0x10
 #define COMP_PAL_ISO14443P4A        0x12
 #define COMP_PAL_ISO14443P4         0x13
+#define COMP_PAL_I18000P3M3         0x14
 #define COMP_AL                     0x20    /* application layers (Init and SetConfig only here) */
 #define COMP_KEYSTORE               0x30
 #define COMP_CRYPTOSYM              0x31
@@ -190,6 +191,12 @@ uint16_t sim_pcsc_port_list(uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t
 uint16_t sim_pcsc_set_port(void *pDataParams, const char *pPortName);
 uint16_t sim_pcsc_open_port(void *pDataParams);
 uint16_t sim_pcsc_close_port(void *pDataParams);
+
+/* The RD70x reader (rd70x.c): the port in its BAL's port list, and the port calls of its BAL. */
+uint16_t sim_rd70x_port_list(uint16_t wPortBufSize, uint8_t *pPortNames, uint16_t *pwNumOfPorts);
+uint16_t sim_rd70x_set_port(const char *pPortName);
+uint16_t sim_rd70x_open_port(void);
+uint16_t sim_rd70x_close_port(void);
 
 /* Key store lookup for the card families: copies the key of (wKeyNo, wKeyVersion) from the key
  * store block pKeyStore into pKey (room for 24 bytes) and gives its length and type. */

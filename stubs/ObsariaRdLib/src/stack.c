@@ -112,6 +112,11 @@ SIM_EXPORT uint16_t phpalEpcUid_Sw_Init(void *pDataParams, uint16_t wSizeOfDataP
     LAYER_INIT((COMP_PAL_EPCUID << 8) | 1, pHalDataParams);
 }
 
+SIM_EXPORT uint16_t phpalI18000p3m3_Sw_Init(void *pDataParams, uint16_t wSizeOfDataParams, void *pHalDataParams)
+{
+    LAYER_INIT((COMP_PAL_I18000P3M3 << 8) | 1, pHalDataParams);
+}
+
 /* ------------------------------------------------------------------------------------------ */
 /* Application layers. The low byte of the id tells them apart.                               */
 /* ------------------------------------------------------------------------------------------ */
@@ -127,6 +132,7 @@ SIM_EXPORT uint16_t phpalEpcUid_Sw_Init(void *pDataParams, uint16_t wSizeOfDataP
 #define AL_MFPRIMENTAG  ((COMP_AL << 8) | 0x09)
 #define AL_MFNTAG42XDNA ((COMP_AL << 8) | 0x0A)
 #define AL_ICODE        ((COMP_AL << 8) | 0x0B)
+#define AL_I18000P3M3   ((COMP_AL << 8) | 0x0C)
 
 SIM_EXPORT uint16_t phalMfc_Sw_Init(void *pDataParams, uint16_t wSizeOfDataParams, void *pPalMifareDataParams,
     void *pKeyStoreDataParams)
@@ -241,4 +247,9 @@ SIM_EXPORT uint16_t phalICode_Sw_Init(void *pDataParams, uint16_t wSizeOfDataPar
     void *pCryptoDataParams, void *pCryptoRngDataParams, void *pKeyStoreDataParams)
 {
     LAYER_INIT(AL_ICODE, pPalSli15693DataParams, pCryptoDataParams, pCryptoRngDataParams, pKeyStoreDataParams);
+}
+
+SIM_EXPORT uint16_t phalI18000p3m3_Sw_Init(void *pDataParams, uint16_t wSizeOfDataParams, void *pPalI18000p3m3DataParams)
+{
+    LAYER_INIT(AL_I18000P3M3, pPalI18000p3m3DataParams);
 }
