@@ -351,6 +351,15 @@ namespace ActionService {
                 ushort keyVer = (ushort)sendData.ArgumentMap["DAMMACKeyVer"][0];
                 byte[] isodfNameOld = (byte[])sendData.ArgumentMap["ISODFNameOld"][0];
                 byte[] isodfNameNew = (byte[])sendData.ArgumentMap["ISODFNameNew"][0];
+                string keyType = (string)sendData.ArgumentMap["DAMMACKeyType"][0];
+                byte[] damMacKey = (byte[])sendData.ArgumentMap["DAMMACKey"][0];
+                bool swKeyStore = (bool)sendData.ArgumentMap["UseDAMSWKeyStore"][0];
+                if (swKeyStore)
+                {
+                    // As in EV2GenerateDAMMAC: the DAM MAC key is loaded into the software key
+                    // store, where GenerateDAMMACSetConfig looks it up by keyNo and keyVer.
+                    desData = FormatSetKey(desData, damMacKey, keyVer, keyNo, keyType);
+                }
 
                 byte[] DAMMAC = null;
 

@@ -311,7 +311,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                 byte commMode = 0;
                 byte tmpByte = 0;
-                byte fileNo = HexStringConverter.StringToByte(this.SelectedChangeFileSettingsFileID, MaskType.Number);
+                byte fileNo = HexStringConverter.StringToByte(this.SelectedChangeFileSettingsFileID, MaskType.Hex);
                 byte[] accessBytes = new byte[2];
                 byte fileOption = 0;
 
@@ -359,18 +359,18 @@ namespace GALRENIA.Modules.ModuleDESFire
                 // ReadWrite in the high nibble and Change in the low; byte 1 holds Read in the
                 // high nibble and Write in the low. With Read 1, Write 2, ReadWrite 3 and Change 4
                 // this gives 34 12. A value above 0F spills into the other nibble.
-                tmpByte = HexStringConverter.StringToByte(this.SelectedChangeFileSettingsChangeAccess, MaskType.Number);
+                tmpByte = HexStringConverter.StringToByte(this.SelectedChangeFileSettingsChangeAccess, MaskType.Hex);
                 accessBytes[0] = (byte)(accessBytes[0] | tmpByte);
 
-                tmpByte = HexStringConverter.StringToByte(this.SelectedChangeFileSettingsReadWriteAccess, MaskType.Number);
+                tmpByte = HexStringConverter.StringToByte(this.SelectedChangeFileSettingsReadWriteAccess, MaskType.Hex);
                 tmpByte = (byte)(tmpByte << 4);
                 accessBytes[0] = (byte)(accessBytes[0] | tmpByte);
 
 
-                tmpByte = HexStringConverter.StringToByte(this.SelectedChangeFileSettingsWriteAccess, MaskType.Number);
+                tmpByte = HexStringConverter.StringToByte(this.SelectedChangeFileSettingsWriteAccess, MaskType.Hex);
                 accessBytes[1] = (byte)(accessBytes[1] | tmpByte);
 
-                tmpByte = HexStringConverter.StringToByte(this.SelectedChangeFileSettingsReadAccess, MaskType.Number);
+                tmpByte = HexStringConverter.StringToByte(this.SelectedChangeFileSettingsReadAccess, MaskType.Hex);
                 tmpByte = (byte)(tmpByte << 4);
                 accessBytes[1] = (byte)(accessBytes[1] | tmpByte);
 
@@ -384,7 +384,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 chageFileSettingData.ArgumentMap.Add("AccessBytes", new List<object>() { accessBytes, typeof(byte[]) });
                 // Unlike SelectedNumAddAccRights, which is parsed as decimal, this goes through
                 // the hex converter; both agree only from 00 to 07.
-                tmpByte = HexStringConverter.StringToByte(this.SelectedNumAddAccRights, MaskType.Number);
+                tmpByte = HexStringConverter.StringToByte(this.SelectedNumAddAccRights, MaskType.Hex);
                 chageFileSettingData.ArgumentMap.Add("NumAddAccRgts", new List<object>() { tmpByte, typeof(byte) });
                 chageFileSettingData.ArgumentMap.Add("AddARs", new List<object>() { HexStringConverter.StringToByteArray(this.AddAccRights, MaskType.Number), typeof(byte[]) });
 

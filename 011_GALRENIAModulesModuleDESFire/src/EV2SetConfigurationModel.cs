@@ -1336,8 +1336,8 @@ namespace GALRENIA.Modules.ModuleDESFire
                 byte[] newISODFNameData = null;
                 byte[] dataToValidate = null;
 
-                // SelectedDAMKey resolves through the key store helper, so the key number and
-                // version come from the current clone even after a restore.
+                // SelectedDAMKey resolves through the key store helper, so the key number,
+                // version, type and bytes come from the current clone even after a restore.
                 ushort keyNr = SelectedDAMKey.KeyNr;
                 ushort keyVer = SelectedDAMKey.SelectedKeyVersion;
 
@@ -1349,6 +1349,10 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                 inputData.ArgumentMap.Add("DAMMACKeyNo", new List<object>() { keyNr, typeof(ushort) });
                 inputData.ArgumentMap.Add("DAMMACKeyVer", new List<object>() { keyVer, typeof(ushort) });
+                inputData.ArgumentMap.Add("DAMMACKeyType", new List<object>() { SelectedDAMKey.KeyType, typeof(string) });
+                inputData.ArgumentMap.Add("DAMMACKey", new List<object>() { SelectedDAMKey.SelectedKey.Clone() as byte[], typeof(byte[]) });
+                // The page's DAM MAC key always comes from the software key store.
+                inputData.ArgumentMap.Add("UseDAMSWKeyStore", new List<object>() { true, typeof(bool) });
                 inputData.ArgumentMap.Add("ISODFNameOld", new List<object>() { oldISODFNameData, typeof(byte[]) }); // oldDAPPID
                 inputData.ArgumentMap.Add("ISODFNameNew", new List<object>() { newISODFNameData, typeof(byte[]) }); // newDAPPID
 

@@ -429,6 +429,27 @@ namespace GALRENIA.Tests
             Assert.Contains(aid, Enumerable.Range(0, list.Length / 3).Select(i => list.Skip(3 * i).Take(3).ToArray()));
         }
 
+        /// <summary>
+        /// The EV2 Set Configuration page's DAPPID on a fresh start: Generate DAM MAC with the DAM
+        /// MAC key the page selects (an entry no other test loads; AES, the card's zero key), then
+        /// Set Configuration with the new DAPPID and that MAC after PICC master key authentication:
+        /// taken from the card's DAPPID (16 zero bytes as delivered), refused from the stale one.
+        /// </summary>
+        [Fact]
+        public void DappIdIsChangedWithTheSetConfigurationPagesDamMac()
+        {
+            OpenAndActivate("DESFireEV2");
+            Assert.Equal(0, Run("EV2AuthenticateNative", "DivOption", (ushort)0x0000, "UseSWKeyStore", true, "CardKeyNo", (byte)0x00,
+                "KeyNo", (byte)0x20, "KeyVersion", (byte)0x00, "DivInput", null, "KeyType", "TDEA - DESFire", "SWKey", new byte[16]).Status);
+            Func<byte[], byte[], DesData> setDappId = (oldId, newId) => Run("EV2SetConfiguration", "Option", (byte)0x06, "Data",
+                new byte[] { 0x00, 16 }.Concat(newId).Concat((byte[])Simulate.Out(Run("EV2SetConfGenerateDAMMAC", "DAMMACKeyNo", (ushort)0x08,
+                "DAMMACKeyVer", (ushort)0x00, "DAMMACKeyType", "AES 128", "DAMMACKey", new byte[16], "UseDAMSWKeyStore", true,
+                "ISODFNameOld", oldId, "ISODFNameNew", newId), "DAMMAC")).ToArray());
+
+            Assert.Equal(0, setDappId(new byte[16], Simulate.Bytes(0x60, 16)).Status);
+            Assert.Equal(-1, setDappId(new byte[16], Simulate.Bytes(0x70, 16)).Status);
+        }
+
         #endregion
     }
 }
