@@ -144,10 +144,10 @@ namespace ActionService
                     }
                     else if (cmd_parms_length == 24)
                     {
-                        // For length 24, RPCD2[0..14] overwrite Input[4..18]. For example, 15
-                        // bytes are copied, so Input needs at least 19 bytes and RPCD2 at least
-                        // 15.
-                        for (internal_counter = 0; internal_counter < 15; internal_counter++)
+                        // For length 24, RPCD2[0..15] overwrite Input[4..19]. For example, 16
+                        // bytes are copied, so Input needs at least 20 bytes and RPCD2 at least
+                        // 16.
+                        for (internal_counter = 0; internal_counter < 16; internal_counter++)
                         {
                             cmd_parms[internal_counter + 4] = RPCD2[internal_counter];
                         }
