@@ -72,7 +72,7 @@ namespace ActionService
 
                 // For these three reader types the random value RPCD2 is copied into Input
                 // starting at offset 4, overwriting whatever the caller placed there. Input must
-                // therefore hold at least 12 bytes when InputLength is 16, and at least 19 bytes
+                // therefore hold at least 12 bytes when InputLength is 16, and at least 20 bytes
                 // when it is 24. RPCD2 must be at least as long as the number of bytes copied.
                 // Other InputLength values leave Input untouched.
                 if ((CommObjects.Instance.cl_reader == CL_READER.Pegoda2_S_Mode) || (CommObjects.Instance.cl_reader == CL_READER.Pegoda_RD701_NonX) || (CommObjects.Instance.cl_reader == CL_READER.RC_523_NonX))
@@ -83,7 +83,7 @@ namespace ActionService
                     }
                     if (InputLength == 24)
                     {
-                        for (i = 0; i < 15; i++) { Input[i + 4] = RPCD2[i]; }
+                        for (i = 0; i < 16; i++) { Input[i + 4] = RPCD2[i]; }
                     }
                 }
 
