@@ -352,7 +352,7 @@ namespace ActionService
             {
                 byte[] sRxBuffer = null;
                 // The current HAL values are saved first so they can be written back after the
-                // exchange returns. Later layer 3 and 4 commands depend on the usual CRC and
+                // exchange, whatever its result. Later layer 3 and 4 commands depend on the usual CRC and
                 // parity settings.
                 int currentROption = CommObjects.Instance.m_hal[Config.RxCrcEnable];
                 int currentTOption = CommObjects.Instance.m_hal[Config.TxCrcEnable];
@@ -396,17 +396,22 @@ namespace ActionService
                 }
 
                 // Option 0 is passed to the layer 3 exchange. Only TxData is taken from sendData.
-                receiveData = CheckSuccess(CommObjects.Instance.m_iso3.Exchange(0,
-                                                                                    (byte[])sendData.ArgumentMap["TxData"][0],
-                                                                                    out sRxBuffer));
-                receiveData.ArgumentMap.Add("RxData", new List<object> { sRxBuffer, typeof(Byte[]) });
-
-                // The restore runs only after CheckSuccess returns. If it throws, control goes to
-                // the catch blocks.
-                CommObjects.Instance.m_hal[Config.RxCrcEnable] = currentROption;
-                CommObjects.Instance.m_hal[Config.TxCrcEnable] = currentTOption;
-                CommObjects.Instance.m_hal[Config.ReceiveAllBytesWithParity] = currentParityConfig;
-                CommObjects.Instance.m_hal[Config.AnticollisionFrameNumberOfValidBitsTX] = currentNo_Of_Bits;
+                try
+                {
+                    receiveData = CheckSuccess(CommObjects.Instance.m_iso3.Exchange(0,
+                                                                                        (byte[])sendData.ArgumentMap["TxData"][0],
+                                                                                        out sRxBuffer));
+                    receiveData.ArgumentMap.Add("RxData", new List<object> { sRxBuffer, typeof(Byte[]) });
+                }
+                finally
+                {
+                    // The restore runs whether CheckSuccess returns or throws. A throw then goes
+                    // on to the catch blocks.
+                    CommObjects.Instance.m_hal[Config.RxCrcEnable] = currentROption;
+                    CommObjects.Instance.m_hal[Config.TxCrcEnable] = currentTOption;
+                    CommObjects.Instance.m_hal[Config.ReceiveAllBytesWithParity] = currentParityConfig;
+                    CommObjects.Instance.m_hal[Config.AnticollisionFrameNumberOfValidBitsTX] = currentNo_Of_Bits;
+                }
             }
             catch (DesException e)
             {
@@ -725,8 +730,8 @@ namespace ActionService
             try
             {
                 byte[] sRxBuffer = null;
-                // Saved so the HAL settings changed below can be written back after a returned
-                // exchange.
+                // Saved so the HAL settings changed below can be written back after the
+                // exchange, whatever its result.
                 int currentROption = CommObjects.Instance.m_hal[Config.RxCrcEnable];
                 int currentTOption = CommObjects.Instance.m_hal[Config.TxCrcEnable];
                 int currentNo_Of_Bits = CommObjects.Instance.m_hal[Config.AnticollisionFrameNumberOfValidBitsTX];
@@ -757,13 +762,18 @@ namespace ActionService
 
                 // SUCCESS_CHAINING is accepted by CheckSuccess, so RxData can be a partial
                 // response. Status then holds the chaining code, not 0.
-                receiveData = CheckSuccess(CommObjects.Instance.m_iso4.Exchange(0, (byte[])sendData.ArgumentMap["TxData"][0], out sRxBuffer));
-                receiveData.ArgumentMap.Add("RxData", new List<object> { sRxBuffer, typeof(Byte[]) });
-
-                // Restored only on the path where CheckSuccess returned.
-                CommObjects.Instance.m_hal[Config.RxCrcEnable] = currentROption;
-                CommObjects.Instance.m_hal[Config.TxCrcEnable] = currentTOption;
-                CommObjects.Instance.m_hal[Config.AnticollisionFrameNumberOfValidBitsTX] = currentNo_Of_Bits;
+                try
+                {
+                    receiveData = CheckSuccess(CommObjects.Instance.m_iso4.Exchange(0, (byte[])sendData.ArgumentMap["TxData"][0], out sRxBuffer));
+                    receiveData.ArgumentMap.Add("RxData", new List<object> { sRxBuffer, typeof(Byte[]) });
+                }
+                finally
+                {
+                    // Restored whether CheckSuccess returned or threw.
+                    CommObjects.Instance.m_hal[Config.RxCrcEnable] = currentROption;
+                    CommObjects.Instance.m_hal[Config.TxCrcEnable] = currentTOption;
+                    CommObjects.Instance.m_hal[Config.AnticollisionFrameNumberOfValidBitsTX] = currentNo_Of_Bits;
+                }
             }
             catch (DesException e)
             {
