@@ -220,6 +220,9 @@ namespace ActionService
                 // later command, and the changes below must not leak into them.
                 int RXCRC = CommObjects.Instance.m_hal[Config.ConfigRxCRC];
                 int TXCRC = CommObjects.Instance.m_hal[Config.ConfigTxCRC];
+                int RxAlign = CommObjects.Instance.m_hal[Config.ConfigRxAlign];
+                try
+                {
                 if ((bool)sendData.ArgumentMap["RXCRC"][0])
                 {
                     CommObjects.Instance.m_hal[Config.ConfigRxCRC] = 1;
@@ -238,7 +241,6 @@ namespace ActionService
                     CommObjects.Instance.m_hal[Config.ConfigTxCRC] = 0;
                 }
 
-                int RxAlign = CommObjects.Instance.m_hal[Config.ConfigRxAlign];
                 // A NoOfBits value of 0 leaves RxAlign as it is. Any value above 0 is written
                 // unchanged as the receive alignment for this one exchange.
                 if ((byte)sendData.ArgumentMap["NoOfBits"][0] > 0)
@@ -250,11 +252,15 @@ namespace ActionService
                 receivedData = CheckSuccess(CommObjects.Instance.m_iso3.Exchange(0, (byte[])sendData.ArgumentMap["TxData"][0], out RXDATA));
                 receivedData.ArgumentMap.Add("RxData", new List<object>() { RXDATA, typeof(byte[]) });
 
-                // The settings are restored only on success. If Exchange or CheckSuccess throws,
-                // the changed CRC and alignment settings stay active for later commands.
+                }
+                finally
+                {
+                // The settings are restored whether the exchange succeeds or throws, so the
+                // changed CRC and alignment settings never stay active for later commands.
                 CommObjects.Instance.m_hal[Config.ConfigRxCRC] = RXCRC;
                 CommObjects.Instance.m_hal[Config.ConfigTxCRC] = TXCRC;
                 CommObjects.Instance.m_hal[Config.ConfigRxAlign] = RxAlign;
+                }
             }
             catch (MfcException exception)
             {
