@@ -3462,6 +3462,7 @@ namespace ActionService
             {
                 byte[] pUIDBuffer = (byte[])sendData.ArgumentMap["UID"][0];
                 retValue = CheckSuccess(CommObjects.Instance.m_icode.GetSerialNo(out pUIDBuffer));
+                retValue.ArgumentMap.Add("UID", new List<object> { pUIDBuffer, typeof(byte[]) });
             }
 			catch (ISO15693Exception ISO15693Ex)
 			{
@@ -3563,6 +3564,9 @@ namespace ActionService
                 numOfBlocks = new byte[4];
                 byte[] ACNFlags = new byte[4];
                 retValue = CheckSuccess(CommObjects.Instance.m_icode.InventoryReadExtended(iFlags, AFIVal, Maskval, specificUid, extOption, numOfBlocks, InvFirstBlock, (ushort)InvNoOfBlock, out ACNFlags, out UID, out RetData));
+                retValue.ArgumentMap.Add("mData", new List<object> { RetData, typeof(byte[]) });
+                retValue.ArgumentMap.Add("UID", new List<object> { UID, typeof(byte[]) });
+                retValue.ArgumentMap.Add("ACNFlags", new List<object> { ACNFlags, typeof(byte[]) });
             }
 			catch (ISO15693Exception ISO15693Ex)
 			{
@@ -5913,7 +5917,7 @@ namespace ActionService
 			try
             {
                 BraviNor.alICode.Option opt = BraviNor.alICode.Option.NO_OPTION;
-                ushort FirstBlock = (ushort)sendData.ArgumentMap["NoofBlocks"][0];
+                ushort FirstBlock = (ushort)sendData.ArgumentMap["FirstBlock"][0];
                 ushort NoofBlocks = (ushort)sendData.ArgumentMap["NoofBlocks"][0];
                 byte[] RetData = null;
 
