@@ -315,9 +315,8 @@ namespace ActionService
                 CommObjects.Instance.m_log.Register(CommObjects.Instance.m_mfsntag424DNA, 1024);
 
 
-                // This field is assigned again here from the 424 DNA utility, so the value set at
-                // 362 does not last.
-                CommObjects.Instance.m_TMIUtilntag413DNA = CommObjects.Instance.m_TMIUtilntag424DNAS[0];
+                // The 424 DNA field takes the slot 0 utility, like the other tag families.
+                CommObjects.Instance.m_TMIUtilntag424DNA = CommObjects.Instance.m_TMIUtilntag424DNAS[0];
 
                 // The keystore is published under both its generic and its software field, and
                 // both refer to the same object.
