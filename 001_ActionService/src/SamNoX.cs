@@ -61,6 +61,7 @@ namespace ActionService
             }
             catch(NoAntennaException e)
             {
+                m_NoSam.CloseReader(rwdData);
                 nonXData.ErrorMessage = e.Message;
                 nonXData.Status = -1;
                 samData.ErrorMessage = e.Message;
