@@ -75,6 +75,13 @@ namespace ActionService
             m_halSamLC[1] = new Hal.SamAV2();
             m_halSamLC[2] = new Hal.SamAV2();
             m_halSamLC[3] = new Hal.SamAV2();
+            for (int i = 0; i < 4; i++)
+            {
+                m_cryptPPEncLC[i] = new CryptoSym.Sw();
+                m_cryptPPEncLC[i].Init(m_keystoreSw);
+                m_cryptPPMacLC[i] = new CryptoSym.Sw();
+                m_cryptPPMacLC[i].Init(m_keystoreSw);
+            }
 
 
             // The software key store must be initialised before OpenReader passes it to every
@@ -318,7 +325,13 @@ namespace ActionService
 
                 var txBuffer = versionCommand;
                 var rxBuffer = new byte[0];
-                CommObjects.Instance.m_Bal.Exchange(0, txBuffer, 255, out rxBuffer);
+                status = AccessSamDao.CheckSuccess(CommObjects.Instance.m_Bal.Exchange(0, txBuffer, 255, out rxBuffer));
+                if (rxBuffer == null || rxBuffer.Length < 3)
+                {
+                    status.Status = -1;
+                    status.ErrorMessage = "Invalid SAM version response";
+                    return status as TData;
+                }
 
                 //Identify eSAM type
                 //Switch on SAM type
