@@ -622,7 +622,7 @@ namespace BraviNor.Hal
         private static extern UInt16 phhalHw_DUT_KS_SetFullKeyEntry(IntPtr pDataParams, UInt16 wNewKeyType, UInt16 wNrOfKeys, UInt16 wKeyNr, UInt16 wNewRefNoKUC, UInt16 wSingleKeyLen, byte[] pNewKeys, UInt16[] pNewKeyVersionList);
         public Status_t DUT_KS_SetFullKeyEntry(UInt16 wNrOfKeys, UInt16 wNewKeyType, UInt16 wKeyNr, UInt16 wNewRefNrKUC, UInt16 wSingleKeyLen, byte[] pNewKeys, UInt16[] pNewKeyVersionList)
         {
-            return (Status_t)phhalHw_DUT_KS_SetFullKeyEntry(m_pDataParams, wNrOfKeys, wNewKeyType, wKeyNr, wNewRefNrKUC, wSingleKeyLen, pNewKeys, pNewKeyVersionList);
+            return (Status_t)phhalHw_DUT_KS_SetFullKeyEntry(m_pDataParams, wNewKeyType, wNrOfKeys, wKeyNr, wNewRefNrKUC, wSingleKeyLen, pNewKeys, pNewKeyVersionList);
         }
         #endregion phhalHw_DUT_KS_SetFullKeyEntry
 
