@@ -3614,8 +3614,8 @@ namespace BraviNor.Hal
 			}
 			NLen = (ushort) (key.N == null ? 0 : key.N.Length);
 			eLen = (ushort) (key.e == null ? 0 : key.e.Length);
-			PLen = (ushort) (key.PKISet.privateKeyIncluded ? key.P.Length : 0);
-			QLen = (ushort) (key.PKISet.privateKeyIncluded ? key.Q.Length : 0);
+			PLen = (ushort) (key.PKISet.privateKeyIncluded && key.P != null ? key.P.Length : 0);
+			QLen = (ushort) (key.PKISet.privateKeyIncluded && key.Q != null ? key.Q.Length : 0);
 			dP = new byte[0];
 			dQ = new byte[0];
 			iPQ = new byte[0];
@@ -3690,8 +3690,8 @@ namespace BraviNor.Hal
 			ushort OutputLength = 0;
 			IntPtr Buffer = IntPtr.Zero;
 			ref DataParams_t pDataParams = ref m_DataParamsInt[0];
-			// This option is cast to byte, so the buffering bits 14 and 15 are not carried.
-			status = (Status_t)phhalHw_SamAV2_Cmd_SAM_CombinedWriteMfp(ref pDataParams, (byte)Option, Data,
+			// This option is cast to ushort, so the buffering bits 14 and 15 are carried.
+			status = (Status_t)phhalHw_SamAV2_Cmd_SAM_CombinedWriteMfp(ref pDataParams, (ushort)Option, Data,
 					(byte)(Data == null ? 0 : Data.Length),
 					ref Buffer, ref OutputLength);
 			Output = MarshalCopy(status, Buffer, OutputLength);
