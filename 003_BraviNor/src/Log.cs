@@ -523,6 +523,10 @@ namespace BraviNor
             {
                 m_pLogEntriesArrays[m_NumLogEntriesArrays] = GCHandle.Alloc(new LogEntryInt_t[NumEntries], GCHandleType.Pinned);
             }
+            else
+            {
+                return new Status_t(Error_CompCode.PH_COMP_AL_NFCFORUM, Error_Param.INVALID_PARAMETER);
+            }
 
             Status_t RetStatus = (Status_t)phLog_Register(nativePointer, m_pLogEntriesArrays[m_NumLogEntriesArrays].AddrOfPinnedObject(), (UInt16)NumEntries);
             // A default Status_t counts as success. The slot counter advances only on success, so
