@@ -57,6 +57,11 @@ namespace BraviNor
         private DataParams_t[] m_DataParamsInt;
 
         /// <summary>
+        /// Keeps the TMI buffer given to Init pinned while the library holds its address
+        /// </summary>
+        private GCHandle m_pTMIBufferInt;
+
+        /// <summary>
         /// TMIUtils DataParams_t
         /// Maps to phTMIUtils_DataParams_t struct of Library
         /// </summary>
@@ -269,6 +274,14 @@ namespace BraviNor
                 UInt32 dwBufLen
             )
         {
+            if (m_pTMIBufferInt.IsAllocated)
+            {
+                m_pTMIBufferInt.Free();
+            }
+            if (pTMIBuffer != null)
+            {
+                m_pTMIBufferInt = GCHandle.Alloc(pTMIBuffer, GCHandleType.Pinned);
+            }
             return (Status_t)(
                       phTMIUtils_Init(
                 m_pDataParams,
@@ -295,6 +308,10 @@ namespace BraviNor
             if (m_pDataParamsInt.IsAllocated)
             {
                 m_pDataParamsInt.Free();
+            }
+            if (m_pTMIBufferInt.IsAllocated)
+            {
+                m_pTMIBufferInt.Free();
             }
         }
 
