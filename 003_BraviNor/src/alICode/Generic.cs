@@ -256,12 +256,16 @@ namespace BraviNor.alICode
         {
             // bDsfid stays 0 if the native call does not write it.
             bDsfid = 0x00;
-            aUid = new byte[8];
+            byte[] aUidLocal = new byte[8];
 
-            Status_t status = (Status_t)phalICode_Inventory(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, ref bDsfid, aUid);
+            Status_t status = (Status_t)phalICode_Inventory(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, ref bDsfid, aUidLocal);
             if (!status.Equals(Error_Gen.SUCCESS))
             {
                 aUid = null;
+            }
+            else if (aUid != null)
+            {
+                Array.Copy(aUidLocal, aUid, Math.Min(aUidLocal.Length, aUid.Length));
             }
             return status;
         }
@@ -745,11 +749,11 @@ namespace BraviNor.alICode
             Byte bUidLen = 0;
             UInt16 wDataLen = 0;
 
-            aCDIDOut = new byte[2];
-            aUid = new byte[8];
+            byte[] aCDIDOutLocal = new byte[2];
+            byte[] aUidLocal = new byte[8];
             aData = new byte[512];
 
-            status = (Status_t)phalICode_InventoryReadExtended(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, bExtendedOptions, aCID, bBlockNo, bNoOfBlocks, aCDIDOut, aUid, ref bUidLen, aData, ref wDataLen);
+            status = (Status_t)phalICode_InventoryReadExtended(this.m_pDataParams, bFlags, bAfi, aMask, bMaskBitLen, bExtendedOptions, aCID, bBlockNo, bNoOfBlocks, aCDIDOutLocal, aUidLocal, ref bUidLen, aData, ref wDataLen);
             // Any status other than SUCCESS makes aData null; on success it is trimmed to wDataLen
             // below.
             if (!status.Equals(Error_Gen.SUCCESS))
@@ -761,6 +765,14 @@ namespace BraviNor.alICode
             else
             {
                 Array.Resize(ref aData, wDataLen);
+                if (aCDIDOut != null)
+                {
+                    Array.Copy(aCDIDOutLocal, aCDIDOut, Math.Min(aCDIDOutLocal.Length, aCDIDOut.Length));
+                }
+                if (aUid != null)
+                {
+                    Array.Copy(aUidLocal, aUid, Math.Min(aUidLocal.Length, aUid.Length));
+                }
             }
 
             return status;
