@@ -782,7 +782,7 @@ namespace BraviNor.alMfdfEv2
 
         public Status_t IsoUpdateBinary(byte bOffset, byte bSfid, byte bExtendedLenApdu, byte[] pData)
         {
-            Byte bDataLen = (Byte)pData.Length;
+            uint bDataLen = (uint)pData.Length;
             return (Status_t)phalMfdfEv2_IsoUpdateBinary(m_pDataParams, bOffset, bSfid, bExtendedLenApdu, pData, bDataLen);
         }
 
