@@ -140,10 +140,10 @@ namespace BraviNor.palI18000p3m3
                 bytelength_Int = pRxBufferLen >> 3;
                 if ((pRxBufferLen & 0x07) != 0)
                     ++bytelength_Int;
-                // Here the received length is used directly as the byte count for the copy, and
-                // pRxBufferLen returns that same value.
-                ppRxBuffer = new byte[wRxBufferLen_UInt16];
-                Marshal.Copy(ppRxBuffer_IntPtr, ppRxBuffer, 0, wRxBufferLen_UInt16);
+                // The bit length is rounded up to whole bytes for the copy, and pRxBufferLen
+                // returns the bit length.
+                ppRxBuffer = new byte[bytelength_Int];
+                Marshal.Copy(ppRxBuffer_IntPtr, ppRxBuffer, 0, bytelength_Int);
             }
             else
             {
