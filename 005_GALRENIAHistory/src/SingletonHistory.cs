@@ -204,9 +204,9 @@ namespace GALRENIA.History
                     // list are still saved.
                     File.Copy(Strings.APP_DATA_PATH + @"\" + "RFIDDiscover.history", dlg.FileName, true);
                 }
-                catch
+                catch (System.Exception ex)
                 {
-                    //do nothing
+                    MessageBox.Show(ex.Message, dlg.Title, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
         }
