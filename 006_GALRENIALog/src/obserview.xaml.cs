@@ -72,6 +72,7 @@ namespace GALRENIA.Log
         /// </summary>
         private void OnLogged(object sender, LogEventArgs e)
         {
+            Log(sender, e);
             _scrollViewer.ScrollToBottom();
         }
 
