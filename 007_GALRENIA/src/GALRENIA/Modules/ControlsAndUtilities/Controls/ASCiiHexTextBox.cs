@@ -110,11 +110,11 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Controls
             this.m_MinValue = Int32.MinValue;
             this.m_MaskType = MaskType.Hex;
 
-            // The box starts with the marker only after initialization and only outside a data
-            // grid. There the cell value supplies the text.
+            // The box starts with the marker only after initialization, only in hex mode and only
+            // outside a data grid. There the cell value supplies the text.
             this.Initialized += delegate(object sender, EventArgs e) 
             {
-                if (!this.m_UseInDataGrid)
+                if (!this.m_UseInDataGrid && this.m_MaskType == MaskType.Hex)
                 {
                     this.Text = HEX_MARKER;
                 }
@@ -199,7 +199,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Controls
                                 // it covers are removed from position 2 on.
                                 textBox.Text = textBox.Text.Remove(this.HEX_MARKER_LENGTH, textBox.SelectedText.Length - this.HEX_MARKER_LENGTH);
                             }
-                            else if (textBox.SelectedText.StartsWith("x") || textBox.SelectedText.StartsWith("0"))
+                            else if (selectionStart < this.HEX_MARKER_LENGTH && (textBox.SelectedText.StartsWith("x") || textBox.SelectedText.StartsWith("0")))
                             {
                                 // The selection begins inside the marker at "x" or "0", so one
                                 // marker character is subtracted from the removed length.
@@ -207,7 +207,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Controls
                             }
                             else
                             {
-                                textBox.Text = textBox.Text.Remove(0, textBox.SelectedText.Length);
+                                textBox.Text = textBox.Text.Remove(this.HEX_MARKER_LENGTH, textBox.SelectedText.Length);
                             }
 
                             // After a manual removal the caret goes right after the marker.
@@ -460,7 +460,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Controls
                         // Trims the part of the selection that covers the "0x" marker. From start
                         // 0 the length drops by 2, and from start 1 by 1. For example, Select(0,
                         // 5) becomes Select(2, 3), so the marker is never copied or replaced.
-                        target.Select(2, target.SelectionLength - (selectionStart == 0 ? 2 : 1));
+                        target.Select(2, Math.Max(0, target.SelectionLength - (selectionStart == 0 ? 2 : 1)));
                         e.CanExecute = true;
                     }
                     else
@@ -798,7 +798,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Controls
                             // Removes only the selected digits, never the marker. This uses the
                             // same trimming as copy: a selection from 0 of length 5 removes 3
                             // characters at position 2.
-                            textBox.Text = textBox.Text.Remove(2, textBox.SelectionLength - (selectionStart == 0 ? 2 : 1));
+                            textBox.Text = textBox.Text.Remove(2, Math.Max(0, textBox.SelectionLength - (selectionStart == 0 ? 2 : 1)));
                             textBox.Select(2, 0);
                         }
                         else
