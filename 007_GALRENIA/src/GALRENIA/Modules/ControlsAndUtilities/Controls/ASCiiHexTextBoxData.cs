@@ -1579,7 +1579,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Controls
 
                 {
 
-                    int byteNumDiff = (m_NumberOfAllowedHexBits) - textBox.Text.Length;
+                    int byteNumDiff = (m_NumberOfAllowsASCiiBits) - textBox.Text.Length;
 
                     if (byteNumDiff > 0)
 
