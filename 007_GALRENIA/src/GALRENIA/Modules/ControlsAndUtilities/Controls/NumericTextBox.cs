@@ -53,7 +53,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Controls
 		protected override void OnPreviewKeyDown(KeyEventArgs e)
 		{
 			// Key.System is reported while Alt is held, so Alt combinations are swallowed.
-			if (e.Key == Key.System)
+			if (e.Key == Key.System || e.Key == Key.Space)
 			{
 				e.Handled = true;
 			}
