@@ -96,8 +96,8 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 
 				#region Helper classes
 				// Every public method of T gets a helper class holding its arguments and a proxy
-				// method that queues the call; a name used twice, as with overloads, gives a
-				// duplicate helper type name.
+				// method that queues the call; the helper type name carries the method's metadata
+				// token, so overloads get distinct helper types.
 				foreach (MethodInfo mi in targetType.GetMethods())
 				{
 					ParameterInfo[] parameters = mi.GetParameters();
@@ -111,12 +111,12 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 					//Create Run helper type
 					{
 						//Class
-						string typeName = "ThreadProxyFactoryNamespace.00Class" + mi.Name;
+						string typeName = "ThreadProxyFactoryNamespace.00Class" + mi.Name + mi.MetadataToken;
 						TypeBuilder runTypeBld = mb.DefineType(typeName, TypeAttributes.Public);
 						consBld = runTypeBld.DefineDefaultConstructor(MethodAttributes.Public);
 
 						//Run method
-						MethodBuilder mbRun = proxyTypeBld.DefineMethod("Run", MethodAttributes.HideBySig | MethodAttributes.FamANDAssem | MethodAttributes.Family,
+						MethodBuilder mbRun = runTypeBld.DefineMethod("Run", MethodAttributes.HideBySig | MethodAttributes.FamANDAssem | MethodAttributes.Family,
 																		CallingConventions.HasThis | CallingConventions.ExplicitThis, typeof (void),
 																		new Type[] {});
 						consBldGen = mbRun.GetILGenerator();
@@ -134,6 +134,10 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 							consBldGen.Emit(OpCodes.Ldfld, fbRun[i]);
 						}
 						consBldGen.Emit(OpCodes.Callvirt, mi);
+						if (mi.ReturnType != typeof (void))
+						{
+							consBldGen.Emit(OpCodes.Pop);
+						}
 						consBldGen.Emit(OpCodes.Ret);
 
 						Type runType = runTypeBld.CreateType();
@@ -195,6 +199,10 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 						// proxy returns at once, so any return value of the target method is not
 						// passed back.
 						consBldGen.Emit(OpCodes.Pop);
+						if (mi.ReturnType != typeof (void))
+						{
+							consBldGen.Emit(OpCodes.Ldloc, consBldGen.DeclareLocal(mi.ReturnType));
+						}
 						consBldGen.Emit(OpCodes.Ret);
 					}
 				}
@@ -263,12 +271,12 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 					//Create Run helper type
 					{
 						//Class
-						string typeName = "ThreadProxyFactoryNamespace.00Class" + mi.Name;
+						string typeName = "ThreadProxyFactoryNamespace.00Class" + mi.Name + mi.MetadataToken;
 						TypeBuilder runTypeBld = mb.DefineType(typeName, TypeAttributes.Public);
 						consBld = runTypeBld.DefineDefaultConstructor(MethodAttributes.Public);
 
 						//Run method
-						MethodBuilder mbRun = proxyTypeBld.DefineMethod("Run", MethodAttributes.HideBySig | MethodAttributes.FamANDAssem | MethodAttributes.Family,
+						MethodBuilder mbRun = runTypeBld.DefineMethod("Run", MethodAttributes.HideBySig | MethodAttributes.FamANDAssem | MethodAttributes.Family,
 						                                                CallingConventions.HasThis | CallingConventions.ExplicitThis, typeof (void),
 						                                                new[] {typeof (object)});
 						consBldGen = mbRun.GetILGenerator();
@@ -284,6 +292,10 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 							consBldGen.Emit(OpCodes.Ldfld, fbRun[i]);
 						}
 						consBldGen.Emit(OpCodes.Callvirt, mi);
+						if (mi.ReturnType != typeof (void))
+						{
+							consBldGen.Emit(OpCodes.Pop);
+						}
 						consBldGen.Emit(OpCodes.Ret);
 
 						Type runType = runTypeBld.CreateType();
@@ -337,6 +349,10 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 						consBldGen.Emit(OpCodes.Newobj, waitHandlerCons);
 						consBldGen.Emit(OpCodes.Call, queueUserWelpItemDelegate);
 						consBldGen.Emit(OpCodes.Pop);
+						if (mi.ReturnType != typeof (void))
+						{
+							consBldGen.Emit(OpCodes.Ldloc, consBldGen.DeclareLocal(mi.ReturnType));
+						}
 						consBldGen.Emit(OpCodes.Ret);
 					}
 				}
