@@ -323,9 +323,9 @@ namespace HelperFunctions
 				return bArray;
 
 			byte[] b = new byte[nOfBytes/2];
-			for(int i=0; i< bArray.Length; i++)
+			for(int i=0; i< nOfBytes; i++)
 				if(i%2 == 1)
-					b[i/2] = bArray[i];
+					b[i/2] = bArray[startIndex + i];
 			return b;
 		}
 
@@ -616,7 +616,7 @@ namespace HelperFunctions
 
 			// A partial last block is padded with 0x80 then zeros and masked with the second
 			// subkey; a full last block is masked with the first.
-			if(abSource.Length % 16 != 0)
+			if(abSource.Length % 16 != 0 || abSource.Length == 0)
 			{
 				byte [] abBlock2 = new byte[16];
 				abBlock2[0] = 0x80;
