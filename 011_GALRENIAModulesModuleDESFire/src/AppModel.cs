@@ -1816,7 +1816,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                           
                           // A delete is sent only when exactly one row is selected. Zero or
                           // several selected rows do nothing.
-                          if (SelectedDesAppData.Count == 1)
+                          if (SelectedDesAppData.Count == 1 && !String.IsNullOrEmpty(SelectedDesAppData[0].FileID))
                           {
                               // The row's FileID text is parsed as hex. A blank padding row has
                               // empty text.
