@@ -397,7 +397,7 @@ namespace GALRENIA.Modules.ModuleDESFire
         public bool? IsSecApIdChkdForKeySetForChgKey
         {
             get { return m_IsSecApIdChkdForKeySetForChgKey; }
-            set { m_IsSecApIdChkdForKeySetForChgKey = value; Notify("IsMasterKeyChangeKey"); }
+            set { m_IsSecApIdChkdForKeySetForChgKey = value; Notify("IsSecApIdChkdForKeySetForChgKey"); }
         }
 
         public bool? MasterKeyChangeDES
