@@ -32,12 +32,13 @@ namespace GALRENIA.Modules.ModuleDESFire
             m_container = container;
             this.Title = "Create Delegated Application";
             // Subscribes when DataContext changes; a DataContext that is not a
-            // CreateDelegatedApplicationModel (or null) makes root null and the subscription
-            // throws.
+            // CreateDelegatedApplicationModel (or null) is skipped.
             var dataContextDescriptor = TypeDescriptor.GetProperties(this)["DataContext"];
             dataContextDescriptor.AddValueChanged(this, (sender, e) =>
             {
                 var root = DataContext as CreateDelegatedApplicationModel;
+                if (root == null)
+                    return;
 
                 // Each DataContext change adds another handler to the same model's event without
                 // removing earlier ones, so the sync below can run more than once per change.
