@@ -1403,8 +1403,16 @@ namespace GALRENIA.Modules.ModuleDESFire
                 }
                 
                 // create damParams
-                DamParams[0] = HexStringConverter.StringToByteArray(DAMSlot, MaskType.WithSpace)[0];
-                DamParams[1] = HexStringConverter.StringToByteArray(DAMSlot, MaskType.WithSpace)[1];
+                byte[] damSlotBytes = HexStringConverter.StringToByteArray(DAMSlot, MaskType.WithSpace);
+                if (damSlotBytes.Length == 0x01)
+                {
+                    DamParams[1] = damSlotBytes[0];
+                }
+                else if (damSlotBytes.Length >= 0x02)
+                {
+                    DamParams[0] = damSlotBytes[0];
+                    DamParams[1] = damSlotBytes[1];
+                }
                 DamParams[2] = HexStringConverter.StringToByte(DAMSlotVer, MaskType.WithSpace);
 
                 // Handle QuotaLimit for 1-2 bytes
@@ -1578,8 +1586,16 @@ namespace GALRENIA.Modules.ModuleDESFire
                 byte[] DamParams = new byte[damSlotSize + 1 + quotaLimitSize];
                 // Same 5-byte layout and quota placement as in the MAC step. Both must produce
                 // identical bytes for the MAC to match.
-                DamParams[0] = HexStringConverter.StringToByteArray(DAMSlot, MaskType.WithSpace)[0];
-                DamParams[1] = HexStringConverter.StringToByteArray(DAMSlot, MaskType.WithSpace)[1];
+                byte[] damSlotBytes = HexStringConverter.StringToByteArray(DAMSlot, MaskType.WithSpace);
+                if (damSlotBytes.Length == 0x01)
+                {
+                    DamParams[1] = damSlotBytes[0];
+                }
+                else if (damSlotBytes.Length >= 0x02)
+                {
+                    DamParams[0] = damSlotBytes[0];
+                    DamParams[1] = damSlotBytes[1];
+                }
                 DamParams[2] = HexStringConverter.StringToByte(DAMSlotVer, MaskType.WithSpace);
 
                 // Handle QuotaLimit for 1-2 bytes
