@@ -183,12 +183,12 @@ namespace GALRENIA.Modules.ModuleDESFire
                     /// if not empty than is a complete value i.e. 32 chars
                     if (m_data.Length == DEFAULT_DATA.Length)
                     {
-                        // This writes the field directly, so the Value1 setter and its
-                        // notification are bypassed.
+                        // This writes the field directly, so the Value1 setter is
+                        // bypassed and its notification is raised here.
                         m_value = ShowValue(m_data);
 
                         if (PropertyChanged != null)
-                            PropertyChanged(this, new PropertyChangedEventArgs("Data"));
+                            PropertyChanged(this, new PropertyChangedEventArgs("Value1"));
                     }
 
                     if (PropertyChanged != null)
