@@ -246,7 +246,6 @@ namespace GALRENIA.Modules.ModuleDESFire
                 return String.Empty;
             }
 
-            str_value = str_value.Insert(0, "0x");
             if (!int.TryParse(str_value, out value32))
             {
                 return str_data;
