@@ -42,8 +42,8 @@ namespace GALRENIA.Modules.ModuleDESFire
         private readonly ISamDao m_SAMService;
         private bool? m_Sam = false;
         private bool? m_IsSecAppIdChecked = false;
-        private bool? m_IsEV2 = false;
-        private bool? m_IsLRP = true;
+        private bool? m_IsEV2 = true;
+        private bool? m_IsLRP = false;
         private KeyStoreSwModelContainer m_KeyStoreModel;
         private PropertyObserver<KeyStoreSwModelContainer> m_observer;
         private string m_SelectedHwKey;
@@ -79,8 +79,8 @@ namespace GALRENIA.Modules.ModuleDESFire
             m_SelectedKeyNumber = GlobalStaticKeyNumbersViewModel.Instance.HWKeyNumbers.First();
             m_SelectedKeyVersion = GlobalStaticKeyNumbersViewModel.Instance.HWKeyVersion.First();
             m_SAMService = new ActionService.ActionService();
-            // The defaults give one capability byte "00" and five bytes "0000000000". IsLRP starts
-            // as true, but the byte does not have the LRP bit set until IsLRP or PcdcapEV2LRP is
+            // The defaults give one capability byte "00" and five bytes "0000000000". IsEV2 starts
+            // as true, matching the clear LRP bit, until IsLRP or PcdcapEV2LRP is
             // assigned.
             m_PcdcapEV2LRP = "00";
             m_Pcdcaps = "0000000000";
