@@ -667,13 +667,14 @@ namespace GALRENIA.Modules.ModuleDESFire
                      stringToProcess = stringToProcess.Insert(0, DataFileAccessData);
                      // The byte count is half the number of hex characters, rounded up. For
                      // example, "ABCDE" has 5 characters and gives a count of 3.
-                     if (DataFileAccessData.Length % 2 == 0)
+                     int hexDigitCount = DataFileAccessData.Count(Uri.IsHexDigit);
+                     if (hexDigitCount % 2 == 0)
                      {
-                         writeDataLen = (DataFileAccessData.Length / 2);
+                         writeDataLen = (hexDigitCount / 2);
                      }
                      else
                      {
-                         writeDataLen = ((DataFileAccessData.Length + 1) / 2);
+                         writeDataLen = ((hexDigitCount + 1) / 2);
                      }
 
                  }
