@@ -199,8 +199,8 @@ namespace GALRENIA.Modules.ModuleDESFire
                 data.ArgumentMap.Add("sFID", new List<object> { bsFID, typeof(byte) });
                 data.ArgumentMap.Add("BytestoRead", new List<object> { uiBytestoRead, typeof(UInt32) });
 
-                // OutputData starts as one zero byte; if no chunk ever returns data, that single
-                // byte is what gets shown.
+                // OutputData starts as one zero byte; if no chunk ever returns data, an empty
+                // string is shown instead.
                 byte[] OutputData = new byte[1];
                 byte[] temp;
                 bool first = false;
@@ -250,7 +250,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 }
                 while (actionReturn.Status == 0x71);
 
-              string strCommandOutputBinaryData = HexStringConverter.ByteArrayToString2(OutputData, MaskType.MASKED);
+              string strCommandOutputBinaryData = first ? HexStringConverter.ByteArrayToString2(OutputData, MaskType.MASKED) : "";
 
                  ISOCommandBinaryData = strCommandOutputBinaryData;
 
