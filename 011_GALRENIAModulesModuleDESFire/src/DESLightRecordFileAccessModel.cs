@@ -761,8 +761,8 @@ namespace GALRENIA.Modules.ModuleDESFire {
 
                                                        
                                                         // If no chunk ever arrives, this stays one zero byte
-                                                        // and prints as "00". Its length of 2 fails the
-                                                        // "ip.Length > 2" test below, so it is shown as is.
+                                                        // and is not displayed; the data field keeps its
+                                                        // previous content.
                                                         byte[] encipher = new byte[1];
                                                         bool decipherstatus = false;
                                                         // Only the first byte of the converted
@@ -827,7 +827,7 @@ namespace GALRENIA.Modules.ModuleDESFire {
 
                                                         string ip = HexStringConverter.ByteArrayToString2(encipher, MaskType.UnMasked);
 
-                                                        if (encipher != null)
+                                                        if (encipher != null && decipherstatus)
                                                         {
                                                             // A record size of zero, or a reply of one byte or
                                                             // less, skips line splitting and shows the reply on
