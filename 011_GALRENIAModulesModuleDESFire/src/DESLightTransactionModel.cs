@@ -107,7 +107,7 @@ namespace GALRENIA.Modules.ModuleDESFire
             // Selects the first entry as the default reader ID, so the selection is set before the
             // view binds.
             m_SelectedTransactionMACReaderID = m_TransactionMACReaderID.First();
-            m_TransactionMACReaderID = new ObservableCollection<string>();
+            m_TransactionMACReaderID = new ObservableCollection<string>(m_TransactionMACReaderID);
         }
 
         /// <summary>
