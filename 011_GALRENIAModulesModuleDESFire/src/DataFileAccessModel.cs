@@ -744,12 +744,11 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                 // The 3-byte offset is little-endian, so it is assembled from offset[2] down to
                 // offset[0]; for the input bytes 10 02 00 the value is 0x000210 = 528, giving 33
-                // blocks of 16. The indexing needs at least three bytes from the offset text, as
-                // in the "000000" default.
+                // blocks of 16. Bytes missing from a shorter offset text count as zero.
                 Int64 Readlength = 0x00;
-                Readlength |= offset[2];
-                Readlength = (Readlength << (8)) | offset[1];
-                Readlength = (Readlength << (8)) | offset[0];
+                Readlength |= (offset.Length > 2 ? offset[2] : (byte)0);
+                Readlength = (Readlength << (8)) | (offset.Length > 1 ? offset[1] : (byte)0);
+                Readlength = (Readlength << (8)) | (offset.Length > 0 ? offset[0] : (byte)0);
                 Int64 readblocks = (Readlength / (16));
 
                 byte[] testdata = new byte[1];
