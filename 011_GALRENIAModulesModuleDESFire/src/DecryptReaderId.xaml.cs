@@ -26,10 +26,14 @@ namespace GALRENIA.Modules.ModuleDESFire
 
             DependencyPropertyDescriptor prop = DependencyPropertyDescriptor.FromProperty(FrameworkElement.DataContextProperty, this.GetType());
             // Fires on every DataContext change and adds one more handler each time. The cast uses
-            // "as", so a data context of any other type leads to a null dereference here.
+            // "as", so a data context of any other type is skipped here.
             prop.AddValueChanged(this, (sender, e) =>
             {
                 var viewModel = this.DataContext as DecryptReaderIdModel;
+                if (viewModel == null)
+                {
+                    return;
+                }
                 viewModel.KeyStoreChanged += (sender2, e2) =>
                 {
                     var Current = this._KeyStoreCtrl.Items.OfType<KeyStoreSWModel>().ToList();
