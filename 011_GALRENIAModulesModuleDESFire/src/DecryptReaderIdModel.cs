@@ -261,9 +261,7 @@ namespace GALRENIA.Modules.ModuleDESFire
             set
             {
                 m_UidText = value;
-                // Raises "Uid", not "UidText", so a binding on UidText gets no change notice from
-                // this setter.
-                Notify("Uid");
+                Notify("UidText");
             }
         }
 
