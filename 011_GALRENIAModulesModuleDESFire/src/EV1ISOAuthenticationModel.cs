@@ -493,6 +493,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 SelectedCryptoAlgorithmType = (string)formatter.Deserialize(stream);
 
                 DFKeyISOIntExtAuth = (bool?)formatter.Deserialize(stream);
+                MasterKeyISOIntExtAuth = DFKeyISOIntExtAuth != true;
                 SelectedISOAuthIntExtCardKeyNo = (string)formatter.Deserialize(stream);
                 SelectedRandomNoLen = (string)formatter.Deserialize(stream);
 
