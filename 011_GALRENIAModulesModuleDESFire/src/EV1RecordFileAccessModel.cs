@@ -284,8 +284,8 @@ namespace GALRENIA.Modules.ModuleDESFire
                                                 CommMode = 0x30;
                                             }
                                             // Each of these byte arrays is sent whole to the
-                                            // provider. The offset must parse to at least three
-                                            // bytes, or the Address lines below throw.
+                                            // provider. An offset shorter than three bytes
+                                            // skips the Address lines below.
                                             var byteOffsetRecord = HexStringConverter.StringToByteArray(RecordFileAccessOffset, MaskType.HexString);
                                             var byteNoofrecord = HexStringConverter.StringToByteArray(RecordFileNoofRecords, MaskType.HexString);
                                             var byteLength = HexStringConverter.StringToByteArray(RecordFileLength, MaskType.HexString);
@@ -300,10 +300,13 @@ namespace GALRENIA.Modules.ModuleDESFire
                                             // {0x20,0x01,0x00} give 0x000120, which is 288, and
                                             // 288 / 16 gives 18. The result is never read
                                             // afterwards.
-                                            Address |= byteOffsetRecord[2];
-                                            Address = (Address << 8) | byteOffsetRecord[1];
-                                            Address = (Address << 8) | byteOffsetRecord[0];
-                                            Address = Address / 16;
+                                            if (byteOffsetRecord.Length >= 3)
+                                            {
+                                                Address |= byteOffsetRecord[2];
+                                                Address = (Address << 8) | byteOffsetRecord[1];
+                                                Address = (Address << 8) | byteOffsetRecord[0];
+                                                Address = Address / 16;
+                                            }
 
                                             DesData returnData;
                                             // Starts as one byte only as a placeholder. The first
@@ -316,8 +319,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                                             // 0x71, which the loop treats as more data to follow.
                                             // Each reply with status 0x00 or 0x71 is appended in
                                             // arrival order. If the first reply has any other
-                                            // status, the output is the single placeholder byte,
-                                            // 00.
+                                            // status, the output is left empty.
                                             do
                                             {
                                                 returnData = m_provider.ExecuteDESFireCommand("ReadRecord", desData);
@@ -352,7 +354,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                                             string convertstring1 = HexStringConverter.ByteArrayToString2(RecordBytes, MaskType.HexString);
                                             convertstring1 = convertstring1.Substring(0);
-                                            RecFileAccessData = convertstring1;
+                                            RecFileAccessData = bFirst ? convertstring1 : String.Empty;
                                         })
 
                 );
