@@ -1008,10 +1008,10 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                     data[2] = tempByte;
 
-                    // Bytes 1 and 3..6 of the ten stay zero. The PDCap26 value is written to both
-                    // byte 8 and byte 9.
-                    data[7] = this.PDCap25.StringToByte();
-                    data[8] = data[9] = this.PDCap26.StringToByte();
+                    // Bytes 1 and 3..7 of the ten stay zero. The PDCap25 value is written to byte
+                    // 8 and the PDCap26 value to byte 9.
+                    data[8] = this.PDCap25.StringToByte();
+                    data[9] = this.PDCap26.StringToByte();
                     
                 }
                 else if (this.SetPICCVCAP == true)
