@@ -662,7 +662,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                    }
 
                    // The offset and length strings are turned into byte arrays. The indexing below
-                   // reads Off[0] to Off[2], so the offset must yield at least three bytes.
+                   // reads Off[0] to Off[2], and a byte the offset does not yield counts as zero.
                    byte[] Off = HexStringConverter.StringToByteArray(DataFileAccessOffset);
                    byte[] Len = HexStringConverter.StringToByteArray(DataFileAccessLength);
 
@@ -673,9 +673,9 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                    // This assembles the three offset bytes with Off[0] as the low byte. For
                    // example, "000010" gives bytes 00 00 10 and a count of 0x100000.
-                   TxCnt |= Off[2];
-                   TxCnt = (TxCnt << 8) | (Off[1]);
-                   TxCnt = (TxCnt << 8) | (Off[0]);
+                   TxCnt |= (Off.Length > 2 ? Off[2] : 0);
+                   TxCnt = (TxCnt << 8) | (Off.Length > 1 ? Off[1] : 0);
+                   TxCnt = (TxCnt << 8) | (Off.Length > 0 ? Off[0] : 0);
 
                    DesData RetDesD;
                    // The buffer starts as a single byte. It is resized to the first accepted
@@ -939,8 +939,8 @@ namespace GALRENIA.Modules.ModuleDESFire
                     Option = 0x30;
                 }
 
-                // The offset must yield at least three bytes because Off[0] to Off[2] are indexed
-                // below.
+                // Off[0] to Off[2] are indexed below; a byte the offset does not yield counts as
+                // zero.
                 byte[] Off = HexStringConverter.StringToByteArray(RecordFileAccessOffset);
                 byte[] Rec = HexStringConverter.StringToByteArray(RecordFileNoofRecords);
                 byte[] Len = HexStringConverter.StringToByteArray(RecordFileLength);
@@ -951,9 +951,9 @@ namespace GALRENIA.Modules.ModuleDESFire
                 DesD.ArgumentMap.Add("NoofRecords", new List<object> { Rec, typeof(byte[]) });
                 DesD.ArgumentMap.Add("RecordSize", new List<object> { Len, typeof(byte[]) });
 
-                TxCnt |= Off[2];
-                TxCnt = (TxCnt << 8) | (Off[1]);
-                TxCnt = (TxCnt << 8) | (Off[0]);
+                TxCnt |= (Off.Length > 2 ? Off[2] : 0);
+                TxCnt = (TxCnt << 8) | (Off.Length > 1 ? Off[1] : 0);
+                TxCnt = (TxCnt << 8) | (Off.Length > 0 ? Off[0] : 0);
 
                 DesData RetDesD;
                 byte[] RxDataBytes = new byte[1];
