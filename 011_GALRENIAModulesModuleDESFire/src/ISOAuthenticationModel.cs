@@ -1345,8 +1345,8 @@ namespace GALRENIA.Modules.ModuleDESFire
                 // For a null selection, the last list entry is saved instead, so a null value is
                 // never written.
                 formatter.Serialize(stream, SelectedLengthRPICC1 ?? LengthRPICC1.Last());
-                // Only the DF-key flag is saved for the Int/Ext scope. MasterKeyISOIntExtAuth and
-                // the key-store type are not restored.
+                // Only the DF-key flag is saved for the Int/Ext scope. MasterKeyISOIntExtAuth is
+                // derived from it on load, and the key-store type is not restored.
                 formatter.Serialize(stream, ISOAuthIsPICCMasterKey);
                 formatter.Serialize(stream, SelectedIsoAuthCardKeyNo ?? IsoAuthCardKeyNo.Last());
                 formatter.Serialize(stream, SelectedCryptoAlgorithmType ?? CryptoAlgorithmType.Last());
@@ -1383,6 +1383,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 SelectedIsoAuthCardKeyNo = (string)formatter.Deserialize(stream);
                 SelectedCryptoAlgorithmType = (string)formatter.Deserialize(stream);
                 DFKeyISOIntExtAuth = (Nullable<bool>)formatter.Deserialize(stream);
+                MasterKeyISOIntExtAuth = DFKeyISOIntExtAuth != true;
                 SelectedISOAuthIntExtCardKeyNo = (string)formatter.Deserialize(stream);
                 SelectedRandomNoLen = (string)formatter.Deserialize(stream);
                 RPICC1GetChallenge = (string)formatter.Deserialize(stream);
