@@ -34,6 +34,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 delegate
                 {
                     ISOCmdModel model = DataContext as ISOCmdModel;
+                    if (model == null) return;
                     model.KeyStoreChanged += delegate(object sender2, KeyStoreChangedEventArgs e2)
                         {
                             // The selector's items and the model's key store are matched by
