@@ -1212,6 +1212,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 this.SelectedIsoAuthCardKeyNo = (string)formatter.Deserialize(stream);
                 this.SelectedCryptoAlgorithmType = (string)formatter.Deserialize(stream);
                 this.DFKeyISOIntExtAuth = (bool?)formatter.Deserialize(stream);
+                this.MasterKeyISOIntExtAuth = !(this.DFKeyISOIntExtAuth == true);
                 this.SelectedISOAuthIntExtCardKeyNo = (string)formatter.Deserialize(stream);
                 this.SelectedRandomNoLen = (string)formatter.Deserialize(stream);
 
@@ -2122,7 +2123,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                 byte[] DataToWrite = HexStringConverter.StringToByteArray(tDataWriteHex, MaskType.HexSyntax);
 
-                data.ArgumentMap.Add("RecNo", new List<object> { RecordNo, typeof(byte[]) });
+                data.ArgumentMap.Add("RecNo", new List<object> { RecordNo, typeof(byte) });
                 data.ArgumentMap.Add("sFID", new List<object> { FID, typeof(byte) });
                 data.ArgumentMap.Add("BytestoWrite", new List<object> { BytesToWrite, typeof(byte) });
                 data.ArgumentMap.Add("UpdateData", new List<object> { DataToWrite, typeof(byte[]) });
