@@ -221,7 +221,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                 var Offset = HexStringConverter.StringToByte(ISOBinaryFileOffset, MaskType.ZeroXPrefix);
                 var sFID = HexStringConverter.StringToByte(SelectedISOBinaryFileSFid, MaskType.ZeroXPrefix);
-                var BytestoWrite = HexStringConverter.StringToByte(ISOBinaryFileLength, MaskType.ZeroXPrefix);
+                var BytestoWrite = HexStringConverter.StringToUInt(ISOBinaryFileLength, MaskType.ZeroXPrefix);
 
                 // Prefixing "0x" lets StringToByteArray parse the text with the ZeroXPrefix mask.
                 // When the text is null, only "0x" is passed.
@@ -230,15 +230,15 @@ namespace GALRENIA.Modules.ModuleDESFire
                 if (ISOCommandBinaryData != null)
                 {
                     monster = monster.Insert(2, ISOCommandBinaryData);
-                    // The count is cast to byte, so data longer than 255 bytes wraps around. An
+                    // The count is held as uint, so extended-length data keeps its full size. An
                     // odd-length string is truncated by the integer division.
-                    BytestoWrite = (byte)(ISOCommandBinaryData.Length / 2);
+                    BytestoWrite = (uint)(ISOCommandBinaryData.Length / 2);
                 }
                 var UpdateData = HexStringConverter.StringToByteArray(monster,MaskType.ZeroXPrefix);
             
                 data.ArgumentMap.Add("Offset", new List<object> { Offset, typeof(byte) });
                 data.ArgumentMap.Add("sFID", new List<object> { sFID, typeof(byte) });
-                data.ArgumentMap.Add("BytestoWrite", new List<object> { BytestoWrite, typeof(byte)});
+                data.ArgumentMap.Add("BytestoWrite", new List<object> { BytestoWrite, typeof(uint)});
                 data.ArgumentMap.Add("ExtendedLenAPDU",new List<object> {Option1, typeof(byte)});
                 data.ArgumentMap.Add("UpdateData", new List<object> { UpdateData , typeof(byte[]) });
                 m_provider.ExecuteDESFireCommand("EV2ISOUpdateBinary", data);
