@@ -188,6 +188,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
             this.m_SelectedKeyNumberNew = GlobalStaticKeyNumbersViewModel.Instance.HWKeyNumbers.First();
             this.m_SelectedKeyVersionNew = GlobalStaticKeyNumbersViewModel.Instance.HWKeyVersion.First();
+            this.KeyStore_TypeSelection(this.m_currentKeyType);
 
             this.m_DivInputListChangeKey = new ObservableCollection<string>
                                                {
