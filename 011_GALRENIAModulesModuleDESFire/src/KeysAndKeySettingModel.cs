@@ -260,9 +260,9 @@ namespace GALRENIA.Modules.ModuleDESFire
         public bool? IsSecApIdChkdForKeySet
         {
             get { return m_IsSecApIdChkdForKeySet; }
-            // Raises "IsSecApIdChkd", which does not match the property name, so a binding on
-            // IsSecApIdChkdForKeySet is not refreshed by this notification.
-            set { m_IsSecApIdChkdForKeySet = value; Notify("IsSecApIdChkd"); }
+            // Raises "IsSecApIdChkdForKeySet", matching the property name, so a binding on
+            // IsSecApIdChkdForKeySet is refreshed by this notification.
+            set { m_IsSecApIdChkdForKeySet = value; Notify("IsSecApIdChkdForKeySet"); }
         }
 
         /// <summary>
@@ -471,8 +471,8 @@ namespace GALRENIA.Modules.ModuleDESFire
         public bool? IsSecApIdChkdForKeySetForChgKey
         {
             get { return this.m_IsSecApIdChkdForKeySetForChgKey; }
-            // The notification names IsMasterKeyChangeKey, not this property.
-            set { this.m_IsSecApIdChkdForKeySetForChgKey = value; Notify("IsMasterKeyChangeKey"); }
+            // The notification names this property.
+            set { this.m_IsSecApIdChkdForKeySetForChgKey = value; Notify("IsSecApIdChkdForKeySetForChgKey"); }
         }
 
         public bool? MasterKeyChangeDES
