@@ -62,9 +62,13 @@ namespace GALRENIA.Modules.ModuleDESFire
             // never set never follows key store changes.
             TypeDescriptor.GetProperties(this)["DataContext"].AddValueChanged(this, (sender, e) =>
             {
-                // The cast gives null for any other DataContext type, and the subscription below
-                // would then throw.
+                // The cast gives null for any other DataContext type, and nothing is then
+                // subscribed.
                 var model = DataContext as ProximityCheckModel;
+                if (model == null)
+                {
+                    return;
+                }
 
                 model.KeyStoreChanged +=
                     (sender2, e2) =>
