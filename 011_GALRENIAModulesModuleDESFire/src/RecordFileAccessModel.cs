@@ -148,7 +148,6 @@ namespace GALRENIA.Modules.ModuleDESFire
             m_TransactionMACReaderID.Add("00000000000000000000000000000000");
             m_TransactionMACReaderID.Add("FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF");
             m_SelectedTransactionMACReaderID = m_TransactionMACReaderID.First();
-            m_TransactionMACReaderID = new ObservableCollection<string>();
         }
 
         #region Commands
