@@ -27,10 +27,14 @@ namespace GALRENIA.Modules.ModuleDESFire
 
             DependencyPropertyDescriptor prop = DependencyPropertyDescriptor.FromProperty(FrameworkElement.DataContextProperty, this.GetType());
             // A handler is added on every DataContext change, and a data context that is not a
-            // ValueFileAccessModel causes a null dereference.
+            // ValueFileAccessModel is ignored.
             prop.AddValueChanged(this, (sender, e) =>
                 {
                     var viewModel = this.DataContext as ValueFileAccessModel;
+                    if (viewModel == null)
+                    {
+                        return;
+                    }
                     viewModel.KeyStoreChanged += (sender2, e2) =>
                     {
                         var Current = this._KeyStoreCtrl.Items.OfType<KeyStoreSWModel>().ToList();
