@@ -262,7 +262,7 @@ namespace GALRENIA.Modules.ModuleDESFire
          // The communication type list must be non-empty, and its first entry becomes the default.
          m_SelectedFileCmdValueCommType = StaticViewModel.Instance.FileCmdDataCommType.First();
 
-         m_TransactionMACReaderID = new ObservableCollection<string>();
+         m_TransactionMACReaderID = m_TransactionMACReaderID ?? new ObservableCollection<string>();
       }
 
       #region Command Property
