@@ -25,7 +25,15 @@ namespace GALRENIA.Modules.ModuleDESFire
             m_container = container;
 
             // The handler only reads DataContext into a local and keeps nothing.
-            TypeDescriptor.GetProperties(this)["DataContext"].AddValueChanged(this, delegate { var dataContext = this.DataContext; });
+            PropertyDescriptor dataContextDescriptor = TypeDescriptor.GetProperties(this)["DataContext"];
+            EventHandler dataContextHandler = delegate { var dataContext = this.DataContext; };
+            dataContextDescriptor.AddValueChanged(this, dataContextHandler);
+            Unloaded += delegate { dataContextDescriptor.RemoveValueChanged(this, dataContextHandler); };
+            Loaded += delegate
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextHandler);
+                dataContextDescriptor.AddValueChanged(this, dataContextHandler);
+            };
             Title = "Read Signature";
         }
 
