@@ -31,8 +31,8 @@ namespace GALRENIA.Modules.ModuleDESFire
 
 			// DataContext can change after construction, so the handler waits for a
 			// VirtualCardModel; any other or null context is ignored.
-			DependencyPropertyDescriptor.FromProperty(FrameworkElement.DataContextProperty, typeof(VirtualCardCommands)).
-			AddValueChanged(this, (o, e) =>
+			var descriptor = DependencyPropertyDescriptor.FromProperty(FrameworkElement.DataContextProperty, typeof(VirtualCardCommands));
+			EventHandler dataContextChanged = (o, e) =>
 			                      	{
 			                      		var model = DataContext as VirtualCardModel;
 			                      		if (model == null)
@@ -78,7 +78,14 @@ namespace GALRENIA.Modules.ModuleDESFire
 			                      		                         			}
 			                      		                         		}
 			                      		                         	};
-			                      	});
+			                      	};
+			descriptor.AddValueChanged(this, dataContextChanged);
+			Loaded += (s, args) =>
+			{
+				descriptor.RemoveValueChanged(this, dataContextChanged);
+				descriptor.AddValueChanged(this, dataContextChanged);
+			};
+			Unloaded += (s, args) => descriptor.RemoveValueChanged(this, dataContextChanged);
 			Title = "Virtual Card Commands";
 			// Content is cleared first so the placeholder text block replaces whatever
 			// InitializeComponent put there.
