@@ -45,12 +45,16 @@ namespace GALRENIA.Modules.ModuleDESFire
 			lblSWKeystore.Visibility = System.Windows.Visibility.Hidden;
 
 			// DataContext is expected to be a LightDecryptReaderIdModel; any other value leaves
-			// theModel null and the subscription throws. Each DataContext change adds another
+			// theModel null and no handler is subscribed. Each DataContext change adds another
 			// KeyStoreChanged handler.
 			DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(DocumentContent)).AddValueChanged(
 			   this, (sender, e) =>
 			   {
 				   LightDecryptReaderIdModel theModel = DataContext as LightDecryptReaderIdModel;
+				   if (theModel == null)
+				   {
+					   return;
+				   }
 				   theModel.KeyStoreChanged += new EventHandler<KeyStoreChangedEventArgs>((sender2, e2) =>
 				   {
 					   List<GALRENIA.Modules.KeyStore.KeyStoreSWModel> listLocal = _KeyStoreCtrl.Items.OfType<GALRENIA.Modules.KeyStore.KeyStoreSWModel>().ToList();
