@@ -53,6 +53,13 @@ namespace GALRENIA.Modules.ModuleICode
                         }
                         detectedIDs.Clear();
                     }
+                    else if (worker.CancellationPending)
+                    {
+                        RevertL3(detector);
+                        cardInvResult = detector.ApplyProtocol(CardType.TYPE_A);
+                        e.Cancel = true;
+                        break;
+                    }
                 }
             }
             catch (Exception ex)
@@ -111,6 +118,13 @@ namespace GALRENIA.Modules.ModuleICode
                             break;
                         }
                         detectedIDs.Clear();
+                    }
+                    else if (worker.CancellationPending)
+                    {
+                        RevertL3(detector);
+                        cardInvResult = detector.ApplyProtocol(CardType.TYPE_A);
+                        e.Cancel = true;
+                        break;
                     }
                 }
             }
