@@ -730,7 +730,7 @@ namespace GALRENIA.Modules.ModuleICode
                                           // Once the returned data has no more blocks, the user is
                                           // warned and the loop stops, leaving the remaining rows
                                           // as they were.
-                                          if (j < dataLength.Count())
+                                          if (j < dataLength.Count() && (PageNo + i) < 80)
                                           {
                                               // Row index is the start block plus the offset. This
                                               // relies on row N holding block N, as the
@@ -1021,7 +1021,7 @@ namespace GALRENIA.Modules.ModuleICode
                   data.ArgumentMap.Add("EASMask", new List<Object>() { MaskVal, typeof(byte[]) });
                   data.ArgumentMap.Add("EASOption", new List<Object>() { EASOption, typeof(bool) });
                   ICodeData resdata = m_provider.ExecuteICodeCommand("AES_EASAlarm", data);
-                  byte[] Data = (byte[])(resdata.ArgumentMap["Data"][0] as byte[]).Clone();
+                  byte[] Data = (resdata.Status == 0 && resdata.ArgumentMap["Data"][0] != null) ? (byte[])(resdata.ArgumentMap["Data"][0] as byte[]).Clone() : null;
                   // Success with data turns the indicator red. Any other result turns it green and
                   // clears the ID.
                   if (resdata.Status == 0 && resdata.ArgumentMap["Data"][0] != null)
