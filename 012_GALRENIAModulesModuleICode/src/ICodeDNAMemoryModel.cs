@@ -222,7 +222,7 @@ namespace GALRENIA.Modules.ModuleICode
                 else if (m_SelectedDNAData.Count > 1)
                 {
                     // calculate no of blocks
-                    DNA_NoOfBlocks = (byte)(m_SelectedDNAData.Count - 1);
+                    DNA_NoOfBlocks = (byte)(m_SelectedDNAData.Count);
                 }
 
                 Notify("SelectedDNAData");
@@ -258,11 +258,11 @@ namespace GALRENIA.Modules.ModuleICode
             set
             {
                 m_EASID = value;
-                // The value is parsed as a decimal integer and padded to four digits, so "00"
-                // becomes "0000" and "12" becomes "0012". Text that is not a number throws
+                // The value is parsed as a hex integer and padded to four hex digits, so "00"
+                // becomes "0000" and "12" becomes "0012". Text that is not a hex number throws
                 // FormatException from the setter.
-                int num = Convert.ToInt32(m_EASID);
-                m_EASID = num.ToString("D4");
+                int num = Convert.ToInt32(m_EASID, 16);
+                m_EASID = num.ToString("X4");
                 Notify("DNA_EASID");
             }
         }
@@ -343,10 +343,10 @@ namespace GALRENIA.Modules.ModuleICode
             set
             {
                 m_EASMask = value;
-                // The same decimal parsing and four-digit padding as for the EAS ID applies to the
-                // mask. Hex letters such as "AB" throw.
-                int num = Convert.ToInt32(m_EASMask);
-                m_EASMask = num.ToString("D4");
+                // The same hex parsing and four-digit padding as for the EAS ID applies to the
+                // mask.
+                int num = Convert.ToInt32(m_EASMask, 16);
+                m_EASMask = num.ToString("X4");
                 Notify("DNA_EASMask");
             }
         }
