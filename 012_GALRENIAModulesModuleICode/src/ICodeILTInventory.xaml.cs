@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using AvalonDock;
 using Microsoft.Practices.Unity;
@@ -22,10 +23,17 @@ namespace GALRENIA.Modules.ModuleICode
       m_container = container;
 
       PropertyDescriptor dataContextDescriptor = TypeDescriptor.GetProperties(this)["DataContext"];
-      dataContextDescriptor.AddValueChanged(this, (sender, e) =>
+      EventHandler dataContextChanged = (sender, e) =>
       {
         var dataContext = DataContext;
-      });
+      };
+      dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+      Loaded += (sender, e) =>
+      {
+        dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+        dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+      };
+      Unloaded += (sender, e) => dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
 
       Title = "ICODE ILT Inventory";
     }
