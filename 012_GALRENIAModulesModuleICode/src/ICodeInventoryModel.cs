@@ -491,7 +491,7 @@ namespace GALRENIA.Modules.ModuleICode
                             // the two directions match.
                             byte[] by = HexStringConverter.StringToByteArray(item.UID, MaskType.None);
                             Array.Reverse(by);
-                            sendData.ArgumentMap.Add("UID", new List<object> { by, typeof(byte[]) });
+                            sendData.ArgumentMap["UID"] = new List<object> { by, typeof(byte[]) };
                             ICodeData response = m_provider.ExecuteICodeCommand("SetSerialNo", sendData);
 
                             // SetSerialNo's result is overwritten. Only the Select status decides
@@ -909,7 +909,7 @@ namespace GALRENIA.Modules.ModuleICode
                         {
                             byte[] by = HexStringConverter.StringToByteArray(item.UID, MaskType.None);
                             Array.Reverse(by);
-                            sendData.ArgumentMap.Add("UID", new List<object> { by, typeof(byte[]) });
+                            sendData.ArgumentMap["UID"] = new List<object> { by, typeof(byte[]) };
                             ICodeData response = m_provider.ExecuteICodeCommand("SetSerialNo", sendData);
 
                             // Only a zero status opens the pages and updates the row.
@@ -1405,7 +1405,7 @@ namespace GALRENIA.Modules.ModuleICode
             {
                 byte[] by = HexStringConverter.StringToByteArray(item.UID, MaskType.None);
                 Array.Reverse(by);
-                sendData.ArgumentMap.Add("UID", new List<object> { by, typeof(byte[]) });
+                sendData.ArgumentMap["UID"] = new List<object> { by, typeof(byte[]) };
             }
             // In repeat mode the arguments are built but no read is sent.
             if (RepeatInventory)
@@ -1449,7 +1449,7 @@ namespace GALRENIA.Modules.ModuleICode
                             if (InvPageRead)
                             {
                                 // A page holds four blocks. For example, two pages are 8 blocks.
-                                conSendinvNoOfBlock = 4 * (Convert.ToInt32(InvNoOfBlock));//(4 * 4 = 16)
+                                conSendinvNoOfBlock = 4 * (Convert.ToInt32(invNoOfBlock));//(4 * 4 = 16)
                                 //check the card block count
                                 if (((ICodeInventoryData)m_ICodeInventorySelectedRowData[0]).m_LabelType.Contains("SLIX-L") || ((ICodeInventoryData)m_ICodeInventorySelectedRowData[0]).m_LabelType.Contains("SLI-L"))
                                 {
