@@ -250,10 +250,10 @@ namespace GALRENIA.Modules.ModuleICode
                 }
                 else if (m_SelectedSLIX2Data.Count > 1)
                 {
-                    // With several rows selected the block count is the selection count minus one,
-                    // so selecting 4 rows gives 3. The start address is not updated here; it keeps
+                    // With several rows selected the block count is the selection count,
+                    // so selecting 4 rows gives 4. The start address is not updated here; it keeps
                     // the value set by the last single-row selection or by the address picker.
-                    SLIX2_NoOfBlocks = (byte)(m_SelectedSLIX2Data.Count - 1);
+                    SLIX2_NoOfBlocks = (byte)(m_SelectedSLIX2Data.Count);
                 }
                 Notify("SelectedSLIX2Data");
             }
@@ -1051,7 +1051,15 @@ namespace GALRENIA.Modules.ModuleICode
                     {
                         SLIX2CardData item_to_update = m_SLIX2Data[firstblock + idx];
                         byte addr = (byte)(idx + firstblock);
-                        inText = HexStringConverter.StringToByteArray(item_to_update.Data, MaskType.CMask);
+                        try
+                        {
+                            inText = HexStringConverter.StringToByteArray(item_to_update.Data, MaskType.CMask);
+                        }
+                        catch (Exception)
+                        {
+                            MessageBox.Show("SLIX2: Error in Writeblock operation.", "ICodeCommand SLIX2 Memory", MessageBoxButton.OK, MessageBoxImage.Error);
+                            break;
+                        }
                         ICodeData data = new ICodeData();
 
                         data.ArgumentMap.Add("Data", new List<object>() { inText, typeof(byte[]) });
