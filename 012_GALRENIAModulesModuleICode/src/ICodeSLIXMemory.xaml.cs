@@ -49,11 +49,16 @@ namespace GALRENIA.Modules.ModuleICode
             // Watching DataContext through its property descriptor lets the panel react whenever a
             // model is attached; the handler only casts, so a null or unrelated DataContext is
             // tolerated.
-            TypeDescriptor.GetProperties(this)["DataContext"].
-                AddValueChanged(
-                this,
-                (s, o) => { IICodeSLIXMemoryModel model = DataContext as IICodeSLIXMemoryModel; }
-                );
+            PropertyDescriptor dataContextDescriptor = TypeDescriptor.GetProperties(this)["DataContext"];
+            EventHandler dataContextHandler =
+                (s, o) => { IICodeSLIXMemoryModel model = DataContext as IICodeSLIXMemoryModel; };
+            dataContextDescriptor.AddValueChanged(this, dataContextHandler);
+            Loaded += (s, e) =>
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextHandler);
+                dataContextDescriptor.AddValueChanged(this, dataContextHandler);
+            };
+            Unloaded += (s, e) => dataContextDescriptor.RemoveValueChanged(this, dataContextHandler);
 
         }
 
