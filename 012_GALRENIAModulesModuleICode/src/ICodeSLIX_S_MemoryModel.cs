@@ -109,10 +109,10 @@ namespace GALRENIA.Modules.ModuleICode
                     SelectedStartAddr = busobj.Block;
                     SLIX_S_NoOfBlocks = 1;
                 } else if (m_SelectedSLIX_S_Data.Count > 1) {
-                    // A multi-row selection sets the block count to the number of selected rows
-                    // minus one, so selecting 5 rows gives 4 blocks. A single row instead moves
+                    // A multi-row selection sets the block count to the number of selected rows,
+                    // so selecting 5 rows gives 5 blocks. A single row instead moves
                     // the start address to that row and sets the count to 1.
-                    SLIX_S_NoOfBlocks = (byte)(m_SelectedSLIX_S_Data.Count - 1);
+                    SLIX_S_NoOfBlocks = (byte)(m_SelectedSLIX_S_Data.Count);
                 }
                 Notify("SelectedSLIX_S_Data");
             }
@@ -130,11 +130,11 @@ namespace GALRENIA.Modules.ModuleICode
             set
             {
                 m_EASID = value;
-                // Convert.ToInt32 parses the text as decimal and throws on hex digits or an empty
-                // string, so "1A" cannot be entered. A valid value is stored zero-padded to four
+                // Convert.ToInt32 parses the text as hex and throws on non-hex characters or an
+                // empty string. A valid value is stored zero-padded to four hex
                 // digits, so "12" becomes "0012".
-                int EASIDToint = Convert.ToInt32(m_EASID);
-                m_EASID = EASIDToint.ToString("D4");
+                int EASIDToint = Convert.ToInt32(m_EASID, 16);
+                m_EASID = EASIDToint.ToString("X4");
                 Notify("SLIX_S_EASID");
             }
         }
@@ -166,7 +166,7 @@ namespace GALRENIA.Modules.ModuleICode
             set
             {
                 m_EASMask = value;
-                // Same rule as the EAS ID: decimal parse with four-digit zero padding, so "5" is
+                // Decimal parse with four-digit zero padding, so "5" is
                 // stored as "0005". Anything non-numeric throws out of the setter.
                 int MaskToint = Convert.ToInt32(m_EASMask);
                 m_EASMask = MaskToint.ToString("D4");
@@ -213,10 +213,9 @@ namespace GALRENIA.Modules.ModuleICode
         public byte SLIX_S_GetMutiBlockSecuritySettings_BlockNo
         {
             get { return m_GetMutiBlockSecuritySettings_BlockNo; }
-            // The change notification uses the name "SLIX_GetMutiBlockSecuritySettings_BlockNo",
-            // which is not this property's name, so bindings to this property are not told when it
-            // changes.
-            set { m_GetMutiBlockSecuritySettings_BlockNo = value; Notify("SLIX_GetMutiBlockSecuritySettings_BlockNo"); }
+            // The change notification uses this property's name, so bindings to this property are
+            // told when it changes.
+            set { m_GetMutiBlockSecuritySettings_BlockNo = value; Notify("SLIX_S_GetMutiBlockSecuritySettings_BlockNo"); }
         }
 
         public string SLIX_S_AFI
@@ -625,8 +624,8 @@ namespace GALRENIA.Modules.ModuleICode
 
                     ICodeData argumentMap = new ICodeData();
 
-                    // The EAS ID text is already four decimal digits from the property setter, and
-                    // those digits are turned into bytes as if they were hex, so "0012" is sent as
+                    // The EAS ID text is already four hex digits from the property setter, and
+                    // those digits are turned into bytes, so "0012" is sent as
                     // the two bytes 0x00 0x12.
                     EASIdData = HexStringConverter.StringToByteArray(SLIX_S_EASID, MaskType.MaskWidth0);
 
