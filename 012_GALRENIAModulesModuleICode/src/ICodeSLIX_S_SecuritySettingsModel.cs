@@ -481,6 +481,11 @@ namespace GALRENIA.Modules.ModuleICode
         {
             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,new ThreadStart(() =>
                                       {
+                                          if (string.IsNullOrEmpty(SLIX_S_GetRandomNumber))
+                                          {
+                                              MessageBox.Show("Generate random number before Destroy command", "SLIX_S Security Settings", MessageBoxButton.OK, MessageBoxImage.Warning);
+                                              return;
+                                          }
                                           string msg = "Command is irreversible, are you sure you want to destroy this Card?";
                                           const string caption = "SLIX_S Security Settings";
                                           MessageBoxResult result = MessageBoxResult.No;
@@ -493,10 +498,8 @@ namespace GALRENIA.Modules.ModuleICode
                                               // ID is not sent with Destroy.
                                               HexStringConverter.StringToByte(SelectedICODESLIX_S_passwd.PwdID.Substring(0, SelectedICODESLIX_S_passwd.PwdID.Length - 1), MaskType.Hex);
                                               byte[] PwdData = HexStringConverter.StringToByteArray(SelectedICODESLIX_S_passwd.Passwd.PadLeft(8, '0'), MaskType.Hex);
-                                              // There is no random-number check in this method. If
-                                              // Get Random Number has not run since the last
-                                              // reset, SLIX_S_GetRandomNumberBytArr is whatever
-                                              // was stored before, possibly null.
+                                              // The check at the start of this method ensures Get
+                                              // Random Number has run since the last reset.
                                               var randomnum = SLIX_S_GetRandomNumberBytArr.Concat(SLIX_S_GetRandomNumberBytArr).ToArray();
                                               byte[] XPwd = HelperFunctions.Array.XOR(PwdData, randomnum);
                                               var data = new ICodeData();
@@ -517,8 +520,9 @@ namespace GALRENIA.Modules.ModuleICode
             SelStatustxtcolor = Brushes.Red;
             SelUIDtxt = string.Empty;
             // Clearing the display string makes the password commands demand a new random number.
-            // The byte array is not cleared.
+            // The byte array is cleared as well.
             SLIX_S_GetRandomNumber = null;
+            SLIX_S_GetRandomNumberBytArr = null;
             PwdChkEAS = false;
             PwdChkAFI = false;
 
