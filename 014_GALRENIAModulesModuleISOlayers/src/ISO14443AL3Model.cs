@@ -1114,21 +1114,20 @@ namespace GALRENIA.Modules.ModuleISOlayers
                     activItem.State = Status.Halt;
 
 
-                // When the UID is already listed, only its state changes, and m_UID, the cascade
-                // parts and layer 4 are left as they were. Only a new card fills a free slot and
-                // updates everything.
+                // When the UID is already listed, that entry is reused; otherwise the card fills a
+                // free slot. Either way the entry, m_UID, the cascade parts and layer 4 are
+                // updated.
                 ISOData isoData = m_ISODataContainer
                     .Where(iso_data_item => EqualBytes(iso_data_item.UID, (byte[])receivedData.ArgumentMap["UID"][0]))
                     .FirstOrDefault();
 
-                if (isoData != null)
-                {
-                    isoData.State = Status.Active;
-                }
-                else
+                if (isoData == null)
                 {
                     isoData =
                         m_ISODataContainer.Where(iso_data_item => iso_data_item.State == Status.Unknown).FirstOrDefault();
+                }
+
+                {
 
                     if (isoData != null)
                     {
