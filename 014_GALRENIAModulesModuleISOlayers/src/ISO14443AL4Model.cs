@@ -832,7 +832,7 @@ namespace GALRENIA.Modules.ModuleISOlayers
 
                 IsoLayersData RetDataObj = m_provider.ExecuteISOlayersCommand("ExchangeL4", ISO14443L4_);
 
-                if ((RetDataObj.Status == 0) && (RetDataObj.ArgumentMap["RxData"][0] != null))
+                if ((RetDataObj != null) && (RetDataObj.Status == 0) && (RetDataObj.ArgumentMap["RxData"][0] != null))
                 {
                     // The received bytes are shown as a hex string; a null RxData entry leaves the
                     // previous text in place.
