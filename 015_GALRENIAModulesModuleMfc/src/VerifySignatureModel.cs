@@ -630,9 +630,9 @@ namespace GALRENIA.Modules.ModuleMfc
                 }
                 else
                 {
-                    // When the reset fails, the status is shown with its previous text and is not
-                    // forced to FAIL.
+                    // When the reset fails, the status is shown as FAIL.
                     SetSigVerifyStatus(true);
+                    VerifySigStatus = FAIL_MSG;
                 }
 
                 RevertHistoryLogStatus();
