@@ -8,7 +8,7 @@ namespace GALRENIA.Modules.ModuleMfp
         /// <summary>
         /// Runs after ACTwoButtonsClickOptions and applies rules that depend on three choices at
         /// once. The branches are ordered and only the first match applies, so the combined
-        /// key-A-write-never, write-key-AB and write-never-or-B case takes precedence over the
+        /// key-A-write-never, read-key-AB and write-never-or-B case takes precedence over the
         /// later ones.
         /// </summary>
         private void ACThreeButtonsClickOptions()
@@ -19,7 +19,7 @@ namespace GALRENIA.Modules.ModuleMfp
             // Each branch forces a single allowed option: it enables that button before checking
             // it, then disables the alternatives so the user cannot pick a conflicting
             // combination.
-            if (KeyAWriteNever.IsChecked == true && AccessConditionsWriteKeyAB.IsChecked == true && (AccessConditionsWriteNever.IsChecked == true || AccessConditionsWriteKeyB.IsChecked == true))
+            if (KeyAWriteNever.IsChecked == true && AccessConditionsReadKeyAB.IsChecked == true && (AccessConditionsWriteNever.IsChecked == true || AccessConditionsWriteKeyB.IsChecked == true))
             {
                 KeyBReadNever.IsEnabled = true;
                 KeyBReadNever.IsChecked = true;
