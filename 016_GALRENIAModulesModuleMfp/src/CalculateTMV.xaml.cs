@@ -37,9 +37,11 @@ namespace GALRENIA.Modules.ModuleMfp
               DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(CalculateTMV)).AddValueChanged(this,
                     delegate
                     {
-                        // If the new DataContext is not a CalculateTMVModel, vm is null and the
-                        // next line throws; each DataContext change also adds another handler.
+                        // If the new DataContext is not a CalculateTMVModel, vm is null and
+                        // nothing is attached; each DataContext change also adds another handler.
                         CalculateTMVModel vm = DataContext as CalculateTMVModel;
+                        if (vm == null)
+                            return;
                         vm.KeyStoreChanged +=
                           delegate(object sender, KeyStoreChangedEventArgs e)
                           {
