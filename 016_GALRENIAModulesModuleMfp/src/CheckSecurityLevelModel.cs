@@ -428,9 +428,17 @@ namespace GALRENIA.Modules.ModuleMfp
 
                                 OutData = m_ISOService.ExchangeL4(Act_RATS);
 
-                                // Status is not checked here, so a failed exchange must still
-                                // return "RxData" holding at least one byte, or this read throws.
+                                // A failed exchange or an empty reply leaves the switch with no
+                                // level set.
+                                if (OutData.Status != 0)
+                                {
+                                    break;
+                                }
                                 receivedData = (byte[])OutData.ArgumentMap["RxData"][0];
+                                if (receivedData == null || receivedData.Length == 0)
+                                {
+                                    break;
+                                }
                                 if (receivedData[0] == 0x0B)
                                 {
                                     SL3RadioEnable = true;
