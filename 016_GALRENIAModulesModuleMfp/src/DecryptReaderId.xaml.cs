@@ -24,9 +24,12 @@ namespace GALRENIA.Modules.ModuleMfp
             // handler.
             dataContextDescriptor.AddValueChanged(this, (sender, e) =>
             {
-                // A DataContext of another type gives null here and the next line throws
-                // NullReferenceException.
+                // A DataContext of another type gives null here and no handler is added.
                 var viewModel = this.DataContext as DecryptReaderIdModel;
+                if (viewModel == null)
+                {
+                    return;
+                }
                 viewModel.KeyStoreChanged += (sender2, e2) =>
                 {
                     // Both lists keep only KeyStoreSWModel items; other item types are skipped on
