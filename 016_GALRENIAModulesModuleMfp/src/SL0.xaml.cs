@@ -167,7 +167,7 @@ namespace GALRENIA.Modules.ModuleMfp
             {
                 // Deferred to ApplicationIdle so the new entry is committed and the grid has
                 // regenerated its rows before the last row gets the placeholder template again.
-                Dispatcher.Invoke(new DispatcherOperationCallback(ResetNewItemTemplate), DispatcherPriority.ApplicationIdle, _DataGrid);
+                Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new DispatcherOperationCallback(ResetNewItemTemplate), _DataGrid);
             }
         }
 
