@@ -1094,13 +1094,14 @@ namespace GALRENIA.Modules.ModuleMfp
 			    var last = SelectedMifareData.Last();
 			
 			    // Counts the hex distance between the lowest and highest selected block. If that
-			    // distance equals the row count minus one, the rows form one gap-free run with no
-			    // duplicates. For example, 8000, 8001 and 8002 give a distance of 2 with 3 rows.
+			    // distance equals the row count minus one and no block repeats, the rows form one
+			    // gap-free run. For example, 8000, 8001 and 8002 give a distance of 2 with 3 rows.
 			    // Gapped or duplicated selections fail this test and fall through to one write per
 			    // row.
 			    int range = HexStringConverter.StringToInt(last.Block, MaskType.Data) - HexStringConverter.StringToInt(first.Block, MaskType.Data);
 			
-			    if (range == SelectedMifareData.Count() - 1)
+			    if (range == SelectedMifareData.Count() - 1
+			        && SelectedMifareData.Select(d => HexStringConverter.StringToInt(d.Block, MaskType.Data)).Distinct().Count() == SelectedMifareData.Count())
 			    {
 			        var _BlockNo = HexStringConverter.StringToUShort(SelectedMifareData.First().Block, MaskType.Data);
 			
