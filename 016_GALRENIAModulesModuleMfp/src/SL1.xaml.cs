@@ -293,7 +293,7 @@ namespace GALRENIA.Modules.ModuleMfp
                 // Queued at ApplicationIdle priority so that higher-priority work, such as
                 // committing the row and regenerating the row containers, finishes before the
                 // placeholder template is put back.
-                this.Dispatcher.Invoke(new DispatcherOperationCallback(ResetNewItemTemplate), DispatcherPriority.ApplicationIdle, _DataGrid2);
+                this.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new DispatcherOperationCallback(ResetNewItemTemplate), _DataGrid2);
             }
         }
 
