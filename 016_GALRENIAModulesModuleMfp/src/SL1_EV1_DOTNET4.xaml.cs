@@ -217,7 +217,7 @@ namespace GALRENIA.Modules.ModuleMfp
             {
                 // The template reset is deferred to ApplicationIdle because the new placeholder
                 // row only exists after the grid finishes committing the added item.
-                Dispatcher.Invoke(DispatcherPriority.ApplicationIdle, new DispatcherOperationCallback(ResetNewItemTemplate), _DataGrid2);
+                Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new DispatcherOperationCallback(ResetNewItemTemplate), _DataGrid2);
             }
         }
 
@@ -314,9 +314,8 @@ namespace GALRENIA.Modules.ModuleMfp
                 {                    
                     foreach (var comboItem in viewModel.MifareClassicData)
                     {
-                        // cbx.SelectedValue is dereferenced without a check, so this handler
-                        // assumes an item is selected when it runs.
-                        if (comboItem.Block.Equals(cbx.SelectedValue.ToString()))
+                        // Rows are only matched when the combo has a selected value.
+                        if (cbx.SelectedValue != null && comboItem.Block.Equals(cbx.SelectedValue.ToString()))
                         {
                             _DataGrid.SelectedItem = comboItem;                            
                             _DataGrid.ScrollIntoView(comboItem);
@@ -334,7 +333,7 @@ namespace GALRENIA.Modules.ModuleMfp
             if (cbx != null)
             {
                 var viewModel = this.DataContext as ISL1EV1Model;
-                if (viewModel != null && viewModel.MifareClassicData.Count > 0)
+                if (viewModel != null && viewModel.MifareClassicData.Count > 0 && cbx.SelectedValue != null)
                 {
                     var sectorAdress = HexStringConverter.StringToInt(cbx.SelectedValue.ToString(), MaskType.HEX);
                     int selectedAddr = -1;
