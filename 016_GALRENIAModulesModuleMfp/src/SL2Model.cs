@@ -1130,6 +1130,11 @@ namespace GALRENIA.Modules.ModuleMfp
         {
             var Mfpdata = new MfpData();
             byte address = newList[0].Block.StringToByte(MaskType.HexString);
+            if (newList[newList.Count - 1].Block.StringToByte(MaskType.HexString) - address + 1 != newList.Count)
+            {
+                readBlockByBlock(arg, ref newList);
+                return;
+            }
             // Convert.ToByte throws OverflowException if more than 255 rows are passed.
             byte blocks = Convert.ToByte(newList.Count);
 
@@ -1261,6 +1266,11 @@ namespace GALRENIA.Modules.ModuleMfp
         {
             var data = new MfpData();
             byte address = newList[0].Block.StringToByte(MaskType.HexString);
+            if (newList[newList.Count - 1].Block.StringToByte(MaskType.HexString) - address + 1 != newList.Count)
+            {
+                WriteBlockByBlock(arg, ref newList);
+                return;
+            }
             byte noOfBlocks = Convert.ToByte(newList.Count);
 
             byte[] dataArray = new byte[newList.Count * 16];
