@@ -191,8 +191,8 @@ namespace GALRENIA.Modules.ModuleMfp
             // Deferred to ApplicationIdle so the committed row and the new placeholder row exist
             // before the last row is restyled.
             if (icv.IsAddingNew)
-                Dispatcher.Invoke(
-                    new DispatcherOperationCallback(ResetNewItemTemplate), DispatcherPriority.ApplicationIdle, _DataGrid2);
+                Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle,
+                    new DispatcherOperationCallback(ResetNewItemTemplate), _DataGrid2);
 
         }
 
@@ -419,7 +419,7 @@ namespace GALRENIA.Modules.ModuleMfp
 
 
                     // Reverse of the combo mapping: block 20 gives group 5 and combo value "400A";
-                    // block 144 gives 64 + 1 = 65, doubled to "4082".
+                    // block 144 gives 32 + 1 = 33, doubled to "4042".
                     if (mifBlock < 128)
                     {
                         globalBlockNr = mifBlock / 4;
@@ -440,7 +440,7 @@ namespace GALRENIA.Modules.ModuleMfp
                     {
                         globalBlockNr = (mifBlock - 128) / 16;
                         tmp = Math.Truncate(globalBlockNr);
-                        selectedBlock = (int)tmp + 64;
+                        selectedBlock = (int)tmp + 32;
 
                         int offset=selectedBlock*2;
 
