@@ -171,8 +171,8 @@ namespace GALRENIA.Modules.ModuleMfp {
             // If a new row has been added, we need to reset the Template back to the way it was.
             if (items.IsAddingNew) {
                 // Deferred to ApplicationIdle so the new placeholder row exists by the time the
-                // template is reset; Invoke still blocks until it has run.
-                this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, (System.Windows.Threading.DispatcherOperationCallback)this.ResetNewItemTemplate, this._DataGrid2);
+                // template is reset; BeginInvoke returns at once and runs it after the commit.
+                this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, (System.Windows.Threading.DispatcherOperationCallback)this.ResetNewItemTemplate, this._DataGrid2);
             }
         }
 
