@@ -1213,9 +1213,9 @@ namespace GALRENIA.Modules.ModuleMfp
                     byte keyversion = SelectedKeyVersion.Value;
                     byte[] pcdCaps = null;
                     byte[] divInput = null;
-                    // This reads SelectedKey even when the hardware key store is chosen, so a
-                    // selected key must exist in that case too.
-                    byte[] swkey = SelectedKey.SelectedKey.Clone() as byte[]; 
+                    // SelectedKey is read only when the software key store is chosen, so the
+                    // hardware key store needs no selected key.
+                    byte[] swkey = null;
                     string keyType = "MIFARE";
                     if (SWKeyStore == true)
                     {
