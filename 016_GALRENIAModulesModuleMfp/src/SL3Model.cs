@@ -1481,10 +1481,9 @@ namespace GALRENIA.Modules.ModuleMfp
 
                     byte[] pcdCapsIn = null;
                     byte[] divInput = null;
-                    // Unlike the first authentication, the software key bytes are read here even
-                    // when the hardware store is selected. This needs SelectedKey and its key to
-                    // be set in both modes.
-                    byte[] swKey = SelectedKey.SelectedKey.Clone() as byte[];
+                    // As in the first authentication, the software key bytes are read only when
+                    // the software store is selected.
+                    byte[] swKey = null;
 
                     var keyType = "MIFARE";
                     // software key store
