@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Dynamic;
 using System.Linq;
+using System.Runtime.Serialization;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Modules.KeyStore;
 using Microsoft.Practices.Unity;
@@ -30,7 +31,13 @@ namespace GALRENIA.Modules.ModuleMfp
         /// Non-serialized fields come back null after deserialization. The copy and the observer
         /// are then rebuilt on the next KeyStoreModel read.
         /// </summary>
-        [NonSerialized] readonly object m_eventLock = new object();
+        [NonSerialized] object m_eventLock = new object();
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            m_eventLock = new object();
+        }
         [NonSerialized] KeyStoreSwModelContainer m_KeyStoreModel;
 
         [NonSerialized]
