@@ -35,9 +35,11 @@ namespace GALRENIA.Modules.ModuleMfp
             DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(VirtualCard)).AddValueChanged(this,
                   delegate
                     {
-                        // A DataContext other than VirtualCardModel yields null here and the
-                        // subscription throws.
+                        // A DataContext other than VirtualCardModel yields null here and no
+                        // subscription is made.
                         VirtualCardModel vm = DataContext as VirtualCardModel;
+                        if (vm == null)
+                            return;
                         vm.KeyStoreChanged +=
                           delegate(object sender, KeyStoreChangedEventArgs e)
                           {
