@@ -167,7 +167,7 @@ namespace GALRENIA.Modules.ModuleMfp
             {
                 // This is run at ApplicationIdle so the grid has already added the row for the new
                 // placeholder. That row is the last one, and it gets the blank template again.
-                Dispatcher.Invoke(new System.Windows.Threading.DispatcherOperationCallback(ResetNewItemTemplate), System.Windows.Threading.DispatcherPriority.ApplicationIdle, _DataGrid2);
+                Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, new System.Windows.Threading.DispatcherOperationCallback(ResetNewItemTemplate), _DataGrid2);
             }
         }
 
