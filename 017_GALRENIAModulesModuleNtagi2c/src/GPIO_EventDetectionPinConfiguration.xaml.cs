@@ -20,10 +20,17 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // NTAG5EditConfigurationModel, and a context of any other type gives null.
             var dpd = TypeDescriptor.GetProperties(this)["DataContext"];
 
-            dpd.AddValueChanged(this, (sender, e) =>
+            EventHandler handler = (sender, e) =>
             {
                 var model = this.DataContext as NTAG5EditConfigurationModel;
-            });
+            };
+            dpd.AddValueChanged(this, handler);
+            Unloaded += (s, e) => dpd.RemoveValueChanged(this, handler);
+            Loaded += (s, e) =>
+            {
+                dpd.RemoveValueChanged(this, handler);
+                dpd.AddValueChanged(this, handler);
+            };
         }
 
         #region Properties
