@@ -43,12 +43,19 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             DependencyPropertyDescriptor DependencyPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(FrameworkElement));
 
             // Invoked whenever DataContext changes on this pane, inherited values included.
-            DependencyPropertyDescriptor.AddValueChanged(this, delegate {
+            EventHandler dataContextChanged = delegate {
 
                 // The as cast returns null for a missing or differently typed DataContext.
                 var config = DataContext as NTAG5EditConfigurationModel;
 
-            });
+            };
+            DependencyPropertyDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                DependencyPropertyDescriptor.RemoveValueChanged(this, dataContextChanged);
+                DependencyPropertyDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { DependencyPropertyDescriptor.RemoveValueChanged(this, dataContextChanged); };
 
             // Same string as CommandName.
             Title = "GPIO Pulse Width Modulation Duty Cycle Settings";
