@@ -33,10 +33,17 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 			InitializeComponent();
 			m_container = container;
 			PropertyDescriptor dpd = TypeDescriptor.GetProperties(this)["DataContext"];
-			dpd.AddValueChanged(this, (sender, e) =>
+			EventHandler dataContextHandler = (sender, e) =>
 			{
 				NTAG5EditConfigurationModel dc = DataContext as NTAG5EditConfigurationModel;
-			});
+			};
+			dpd.AddValueChanged(this, dataContextHandler);
+			Unloaded += (s, e) => dpd.RemoveValueChanged(this, dataContextHandler);
+			Loaded += (s, e) =>
+			{
+				dpd.RemoveValueChanged(this, dataContextHandler);
+				dpd.AddValueChanged(this, dataContextHandler);
+			};
 
 			this.Title = "GPIO Reset & Clear Event Detection Register Settings";
 		}
