@@ -27,10 +27,17 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             // The handler only casts the new context. Any type other than
             // NTAG5EditConfigurationModel yields null and nothing further happens.
-            dpd.AddValueChanged(this, (sender, e) =>
+            EventHandler onDataContextChanged = (sender, e) =>
             {
                 var model = this.DataContext as NTAG5EditConfigurationModel;
-               });
+               };
+            dpd.AddValueChanged(this, onDataContextChanged);
+            Loaded += (s, e) =>
+            {
+                dpd.RemoveValueChanged(this, onDataContextChanged);
+                dpd.AddValueChanged(this, onDataContextChanged);
+            };
+            Unloaded += (s, e) => dpd.RemoveValueChanged(this, onDataContextChanged);
         }
 
         #region Properties
