@@ -938,36 +938,36 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                                     break;
 
                                 case MemorySize.MS4:
-                                    if (updateItground1.Block == "27")
+                                    if (updateItground1.Block == "2C")
                                     {
                                         updateItem1 = this.m_MifareUltralightData[0];
                                         updateItem2 = this.m_MifareUltralightData[1];
                                         updateItem3 = this.m_MifareUltralightData[2];
                                     }
-                                    else if (updateItground1.Block == "26")
+                                    else if (updateItground1.Block == "2B")
                                     {
                                         updateItem2 = this.m_MifareUltralightData[0];
                                         updateItem3 = this.m_MifareUltralightData[1];
                                     }
-                                    else if (updateItground1.Block == "25")
+                                    else if (updateItground1.Block == "2A")
                                     {
                                         updateItem3 = this.m_MifareUltralightData[0];
                                     }
                                     break;
 
                                 case MemorySize.MS5:
-                                    if (updateItground1.Block == "47")
+                                    if (updateItground1.Block == "4C")
                                     {
                                         updateItem1 = this.m_MifareUltralightData[0];
                                         updateItem2 = this.m_MifareUltralightData[1];
                                         updateItem3 = this.m_MifareUltralightData[2];
                                     }
-                                    else if (updateItground1.Block == "46")
+                                    else if (updateItground1.Block == "4B")
                                     {
                                         updateItem2 = this.m_MifareUltralightData[0];
                                         updateItem3 = this.m_MifareUltralightData[1];
                                     }
-                                    else if (updateItground1.Block == "45")
+                                    else if (updateItground1.Block == "4A")
                                     {
                                         updateItem3 = this.m_MifareUltralightData[0];
                                     }
@@ -1845,8 +1845,8 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 count++;
             }
 
-            CardData updateItem1 = this.m_MifareUltralightData[startAddress];
-            CardData updateItem2 = this.m_MifareUltralightData[startAddress + 1];
+            CardData updateItem1 = this.m_MifareUltralightData[startAddress - count];
+            CardData updateItem2 = this.m_MifareUltralightData[startAddress - count + 1];
 
             byte[] updateData = new byte[] { data[0], data[1], data[2], data[3] };
             byte[] updateData2 = new byte[] { data[4], data[5], data[6], data[7] };
