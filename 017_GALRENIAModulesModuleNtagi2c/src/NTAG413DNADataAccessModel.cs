@@ -306,6 +306,12 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         }
                     } while (providerResponsePkt.Status == 0x71);
 
+                    if (providerResponsePkt.Status != 0x00)
+                    {
+                        this.DataFileAccessData = "";
+                        return;
+                    }
+
                     // The whole collected buffer is shown as hex, replacing the previous text.
                     string hexString = HexStringConverter.ByteArrayToString2(tempAppendReceiveData, MaskType.HEX);
 
