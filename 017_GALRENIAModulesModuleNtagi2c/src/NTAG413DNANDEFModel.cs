@@ -328,9 +328,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
 
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK);
                 }
             }));
         }
