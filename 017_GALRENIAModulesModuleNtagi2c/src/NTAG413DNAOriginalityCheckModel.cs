@@ -289,8 +289,8 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
                     if (result.ErrorMessage != null)
                     {
-                        // Only this exact error text gets a dialog; any other error message
-                        // returns silently.
+                        // Only this exact error text gets a dialog and ends the command; any
+                        // other message goes on to the PASS/FAIL verdict below.
                         if (result.ErrorMessage.Equals("libeay32.dll not found"))
                         {
                             // CodeBase is a URI, and dropping the first six characters strips its
@@ -301,9 +301,12 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
                             string m_dir = m_dir1 + @"\libeay32.dll";
                             MessageBox.Show(m_dir + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                            return;
                         }
-                        return;
                     }
+
+                    VerifySigStatus = result.Status == 0 ? PASS_MSG : FAIL_MSG;
+                    SigStatusVis = Visibility.Visible;
                 }
             }
         }));
