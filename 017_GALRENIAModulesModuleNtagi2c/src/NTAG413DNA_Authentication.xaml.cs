@@ -33,13 +33,16 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             this.Title = "Authentication";
             // Runs on every DataContext change and subscribes to KeyStoreChanged of the new model.
-            // The DataContext must be an NTAG413DNAAuthenticationModel here, because the cast
-            // result is dereferenced directly.
+            // A DataContext that is not an NTAG413DNAAuthenticationModel (or null) is ignored.
             TypeDescriptor.GetProperties(this)["DataContext"].AddValueChanged(this,
                      (sender, e) =>
                      {
                          NTAG413DNAAuthenticationModel tmp =
                                  this.DataContext as NTAG413DNAAuthenticationModel;
+                         if (tmp == null)
+                         {
+                             return;
+                         }
                          tmp.KeyStoreChanged += (sender2, e2) =>
                          {
                              List<KeyStoreSWModel> tmp_keystorecontainer_items =
