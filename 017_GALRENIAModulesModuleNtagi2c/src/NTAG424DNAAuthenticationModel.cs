@@ -199,12 +199,15 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
                 return m_KeyStoreModel;
             }
-            // Raises no property notification. It re-evaluates the software-key button rule and
-            // the SAM key entry for the new store.
+            // Raises no property notification. It re-evaluates the software-key button rule, while
+            // the software store is selected, and the SAM key entry for the new store.
             set
             {
                 m_KeyStoreModel = value;
-                IsEnableAuthButton();
+                if (SWKeyStore == true)
+                {
+                    IsEnableAuthButton();
+                }
                 GetKeyEntryDetails();
             }
         }
