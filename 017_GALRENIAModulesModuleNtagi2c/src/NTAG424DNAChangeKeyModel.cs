@@ -612,7 +612,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         {
             // This reads CurrentKeyType, so it also reapplies the store flags. Only in software
             // mode (1) is the command gated: it is enabled only when the new key's type contains
-            // "AES" (case-sensitive). In hardware mode IsChangekeyEnable keeps its last value. A
+            // "AES" (case-sensitive). In hardware mode IsChangekeyEnable is always set to true. A
             // null SelectedKeyNew throws here.
             if (CurrentKeyType == 1)//SW key
             {
@@ -624,6 +624,10 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 {
                     IsChangekeyEnable = false;
                 }
+            }
+            else
+            {
+                IsChangekeyEnable = true;
             }
         }
 
