@@ -239,6 +239,11 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         }
                     }
                 } while (ntagi2cDataresp.Status == 0x0071);
+                if (ntagi2cDataresp.Status != 0)
+                {
+                    DataFileAccessData = "";
+                    return;
+                }
 
                 string strData = HexStringConverter.ByteArrayToString2(RxBuffer, MaskType.File);
                 strData = strData.Substring(0);
