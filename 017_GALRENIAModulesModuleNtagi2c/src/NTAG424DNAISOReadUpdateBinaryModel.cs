@@ -192,9 +192,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
                 } while (ntagi2cDataresp.Status == 0x0071);
 
-                // If no chunk arrived, RxBuffer is still its single zero byte and that byte is
+                // If no chunk arrived, RxBuffer is still its single zero byte, so nothing is
                 // shown.
-                string strData = HexStringConverter.ByteArrayToString2(RxBuffer, MaskType.File);
+                string strData = bFirst ? HexStringConverter.ByteArrayToString2(RxBuffer, MaskType.File) : "";
                 ISOCommandBinaryData = strData;
             }));
         }
