@@ -70,7 +70,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         /// </summary>
         public DateTime LastActivationTime { get; set; }
 
-        public string ProductName => "NTAG424DNA";
+        public string ProductName => "NTAG424DNA TagTamper";
         #endregion          
 
     }
