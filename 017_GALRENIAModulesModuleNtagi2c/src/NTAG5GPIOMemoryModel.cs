@@ -252,9 +252,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 else if(m_SelectedPlutusData.Count>1)
                 {
                      // With more than one grid row selected, the block count is set to the
-                     // selection size minus one. Five selected rows give 4. The start address is
+                     // selection size. Five selected rows give 5. The start address is
                      // left as it was.
-                     Plutus_NoOfBlocks = (byte)(m_SelectedPlutusData.Count-1);
+                     Plutus_NoOfBlocks = (byte)(m_SelectedPlutusData.Count);
                 }
                 Notify("SelectedPlutusData");
             }
@@ -1572,13 +1572,13 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     byte[] info = (result.ArgumentMap["Data"][0] as byte[]).Clone() as byte[];
                     if (info != null)
                     {
-                        // Fixed offsets into the system-information reply: byte 9 is AFI, 10 is
-                        // DSFID, 11 is memory size and 12 is block size. A reply shorter than 13
+                        // Fixed offsets into the system-information reply: byte 9 is DSFID, 10 is
+                        // AFI, 11 is memory size and 12 is block size. A reply shorter than 13
                         // bytes throws an IndexOutOfRangeException here, which this handler does
                         // not catch.
-                        byte AFI = info[9];
+                        byte AFI = info[10];
                         Plutus_GSI_AFI = HexStringConverter.ByteToString(AFI, MaskType.Hex);
-                        byte DSFID = info[10];
+                        byte DSFID = info[9];
                         Plutus_GSI_DSFID = HexStringConverter.ByteToString(DSFID, MaskType.Hex);
                         // The tag reports the memory size one less than the real count, so one is
                         // added before display. A reported 0x7F shows as 0x80. The sum is cast
