@@ -420,7 +420,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         SRAM_PassthroughMode_Enable = false;
                     }
-                    if ((configvalue[1] & 0xc) != 0)
+                    if ((configvalue[1] & 0xc) == 0xc)
                     {
                         SRAM_PHDC_Enable = true;
                     }
@@ -444,7 +444,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         UseCase_GPIO_Enable = false;
                     }
-                    if ((configvalue[1] & 0x30) != 0)
+                    if ((configvalue[1] & 0x30) == 0x30)
                     {
                         UseCase_TriState_Enable = true;
                     }
@@ -792,7 +792,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
 
 
-                    if ((configvalue[1] & 0x0) != 0)
+                    if ((configvalue[1] & 0x3) == 0x0)
                     {
                         PWM0_SixBit = true;
                     }
@@ -800,7 +800,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         PWM0_SixBit = false;
                     }
-                    if ((configvalue[1] & 0x1) != 0)
+                    if ((configvalue[1] & 0x3) == 0x1)
                     {
                         PWM0_EightBit = true;
                     }
@@ -808,7 +808,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         PWM0_EightBit = false;
                     }
-                    if ((configvalue[1] & 0x2) != 0)
+                    if ((configvalue[1] & 0x3) == 0x2)
                     {
                         PWM0_TenBit = true;
                     }
@@ -816,7 +816,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         PWM0_TenBit = false;
                     }
-                    if ((configvalue[1] & 0x3) != 0)
+                    if ((configvalue[1] & 0x3) == 0x3)
                     {
                         PWM0_TweleveBit = true;
                     }
@@ -1079,7 +1079,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         ThreeVolt = false;
                     }
 
-                    if ((configvalue[0] & 0x0) != 0)
+                    if ((configvalue[0] & 0x70) == 0x0)
                     {
                         GreaterThanPointThree = true;
                     }
@@ -1087,7 +1087,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         GreaterThanPointThree = false;
                     }
-                    if ((configvalue[0] & 0x10) != 0)
+                    if ((configvalue[0] & 0x70) == 0x10)
                     {
                         GreaterThanPointFive = true;
                     }
@@ -1095,7 +1095,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         GreaterThanPointFive = false;
                     }
-                    if ((configvalue[0] & 0x20) != 0)
+                    if ((configvalue[0] & 0x70) == 0x20)
                     {
                         GreaterThanOne = true;
                     }
@@ -1103,7 +1103,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         GreaterThanOne = false;
                     }
-                    if ((configvalue[0] & 0x30) != 0)
+                    if ((configvalue[0] & 0x70) == 0x30)
                     {
                         GreaterThanTwo = true;
                     }
@@ -1111,7 +1111,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         GreaterThanTwo = false;
                     }
-                    if ((configvalue[0] & 0x40) != 0)
+                    if ((configvalue[0] & 0x70) == 0x40)
                     {
                         GreaterThanThree = true;
                     }
@@ -1119,7 +1119,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         GreaterThanThree = false;
                     }
-                    if ((configvalue[0] & 0x50) != 0)
+                    if ((configvalue[0] & 0x70) == 0x50)
                     {
                         GreaterThanFive = true;
                     }
@@ -1128,7 +1128,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         GreaterThanFive = false;
                     }
 
-                    if ((configvalue[0] & 0x60) != 0)
+                    if ((configvalue[0] & 0x70) == 0x60)
                     {
                         GreaterThanSeven = true;
                     }
@@ -1136,7 +1136,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         GreaterThanSeven = false;
                     }
-                    if ((configvalue[0] & 0x70) != 0)
+                    if ((configvalue[0] & 0x70) == 0x70)
                     {
                         GreaterThanTen = true;
                     }
