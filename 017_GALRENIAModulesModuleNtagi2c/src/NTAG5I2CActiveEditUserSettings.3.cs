@@ -477,7 +477,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
 
     /// <summary>
     /// Reads the status block and sets each checkbox from a mask on byte 0. For example, 0x09 sets
-    /// Busy and WDT_Expired and clears the others.
+    /// Busy, Reset and WDT_Expired and clears the others.
     /// </summary>
     private void Execute_ReadI2CMasterStatus(object sender)
     {
@@ -516,7 +516,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
                 }
 
 
-                if ((configvalue[0] & 0x00) != 0)
+                if ((configvalue[0] & 0x06) == 0)
                 {
                     I2C_M_T_Reset = true;
                 }
@@ -547,7 +547,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
                 }
 
 
-                if ((configvalue[0] & 0x06) != 0)
+                if ((configvalue[0] & 0x06) == 0x06)
                 {
                     I2C_M_T_Successful = true;
                 }
