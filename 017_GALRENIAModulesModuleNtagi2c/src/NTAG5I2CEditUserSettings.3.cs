@@ -467,42 +467,42 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         else
           GPIO_SDA_PAD_OUTEnable = false;
 
-         if ((receivebuffer[1] & 0x00) != 00)
+         if ((receivebuffer[1] & 0x03) == 0x00)
           PWM0_SixBit = true;
         else
           PWM0_SixBit = false;
 
-        if ((receivebuffer[1] & 0x01) != 00)
+        if ((receivebuffer[1] & 0x03) == 0x01)
           PWM0_EightBit = true;
         else
           PWM0_EightBit = false;
 
-        if ((receivebuffer[1] & 0x02) != 00)
+        if ((receivebuffer[1] & 0x03) == 0x02)
           PWM0_TenBit = true;
         else
           PWM0_TenBit = false;
 
-        if ((receivebuffer[1] & 0x03) != 00)
+        if ((receivebuffer[1] & 0x03) == 0x03)
           PWM0_TweleveBit = true;
         else
           PWM0_TweleveBit = false;
 
-          if ((receivebuffer[1] & 0x00) != 00)
+          if ((receivebuffer[1] & 0x0C) == 0x00)
           PWM1_SixBit = true;
         else
           PWM1_SixBit = false;
 
-          if ((receivebuffer[1] & 0x04) != 00)
+          if ((receivebuffer[1] & 0x0C) == 0x04)
           PWM1_EightBit = true;
         else
           PWM1_EightBit = false;
        
-      if ((receivebuffer[1] & 0x08) != 00)
+      if ((receivebuffer[1] & 0x0C) == 0x08)
           PWM1_TenBit = true;
         else
           PWM1_TenBit = false;
      
-      if ((receivebuffer[1] & 0x0C) != 00)
+      if ((receivebuffer[1] & 0x0C) == 0x0C)
           PWM1_TweleveBit = true;  
         else
           PWM1_TweleveBit = false;  
@@ -660,42 +660,42 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         else
           ThreeVolt = false;
 
-        if ((receivebuffer[0] & 0x00) != 00)
+        if ((receivebuffer[0] & 0x70) == 0x00)
           GreaterThanPointThree = true;
         else
           GreaterThanPointThree = false;
 
-        if ((receivebuffer[0] & 0x10) != 00)
+        if ((receivebuffer[0] & 0x70) == 0x10)
           GreaterThanPointFive = true;
         else
           GreaterThanPointFive = false;
 
-        if ((receivebuffer[0] & 0x20) != 00)
+        if ((receivebuffer[0] & 0x70) == 0x20)
           GreaterThanOne = true;
         else
           GreaterThanOne = false;
 
-        if ((receivebuffer[0] & 0x30) != 00)
+        if ((receivebuffer[0] & 0x70) == 0x30)
           GreaterThanTwo = true;
         else
           GreaterThanTwo = false;
 
-        if ((receivebuffer[0] & 0x40) != 00)
+        if ((receivebuffer[0] & 0x70) == 0x40)
           GreaterThanThree = true;
         else
           GreaterThanThree = false;
 
-       if ((receivebuffer[0] & 0x50) != 00)
+       if ((receivebuffer[0] & 0x70) == 0x50)
           GreaterThanFive = true;
         else
           GreaterThanFive = false;
 
-         if ((receivebuffer[0] & 0x60) != 00)
+         if ((receivebuffer[0] & 0x70) == 0x60)
           GreaterThanSeven = true;
         else
           GreaterThanSeven = false;
 
-         if ((receivebuffer[0] & 0x70) != 00)
+         if ((receivebuffer[0] & 0x70) == 0x70)
           GreaterThanTen = true;
         else
           GreaterThanTen =false;
