@@ -64,7 +64,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             TxtEventDetectionConfig = HexStringConverter.ByteToString2(Temp[0], MaskType.NonNegHexLong).ToString();
                             Byte data = Temp[0];
 
-                            if ((0 & 0x01) != 0)
+                            if (data == 0x00)
                             {
                                 DisableED = true;
                             }
@@ -74,7 +74,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             }
                             // Every flag property is assigned in both branches of its test, so
                             // each successful read overwrites whatever the checkboxes held before.
-                            if ((Temp[0] & 0x01) != 0)
+                            if (Temp[0] == 0x01)
                             {
                                 NFCFieldDetect = true;
                             }
@@ -82,7 +82,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             {
                                 NFCFieldDetect = false;
                             }
-                            if ((Temp[0] & 0x02) != 0)
+                            if (Temp[0] == 0x02)
                             {
                                 PWMEnable = true;
                             }
@@ -90,7 +90,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             {
                                 PWMEnable = false;
                             }
-                            if ((Temp[0] & 0x03) != 0)
+                            if (Temp[0] == 0x03)
                             {
                                 I2CtoNFC = true;
                             }
@@ -98,7 +98,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             {
                                 I2CtoNFC = false;
                             }
-                            if ((Temp[0] & 0x04) != 0)
+                            if (Temp[0] == 0x04)
                             {
                                 NFCtoI2C = true;
                             }
@@ -106,7 +106,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             {
                                 NFCtoI2C = false;
                             }
-                            if ((Temp[0] & 0x05) != 0)
+                            if (Temp[0] == 0x05)
                             {
                                 ArbiterLockEnable = true;
                             }
@@ -114,7 +114,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             {
                                 ArbiterLockEnable = false;
                             }
-                            if ((Temp[0] & 0x06) != 0)
+                            if (Temp[0] == 0x06)
                             {
                                 NDEFMsg_TLV_Length = true;
                             }
@@ -122,7 +122,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             {
                                 NDEFMsg_TLV_Length = false;
                             }
-                            if ((Temp[0] & 0x07) != 0)
+                            if (Temp[0] == 0x07)
                             {
                                 StandbyMode = true;
                             }
@@ -131,7 +131,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                                 StandbyMode = false;
                             }
 
-                            if ((Temp[0] & 0x08) != 0)
+                            if (Temp[0] == 0x08)
                             {
                                 WriteCmdIndication = true;
                             }
@@ -139,7 +139,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             {
                                 WriteCmdIndication = false;
                             }
-                            if ((Temp[0] & 0x09) != 0)
+                            if (Temp[0] == 0x09)
                             {
                                 ReadCmdIndication = true;
                             }
@@ -147,7 +147,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             {
                                 ReadCmdIndication = false;
                             }
-                            if ((Temp[0] & 0x0A) != 0)
+                            if (Temp[0] == 0x0A)
                             {
                                 StartOfCmdIndication = true;
                             }
@@ -155,7 +155,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             {
                                 StartOfCmdIndication = false;
                             }
-                            if ((Temp[0] & 0x0B) != 0)
+                            if (Temp[0] == 0x0B)
                             {
                                 ReadFromSynchBlock = true;
                             }
@@ -163,7 +163,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             {
                                 ReadFromSynchBlock = false;
                             }
-                            if ((Temp[0] & 0x0C) != 0)
+                            if (Temp[0] == 0x0C)
                             {
                                 WriteToSynchBlock = true;
                             }
@@ -171,7 +171,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             {
                                 WriteToSynchBlock = false;
                             }
-                            if ((Temp[0] & 0x0D) != 0)
+                            if (Temp[0] == 0x0D)
                             {
                                 SoftwareInterrupt = true;
                             }
@@ -189,7 +189,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         TxtEventDetectionConfig = HexStringConverter.ByteToString2(Temp[2], MaskType.NonNegHexLong).ToString();
                         Byte data = Temp[2];
 
-                        if ((0 & 0x010000) != 0)
+                        if (data == 0x00)
                         {
                             DisableED = true;
                         }
@@ -197,7 +197,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             DisableED = false;
                         }
-                        if ((Temp[2] & 0x01) != 0)
+                        if (Temp[2] == 0x01)
                         {
                             NFCFieldDetect = true;
                         }
@@ -205,7 +205,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             NFCFieldDetect = false;
                         }
-                        if ((Temp[2] & 0x02) != 0)
+                        if (Temp[2] == 0x02)
                         {
                             PWMEnable = true;
                         }
@@ -213,7 +213,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             PWMEnable = false;
                         }
-                        if ((Temp[2] & 0x03) != 0)
+                        if (Temp[2] == 0x03)
                         {
                             I2CtoNFC = true;
                         }
@@ -221,7 +221,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             I2CtoNFC = false;
                         }
-                        if ((Temp[2] & 0x04) != 0)
+                        if (Temp[2] == 0x04)
                         {
                             NFCtoI2C = true;
                         }
@@ -229,7 +229,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             NFCtoI2C = false;
                         }
-                        if ((Temp[2] & 0x05) != 0)
+                        if (Temp[2] == 0x05)
                         {
                             ArbiterLockEnable = true;
                         }
@@ -237,7 +237,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             ArbiterLockEnable = false;
                         }
-                        if ((Temp[2] & 0x06) != 0)
+                        if (Temp[2] == 0x06)
                         {
                             NDEFMsg_TLV_Length = true;
                         }
@@ -245,7 +245,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             NDEFMsg_TLV_Length = false;
                         }
-                        if ((Temp[2] & 0x07) != 0)
+                        if (Temp[2] == 0x07)
                         {
                             StandbyMode = true;
                         }
@@ -254,7 +254,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             StandbyMode = false;
                         }
 
-                        if ((Temp[2] & 0x08) != 0)
+                        if (Temp[2] == 0x08)
                         {
                             WriteCmdIndication = true;
                         }
@@ -262,7 +262,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             WriteCmdIndication = false;
                         }
-                        if ((Temp[2] & 0x09) != 0)
+                        if (Temp[2] == 0x09)
                         {
                             ReadCmdIndication = true;
                         }
@@ -270,7 +270,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             ReadCmdIndication = false;
                         }
-                        if ((Temp[2] & 0x0A) != 0)
+                        if (Temp[2] == 0x0A)
                         {
                             StartOfCmdIndication = true;
                         }
@@ -278,7 +278,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             StartOfCmdIndication = false;
                         }
-                        if ((Temp[2] & 0x0B) != 0)
+                        if (Temp[2] == 0x0B)
                         {
                             ReadFromSynchBlock = true;
                         }
@@ -286,7 +286,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             ReadFromSynchBlock = false;
                         }
-                        if ((Temp[2] & 0x0C) != 0)
+                        if (Temp[2] == 0x0C)
                         {
                             WriteToSynchBlock = true;
                         }
@@ -294,7 +294,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         {
                             WriteToSynchBlock = false;
                         }
-                        if ((Temp[2] & 0x0D) != 0)
+                        if (Temp[2] == 0x0D)
                         {
                             SoftwareInterrupt = true;
                         }
@@ -528,7 +528,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
                     Byte data = I2CMasterStatusTemp[0];
 
-                    if ((0 & 0x10000) != 0)
+                    if ((data & 0x06) == 0)
                     {
                         I2C_M_T_Reset = true;
                     }
@@ -552,7 +552,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         I2C_M_T_Data_NAK = false;
                     }
-                    if ((I2CMasterStatusTemp[0] & 0x06) != 0)
+                    if ((I2CMasterStatusTemp[0] & 0x06) == 0x06)
                     {
                         I2C_M_T_Successful = true;
                     }
