@@ -30,11 +30,18 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             System.ComponentModel.PropertyDescriptor descriptor = System.ComponentModel.TypeDescriptor.GetProperties(this)["DataContext"];
             // Fires on every DataContext change, so it must cope with a null cast result.
-            descriptor.AddValueChanged(this, delegate (object sender, EventArgs e)
+            EventHandler dataContextChanged = delegate (object sender, EventArgs e)
             {
                 NTAG5GPIOMemoryModel vm = DataContext as NTAG5GPIOMemoryModel;
 
-            });
+            };
+            descriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                descriptor.RemoveValueChanged(this, dataContextChanged);
+                descriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { descriptor.RemoveValueChanged(this, dataContextChanged); };
 
         }
 
