@@ -1120,7 +1120,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // its own page.
             for (int i = 3; i >= 0; i--)
             {
-                if (uw == UserConfigWrite.NO_PACK_PWD && i == 2)
+                if (uw == UserConfigWrite.NO_PACK_PWD && (i == 2 || i == 3))
                 {
                     var--;
                     continue;
