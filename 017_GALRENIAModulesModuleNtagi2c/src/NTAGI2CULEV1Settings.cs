@@ -978,15 +978,15 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 // ProtSeg
                 if ((data[4] & (byte)0x80) == (byte)0x80)
                 {
-                    updateProtSeg(m_parent, "1");
+                    updateProtSeg(m_parent, "1 : R/W");
                 }
                 else
                 {
-                    updateProtSeg(m_parent, "0");
+                    updateProtSeg(m_parent, "0 : W");
                 }
 
                 // NegAuth
-                str = ((byte)(data[4] & (byte)0x07)).ToString();
+                str = ((byte)(data[4] & (byte)0x07)).ToString("X2");
                 updateNegAuth(m_parent, str);
 
                 return true;
