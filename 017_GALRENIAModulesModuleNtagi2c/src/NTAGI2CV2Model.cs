@@ -1069,13 +1069,14 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                }
                else
                {
-                   // The software path sends the selected password rows parsed as hex with no
+                   // The software path sends the first selected password row parsed as hex with no
                    // spaces, so "00000000" gives four zero bytes. Option, key number and key
                    // version stay 0 on this path.
                    foreach (CardPassword x in SelectedMifareUltralightPasswd)
                    {
                        byte[] passwd = HexStringConverter.StringToByteArray(x.Passwd, MaskType.HEX_STR_WITH_NO_SPACE);
                        parameters.ArgumentMap.Add("Passwd", new List<Object>() { passwd, typeof(byte[]) });
+                       break;
                    }
                }
                parameters.ArgumentMap.Add("UseHWKeystore", new List<Object>() { HWKeyStore, typeof(bool) });
