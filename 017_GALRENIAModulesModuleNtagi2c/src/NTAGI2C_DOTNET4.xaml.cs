@@ -27,10 +27,17 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // The handler runs each time DataContext is replaced. It casts the new context but
             // does nothing with it.
             var prop = TypeDescriptor.GetProperties(this)["DataContext"];
-            prop.AddValueChanged(this, (sender, e) =>
+            EventHandler dataContextChanged = (sender, e) =>
             {
                 var model = DataContext as NTAGI2CModel;
-            });
+            };
+            prop.AddValueChanged(this, dataContextChanged);
+            Loaded += (sender, e) =>
+            {
+                prop.RemoveValueChanged(this, dataContextChanged);
+                prop.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += (sender, e) => prop.RemoveValueChanged(this, dataContextChanged);
         }
 
         #region INtagi2cCommand Members
