@@ -20,6 +20,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
     public partial class NTAG5I2CActiveAuthenticate : DocumentContent, INtagi2cCommand
     {
         private readonly IUnityContainer m_container;
+        private EventHandler m_dataContextChanged;
 
         #region Constructor
         public NTAG5I2CActiveAuthenticate(IUnityContainer container)
@@ -33,10 +34,17 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             // This handler runs on every DataContext change. The cast gives null whenever the new
             // context is not an NTAG5GPIOAuthenticateModel.
-            pd.AddValueChanged(this, (sender, e) =>
+            m_dataContextChanged = (sender, e) =>
             {
                 var config = this.DataContext as NTAG5GPIOAuthenticateModel;
-            });
+            };
+            pd.AddValueChanged(this, m_dataContextChanged);
+            this.Unloaded += (s, e) => pd.RemoveValueChanged(this, m_dataContextChanged);
+            this.Loaded += (s, e) =>
+            {
+                pd.RemoveValueChanged(this, m_dataContextChanged);
+                pd.AddValueChanged(this, m_dataContextChanged);
+            };
 
         }
         #endregion
