@@ -448,10 +448,10 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         public const string NTAG5_Originality_Signature_Header = "NTAG5 Originality Signature";
 
            /// <summary>
-           /// NTAG5_Cmd_Read_Sig and NTAG5_Cmd_Write_Sig currently hold the same string.
+           /// NTAG5_Cmd_Read_Sig and NTAG5_Cmd_Write_Sig hold different strings.
            /// </summary>
            public const string NTAG5_Cmd_Read_Sig = "NTAG5_Read_Sig";
-        public const string NTAG5_Cmd_Write_Sig = "NTAG5_Read_Sig";
+        public const string NTAG5_Cmd_Write_Sig = "NTAG5_Write_Sig";
 
         public const string NTAG5_Cmd_Validation_Check = "NTAG5_Validation_Check";
         public const string NTAG5_Cmd_Plutus_GetRandomNumber = "NTAG5_GetRandomNumber";
