@@ -971,13 +971,13 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             userConfigurationData[4] = (byte)(userConfigurationData[4] | negAuthData);
 
             // The status starts as SUCCESS and is narrowed as each of the password, TT message and
-            // acknowledge fields turns out to be empty. It ends up naming every field that was
-            // left out.
+            // acknowledge fields turns out to be empty or too short. It ends up naming every field
+            // that was left out.
             UserConfigWrite UCW = UserConfigWrite.SUCCESS;
             // write data in array
             byte[] data16bytes = HexStringConverter.StringToByteArray(Passwd, MaskType.NoMasking);
             // Only the first four bytes of the password hex are used.
-            if (data16bytes != null && data16bytes.Length > 0)
+            if (data16bytes != null && data16bytes.Length >= 4)
             {
                 userConfigurationData[8] = data16bytes[0];
                 userConfigurationData[9] = data16bytes[1];
@@ -991,7 +991,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // TT message
             byte[] ttbytes = HexStringConverter.StringToByteArray(TTMessage, MaskType.NoMasking);
             // Only the first four bytes of the TT message hex are used.
-            if (ttbytes != null && ttbytes.Length > 0)
+            if (ttbytes != null && ttbytes.Length >= 4)
             {
                 userConfigurationData[16] = ttbytes[0];
                 userConfigurationData[17] = ttbytes[1];
@@ -1007,7 +1007,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             byte[] data = HexStringConverter.StringToByteArray(Pack, MaskType.NoMasking);
             // Only the first two bytes of the acknowledge hex are used.
-            if (data != null && data.Length > 0)
+            if (data != null && data.Length >= 2)
             {
                 userConfigurationData[12] = data[0];
                 userConfigurationData[13] = data[1];
