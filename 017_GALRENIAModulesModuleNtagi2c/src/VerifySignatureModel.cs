@@ -283,9 +283,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                System.Windows.MessageBox.Show("Writing the signature failed: " + ex.Message);
             }
         }
 
