@@ -41,8 +41,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             prop.AddValueChanged(this, delegate(object sender /*NTAG424DNA_Authentication*/, EventArgs e)
                                         {
                                             // The cast yields null for any other DataContext type,
-                                            // and the next line would then throw.
+                                            // and such a DataContext is skipped.
                                             NTAG424DNAAuthenticationModel AuthModel = DataContext as NTAG424DNAAuthenticationModel;
+                                            if (AuthModel == null) return;
                                             AuthModel.KeyStoreChanged += delegate(object sender2, KeyStoreChangedEventArgs e2)
                                             {
                                                 // Only KeyStoreSWModel entries are compared; other
