@@ -74,7 +74,7 @@ namespace GALRENIA.Modules.ModuleSam
             // template's text to AppDataList; the list starts with only the zero entry.
             m_SelectedCmdTemplate = this.m_CmdTemplateList.First();
             
-            this.ApplicationDataMask = MaskType.Ascii;
+            this.ApplicationDataMask = MaskType.Hex;
             this.m_AppDataList = new ObservableCollection<string>()
                 {
                     "0x00000000000000000000000000000000"
