@@ -536,6 +536,10 @@ namespace GALRENIA.Modules.ModuleSam
                                     offset = 0;
                                 }
                                 retData = EncipherData_Chaining(option, offset, tmpByteArray);
+                                if (retData == null)
+                                {
+                                    break;
+                                }
 
                                 byte[] bufferBytes;
                                 if (retData.ArgumentMap.Count > 0)
@@ -576,7 +580,7 @@ namespace GALRENIA.Modules.ModuleSam
                                 nextFrame = false;
                                 // Sent with chaining off to close the chain. The reply must be
                                 // status 0 for the assembled result to be published.
-                                retData = EncipherData_Chaining(option, offset, finalFrame);
+                                retData = EncipherData_Chaining(option, 0, finalFrame);
                                 if (retData != null)
                                 {
                                     if (retData.Status == 0)
@@ -681,6 +685,10 @@ namespace GALRENIA.Modules.ModuleSam
                                     readLength = 0;
                                 }
                                 retData = DecipherData_Chaining(option, readLength, tmpByteArray);
+                                if (retData == null)
+                                {
+                                    break;
+                                }
 
                                 byte[] bufferBytes;
                                 if (retData.ArgumentMap.Count > 0)
@@ -720,7 +728,7 @@ namespace GALRENIA.Modules.ModuleSam
                                 nextFrame = false;
                                 // The final frame goes out with chaining off, and the result is
                                 // published only on status 0.
-                                retData = DecipherData_Chaining(option, readLength, finalFrame);
+                                retData = DecipherData_Chaining(option, 0, finalFrame);
                                 if (retData != null)
                                 {
                                     if (retData.Status == 0)
