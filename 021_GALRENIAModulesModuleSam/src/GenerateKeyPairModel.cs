@@ -422,7 +422,7 @@ namespace GALRENIA.Modules.ModuleSam
                 Commands.PKIGenerateKey_Option pkiGenKey = new Commands.PKIGenerateKey_Option();
                 // A null checkbox state counts as false here and in the flags below, because only
                 // an exact true passes the comparison.
-                pkiGenKey.fixedExponent = PKIExponentIsRandom == true;
+                pkiGenKey.fixedExponent = PKIExponentIsRandom != true;
                 // Each selection string is parsed with its own mask type, which the constructor
                 // sets to HEX for every field.
                 byte keyNo = HexStringConverter.StringToByte(SelectedPKIKeyNo, PKIKeyNoMask);

@@ -21,7 +21,7 @@ namespace GALRENIA.Tests
         /// </summary>
         private SamData GenerateKeyPair(byte keyNo, PKI_KeyEntry.PKI_Set settings = null)
         {
-            return Run("PKI_CreateKeyPair", "Option", new PKIGenerateKey_Option(), "KeyNo", keyNo, "PKISet", settings ?? new PKI_KeyEntry.PKI_Set(),
+            return Run("PKI_CreateKeyPair", "Option", new PKIGenerateKey_Option { fixedExponent = true }, "KeyNo", keyNo, "PKISet", settings ?? new PKI_KeyEntry.PKI_Set(),
                 "KeyNoCEK", (byte)0x00, "KeyVerCEK", (byte)0x00, "RefNoKUC", (byte)0xFF, "RSAKeyLengthN", 0x80, "RSAKeyLengthE", 3,
                 "RSAKeyE", new byte[] { 0x01, 0x00, 0x01 });
         }

@@ -36,7 +36,7 @@
 #define PKI_SET_UPDATE_KEY_ENTRIES  0x0020
 
 /* Hal.SamAV2 options */
-#define PKI_GENERATE_E_BY_SAM       0x01    /* PKIGenerateKey_Option: the SAM chooses e, pPKI_e is not read */
+#define PKI_FIXED_EXPONENT          0x01    /* PKIGenerateKey_Option: e is pPKI_e; else the SAM chooses e */
 #define PKI_IMPORT_SETTINGS_ONLY    0x01    /* PKI_ImportKey_Option */
 #define PKI_HASH_TX_CHAINING        0x0001  /* PKI_GenerateHash_Option: more of the message follows */
 #define PKI_HASH_FIRST_FRAME        0x0004  /* ... the message starts here */
@@ -357,7 +357,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_PKI_GenerateKeyPair, (void *pDataParams, uint8_t b
         return SIM_STATUS(COMP_HAL, SAM_ERR_KEY_REF_NO_INVALID);
     }
     if (wPKI_NLen < SAM_PKI_N_MIN || wPKI_NLen > SAM_PKI_N_MAX || wPKI_eLen == 0 || wPKI_eLen > wPKI_NLen
-        || (!(bOption & PKI_GENERATE_E_BY_SAM) && pPKI_e == NULL))
+        || ((bOption & PKI_FIXED_EXPONENT) && pPKI_e == NULL))
     {
         return SIM_STATUS(COMP_HAL, SAM_ERR_WRONG_LENGTH);
     }
@@ -371,7 +371,7 @@ SIM_LOGGED(phhalHw_SamAV2_Cmd_PKI_GenerateKeyPair, (void *pDataParams, uint8_t b
     aSeed[5] = (uint8_t)(s_dwGenerated >> 8);
     aSeed[6] = (uint8_t)s_dwGenerated;
     dwAcc = pki_fold(0x811C9DC5u, aSeed, sizeof(aSeed));
-    if (bOption & PKI_GENERATE_E_BY_SAM)
+    if (!(bOption & PKI_FIXED_EXPONENT))
     {
         pki_spread(dwAcc ^ 0x65, pEntry->aE, wPKI_eLen);
         pEntry->aE[wPKI_eLen - 1] |= 0x01;
