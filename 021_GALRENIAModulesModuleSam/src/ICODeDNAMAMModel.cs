@@ -34,7 +34,7 @@ namespace GALRENIA.Modules.ModuleSam
         private Nullable<bool> m_DiversifyAuthentication = false;
        
         /// <summary>
-        /// Purpose code sent with MAM1, set by the radio selection: 0 none, 9 enable privacy, 16
+        /// Purpose code sent with MAM1, set by the radio selection: 0 none, 9 enable privacy, 10
         /// disable privacy, 8 disable privacy with HF reset, 11 destroy.
         /// </summary>
         private byte PurposeMAM2;
@@ -371,7 +371,7 @@ namespace GALRENIA.Modules.ModuleSam
                             DisablePrivacy = true;
                             DisablePrivacyHFReset = false;
                             _None = false;
-                            PurposeMAM2 = 16;
+                            PurposeMAM2 = 10;
                             break;
                         case "disablePrivacyHFreset":
                             Destroy = false;
