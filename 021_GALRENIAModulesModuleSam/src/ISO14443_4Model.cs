@@ -675,7 +675,7 @@ namespace GALRENIA.Modules.ModuleSam
                         // Besides OK, GetByteResponse counts as success for a chained frame. Any
                         // other status ends the loop, and the remaining data, including the final
                         // unchained frame, is not sent.
-                        if (results.Status != (byte)ActionService.Status.OK && results.Status != (byte)ActionService.Status.GetByteResponse)
+                        if (results == null || (results.Status != (byte)ActionService.Status.OK && results.Status != (byte)ActionService.Status.GetByteResponse))
                         {
                             isPacketSending = false;
                         }
