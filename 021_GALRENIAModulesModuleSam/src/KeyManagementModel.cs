@@ -1217,7 +1217,7 @@ namespace GALRENIA.Modules.ModuleSam
             {
                 BraviNor.Hal.SamAV2.PKIGenerateKey_Option option = new BraviNor.Hal.SamAV2.PKIGenerateKey_Option()
                 {
-                    fixedExponent = (m_PKIExponentIsRandom == true)
+                    fixedExponent = (m_PKIExponentIsRandom != true)
                 };
                 byte keyNo = HexStringConverter.StringToByte(SelectedPKIKeyNo, PKIKeyNoMask);
                 BraviNor.Hal.SamAV2.PKI_KeyEntry.PKI_Set keyEntryPkiSet = new BraviNor.Hal.SamAV2.PKI_KeyEntry.PKI_Set()
