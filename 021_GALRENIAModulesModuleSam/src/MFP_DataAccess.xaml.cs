@@ -197,7 +197,7 @@ namespace GALRENIA.Modules.ModuleSam
                 // DataGridRow can be re-used when view changes and the TextBox representing the new item placeholder
                 // will be missing from the UI.
                 //
-                Dispatcher.Invoke(
+                Dispatcher.BeginInvoke(
                     DispatcherPriority.ApplicationIdle,
                     new DispatcherOperationCallback(ResetNewItemTemplate),
                     _DataGrid);
