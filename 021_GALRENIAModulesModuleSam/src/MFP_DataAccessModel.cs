@@ -666,7 +666,7 @@ namespace GALRENIA.Modules.ModuleSam
                 option.setBufferLast = false;
                 option.setRXChaining = false;
                 option.setTXChaining = false;
-                // The command line needs at least 3 bytes. These are the command byte and a 2-byte
+                // A command line of 3 or more bytes starts with the command byte and a 2-byte
                 // field. That field is read as little-endian Int16 and used as a running counter,
                 // which goes up by one for each chunk sent.
                 byte[] packetIn = HexStringConverter.StringToByteArray(SelectedCommandString, CommandStringMask);
@@ -677,6 +677,12 @@ namespace GALRENIA.Modules.ModuleSam
 
                 byte[] tmp = new byte[2];
                 short count = 0;
+
+                if (packetIn.Length < i0)
+                {
+                    CombinedWrite(option, packetIn);
+                    return;
+                }
 
                 for (int j = 0; j < i0; j++)
                 {
