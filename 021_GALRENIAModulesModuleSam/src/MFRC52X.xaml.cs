@@ -121,7 +121,7 @@ namespace GALRENIA.Modules.ModuleSam
             // Runs at ApplicationIdle so the grid has finished committing the new item and
             // generated the new placeholder container first.
             if (lcollection.IsAddingNew)
-                this.Dispatcher.Invoke(new DispatcherOperationCallback(ResetNewItemTemplate), System.Windows.Threading.DispatcherPriority.ApplicationIdle, _DataGrid2);
+                this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, new DispatcherOperationCallback(ResetNewItemTemplate), _DataGrid2);
         }
 
         object ResetNewItemTemplate(object arg)
