@@ -308,7 +308,7 @@ namespace GALRENIA.Modules.ModuleSam
 
                     // Disabling sends only the key number and the cryptogram. None of the update
                     // flags apply to this command.
-                    m_provider.ExecuteSamCommand("SAM_DisableKeyEntry", samData);
+                    m_provider.ExecuteSamCommand("SAM_DisableKeyEntryOffline", samData);
                 }));
         }
 
