@@ -635,6 +635,7 @@ namespace GALRENIA.Modules.ModuleSam
             // All masks are set to base 16, matching the hex strings in the lists. They are set
             // last and without notification.
             KeyNoMask = MaskType.BASE_16;
+            PKIKeyNoMask = MaskType.BASE_16;
             KeyNoCEKMask = MaskType.BASE_16;
             KeyNoVCEKMask = MaskType.BASE_16;
             RefNoKUCMask = MaskType.BASE_16;
