@@ -109,11 +109,10 @@ namespace GALRENIA.Modules.ModuleUlc
             string_data_MS3 = "0x2A200000";
 
             m_data_MS4 = (Byte[])ms4.val.Clone();
-            // These masks are the same values the MS3 group uses; the Read handler for page 0x28
-            // applies 0x0F and 0x3F instead, so a value loaded here can differ from one read back
-            // from the card.
-            m_data_MS4[1] = (byte)(m_data_MS4[1] & 0x3F);
-            m_data_MS4[2] = (byte)(m_data_MS4[2] & 0x7F);
+            // These masks are the same values the Read handler for page 0x28 applies: 0x0F keeps
+            // the four page bits and 0x3F keeps the six block bits that have MS4 checkboxes.
+            m_data_MS4[1] = (byte)(m_data_MS4[1] & 0x0F);
+            m_data_MS4[2] = (byte)(m_data_MS4[2] & 0x3F);
             lsb_MS4 = m_data_MS4[0];
             midbyte_MS4 = m_data_MS4[1];
             msb_MS4 = m_data_MS4[2];
