@@ -42,8 +42,8 @@ namespace GALRENIA.Modules.ModuleUlc
         {
             m_container = container;
             m_provider = m_container.Resolve<IProvider>("UlcProvider");
-            // Two separate copies are made so clicks change only m_data, and a card read changes
-            // only m_data_page40, without touching the provider's array.
+            // Two separate copies are made so clicks change only m_data, and m_data_page40 keeps
+            // the last card read, without touching the provider's array.
             m_data = data.val.Clone() as byte[];
             lsb = m_data[0];
             msb = m_data[1];
@@ -388,6 +388,8 @@ namespace GALRENIA.Modules.ModuleUlc
                 m_data_page40[0] = ret_data[0]; m_data_page40[1] = ret_data[1];
                 lsb_page40 = m_data_page40[0];
                 msb_page40 = m_data_page40[1];
+                m_data[0] = lsb = lsb_page40;
+                m_data[1] = msb = msb_page40;
 
                 block_locking_bit_1_3.IsChecked = false;
                 lock_page_16_19.IsChecked = false;
