@@ -1208,10 +1208,10 @@ namespace GALRENIA.Modules.ModuleUlc
             UserConfigWrite m_write = UserConfigWrite.SUCCESS;
 
             // Passwd must decode to at least four bytes and Pack to at least two, and extra bytes
-            // are dropped. A null or empty result leaves those bytes zero and reports the missing
-            // value through the status instead.
+            // are dropped. A null, empty or shorter result leaves those bytes zero and reports the
+            // missing value through the status instead.
             byte[] passwd = HexStringConverter.StringToByteArray(Passwd);
-            if (passwd != null && passwd.Length > 0)
+            if (passwd != null && passwd.Length >= 4)
             {
                 data[8] = passwd[0];
                 data[9] = passwd[1];
@@ -1224,7 +1224,7 @@ namespace GALRENIA.Modules.ModuleUlc
             }
 
             byte[] pack = HexStringConverter.StringToByteArray(Pack);
-            if (pack != null && pack.Length > 0)
+            if (pack != null && pack.Length >= 2)
             {
                 data[12] = pack[0];
                 data[13] = pack[1];
