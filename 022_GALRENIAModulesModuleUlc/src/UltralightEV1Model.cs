@@ -1185,6 +1185,7 @@ namespace GALRENIA.Modules.ModuleUlc
                      {
                          byte[] passwd = HexStringConverter.StringToByteArray(item.Passwd, MaskType.Hexadecimal);
                          Input.ArgumentMap.Add("Passwd", new List<Object>() { passwd, typeof(byte[]) });
+                         break;
                      }
                  }
 
@@ -1762,6 +1763,7 @@ namespace GALRENIA.Modules.ModuleUlc
 
             UlcData Input = new UlcData();
             UlcData Output = null;
+            byte firstaddr = startaddr;
             //write page 
             for (int i = 0; i < 4; i++)
             {
@@ -1788,8 +1790,8 @@ namespace GALRENIA.Modules.ModuleUlc
                 startaddr++;
             }
 
-            MF0EV1Data data4 = m_MifareUltralightData[startaddr];
-            MF0EV1Data data5 = m_MifareUltralightData[startaddr + 1];
+            MF0EV1Data data4 = m_MifareUltralightData[firstaddr];
+            MF0EV1Data data5 = m_MifareUltralightData[firstaddr + 1];
 
             byte[] data_byte4 = new byte[]{data[0],
                                            data[1],
