@@ -774,43 +774,43 @@ namespace GALRENIA.Modules.ModuleUlc
                                         mufpToUpdate4 = MifareUltralightData[0];
                                     }
                                     break;
-                                // For MS4, page 27 (hex) is treated as the last page.
+                                // For MS4, page 2C (hex) is treated as the last page.
                                 case MemorySize.MS4:
-                                    if (mufpToUpdate.Block == "27")
+                                    if (mufpToUpdate.Block == "2C")
                                     {
 
                                         mufpToUpdate2 = MifareUltralightData[0];
                                         mufpToUpdate3 = MifareUltralightData[1];
                                         mufpToUpdate4 = MifareUltralightData[2];
                                     }
-                                    else if (mufpToUpdate.Block == "26")
+                                    else if (mufpToUpdate.Block == "2B")
                                     {
 
                                         mufpToUpdate3 = MifareUltralightData[0];
                                         mufpToUpdate4 = MifareUltralightData[1];
                                     }
-                                    else if (mufpToUpdate.Block == "25")
+                                    else if (mufpToUpdate.Block == "2A")
                                     {
 
                                         mufpToUpdate4 = MifareUltralightData[0];
                                     }
                                     break;
-                                // For MS5, page 47 (hex) is treated as the last page.
+                                // For MS5, page 4C (hex) is treated as the last page.
                                 case MemorySize.MS5:
-                                    if (mufpToUpdate.Block == "47")
+                                    if (mufpToUpdate.Block == "4C")
                                     {
 
                                         mufpToUpdate2 = MifareUltralightData[0];
                                         mufpToUpdate3 = MifareUltralightData[1];
                                         mufpToUpdate4 = MifareUltralightData[2];
                                     }
-                                    else if (mufpToUpdate.Block == "46")
+                                    else if (mufpToUpdate.Block == "4B")
                                     {
 
                                         mufpToUpdate3 = MifareUltralightData[0];
                                         mufpToUpdate4 = MifareUltralightData[1];
                                     }
-                                    else if (mufpToUpdate.Block == "45")
+                                    else if (mufpToUpdate.Block == "4A")
                                     {
 
                                         mufpToUpdate4 = MifareUltralightData[0];
@@ -1537,6 +1537,7 @@ namespace GALRENIA.Modules.ModuleUlc
                     byte_addr = 0x00;
                     break;
             }
+            byte start_addr = byte_addr;
             UlcData result = new UlcData();
             UlcData argument =null;
             // The page address moves up by one each round, skipped rounds included. For example,
@@ -1579,8 +1580,8 @@ namespace GALRENIA.Modules.ModuleUlc
                 byte_addr = (byte)(byte_addr + 1);
             }
 
-                MFNANOData mufpToUpdate = MifareUltralightData[byte_addr];
-                MFNANOData mufpToUpdate2 = MifareUltralightData[byte_addr + 1];
+                MFNANOData mufpToUpdate = MifareUltralightData[start_addr];
+                MFNANOData mufpToUpdate2 = MifareUltralightData[start_addr + 1];
 
                 byte[] byteMufpData1 = new byte[] { data[0], data[1], data[2], data[3] };
                 byte[] byteMufpData2 = new byte[] { data[4], data[5], data[6], data[7] };
