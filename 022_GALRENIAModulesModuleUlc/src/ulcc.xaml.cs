@@ -62,8 +62,10 @@ namespace GALRENIA.Modules.ModuleUlc
             dpd.AddValueChanged(this, delegate
             {
                 // Each DataContext change adds another KeyStoreChanged handler, and a DataContext
-                // that is not an UltralightCModel makes model null here.
+                // that is not an UltralightCModel is skipped.
                 UltralightCModel model = DataContext as UltralightCModel;
+                if (model == null)
+                    return;
                 //Sets Key
                 model.KeyStoreChanged += delegate(object sender, KeyStoreChangedEventArgs e)
                 {
