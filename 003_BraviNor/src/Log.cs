@@ -684,6 +684,10 @@ namespace BraviNor
             {
                 m_pLogEntriesArrays[m_NumLogEntriesArrays] = GCHandle.Alloc(new LogEntryInt_t[NumEntries], GCHandleType.Pinned);
             }
+            else
+            {
+                return new Status_t(Error_CompCode.PH_COMP_AL_NFCFORUM, Error_Param.INVALID_PARAMETER);
+            }
 
             Status_t RetStatus = (Status_t)phLog_Register(DataParamsPtr, m_pLogEntriesArrays[m_NumLogEntriesArrays].AddrOfPinnedObject(), (UInt16)NumEntries);
             if (RetStatus.Equals(new Status_t()))
