@@ -735,7 +735,7 @@ namespace BraviNor.Hal
         {
             // The arrays are passed as they are. wNrOfKeys and wSingleKeyLen tell the native side
             // how much of them to read.
-            return (Status_t) phhalHw_Rd710_Cmd_KS_SetFullKeyEntry( m_pDataParams, wNrOfKeys, wNewKeyType, wKeyNr, wNewRefNrKUC, wSingleKeyLen, pNewKeys, pNewKeyVersionList);
+            return (Status_t) phhalHw_Rd710_Cmd_KS_SetFullKeyEntry( m_pDataParams, wNewKeyType, wNrOfKeys, wKeyNr, wNewRefNrKUC, wSingleKeyLen, pNewKeys, pNewKeyVersionList);
         }
 
         /// <summary>
