@@ -658,7 +658,7 @@ namespace HelperFunctions
 			if((abLeftShiftedTempMac[0] & 0x80) == 0x80)
 				abL2[7] = (byte) (abL2[7] ^ 0x1B);
 
-			if(abSource.Length % 8 != 0)
+			if(abSource.Length % 8 != 0 || abSource.Length == 0)
 			{
 				byte [] abBlock2 = new byte[8];
 				abBlock2[0] = 0x80;
