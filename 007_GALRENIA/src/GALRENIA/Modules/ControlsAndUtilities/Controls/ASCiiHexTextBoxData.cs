@@ -1559,7 +1559,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Controls
 
                 {
 
-                    int byteNumDiff = (m_NumberOfAllowedHexBits) - (textBox.Text.Length + textBox.SelectionLength);
+                    int byteNumDiff = (m_NumberOfAllowsASCiiBits) - (textBox.Text.Length - textBox.SelectionLength);
 
                     if (byteNumDiff > 0)
 
