@@ -451,6 +451,7 @@ public class AccessICodeDao : IICodeDao
   {
    byte[] pSerialNumber = (byte[])sendData.ArgumentMap["UID"][0];
    rData = CheckSuccess(CommObjects.Instance.m_icode.GetSerialNo(out pSerialNumber));
+   rData.ArgumentMap.Add("UID", new List<object>() { pSerialNumber, typeof(byte[]) });
   }
   catch (ISO15693Exception isoEx)
   {
@@ -531,8 +532,6 @@ public class AccessICodeDao : IICodeDao
    byte pInvNoOfBlock = Convert.ToByte(sendData.ArgumentMap["InvNoOfBlock"][0]);
    byte[] pPayloadInventory = new byte[4] { 0, 0, 0, 0 };
    byte[] p402Payload = new byte[4] { 0, 0, 0, 0 };
-   // The UID, payload and system info outputs are not copied into rData, so a caller gets only the
-   // status.
    rData = CheckSuccess(CommObjects.Instance.m_icode.InventoryReadExtended(iFlags,
                                                                            pInsertionFlag,
                                                                            pResponseBuffer,
@@ -544,6 +543,9 @@ public class AccessICodeDao : IICodeDao
                                                                            out p402Payload,
                                                                            out mUID,
                                                                            out pNXPSystemInfo));
+   rData.ArgumentMap.Add("mData", new List<object>() { pNXPSystemInfo, typeof(byte[]) });
+   rData.ArgumentMap.Add("UID", new List<object>() { mUID, typeof(byte[]) });
+   rData.ArgumentMap.Add("ACNFlags", new List<object>() { p402Payload, typeof(byte[]) });
   }
   catch (ISO15693Exception isoEx)
   {
@@ -614,8 +616,11 @@ public class AccessICodeDao : IICodeDao
    byte pInvNoOfBlock = Convert.ToByte(sendData.ArgumentMap["InvNoOfBlock"][0]);
    byte extOption = Convert.ToByte(sendData.ArgumentMap["extOption"][0]);
    byte[] pCDIDOut, mUID, mData;
-   // As InventoryReadExtended: no mask and no CID; only the status is returned.
+   // As InventoryReadExtended: no mask and no CID.
    rData = CheckSuccess(CommObjects.Instance.m_icode.FastInventoryReadExtended(iFlags, pInsertionFlag, new byte[4], 0x00, extOption, new byte[4], pInvFirstBlock, (ushort)pInvNoOfBlock, out pCDIDOut, out mUID, out mData));
+   rData.ArgumentMap.Add("mData", new List<object>() { mData, typeof(byte[]) });
+   rData.ArgumentMap.Add("UID", new List<object>() { mUID, typeof(byte[]) });
+   rData.ArgumentMap.Add("ACNFlags", new List<object>() { pCDIDOut, typeof(byte[]) });
   }
   catch (ISO15693Exception isoEx)
   {

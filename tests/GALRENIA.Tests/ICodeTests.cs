@@ -272,8 +272,8 @@ namespace GALRENIA.Tests
         }
 
         /// <summary>
-        /// The Inventory page's map with only "UID" ticked (extOption 02). The DAO returns only the
-        /// status, so the UID and blocks are read from the pal call it makes, with its arguments.
+        /// The Inventory page's map with only "UID" ticked (extOption 02). The UID and blocks are read
+        /// from the pal call it makes, with its arguments.
         /// </summary>
         [Fact]
         public void InventoryReadExtendedGivesTheUidAndTheBlocks()
