@@ -3653,8 +3653,11 @@ namespace ActionService
                 byte InvNoOfBlock = Convert.ToByte(sendData.ArgumentMap["InvNoOfBlock"][0]);
                 byte extOption = Convert.ToByte(sendData.ArgumentMap["extOption"][0]);
                 byte[] ACNFlags, UID, RetData;
-                // As InventoryReadExtended: no mask and no CID; only the status is returned.
+                // As InventoryReadExtended: no mask and no CID.
                 retValue = CheckSuccess(CommObjects.Instance.m_icode.FastInventoryReadExtended(iFlags, AFIVal, new byte[4], 0, extOption, new byte[4], InvFirstBlock, (ushort)InvNoOfBlock, out ACNFlags, out UID, out RetData));
+                retValue.ArgumentMap.Add("mData", new List<object> { RetData, typeof(byte[]) });
+                retValue.ArgumentMap.Add("UID", new List<object> { UID, typeof(byte[]) });
+                retValue.ArgumentMap.Add("ACNFlags", new List<object> { ACNFlags, typeof(byte[]) });
             }
 			catch (ISO15693Exception ISO15693Ex)
 			{
