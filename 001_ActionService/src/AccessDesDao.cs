@@ -30,7 +30,7 @@ namespace ActionService
             {
                 // Either reader being set to something other than "Not Used" is enough to allow
                 // commands; both have to be "Not Used" for this to return false.
-                if (CommObjects.Instance.m_SelectedReader != "Not Used" || CommObjects.Instance.m_SelectedPCSCReader != "Not Used")
+                if ((!string.IsNullOrEmpty(CommObjects.Instance.m_SelectedReader) && CommObjects.Instance.m_SelectedReader != "Not Used") || (!string.IsNullOrEmpty(CommObjects.Instance.m_SelectedPCSCReader) && CommObjects.Instance.m_SelectedPCSCReader != "Not Used"))
                     return true;
 
                 else
