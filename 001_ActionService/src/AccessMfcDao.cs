@@ -22,8 +22,8 @@ namespace ActionService
             else
             {
                 // Commands are allowed when at least one of the two reader fields is set to
-                // something other than "Not Used", even if the other one is empty.
-                if (CommObjects.Instance.m_SelectedReader != "Not Used" || CommObjects.Instance.m_SelectedPCSCReader != "Not Used")
+                // something other than empty or "Not Used".
+                if ((!String.IsNullOrEmpty(CommObjects.Instance.m_SelectedReader) && CommObjects.Instance.m_SelectedReader != "Not Used") || (!String.IsNullOrEmpty(CommObjects.Instance.m_SelectedPCSCReader) && CommObjects.Instance.m_SelectedPCSCReader != "Not Used"))
                 {
                     return true;
                 }
