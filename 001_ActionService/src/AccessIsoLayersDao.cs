@@ -22,8 +22,8 @@ namespace ActionService
             {
                 return false;
             }
-            else if (CommObjects.Instance.m_SelectedReader != "Not Used"
-                    || CommObjects.Instance.m_SelectedPCSCReader != "Not Used")
+            else if ((!String.IsNullOrEmpty(CommObjects.Instance.m_SelectedReader) && CommObjects.Instance.m_SelectedReader != "Not Used")
+                    || (!String.IsNullOrEmpty(CommObjects.Instance.m_SelectedPCSCReader) && CommObjects.Instance.m_SelectedPCSCReader != "Not Used"))
             {
                 if (CommObjects.Instance.m_SelectedSamReader == "Not Used")
                 {
