@@ -47,10 +47,9 @@ namespace ActionService
                 return false;
             }
 
-            // Returns true as soon as either name differs from the "Not Used" marker. An unset
-            // name also differs from it, so "" for one reader with "Not Used" for the other gives
-            // true. Only both names equal to "Not Used" reach the final false.
-            if ((CommObjects.Instance.m_SelectedReader != "Not Used") || (CommObjects.Instance.m_SelectedPCSCReader != "Not Used"))
+            // Returns true as soon as either name is set and differs from the "Not Used" marker.
+            // An unset name counts as "Not Used".
+            if ((!string.IsNullOrEmpty(CommObjects.Instance.m_SelectedReader) && CommObjects.Instance.m_SelectedReader != "Not Used") || (!string.IsNullOrEmpty(CommObjects.Instance.m_SelectedPCSCReader) && CommObjects.Instance.m_SelectedPCSCReader != "Not Used"))
             {
                 return true;
             }
