@@ -32,7 +32,7 @@ namespace ActionService
         {
             if ((string.IsNullOrEmpty(CommObjects.Instance.m_SelectedReader)) && (string.IsNullOrEmpty(CommObjects.Instance.m_SelectedPCSCReader)))
                 return false;
-            else if (((CommObjects.Instance.m_SelectedReader != "Not Used") || (CommObjects.Instance.m_SelectedPCSCReader != "Not Used")))
+            else if ((!string.IsNullOrEmpty(CommObjects.Instance.m_SelectedReader) && CommObjects.Instance.m_SelectedReader != "Not Used") || (!string.IsNullOrEmpty(CommObjects.Instance.m_SelectedPCSCReader) && CommObjects.Instance.m_SelectedPCSCReader != "Not Used"))
                 return true;
             else
                 return false;
