@@ -29,14 +29,13 @@ namespace ActionService
         public bool CanExecuteCommands()
         {
             // Reports false when neither a native nor a PC/SC reader is chosen, whether the names
-            // are empty or both are "Not Used". A mix such as one empty and one "Not Used" returns
-            // true.
+            // are empty, both are "Not Used", or one is empty and the other "Not Used".
             if (String.IsNullOrEmpty(CommObjects.Instance.m_SelectedReader) &&
                 String.IsNullOrEmpty(CommObjects.Instance.m_SelectedPCSCReader))
                 return false;
 
-            else if (CommObjects.Instance.m_SelectedReader == "Not Used" &&
-                CommObjects.Instance.m_SelectedPCSCReader == "Not Used")
+            else if ((String.IsNullOrEmpty(CommObjects.Instance.m_SelectedReader) || CommObjects.Instance.m_SelectedReader == "Not Used") &&
+                (String.IsNullOrEmpty(CommObjects.Instance.m_SelectedPCSCReader) || CommObjects.Instance.m_SelectedPCSCReader == "Not Used"))
                 return false;
 
             else
