@@ -200,6 +200,25 @@ namespace GALRENIA.Tests
             Assert.Equal(new byte[] { 0x6D, 0x00 }, Simulate.Out(ExchangeL4(apdu), "RxData"));
         }
 
+        /// <summary>
+        /// A Layer 4 exchange with the CRC switched off that fails (no RATS yet) puts the HAL's
+        /// CRC settings back for the next command.
+        /// </summary>
+        [Fact]
+        public void AFailedLayer4ExchangePutsTheCrcSettingsBack()
+        {
+            Open("DESFire");
+            m_service.ActivateIdle(new IsoLayersData());
+            BraviNor.Hal.Generic hal = (BraviNor.Hal.Generic)typeof(CommObjects)
+                .GetField("m_hal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(CommObjects.Instance);
+
+            Assert.NotEqual(0, m_service.ExchangeL4(Data("Cid", (byte)0, "RXCRC", false, "TXCRC", false,
+                "NoOfBits", (byte)0, "TxData", new byte[] { 0x00, 0x00, 0x00, 0x00 })).Status);
+
+            Assert.Equal(1, hal[BraviNor.Hal.Config.RxCrcEnable]);
+            Assert.Equal(1, hal[BraviNor.Hal.Config.TxCrcEnable]);
+        }
+
         [Fact]
         public void DeselectLeavesLayer4ForHalt()
         {
