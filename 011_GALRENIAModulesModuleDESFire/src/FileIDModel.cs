@@ -596,8 +596,8 @@ namespace GALRENIA.Modules.ModuleDESFire
             {
                 DesData input = new DesData();
                 // The delete runs only when exactly one row is selected. A blank padding row has
-                // an empty FileID, and what StringToByte does with it is up to the converter.
-                if (SelectedDesAppData.Count == 1)
+                // an empty FileID and is not deleted.
+                if (SelectedDesAppData.Count == 1 && !String.IsNullOrEmpty(SelectedDesAppData[0].FileID))
                 {
                     byte file_id = HexStringConverter.StringToByte(SelectedDesAppData[0].FileID, MaskType.HexString);
                     input.ArgumentMap.Add("FileID", new List<object>() { file_id, typeof(byte) });
