@@ -124,6 +124,7 @@ namespace GALRENIA.Modules.ModuleDESFire
             m_SelectedKeyVersionOld = GlobalStaticKeyNumbersViewModel.Instance.HWKeyVersion.First();
             m_SelectedKeyNumberNew = GlobalStaticKeyNumbersViewModel.Instance.HWKeyNumbers.First();
             m_SelectedKeyVersionNew = GlobalStaticKeyNumbersViewModel.Instance.HWKeyVersion.First();
+            KeyStore_TypeSelection(m_currentKeyType);
 
             //Subscribe to Activate Idle Event
             m_eventAggregator.GetEvent<ActivateIdleEvent>().Subscribe(OnDesUIDChange, ThreadOption.UIThread, true);
