@@ -94,7 +94,6 @@ namespace GALRENIA.Modules.ModuleDESFire {
             m_TransactionMACReaderID.Add("00000000000000000000000000000000");
             m_TransactionMACReaderID.Add("FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF");
             m_SelectedTransactionMACReaderID = m_TransactionMACReaderID.First();
-            m_TransactionMACReaderID = new ObservableCollection<string>();
 
             // Starting selections are the first entries of the shared key number and version
             // lists. Those lists must not be empty at construction.
