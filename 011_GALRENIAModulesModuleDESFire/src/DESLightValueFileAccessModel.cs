@@ -109,8 +109,6 @@ namespace GALRENIA.Modules.ModuleDESFire
 
             m_SelectedFileCmdValueCommType = (StaticViewModel.Instance.FileCmdDataCommType).First();
 
-            m_TransactionMACReaderID = new ObservableCollection<string>();
-
 
 
             // Key number and version selections start at the first entry of the shared hardware
