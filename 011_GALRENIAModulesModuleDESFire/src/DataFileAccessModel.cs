@@ -61,10 +61,6 @@ namespace GALRENIA.Modules.ModuleDESFire
             m_DataFileAccessOffset = "000000";
             m_DataFileAccessLength = "000000";
 
-            // This replaces the list filled above with an empty one, while the selected reader ID
-            // stays set to the first of the two values.
-            m_TransactionMACReaderID = new ObservableCollection<string>();
-
             #endregion
         }
 
