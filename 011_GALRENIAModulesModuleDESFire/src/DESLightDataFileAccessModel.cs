@@ -596,7 +596,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                          {
                              // The first frame replaces the one-byte placeholder, so the result
                              // does not begin with a stray zero byte. If no frame ever comes back
-                             // with data, that single zero byte stays and is shown as the result.
+                             // with data, an empty result is shown instead.
                              Array.Resize<byte>(ref temRxData, byte_RxData.Length);
                              firstFrame = true;
                              Array.Copy(byte_RxData, 0, temRxData, 0, byte_RxData.Length);
@@ -619,7 +619,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                  } while (outData.Status == 0x71);
                  var dd = GALRENIA.Modules.ControlsAndUtilities.Utilities.HexStringConverter.ByteArrayToString2(temRxData, MaskType.AsHexWithSpacingHex_On);
                  dd = dd.Substring(0);
-                 DataFileAccessData = dd;   
+                 DataFileAccessData = firstFrame ? dd : "";   
              }));
         }
 
