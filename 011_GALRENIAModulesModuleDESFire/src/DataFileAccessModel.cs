@@ -790,12 +790,12 @@ namespace GALRENIA.Modules.ModuleDESFire
                 } while (retdata.Status == (int)StatusCode.MoreData);
 
 
-                // If no call returned data, result is still the one-byte placeholder array and its
-                // single zero byte is shown as the read data.
+                // If no call returned data, result is still the one-byte placeholder array, and an
+                // empty text is shown instead of its single zero byte.
                 string _retValue = HexStringConverter.ByteArrayToString2(result, MaskType.ErrorInput);
                 _retValue = _retValue.Substring(0);
 
-                this.DataFileAccessData = _retValue;
+                this.DataFileAccessData = isDataFound ? _retValue : "";
                 
             }));
         }
