@@ -227,7 +227,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                                 {
                                     // The first chunk replaces the one-byte placeholder buffer; if
                                     // no chunk ever arrives, data stays a single zero byte and
-                                    // that is what gets shown.
+                                    // an empty text is shown instead.
                                     Array.Resize(ref data, tmpArray.Length);
                                     bdatafirstappend = true;
                                     Array.Copy(tmpArray, 0, data, 0, tmpArray.Length);
@@ -257,7 +257,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 } while (result.Status == 0x71);
 
                 string response = HexStringConverter.ByteArrayToString2(data, MaskType.WordMask);
-                ISOCommandBinaryData = response;
+                ISOCommandBinaryData = bdatafirstappend ? response : "";
             }));
         }
 
