@@ -679,7 +679,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                    DesData RetDesD;
                    // The buffer starts as a single byte. It is resized to the first accepted
-                   // frame. If no frame is accepted, this single zero byte is what gets shown.
+                   // frame. If no frame is accepted, an empty text is shown.
                    byte[] RxDataBytes = new byte[1];
                    bool FirstCmd = false;
                    // Frames are requested until the status is no longer 113. Each accepted frame
@@ -719,7 +719,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                    string RxData = HexStringConverter.ByteArrayToString2(RxDataBytes);
                    RxData = RxData.Substring(0);
                    // The result is assigned through the property so the bound view refreshes.
-                   DataFileAccessData = RxData;                
+                   DataFileAccessData = FirstCmd ? RxData : "";                
                }));
         }
 
@@ -989,9 +989,9 @@ namespace GALRENIA.Modules.ModuleDESFire
 
                 string RxData = HexStringConverter.ByteArrayToString2(RxDataBytes);
                 RxData = RxData.Substring(0);
-                // The accumulated record bytes are shown as hex. If no frame was accepted, the
-                // single initial zero byte is shown.
-                RecFileAccessData = RxData;
+                // The accumulated record bytes are shown as hex. If no frame was accepted, an
+                // empty text is shown.
+                RecFileAccessData = FirstCmd ? RxData : "";
                                           
             }));
         }
