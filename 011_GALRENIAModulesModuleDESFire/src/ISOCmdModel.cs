@@ -1963,7 +1963,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                     resData = m_provider.ExecuteDESFireCommand("ISOReadBinary", data);
 
                     // The first chunk replaces the one-byte placeholder; if no chunk arrives the
-                    // output is that single zero byte.
+                    // output is empty.
                     if ((resData.Status == 0 || resData.Status == 113) &&
                         resData.ArgumentMap.Count > 0 && resData.ArgumentMap["DataBuffer"][0] != null)
                     {
@@ -1991,7 +1991,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 } while (resData.Status == 113);
 
                 string HexValue = HexStringConverter.ByteArrayToString2(StoreHexData, MaskType.HexSyntax);
-                ISOCommandBinaryData = HexValue;
+                ISOCommandBinaryData = firstReading ? HexValue : "";
             }));
         }
 
@@ -2091,7 +2091,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 } while (resData.Status == 113);
 
                 string HexValue = HexStringConverter.ByteArrayToString2(StoreHexData, MaskType.HexSyntax);
-                ISOCommandRecordData = HexValue;
+                ISOCommandRecordData = firstReading ? HexValue : "";
             }));
         }
 
