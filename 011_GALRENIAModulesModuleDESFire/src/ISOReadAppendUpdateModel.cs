@@ -294,8 +294,8 @@ namespace GALRENIA.Modules.ModuleDESFire
                     dataTran.ArgumentMap.Add("sFID", new List<object> { FileID, typeof(byte) });
                     dataTran.ArgumentMap.Add("BytestoRead", new List<object> { BytestoRead, typeof(UInt32) });
                     dataTran.ArgumentMap.Add("ExtendedLenAPDU", new List<object> { extLength, typeof(byte) });
-                    // This starts as one zero byte. If no response is accepted, that single byte
-                    // is what gets shown in ISOCommandRecordData.
+                    // This starts as one zero byte. If no response is accepted, an empty text
+                    // is shown in ISOCommandRecordData.
                     byte[] Totalrxbuffer = new byte[1];
                     bool isfirstsample = false;
                     DesData recDataTran;
@@ -339,7 +339,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                     // This overwrites the data box with the read result, so text typed for update
                     // or append is replaced.
                     string RxBuffer = HexStringConverter.ByteArrayToString2(Totalrxbuffer, MaskType.NON);
-                    ISOCommandRecordData = RxBuffer;
+                    ISOCommandRecordData = isfirstsample ? RxBuffer : "";
                 }));
 
         }
