@@ -164,7 +164,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 data.ArgumentMap.Add("sFID", new List<object> { sFID, typeof(byte) });
                 data.ArgumentMap.Add("BytestoRead", new List<object> { BytestoRead, typeof(uint) });
                 data.ArgumentMap.Add("ExtendedLenAPDU", new List<object> { Option1, typeof(byte) });
-                // If nothing is read, this one-byte zero buffer is what gets displayed.
+                // If nothing is read, an empty text is displayed instead of this one-byte zero buffer.
                 byte[] readBufferData = new byte[1];
                 bool readsdata = false;
                 ActionService.DesData response;
@@ -202,7 +202,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                 while (response.Status == 0x71);
                 var readString = HexStringConverter.ByteArrayToString2(readBufferData, MaskType.ZeroXPrefix);
                 
-                ISOCommandBinaryData = readString;
+                ISOCommandBinaryData = readsdata ? readString : "";
              });
         }
 
