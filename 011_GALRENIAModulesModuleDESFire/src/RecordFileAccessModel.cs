@@ -825,7 +825,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                     // blocklen[0], the first byte parsed from RecordFileLength, is the record size
                     // in bytes, and each byte takes two hex digits. Example: RecordFileLength
                     // "040000" with 10 bytes received gives lines of 8, 8 and 4 digits.
-                    while (ResponseData != null)
+                    while (ResponseData != null && dataReceived)
                     {
                         if (blocklen[0] != 0 && uResponseData.Length>2)
                         {
