@@ -28,10 +28,17 @@ namespace GALRENIA.Modules.ModuleDESFire
                 DependencyPropertyDescriptor.FromProperty(DataContextProperty,
                                                           typeof(DESLightKeysAndKeySettings));
 
-            dpd.AddValueChanged(this, (sender, arg) =>
+            EventHandler dataContextHandler = (sender, arg) =>
             {
                 var dataCtx = DataContext;
-            });
+            };
+            dpd.AddValueChanged(this, dataContextHandler);
+            Unloaded += delegate { dpd.RemoveValueChanged(this, dataContextHandler); };
+            Loaded += delegate
+            {
+                dpd.RemoveValueChanged(this, dataContextHandler);
+                dpd.AddValueChanged(this, dataContextHandler);
+            };
         }
 
 
