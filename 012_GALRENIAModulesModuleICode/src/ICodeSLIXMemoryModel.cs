@@ -166,7 +166,7 @@ namespace GALRENIA.Modules.ModuleICode
                 {
                     // While multiple record selected
                     // Block value is ignored, Only NoOfBlocks are used.
-                    SLIX_NoOfBlocks = (byte) (m_SelectedSLIXData.Count - 1);
+                    SLIX_NoOfBlocks = (byte) (m_SelectedSLIXData.Count);
                 }
 
                 Notify("SelectedSLIXData");
@@ -202,11 +202,11 @@ namespace GALRENIA.Modules.ModuleICode
             set
             {
                 m_EASID = value;
-                // The text is parsed as decimal, not hex, and zero-padded to four digits. For
-                // example "12" becomes "0012" and "7" becomes "0007". Non-numeric text throws
+                // The text is parsed as hex and zero-padded to four hex digits. For
+                // example "12" becomes "0012" and "7" becomes "0007". Non-hex text throws
                 // FormatException out of the setter. A null string gives 0, so it becomes "0000".
-                var asciiConversion = Convert.ToInt32(m_EASID);
-                m_EASID = asciiConversion.ToString("D4");
+                var asciiConversion = Convert.ToInt32(m_EASID, 16);
+                m_EASID = asciiConversion.ToString("X4");
                 Notify("SLIX_EASID");
             }
         }
@@ -247,10 +247,10 @@ namespace GALRENIA.Modules.ModuleICode
             set
             {
                 m_EASMask = value;
-                // Uses the same decimal parse and four-digit padding as SLIX_EASID: "5" becomes
-                // "0005". Non-numeric input throws FormatException from the setter.
-                var asciiConversion = Convert.ToInt32(m_EASMask);
-                m_EASMask = asciiConversion.ToString("D4");
+                // Uses the same hex parse and four-digit padding as SLIX_EASID: "5" becomes
+                // "0005". Non-hex input throws FormatException from the setter.
+                var asciiConversion = Convert.ToInt32(m_EASMask, 16);
+                m_EASMask = asciiConversion.ToString("X4");
                 Notify("SLIX_EASMask");
             }
         }
@@ -1095,8 +1095,8 @@ namespace GALRENIA.Modules.ModuleICode
 
                     var argumentcollection = new ICodeData();
                     byte EasMaskLength = 0;
-                    // The mask length is parsed as hex, while the mask text itself was normalised
-                    // by the SLIX_EASMask setter as decimal.
+                    // The mask length is parsed as hex, as the mask text itself was normalised
+                    // by the SLIX_EASMask setter.
                     EasMaskLength = HexStringConverter.StringToByte(SLIX_EASMaskLength, MaskType.Normalsep);
                     eas = HexStringConverter.StringToByteArray(SLIX_EASMask, MaskType.Normalsep);
 
@@ -1312,7 +1312,7 @@ namespace GALRENIA.Modules.ModuleICode
             // Clears highlights on the current rows before they are replaced below.
             DataGridBackgroundColorTransparent();
 
-            // SLIX_EASID and SLIX_EASMask run through their decimal setters, so they show "0000"
+            // SLIX_EASID and SLIX_EASMask run through their hex setters, so they show "0000"
             // after a reset.
             SLIX_AFI = "00";
             SLIX_DSFID = "00";
