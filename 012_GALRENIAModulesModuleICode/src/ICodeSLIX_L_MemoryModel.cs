@@ -124,7 +124,7 @@ namespace GALRENIA.Modules.ModuleICode
                 SelStatustxtcolor = Brushes.Red;
                 SelUIDtxt = "";
             }
-            // The setter runs the decimal-to-D4 normalisation, so the stored value becomes "0000",
+            // The setter runs the hex-to-X4 normalisation, so the stored value becomes "0000",
             // not "00". The same applies to SLIX_L_EASMask below.
             SLIX_L_EASID = "00";
             SLIX_L_EASMask = "00";
@@ -168,7 +168,7 @@ namespace GALRENIA.Modules.ModuleICode
                 }
                 else if (m_SelectedSLIX_L_Data.Count > 1)
                 {
-                    this.SLIX_L_NoOfBlocks = (byte)(m_SelectedSLIX_L_Data.Count - 1);
+                    this.SLIX_L_NoOfBlocks = (byte)(m_SelectedSLIX_L_Data.Count);
                 }
                 Notify("SelectedSLIX_L_Data");
             }
@@ -185,9 +185,9 @@ namespace GALRENIA.Modules.ModuleICode
         }
 
         /// <summary>
-        /// The input is parsed as a decimal integer and padded to four digits, for example "12"
-        /// becomes "0012". Text that is not a decimal number, such as "1A", throws FormatException
-        /// from Convert.ToInt32. A null value becomes "0000", because Convert.ToInt32(null) returns
+        /// The input is parsed as a hex integer and padded to four hex digits, for example "12"
+        /// becomes "0012" and "1A" becomes "001A". Text that is not a hex number throws
+        /// FormatException from Convert.ToInt32. A null value becomes "0000", because Convert.ToInt32(null) returns
         /// 0.
         /// </summary>
         public string SLIX_L_EASID
@@ -196,11 +196,10 @@ namespace GALRENIA.Modules.ModuleICode
             set
             {
                 m_EASID = value;
-                // Digits are read as decimal here, while the write command later reads the same
-                // text as hex. A value only reaches the tag unchanged when its hex and decimal
-                // digits coincide.
-                int a = Convert.ToInt32(m_EASID);
-                m_EASID = a.ToString("D4");
+                // Digits are read as hex here, as the write command later reads the same
+                // text as hex.
+                int a = Convert.ToInt32(m_EASID, 16);
+                m_EASID = a.ToString("X4");
                 Notify("SLIX_L_EASID");
             }
         }
@@ -246,8 +245,8 @@ namespace GALRENIA.Modules.ModuleICode
         }
 
         /// <summary>
-        /// The same decimal parse and D4 padding as SLIX_L_EASID. "5" becomes "0005", and
-        /// non-numeric text throws FormatException.
+        /// The same hex parse and X4 padding as SLIX_L_EASID. "5" becomes "0005", and
+        /// non-hex text throws FormatException.
         /// </summary>
         public string SLIX_L_EASMask
         {
@@ -255,8 +254,8 @@ namespace GALRENIA.Modules.ModuleICode
             set
             {
                 m_EASMask = value;
-                int a = Convert.ToInt32(m_EASMask);
-                m_EASMask = a.ToString("D4");
+                int a = Convert.ToInt32(m_EASMask, 16);
+                m_EASMask = a.ToString("X4");
                 Notify("SLIX_L_EASMask");
             }
         }
@@ -926,7 +925,7 @@ namespace GALRENIA.Modules.ModuleICode
                     byte[] EASMask = null;
                     byte EasMaskLen = 0;
 
-                    // The mask length is read as hex, while the mask text was padded as decimal.
+                    // The mask length is read as hex, as is the mask text.
                     // "10" as a length means 16.
                     EasMaskLen = HexStringConverter.StringToByte(SLIX_L_EASMaskLength, MaskType.USERINPUT);
                     EASMask = HexStringConverter.StringToByteArray(SLIX_L_EASMask, MaskType.USERINPUT); ;
