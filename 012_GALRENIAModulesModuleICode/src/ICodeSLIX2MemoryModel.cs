@@ -166,7 +166,7 @@ namespace GALRENIA.Modules.ModuleICode
                 SelUIDtxt = "";
             }
 
-            // These setters parse the value as a decimal integer, so "00" is stored as "0000".
+            // These setters parse the value as a hex integer, so "00" is stored as "0000".
             SLIX2_EASID = "00";
             SLIX2_EASMask = "00";
             SLIX2_EASMaskLength = "00";
@@ -282,10 +282,10 @@ namespace GALRENIA.Modules.ModuleICode
             set
             {
                 m_EASID = value;
-                // The value is parsed as decimal and padded to 4 digits, so "12" becomes "0012".
-                // Non-numeric text throws FormatException and a null value becomes "0000".
-                int tempVal = Convert.ToInt32(m_EASID);
-                m_EASID = tempVal.ToString("D4");
+                // The value is parsed as hex and padded to 4 digits, so "12" becomes "0012".
+                // Non-hex text throws FormatException and a null value becomes "0000".
+                int tempVal = Convert.ToInt32(m_EASID, 16);
+                m_EASID = tempVal.ToString("X4");
                 Notify("SLIX2_EASID");
             }
         }
@@ -345,9 +345,9 @@ namespace GALRENIA.Modules.ModuleICode
             set
             {
                 m_EASMask = value;
-                // The same decimal parse and 4-digit padding apply here as for the EAS ID.
-                int tempVal = Convert.ToInt32(m_EASMask);
-                m_EASMask = tempVal.ToString("D4");
+                // The same hex parse and 4-digit padding apply here as for the EAS ID.
+                int tempVal = Convert.ToInt32(m_EASMask, 16);
+                m_EASMask = tempVal.ToString("X4");
                 Notify("SLIX2_EASMask");
             }
         }
