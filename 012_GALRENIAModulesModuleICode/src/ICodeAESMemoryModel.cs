@@ -262,11 +262,11 @@ namespace GALRENIA.Modules.ModuleICode
             set
             {
                 m_EASID = value;
-                // The text is parsed as a decimal integer, not hex, and padded to four digits:
-                // "00" gives "0000" and "12" gives "0012". Text that is not a number throws
+                // The text is parsed as a hex integer and padded to four hex digits:
+                // "00" gives "0000" and "12" gives "0012". Text that is not a hex number throws
                 // FormatException out of the setter.
-                int numVal = Convert.ToInt32(m_EASID);
-                m_EASID = numVal.ToString("D4");
+                int numVal = Convert.ToInt32(m_EASID, 16);
+                m_EASID = numVal.ToString("X4");
                 Notify("AES_EASID");
             }
         }
@@ -332,10 +332,10 @@ namespace GALRENIA.Modules.ModuleICode
             set
             {
                 m_EASMask = value;
-                // Parsed and padded the same way as AES_EASID, so the mask is kept as four decimal
+                // Parsed and padded the same way as AES_EASID, so the mask is kept as four hex
                 // digits, for example "5" becomes "0005".
-                int numVal = Convert.ToInt32(m_EASMask);
-                m_EASMask = numVal.ToString("D4");
+                int numVal = Convert.ToInt32(m_EASMask, 16);
+                m_EASMask = numVal.ToString("X4");
                 Notify("AES_EASMask");
             }
         }
