@@ -166,10 +166,10 @@ namespace GALRENIA.Modules.ModuleICode
             set
             {
                 m_EASMask = value;
-                // Decimal parse with four-digit zero padding, so "5" is
-                // stored as "0005". Anything non-numeric throws out of the setter.
-                int MaskToint = Convert.ToInt32(m_EASMask);
-                m_EASMask = MaskToint.ToString("D4");
+                // Same rule as the EAS ID: hex parse with four-digit zero padding, so "5" is
+                // stored as "0005". Anything non-hex throws out of the setter.
+                int MaskToint = Convert.ToInt32(m_EASMask, 16);
+                m_EASMask = MaskToint.ToString("X4");
                 Notify("SLIX_S_EASMask");
             }
         }
