@@ -905,7 +905,15 @@ namespace GALRENIA.Modules.ModuleICode
                         byte currentBlock = (byte)(i + fistBlk);
                         // The text currently in the grid row is what gets written, so rows edited
                         // in the grid are the data source.
-                        arrayData = HexStringConverter.StringToByteArray(writer.Data, MaskType.MaskWhenCopy);
+                        try
+                        {
+                            arrayData = HexStringConverter.StringToByteArray(writer.Data, MaskType.MaskWhenCopy);
+                        }
+                        catch (Exception)
+                        {
+                            MessageBox.Show("DNA: Error in Writeblock operation.", "ICodeCommand DNA Memory", MessageBoxButton.OK, MessageBoxImage.Error);
+                            return;
+                        }
 
                         ActionService.ICodeData iCodedata = new ActionService.ICodeData();
 
