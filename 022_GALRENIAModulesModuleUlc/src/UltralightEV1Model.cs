@@ -955,37 +955,37 @@ namespace GALRENIA.Modules.ModuleUlc
                                  }
                                  break;
                              case MemorySize.MS4:
-                                 if (data.Block == "27")
+                                 if (data.Block == "2C")
                                  {
                                      data1 = m_MifareUltralightData[0];
                                      data2 = m_MifareUltralightData[1];
                                      data3 = m_MifareUltralightData[2];
                                  }
-                                 else if (data.Block == "26")
+                                 else if (data.Block == "2B")
                                  {
                                      data2 = m_MifareUltralightData[0];
                                      data3 = m_MifareUltralightData[1];
                                  }
 
-                                 else if (data.Block == "25")
+                                 else if (data.Block == "2A")
                                  {
                                      data3 = m_MifareUltralightData[0];
                                  }
                                  break;
                              case MemorySize.MS5:
-                                 if (data.Block == "47")
+                                 if (data.Block == "4C")
                                  {
                                      data1 = m_MifareUltralightData[0];
                                      data2 = m_MifareUltralightData[1];
                                      data3 = m_MifareUltralightData[2];
                                  }
-                                 else if (data.Block == "46")
+                                 else if (data.Block == "4B")
                                  {
                                      data2 = m_MifareUltralightData[0];
                                      data3 = m_MifareUltralightData[1];
                                  }
 
-                                 else if (data.Block == "45")
+                                 else if (data.Block == "4A")
                                  {
                                      data3 = m_MifareUltralightData[0];
                                  }
