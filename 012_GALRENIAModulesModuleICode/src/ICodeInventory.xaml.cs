@@ -24,10 +24,18 @@ namespace GALRENIA.Modules.ModuleICode
             InventoryGrid.SelectionChanged += DataGrid_SelectionChanged;
             // The handler only reads DataContext and changes nothing, so a new model takes effect
             // through the selection handler.
-            TypeDescriptor.GetProperties(this)["DataContext"].AddValueChanged(this, (sender, e) =>
+            PropertyDescriptor dataContextDescriptor = TypeDescriptor.GetProperties(this)["DataContext"];
+            System.EventHandler dataContextChanged = (sender, e) =>
             {
                 var model = DataContext;
-            });
+            };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += (sender, e) =>
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += (sender, e) => dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
             Title = "Inventory";
         }
 
