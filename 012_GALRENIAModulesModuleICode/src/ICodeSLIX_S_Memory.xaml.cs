@@ -28,10 +28,18 @@ namespace GALRENIA.Modules.ModuleICode
             _DataGrid.SelectionChanged += DataGrid_SelectionChanged;
             Title = "ICODE SLI(X)-S Memory ";
 
-            TypeDescriptor.GetProperties(this)["DataContext"].AddValueChanged(this, (sender, e) =>
+            PropertyDescriptor dataContextDescriptor = TypeDescriptor.GetProperties(this)["DataContext"];
+            EventHandler dataContextChanged = (sender, e) =>
             {
                 var model = DataContext;
-            });
+            };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += (sender, e) =>
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += (sender, e) => dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
         }
 
         #region IICodeCommand
