@@ -42,12 +42,18 @@ namespace GALRENIA.Modules.ModuleICode
 
             // Watches every DataContext change on this view; the handler only casts the new
             // context and keeps nothing.
-            DependencyPropertyDescriptor.FromProperty(FrameworkElement.DataContextProperty, GetType())
-             .AddValueChanged(this, 
-                (sender, e) =>
-             {
-                 var model = DataContext as ICodeAESMemoryModel;
-             });
+            DependencyPropertyDescriptor dataContextDescriptor = DependencyPropertyDescriptor.FromProperty(FrameworkElement.DataContextProperty, GetType());
+            EventHandler dataContextChanged = (sender, e) =>
+            {
+                var model = DataContext as ICodeAESMemoryModel;
+            };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += (sender, e) =>
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += (sender, e) => dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
 
         }
 
