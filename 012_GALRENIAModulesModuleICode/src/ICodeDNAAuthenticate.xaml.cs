@@ -30,10 +30,18 @@ namespace GALRENIA.Modules.ModuleICode
             m_container = container;
             this.Title = "ICODE Authenticate ";
 
-            TypeDescriptor.GetProperties(this)["DataContext"].AddValueChanged(this, (sender, e) =>
+            PropertyDescriptor dataContextDescriptor = TypeDescriptor.GetProperties(this)["DataContext"];
+            System.EventHandler dataContextChanged = (sender, e) =>
             {
                 var d = this.DataContext;
-            });
+            };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += (sender, e) =>
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += (sender, e) => dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
  
         }
        
