@@ -30,10 +30,17 @@ namespace GALRENIA.Modules.ModuleICode
             m_container = container;
             this.Title = "ISO15693";
             DependencyPropertyDescriptor d = DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(ISO15693_DotNet4));
-            d.AddValueChanged(this, delegate
+            System.EventHandler dataContextChanged = delegate
             {
                 var model = this.DataContext;
-            });
+            };
+            d.AddValueChanged(this, dataContextChanged);
+            Loaded += (sender, e) =>
+            {
+                d.RemoveValueChanged(this, dataContextChanged);
+                d.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += (sender, e) => d.RemoveValueChanged(this, dataContextChanged);
         }
         #endregion  
         #region IICodeCommand Members
