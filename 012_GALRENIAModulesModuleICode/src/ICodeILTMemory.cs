@@ -25,10 +25,17 @@ namespace GALRENIA.Modules.ModuleICode
       m_container = container;
 
       PropertyDescriptor dataContextDescriptor = TypeDescriptor.GetProperties(this)["DataContext"];
-      dataContextDescriptor.AddValueChanged(this, (sender, e) =>
+      System.EventHandler dataContextChanged = (sender, e) =>
       {
         var dataContext = DataContext;
-      });
+      };
+      dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+      Loaded += (sender, e) =>
+      {
+        dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+        dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+      };
+      Unloaded += (sender, e) => dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
 
       Title = "ICODE ILT Memory";
       // Subscribed here so the model always receives the grid's current selection, including
