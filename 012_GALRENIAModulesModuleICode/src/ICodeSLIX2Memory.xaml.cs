@@ -32,10 +32,18 @@ namespace GALRENIA.Modules.ModuleICode
             _DataGrid.SelectionChanged += new SelectionChangedEventHandler(DataGrid_SelectionChanged);
             this.Title = "ICODE SLIX2 Memory ";
             
-            TypeDescriptor.GetProperties(this)["DataContext"].AddValueChanged(this, (sender, e) =>
+            PropertyDescriptor dataContextDescriptor = TypeDescriptor.GetProperties(this)["DataContext"];
+            EventHandler dataContextChanged = (sender, e) =>
             {
                 var d = this.DataContext;   
-            });
+            };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += (sender, e) =>
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += (sender, e) => dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
  
         }
         #region ICodeCommand Methods
