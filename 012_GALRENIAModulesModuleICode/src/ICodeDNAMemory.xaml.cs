@@ -35,10 +35,17 @@ namespace GALRENIA.Modules.ModuleICode
 			_DataGrid.SelectionChanged += DataGrid_SelectionChanged;
 			Title = "ICODE DNA Memory ";
 			PropertyDescriptor dataContextProperty = TypeDescriptor.GetProperties(this)["DataContext"];
-			dataContextProperty.AddValueChanged(this, (sender, e) =>
+			EventHandler dataContextChanged = (sender, e) =>
 			{
 				var originallityContext = DataContext;
-			});
+			};
+			dataContextProperty.AddValueChanged(this, dataContextChanged);
+			Loaded += (sender, e) =>
+			{
+				dataContextProperty.RemoveValueChanged(this, dataContextChanged);
+				dataContextProperty.AddValueChanged(this, dataContextChanged);
+			};
+			Unloaded += (sender, e) => dataContextProperty.RemoveValueChanged(this, dataContextChanged);
 
 		}
 
