@@ -37,9 +37,11 @@ namespace GALRENIA.Modules.ModuleMfp
               DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(ChangeKeyEV1)).AddValueChanged(this,
                     delegate
                     {
-                        // A DataContext that is not a ChangeKeyEV1Model gives null here and the
-                        // subscription throws.
+                        // A DataContext that is not a ChangeKeyEV1Model gives null here and no
+                        // subscription is made.
                         ChangeKeyEV1Model vm = DataContext as ChangeKeyEV1Model;
+                        if (vm == null)
+                            return;
                         vm.KeyStoreChanged +=
                           delegate(object sender, KeyStoreChangedEventArgs e)
                           {
