@@ -317,7 +317,7 @@ namespace GALRENIA.Modules.ModuleMfp
                 ISL2Model model = this.DataContext as ISL2Model;
                 if (model != null)
                 {
-                    if (model.MifareClassicData.Count > 0)
+                    if (model.MifareClassicData.Count > 0 && cmbx.SelectedValue != null)
                     {
                         int SelectedCmbxBlock = HexStringConverter.StringToInt(cmbx.SelectedValue.ToString(), MaskType.MaskHex);
 
