@@ -256,7 +256,7 @@ namespace GALRENIA.Modules.ModuleMfp
             if (cmbb != null)
             {
                 var mifareTableData = DataContext as ISL3Model;
-                if (mifareTableData != null && mifareTableData.MifareData.Count > 0)
+                if (mifareTableData != null && mifareTableData.MifareData.Count > 0 && cmbb.SelectedValue != null)
                 {
                     // The picker holds hex strings, for example "4005" parses to 16384 + 5 =
                     // 16389. desiredBlockNr stays -1 for values outside both ranges, and then
