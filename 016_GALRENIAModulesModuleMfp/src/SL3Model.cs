@@ -1587,6 +1587,11 @@ namespace GALRENIA.Modules.ModuleMfp
             // order with trailers removed, as ExecuteCmd_MfpReadCommand prepares it, so that
             // response slices line up with the items.
             var blockNo = newList[0].Block.StringToUShort(MaskType.GuessFormat | MaskType.Numbers);
+            if (newList[newList.Count - 1].Block.StringToUShort(MaskType.GuessFormat | MaskType.Numbers) - blockNo + 1 != newList.Count)
+            {
+                readBlockByBlock(arg, ref newList);
+                return;
+            }
             // Convert.ToByte throws OverflowException above 255 selected blocks. The grid has 256
             // rows and trailers are removed before this call, so in practice the count stays below
             // that.
@@ -1778,6 +1783,11 @@ namespace GALRENIA.Modules.ModuleMfp
             var macOnCmd = MAConCommand == true ? (byte)1 : (byte)0;
 
             var blockNo = newList[0].Block.StringToUShort(MaskType.GuessFormat | MaskType.Numbers);
+            if (newList[newList.Count - 1].Block.StringToUShort(MaskType.GuessFormat | MaskType.Numbers) - blockNo + 1 != newList.Count)
+            {
+                WriteBlockByBlock(arg, ref newList);
+                return;
+            }
             var count = Convert.ToByte(newList.Count);
 
             // The buffer is 16 bytes per block in list order. The card writes it from the first
