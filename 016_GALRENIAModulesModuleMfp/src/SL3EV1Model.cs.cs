@@ -1292,6 +1292,11 @@ namespace GALRENIA.Modules.ModuleMfp
             byte macOnCmd = (MAConCommand == true) ? (byte)1 : (byte)0;
 
             ushort blockNo = HexStringConverter.StringToUShort(newList[0].Block, MaskType.Mask_All_Digits);
+            if (HexStringConverter.StringToUShort(newList[newList.Count - 1].Block, MaskType.Mask_All_Digits) - blockNo + 1 != newList.Count)
+            {
+                readBlockByBlock(arg, ref newList);
+                return;
+            }
             // Convert.ToByte throws OverflowException when more than 255 blocks are selected.
             byte numberOfBlocks = Convert.ToByte(newList.Count);
 
@@ -1439,6 +1444,11 @@ namespace GALRENIA.Modules.ModuleMfp
             byte maced = (MAConResponse == true) ? (byte)1 : (byte)0;
             byte macOnCmd = (MAConCommand == true) ? (byte)1 : (byte)0;
             ushort blocknumber = HexStringConverter.StringToUShort(newList[0].Block, MaskType.Mask_All_Digits);
+            if (HexStringConverter.StringToUShort(newList[newList.Count - 1].Block, MaskType.Mask_All_Digits) - blocknumber + 1 != newList.Count)
+            {
+                WriteBlockByBlock(arg, ref newList);
+                return;
+            }
             byte numberOfBlocks = Convert.ToByte(newList.Count);
             byte[] dataarray = new byte[newList.Count * 16];
 
