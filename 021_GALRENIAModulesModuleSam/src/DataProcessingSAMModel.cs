@@ -817,6 +817,10 @@ namespace GALRENIA.Modules.ModuleSam
                                 // because this command carries neither.
                                 option.setTXChaining = true;
                                 retData = DecipherOfflineData_Chaining(option, tmpByteArray);
+                                if (retData == null)
+                                {
+                                    break;
+                                }
 
                                 byte[] bufferBytes;
                                 if (retData.ArgumentMap.Count > 0)
@@ -936,6 +940,10 @@ namespace GALRENIA.Modules.ModuleSam
 
                                 option.setTXChaining = true;
                                 retData = EncipherOfflineData_Chaining(option, tmpByteArray);
+                                if (retData == null)
+                                {
+                                    break;
+                                }
 
                                 byte[] bufferBytes;
                                 if (retData.ArgumentMap.Count > 0)
