@@ -555,8 +555,8 @@ namespace GALRENIA.Modules.ModuleSam
                                 currentResult = VirtualCardSupport_Chaining(option, pcdCapabilities, packet);
                                 // A status other than success or chaining stops the loop after the
                                 // current pass. In that case the tail frame is never sent.
-                                if (currentResult.Status != (int)HalStatus.HAL_SUCCESS &&
-                                    currentResult.Status != (int)HalStatus.HAL_CHAINING)
+                                if (currentResult == null || (currentResult.Status != (int)HalStatus.HAL_SUCCESS &&
+                                    currentResult.Status != (int)HalStatus.HAL_CHAINING))
                                     loopAgain = false;
 
                                 // Both markers advance by exactly one frame. firstByteToSend has
