@@ -751,7 +751,7 @@ namespace GALRENIA.Modules.ModuleSam
                         samData = CombinedWrite(option, packet);
                         // A non-zero status from the SAM ends the loop after this chunk, so no
                         // remaining data is sent.
-                        if (!samData.Status.Equals(0))
+                        if (samData == null || !samData.Status.Equals(0))
                         {
                             continueLoop = false;
                         }
