@@ -1313,12 +1313,13 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 }
                 else //swkeystore
                 {
-                    // Software key store: the password of each selected row is added under
+                    // Software key store: the password of the first selected row is added under
                     // "Passwd". KeyNo, KeyVersion and Option then stay 0x00.
                     foreach (CardPassword item in SelectedMifareUltralightPasswd)
                     {
                         byte[] passwd = GALRENIA.Modules.ControlsAndUtilities.Utilities.HexStringConverter.StringToByteArray(item.Passwd, MaskType.BYTE);                        
                         argument.ArgumentMap.Add("Passwd", new System.Collections.Generic.List<object>() { passwd, typeof(byte[]) });
+                        break;
                     }
                 }
 
