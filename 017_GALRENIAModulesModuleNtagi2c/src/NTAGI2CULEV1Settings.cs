@@ -1393,11 +1393,10 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // password
             UserConfigWrite UCW = UserConfigWrite.SUCCESS;
             byte[] passw = HexStringConverter.StringToByteArray(Passwd, MaskType.EnableMask);
-            if (passw != null && passw.Length > 0)
+            if (passw != null && passw.Length >= 4)
             {
                 // The password fills bytes 8 to 11. Only the first 4 bytes of a longer input are
-                // used, and fewer than 4 bytes makes Array.Copy throw. The caller's catch then
-                // ends the write after the configuration block has already been sent.
+                // used, and fewer than 4 bytes count as no password.
                 Array.Copy(passw, 0, data, 8, 4);
             }
             else
@@ -1407,7 +1406,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             //pack
             byte[] pack = HexStringConverter.StringToByteArray(Pack, MaskType.EnableMask);
-            if (pack != null && pack.Length > 0)
+            if (pack != null && pack.Length >= 2)
             {
                 // PACK fills bytes 12 and 13, and the same length rule applies with 2 bytes.
                 Array.Copy(pack, 0, data, 12, 2);
