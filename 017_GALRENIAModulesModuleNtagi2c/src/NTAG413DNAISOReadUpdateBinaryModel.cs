@@ -243,9 +243,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 					}
 				}
 				while (result.Status == ActionStatus.MoreFrames);
-                // If no frame carried data, data is still the one-byte zero placeholder and that
-                // byte is what gets shown.
-                string res = HexStringConverter.ByteArrayToString2(data, MaskType.HexType);
+                // If no frame carried data, data is still the one-byte zero placeholder, so
+                // nothing is shown.
+                string res = first ? HexStringConverter.ByteArrayToString2(data, MaskType.HexType) : "";
 				ISOCommandBinaryData = res;
 			}));
 		}
