@@ -182,8 +182,11 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             {
                 m_KeyStoreModel = value;
 
-                // Enable or Disable Auth button
-                IsEnableAuthButton();
+                // Enable or Disable Auth button, while the software store is selected
+                if (SWKeyStore == true)
+                {
+                    IsEnableAuthButton();
+                }
 
                 // Get SAM Key Entry
                 GetKeyEntryDetails();
