@@ -603,7 +603,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
     private void ChangekeyDisable()
       {
       // Only the software store (type 1) gates the button: it is enabled just when the new key's
-      // type contains "AES". Under type 0 the flag keeps its last value. Reading CurrentKeyType
+      // type contains "AES". Under type 0 the flag is set. Reading CurrentKeyType
       // here also reapplies the store selection.
       if (CurrentKeyType == 1 )
         {
@@ -615,6 +615,10 @@ namespace GALRENIA.Modules.ModuleNtagi2c
           {
           IsChangekeyEnable = false;
           }
+        }
+      else
+        {
+        IsChangekeyEnable = true;
         }
       }
 
