@@ -404,7 +404,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         SRAMEnable = false;
                     }
-                    if ((configvalue[1] & 0x4) != 0)
+                    if ((configvalue[1] & 0xc) == 0x4)
                     {
                         ArbiterModeEnable = true;
                     }
@@ -412,7 +412,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         ArbiterModeEnable = false;
                     }
-                    if ((configvalue[1] & 0x8) != 0)
+                    if ((configvalue[1] & 0xc) == 0x8)
                     {
                         SRAM_PassthroughMode_Enable = true;
                     }
@@ -428,7 +428,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         SRAM_PHDC_Enable = false;
                     }
-                    if ((configvalue[1] & 0x10) != 0)
+                    if ((configvalue[1] & 0x30) == 0x10)
                     {
                         UseCaseEnable = true;
                     }
@@ -436,7 +436,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         UseCaseEnable = false;
                     }
-                    if ((configvalue[1] & 0x20) != 0)
+                    if ((configvalue[1] & 0x30) == 0x20)
                     {
                         UseCase_GPIO_Enable = true;
                     }
@@ -824,7 +824,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         PWM0_TweleveBit = false;
                     }
-                    if ((configvalue[1] & 0x0) != 0)
+                    if ((configvalue[1] & 0xc) == 0x0)
                     {
                         PWM1_SixBit = true;
                     }
@@ -832,7 +832,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         PWM1_SixBit = false;
                     }
-                    if ((configvalue[1] & 0x4) != 0)
+                    if ((configvalue[1] & 0xc) == 0x4)
                     {
                         PWM1_EightBit = true;
                     }
@@ -840,7 +840,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         PWM1_EightBit = false;
                     }
-                    if ((configvalue[1] & 0x8) != 0)
+                    if ((configvalue[1] & 0xc) == 0x8)
                     {
                         PWM1_TenBit = true;
                     }
@@ -848,7 +848,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         PWM1_TenBit = false;
                     }
-                    if ((configvalue[1] & 0xc) != 0)
+                    if ((configvalue[1] & 0xc) == 0xc)
                     {
                         PWM1_TweleveBit = true;
                     }
@@ -1053,7 +1053,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
 
 
-                    if ((configvalue[0] & 0x0) != 0)
+                    if ((configvalue[0] & 0x6) == 0x0)
                     {
                         OnepointEightVolt = true;
                     }
