@@ -644,7 +644,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         else
           EHEnable = false;
 
-        if ((receivebuffer[0] & 0x00) != 00)
+        if ((receivebuffer[0] & 0x06) == 0x00)
           OnepointEightVolt = true;
         else
           OnepointEightVolt = false;
