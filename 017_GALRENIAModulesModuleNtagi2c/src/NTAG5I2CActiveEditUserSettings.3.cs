@@ -527,7 +527,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
 
 
 
-                if ((configvalue[0] & 0x02) != 0)
+                if ((configvalue[0] & 0x06) == 0x02)
                 {
                     I2C_M_T_Addr_NAK = true;
                 }
@@ -537,7 +537,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
                 }
 
 
-                if ((configvalue[0] & 0x04) != 0)
+                if ((configvalue[0] & 0x06) == 0x04)
                 {
                     I2C_M_T_Data_NAK = true;
                 }
