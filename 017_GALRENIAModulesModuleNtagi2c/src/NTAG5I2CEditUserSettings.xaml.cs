@@ -536,7 +536,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         I2C_M_T_Reset = false;
                     }
-                    if ((I2CMasterStatusTemp[0] & 0x02) != 0)
+                    if ((I2CMasterStatusTemp[0] & 0x06) == 0x02)
                     {
                         I2C_M_T_Addr_NAK = true;
                     }
@@ -544,7 +544,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         I2C_M_T_Addr_NAK = false;
                     }
-                    if ((I2CMasterStatusTemp[0] & 0x04) != 0)
+                    if ((I2CMasterStatusTemp[0] & 0x06) == 0x04)
                     {
                         I2C_M_T_Data_NAK = true;
                     }
