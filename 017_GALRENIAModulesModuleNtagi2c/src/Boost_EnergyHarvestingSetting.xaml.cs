@@ -44,13 +44,20 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             DependencyPropertyDescriptor DependencyPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(FrameworkElement));
 
             // Fires whenever this pane's DataContext changes, whether set directly or inherited.
-            DependencyPropertyDescriptor.AddValueChanged(this, delegate {
+            EventHandler dataContextChanged = delegate {
 
                 // Gives null rather than throwing if DataContext is unset or not an
                 // NTAG5EditConfigurationModel.
                 var config = DataContext as NTAG5EditConfigurationModel;
 
-            });
+            };
+            DependencyPropertyDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                DependencyPropertyDescriptor.RemoveValueChanged(this, dataContextChanged);
+                DependencyPropertyDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { DependencyPropertyDescriptor.RemoveValueChanged(this, dataContextChanged); };
 
             // Kept identical to CommandName.
             Title = "Boost Energy Harvesting Settings";
