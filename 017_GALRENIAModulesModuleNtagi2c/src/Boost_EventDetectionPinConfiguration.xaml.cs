@@ -27,10 +27,18 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             // A DataContext set during InitializeComponent is already in place before this handler
             // exists, so it only sees later changes; the cast gives null for other model types.
-            DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(Boost_EventDetectionPinConfiguration)).AddValueChanged(this, delegate
+            var dataContextDescriptor = DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(Boost_EventDetectionPinConfiguration));
+            EventHandler dataContextChanged = delegate
             {
                 var model = this.DataContext as NTAG5EditConfigurationModel;
-            });
+            };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dataContextDescriptor.RemoveValueChanged(this, dataContextChanged); };
             // Kept identical to CommandName.
             this.Title = "Boost Event Detection Pin Configuration Settings";
         }
