@@ -32,10 +32,17 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 			// DataContext is watched through its property descriptor, so the handler runs each
 			// time the value changes.
 			PropertyDescriptor dpd = TypeDescriptor.GetProperties(this)["DataContext"];
-			dpd.AddValueChanged(this, (sender, e) =>
+			EventHandler dataContextChanged = (sender, e) =>
 			{
 				NTAG5EditConfigurationModel dc = DataContext as NTAG5EditConfigurationModel;
-			});
+			};
+			dpd.AddValueChanged(this, dataContextChanged);
+			Loaded += delegate
+			{
+				dpd.RemoveValueChanged(this, dataContextChanged);
+				dpd.AddValueChanged(this, dataContextChanged);
+			};
+			Unloaded += delegate { dpd.RemoveValueChanged(this, dataContextChanged); };
 
 			this.Title = "Boost I2C Slave and Master Register Settings";
 		}
