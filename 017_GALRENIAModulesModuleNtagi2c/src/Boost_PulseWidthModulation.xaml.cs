@@ -19,8 +19,14 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // Subscribes through the DataContext property descriptor so the handler runs every
             // time the page's context is replaced, including when it is set to null.
             PropertyDescriptor descriptor = TypeDescriptor.GetProperties(this)["DataContext"];
-            descriptor.AddValueChanged(
-                this, (sender, e) => { NTAG5EditConfigurationModel data = DataContext as NTAG5EditConfigurationModel; });
+            EventHandler dataContextChanged = (sender, e) => { NTAG5EditConfigurationModel data = DataContext as NTAG5EditConfigurationModel; };
+            descriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                descriptor.RemoveValueChanged(this, dataContextChanged);
+                descriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { descriptor.RemoveValueChanged(this, dataContextChanged); };
             Title = "Boost Pulse Width Modulation & Configuration Settings";
         }
 
