@@ -44,13 +44,20 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             // Runs on every DataContext change on this pane, including a value inherited from a
             // parent element.
-            DependencyPropertyDescriptor.AddValueChanged(this, delegate {
+            EventHandler dataContextChanged = delegate {
 
                 // The as cast yields null, not an exception, when DataContext is null or of
                 // another type.
                 var config = DataContext as NTAG5EditConfigurationModel;
 
-            });
+            };
+            DependencyPropertyDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                DependencyPropertyDescriptor.RemoveValueChanged(this, dataContextChanged);
+                DependencyPropertyDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { DependencyPropertyDescriptor.RemoveValueChanged(this, dataContextChanged); };
 
             // Same text as CommandName.
             Title = "Boost Pulse Width Modulation Duty Cycle Settings";
