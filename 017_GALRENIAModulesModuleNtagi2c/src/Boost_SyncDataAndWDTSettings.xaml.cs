@@ -27,10 +27,18 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             
             // Runs each time this pane's DataContext is replaced, not only once; the cast yields
             // null when the new context is not an NTAG5EditConfigurationModel.
-            DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(Boost_SyncDataAndWDTSettings)).AddValueChanged(this, delegate
+            var dataContextDescriptor = DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(Boost_SyncDataAndWDTSettings));
+            EventHandler dataContextChanged = delegate
             {
                 var model = this.DataContext as NTAG5EditConfigurationModel;
-            });
+            };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dataContextDescriptor.RemoveValueChanged(this, dataContextChanged); };
             // Same text as CommandName below; keep the two in step.
             this.Title = "Boost Synch Data & WDT Register Settings";
         }
