@@ -27,10 +27,18 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             // The handler fires on every later DataContext change, and the as-cast gives null for
             // any context that is not an NTAG5EditConfigurationModel.
-            DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(Boost_TagConfiguration)).AddValueChanged(this, delegate
+            var dataContextDescriptor = DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(Boost_TagConfiguration));
+            EventHandler dataContextChanged = delegate
             {
                 var model = this.DataContext as NTAG5EditConfigurationModel;
-            });
+            };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dataContextDescriptor.RemoveValueChanged(this, dataContextChanged); };
             // Must match CommandName exactly; both are separate literals with no shared constant.
             this.Title = "Boost TAG Configuration Settings";
         }
