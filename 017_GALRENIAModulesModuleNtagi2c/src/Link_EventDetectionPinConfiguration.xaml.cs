@@ -44,12 +44,19 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             DependencyPropertyDescriptor DependencyPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(FrameworkElement));
 
             // The delegate fires on every DataContext change, direct or inherited.
-            DependencyPropertyDescriptor.AddValueChanged(this, delegate {
+            EventHandler dataContextChanged = delegate {
 
                 // A DataContext that is null or not an NTAG5EditConfigurationModel gives null, not
                 // an exception.
                 var config = DataContext as NTAG5EditConfigurationModel;
-            });
+            };
+            DependencyPropertyDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                DependencyPropertyDescriptor.RemoveValueChanged(this, dataContextChanged);
+                DependencyPropertyDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { DependencyPropertyDescriptor.RemoveValueChanged(this, dataContextChanged); };
 
             // Identical to CommandName.
             Title = "Link Event Detection Pin Configuration Settings";
