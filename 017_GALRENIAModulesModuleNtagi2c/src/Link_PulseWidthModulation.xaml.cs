@@ -33,10 +33,17 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 			// Same DataContext watch as the other configuration panels; the handler runs after
 			// every change of the value.
 			PropertyDescriptor dpd = TypeDescriptor.GetProperties(this)["DataContext"];
-			dpd.AddValueChanged(this, (sender, e) =>
+			EventHandler dataContextChanged = (sender, e) =>
 			{
 				NTAG5EditConfigurationModel dc = DataContext as NTAG5EditConfigurationModel;
-			});
+			};
+			dpd.AddValueChanged(this, dataContextChanged);
+			Loaded += delegate
+			{
+				dpd.RemoveValueChanged(this, dataContextChanged);
+				dpd.AddValueChanged(this, dataContextChanged);
+			};
+			Unloaded += delegate { dpd.RemoveValueChanged(this, dataContextChanged); };
 
 			this.Title = "Link Pulse Width Modulation & Configuration Settings";
 		}
