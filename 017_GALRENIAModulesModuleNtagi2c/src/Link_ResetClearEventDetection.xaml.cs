@@ -30,12 +30,20 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             Title = CommandName;
             // The handler runs every time DataContext changes on this page, not only once at
             // construction.
-            DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(Link_ResetClearEventDetection)).AddValueChanged(this, (sender, e) =>
+            var dataContextDescriptor = DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(Link_ResetClearEventDetection));
+            EventHandler dataContextChanged = (sender, e) =>
             {
                 // The cast yields null when the new DataContext is not an
                 // NTAG5EditConfigurationModel; the result is not used afterwards.
                 NTAG5EditConfigurationModel fmc = DataContext as NTAG5EditConfigurationModel;
-            });
+            };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dataContextDescriptor.RemoveValueChanged(this, dataContextChanged); };
         }
 
         /// <summary>
