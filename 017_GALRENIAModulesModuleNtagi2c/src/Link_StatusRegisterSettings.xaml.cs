@@ -47,12 +47,19 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             // Called after each DataContext change, including one inherited from the hosting
             // element.
-            DependencyPropertyDescriptor.AddValueChanged(this, delegate {
+            EventHandler dataContextChanged = delegate {
 
                 // Null when DataContext is missing or of a different type; the as cast never
                 // throws here.
                 var config = DataContext as NTAG5EditConfigurationModel;
-            });
+            };
+            DependencyPropertyDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                DependencyPropertyDescriptor.RemoveValueChanged(this, dataContextChanged);
+                DependencyPropertyDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { DependencyPropertyDescriptor.RemoveValueChanged(this, dataContextChanged); };
             // Must match CommandName below.
             Title = "Link Status Register Settings";
         }
