@@ -23,11 +23,18 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             System.ComponentModel.PropertyDescriptor descriptor = System.ComponentModel.TypeDescriptor.GetProperties(this)["DataContext"];
             // Runs every time DataContext is replaced. The cast gives null when the new context is
             // not an NTAG5EditConfigurationModel, so a handler body must allow for that.
-            descriptor.AddValueChanged(this, delegate (object sender, EventArgs e)
+            EventHandler dataContextChanged = delegate (object sender, EventArgs e)
             {
                 NTAG5EditConfigurationModel vm = DataContext as NTAG5EditConfigurationModel;
 
-            });
+            };
+            descriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                descriptor.RemoveValueChanged(this, dataContextChanged);
+                descriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { descriptor.RemoveValueChanged(this, dataContextChanged); };
 
 
             // Same text as CommandName, so change both together.
