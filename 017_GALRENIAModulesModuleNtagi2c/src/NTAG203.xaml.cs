@@ -32,10 +32,18 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             _DataGrid.SelectionChanged += new SelectionChangedEventHandler(DataGrid_SelectionChanged);
             Title = "NTAG203 Product";
-            TypeDescriptor.GetProperties(this)["DataContext"].AddValueChanged(this, delegate(object sender, EventArgs e)
+            var dataContextDescriptor = TypeDescriptor.GetProperties(this)["DataContext"];
+            EventHandler dataContextChanged = delegate(object sender, EventArgs e)
             {
                 NTAG203Model model = this.DataContext as NTAG203Model;
-            });
+            };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dataContextDescriptor.RemoveValueChanged(this, dataContextChanged); };
 
         }
         #endregion
