@@ -33,9 +33,16 @@ namespace GALRENIA.Modules.ModuleNtagi2c {
                   DependencyPropertyDescriptor.FromProperty( DataContextProperty,
                   typeof( FrameworkElement ));
 
-            dpd.AddValueChanged( this, delegate {
+            EventHandler dataContextChanged = delegate {
                 NTAG210UModel buh = DataContext as NTAG210UModel;
-            });
+            };
+            dpd.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dpd.RemoveValueChanged(this, dataContextChanged);
+                dpd.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dpd.RemoveValueChanged(this, dataContextChanged); };
         }
         #region INtagi2cCommand Members
 
