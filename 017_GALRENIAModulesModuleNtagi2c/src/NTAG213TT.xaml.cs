@@ -45,10 +45,17 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             this.Title = "NTAG213 Tag Tamper";
 
             DependencyPropertyDescriptor dpd = DependencyPropertyDescriptor.FromProperty(FrameworkElement.DataContextProperty, typeof(NTAG213TT));
-            dpd.AddValueChanged(this, delegate(object sender, EventArgs e)
+            EventHandler dataContextChanged = delegate(object sender, EventArgs e)
             {
                 NTAG213TTModel model = this.DataContext as NTAG213TTModel;
-            });
+            };
+            dpd.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dpd.RemoveValueChanged(this, dataContextChanged);
+                dpd.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dpd.RemoveValueChanged(this, dataContextChanged); };
 
             // This view uses only the password grid for authentication, so the key-store and
             // diversification controls are hidden. Hidden, unlike Collapsed, still reserves their
