@@ -29,13 +29,20 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             Title = "NTAG21x Product";
 
-            DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(NTAG21x))
-                .AddValueChanged(this, delegate
+            var dataContextDescriptor = DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(NTAG21x));
+            EventHandler dataContextChanged = delegate
                 {
                     // The cast result is discarded, so a DataContext change has no effect here
                     // beyond the cast.
                     var vm = DataContext as NTAG21xModel;
-                });
+                };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dataContextDescriptor.RemoveValueChanged(this, dataContextChanged); };
 
             // These key-store, key number/version and diversification controls are hidden at
             // construction and never shown again in this class; the margins below move the
