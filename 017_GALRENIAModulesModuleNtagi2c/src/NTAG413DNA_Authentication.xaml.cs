@@ -34,8 +34,8 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             this.Title = "Authentication";
             // Runs on every DataContext change and subscribes to KeyStoreChanged of the new model.
             // A DataContext that is not an NTAG413DNAAuthenticationModel (or null) is ignored.
-            TypeDescriptor.GetProperties(this)["DataContext"].AddValueChanged(this,
-                     (sender, e) =>
+            var dataContextDescriptor = TypeDescriptor.GetProperties(this)["DataContext"];
+            EventHandler dataContextChanged = (sender, e) =>
                      {
                          NTAG413DNAAuthenticationModel tmp =
                                  this.DataContext as NTAG413DNAAuthenticationModel;
@@ -78,7 +78,14 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                                  }
                              }
                          };
-                     });
+                     };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dataContextDescriptor.RemoveValueChanged(this, dataContextChanged); };
 
             // Replaces the content built by InitializeComponent with a message block made from
             // Title, so Title has to be set first.
