@@ -23,7 +23,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // attached to that model.
             PropertyDescriptor dpd = TypeDescriptor.GetProperties(this)["DataContext"];
           
-            dpd.AddValueChanged(this, delegate(object sender, EventArgs e)
+            EventHandler dataContextChanged = delegate(object sender, EventArgs e)
             {
                 var dataContext = DataContext as NTAG424DNAAuthenticationModel;
                 // A null DataContext, or any other type, gets no handler.
@@ -57,7 +57,14 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
                    }
                };
-            }); 
+            };
+            dpd.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dpd.RemoveValueChanged(this, dataContextChanged);
+                dpd.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dpd.RemoveValueChanged(this, dataContextChanged); }; 
             // Hides the LRP buttons and their tooltips, the reference-key fields and the HW/SW
             // key-store switch. Only the EV2 First and EV2 NonFirst buttons remain. lblSWKeystore
             // ("SW") is hidden, while lblSwKeystore ("Key Store") stays visible.
