@@ -44,10 +44,18 @@ namespace GALRENIA.Modules.ModuleNtagi2c
 
             // Registered after Title is set; fires on each later DataContext change and gives null
             // when the context is not an NTAG5GPIOAuthenticateModel.
-            DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(NTAG5GPIOAuthenticate)).AddValueChanged(this, delegate
+            var dataContextDescriptor = DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(NTAG5GPIOAuthenticate));
+            EventHandler dataContextChanged = delegate
             {
                 var model = this.DataContext as NTAG5GPIOAuthenticateModel;
-            });
+            };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dataContextDescriptor.RemoveValueChanged(this, dataContextChanged); };
 
         }
     }
