@@ -31,10 +31,17 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // handler below uses the INTAG5GPIOMemoryModel interface.
             var dpd = TypeDescriptor.GetProperties(this)["DataContext"];
 
-            dpd.AddValueChanged(this, (sender, e) =>
+            EventHandler dataContextChanged = (sender, e) =>
             {
                 var model = this.DataContext as NTAG5GPIOMemoryModel;
-            });
+            };
+            dpd.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dpd.RemoveValueChanged(this, dataContextChanged);
+                dpd.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dpd.RemoveValueChanged(this, dataContextChanged); };
         }
 
         #region Properties
