@@ -27,11 +27,18 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             InitializeComponent();
             m_container = container;
 
-            DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(UserControl)).AddValueChanged(this, delegate(object sender, EventArgs e)
+            var dataContextDescriptor = DependencyPropertyDescriptor.FromProperty(DataContextProperty, typeof(UserControl));
+            EventHandler dataContextChanged = delegate(object sender, EventArgs e)
             {
                 VerifySignatureModel model = DataContext as VerifySignatureModel;
-            }
-            );
+            };
+            dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dataContextDescriptor.RemoveValueChanged(this, dataContextChanged);
+                dataContextDescriptor.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dataContextDescriptor.RemoveValueChanged(this, dataContextChanged); };
 
             // The title is also shown as the placeholder text content of the document.
             Title = "NTAG5 Originality Signature";
