@@ -18,11 +18,18 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             m_container = container;
            
             PropertyDescriptor dpd = TypeDescriptor.GetProperties(this)["DataContext"];
-            dpd.AddValueChanged(this, delegate(object sender, EventArgs e)
+            EventHandler dataContextChanged = delegate(object sender, EventArgs e)
             {
                 var dataContext = DataContext as NTAG5EditConfigurationModel;
               
-            });
+            };
+            dpd.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dpd.RemoveValueChanged(this, dataContextChanged);
+                dpd.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dpd.RemoveValueChanged(this, dataContextChanged); };
 
             this.Title = "Link Energy Harvesting Settings";
             
