@@ -38,7 +38,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // assigned; a handler is added on every change, and each reassignment subscribes
             // again.
             PropertyDescriptor prop = TypeDescriptor.GetProperties(this)["DataContext"];
-            prop.AddValueChanged(this, delegate(object sender /*NTAG424DNA_Authentication*/, EventArgs e)
+            EventHandler dataContextChanged = delegate(object sender /*NTAG424DNA_Authentication*/, EventArgs e)
                                         {
                                             // The cast yields null for any other DataContext type,
                                             // and such a DataContext is skipped.
@@ -70,7 +70,14 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                                                         KeyStore   [i].Vc = KeyStoreLatest[i].Vc;
                                                 }
                                             };
-                                        });
+                                        };
+            prop.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                prop.RemoveValueChanged(this, dataContextChanged);
+                prop.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { prop.RemoveValueChanged(this, dataContextChanged); };
 
             // Only the Authenticate First and Non-First buttons stay visible.
             authLRPFirst.Visibility                       = Visibility.Hidden;
