@@ -24,12 +24,19 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // The delegate fires on every DataContext change, including a change to null, where
             // the cast yields null.
             PropertyDescriptor dpd = TypeDescriptor.GetProperties(this)["DataContext"];
-            dpd.AddValueChanged(this, delegate
+            EventHandler dataContextChanged = delegate
             {
 
                 NTAG5GPIOAuthenticateModel uc = this.DataContext as NTAG5GPIOAuthenticateModel;
 
-            });
+            };
+            dpd.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dpd.RemoveValueChanged(this, dataContextChanged);
+                dpd.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dpd.RemoveValueChanged(this, dataContextChanged); };
 
         }
         #region INtagi2cCommand Members
