@@ -31,12 +31,19 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             // DataContext is watched through its property descriptor, so the delegate runs each
             // time the pane gets a new model.
             PropertyDescriptor dpd = TypeDescriptor.GetProperties(this)["DataContext"];
-            dpd.AddValueChanged(this, delegate
+            EventHandler dataContextChanged = delegate
             {
 
                 NTAG5GPIOMemoryModel uc = this.DataContext as NTAG5GPIOMemoryModel;
 
-            });
+            };
+            dpd.AddValueChanged(this, dataContextChanged);
+            Loaded += delegate
+            {
+                dpd.RemoveValueChanged(this, dataContextChanged);
+                dpd.AddValueChanged(this, dataContextChanged);
+            };
+            Unloaded += delegate { dpd.RemoveValueChanged(this, dataContextChanged); };
 
         }
         #region INtagi2cCommand Members
