@@ -1,5 +1,5 @@
 // Stand-in for verify_ecdsa_cli.exe, the outside command-line verifier of originality signatures
-// that the DAOs of 001 start beside the program as
+// that the DAOs of ActionService start beside the program as
 //     verify_ecdsa_cli.exe <UID hex> <UID length> <signature hex> <public key hex> <curve name>
 // It checks the ECDSA signature r||s over the UID bytes themselves (the signed "hash" is the raw
 // UID) with the uncompressed public key 04||X||Y on secp128r1 or secp224r1, whose curves are built
