@@ -759,11 +759,11 @@ namespace ActionService
             string curveName = "secp128r1";
 
             string output;
-            // CodeBase is a URI, so a leading scheme prefix of STR_SIX characters is stripped to
+            // CodeBase is a URI, so its "file:\" prefix is stripped to
             // get a file-system directory. Both the DLL and the verifier executable are looked up
             // next to this assembly.
             var dirName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-            var temp = dirName.Remove(0, GALRENIA.Resources.Constants.STR_SIX);
+            var temp = dirName.Remove(0, GALRENIA.Resources.Constants.CODE_BASE_PREFIX_LENGTH);
             string binaryPath = temp + "\\libeay32.dll";
 
             if (File.Exists(binaryPath))

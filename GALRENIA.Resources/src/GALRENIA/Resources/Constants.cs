@@ -22,7 +22,7 @@ namespace GALRENIA.Resources
         /// <summary>
         /// Length of the "file:\" prefix of a code base path.
         /// </summary>
-        public const int STR_SIX = 6;
+        public const int CODE_BASE_PREFIX_LENGTH = 6;
 
         #endregion
 
