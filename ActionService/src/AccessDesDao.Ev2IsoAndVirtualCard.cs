@@ -434,7 +434,7 @@ namespace ActionService
                 byte[] UID = (byte[])sendData.ArgumentMap["UID"][0];
                 byte[] Signature = (byte[])sendData.ArgumentMap["Signature"][0];
                 byte[] PublicKey = (byte[])sendData.ArgumentMap["PublicKey"][0];
-                string strUID, strSignature, strPublicKey, strCurve, pathdir, pathAssembly,slibeay32, exe_file, strStdOut;
+                string strUID, strSignature, strPublicKey, strCurve, appDirectory, pathAssembly,libraryPath, verifierPath, strStdOut;
 
                 strUID = HexStringConverter.ByteArrayToString2(UID, MaskType.None);
                 strSignature = HexStringConverter.ByteArrayToString2(Signature, MaskType.None);
@@ -445,21 +445,21 @@ namespace ActionService
                 strCurve = "secp224r1";
 
                 pathAssembly = System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase;
-                pathdir = Path.GetDirectoryName(pathAssembly);
-                pathdir = pathdir.Remove(0, 6);
-                slibeay32 = pathdir + "\\libeay32.dll";
+                appDirectory = Path.GetDirectoryName(pathAssembly);
+                appDirectory = appDirectory.Remove(0, 6);
+                libraryPath = appDirectory + "\\libeay32.dll";
                 // The verifier is only looked for when libeay32.dll sits in the same directory as
                 // this assembly.
-                if (File.Exists(slibeay32))
+                if (File.Exists(libraryPath))
                 {
-                    exe_file = pathdir + "\\verify_ecdsa_cli.exe";
+                    verifierPath = appDirectory + "\\verify_ecdsa_cli.exe";
 
                     // When the verifier executable is missing, no branch sets a result, so Status
                     // stays -1 with no error message.
-                    if (File.Exists(exe_file))
+                    if (File.Exists(verifierPath))
                     {
                         ProcessStartInfo processStartInfo = new ProcessStartInfo();
-                        processStartInfo.FileName = exe_file;
+                        processStartInfo.FileName = verifierPath;
                         processStartInfo.UseShellExecute = false;
                         processStartInfo.RedirectStandardOutput = true;
                         processStartInfo.CreateNoWindow = true;

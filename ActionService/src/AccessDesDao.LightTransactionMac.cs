@@ -82,21 +82,21 @@ namespace ActionService
                 // CodeBase is a file URI. Dropping the first six characters removes the "file:\"
                 // prefix that GetDirectoryName leaves, which gives a plain local directory to look
                 // in for the library and the executable.
-                string path = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-                string path1 = path.Remove(0, 6);
-                string libPath = path1 + "\\libeay32.dll";
+                string codeBaseDirectory = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                string appDirectory = codeBaseDirectory.Remove(0, 6);
+                string libraryPath = appDirectory + "\\libeay32.dll";
 
                 // The crypto DLL must sit beside the assembly before the verifier runs. If the DLL
                 // exists but the executable does not, nothing runs and the method returns the
                 // initial Status -1 with no error message.
-                if (System.IO.File.Exists(libPath))
+                if (System.IO.File.Exists(libraryPath))
                 {
-                    string exePath = path1 + "\\verify_ecdsa_cli.exe";
+                    string verifierPath = appDirectory + "\\verify_ecdsa_cli.exe";
 
-                    if (System.IO.File.Exists(exePath))
+                    if (System.IO.File.Exists(verifierPath))
                     {
                         ProcessStartInfo psi = new ProcessStartInfo();
-                        psi.FileName = exePath;
+                        psi.FileName = verifierPath;
                         psi.UseShellExecute = false;
                         psi.RedirectStandardOutput = true;
                         psi.CreateNoWindow = true;

@@ -1658,24 +1658,24 @@ public class AccessICodeDao : IICodeDao
    string curvetype = "secp128r1";
 
    //Execute verify_ecdsa_cli
-   string testpath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+   string codeBaseDirectory = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
    // CodeBase is a URI, so GetDirectoryName gives "file:\C:\..."; dropping the first 6 characters
    // leaves "C:\...". This assumes a local path in that exact form.
-   string fullPath = testpath.Remove(0, 6);
+   string appDirectory = codeBaseDirectory.Remove(0, 6);
 
    // The verifier executable is only started when this library sits beside it. Without it the
    // check reports "libeay32.dll not found".
-   string pathForEavyDll = fullPath + @"\libeay32.dll";
+   string libraryPath = appDirectory + @"\libeay32.dll";
 
-   if (File.Exists(pathForEavyDll))
+   if (File.Exists(libraryPath))
    {
-    string path = fullPath + @"\verify_ecdsa_cli.exe";
+    string verifierPath = appDirectory + @"\verify_ecdsa_cli.exe";
     // If the library exists but the executable does not, nothing is set and the method returns the
     // initial Status -1 with no message.
-    if (File.Exists(path))
+    if (File.Exists(verifierPath))
     {
      System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo();
-     start.FileName = path;
+     start.FileName = verifierPath;
      start.UseShellExecute = false;
      start.RedirectStandardOutput = true;
      start.CreateNoWindow = true;

@@ -792,23 +792,23 @@ namespace ActionService
             string pubKey = HexStringConverter.ByteArrayToString2(PublicKey, MaskType.Unsecure);
             string retString;
 
-            string directoryPath;
-			string folderPath;
+            string codeBaseDirectory;
+			string appDirectory;
 			
-			directoryPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-			folderPath = directoryPath.Remove(0,6);
+			codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			appDirectory = codeBaseDirectory.Remove(0,6);
 			
-			string libeay32DLLPath = folderPath + @"\libeay32.dll";
+			string libraryPath = appDirectory + @"\libeay32.dll";
             // The verifier is run only when libeay32.dll sits in the same folder. The DLL is
             // checked first and has its own error text.
-            if (File.Exists(libeay32DLLPath))
+            if (File.Exists(libraryPath))
 			{
-				string verifyECDSACLIPath = folderPath + @"\verify_ecdsa_cli.exe";
-	            if (File.Exists(verifyECDSACLIPath))
+				string verifierPath = appDirectory + @"\verify_ecdsa_cli.exe";
+	            if (File.Exists(verifierPath))
 	            {
 	                // Start the child process.
 	                var cmd = new ProcessStartInfo();
-	                cmd.FileName = verifyECDSACLIPath;
+	                cmd.FileName = verifierPath;
 	                cmd.UseShellExecute = false;
 	                cmd.RedirectStandardOutput = true;
 	                cmd.CreateNoWindow = true;
@@ -5009,21 +5009,21 @@ namespace ActionService
                 // from the map. The folder rule, the argument order and the "success" match are
                 // the same.
                 string curve_type = "secp128r1";
-				string directoryPath;
-				string folderPath;
+				string codeBaseDirectory;
+				string appDirectory;
 				
-				directoryPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-				folderPath = directoryPath.Remove(0,6);
+				codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+				appDirectory = codeBaseDirectory.Remove(0,6);
                 
-                string libeay32DLLPath = folderPath + @"\libeay32.dll";
-                if (File.Exists(libeay32DLLPath))
+                string libraryPath = appDirectory + @"\libeay32.dll";
+                if (File.Exists(libraryPath))
 				{
-					string verifyECDSACLIPath = folderPath + @"\verify_ecdsa_cli.exe";
-	                if (File.Exists(verifyECDSACLIPath))
+					string verifierPath = appDirectory + @"\verify_ecdsa_cli.exe";
+	                if (File.Exists(verifierPath))
 	                {
 	                    // Start the child process.
 	                    var cmd = new ProcessStartInfo();
-	                    cmd.FileName = verifyECDSACLIPath;
+	                    cmd.FileName = verifierPath;
 	                    cmd.UseShellExecute = false;
 	                    cmd.RedirectStandardOutput = true;
 	                    cmd.CreateNoWindow = true;

@@ -762,20 +762,20 @@ namespace ActionService
             // CodeBase is a URI, so its "file:\" prefix is stripped to
             // get a file-system directory. Both the DLL and the verifier executable are looked up
             // next to this assembly.
-            var dirName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-            var temp = dirName.Remove(0, GALRENIA.Resources.Constants.CODE_BASE_PREFIX_LENGTH);
-            string binaryPath = temp + "\\libeay32.dll";
+            var codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            var appDirectory = codeBaseDirectory.Remove(0, GALRENIA.Resources.Constants.CODE_BASE_PREFIX_LENGTH);
+            string libraryPath = appDirectory + "\\libeay32.dll";
 
-            if (File.Exists(binaryPath))
+            if (File.Exists(libraryPath))
             {
-                string binaryExeName = temp + "\\verify_ecdsa_cli.exe";
+                string verifierPath = appDirectory + "\\verify_ecdsa_cli.exe";
 
                 // If the DLL exists but the executable does not, the method returns the initial
                 // FAIL result with no error message.
-                if (File.Exists(binaryExeName))
+                if (File.Exists(verifierPath))
                 {
                     var info = new ProcessStartInfo();
-                    info.FileName = binaryExeName;
+                    info.FileName = verifierPath;
                     info.UseShellExecute = false;
                     info.RedirectStandardOutput = true;
                     info.CreateNoWindow = true;
