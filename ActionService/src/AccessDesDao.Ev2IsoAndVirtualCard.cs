@@ -446,7 +446,7 @@ namespace ActionService
 
                 pathAssembly = System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase;
                 appDirectory = Path.GetDirectoryName(pathAssembly);
-                appDirectory = appDirectory.Remove(0, 6);
+                appDirectory = appDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
                 libraryPath = appDirectory + "\\libeay32.dll";
                 // The verifier is only looked for when libeay32.dll sits in the same directory as
                 // this assembly.

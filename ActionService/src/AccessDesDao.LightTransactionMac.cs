@@ -83,7 +83,7 @@ namespace ActionService
                 // prefix that GetDirectoryName leaves, which gives a plain local directory to look
                 // in for the library and the executable.
                 string codeBaseDirectory = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-                string appDirectory = codeBaseDirectory.Remove(0, 6);
+                string appDirectory = codeBaseDirectory.Remove(0, GALRENIA.Resources.Constants.CODE_BASE_PREFIX_LENGTH);
                 string libraryPath = appDirectory + "\\libeay32.dll";
 
                 // The crypto DLL must sit beside the assembly before the verifier runs. If the DLL

@@ -1661,7 +1661,7 @@ public class AccessICodeDao : IICodeDao
    string codeBaseDirectory = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
    // CodeBase is a URI, so GetDirectoryName gives "file:\C:\..."; dropping the first 6 characters
    // leaves "C:\...". This assumes a local path in that exact form.
-   string appDirectory = codeBaseDirectory.Remove(0, 6);
+   string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
 
    // The verifier executable is only started when this library sits beside it. Without it the
    // check reports "libeay32.dll not found".

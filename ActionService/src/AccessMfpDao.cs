@@ -1853,7 +1853,7 @@ namespace ActionService
             string publicKeyHex = HexStringConverter.ByteArrayToString2(publicKey, MaskType.NoSpace);
             string curveName = "secp128r1";
             string codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-            string appDirectory = codeBaseDirectory.Remove(0, 6);
+            string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
             string libraryPath = appDirectory + "\\libeay32.dll";
             // The tool is run only when libeay32.dll is present next to the assembly, so its
             // absence is reported by name.
@@ -3535,7 +3535,7 @@ namespace ActionService
                 string publicKeyHex = HexStringConverter.ByteArrayToString2(publicKey, MaskType.NoSpace);
                 string curveName = "secp224r1";
                 string codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-                string appDirectory = codeBaseDirectory.Remove(0, 6);
+                string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
                 string libraryPath = appDirectory + "\\libeay32.dll";
                 if (File.Exists(libraryPath))
                 {

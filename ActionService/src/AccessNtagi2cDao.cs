@@ -796,7 +796,7 @@ namespace ActionService
 			string appDirectory;
 			
 			codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-			appDirectory = codeBaseDirectory.Remove(0,6);
+			appDirectory = codeBaseDirectory.Remove(0,Constants.CODE_BASE_PREFIX_LENGTH);
 			
 			string libraryPath = appDirectory + @"\libeay32.dll";
             // The verifier is run only when libeay32.dll sits in the same folder. The DLL is
@@ -5013,7 +5013,7 @@ namespace ActionService
 				string appDirectory;
 				
 				codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-				appDirectory = codeBaseDirectory.Remove(0,6);
+				appDirectory = codeBaseDirectory.Remove(0,Constants.CODE_BASE_PREFIX_LENGTH);
                 
                 string libraryPath = appDirectory + @"\libeay32.dll";
                 if (File.Exists(libraryPath))
