@@ -194,8 +194,7 @@ namespace ActionService
         {
             if (pData.Length == 2)
             {
-                int retVal = (int)(pData[0] << 8 | pData[1]);
-                return retVal;
+                return pData[0] << 8 | pData[1];
             }
             else
             {
