@@ -70,8 +70,7 @@ namespace GALRENIA.Log
 
             public override string ToString()
             {
-                string res = "[" + Date.ToString() + "] " + this.SeverityString + ": " + Message;
-                return res;
+                return "[" + Date.ToString() + "] " + this.SeverityString + ": " + Message;
             }
         }
 
