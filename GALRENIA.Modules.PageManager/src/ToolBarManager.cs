@@ -12,7 +12,7 @@ namespace GALRENIA.Modules.PageManager
     {
         public event PropertyChangedEventHandler PropertyChanged;
         private readonly IEventAggregator m_eventAggregator;
-        private ObservableCollection<IToolBar> m_tooBars = new ObservableCollection<IToolBar>();
+        private ObservableCollection<IToolBar> m_toolBars = new ObservableCollection<IToolBar>();
         public ToolBarManager(IEventAggregator eventAggregator)
         {
             m_eventAggregator = eventAggregator;
@@ -25,7 +25,7 @@ namespace GALRENIA.Modules.PageManager
         {
             get
             {
-                return m_tooBars;
+                return m_toolBars;
             }
         }
         private IToolBar m_currentToolBar;
@@ -37,7 +37,7 @@ namespace GALRENIA.Modules.PageManager
         {
             // Compares pageId with each toolbar ID, case-sensitively. Returns null when none
             // matches, and the first in collection order on duplicates.
-            var ret = m_tooBars.Where(toolBar => toolBar.ID == pageId).FirstOrDefault();
+            var ret = m_toolBars.Where(toolBar => toolBar.ID == pageId).FirstOrDefault();
             return ret;
         }
         #endregion
