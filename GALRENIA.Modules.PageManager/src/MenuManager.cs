@@ -37,8 +37,7 @@ namespace GALRENIA.Modules.PageManager
         {
             // Returns null when no menu has this ID; with duplicate IDs the first in collection
             // order wins.
-            var ret = m_menus.Where(menu => menu.ID == menuId).FirstOrDefault();
-            return ret;
+            return m_menus.Where(menu => menu.ID == menuId).FirstOrDefault();
         }
         #endregion
         #region Private members

@@ -37,8 +37,7 @@ namespace GALRENIA.Modules.PageManager
         {
             // Compares pageId with each toolbar ID, case-sensitively. Returns null when none
             // matches, and the first in collection order on duplicates.
-            var ret = m_toolBars.Where(toolBar => toolBar.ID == pageId).FirstOrDefault();
-            return ret;
+            return m_toolBars.Where(toolBar => toolBar.ID == pageId).FirstOrDefault();
         }
         #endregion
         #region Private members
