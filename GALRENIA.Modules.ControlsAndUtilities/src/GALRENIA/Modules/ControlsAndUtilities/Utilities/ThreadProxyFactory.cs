@@ -231,7 +231,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 				ConstructorInfo waitHandlerCons = typeof (WaitCallback).GetConstructor(new Type[] {typeof (object), typeof (IntPtr)});
 				// QueueUserWorkItem returns a bool that is popped after the call, so whether
 				// queuing succeeded is not seen by the caller.
-				MethodInfo queueUserWelpItemDelegate = typeof (ThreadPool).GetMethod("QueueUserWorkItem", new Type[] {typeof (WaitCallback)});
+				MethodInfo queueUserWorkItemMethod = typeof (ThreadPool).GetMethod("QueueUserWorkItem", new Type[] {typeof (WaitCallback)});
 
 				// Each call defines a new dynamic assembly, so every proxy made adds new types to
 				// the domain.
@@ -347,7 +347,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 						consBldGen.Emit(OpCodes.Ldloc_0);
 						consBldGen.Emit(OpCodes.Ldftn, mbRun);
 						consBldGen.Emit(OpCodes.Newobj, waitHandlerCons);
-						consBldGen.Emit(OpCodes.Call, queueUserWelpItemDelegate);
+						consBldGen.Emit(OpCodes.Call, queueUserWorkItemMethod);
 						consBldGen.Emit(OpCodes.Pop);
 						if (mi.ReturnType != typeof (void))
 						{
