@@ -10,13 +10,13 @@ namespace GALRENIA.Modules.ModuleDESFire
     /// </summary>    
     public partial class ModuleDESFireToolBarView : UserControl, IModuleDESFireToolBarView
     {
-        public static string installtionPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+        public static string installationPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
         public string logFilePath;
         /// <summary>
         /// The code base is a URI, so removing its first six characters strips the "file:\" prefix
         /// left after GetDirectoryName; this assumes a local file path.
         /// </summary>
-        public string directory = installtionPath.Remove(0,6) ;
+        public string directory = installationPath.Remove(0,6) ;
     
         /// <summary>
         /// Constructs the toolbar view
