@@ -14,7 +14,6 @@ using Microsoft.Practices.Composite.Presentation.Events;
 
 using GALRENIA.Modules.ModuleDESFire.Core;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
-using manual = ActionService;
 
 using GALRENIA.Resources;
 using GALRENIA.Log;
@@ -286,9 +285,9 @@ namespace GALRENIA.Modules.ModuleDESFire
             // bound view on its thread.
             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(() =>
                 {
-                    manual.DesData request = new manual.DesData();
+                    ActionService.DesData request = new ActionService.DesData();
 
-                    manual.DesData response = m_provider.ExecuteDESFireCommand("DESLightRead Signature", request);
+                    ActionService.DesData response = m_provider.ExecuteDESFireCommand("DESLightRead Signature", request);
                     // A null data entry, or any nonzero status, clears the displayed text and the
                     // stored Signature so a later verify cannot reuse stale bytes.
                     if (response.Status == 0 && ((byte[])response.ArgumentMap["Data"][0]) != null)
@@ -330,7 +329,7 @@ namespace GALRENIA.Modules.ModuleDESFire
 
             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(() =>
                 {
-                    manual.DesData request = new manual.DesData();
+                    ActionService.DesData request = new ActionService.DesData();
 
                     byte[] publicKey = HexStringConverter.StringToByteArray(this.PublicKeySelectedValue, MaskType.Light);
                     // A null, empty or blank UID is sent as a null entry, which also stops the
@@ -363,7 +362,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                     if (this.Signature != null && publicKey != null && request.ArgumentMap["UID"][0] != null)
                     {
 
-                        manual.DesData response = m_provider.ExecuteDESFireCommand("DESLightVerify Signature", request);
+                        ActionService.DesData response = m_provider.ExecuteDESFireCommand("DESLightVerify Signature", request);
                         // Green or red is set only when an error message is present and is not the
                         // missing-library text; a null message falls to the library prompt, and
                         // the brush then keeps its previous colour.
