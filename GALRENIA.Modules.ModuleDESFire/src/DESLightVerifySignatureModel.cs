@@ -379,13 +379,13 @@ namespace GALRENIA.Modules.ModuleDESFire
                         }
                         else
                         {
-                            var path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-                            string path1 = path.Remove(0, 6);
+                            var codeBaseDirectory = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                            string appDirectory = codeBaseDirectory.Remove(0, 6);
                             // Strips the leading "file:\" scheme prefix that CodeBase carries,
                             // leaving a plain Windows path; the prefix is exactly six characters,
                             // so Remove(0, 6) assumes that form.
-                            string path2 = path1 + "\\libeay32.dll";
-                            MessageBox.Show(path2 + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                            string libraryPath = appDirectory + "\\libeay32.dll";
+                            MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                         }
                     }
                 }

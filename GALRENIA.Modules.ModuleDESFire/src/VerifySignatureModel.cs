@@ -351,15 +351,15 @@ namespace GALRENIA.Modules.ModuleDESFire
                                             }
                                             else
                                             {
-                                                var overridePath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                                                var codeBaseDirectory = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
 
                                                 // Removing six characters takes the scheme prefix
                                                 // off the code-base URI, leaving a local directory
                                                 // path.
-                                                var overridePath1 = overridePath.Remove(0, 6);
+                                                var appDirectory = codeBaseDirectory.Remove(0, 6);
 
-                                                var path = overridePath1+ @"\libeay32.dll";
-                                                MessageBox.Show(path+" not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                                                var libraryPath = appDirectory+ @"\libeay32.dll";
+                                                MessageBox.Show(libraryPath+" not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                                             }
                                             
                                         }                                        
