@@ -380,10 +380,10 @@ namespace GALRENIA.Modules.ModuleDESFire
                         else
                         {
                             var codeBaseDirectory = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-                            string appDirectory = codeBaseDirectory.Remove(0, 6);
+                            string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
                             // Strips the leading "file:\" scheme prefix that CodeBase carries,
                             // leaving a plain Windows path; the prefix is exactly six characters,
-                            // so Remove(0, 6) assumes that form.
+                            // so removing that length assumes that form.
                             string libraryPath = appDirectory + "\\libeay32.dll";
                             MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                         }

@@ -16,7 +16,7 @@ namespace GALRENIA.Modules.ModuleDESFire
         /// The code base is a URI, so removing its first six characters strips the "file:\" prefix
         /// left after GetDirectoryName; this assumes a local file path.
         /// </summary>
-        public string directory = installationPath.Remove(0,6) ;
+        public string directory = installationPath.Remove(0,GALRENIA.Resources.Constants.CODE_BASE_PREFIX_LENGTH) ;
     
         /// <summary>
         /// Constructs the toolbar view

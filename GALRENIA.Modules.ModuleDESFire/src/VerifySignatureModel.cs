@@ -356,7 +356,7 @@ namespace GALRENIA.Modules.ModuleDESFire
                                                 // Removing six characters takes the scheme prefix
                                                 // off the code-base URI, leaving a local directory
                                                 // path.
-                                                var appDirectory = codeBaseDirectory.Remove(0, 6);
+                                                var appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
 
                                                 var libraryPath = appDirectory+ @"\libeay32.dll";
                                                 MessageBox.Show(libraryPath+" not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
