@@ -14,7 +14,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
-using A1=HelperFunctions.Array;
+using ByteArray=HelperFunctions.Array;
 using System.Reflection;
 using Microsoft.Win32;
 using Microsoft.Practices.Composite.Events;
@@ -369,7 +369,7 @@ namespace GALRENIA.Modules.ModuleICode
                         // The random number is repeated once so the mask covers the password
                         // length; with a 2-byte random number R, the mask is R followed by R, and
                         // each password byte is XORed with the mask byte at the same position.
-                        byte[] passwdArr = A1.XOR(Password, curXPwdArr);
+                        byte[] passwdArr = ByteArray.XOR(Password, curXPwdArr);
 
                         inputData.ArgumentMap.Add("PwdId", new List<object> { PwdID, typeof(byte) });
                         inputData.ArgumentMap.Add("PwdData", new List<object> { passwdArr, typeof(byte[]) });
@@ -509,7 +509,7 @@ namespace GALRENIA.Modules.ModuleICode
 
                         //XOR of Random Number and Password
                         byte[] curXPwdArr = SLIX_L_GetRandomNumberBytArr.Concat(SLIX_L_GetRandomNumberBytArr).ToArray();                        
-                        byte[] passwdArr = A1.XOR(Password, curXPwdArr);                        
+                        byte[] passwdArr = ByteArray.XOR(Password, curXPwdArr);                        
 
                         ICodeData inputData = new ICodeData();
 
@@ -568,7 +568,7 @@ namespace GALRENIA.Modules.ModuleICode
 
                             //XOR of Random Number and Password
                             byte[] curXPwdArr = SLIX_L_GetRandomNumberBytArr.Concat(SLIX_L_GetRandomNumberBytArr).ToArray();
-                            byte[] passwdArr = A1.XOR(Password, curXPwdArr);
+                            byte[] passwdArr = ByteArray.XOR(Password, curXPwdArr);
 
                             // As with Enable Privacy, a tag labelled "ICODE SLI-L" gets a null
                             // XPwd rather than the masked password.
