@@ -14,7 +14,7 @@ using GALRENIA.Log;
 using GALRENIA.Modules.ControlsAndUtilities.Utilities;
 using GALRENIA.Resources;
 using ActionService;
-using Commands = BraviNor.Hal.SamAV2;
+using SamAV2 = BraviNor.Hal.SamAV2;
 
 namespace GALRENIA.Modules.ModuleSam
 {
@@ -419,7 +419,7 @@ namespace GALRENIA.Modules.ModuleSam
         {
             this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
             {
-                Commands.PKIGenerateKey_Option pkiGenKey = new Commands.PKIGenerateKey_Option();
+                SamAV2.PKIGenerateKey_Option pkiGenKey = new SamAV2.PKIGenerateKey_Option();
                 // A null checkbox state counts as false here and in the flags below, because only
                 // an exact true passes the comparison.
                 pkiGenKey.fixedExponent = PKIExponentIsRandom != true;
@@ -427,7 +427,7 @@ namespace GALRENIA.Modules.ModuleSam
                 // sets to HEX for every field.
                 byte keyNo = HexStringConverter.StringToByte(SelectedPKIKeyNo, PKIKeyNoMask);
 
-                Commands.PKI_KeyEntry.PKI_Set pkiSet = new Commands.PKI_KeyEntry.PKI_Set();
+                SamAV2.PKI_KeyEntry.PKI_Set pkiSet = new SamAV2.PKI_KeyEntry.PKI_Set();
                 pkiSet.allowPrivateKeyExport = AllowPrivateKeyExport == true;
                 pkiSet.CRTRepresentation = CRTRepresentation == true;
                 pkiSet.disabledEncryptionHandling = DisableEncHandling == true;
@@ -450,9 +450,9 @@ namespace GALRENIA.Modules.ModuleSam
                 // Each argument is stored as a value plus its declared type, keyed by name. The
                 // provider builds the module call from these names, so the keys must stay exactly
                 // as written.
-                samData.ArgumentMap.Add("Option", new List<object>() { pkiGenKey, typeof(Commands.PKIGenerateKey_Option) });
+                samData.ArgumentMap.Add("Option", new List<object>() { pkiGenKey, typeof(SamAV2.PKIGenerateKey_Option) });
                 samData.ArgumentMap.Add("KeyNo", new List<object>() { keyNo, typeof(byte) });
-                samData.ArgumentMap.Add("PKISet", new List<object>() { pkiSet, typeof(Commands.PKI_KeyEntry.PKI_Set) });
+                samData.ArgumentMap.Add("PKISet", new List<object>() { pkiSet, typeof(SamAV2.PKI_KeyEntry.PKI_Set) });
                 samData.ArgumentMap.Add("KeyNoCEK", new List<object>() { keyNoCEK, typeof(byte) });
                 samData.ArgumentMap.Add("KeyVerCEK", new List<object>() { keyVerCEK, typeof(byte) });
                 samData.ArgumentMap.Add("RefNoKUC", new List<object>() { refNoKUC, typeof(byte) });
