@@ -1289,10 +1289,10 @@ namespace GALRENIA.Modules.ModuleICode
                 }
                 else
                 {
-                    string exeDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-                    string replaceWord = exeDirectory.Remove(0, 6);
-                    string replaceWord_1 = replaceWord + "\\libeay32.dll";
-                    MessageBox.Show(replaceWord_1 + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                    string codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                    string appDirectory = codeBaseDirectory.Remove(0, 6);
+                    string libraryPath = appDirectory + "\\libeay32.dll";
+                    MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                 }
                 
             }));

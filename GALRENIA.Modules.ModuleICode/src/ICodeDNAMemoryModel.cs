@@ -1356,13 +1356,13 @@ namespace GALRENIA.Modules.ModuleICode
                     }
                     else
                     {
-                        string determinePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                        string codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
                         // CodeBase is a URI, so the first six characters (the "file:\" prefix left
                         // after Path.GetDirectoryName) are cut off to get a plain directory path.
                         // A location without that prefix would lose real path characters.
-                        string strippedOfffilepath = determinePath.Remove(0, 6);
-                        string DLLLibPath = strippedOfffilepath + "\\libeay32.dll";
-                        MessageBox.Show(DLLLibPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                        string appDirectory = codeBaseDirectory.Remove(0, 6);
+                        string libraryPath = appDirectory + "\\libeay32.dll";
+                        MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                     }
                 }
             }));

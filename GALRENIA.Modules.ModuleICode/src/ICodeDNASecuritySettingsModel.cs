@@ -765,9 +765,9 @@ namespace GALRENIA.Modules.ModuleICode
                         // remove the file:\ prefix from the path returned
                         path = path.Remove(0, 6);
 
-                        string newpath = path + "\\libeay32.dll";
+                        string libraryPath = path + "\\libeay32.dll";
 
-                        MessageBox.Show(newpath + " not found.\n" +
+                        MessageBox.Show(libraryPath + " not found.\n" +
                             "Please install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe" );
                     }
                 }

@@ -1600,10 +1600,10 @@ namespace GALRENIA.Modules.ModuleICode
                     else
                     {
                         // libeay32.dll is expected in the application directory; tell the user where to get it
-                        string sampleDir = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-                        string strRemove = sampleDir.Remove(0, 6);
-                        string resPath = strRemove + "\\libeay32.dll";
-                        MessageBox.Show(resPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                        string codeBaseDirectory = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                        string appDirectory = codeBaseDirectory.Remove(0, 6);
+                        string libraryPath = appDirectory + "\\libeay32.dll";
+                        MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                     }
                 }
             }));

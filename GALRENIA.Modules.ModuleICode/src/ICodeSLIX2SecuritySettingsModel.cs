@@ -998,8 +998,8 @@ namespace GALRENIA.Modules.ModuleICode
                             var sCurrentExecutableFile = Assembly.GetExecutingAssembly().GetName().CodeBase;
                             var sPath = Path.GetDirectoryName(sCurrentExecutableFile);
                             // Remove the file:/ from codebase to get the path of the dll
-                            var sPath2 = sPath.Remove(0, 6);
-                            var strMessage = sPath2 + "\\libeay32.dll not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe";
+                            var appDirectory = sPath.Remove(0, 6);
+                            var strMessage = appDirectory + "\\libeay32.dll not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe";
                             MessageBox.Show(strMessage);
                         }
                     }

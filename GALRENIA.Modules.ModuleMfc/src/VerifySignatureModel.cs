@@ -607,12 +607,12 @@ namespace GALRENIA.Modules.ModuleMfc
                                 else
                                 {
                                     SetSigVerifyStatus(false);
-                                    string assemblypath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                                    string codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
                                     // The "file:\" prefix of the CodeBase URI (6 characters) is
                                     // stripped to get a file system path.
-                                    string path = assemblypath.Remove(0, 6);
-                                    string dll = path + "\\" + "libeay32.dll";
-                                    MessageBox.Show(dll + " not found." + "\n" + "Please install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                                    string appDirectory = codeBaseDirectory.Remove(0, 6);
+                                    string libraryPath = appDirectory + "\\" + "libeay32.dll";
+                                    MessageBox.Show(libraryPath + " not found." + "\n" + "Please install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                                 }
                             }
                         }

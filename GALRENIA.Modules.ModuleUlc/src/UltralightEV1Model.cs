@@ -1612,10 +1612,10 @@ namespace GALRENIA.Modules.ModuleUlc
                           }
                           else
                           {
-                              string exeFullPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-                              exeFullPath = exeFullPath.Remove(0, 6);
-                              string dllPath = exeFullPath + "\\libeay32.dll";
-                              MessageBox.Show(dllPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                              string codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                              string appDirectory = codeBaseDirectory.Remove(0, 6);
+                              string libraryPath = appDirectory + "\\libeay32.dll";
+                              MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                           }
                       }
                   }));

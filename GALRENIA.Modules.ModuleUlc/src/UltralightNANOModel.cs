@@ -1397,13 +1397,13 @@ namespace GALRENIA.Modules.ModuleUlc
                         }
                         else
                         {
-                            string assblefullname = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                            string codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
                             // Removing the first 6 characters strips the URI scheme prefix that
                             // CodeBase puts in front of the path, so what remains is a plain file
                             // path.
-                            string assblepath = assblefullname.Remove(0, 6);
-                            string completepath = assblepath + "\\libeay32.dll";
-                            MessageBox.Show(completepath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                            string appDirectory = codeBaseDirectory.Remove(0, 6);
+                            string libraryPath = appDirectory + "\\libeay32.dll";
+                            MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                         }
                     }
                 }
