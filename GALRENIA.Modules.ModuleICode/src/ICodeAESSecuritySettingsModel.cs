@@ -1290,7 +1290,7 @@ namespace GALRENIA.Modules.ModuleICode
                 else
                 {
                     string codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-                    string appDirectory = codeBaseDirectory.Remove(0, 6);
+                    string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
                     string libraryPath = appDirectory + "\\libeay32.dll";
                     MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                 }

@@ -1360,7 +1360,7 @@ namespace GALRENIA.Modules.ModuleICode
                         // CodeBase is a URI, so the first six characters (the "file:\" prefix left
                         // after Path.GetDirectoryName) are cut off to get a plain directory path.
                         // A location without that prefix would lose real path characters.
-                        string appDirectory = codeBaseDirectory.Remove(0, 6);
+                        string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
                         string libraryPath = appDirectory + "\\libeay32.dll";
                         MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                     }

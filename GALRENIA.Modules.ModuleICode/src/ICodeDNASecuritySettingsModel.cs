@@ -763,7 +763,7 @@ namespace GALRENIA.Modules.ModuleICode
                         var path = Path.GetDirectoryName(codeBase);
 
                         // remove the file:\ prefix from the path returned
-                        path = path.Remove(0, 6);
+                        path = path.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
 
                         string libraryPath = path + "\\libeay32.dll";
 

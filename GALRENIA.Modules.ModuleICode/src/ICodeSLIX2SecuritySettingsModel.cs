@@ -998,7 +998,7 @@ namespace GALRENIA.Modules.ModuleICode
                             var sCurrentExecutableFile = Assembly.GetExecutingAssembly().GetName().CodeBase;
                             var sPath = Path.GetDirectoryName(sCurrentExecutableFile);
                             // Remove the file:/ from codebase to get the path of the dll
-                            var appDirectory = sPath.Remove(0, 6);
+                            var appDirectory = sPath.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
                             var strMessage = appDirectory + "\\libeay32.dll not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe";
                             MessageBox.Show(strMessage);
                         }

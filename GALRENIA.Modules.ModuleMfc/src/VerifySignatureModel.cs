@@ -610,7 +610,7 @@ namespace GALRENIA.Modules.ModuleMfc
                                     string codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
                                     // The "file:\" prefix of the CodeBase URI (6 characters) is
                                     // stripped to get a file system path.
-                                    string appDirectory = codeBaseDirectory.Remove(0, 6);
+                                    string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
                                     string libraryPath = appDirectory + "\\" + "libeay32.dll";
                                     MessageBox.Show(libraryPath + " not found." + "\n" + "Please install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                                 }

@@ -1401,7 +1401,7 @@ namespace GALRENIA.Modules.ModuleUlc
                             // Removing the first 6 characters strips the URI scheme prefix that
                             // CodeBase puts in front of the path, so what remains is a plain file
                             // path.
-                            string appDirectory = codeBaseDirectory.Remove(0, 6);
+                            string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
                             string libraryPath = appDirectory + "\\libeay32.dll";
                             MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                         }
