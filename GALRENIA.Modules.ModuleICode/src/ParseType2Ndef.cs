@@ -244,8 +244,7 @@ namespace GALRENIA.Modules.ModuleICode
                 }
             }
 
-            byte[] help = vec.ToArray();
-            return help;
+            return vec.ToArray();
         }
 
     }

@@ -34,8 +34,7 @@ namespace GALRENIA.Modules.ModuleMfp
             if (string.IsNullOrEmpty(input))
                 return string.Empty;
           // Text is read with the WithSpacers mask, matching the format ConvertBack produces.
-          uint x = HexStringConverter.StringToUInt(input,MaskType.WithSpacers);
-          return x;
+          return HexStringConverter.StringToUInt(input,MaskType.WithSpacers);
             
         }
 
