@@ -546,7 +546,6 @@ namespace GALRENIA.Modules.ModuleMfp
         }
         //*******************************************************
         //This method checks un-instantied IMfp and is added specifically to this command model class.
-        //Issue 01
         //*******************************************************
         private bool CanExecuteCommand(object arg)
         {
