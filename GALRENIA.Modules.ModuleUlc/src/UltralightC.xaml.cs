@@ -39,7 +39,7 @@ using Microsoft.Practices.Unity;
 namespace GALRENIA.Modules.ModuleUlc
 {
     /// <summary>
-    /// Interaction logic for ulcc.xaml
+    /// Interaction logic for UltralightC.xaml
     /// </summary>
     public partial class UltralightC : DocumentContent, IUlcCommand
     {
