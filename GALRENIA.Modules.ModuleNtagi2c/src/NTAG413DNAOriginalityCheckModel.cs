@@ -297,7 +297,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             // "file:\" prefix after GetDirectoryName so the message shows a plain
                             // folder path.
                             string m_pdir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-                            string m_dir1 = m_pdir.Remove(0, 6);
+                            string m_dir1 = m_pdir.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
 
                             string m_dir = m_dir1 + @"\libeay32.dll";
                             MessageBox.Show(m_dir + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");

@@ -380,7 +380,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     else
                     {
                         string assemblylocation = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-                        string assemblylocationPath = assemblylocation.Remove(0, 6);
+                        string assemblylocationPath = assemblylocation.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
                         string DllName = assemblylocationPath + "\\libeay32.dll";
                         System.Windows.MessageBox.Show(DllName + " not found." + "\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                     }
