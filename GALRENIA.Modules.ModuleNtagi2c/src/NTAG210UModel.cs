@@ -1626,12 +1626,12 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
                     else
                     {
-                        string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                        string codeBaseDirectory = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
                         // CodeBase is a "file:" URI. After GetDirectoryName the path starts with
                         // "file:\", and removing 6 characters leaves a plain local path.
-                        string UITpath = path.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
-                        string libtl2 = UITpath + "\\" + "libeay32.dll";
-                        MessageBox.Show(libtl2 + " not found." + "\n" + "Please install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                        string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
+                        string libraryPath = appDirectory + "\\" + "libeay32.dll";
+                        MessageBox.Show(libraryPath + " not found." + "\n" + "Please install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                     }
                 }
             }

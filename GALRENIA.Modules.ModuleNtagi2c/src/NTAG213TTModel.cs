@@ -1823,12 +1823,12 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
                     else
                     {
-                        string CurDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                        string codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
                         // Removing six characters strips "file:\" and leaves a plain path such as
                         // "C:\App".
-                        string Compare = CurDir.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
-                        string compare = Compare + "\\libeay32.dll";
-                        MessageBox.Show(compare + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                        string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
+                        string libraryPath = appDirectory + "\\libeay32.dll";
+                        MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                     }
 
                 }

@@ -296,11 +296,11 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             // CodeBase is a URI, and dropping the first six characters strips its
                             // "file:\" prefix after GetDirectoryName so the message shows a plain
                             // folder path.
-                            string m_pdir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-                            string m_dir1 = m_pdir.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
+                            string codeBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                            string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
 
-                            string m_dir = m_dir1 + @"\libeay32.dll";
-                            MessageBox.Show(m_dir + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                            string libraryPath = appDirectory + @"\libeay32.dll";
+                            MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                             return;
                         }
                     }

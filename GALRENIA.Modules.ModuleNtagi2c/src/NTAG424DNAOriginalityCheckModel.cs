@@ -379,10 +379,10 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
                     else
                     {
-                        string assemblylocation = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-                        string assemblylocationPath = assemblylocation.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
-                        string DllName = assemblylocationPath + "\\libeay32.dll";
-                        System.Windows.MessageBox.Show(DllName + " not found." + "\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                        string codeBaseDirectory = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                        string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
+                        string libraryPath = appDirectory + "\\libeay32.dll";
+                        System.Windows.MessageBox.Show(libraryPath + " not found." + "\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                     }
                 }
             });

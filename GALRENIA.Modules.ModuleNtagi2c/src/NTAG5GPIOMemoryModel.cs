@@ -1839,10 +1839,10 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                             // CodeBase is a URI, so the directory comes back with a "file:\"
                             // prefix. The next line strips those six characters to get a plain
                             // Windows path for the message.
-                            var currPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-                            String rmbasestring = currPath.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
-                            String filename = rmbasestring + "\\libeay32.dll";
-                            System.Windows.MessageBox.Show(filename + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                            var codeBaseDirectory = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                            String appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
+                            String libraryPath = appDirectory + "\\libeay32.dll";
+                            System.Windows.MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                         }
                     }
             }));

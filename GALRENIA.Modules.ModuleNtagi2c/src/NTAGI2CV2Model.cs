@@ -1409,13 +1409,13 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     }
                     else
                     {
-                        string location = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                        string codeBaseDirectory = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
                         // CodeBase is a file URI, and GetDirectoryName turns it into a path that
                         // starts with "file:\". Removing the first six characters leaves the plain
                         // path, for example "file:\C:\App" becomes "C:\App".
-                        string dllpath_only = location.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
-                        string dllpath = dllpath_only + @"\libeay32.dll";
-                        MessageBox.Show(dllpath + " not found." + "\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                        string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
+                        string libraryPath = appDirectory + @"\libeay32.dll";
+                        MessageBox.Show(libraryPath + " not found." + "\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
                     }
                 }
             }));

@@ -348,12 +348,12 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     else
                     {
 
-                        string start_path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                        string codeBaseDirectory = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
                         // The first 6 characters are removed to strip the "file:\" prefix from the
                         // CodeBase directory, leaving a local path for the message.
-                        string output = start_path.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
-                        string path = output + @"\libeay32.dll";
-                        System.Windows.MessageBox.Show(path + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
+                        string appDirectory = codeBaseDirectory.Remove(0, Constants.CODE_BASE_PREFIX_LENGTH);
+                        string libraryPath = appDirectory + @"\libeay32.dll";
+                        System.Windows.MessageBox.Show(libraryPath + " not found.\nPlease install it from http://slproweb.com/download/Win32OpenSSL_Light-1_0_1a.exe");
 
                     }
                 }
