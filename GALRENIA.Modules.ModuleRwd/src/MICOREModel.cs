@@ -302,12 +302,12 @@ namespace GALRENIA.Modules.ModuleRwd
 
             if (global::ActionService.CommObjects.Instance.m_SelectedPCSCReader != "Not Used")
             {
-                // With a PC/SC reader selected, register commands need both a closed reader and
-                // the DIRECT PC/SC mode.
+                // With a PC/SC reader selected, register commands need both an open reader
+                // (ReaderOpen reads back inverted) and the DIRECT PC/SC mode.
                 return (!profileModel.ReaderOpen && global::ActionService.CommObjects.Instance.pcscMode == global::ActionService.PCSC_MODE.DIRECT);
             }
 
-            // When no PC/SC reader is selected, only the closed-reader check applies; the PC/SC
+            // When no PC/SC reader is selected, only the open-reader check applies; the PC/SC
             // mode is not consulted.
             return !profileModel.ReaderOpen;
         }

@@ -113,7 +113,8 @@ namespace GALRENIA.Modules.ModuleRwd
         }
 
         /// <summary>
-        /// Command guard: it returns true only while the reader is not open.
+        /// Command guard: it returns true only while the reader is open (ReaderOpen reads back
+        /// inverted).
         /// </summary>
         private bool CanExecuteCommand(object arg)
         {
