@@ -428,8 +428,9 @@ static uint16_t value_cmd(void *pDataParams, uint8_t bCmd, uint8_t bFileNo, uint
     {
         memcpy(&aParams[1], pValue, 4);
     }
-    return al_copy(al_cmd(pDataParams, bCmd, aParams, (uint16_t)((bCmd == DF_CMD_GET_VALUE) ? 1 : 5), &wOut, AL_TMI),
-        (bCmd == DF_CMD_GET_VALUE) ? pValue : NULL, wOut, 4);
+    uint16_t wStatus = al_cmd(pDataParams, bCmd, aParams, (uint16_t)((bCmd == DF_CMD_GET_VALUE) ? 1 : 5), &wOut, AL_TMI);
+
+    return al_copy(wStatus, (bCmd == DF_CMD_GET_VALUE) ? pValue : NULL, wOut, 4);
 }
 
 static uint16_t read_records(void *pDataParams, uint8_t bFileNo, const uint8_t *pRecNo, const uint8_t *pCount,
@@ -498,8 +499,9 @@ static uint16_t commit(void *pDataParams, uint8_t bOption, uint8_t *pTmc, uint8_
 static uint16_t commit_reader_id(void *pDataParams, const uint8_t *pTmri, uint8_t *pEncTmri)
 {
     uint16_t wOut;
+    uint16_t wStatus = al_cmd(pDataParams, DF_CMD_COMMIT_READER_ID, pTmri, DF_TMRI_LEN, &wOut, AL_TMI);
 
-    return al_copy(al_cmd(pDataParams, DF_CMD_COMMIT_READER_ID, pTmri, DF_TMRI_LEN, &wOut, AL_TMI), pEncTmri, wOut, DF_TMRI_LEN);
+    return al_copy(wStatus, pEncTmri, wOut, DF_TMRI_LEN);
 }
 
 /* The transaction MAC the card computes at commit, from the same TMI. */
@@ -813,8 +815,9 @@ SIM_LOGGED(phalMfdf_ChangeKeySettings, (void *pDataParams, uint8_t bKeySettings)
 SIM_LOGGED(phalMfdf_GetKeySettings, (void *pDataParams, uint8_t *pResponse), (pDataParams, pResponse))
 {
     uint16_t wOut;
+    uint16_t wStatus = al_cmd(pDataParams, DF_CMD_GET_KEY_SETTINGS, NULL, 0, &wOut, 0);
 
-    return al_copy(al_cmd(pDataParams, DF_CMD_GET_KEY_SETTINGS, NULL, 0, &wOut, 0), pResponse, wOut, 2);
+    return al_copy(wStatus, pResponse, wOut, 2);
 }
 
 SIM_LOGGED(phalMfdf_ChangeKey, (void *pDataParams, uint16_t wOption, uint16_t wKeyNo, uint16_t wKeyVer,
@@ -829,8 +832,9 @@ SIM_LOGGED(phalMfdf_GetKeyVersion, (void *pDataParams, uint8_t bKeyNo, uint8_t *
     (pDataParams, bKeyNo, pResponse))
 {
     uint16_t wOut;
+    uint16_t wStatus = al_cmd(pDataParams, DF_CMD_GET_KEY_VERSION, &bKeyNo, 1, &wOut, 0);
 
-    return al_copy(al_cmd(pDataParams, DF_CMD_GET_KEY_VERSION, &bKeyNo, 1, &wOut, 0), pResponse, wOut, 1);
+    return al_copy(wStatus, pResponse, wOut, 1);
 }
 
 SIM_LOGGED(phalMfdf_CreateApplication, (void *pDataParams, uint8_t bOption, const uint8_t *pAid, uint8_t bKeySettings1,
@@ -882,15 +886,17 @@ SIM_LOGGED(phalMfdf_FormatPICC, (void *pDataParams), (pDataParams))
 SIM_LOGGED(phalMfdf_GetVersion, (void *pDataParams, uint8_t *pVerInfo), (pDataParams, pVerInfo))
 {
     uint16_t wOut;
+    uint16_t wStatus = al_cmd(pDataParams, DF_CMD_GET_VERSION, NULL, 0, &wOut, 0);
 
-    return al_copy(al_cmd(pDataParams, DF_CMD_GET_VERSION, NULL, 0, &wOut, 0), pVerInfo, wOut, 28);
+    return al_copy(wStatus, pVerInfo, wOut, 28);
 }
 
 SIM_LOGGED(phalMfdf_FreeMem, (void *pDataParams, uint8_t *pMemInfo), (pDataParams, pMemInfo))
 {
     uint16_t wOut;
+    uint16_t wStatus = al_cmd(pDataParams, DF_CMD_FREE_MEM, NULL, 0, &wOut, 0);
 
-    return al_copy(al_cmd(pDataParams, DF_CMD_FREE_MEM, NULL, 0, &wOut, 0), pMemInfo, wOut, 3);
+    return al_copy(wStatus, pMemInfo, wOut, 3);
 }
 
 static uint16_t set_configuration(void *pDataParams, uint8_t bOption, const uint8_t *pData, uint8_t bDataSize)
@@ -912,8 +918,9 @@ SIM_LOGGED(phalMfdf_SetConfiguration, (void *pDataParams, uint8_t bOption, const
 SIM_LOGGED(phalMfdf_GetCardUID, (void *pDataParams, uint8_t *pUid), (pDataParams, pUid))
 {
     uint16_t wOut;
+    uint16_t wStatus = al_cmd(pDataParams, DF_CMD_GET_CARD_UID, NULL, 0, &wOut, 0);
 
-    return al_copy(al_cmd(pDataParams, DF_CMD_GET_CARD_UID, NULL, 0, &wOut, 0), pUid, wOut, DF_UID_LEN);
+    return al_copy(wStatus, pUid, wOut, DF_UID_LEN);
 }
 
 SIM_LOGGED(phalMfdf_GetFileIDs, (void *pDataParams, uint8_t *pFid, uint8_t *pbNumFIDs), (pDataParams, pFid, pbNumFIDs))

@@ -939,7 +939,9 @@ static uint16_t mfp_write_blocks(void *pDataParams, int iTmi, uint16_t wBlockNr,
         return SIM_STATUS(COMP_AL, ERR_INVALID_PARAMETER);
     }
     memcpy(&aTx[3], pBlocks, (size_t)bNumBlocks * MFP_BLOCK_SIZE);
-    return mfp_tm(mfp_sl3(pDataParams, iTmi, aTx, (uint16_t)(3 + bNumBlocks * MFP_BLOCK_SIZE), aRx, &wRxLen), aRx, wRxLen, pTmc, pTmv);
+    uint16_t wStatus = mfp_sl3(pDataParams, iTmi, aTx, (uint16_t)(3 + bNumBlocks * MFP_BLOCK_SIZE), aRx, &wRxLen);
+
+    return mfp_tm(wStatus, aRx, wRxLen, pTmc, pTmv);
 }
 
 /* [command, block (, destination block) (, value)]: increment, decrement, restore, transfer,
@@ -961,7 +963,9 @@ static uint16_t mfp_value_cmd(void *pDataParams, uint8_t bCmd, uint16_t wBlockNr
         memcpy(&aTx[wTxLen], pValue, 4);
         wTxLen = (uint16_t)(wTxLen + 4);
     }
-    return mfp_tm(mfp_sl3(pDataParams, MFP_TMI_CMD, aTx, wTxLen, aRx, &wRxLen), aRx, wRxLen, pTmc, pTmv);
+    uint16_t wStatus = mfp_sl3(pDataParams, MFP_TMI_CMD, aTx, wTxLen, aRx, &wRxLen);
+
+    return mfp_tm(wStatus, aRx, wRxLen, pTmc, pTmv);
 }
 
 /* The Classic authentication of a card in SL1 or SL2 through ISO14443-3, in the frame mfc.c
