@@ -112,8 +112,8 @@ namespace BraviNor.alMfdfEv2 {
                 pPalMifare != null? pPalMifare.m_pDataParams : IntPtr.Zero,
                 pKeyStore != null? pKeyStore.m_pDataParams : IntPtr.Zero,
                 pCryptoEnc != null? pCryptoEnc.m_pDataParams : IntPtr.Zero,
-                pCryptoMAC != null? pCryptoMAC.m_pDataParams : IntPtr.Zero,
                 pCryptoRng != null? pCryptoRng.m_pDataParams : IntPtr.Zero,
+                pCryptoMAC != null? pCryptoMAC.m_pDataParams : IntPtr.Zero,
                 pTMIUtils != null ? pTMIUtils.m_pDataParams : IntPtr.Zero,
                 pAlVcaParams != null? pAlVcaParams.m_pDataParams : IntPtr.Zero,
                 pHalparams != null? pHalparams.m_pDataParams : IntPtr.Zero);
