@@ -4270,8 +4270,8 @@ namespace ActionService
                 byte[] data = (byte[])sendData.ArgumentMap["Data"][0];
                 byte[] received_data = null;
                 // SAM encryption, decryption and verification are switched off in the HAL so the
-                // raw data passes through unchanged. They are switched back on below after a
-                // successful exchange.
+                // raw data passes through unchanged. They are switched back on below, after the
+                // exchange or in the catch block when it fails.
                 CommObjects.Instance.m_hal[BraviNor.Hal.Config.SamConfigEncryptionMode] = 0;
                 CommObjects.Instance.m_hal[BraviNor.Hal.Config.SamConfigDecryptionMode] = 0;
                 CommObjects.Instance.m_hal[BraviNor.Hal.Config.SamConfigVerification] = 0;
@@ -4297,14 +4297,21 @@ namespace ActionService
                 // reported.
                 result.ArgumentMap.Add("outData", new List<object>() { received_data.Clone(), typeof(byte[]) });
                 CommObjects.Instance.Log_Pegoda2_X_mode(eLogOption.End, 1, log.pLogEntries);
-                // Setting these three settings back to 1 runs only on the success path after
-                // logging.
+                // On the success path these three settings are set back to 1 after logging.
                 CommObjects.Instance.m_hal[BraviNor.Hal.Config.SamConfigEncryptionMode] = 0x01;
                 CommObjects.Instance.m_hal[BraviNor.Hal.Config.SamConfigDecryptionMode] = 0x01;
                 CommObjects.Instance.m_hal[BraviNor.Hal.Config.SamConfigVerification] = 0x01;
             }
             catch (Exception e)
             {
+                // A failed exchange switches them back on as well. With no reader HAL there was
+                // nothing to switch off.
+                if (CommObjects.Instance.m_hal != null)
+                {
+                    CommObjects.Instance.m_hal[BraviNor.Hal.Config.SamConfigEncryptionMode] = 0x01;
+                    CommObjects.Instance.m_hal[BraviNor.Hal.Config.SamConfigDecryptionMode] = 0x01;
+                    CommObjects.Instance.m_hal[BraviNor.Hal.Config.SamConfigVerification] = 0x01;
+                }
                 result.ErrorMessage = e.Message;
                 log.pLogEntries[0].pString += " " + result.ErrorMessage;
                 CommObjects.Instance.Log_Pegoda2_X_mode(eLogOption.End, 1, log.pLogEntries);

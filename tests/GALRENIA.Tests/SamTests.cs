@@ -271,6 +271,26 @@ namespace GALRENIA.Tests
             Assert.Equal(-1, DumpSessionKey().Status);
         }
 
+        /// <summary>
+        /// The Change Key MIFARE page's raw exchange to a card that is not activated fails, and the
+        /// SAM's encryption, decryption and verification are switched back on, as after a
+        /// successful one.
+        /// </summary>
+        [Fact]
+        public void AFailedRawExchangeSwitchesTheSamsEncryptionBackOn()
+        {
+            Open("Classic1K");
+            OpenProfile();
+            BraviNor.Hal.Generic hal = (BraviNor.Hal.Generic)typeof(CommObjects)
+                .GetField("m_hal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(CommObjects.Instance);
+
+            Assert.Equal(-1, Run("SAM_RawExchange", "Data", new byte[] { 0x30, 0x04 }).Status);
+
+            Assert.Equal(1, hal[BraviNor.Hal.Config.SamConfigEncryptionMode]);
+            Assert.Equal(1, hal[BraviNor.Hal.Config.SamConfigDecryptionMode]);
+            Assert.Equal(1, hal[BraviNor.Hal.Config.SamConfigVerification]);
+        }
+
         [Fact]
         public void ActivateIdleThroughTheSamGivesTheCardInTheReadersField()
         {
