@@ -3452,12 +3452,13 @@ namespace ActionService
                                                   (Int64)sendData.ArgumentMap["MaxChainBlocks"][0])                          // M
                                      );
                 // Mode 0x03 is followed by a full reader reset. The reset result replaces the lock
-                // or unlock result, so the caller sees the reset status.
+                // or unlock result, so the caller sees the reset status. A reopened SAM's own
+                // "SelectedAVmode: " line is replaced by this one.
                 if ((LockUnlock_Mode)sendData.ArgumentMap["Mode"][0] == (LockUnlock_Mode)0x03)
                 {
                     result = ResetReader();
                     string temp_log = string.Format("Select AV2 mode @ Logical channel 0");
-                    result.ArgumentMap.Add("SelectedAVmode: ", new List<object>() { temp_log, typeof(string) });
+                    result.ArgumentMap["SelectedAVmode: "] = new List<object>() { temp_log, typeof(string) };
                 }
                 CommObjects.Instance.Log_Pegoda2_X_mode(eLogOption.End, 1, log.pLogEntries);
             }
@@ -4439,16 +4440,15 @@ namespace ActionService
                 {
                     string SelectedReader = CommObjects.Instance.m_SelectedSamReader;
                     result.ArgumentMap.Add("SelectedReader", new List<object>() { SelectedReader, typeof(string) });
-                    // For the X-mode reader and the no-reader case, the result of SamX.ResetReader
-                    // is discarded. The method returns this request object, with the reader name
-                    // added to it.
-                    CommObjects.Instance.SamX.ResetReader(result);
+                    // For the X-mode reader and the no-reader case, this request object carries
+                    // the reader name to SamX.ResetReader, whose result is returned.
+                    result = CommObjects.Instance.SamX.ResetReader(result);
                 }
                 else if (CommObjects.Instance.cl_reader == CL_READER.No_reader)
                 {
                     string SelectedReader = CommObjects.Instance.m_SelectedSamReader;
                     result.ArgumentMap.Add("SelectedReader", new List<object>() { SelectedReader, typeof(string) });
-                    CommObjects.Instance.SamX.ResetReader(result);
+                    result = CommObjects.Instance.SamX.ResetReader(result);
                 }
                 else
                 {

@@ -272,6 +272,19 @@ namespace GALRENIA.Tests
         }
 
         /// <summary>
+        /// The SAM's reader reset (the end of Lock/Unlock's Activate AV2) with no reader left
+        /// open, once the profile is closed: the SAM cannot be reopened, and the reset says so.
+        /// </summary>
+        [Fact]
+        public void AResetThatCannotReopenTheSamReportsTheFailure()
+        {
+            OpenProfile();
+            m_dialog.Close();
+
+            Assert.Equal(-1, new AccessSamDao().ResetReader().Status);
+        }
+
+        /// <summary>
         /// The Change Key MIFARE page's raw exchange to a card that is not activated fails, and the
         /// SAM's encryption, decryption and verification are switched back on, as after a
         /// successful one.
