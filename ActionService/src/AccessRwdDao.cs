@@ -628,8 +628,8 @@ namespace ActionService
 
 
         /// <summary>
-        /// The same as SetFDT except for the last frame byte and m_timeMode. Both methods pass 1 to
-        /// TIMING_MODE on non-X-mode readers.
+        /// The same as SetFDT except for the last frame byte, m_timeMode and the TIMING_MODE value
+        /// on non-X-mode readers: 2 (OT) here, 1 (FDT) there.
         /// </summary>
         public static RwdData SetOT()
         {
@@ -648,7 +648,7 @@ namespace ActionService
                 }
                 else
                 {
-                    receiveData = CheckSuccess(CommObjects.Instance.m_hal.SetConfig(Config.TIMING_MODE, 1));
+                    receiveData = CheckSuccess(CommObjects.Instance.m_hal.SetConfig(Config.TIMING_MODE, 2));
                     CommObjects.Instance.m_timeMode = "OT";
                 }
                 CommObjects.Instance.m_timing_mode = TIMING_MODE.OT;

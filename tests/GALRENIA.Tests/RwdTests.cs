@@ -142,5 +142,17 @@ namespace GALRENIA.Tests
             Assert.Equal(0, reset.Status);
             Assert.EndsWith("us", reset.ProcessingTime);
         }
+
+        /// <summary>The menu's OT timing mode puts the reader in its OT mode (2), not FDT (1).</summary>
+        [Fact]
+        public void OtTimingModeSetsTheReadersOtMode()
+        {
+            BraviNor.Hal.Generic hal = (BraviNor.Hal.Generic)typeof(CommObjects)
+                .GetField("m_hal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(CommObjects.Instance);
+
+            Assert.Equal(0, AccessRwdDao.SetOT().Status);
+
+            Assert.Equal(2, hal[BraviNor.Hal.Config.TIMING_MODE]);
+        }
     }
 }
