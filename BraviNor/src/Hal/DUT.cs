@@ -82,7 +82,11 @@ namespace BraviNor.Hal
         protected static extern UInt16 phhalHw_DUT_Init(IntPtr pDataParams);
         public Status_t DUT_Init()
         {
-            Status_t status = (Status_t)phhalHw_DUT_Init(m_pDataParams);
+            // The native init takes all eight parameters below: the BAL, slot and buffers that the
+            // last Init stored in the data params are handed to it again.
+            Status_t status = (Status_t)phhalHw_DUT_Init(m_pDataParams, (UInt16)Marshal.SizeOf(typeof(DataParams_t)),
+                m_DataParamsInt[0].pBalDataParams, m_DataParamsInt[0].bSlotNumber, m_DataParamsInt[0].pTxBuffer,
+                m_DataParamsInt[0].wTxBufSize, m_DataParamsInt[0].pRxBuffer, m_DataParamsInt[0].wRxBufSize);
 
             return status;
         }
