@@ -124,11 +124,12 @@ namespace GALRENIA.Modules.ModuleMfp
         {
             get
             {
-                // Matches on KeyNr only, and the first match wins.
+                // Matches on KeyNr only, and the first match wins. A key number the store lacks,
+                // such as that of the default empty key, takes the row's own key.
                 var selectedKeyItem = KeyStoreModel.OfType<KeyStoreSWModel>()
-                    .Where(key => SelectedKey.KeyNr == key.KeyNr).FirstOrDefault();
+                    .Where(key => SelectedKey.KeyNr == key.KeyNr).FirstOrDefault() ?? SelectedKey as KeyStoreSWModel;
                 // Version 0 maps to KeyVa, 1 to KeyVb and 2 to KeyVc. Any other version falls back
-                // to KeyVa. The choice is written onto the item in the local copy.
+                // to KeyVa. The choice is written onto the item found, in the local copy or the row.
                 switch (SelectedKey.SelectedKeyVersion)
                 {
                     case 0:
@@ -154,7 +155,7 @@ namespace GALRENIA.Modules.ModuleMfp
             get
             {
                 var selectedKeyItem = KeyStoreModel.OfType<KeyStoreSWModel>()
-                    .Where(key => SelectedKey.KeyNr == key.KeyNr).FirstOrDefault();
+                    .Where(key => SelectedKey.KeyNr == key.KeyNr).FirstOrDefault() ?? SelectedKey as KeyStoreSWModel;
                 // Sets the item's SelectedKey by version as a side effect, like SelectedKeyValue,
                 // before returning KeyType.
                 switch (SelectedKey.SelectedKeyVersion)
