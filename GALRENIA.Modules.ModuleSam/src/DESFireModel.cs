@@ -1057,12 +1057,13 @@ namespace GALRENIA.Modules.ModuleSam
                             byte[] packet = new byte[DESFireWriteXheader.Length + DESFireWriteXData.Length];
 
                             // The payload buffer is sized from the declared header length, not
-                            // from the number of bytes typed after the header.
+                            // from the number of bytes typed after the header: missing bytes stay
+                            // zero, and bytes typed past the declared length are not sent.
                             byte[] payload = new byte[slice];
 
                             int index = DESFireWriteXheaderSize;
                             int stop = 0;
-                            while (index < writeXPayload.Length)
+                            while (index < writeXPayload.Length && stop < payload.Length)
                             {
                                 payload[stop] = writeXPayload[index];
                                 index++;
