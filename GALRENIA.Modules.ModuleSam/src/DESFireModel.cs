@@ -999,9 +999,8 @@ namespace GALRENIA.Modules.ModuleSam
                     }
                     byte[] writeXPayload = HexStringConverter.StringToByteArray(SelectedWriteXData, WriteXDataMask);
                     template = SelectedWriteXTemplate;
-                    // Only WriteData templates are sent by this method, and only those are split
-                    // into chunks. Any other selected template falls through without sending
-                    // anything.
+                    // Only WriteData templates are split into chunks. Any other selected template
+                    // goes out as typed, in one frame.
                     if (template.Key.StartsWith("WriteData"))
                     {
                         // The WriteData frame starts with an 8-byte header: command byte, file
@@ -1175,6 +1174,10 @@ namespace GALRENIA.Modules.ModuleSam
                                 }
                             }
                         }
+                    }
+                    else
+                    {
+                        DESFireWriteXCommand(SamAV2Option, SamAV2Crypto, writeXPayload);
                     }
                 }));
         }
