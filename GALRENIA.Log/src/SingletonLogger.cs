@@ -59,11 +59,12 @@ namespace GALRENIA.Log
             }
 
             /// <summary>
-            /// Only the message and exception are copied, so Severity and Date keep their default
-            /// values.
+            /// The entry takes the severity of the logging method and the time it is recorded.
             /// </summary>
-            public LogingData(LogEventArgs e)
+            public LogingData(LogEventArgs e, LogSeverity severity)
             {
+                Severity = severity;
+                Date = DateTime.Now;
                 Message = e.Message;
                 Exception = e.Exception;
             }
@@ -167,7 +168,7 @@ namespace GALRENIA.Log
         public void Debug(string message, Exception exception)
         {
             if (m_isDebug)
-                OnLog(new LogEventArgs(message));
+                OnLog(new LogEventArgs(message), LogSeverity.Debug);
         }
 
         public void Info(string message)
@@ -179,7 +180,7 @@ namespace GALRENIA.Log
         public void Info(string message, Exception exception)
         {
             if (m_isInfo)
-                OnLog(new LogEventArgs(message));
+                OnLog(new LogEventArgs(message), LogSeverity.Info);
         }
 
         public void Warning(string message)
@@ -191,7 +192,7 @@ namespace GALRENIA.Log
         public void Warning(string message, Exception exception)
         {
             if (m_isWarning)
-                OnLog(new LogEventArgs(message));
+                OnLog(new LogEventArgs(message), LogSeverity.Warning);
         }
 
         public void Error(string message)
@@ -203,7 +204,7 @@ namespace GALRENIA.Log
         public void Error(string message, Exception exception)
         {
             if (m_isError)
-                OnLog(new LogEventArgs(message));
+                OnLog(new LogEventArgs(message), LogSeverity.Error);
         }
 
         public void Fatal(string message)
@@ -215,12 +216,12 @@ namespace GALRENIA.Log
         public void Fatal(string message, Exception exception)
         {
             if (m_isFatal)
-                OnLog(new LogEventArgs(message));
+                OnLog(new LogEventArgs(message), LogSeverity.Fatal);
         }
 
         #endregion Logging methods
 
-        public void OnLog(LogEventArgs e)
+        public void OnLog(LogEventArgs e, LogSeverity severity)
         {
             // Nothing is raised or recorded unless at least one handler is subscribed.
             if (Log != null)
@@ -241,7 +242,7 @@ namespace GALRENIA.Log
                 // Handlers run before the entry is added, so during the event LogingHistory does
                 // not yet contain this message.
                 Log(this, e);
-                m_logingHistory.Add(new LogingData(e));
+                m_logingHistory.Add(new LogingData(e, severity));
             }
         }
 

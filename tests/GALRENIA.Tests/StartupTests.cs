@@ -160,6 +160,16 @@ namespace GALRENIA.Tests
     [Collection("SingletonLogger")]
     public class StartupLogTests
     {
+        private class Observer : ILog
+        {
+            public LogEventArgs Last;
+
+            public void Log(object sender, LogEventArgs e)
+            {
+                Last = e;
+            }
+        }
+
         [Fact]
         public void LogLinesAtOrAboveTheSeverityGoToTheLogFile()
         {
@@ -186,6 +196,30 @@ namespace GALRENIA.Tests
 
             Assert.Equal(new[] { "phalOpen [ENTRY] = 0", "phalOpen [LEAVE] = Error" }, File.ReadAllLines(fileName));
             Directory.Delete(Path.GetDirectoryName(fileName), true);
+        }
+
+        [Fact]
+        public void TheLogPaneEntryShowsTheSeverityAndTimeOfItsMessage()
+        {
+            var logger = SingletonLogger.Instance;
+            var severity = logger.Severity;
+            var observer = new Observer();
+            DateTime before = DateTime.Now;
+            logger.Attach(observer);
+            try
+            {
+                logger.Severity = LogSeverity.Warning;
+                logger.Warning("phalOpen [ENTRY] = 0");
+            }
+            finally
+            {
+                logger.Detach(observer);
+                logger.Severity = severity;
+            }
+
+            SingletonLogger.LogingData entry = logger.LogingHistory[logger.LogingHistory.Count - 1];
+            Assert.Equal(LogSeverity.Warning, entry.Severity);
+            Assert.InRange(entry.Date, before, DateTime.Now);
         }
     }
 
