@@ -168,7 +168,7 @@ namespace GALRENIA.Log
         public void Debug(string message, Exception exception)
         {
             if (m_isDebug)
-                OnLog(new LogEventArgs(message), LogSeverity.Debug);
+                OnLog(new LogEventArgs(message) { Exception = exception }, LogSeverity.Debug);
         }
 
         public void Info(string message)
@@ -180,7 +180,7 @@ namespace GALRENIA.Log
         public void Info(string message, Exception exception)
         {
             if (m_isInfo)
-                OnLog(new LogEventArgs(message), LogSeverity.Info);
+                OnLog(new LogEventArgs(message) { Exception = exception }, LogSeverity.Info);
         }
 
         public void Warning(string message)
@@ -192,7 +192,7 @@ namespace GALRENIA.Log
         public void Warning(string message, Exception exception)
         {
             if (m_isWarning)
-                OnLog(new LogEventArgs(message), LogSeverity.Warning);
+                OnLog(new LogEventArgs(message) { Exception = exception }, LogSeverity.Warning);
         }
 
         public void Error(string message)
@@ -204,7 +204,7 @@ namespace GALRENIA.Log
         public void Error(string message, Exception exception)
         {
             if (m_isError)
-                OnLog(new LogEventArgs(message), LogSeverity.Error);
+                OnLog(new LogEventArgs(message) { Exception = exception }, LogSeverity.Error);
         }
 
         public void Fatal(string message)
@@ -216,7 +216,7 @@ namespace GALRENIA.Log
         public void Fatal(string message, Exception exception)
         {
             if (m_isFatal)
-                OnLog(new LogEventArgs(message), LogSeverity.Fatal);
+                OnLog(new LogEventArgs(message) { Exception = exception }, LogSeverity.Fatal);
         }
 
         #endregion Logging methods

@@ -221,6 +221,26 @@ namespace GALRENIA.Tests
             Assert.Equal(LogSeverity.Warning, entry.Severity);
             Assert.InRange(entry.Date, before, DateTime.Now);
         }
+
+        [Fact]
+        public void AnExceptionGivenWithAMessageReachesTheObserversAndTheLogPane()
+        {
+            var logger = SingletonLogger.Instance;
+            var observer = new Observer();
+            var exception = new InvalidOperationException("phalOpen");
+            logger.Attach(observer);
+            try
+            {
+                logger.Error("phalOpen [LEAVE] = Error", exception);
+            }
+            finally
+            {
+                logger.Detach(observer);
+            }
+
+            Assert.Same(exception, observer.Last.Exception);
+            Assert.Same(exception, logger.LogingHistory[logger.LogingHistory.Count - 1].Exception);
+        }
     }
 
     public class StartupHistoryTests
