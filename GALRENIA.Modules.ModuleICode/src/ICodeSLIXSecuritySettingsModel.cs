@@ -434,7 +434,10 @@ namespace GALRENIA.Modules.ModuleICode
 
                         // Each checked feature causes a separate SLIX_PasswordProtect call with
                         // the same empty ICodeData. If both boxes are checked, the command is sent
-                        // twice.
+                        // twice, EAS first, so it goes out before the AFI configuration is set.
+                        if (PwdChkEAS == true)
+                            m_provider.ExecuteICodeCommand("SLIX_PasswordProtect", data);
+
                         if (PwdChkAFI == true)
                         {
                             // SetConfig is sent only while no UID is shown (see
@@ -443,9 +446,6 @@ namespace GALRENIA.Modules.ModuleICode
                             ChkUnaddressed_SetConfig_Command(0x00, 0x62);
                             m_provider.ExecuteICodeCommand("SLIX_PasswordProtect", data);
                         }
-
-                        if (PwdChkEAS == true)
-                            m_provider.ExecuteICodeCommand("SLIX_PasswordProtect", data);
                     }
                     else
                     {
