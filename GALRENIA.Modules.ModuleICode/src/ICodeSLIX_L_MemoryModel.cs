@@ -712,18 +712,19 @@ namespace GALRENIA.Modules.ModuleICode
                     try
                     {
                         DataGridBackgroundColorTransparent();
-                        // The loop runs once per selected row, but every pass sends the same block
-                        // number, taken from SelectedStartAddr, and updates the row with that
-                        // label.
+                        // The loop runs once per selected row. With one row selected the block is
+                        // taken from SelectedStartAddr, which a row click sets; with several rows
+                        // each pass locks that row's own block and updates that row.
                         foreach (SLIX_L_CardData selectedItem in SelectedSLIX_L_Data)
                         {
                             ICodeData arguments = new ICodeData();
                             byte options = (byte)0;
-                            byte BlockNo = HexStringConverter.StringToByte(SelectedStartAddr, MaskType.USERINPUT); ;
+                            string block = SelectedSLIX_L_Data.Count > 1 ? selectedItem.Block : SelectedStartAddr;
+                            byte BlockNo = HexStringConverter.StringToByte(block, MaskType.USERINPUT); ;
                             arguments.ArgumentMap.Add(@"Option", new List<object>() { options, typeof(byte) });
                             arguments.ArgumentMap.Add(@"BlockNo", new List<object>() { BlockNo, typeof(byte) });
                             ICodeData icodeData = m_provider.ExecuteICodeCommand("SLIX_L_LockBlock", arguments);
-                            SLIX_L_CardData item_to_update = ICodeSLIX_L_Data.Where(item => item.Block.Equals(SelectedStartAddr, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
+                            SLIX_L_CardData item_to_update = ICodeSLIX_L_Data.Where(item => item.Block.Equals(block, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
                             if (icodeData.Status == Status.SUCCESS)
                             {
                                 // LockStatus is set only when the reader reports SUCCESS. A failed
