@@ -379,9 +379,12 @@ namespace GALRENIA.Modules.ModuleDESFire
                 {
                     byte[] buffer = (byte[])(DF_Names_Result.ArgumentMap["DFBuffer"][0] as byte[]).Clone();
                     // An empty record stops the whole listing at once, including any pages still
-                    // to come, and leaves ISOAppIdEV1 unchanged.
+                    // to come, and leaves ISOAppIdEV1 unchanged. Logging and history are turned
+                    // back on first, as at the end of each pass.
                     if (buffer.Length <= 0)
                     {
+                        GlobalCommands.DisableLogCommand.Execute(null, null);
+                        GlobalCommands.DisableHistoryCommand.Execute(null, null);
                         return;
                     }
                     byte[] appID = new byte[3];

@@ -143,8 +143,14 @@ namespace GALRENIA.Modules.ModuleDESFire
                         // in the result map.
                         var DFFullBuffer = (CmdResult.ArgumentMap["DFBuffer"][0] as byte[]).Clone() as byte[];
                         // An empty buffer ends the whole scan, not just this entry, so later
-                        // applications are never read.
-                        if (DFFullBuffer.Length <= 0) return;
+                        // applications are never read. Logging and history are turned back on
+                        // first, as at the end of each pass.
+                        if (DFFullBuffer.Length <= 0)
+                        {
+                            GlobalCommands.DisableLogCommand.Execute(null, null);
+                            GlobalCommands.DisableHistoryCommand.Execute(null, null);
+                            return;
+                        }
                         var appId = new byte[3];
                         var bFIDBuffer = new byte[2];
                         // The length is cast to byte, so an entry over 255 bytes wraps and the
