@@ -969,7 +969,8 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     Ntagi2cData ntagi2c = new Ntagi2cData();
                     byte[] result = new byte[4];
 
-                    // Only byte 0 comes from the text, and bytes 1 to 3 go out as zero.
+                    // Only byte 0 comes from the text. Bytes 1 to 3 go out as zero to the session
+                    // register and as read from the tag to the configuration block.
                     result[0] = HexStringConverter.StringToByte(TxtEnergyHarvestingConfig.ToString(), MaskType.Standard);
 
                     byte BlockAddr;
@@ -986,6 +987,13 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     {
                         BlockAddr = HexStringConverter.StringToByte("61", MaskType.Number);
 
+                        // This block also holds the event detection mode in byte 2.
+                        Ntagi2cData blockData = new Ntagi2cData();
+                        blockData.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
+                        blockData.ArgumentMap.Add("ConfigValue", new List<object>() { new byte[4], typeof(byte[]) });
+                        Ntagi2cData blockRead = m_provider.ExecuteNtagi2cCommand("NTAG5_Read Config", blockData);
+                        if (blockRead.Status == 0x00)
+                            Array.Copy((byte[])blockRead.ArgumentMap["ConfigValue"][0], 1, result, 1, 3);
 
                         ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
                         ntagi2c.ArgumentMap.Add("ConfigValue", new List<object>() { result, typeof(byte[]) });

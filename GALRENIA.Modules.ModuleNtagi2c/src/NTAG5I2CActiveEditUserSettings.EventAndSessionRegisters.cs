@@ -30,7 +30,8 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
     #region Executing functions
     /// <summary>
     /// Writes the event detection mode. Null or blank text sends nothing. The other three bytes of
-    /// the 4-byte block go out as zero.
+    /// the 4-byte block go out as zero to the session register and as read from the tag to the
+    /// configuration block, which also holds the energy harvesting byte in byte 0.
     /// </summary>
     private void Execute_WriteEventDetectionConfig(object sender)
     {
@@ -54,6 +55,12 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
                 {
                     uCBlockAddress = HexStringConverter.StringToByte("61", MaskType.Number);
                     command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
+                    ActionService.Ntagi2cData blockData = new ActionService.Ntagi2cData();
+                    blockData.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
+                    blockData.ArgumentMap.Add("ConfigValue", new List<object>() { new byte[4], typeof(System.Byte[]) });
+                    var blockRead = m_provider.ExecuteNtagi2cCommand("NTAG5_Read Config", blockData);
+                    if (blockRead.Status == 0)
+                        Array.Copy((byte[])blockRead.ArgumentMap["ConfigValue"][0], configvalue, 4);
                     configvalue[2] = HexStringConverter.StringToByte(TxtEventDetectionConfig.ToString(), MaskType.Mask1);
                 }
                 

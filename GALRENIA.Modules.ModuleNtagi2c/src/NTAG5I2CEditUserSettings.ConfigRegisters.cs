@@ -567,8 +567,8 @@ namespace GALRENIA.Modules.ModuleNtagi2c
     }
 
     /// <summary>
-    /// Writes the energy-harvesting byte into index 0 of a four-byte block; bytes 1 to 3 are sent
-    /// as zero.
+    /// Writes the energy-harvesting byte into index 0 of a four-byte block. In the session area
+    /// bytes 1 to 3 are sent as zero; in the configuration area they are sent as read from the tag.
     /// </summary>
     private void Execute_WriteEnergyHarvestingConfig(object sender)
     {
@@ -593,6 +593,14 @@ namespace GALRENIA.Modules.ModuleNtagi2c
          {
           nBlockAddr = HexStringConverter.StringToByte("61", MaskType.Number);      
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
+          // This block also holds the event-detection byte in index 2, so bytes 1 to 3 are read
+          // first and written back unchanged.
+          Ntagi2cData blockData = new Ntagi2cData();
+          blockData.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
+          blockData.ArgumentMap.Add("ConfigValue", new List<object> { new byte[4], typeof(byte[]) });
+          Ntagi2cData blockRead = m_provider.ExecuteNtagi2cCommand("NTAG5_Read Config", blockData);
+          if (blockRead.Status == 0x00)
+            Array.Copy((byte[])blockRead.ArgumentMap["ConfigValue"][0], 1, receivebuffer, 1, 3);
          }
              
          data.ArgumentMap.Add("ConfigValue", new List<object> { receivebuffer, typeof(byte[]) });
@@ -796,7 +804,13 @@ namespace GALRENIA.Modules.ModuleNtagi2c
              data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
              // In the configuration area the event-detection byte goes into index 2 of the block
              // addressed by "61", the same address string the energy-harvesting write uses; bytes
-             // 0, 1 and 3 of that block are sent as zero.
+             // 0, 1 and 3 of that block are read first and written back unchanged.
+             Ntagi2cData blockData = new Ntagi2cData();
+             blockData.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
+             blockData.ArgumentMap.Add("ConfigValue", new List<object> { new byte[4], typeof(byte[]) });
+             Ntagi2cData blockRead = m_provider.ExecuteNtagi2cCommand("NTAG5_Read Config", blockData);
+             if (blockRead.Status == 0x00)
+               Array.Copy((byte[])blockRead.ArgumentMap["ConfigValue"][0], receivebuffer, 4);
              receivebuffer[2] = HexStringConverter.StringToByte((TxtEventDetectionConfig.ToString()), MaskType.DataOnly);
             }
              
