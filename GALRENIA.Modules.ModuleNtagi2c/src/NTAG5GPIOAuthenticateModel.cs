@@ -1193,7 +1193,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 {
                     var parameters = new Ntagi2cData();
                     // Codes here match the bits decoded by Parameter Request, and 26 kbps both
-                    // ways is sent as 0x00. Only one rate is sent at a time. A name not in this
+                    // ways and 320.9 us are sent as 0x00. Only one rate is sent at a time. A name not in this
                     // list leaves ParameterBitRates at its last value, which starts as "".
                     switch (SelectedBitRates)
                     {
@@ -1230,11 +1230,11 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         switch (SelectedTimingInfo)
                         {
                             case "TIMING_160_5_US":
-                                ParameterTimingInfo = "0x00";
+                                ParameterTimingInfo = "0x01";
                                 break;
 
                             case "TIMING_320_9_US":
-                                ParameterTimingInfo = "0x01";
+                                ParameterTimingInfo = "0x00";
                                 break;
 
                             case "TIMING_80_2_US":
