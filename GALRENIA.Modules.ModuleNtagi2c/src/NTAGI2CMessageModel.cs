@@ -1583,9 +1583,10 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                                                                                              }
 
                                                                                              // The last user page follows the same rule as the
-                                                                                             // read loop. Zero-filling starts at page 6 because
-                                                                                             // pages 3 to 5 were already written above.
-                                                                                             var maxPage = userMem/4 + 3;
+                                                                                             // read loop, byte cast included, so the byte page
+                                                                                             // counter reaches it. Zero-filling starts at page 6
+                                                                                             // because pages 3 to 5 were already written above.
+                                                                                             var maxPage = (byte)(userMem/4 + 3);
                                                                                              pageNr = 0x06;
                                                                                              while (pageNr <= maxPage)
                                                                                              {
