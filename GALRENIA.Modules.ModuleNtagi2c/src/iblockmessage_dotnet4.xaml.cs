@@ -117,10 +117,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             Buffer.BlockCopy(s1.ToCharArray(), 0, payload1, 0, payload1.Length);  
 
             String s = "text/x-vcard";
-            // The MIME type bytes are built the same way, so "text/x-vcard" (12 chars) becomes a
-            // 24-byte type field with a zero byte after each character.
-            var type = new byte[s.Length*2];
-            Buffer.BlockCopy(s.ToCharArray(), 0, type, 0, type.Length);
+            // The MIME type field holds the ASCII bytes of the type name, so "text/x-vcard" (12
+            // chars) becomes a 12-byte type field.
+            var type = Encoding.ASCII.GetBytes(s);
 
             var ndefRecord = new NdefRecord  
             {  
