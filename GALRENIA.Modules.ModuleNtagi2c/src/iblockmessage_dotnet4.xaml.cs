@@ -110,11 +110,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                                 "                                TITLE:MFCEO \r\n" +
                                 "                                URL;WORK:http://jane.example\r\n" +
                               "                              END:VCARD ";
-            // Copies the UTF-16 code units of the string as raw bytes (two per char, little-endian
-            // on this platform), so the payload is UTF-16 text and not UTF-8 or ASCII; a 10-char
-            // string yields 20 bytes.
-            var payload1 = new byte[s1.Length*2];
-            Buffer.BlockCopy(s1.ToCharArray(), 0, payload1, 0, payload1.Length);  
+            // The payload is the vCard text as UTF-8 bytes, one byte per character of this ASCII
+            // text.
+            var payload1 = Encoding.UTF8.GetBytes(s1);
 
             String s = "text/x-vcard";
             // The MIME type field holds the ASCII bytes of the type name, so "text/x-vcard" (12
@@ -136,10 +134,10 @@ namespace GALRENIA.Modules.ModuleNtagi2c
              using (var streamWriter = new StreamWriter(fs))
              {
                  streamWriter.Write(ConvertToHexByteString(hdrUrl));
-                 // The NDEF bytes are read back as UTF-16 and appended after the hex text in the
+                 // The NDEF bytes are read back as UTF-8 and appended after the hex text in the
                  // same file, so the file holds the hex dump followed by a text rendering of the
                  // same bytes.
-                 streamWriter.Write(Encoding.Unicode.GetString(hdrUrl, 0, hdrUrl.Length));
+                 streamWriter.Write(Encoding.UTF8.GetString(hdrUrl, 0, hdrUrl.Length));
              }
 
         }
