@@ -100,16 +100,16 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         private void vcard2ndef()
         {
             String s1 = "BEGIN:VCARD \r\n" +
-                                "                                VERSION:3.0 \r\n" +
-                                "                                N:Doe;Jane;;;\r\n" +
-                                "                                ADR;WORK:;;1 Sample Rd;Springfield;ST;00000;USA \r\n" +
-                                "                                EMAIL;TYPE=PREF;TYPE=INTERNET:jane@work.example \r\n" +
-                                "                                EMAIL;TYPE=INTERNET:jane@home.example \r\n" +
-                                "                                ORG:Sample Corp \r\n" +
-                                "                                TEL;CELL:000-555-0100 \r\n" +
-                                "                                TITLE:MFCEO \r\n" +
-                                "                                URL;WORK:http://jane.example\r\n" +
-                              "                              END:VCARD ";
+                                "VERSION:3.0 \r\n" +
+                                "N:Doe;Jane;;;\r\n" +
+                                "ADR;WORK:;;1 Sample Rd;Springfield;ST;00000;USA \r\n" +
+                                "EMAIL;TYPE=PREF;TYPE=INTERNET:jane@work.example \r\n" +
+                                "EMAIL;TYPE=INTERNET:jane@home.example \r\n" +
+                                "ORG:Sample Corp \r\n" +
+                                "TEL;CELL:000-555-0100 \r\n" +
+                                "TITLE:MFCEO \r\n" +
+                                "URL;WORK:http://jane.example\r\n" +
+                              "END:VCARD ";
             // The payload is the vCard text as UTF-8 bytes, one byte per character of this ASCII
             // text.
             var payload1 = Encoding.UTF8.GetBytes(s1);
