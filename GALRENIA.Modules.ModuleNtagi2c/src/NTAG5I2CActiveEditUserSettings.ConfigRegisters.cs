@@ -988,12 +988,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                         BlockAddr = HexStringConverter.StringToByte("61", MaskType.Number);
 
                         // This block also holds the event detection mode in byte 2.
-                        Ntagi2cData blockData = new Ntagi2cData();
-                        blockData.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
-                        blockData.ArgumentMap.Add("ConfigValue", new List<object>() { new byte[4], typeof(byte[]) });
-                        Ntagi2cData blockRead = m_provider.ExecuteNtagi2cCommand("NTAG5_Read Config", blockData);
-                        if (blockRead.Status == 0x00)
-                            Array.Copy((byte[])blockRead.ArgumentMap["ConfigValue"][0], 1, result, 1, 3);
+                        ConfigMemory.ReadConfig("ENERGY_HARVESTING & EVENT_DETECTION_PIN_CONFIG", 1, value => Array.Copy(value, 1, result, 1, 3));
 
                         ntagi2c.ArgumentMap.Add("BlockAddr", new List<object>() { BlockAddr, typeof(byte) });
                         ntagi2c.ArgumentMap.Add("ConfigValue", new List<object>() { result, typeof(byte[]) });

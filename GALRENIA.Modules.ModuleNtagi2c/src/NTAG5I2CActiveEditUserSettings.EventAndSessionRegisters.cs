@@ -55,12 +55,7 @@ public partial class NTAG5I2CActiveEditUserSettings : System.ComponentModel.INot
                 {
                     uCBlockAddress = HexStringConverter.StringToByte("61", MaskType.Number);
                     command.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
-                    ActionService.Ntagi2cData blockData = new ActionService.Ntagi2cData();
-                    blockData.ArgumentMap.Add("BlockAddr", new List<object>() { uCBlockAddress, typeof(System.Byte) });
-                    blockData.ArgumentMap.Add("ConfigValue", new List<object>() { new byte[4], typeof(System.Byte[]) });
-                    var blockRead = m_provider.ExecuteNtagi2cCommand("NTAG5_Read Config", blockData);
-                    if (blockRead.Status == 0)
-                        Array.Copy((byte[])blockRead.ArgumentMap["ConfigValue"][0], configvalue, 4);
+                    ConfigMemory.ReadConfig("ENERGY_HARVESTING & EVENT_DETECTION_PIN_CONFIG", 1, value => Array.Copy(value, configvalue, 4));
                     configvalue[2] = HexStringConverter.StringToByte(TxtEventDetectionConfig.ToString(), MaskType.Mask1);
                 }
                 

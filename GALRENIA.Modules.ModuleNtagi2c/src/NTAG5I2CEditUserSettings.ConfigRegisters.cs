@@ -595,12 +595,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
           data.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
           // This block also holds the event-detection byte in index 2, so bytes 1 to 3 are read
           // first and written back unchanged.
-          Ntagi2cData blockData = new Ntagi2cData();
-          blockData.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
-          blockData.ArgumentMap.Add("ConfigValue", new List<object> { new byte[4], typeof(byte[]) });
-          Ntagi2cData blockRead = m_provider.ExecuteNtagi2cCommand("NTAG5_Read Config", blockData);
-          if (blockRead.Status == 0x00)
-            Array.Copy((byte[])blockRead.ArgumentMap["ConfigValue"][0], 1, receivebuffer, 1, 3);
+          ConfigMemory.ReadConfig("ENERGY_HARVESTING & EVENT_DETECTION_PIN_CONFIG", 1, value => Array.Copy(value, 1, receivebuffer, 1, 3));
          }
              
          data.ArgumentMap.Add("ConfigValue", new List<object> { receivebuffer, typeof(byte[]) });
@@ -805,12 +800,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
              // In the configuration area the event-detection byte goes into index 2 of the block
              // addressed by "61", the same address string the energy-harvesting write uses; bytes
              // 0, 1 and 3 of that block are read first and written back unchanged.
-             Ntagi2cData blockData = new Ntagi2cData();
-             blockData.ArgumentMap.Add("BlockAddr", new List<object> { nBlockAddr, typeof(byte) });
-             blockData.ArgumentMap.Add("ConfigValue", new List<object> { new byte[4], typeof(byte[]) });
-             Ntagi2cData blockRead = m_provider.ExecuteNtagi2cCommand("NTAG5_Read Config", blockData);
-             if (blockRead.Status == 0x00)
-               Array.Copy((byte[])blockRead.ArgumentMap["ConfigValue"][0], receivebuffer, 4);
+             ConfigMemory.ReadConfig("ENERGY_HARVESTING & EVENT_DETECTION_PIN_CONFIG", 1, value => Array.Copy(value, receivebuffer, 4));
              receivebuffer[2] = HexStringConverter.StringToByte((TxtEventDetectionConfig.ToString()), MaskType.DataOnly);
             }
              

@@ -209,8 +209,7 @@ namespace GALRENIA.Tests
         {
             Open("DESFire");
             m_service.ActivateIdle(new IsoLayersData());
-            BraviNor.Hal.Generic hal = (BraviNor.Hal.Generic)typeof(CommObjects)
-                .GetField("m_hal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(CommObjects.Instance);
+            BraviNor.Hal.Generic hal = Simulate.Hal();
 
             Assert.NotEqual(0, m_service.ExchangeL4(Data("Cid", (byte)0, "RXCRC", false, "TXCRC", false,
                 "NoOfBits", (byte)0, "TxData", new byte[] { 0x00, 0x00, 0x00, 0x00 })).Status);

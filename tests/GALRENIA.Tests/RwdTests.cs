@@ -147,8 +147,7 @@ namespace GALRENIA.Tests
         [Fact]
         public void OtTimingModeSetsTheReadersOtMode()
         {
-            BraviNor.Hal.Generic hal = (BraviNor.Hal.Generic)typeof(CommObjects)
-                .GetField("m_hal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(CommObjects.Instance);
+            BraviNor.Hal.Generic hal = Simulate.Hal();
 
             Assert.Equal(0, AccessRwdDao.SetOT().Status);
 

@@ -294,8 +294,7 @@ namespace GALRENIA.Tests
         {
             Open("Classic1K");
             OpenProfile();
-            BraviNor.Hal.Generic hal = (BraviNor.Hal.Generic)typeof(CommObjects)
-                .GetField("m_hal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(CommObjects.Instance);
+            BraviNor.Hal.Generic hal = Simulate.Hal();
 
             Assert.Equal(-1, Run("SAM_RawExchange", "Data", new byte[] { 0x30, 0x04 }).Status);
 

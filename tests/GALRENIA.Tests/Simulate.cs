@@ -79,6 +79,15 @@ namespace GALRENIA.Tests
         }
 
         /// <summary>
+        /// The reader HAL the service holds, to look at its settings.
+        /// </summary>
+        public static BraviNor.Hal.Generic Hal()
+        {
+            return (BraviNor.Hal.Generic)typeof(CommObjects)
+                .GetField("m_hal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(CommObjects.Instance);
+        }
+
+        /// <summary>
         /// The bytes first, first + 1, ... (count of them).
         /// </summary>
         public static byte[] Bytes(int first, int count)
