@@ -79,7 +79,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 				FieldBuilder fbProxyDispatcher = proxyTypeBld.DefineField("dispatcher", dispatcherType, FieldAttributes.Private);
 
 				#region Create constructor
-				var consBld = proxyTypeBld.DefineConstructor(MethodAttributes.RTSpecialName | MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.HideBySig | MethodAttributes.SpecialName, CallingConventions.HasThis | CallingConventions.ExplicitThis, new[] {targetType, dispatcherType});
+				var consBld = proxyTypeBld.DefineConstructor(MethodAttributes.RTSpecialName | MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.HideBySig | MethodAttributes.SpecialName, CallingConventions.HasThis, new[] {targetType, dispatcherType});
 
 				ILGenerator consBldGen = consBld.GetILGenerator();
 				consBldGen.Emit(OpCodes.Ldarg_0);
@@ -117,7 +117,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 
 						//Run method
 						MethodBuilder mbRun = runTypeBld.DefineMethod("Run", MethodAttributes.HideBySig | MethodAttributes.FamANDAssem | MethodAttributes.Family,
-																		CallingConventions.HasThis | CallingConventions.ExplicitThis, typeof (void),
+																		CallingConventions.HasThis, typeof (void),
 																		new Type[] {});
 						consBldGen = mbRun.GetILGenerator();
 						consBldGen.Emit(OpCodes.Ldarg_0);
@@ -145,7 +145,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 						//Proxy method
 						MethodBuilder proxyMethodBld = proxyTypeBld.DefineMethod(mi.Name, MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.Final |
 																				 MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.VtableLayoutMask,
-																				 CallingConventions.HasThis | CallingConventions.ExplicitThis,
+																				 CallingConventions.HasThis,
 																				 mi.ReturnType, fieldTypes);
 						consBldGen = proxyMethodBld.GetILGenerator();
 						consBldGen.DeclareLocal(runType);
@@ -190,7 +190,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 						consBldGen.Emit(OpCodes.Ldfld, fbProxyDispatcher);
 						// This integer is passed as the DispatcherPriority argument of
 						// BeginInvoke.
-						consBldGen.Emit(OpCodes.Ldc_I4_S, 9);
+						consBldGen.Emit(OpCodes.Ldc_I4_S, (sbyte) 9);
 						consBldGen.Emit(OpCodes.Ldloc_0);
 						consBldGen.Emit(OpCodes.Ldftn, mbRun);
 						consBldGen.Emit(OpCodes.Newobj, delCons);
@@ -245,7 +245,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 				FieldBuilder fbProxyTarget = proxyTypeBld.DefineField("target", targetType, FieldAttributes.Private);
 
 				#region Create constructor
-				var consBld = proxyTypeBld.DefineConstructor(MethodAttributes.RTSpecialName | MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.HideBySig | MethodAttributes.SpecialName, CallingConventions.HasThis | CallingConventions.ExplicitThis, new[] {targetType});
+				var consBld = proxyTypeBld.DefineConstructor(MethodAttributes.RTSpecialName | MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.HideBySig | MethodAttributes.SpecialName, CallingConventions.HasThis, new[] {targetType});
 
 				ILGenerator consBldGen = consBld.GetILGenerator();
 				consBldGen.Emit(OpCodes.Ldarg_0);
@@ -277,7 +277,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 
 						//Run method
 						MethodBuilder mbRun = runTypeBld.DefineMethod("Run", MethodAttributes.HideBySig | MethodAttributes.FamANDAssem | MethodAttributes.Family,
-						                                                CallingConventions.HasThis | CallingConventions.ExplicitThis, typeof (void),
+						                                                CallingConventions.HasThis, typeof (void),
 						                                                new[] {typeof (object)});
 						consBldGen = mbRun.GetILGenerator();
 						consBldGen.Emit(OpCodes.Ldarg_0);
@@ -303,7 +303,7 @@ namespace GALRENIA.Modules.ControlsAndUtilities.Utilities
 						//Proxy method
 						MethodBuilder proxyMethodBld = proxyTypeBld.DefineMethod(mi.Name, MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.Final |
 						                                                         MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.VtableLayoutMask,
-						                                                         CallingConventions.HasThis | CallingConventions.ExplicitThis,
+						                                                         CallingConventions.HasThis,
 						                                                         mi.ReturnType, fieldTypes);
 						consBldGen = proxyMethodBld.GetILGenerator();
 						consBldGen.DeclareLocal(runType);
