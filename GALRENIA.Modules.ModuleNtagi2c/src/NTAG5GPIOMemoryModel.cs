@@ -295,11 +295,11 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             set
             {
                 m_EASID = value;
-                // The value is parsed as a decimal integer and re-padded to four digits, so "00"
-                // is stored as "0000" and "12" as "0012". Non-numeric text such as "AB" makes
-                // Convert.ToInt32 throw a FormatException out of the setter.
-                int i = Convert.ToInt32(m_EASID);
-                m_EASID = i.ToString("D4");
+                // The value is parsed as hex, as the write sends it, and re-padded to four
+                // digits, so "00" is stored as "0000" and "AB" as "00AB". Text that is not hex
+                // makes Convert.ToInt32 throw a FormatException out of the setter.
+                int i = Convert.ToInt32(m_EASID, 16);
+                m_EASID = i.ToString("X4");
                 Notify("Plutus_EASID");
             }
         }
@@ -404,10 +404,9 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             set
             {
                 m_EASMask = value;
-                // Same decimal parse and four-digit padding as Plutus_EASID. "7" becomes "0007";
-                // hex letters throw.
-                int i = Convert.ToInt32(m_EASMask);
-                m_EASMask = i.ToString("D4");
+                // Same hex parse and four-digit padding as Plutus_EASID. "7" becomes "0007".
+                int i = Convert.ToInt32(m_EASMask, 16);
+                m_EASMask = i.ToString("X4");
                 Notify("Plutus_EASMask");
             }
         }
