@@ -359,7 +359,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
         private void ExecutePlutus_ReadSignatureCommand(object arg)
         {
             SetSigVerifyStatus(false);
-            byte[] signature = ReplyData(Send("NTAG5_ReadSignature", new Ntagi2cData()));
+            byte[] signature = ReplyData(Send("NTAG5_ReadSignature ", new Ntagi2cData()));
             if (signature == null || signature.Length < 32)
             {
                 Clear();

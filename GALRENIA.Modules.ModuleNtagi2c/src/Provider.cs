@@ -298,7 +298,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 {"NTAG5_PasswordProtect", m_Ntagi2cService.PasswordProtect},
                 {"NTAG5_EnablePrivacy", m_Ntagi2cService.EnablePrivacy},
                 {"NTAG5_Destroy", m_Ntagi2cService.Destroy},
-                {"NTAG5_ReadSignature", m_Ntagi2cService.ReadSignature},
+                {"NTAG5_ReadSignature ", m_Ntagi2cService.ReadSignature},
                 {"NTAG5_ValidationCheck", m_Ntagi2cService.ValidationCheck},
             };
         }

@@ -400,6 +400,20 @@ namespace GALRENIA.Tests
             Assert.Equal(56, Out(Run("NTAG413DNA Read Signature"), "Data").Length);
         }
 
+        /// <summary>
+        /// NTAG 5, an ISO15693 tag: after the inventory, Read Signature under the name the NTAG 5
+        /// memory and signature pages send gives the tag's 32-byte signature.
+        /// </summary>
+        [Fact]
+        public void Ntag5ReadSignatureGivesTheTagsSignature()
+        {
+            base.Open("ICODE");
+            IICodeDao icode = new ActionService.ActionService();
+            ((ITypeBDao)icode).ApplyPrtocolSettings(Simulate.Args<CardTypeBData>("TYPE_ISO15693", true));
+            Simulate.Ok(icode.ActivateCard(Simulate.Args<ICodeData>("iFlags", (byte)0x26, "AFIVal", (byte)0x00)));
+            Assert.Equal(32, Data(Run("NTAG5_ReadSignature ")).Length);
+        }
+
         [Fact]
         public void EncryptedPiccDataMirroredOnReadDecryptsToTheUidAndCounter()
         {
