@@ -931,7 +931,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     DataGridBackgroundColorTransparent();
                     Ntagi2cData data = new Ntagi2cData();
                     byte Option = 0x00;
-                    ushort startAddr = HexStringConverter.StringToByte(SelectedStartAddr, MaskType.Hex);
+                    ushort startAddr = HexStringConverter.StringToUShort(SelectedStartAddr, MaskType.Hex);
                     ushort noOfBlocks = Plutus_NoOfBlocks;
                     data.ArgumentMap.Add("Option", new List<object> { Option, typeof(byte) });
                     data.ArgumentMap.Add("FirstBlock", new List<object> { startAddr, typeof(ushort) });
@@ -1154,7 +1154,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     DataGridBackgroundColorTransparent();
                     Ntagi2cData data = new Ntagi2cData();
                     byte Option = 0x00;
-                    ushort startAddr = HexStringConverter.StringToByte(SelectedStartAddr, MaskType.Hex);
+                    ushort startAddr = HexStringConverter.StringToUShort(SelectedStartAddr, MaskType.Hex);
                     ushort noOfBlocks = Plutus_NoOfBlocks;
                     bool extendedFastRead = Plutus_Extendedchk;
                     data.ArgumentMap.Add("Option", new List<object> { Option, typeof(byte) });
@@ -1261,7 +1261,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
             this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
             {
                 DataGridBackgroundColorTransparent();
-                ushort startAddr = HexStringConverter.StringToByte(SelectedStartAddr, MaskType.Hex);
+                ushort startAddr = HexStringConverter.StringToUShort(SelectedStartAddr, MaskType.Hex);
                 ushort noOfBlocks = Plutus_NoOfBlocks;
                 byte[] data = null;
                 bool m_extendedWrite = Plutus_Extendedchk;
@@ -1400,7 +1400,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                     DataGridBackgroundColorTransparent();
                     Ntagi2cData data = new Ntagi2cData();
                     byte Option = 0x00;
-                    ushort blockNo = HexStringConverter.StringToByte(SelectedStartAddr, MaskType.Hex);
+                    ushort blockNo = HexStringConverter.StringToUShort(SelectedStartAddr, MaskType.Hex);
                     bool extendedWrite = Plutus_Extendedchk;
                     data.ArgumentMap.Add("Option", new List<object> { Option, typeof(byte) });
                     data.ArgumentMap.Add("BlockNo", new List<object> { blockNo, typeof(ushort) });
@@ -1681,7 +1681,7 @@ namespace GALRENIA.Modules.ModuleNtagi2c
                 {
                     DataGridBackgroundColorTransparent();
                     Ntagi2cData data = new Ntagi2cData();
-                    ushort firstblock = HexStringConverter.StringToByte(SelectedStartAddr, MaskType.Hex);
+                    ushort firstblock = HexStringConverter.StringToUShort(SelectedStartAddr, MaskType.Hex);
                     ushort Noofblock = Plutus_GetMutiBlockSecuritySettings_BlockNo;
                     data.ArgumentMap.Add("FirstBlock", new List<object> { firstblock, typeof(ushort) });
                     data.ArgumentMap.Add("NoofBlocks", new List<object> { Noofblock, typeof(ushort) });
